@@ -1,0 +1,23 @@
+using LanlaZa.Framework;
+using LanlaZa.WorkSpace;
+using LanlaZa.UI;
+
+namespace LanlaZa.Misc
+{
+    /// <summary>
+    /// Registers the report step; Title is the translated menu text and Create returns a new
+    /// Report.
+    /// </summary>
+    public class ReportFactory : IModuleFactory
+    {
+        public string Title
+        {
+            get { return Language.Translate("LanlaZa.Misc.Report"); }
+        }
+
+        public ModuleBase Create()
+        {
+            return new Report();
+        }
+    }
+}

@@ -1,0 +1,1 @@
+using System;namespace DALMELIO.Infrastructure.Services{public class DialogOpenedEventArgs : EventArgs{public IDialogSession Session{get;}public DialogOpenedEventArgs(IDialogSession session){Session = session;}}}

@@ -1,0 +1,12 @@
+using DALMELIO.Core.Extensions;
+
+namespace DALMELIO.Infrastructure.Commands
+{
+    /// <summary>
+    /// Implemented by objects that expose an icon for binding.
+    /// </summary>
+    public interface IIconHost
+    {
+        object Icon { get; set; }
+    }
+}

@@ -1,0 +1,1 @@
+namespace DALMELIO.Infrastructure.Interfaces{public class DetermineDirectoryContext{public DetermineDirectoryContext(){}public bool ShowNewFolderButton {get;set;}public string DirectoryName {get;protected set;}public string InitialDirectory {get;set;}public string Title {get;set;}public string Filter {get;set;}}}

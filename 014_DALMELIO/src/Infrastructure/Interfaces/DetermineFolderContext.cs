@@ -1,0 +1,1 @@
+namespace DALMELIO.Infrastructure.Interfaces{public class DetermineFolderContext{public DetermineFolderContext(){}public string FolderName {get;set;}public string InitialDirectory {get;set;}public string Title {get;set;}public bool RestoreDirectory {get;set;}}}

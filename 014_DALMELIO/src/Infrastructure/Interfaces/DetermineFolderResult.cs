@@ -1,0 +1,1 @@
+namespace DALMELIO.Infrastructure.Interfaces{public class DetermineSelectFolderResult{public DetermineSelectFolderResult(){}public bool Result {get;set;}public string FolderName {get;set;}}public class DetermineDirectoryResult{public DetermineDirectoryResult(){}public bool Result {get;set;}public string DirectoryName {get;set;}}}

@@ -1,0 +1,19 @@
+using System;
+using DALMELIO.Core.Interface;
+
+namespace DALMELIO.Infrastructure.Interfaces
+{
+    public interface IDialogWindow : IRootWindow
+    {
+        object Content { get; set; }
+
+        void Show();
+
+        void ShowDialogExtension();
+
+        /// <summary>
+        /// The callback runs on the window before it is shown modally.
+        /// </summary>
+        void ShowDialogExtension(Action<IDialogWindow> preMessageShow);
+    }
+}

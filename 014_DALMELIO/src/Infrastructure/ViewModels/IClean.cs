@@ -1,0 +1,10 @@
+namespace DALMELIO.Infrastructure.ViewModels
+{
+    public interface IClean
+    {
+        /// <summary>
+        /// Clears the implementer's state.
+        /// </summary>
+        void Clean();
+    }
+}

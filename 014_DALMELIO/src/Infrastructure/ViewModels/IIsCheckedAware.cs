@@ -1,0 +1,13 @@
+using System;
+
+namespace DALMELIO.Infrastructure.ViewModels
+{
+    public interface IIsCheckedAware
+    {
+        /// <summary>
+        /// Raised when IsChecked changes.
+        /// </summary>
+        event EventHandler IsCheckedChanged;
+        bool IsChecked { get; set; }
+    }
+}

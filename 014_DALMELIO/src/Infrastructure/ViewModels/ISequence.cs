@@ -1,0 +1,10 @@
+namespace DALMELIO.Infrastructure.ViewModels
+{
+    public interface ISequence
+    {
+        /// <summary>
+        /// Ordering key.
+        /// </summary>
+        int Sequence { get; set; }
+    }
+}

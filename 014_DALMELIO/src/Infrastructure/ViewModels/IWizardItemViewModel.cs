@@ -1,0 +1,8 @@
+namespace DALMELIO.Infrastructure.ViewModels
+{
+    public interface IWizardItemViewModel
+    {
+        void OnPrevious();
+        void OnNext();
+    }
+}

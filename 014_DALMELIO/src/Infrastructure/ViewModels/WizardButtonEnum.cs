@@ -1,0 +1,16 @@
+namespace DALMELIO.Infrastructure.ViewModels
+{
+    using System;
+
+    [Flags]
+    public enum WizardButtonEnum
+    {
+        None = 0,
+        Ok = 1,
+        Cancel = 2,
+        Yes = 4,
+        No = 8,
+        Retry = 16,
+        Close = 32
+    }
+}

@@ -1,0 +1,1 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using DALMELIO.Core;using DALMELIO.Core.Interfaces;namespace DALMELIO.Infrastructure.MessageService{public class VPBrush : IBrush{public static VPBrush Column1_Background = new VPBrush();public static VPBrush Black = new VPBrush();private VPBrush(){}public object Control{get;}}}

@@ -1,0 +1,1 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using DALMELIO.Core;using DALMELIO.Core.Interfaces;namespace DALMELIO.Infrastructure.MessageService{public class VCursor : ICursor{public static VCursor Hand = new VCursor();private VCursor(){}public object Control{get;}}}

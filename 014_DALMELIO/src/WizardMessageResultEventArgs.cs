@@ -1,0 +1,1 @@
+using System;using DALMELIO.Infrastructure.ViewModels;namespace DALMELIO.Infrastructure.Services{public class WizardMessageResultEventArgs : EventArgs{public WizardButtonEnum Resut{get;private set;}public WizardMessageResultEventArgs(WizardButtonEnum result){Resut = result;}}}

@@ -1,0 +1,291 @@
+using System.Runtime.InteropServices;
+using BelreTra.Common.Params;
+
+namespace BelreTra.Common
+{
+    /// <summary>
+    /// Numeric codes returned by the native routines. Zero is success, negative values are errors
+    /// and the one positive value is a warning, so "failed" checks should test for less than zero
+    /// rather than for anything other than zero.
+    /// </summary>
+    public enum ErrorInfoEnum : int
+    {
+        /* Basearlith */
+        BRADADEX_SYS_OK = 0,
+        /// <summary>
+        /// Each group below sits in its own hundred-wide band, so a value's band identifies the
+        /// module that raised it, for example -2301 falls in the blob band.
+        /// </summary>
+        BRADADEX_SYS_EALLOC = -1,
+        BRADADEX_SYS_EFREE = -2,
+        BRADADEX_SYS_ENOMEM = -3,
+        BRADADEX_SYS_EFAULT = -4,
+        BRADADEX_SYS_EIO = -5,
+        BRADADEX_SYS_ENODEV = -6,
+        BRADADEX_SYS_EBUSY = -7,
+        BRADADEX_SYS_ETIMEOUT = -8,
+        BRADADEX_SYS_EEOF = -9,
+        BRADADEX_SYS_EPERM = -10,
+        BRADADEX_SYS_EINVAL = -11,
+        BRADADEX_SYS_EAGAIN = -12,
+        BRADADEX_SYS_EACCES = -13,
+        BRADADEX_SYS_EASSERT = -14,
+        /* norm */
+        BRADADEX_ERR_NORM_START = (-1100),
+        /// <summary>
+        /// Members are counted down from the group start, so BRADADEX_ERR_NORM is -1101 and
+        /// BRADADEX_ERR_NO_VALID_PIXELS is -1117. Changing a start value renumbers the whole group and
+        /// no longer matches what the native side returns.
+        /// </summary>
+        BRADADEX_ERR_NORM = (BRADADEX_ERR_NORM_START - 1),
+        BRADADEX_ERR_IMAGE_TYPE = (BRADADEX_ERR_NORM_START - 2),
+        BRADADEX_ERR_IMAGEDATA_TYPE = (BRADADEX_ERR_NORM_START - 3),
+        BRADADEX_ERR_IMAGESIZE = (BRADADEX_ERR_NORM_START - 4),
+        BRADADEX_ERR_ROI_NUM = (BRADADEX_ERR_NORM_START - 5),
+        BRADADEX_ERR_ROI_REGION = (BRADADEX_ERR_NORM_START - 6),
+        BRADADEX_ERR_INPUT_CONTROL_VALUE = (BRADADEX_ERR_NORM_START - 7),
+        BRADADEX_ERR_FILTER_SIZE = (BRADADEX_ERR_NORM_START - 8),
+        BRADADEX_ERR_CONFIG_CONTROL_VALUE = (BRADADEX_ERR_NORM_START - 9),
+        BRADADEX_ERR_SOFTDOG_VALUE = (BRADADEX_ERR_NORM_START - 10),
+        BRADADEX_ERR_INPUT_NULL_POINTER = (BRADADEX_ERR_NORM_START - 11),
+        BRADADEX_ERR_INPUT_MODE = (BRADADEX_ERR_NORM_START - 12),
+        BRADADEX_ERR_POINTS_NUM = (BRADADEX_ERR_NORM_START - 13),
+        BRADADEX_ERR_DIVISION_BY_ZERO = (BRADADEX_ERR_NORM_START - 14),
+        BRADADEX_ERR_READ_IMAGE_FAILED = (BRADADEX_ERR_NORM_START - 15),
+        BRADADEX_ERR_IMAGE_FORMAT = (BRADADEX_ERR_NORM_START - 16),
+        BRADADEX_ERR_NO_VALID_PIXELS = (BRADADEX_ERR_NORM_START - 17),
+        /* memory */
+        BRADADEX_MEM_ERR_START = (-1200),
+        /// <summary>
+        /// The memory group runs from -1201 to -1208.
+        /// </summary>
+        BRADADEX_MEM_ERR_INIT_MODE = (BRADADEX_MEM_ERR_START - 1),
+        BRADADEX_MEM_ERR_MALLOC_FAILED = (BRADADEX_MEM_ERR_START - 2),
+        BRADADEX_MEM_ERR_MEM_LACK = (BRADADEX_MEM_ERR_START - 3),
+        BRADADEX_MEM_ERR_NOT_INITIALIZED = (BRADADEX_MEM_ERR_START - 4),
+        BRADADEX_MEM_ERR_TOO_MANY_THRESDS = (BRADADEX_MEM_ERR_START - 5),
+        BRADADEX_MEM_ERR_NOT_ALL_FREED = (BRADADEX_MEM_ERR_START - 6),
+        BRADADEX_MEM_ERR_EMPTY_MEMORY = (BRADADEX_MEM_ERR_START - 7),
+        BRADADEX_MEM_ERR_FREE_ORDER = (BRADADEX_MEM_ERR_START - 8),
+        /* encryption */
+        BRADADEX_ENC_START = (-1300),
+        /// <summary>
+        /// The encryption group goes down to -1316 and then skips to -1319, so -1317 and -1318 have
+        /// no member here and a cast from those values prints as a bare number.
+        /// </summary>
+        BRADADEX_ENC_FAILED = (BRADADEX_ENC_START - 1),
+        BRADADEX_ENC_INVALID_PARAMETER = (BRADADEX_ENC_START - 2),
+        BRADADEX_ENC_DEVICE_INFO_ERROR = (BRADADEX_ENC_START - 3),
+        BRADADEX_ENC_LICENSE_FILE = (BRADADEX_ENC_START - 4),
+        BRADADEX_ENC_NO_DONGLE = (BRADADEX_ENC_START - 5),
+        BRADADEX_ENC_CONFIGERR = (BRADADEX_ENC_START - 6),
+        BRADADEX_ENC_ALG_INVALID = (BRADADEX_ENC_START - 7),
+        BRADADEX_ENC_ALG_CAMERA_ERROR = (BRADADEX_ENC_START - 8),
+        BRADADEX_ENC_ALG_HDD_ERROR = (BRADADEX_ENC_START - 9),
+        BRADADEX_ENC_ALG_MAC_ERROR = (BRADADEX_ENC_START - 10),
+        BRADADEX_ENC_ALG_CPU_ERROR = (BRADADEX_ENC_START - 11),
+        BRADADEX_ENC_LOAD_DLL_FAILED = (BRADADEX_ENC_START - 12),
+        BRADADEX_ENC_OVER_DOG_NUMBER = (BRADADEX_ENC_START - 13),
+        BRADADEX_ENC_INFO_ERROR = (BRADADEX_ENC_START - 14),
+        BRADADEX_ENC_DIFFER_FROM_DEVICE = (BRADADEX_ENC_START - 15),
+        BRADADEX_ENC_INVALID_TIME_INFO = (BRADADEX_ENC_START - 16),
+        BRADADEX_ENC_SENSE_IPC_CONNECT_FAILED = (BRADADEX_ENC_START - 19),
+        BRADADEX_ENC_SENSE_NO_LICENSE_ID = (BRADADEX_ENC_START - 20),
+        BRADADEX_ENC_SENSE_LIC_TERMINATED = (BRADADEX_ENC_START - 21),
+        BRADADEX_ENC_SENSE_LIC_NOT_FOUND = (BRADADEX_ENC_START - 22),
+        BRADADEX_ENC_SENSE_NO_LOGGED_USER = (BRADADEX_ENC_START - 23),
+
+        /* tuple */
+        BRADADEX_TUPLE_ERR_START = (-1400),
+        /// <summary>
+        /// The tuple group runs from -1401 to -1404.
+        /// </summary>
+        BRADADEX_TUPLE_ERR_LENGTH = (BRADADEX_TUPLE_ERR_START - 1),
+        BRADADEX_TUPLE_ERR_DATA_TYPE = (BRADADEX_TUPLE_ERR_START - 2),
+        BRADADEX_TUPLE_ERR_DATA = (BRADADEX_TUPLE_ERR_START - 3),
+        BRADADEX_TUPLE_ERR_INDEX = (BRADADEX_TUPLE_ERR_START - 4),
+
+        /* Filter */
+        BRADADEX_FILTER_ERR_START = (-2100),
+        BRADADEX_FILTER_ERR_MASK_TYPE = (BRADADEX_FILTER_ERR_START - 1),
+        BRADADEX_FILTER_ERR_OUTPUT_IMAGE_ADDRESS = (BRADADEX_FILTER_ERR_START - 2),
+        /// <summary>
+        /// These two members have prefixes other than FILTER but still take their values from the
+        /// filter band, -2103 and -2104.
+        /// </summary>
+        BRADADEX_HOMMAT_ERR_VALUE = (BRADADEX_FILTER_ERR_START - 3),
+        BRADADEX_CONFIG_ERR_MAXVAL = (BRADADEX_FILTER_ERR_START - 4),
+        /* matching */
+        BRADADEX_MATCHING_MISMATCHED_VERSION = (-2200),
+        /// <summary>
+        /// The matching group starts at -2200 with a real error rather than a bare start marker, so
+        /// -2200 itself is a valid failure code.
+        /// </summary>
+        BRADADEX_MATCHING_OPEN_MODEL_FAILED = (BRADADEX_MATCHING_MISMATCHED_VERSION - 1),
+        BRADADEX_MATCHING_TEMPL_SIZE_TOO_LARGE = (BRADADEX_MATCHING_MISMATCHED_VERSION - 2),
+        BRADADEX_MATCHING_WRONG_ANGLE_RANGE = (BRADADEX_MATCHING_MISMATCHED_VERSION - 3),
+        BRADADEX_MATCHING_WRONG_SCALE_RANGE = (BRADADEX_MATCHING_MISMATCHED_VERSION - 4),
+        BRADADEX_MATCHING_NOT_LOAD_MODEL = (BRADADEX_MATCHING_MISMATCHED_VERSION - 5),
+        BRADADEX_MATCHING_WRONG_DRAWING_SIZE = (BRADADEX_MATCHING_MISMATCHED_VERSION - 6),
+        BRADADEX_MATCHING_FEATURES_NOT_ENOUGH = (BRADADEX_MATCHING_MISMATCHED_VERSION - 7),
+        BRADADEX_MATCHING_READ_FEATURES_FAILED = (BRADADEX_MATCHING_MISMATCHED_VERSION - 8),
+        BRADADEX_MATCHING_WRONG_IMAGE_SIZE = (BRADADEX_MATCHING_MISMATCHED_VERSION - 9),
+        BRADADEX_MATCHING_INVALID_MODEL = (BRADADEX_MATCHING_MISMATCHED_VERSION - 10),
+        BRADADEX_MATCHING_INVALID_IMAGEDATA = (BRADADEX_MATCHING_MISMATCHED_VERSION - 11),
+        BRADADEX_MATCHING_INVALID_ROI = (BRADADEX_MATCHING_MISMATCHED_VERSION - 12),
+        BRADADEX_MATCHING_INVALID_PARAM = (BRADADEX_MATCHING_MISMATCHED_VERSION - 13),
+        BRADADEX_MATCHING_OPEN_XLD_FAILED = (BRADADEX_MATCHING_MISMATCHED_VERSION - 14),
+        BRADADEX_MATCHING_PARAM_UNINITIALIZED = (BRADADEX_MATCHING_MISMATCHED_VERSION - 15),
+        /* blob */
+        BRADADEX_BLOB_ERR_START = (-2300),
+        /// <summary>
+        /// The blob group has one member, -2301.
+        /// </summary>
+        BRADADEX_BLOB_ERR_OVER_MAX_NUM = (BRADADEX_BLOB_ERR_START - 1),
+        /* measure */
+        BRADADEX_MEASURE_ERR_START = (-2400),
+        /// <summary>
+        /// The measure group runs from -2401 to -2409.
+        /// </summary>
+        BRADADEX_MEASURE_ERR_VALUE_FLOW = (BRADADEX_MEASURE_ERR_START - 1),
+        BRADADEX_MEASURE_ERR_EDGE_POINTS = (BRADADEX_MEASURE_ERR_START - 2),
+        BRADADEX_MEASURE_ERR_FIT = (BRADADEX_MEASURE_ERR_START - 3),
+        BRADADEX_MEASURE_WRONG_FITTING_DATA = (BRADADEX_MEASURE_ERR_START - 4),
+        BRADADEX_MEASURE_WRONG_CALIPER_PARAM = (BRADADEX_MEASURE_ERR_START - 5),
+        BRADADEX_MEASURE_WRONG_LINE_PARAM = (BRADADEX_MEASURE_ERR_START - 6),
+        BRADADEX_MEASURE_WRONG_CIRCLE_PARAM = (BRADADEX_MEASURE_ERR_START - 7),
+        BRADADEX_MEASURE_CANNOT_FIND_LINE = (BRADADEX_MEASURE_ERR_START - 8),
+        BRADADEX_MEASURE_FITTING_NUM_OVERFLOW = (BRADADEX_MEASURE_ERR_START - 9),
+        /* calib */
+        BRADADEX_CALIB_ERR_START = (-2500),
+        /// <summary>
+        /// The calibration group runs from -2501 to -2507.
+        /// </summary>
+        BRADADEX_CALIB_ERR_PLATE = (BRADADEX_CALIB_ERR_START - 1),
+        BRADADEX_CALIB_ERR_NO_OBJECT = (BRADADEX_CALIB_ERR_START - 2),
+        BRADADEX_CALIB_ERR_OPEN_FILE = (BRADADEX_CALIB_ERR_START - 3),
+        BRADADEX_CALIB_ERR_POINTS_NUM = (BRADADEX_CALIB_ERR_START - 4),
+        BRADADEX_CALIB_ERR_DENSE = (BRADADEX_CALIB_ERR_START - 5),
+        BRADADEX_CALIB_ERR_READ_FILE = (BRADADEX_CALIB_ERR_START - 6),
+        BRADADEX_CALIB_ERR_INPUT_POINTS = (BRADADEX_CALIB_ERR_START - 7),
+        /* ocr*/
+        BRADADEX_OCR_ERR_START = (-2600),
+        /// <summary>
+        /// The OCR group runs from -2601 to -2606.
+        /// </summary>
+        BRADADEX_OCR_ERR_OVER_MODEL_SIZE = (BRADADEX_OCR_ERR_START - 1),
+        BRADADEX_OCR_ERR_SET_MODEL = (BRADADEX_OCR_ERR_START - 2),
+        BRADADEX_OCR_ERR_TRF_MEM_OVERSIZE = (BRADADEX_OCR_ERR_START - 3),
+        BRADADEX_OCR_INVALID_CLASS_NUM = (BRADADEX_OCR_ERR_START - 4),
+        BRADADEX_OCR_ERR_SET_FONT = (BRADADEX_OCR_ERR_START - 5),
+        BRADADEX_OCR_ERR_TRF_NULL = (BRADADEX_OCR_ERR_START - 6),
+        /* BC */
+        BRADADEX_BC_ERR_START = (-2700),
+        /* DC */
+        BRADADEX_DC_ERR_START = (-2800),
+        /// <summary>
+        /// The BC start at -2700 has no members of its own. This DC group runs from -2801 to -2802.
+        /// </summary>
+        BRADADEX_DC_ERR_OPEN_TRAINED_FAILED = (BRADADEX_DC_ERR_START - 1),
+        BRADADEX_DC_ERR_INVALID_TRAINED = (BRADADEX_DC_ERR_START - 2),
+        /* IO */
+        BRADADEX_IO_ERR_START = (-2900),
+        /// <summary>
+        /// The IO group runs from -2901 to -2903.
+        /// </summary>
+        BRADADEX_IO_ERR_OPEN_FILE = (BRADADEX_IO_ERR_START - 1),
+        BRADADEX_IO_ERR_READ_FILE = (BRADADEX_IO_ERR_START - 2),
+        BRADADEX_IO_ERR_WRITE_FILE = (BRADADEX_IO_ERR_START - 3),
+        /* MAT */
+        BRADADEX_MAT_ERR_START = (-3000),
+        /// <summary>
+        /// The matrix group runs from -3001 to -3005.
+        /// </summary>
+        BRADADEX_MAT_ERR_NOT_INVERTIBLE = (BRADADEX_MAT_ERR_START - 1),
+        BRADADEX_MAT_ERR_EMPTY_MATRIX = (BRADADEX_MAT_ERR_START - 2),
+        BRADADEX_MAT_ERR_SIZE = (BRADADEX_MAT_ERR_START - 3),
+        BRADADEX_MAT_ERR_OUTPUT_MAT_ADDRESS = (BRADADEX_MAT_ERR_START - 4),
+        BRADADEX_MAT_ERR_NOT_SQUARE = (BRADADEX_MAT_ERR_START - 5),
+
+        /* 3D */
+        BRADADEX_3D_ERR_START = (-3100),
+        /// <summary>
+        /// The 3D group runs from -3101 to -3104.
+        /// </summary>
+        BRADADEX_3D_ERR_OTHER = (BRADADEX_3D_ERR_START - 1),
+        BRADADEX_3D_ERR_ANGLE = (BRADADEX_3D_ERR_START - 2),
+        BRADADEX_3D_ERR_FILTER = (BRADADEX_3D_ERR_START - 3),
+        BRADADEX_3D_ERR_OUT_OF_LENGTH = (BRADADEX_3D_ERR_START - 4),
+
+        /* PatInspect */
+        BRADADEX_PATINSPECT_ERR_START = (-3200),
+        /// <summary>
+        /// The PatInspect group runs from -3201 to -3206.
+        /// </summary>
+        BRADADEX_PATINSPECT_ERR_SIZE_NOT_MATCH = (BRADADEX_PATINSPECT_ERR_START - 1),
+        BRADADEX_PATINSPECT_OPEN_MODEL_FAILED = (BRADADEX_PATINSPECT_ERR_START - 2),
+        BRADADEX_PATINSPECT_NOT_LOAD_MODEL = (BRADADEX_PATINSPECT_ERR_START - 3),
+        BRADADEX_PATINSPECT_MATCHING_INFO_INVALID = (BRADADEX_PATINSPECT_ERR_START - 4),
+        BRADADEX_PATINSPECT_MATCHMODEL_INFO_INVALID = (BRADADEX_PATINSPECT_ERR_START - 5),
+        BRADADEX_PATINSPECT_INFO_NOT_ENOUGH = (BRADADEX_PATINSPECT_ERR_START - 6),
+
+        /* SmartDL predict*/
+        BRADADEX_SMARTDLXPRED_ERR_START = (-3300),
+        /// <summary>
+        /// This group is counted down from -3300 and holds both the prediction and the training
+        /// codes. The training codes start at -3310.
+        /// </summary>
+        BRADADEX_SMARTDLXPRED_ERR_MODEL_INVALID = (BRADADEX_SMARTDLXPRED_ERR_START - 1),
+        BRADADEX_SMARTDLXPRED_ERR_MODEL_SET_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 2),
+        BRADADEX_SMARTDLXPRED_ERR_MODEL_FREE_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 3),
+        BRADADEX_SMARTDLXPRED_ERR_INVAILAD_BATCH_IMAGES = (BRADADEX_SMARTDLXPRED_ERR_START - 4),
+        BRADADEX_SMARTDLXPRED_ERR_MODEL_DEVICE = (BRADADEX_SMARTDLXPRED_ERR_START - 5),
+        BRADADEX_SMARTDLXPRED_OPEN_MODEL_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 6),
+        BRADADEX_SMARTDLXPRED_MODEL_DAMAGED = (BRADADEX_SMARTDLXPRED_ERR_START - 7),
+        BRADADEX_SMARTDLXPRED_MODEL_NOT_SERIALIZED = (BRADADEX_SMARTDLXPRED_ERR_START - 8),
+        BRADADEX_SMARTDLXPRED_MODEL_VERSION_ERROR = (BRADADEX_SMARTDLXPRED_ERR_START - 9),
+        BRADADEX_SMARTDLXTRAIN_ERR_TRAINLIST_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 10),
+        BRADADEX_SMARTDLXTRAIN_ERR_LABELLIST_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 11),
+        BRADADEX_SMARTDLXTRAIN_ERR_TESTLIST_FAILED = (BRADADEX_SMARTDLXPRED_ERR_START - 12),
+        BRADADEX_SMARTDLXTRAIN_ERR_PROJECT = (BRADADEX_SMARTDLXPRED_ERR_START - 13),
+        BRADADEX_SMARTDLXTRAIN_ERR_GPUMEM_LOW = (BRADADEX_SMARTDLXPRED_ERR_START - 14),
+        BRADADEX_SMARTDLXTRAIN_ERR_CLASS_NUM = (BRADADEX_SMARTDLXPRED_ERR_START - 15),
+        BRADADEX_SMARTDLXTRAIN_ERR_EARLY_STOP = (BRADADEX_SMARTDLXPRED_ERR_START - 16),
+        BRADADEX_SMARTDLXTRAIN_ERR_DEVICE = (BRADADEX_SMARTDLXPRED_ERR_START - 17),
+        BRADADEX_SMARTDLXTRAIN_ERR_TRAIN_STOP = (BRADADEX_SMARTDLXPRED_ERR_START - 18),
+        BRADADEX_SMARTDLXTRAIN_ERR_LOSS_NAN = (BRADADEX_SMARTDLXPRED_ERR_START - 19),
+        BRADADEX_SMARTDLXTRAIN_ERR_GRAPHIC_DRIVER_LOW = (BRADADEX_SMARTDLXPRED_ERR_START - 20),
+        BRADADEX_SMARTDLXTRAIN_ERR_INVALID_SAMPLES = (BRADADEX_SMARTDLXPRED_ERR_START - 21),
+        BRADADEX_SMARTDLXTRAIN_ERR_CROP = (BRADADEX_SMARTDLXPRED_ERR_START - 22),
+
+        /*other*/
+        BRADADEX_MEASURE_FITTING_DATA_NOT_ENOUGH = -9901,
+
+        /// <summary>
+        /// This is the only positive value, so it is a warning rather than a failure. A "less than
+        /// zero means error" check lets it through as success.
+        /// </summary>
+        BRADADEX_WARNING_UNDERDETERMINED = 1100,
+
+
+    }
+    /// <summary>
+    /// The array lengths are fixed by SizeConst, so trans must hold exactly 12 doubles and reserved
+    /// exactly 64 ints before marshaling, or marshaling fails.
+    /// </summary>
+    public struct BradadexLCCalibResult
+    {
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 12)]
+        public double[] trans;
+        public double rms;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+        public int[] reserved;
+    }
+
+    public struct BradadexPoint3D16s
+    {
+        public short x;
+        public short y;
+        public short z;
+    }
+}

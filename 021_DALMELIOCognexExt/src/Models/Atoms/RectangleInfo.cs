@@ -1,0 +1,8 @@
+namespace DALMELIO.CognexExt.Models.Atoms;
+
+/// <summary>
+/// Declares no members yet.
+/// </summary>
+internal class RectangleInfo
+{
+}

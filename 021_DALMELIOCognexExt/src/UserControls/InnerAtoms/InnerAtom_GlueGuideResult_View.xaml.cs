@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace DALMELIO.CognexExt.UserControls.InnerAtoms
+{
+    /// <summary>
+    /// InnerAtom_GlueGuideResult_View.xaml 的交互逻辑
+    /// </summary>
+    public partial class InnerAtom_GlueGuideResult_View : UserControl
+    {
+        /// <summary>
+        /// Code-behind holds only initialization; the view is defined in XAML.
+        /// </summary>
+        public InnerAtom_GlueGuideResult_View()
+        {
+            InitializeComponent();
+        }
+    }
+}

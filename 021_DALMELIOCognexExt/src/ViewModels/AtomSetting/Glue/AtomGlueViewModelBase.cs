@@ -1,0 +1,15 @@
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.CognexExt.Models.Atoms.Glue;
+
+namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Glue
+{
+    /// <summary>
+    /// Shared base for the glue inspect and glue guide view models.
+    /// </summary>
+    abstract class AtomGlueViewModelBase : AtomFeatureViewModelBase
+    {
+        public AtomGlueViewModelBase(IAtom atom) : base(atom)
+        {
+        }
+    }
+}

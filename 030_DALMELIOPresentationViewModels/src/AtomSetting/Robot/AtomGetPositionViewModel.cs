@@ -1,0 +1,16 @@
+using DALMELIO.Infrastructure.ViewModels;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Presentation.ViewModels.Common.Pvi;
+
+namespace DALMELIO.Presentation.ViewModels.AtomSetting.Robot
+{
+    /// <summary>
+    /// Get-position step; all its settings come from AtomSettingViewModelBase.
+    /// </summary>
+    public class AtomGetPositionViewModel : AtomSettingViewModelBase
+    {
+        public AtomGetPositionViewModel(IAtom atom) : base(atom)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using DALMELIO.Infrastructure.ViewModels;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Presentation.ViewModels.Common.Pvi;
+
+namespace DALMELIO.Presentation.ViewModels.AtomSetting.Robot
+{
+    /// <summary>
+    /// Vacuum gripper control step; all its settings come from AtomSettingViewModelBase.
+    /// </summary>
+    public class AtomVacuumGripperControlViewModel : AtomSettingViewModelBase
+    {
+        public AtomVacuumGripperControlViewModel(IAtom atom) : base(atom)
+        {
+        }
+    }
+}

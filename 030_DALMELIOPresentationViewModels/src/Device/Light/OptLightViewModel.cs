@@ -1,0 +1,17 @@
+using DALMELIO.Core.Collections;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Presentation.ViewModels.Property;
+using DALMELIO.Services.Zalnovio.Device.LightController;
+
+namespace DALMELIO.Presentation.ViewModels.Device.Light
+{
+    /// <summary>
+    /// Light settings for the Opt profile; all behaviour comes from the base class.
+    /// </summary>
+    public class OptLightViewModel : LightViewModelBase
+    {
+        public OptLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.Opt)
+        {
+        }
+    }
+}

@@ -1,0 +1,87 @@
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Infrastructure.ViewModels;
+
+namespace DALMELIO.Presentation.ViewModels.Recipe
+{
+    /// <summary>
+    /// Edits one axis of a pin; compensation is kept on the model as a "K,B" string.
+    /// </summary>
+    public class SinglePinDataViewModel : ViewModel
+    {
+        public SinglePinDataViewModel(ISinglePinData singlePinData)
+        {
+            SinglePinData = singlePinData;
+        }
+
+        public ISinglePinData SinglePinData { get; }
+
+        public double Standard
+        {
+            get => SinglePinData.Standard;
+            set
+            {
+                if (SinglePinData.Standard == value)
+                    return;
+
+                SinglePinData.Standard = value;
+                RaisePropertyChanged("Standard");
+            }
+        }
+
+        public double Tolerance
+        {
+            get => SinglePinData.Tolerance;
+            set
+            {
+                if (SinglePinData.Tolerance == value)
+                    return;
+
+                SinglePinData.Tolerance = value;
+                RaisePropertyChanged("Tolerance");
+            }
+        }
+
+        public double CompensationK
+        {
+            // Parses with the current culture, and the setter writes with ToString(), so the text
+            // round-trips only under one culture; a comma decimal separator would break the "K,B"
+            // split.
+            get => double.Parse(SinglePinData.Compensation.Split(',')[0]);
+            set
+            {
+                var words = SinglePinData.Compensation.Split(',');
+                if (double.Parse(words[0]) == value)
+                    return;
+
+                // Only the edited part is replaced, so setting K to 2 on "1,0" gives "2,0".
+                words[0] = value.ToString();
+                SinglePinData.Compensation = string.Join(",", words);
+                RaisePropertyChanged("CompensationK");
+            }
+        }
+
+        public double CompensationB
+        {
+            get => double.Parse(SinglePinData.Compensation.Split(',')[1]);
+            set
+            {
+                var words = SinglePinData.Compensation.Split(',');
+                if (double.Parse(words[1]) == value)
+                    return;
+
+                words[1] = value.ToString();
+                SinglePinData.Compensation = string.Join(",", words);
+                RaisePropertyChanged("CompensationB");
+            }
+        }
+
+        /// <summary>
+        /// Lets the owning pin refresh the Tolerance binding when a change elsewhere affects how it
+        /// is shown.
+        /// </summary>
+        public void NotifyToleranceChanged()
+        {
+            RaisePropertyChanged("Tolerance");
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using DALMELIO.Models.Base.Specific.SolutionManager;
+namespace DALMELIO.Presentation.ViewModels.StartPage
+{
+    public class HistoryProjectInfoViewModel : ProjectInfoViewModel
+    {
+        /// <summary>
+        /// Adds no behaviour; the separate type lets the view choose a template by type.
+        /// </summary>
+        public HistoryProjectInfoViewModel(ProjectInfo info)
+            :base(info) { }
+    }
+}

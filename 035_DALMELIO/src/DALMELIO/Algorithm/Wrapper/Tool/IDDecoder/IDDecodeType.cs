@@ -1,0 +1,12 @@
+namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
+{
+    /// <summary>
+    /// Code symbologies to decode.
+    /// </summary>
+    public enum IDDecodeType
+    {
+        DataMatrix,
+        QRCode,
+        All
+    }
+}

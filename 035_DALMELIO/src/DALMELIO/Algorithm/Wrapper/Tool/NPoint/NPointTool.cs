@@ -1,0 +1,153 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using DALMELIO.Core;
+using DALMELIO.Core.Geometry;
+using DALMELIO.Core.Serialization;
+using DALMELIO.Core.Image;
+using DALMELIO.Core.Transformers;
+using WelmeFen;
+
+namespace DALMELIO.Algorithm.Wrapper.Tool.NPoint
+{
+    /// <summary>
+    /// Holds paired calibration points; SrcPoints[i] is meant to pair with DstPoints[i], and
+    /// nothing here checks that the counts match.
+    /// </summary>
+    public class NPointParameter : VPToolParameterBase
+    {
+        public const string SegSrcPoints = "SrcPoints";
+        public const string SegDstPoints = "DstPoints";
+        public List<VPPoint> SrcPoints { set; get; } = new List<VPPoint>();
+        public List<VPPoint> DstPoints { set; get; } = new List<VPPoint>();
+
+        protected override void DoSerialize(XElement xml)
+        {
+            XElement sourcePointElem = new XElement(SegSrcPoints);
+            foreach (var point in SrcPoints)
+            {
+                sourcePointElem.Add(point.Serialize());
+            }
+            xml.Add(sourcePointElem);
+
+            XElement dstPointElem = new XElement(SegDstPoints);
+            foreach (var point in DstPoints)
+            {
+                dstPointElem.Add(point.Serialize());
+            }
+            xml.Add(dstPointElem);
+        }
+
+        protected override void DoDeserialize(XElement xml)
+        {
+            // Lists are replaced, not appended to, so deserializing twice leaves no duplicates; a
+            // missing node gives an empty list.
+            SrcPoints = new List<VPPoint>();
+            XElement sourcePointsElem = xml.Element(SegSrcPoints);
+            if (sourcePointsElem != null)
+            {
+                foreach (var elem in sourcePointsElem.Elements())
+                {
+                    VPPoint point = new VPPoint();
+                    point.Deserialize(elem);
+                    SrcPoints.Add(point);
+                }
+            }
+
+            DstPoints = new List<VPPoint>();
+            XElement dstPointsElem = xml.Element(SegDstPoints);
+            if (dstPointsElem != null)
+            {
+                foreach (var elem in dstPointsElem.Elements())
+                {
+                    VPPoint point = new VPPoint();
+                    point.Deserialize(elem);
+                    DstPoints.Add(point);
+                }
+            }
+        }
+    }
+
+    public class NPointResult : VPToolResultBase
+    {
+        public const string SegRMS = "RMS";
+        public const string SegTransform = "Transform";
+        public const string SegImage = "Image";
+        public const string SegSrcPoints = "SrcPoints";
+        public const string SegDstPoints = "DstPoints";
+        public double RMS { set; get; }
+        public VPTransform Transform { set; get; } = VPTransform.Identity;
+        public IVPImage Image { set; get; }
+        public List<VPPoint> SrcPoints { set; get; } = new List<VPPoint>();
+        public List<VPPoint> DstPoints { set; get; } = new List<VPPoint>();
+
+        protected override void DoSerialize(XElement element)
+        {
+            element.SetAttributeValue(SegRMS, RMS);
+            // The transform is written as a comma-joined number list and read back with Split and
+            // double.Parse.
+            element.Add(new XElement(SegTransform, string.Join(",", Transform.ToArray())));
+            if (Image != null)
+            {
+                element.Add(new XElement(SegImage, Image.Serialize()));
+            }
+            XElement sourcePointElem = new XElement(SegSrcPoints);
+            foreach (var point in SrcPoints)
+            {
+                sourcePointElem.Add(point.Serialize());
+            }
+            element.Add(sourcePointElem);
+
+            XElement dstPointElem = new XElement(SegDstPoints);
+            foreach (var point in DstPoints)
+            {
+                dstPointElem.Add(point.Serialize());
+            }
+            element.Add(dstPointElem);
+        }
+        protected override void DoDeserialize(XElement element)
+        {
+            RMS = (double)XmlHelper.GetAttributeValue(element, SegRMS, 0.0);
+            Transform = new VPTransform();
+            // Throws when the Transform element is missing; double.Parse uses the current culture,
+            // so the text must match the writer's culture.
+            Transform.Parse(element.Element(SegTransform).Value.Split(',').Select(double.Parse).ToArray());
+            if (element.Element(SegImage) != null)
+            {
+                // The image is stored nested as Image/Image, since Image.Serialize output is
+                // wrapped in a second element of the same name.
+                Image = VPImage.Create(element.Element(SegImage).Element(SegImage));
+            }
+
+            SrcPoints = new List<VPPoint>();
+            XElement sourcePointsElem = element.Element(SegSrcPoints);
+            if (sourcePointsElem != null)
+            {
+                foreach (var elem in sourcePointsElem.Elements())
+                {
+                    VPPoint point = new VPPoint();
+                    point.Deserialize(elem);
+                    SrcPoints.Add(point);
+                }
+            }
+
+            DstPoints = new List<VPPoint>();
+            XElement dstPointsElem = element.Element(SegDstPoints);
+            if (dstPointsElem != null)
+            {
+                foreach (var elem in dstPointsElem.Elements())
+                {
+                    VPPoint point = new VPPoint();
+                    point.Deserialize(elem);
+                    DstPoints.Add(point);
+                }
+            }
+        }
+    }
+
+    public class NPointTool : VPToolBase
+    {
+        protected override DalreNo_Enum_ToolType Type => DalreNo_Enum_ToolType.NPoint2NPointTool;
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Windows.Forms;
+using System.Reflection;
+
+
+namespace EvveLin
+{
+    class MPPropertyGrid:PropertyGrid
+    {
+        /// <summary>
+        /// Sets the label column to 210 pixels on each layout through child 2's non-public
+        /// MoveSplitterTo.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            int width = 210;
+            Control ctrl = Controls[2];
+
+            Type t = ctrl.GetType();
+            t.InvokeMember("MoveSplitterTo",
+                BindingFlags.InvokeMethod | BindingFlags.NonPublic |
+                BindingFlags.Instance,
+                null, ctrl, new object[] { width });
+
+            base.OnLayout(e);
+        }  
+    }
+}

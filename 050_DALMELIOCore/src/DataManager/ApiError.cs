@@ -1,0 +1,10 @@
+namespace DALMELIO.Core.DataManager
+{
+    /// <summary>
+    /// None is 0, the success code.
+    /// </summary>
+    public enum ApiError
+    {
+        None = 0,
+    }
+}

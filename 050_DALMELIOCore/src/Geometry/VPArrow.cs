@@ -1,0 +1,52 @@
+using System.Xml.Linq;
+using DALMELIO.Core.Serialization;
+
+namespace DALMELIO.Core.Geometry
+{
+    /// <summary>
+    /// A point with a direction; the rotation is carried over to the new frame as an angle.
+    /// </summary>
+    public class VPArrow : VPPointR
+    {
+        #region - Constructors -
+
+        public VPArrow()
+        {
+        }
+
+        public VPArrow(double x, double y, double r)
+            : base(x, y, r)
+        {
+        }
+        #endregion
+
+        #region - Protected Methods -
+
+        protected override VPGeometry DoClone()
+        {
+            VPArrow obj = new VPArrow(X, Y, Rotation);
+            return obj;
+        }
+        #endregion
+
+        public VPArrow Transform(VPTransform transform)
+        {
+            double newX, newY;
+            transform.Transform(X, Y, out newX, out newY);
+
+            var obj = Clone() as VPArrow;
+            obj.X = newX;
+            obj.Y = newY;
+            // The rotation is mapped through a direction vector, so the arrow turns with the frame
+            // and keeps no length.
+            obj.Rotation = transform.Transform(new VPVector(this.Rotation)).Rotation;
+
+            return obj;
+        }
+
+        public override VPGeometry TransformAffine(VPTransform transform)
+        {
+            return Transform(transform);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Reflection;
+
+namespace DALMELIO.Core
+{
+    [Obfuscation(Exclude = true)]
+    public enum LogType
+    {
+        Both,
+        DotNet,
+        Native
+    }
+}

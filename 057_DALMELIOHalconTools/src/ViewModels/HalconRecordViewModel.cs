@@ -1,0 +1,12 @@
+using DALMELIO.Core;
+using DALMELIO.Presentation.ViewModels;
+
+namespace DALMELIO.HalconTools.ViewModels
+{
+    /// <summary>
+    /// Exists so Halcon records get their own view model type for template selection.
+    /// </summary>
+    public class HalconRecordViewModel : RecordViewModel
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using Microsoft.Win32;
+using DALMELIO.Core.Tasker;
+using DALMELIO.Models.Base.Specific.Config;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Recipe;
+using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.Device.Camera;
+using DALMELIO.Presentation.ViewModels.Message;
+using DALMELIO.Presentation.ViewModels.Property;
+using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Device.Camera;
+using pvc = DALMELIO.Presentation.ViewModels.Config;
+
+namespace DALMELIO.TalvoDorCamera
+{
+    public class TalvoDorCameraViewModel : CameraViewModelBase
+    {
+        /// <summary>
+        /// The base class exposes Gain and Gamma as general properties. The casts assume they are
+        /// double text boxes, so any other type throws InvalidCastException when the panel is
+        /// built.
+        /// </summary>
+        public TalvoDorCameraViewModel(ICamera deviceEntity) : base(deviceEntity)
+        {
+            ((NumbericInputTextBoxHeaderViewModel<double>)this.Gain).NumberOfDigits = 3;
+            ((NumbericInputTextBoxHeaderViewModel<double>)this.Gamma).NumberOfDigits = 3;
+        }
+    }
+}

@@ -1,0 +1,3 @@
+namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
+{
+}

@@ -1,0 +1,9 @@
+namespace DALMELIO.Advantech
+{
+    /// <summary>
+    /// Empty class with no members.
+    /// </summary>
+    public class Class1
+    {
+    }
+}

@@ -1,0 +1,47 @@
+using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific.Factory;
+
+namespace DALMELIO.UVC
+{
+    public class UVCPlugin : IPlugin
+    {
+        private const string PluginName = "UVC";
+
+        public UVCPlugin()
+        {
+        }
+
+        public bool IsInitialized
+        {
+            get;
+            private set;
+        }
+
+        public int GetVersion()
+        {
+            return 1;
+        }
+
+        public void Initialize()
+        {
+            var factory = ServiceManager.Instance.GetService<IDeviceFactoryManager>();
+            var vmCreatorFactory = factory.DeviceVMCreatorFactory;
+            var driverManager = factory.DeviceDriverManager;
+
+            // "Camera.UVC" must match the key given to the driver manager below.
+            factory.RegisterCreator("Camera.UVC", (name) => new UVCCamera(PluginName));
+            vmCreatorFactory.RegisterViewModelCreator(typeof(UVCCamera), device => new UVCCameraViewModel((UVCCamera)device), null);
+
+            // The driver check always succeeds, consistent with UVCCameraVistor.HasDriver.
+            driverManager.Register("Camera.UVC", _ => { return true; });
+            IsInitialized = true;
+        }
+
+        /// <summary>
+        /// Nothing is released here, and IsInitialized stays true.
+        /// </summary>
+        public void Uinitialize()
+        {
+        }
+    }
+}

@@ -1,0 +1,21 @@
+namespace DALMELIO.Models.Base
+{
+    /// <summary>
+    /// Kinds of objects that can carry identifiers.
+    /// </summary>
+    public enum IdType
+    {
+        Atom,
+        HMI,
+        Variable,
+        Recipe,
+        Device,
+        HMIWindow,
+        SystemVariable,
+        Log,
+        GroupInput,
+        InnerAtom,
+        AlgoFlow,
+        AlgoFlowVar
+    }
+}

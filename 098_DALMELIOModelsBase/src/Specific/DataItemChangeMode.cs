@@ -1,0 +1,16 @@
+namespace DALMELIO.Models.Base.Specific
+{
+    /// <summary>
+    /// Kind of change made to a data item.
+    /// </summary>
+    public enum DataItemChangeMode
+    {
+        Added,
+        Removed,
+        ValueChanged,
+        TypeChanged,
+        IsMonitoredChanged,
+        Renamed,
+        Moved,
+    }
+}

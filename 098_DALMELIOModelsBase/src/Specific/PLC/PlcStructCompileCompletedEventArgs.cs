@@ -1,0 +1,24 @@
+using System;
+using DALMELIO.Models.Base.Base;
+
+namespace DALMELIO.Models.Base.Specific.PLC
+{
+    /// <summary>
+    /// Result of compiling a PLC struct; ErrorMessage may be null even when HasError is true.
+    /// </summary>
+    public class PlcStructCompileCompletedEventArgs : EventArgs
+    {
+        public string ErrorMessage { get; }
+
+        /// <summary>
+        /// 是否出现错误。
+        /// </summary>
+        public bool HasError { get; }
+
+        public PlcStructCompileCompletedEventArgs(bool hasError, string errorMsg = null)
+        {
+            this.HasError = hasError;
+            this.ErrorMessage = errorMsg;
+        }
+    }
+}

@@ -1,0 +1,366 @@
+using System;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
+using DALMELIO.Models.Base.Specific.Log;
+using DALMELIO.Models.Base.Specific.OperLogManager;
+using DALMELIO.Core.Log;
+using DALMELIO.Core.Enums;
+
+namespace DALMELIO.Services.Zalnovio.Device.IOCard
+{
+    /// <summary>
+    /// IO卡访问器基类.
+    /// </summary>
+    public abstract class IOCardVisitorBase : DeviceVistorBase
+    {
+        protected IOCardModelEnum _model;
+        protected IOCardProtocolEnum _protocol;
+        protected int _cardNo;
+
+        protected ConnectionStateEnum _connectionState;
+        protected string _lastErrorMsg;
+        protected IIOCardConnector _connector;
+
+        /// <summary>
+        /// 是否已连接.
+        /// </summary>
+        protected bool IsConnected
+        {
+            get
+            {
+                return (_connectionState == ConnectionStateEnum.Connected);
+            }
+        }
+
+        /// <summary>
+        /// 获取参数区间值.
+        /// </summary>
+        /// <param name="paramName"></param>
+        /// <param name="parameterRange"></param>
+        /// <returns></returns>
+        protected override ParamResultEnum OnGetParamRange(DeviceParameterEnum paramName,
+                                                           out ParameterRange parameterRange)
+        {
+            var r = ParamResultEnum.ParamValueOK;
+            parameterRange = null;
+
+            switch (paramName)
+            {
+                case DeviceParameterEnum.Device_Name:
+                case DeviceParameterEnum.Device_Connected:
+                case DeviceParameterEnum.IOCard_Index:
+                case DeviceParameterEnum.IOCard_Model:
+                case DeviceParameterEnum.IOCard_Protocol:
+                    {
+                        // The identity and connection parameters are reported as read-write;
+                        // everything else is read-only.
+                        r = ParamResultEnum.ParamReadWrite | ParamResultEnum.ParamValueOK;
+                        break;
+                    }
+                default:
+                    {
+                        r = ParamResultEnum.ParamReadOnly | ParamResultEnum.ParamValueOK;
+                        break;
+                    }
+            }
+
+            if (InstanceLogBase.IsDebugEnable)
+            {
+                RunningLog.WriteDebug(VPModule.IOCardPlugin,
+                                      nameof(IOCardVisitorBase),
+                                      $"Get parameter {paramName} range, r={r}.");
+            }
+
+            return r;
+        }
+
+        /// <summary>
+        /// 获取参数.
+        /// </summary>
+        /// <param name="paramName"></param>
+        /// <param name="param"></param>
+        /// <param name="paramValue"></param>
+        /// <returns></returns>
+        protected override ParamResultEnum OnGetParamValue(DeviceParameterEnum paramName,
+                                                          object param,
+                                                          out object paramValue)
+        {
+            var r = ParamResultEnum.ParamValueOK;
+            paramValue = null;
+
+            switch (paramName)
+            {
+                case DeviceParameterEnum.Device_Connected:
+                    {
+                        paramValue = this.IsConnected;
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Model:
+                    {
+                        paramValue = this._model;
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Protocol:
+                    {
+                        paramValue = this._protocol;
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Index:
+                    {
+                        paramValue = this._cardNo;
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_InputState:
+                    {
+                        if (this.IsConnected)
+                        {
+                            // If param is not an IOInfo, the result stays ParamValueOK with a null
+                            // value.
+                            if (param is IOInfo info)
+                            {
+                                bool value;
+                                // value is returned even when the read fails, and the result
+                                // becomes ParamFailed.
+                                bool b = _connector.Read(info, out value);
+
+                                paramValue = value;
+                                if (!b)
+                                {
+                                    r = ParamResultEnum.ParamFailed;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            r = ParamResultEnum.ParamNotConnected;
+                        }
+
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_ErrorMsg:
+                    {
+                        paramValue = this._lastErrorMsg;
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_OutputState:
+                    {
+                        // Outputs cannot be read back through this visitor.
+                        r = ParamResultEnum.ParamWriteOnly;
+                        break;
+                    }
+                default:
+                    {
+                        r = ParamResultEnum.ParameterNotSupported;
+                        break;
+                    }
+            }
+
+            if (InstanceLogBase.IsDebugEnable)
+            {
+                RunningLog.WriteDebug(VPModule.IOCardPlugin,
+                                      nameof(IOCardVisitorBase),
+                                      $"Get parameter {paramName}, r={r}.");
+            }
+
+            return r;
+        }
+
+        /// <summary>
+        /// 设置参数.
+        /// </summary>
+        /// <param name="paramName"></param>
+        /// <param name="param"></param>
+        /// <param name="paramValue"></param>
+        /// <returns></returns>
+        protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName,
+                                                          object param,
+                                                          object paramValue)
+        {
+            var r = ParamResultEnum.ParamValueOK;
+
+            switch (paramName)
+            {
+                case DeviceParameterEnum.Device_Connected:
+                    {
+                        // paramValue must be a bool, or the cast throws.
+                        if ((bool)paramValue)
+                        {
+                            InnerStart(); 
+                            if (!this.IsConnected)
+                            {
+                                r = ParamResultEnum.ParamFailed;
+                            }
+                        }
+                        else
+                        {
+                            InnerStop(); 
+                        }
+
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Model:
+                    {
+                        // Model, protocol and card index change only while disconnected; otherwise
+                        // the request is ignored and reported as an error by the check below.
+                        if (!this.IsConnected)
+                        {
+                            // The cast throws if paramValue is not the exact enum type.
+                            this._model = (IOCardModelEnum)paramValue;
+                        }
+
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Protocol:
+                    {
+                        if (!this.IsConnected)
+                        {
+                            this._protocol = (IOCardProtocolEnum)paramValue;
+                        }
+
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_Index:
+                    {
+                        if (!this.IsConnected)
+                        {
+                            this._cardNo = (int)paramValue;
+                        }
+
+                        break;
+                    }
+                case DeviceParameterEnum.IOCard_OutputState:
+                    {
+                        if (this.IsConnected)
+                        {
+                            // A mismatched param or value type is skipped and still reports
+                            // ParamValueOK.
+                            if ((param is IOInfo info) && (paramValue is bool))
+                            {
+                                bool value = (bool)paramValue;
+                                bool b = _connector.Write(info, value);
+                                if (!b)
+                                {
+                                    r = ParamResultEnum.ParamFailed;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            r = ParamResultEnum.ParamNotConnected;
+                        }
+
+                        break;
+                    }
+                default:
+                    {
+                        r = ParamResultEnum.ParameterNotSupported;
+                        break;
+                    }
+            }
+
+            // Any non-output setting that ends OK while connected is turned into SystemError. This
+            // also covers a successful connect, which returns SystemError instead of OK.
+            bool isWOP = (paramName == DeviceParameterEnum.IOCard_OutputState);
+            if ((r == ParamResultEnum.ParamValueOK) && IsConnected && !isWOP)
+            {
+                r = ParamResultEnum.SystemError;
+            }
+
+            if (InstanceLogBase.IsDebugEnable)
+            {
+                RunningLog.WriteDebug(VPModule.IOCardPlugin,
+                                      nameof(IOCardVisitorBase),
+                                      $"Set parameter {paramName}, r={r}.");
+            }
+
+            return r;
+        }
+
+        /// <summary>
+        /// 创建连接器.
+        /// </summary>
+        /// <returns></returns>
+        protected abstract IIOCardConnector CreateConnetor();
+
+        /// <summary>
+        /// 内部启动.
+        /// </summary>
+        private void InnerStart()
+        {
+            // A second start while connected keeps the current connector.
+            if (this.IsConnected)
+            {
+                return;
+            }
+
+            // The old connector is disconnected but kept until a new one connects.
+            this._connector?.DisConnect();
+            this._connectionState = ConnectionStateEnum.Connecting;
+
+            try
+            {
+                if (InstanceLogBase.IsDebugEnable)
+                {
+                    RunningLog.WriteDebug(VPModule.IOCardPlugin,
+                                          nameof(IOCardVisitorBase),
+                                          "InnerStart creatr connector.");
+                }
+
+                var connector = this.CreateConnetor();
+                if (connector != null)
+                {
+                    // When Connect returns false, the state stays Connecting, not
+                    // ConnectionFailed.
+                    if (connector.Connect())
+                    {
+                        this._connectionState = ConnectionStateEnum.Connected;
+                        // The connector is stored only after a successful connect, so _connector
+                        // is never a failed instance.
+                        this._connector = connector;
+                    }
+                }
+                else
+                {
+                    _connectionState = ConnectionStateEnum.ConnectionFailed;
+                }
+            }
+            catch (Exception ex)
+            {
+                // Keeps the message for the IOCard_ErrorMsg parameter.
+                _lastErrorMsg = ex.Message;
+                string text = $"IOCard Connet Failed, Model={_model} Protocol={_protocol}. ex:{ex.ToString()}";
+                RunningLog.WriteError(VPModule.IOCardPlugin,
+                                      "IOcard",
+                                      "IOCardVisitor",
+                                      "0x00700029",
+                                      text);
+                _connectionState = ConnectionStateEnum.ConnectionFailed;
+            }
+        }
+
+        /// <summary>
+        /// 内部停止.
+        /// </summary>
+        private void InnerStop()
+        {
+            // Stop does nothing after a failed connect, and also after an earlier stop, since
+            // stopping ends in ConnectionFailed.
+            if (_connectionState == ConnectionStateEnum.ConnectionFailed)
+            {
+                return;
+            }
+
+            this._connectionState = ConnectionStateEnum.Disconnecting;
+            this._connector?.DisConnect();
+            // ConnectionFailed doubles as the disconnected state; the connector reference is kept.
+            this._connectionState = ConnectionStateEnum.ConnectionFailed;
+
+            if (InstanceLogBase.IsDebugEnable)
+            {
+                RunningLog.WriteDebug(VPModule.IOCardPlugin,
+                                      nameof(IOCardVisitorBase),
+                                      "InnerStop creatr connector.");
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using DALMELIO.Algorithm.Wrapper;
+
+namespace DALMELIO.Services.Zalnovio.Device.LightController.Cst
+{
+    public class CstSerialPipe : SerialPipe
+    {
+        public CstSerialPipe() { }
+    }
+}

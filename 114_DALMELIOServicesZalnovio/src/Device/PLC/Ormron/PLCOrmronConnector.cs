@@ -1,0 +1,137 @@
+using System;
+using System.Net.Sockets;
+using HslCommunication;
+using HslCommunication.Core;
+using HslCommunication.Core.Net;
+using HslCommunication.MQTT;
+using HslCommunication.Profinet.Omron;
+using DALMELIO.Core.Log;
+using DALMELIO.Core.Utils;
+using DALMELIO.FactoryCenter;
+using DALMELIO.Models.Base.Specific.Log;
+using DALMELIO.Models.Specific.Device;
+using DALMELIO.Services.Zalnovio.Model.Specific;
+
+namespace DALMELIO.Services.Zalnovio.Device.PLC.Ormron
+{
+    /// <summary>
+    /// Omron connector: maps each Omron protocol to its HslCommunication device class and applies
+    /// byte order, string word order and unit or source node settings.
+    /// </summary>
+    class PLCOrmronConnector : PlcConnetorBase
+    {
+        public PLCOrmronConnector(PLCModelEnums model, PLCCommunicationProtocolEnum protocol)
+            : base(model, protocol)
+        {
+        }
+
+        /// <summary>
+        /// Returns null for any protocol not listed in the switch, so callers must handle a null
+        /// device.
+        /// </summary>
+        protected override IReadWriteNet Create(PLCCommunicationProtocolEnum protocol)
+        {
+
+            // Link checks that read a register use D100 on Omron controllers.
+            SetCheckLinkDefaultPlcAddr("D", "100");
+
+            IReadWriteDevice readWriteNet = null;
+
+            switch (protocol)
+            {
+                case PLCCommunicationProtocolEnum.OmronCip:
+                    readWriteNet = new OmronCipNet();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronConnectedCip:
+                    readWriteNet = new OmronConnectedCipNet();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronFinsTcp:
+                    readWriteNet = new OmronFinsNet();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronFinsUdp:
+                    readWriteNet = new OmronFinsUdp();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronHostLink:
+                    readWriteNet = new OmronHostLink();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronHostLinkOverTcp:
+                    readWriteNet = new OmronHostLinkOverTcp();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronHostLinkCMode:
+                    readWriteNet = new OmronHostLinkCMode();
+                    break;
+                case PLCCommunicationProtocolEnum.OmronHostLinkCModeOverTcp:
+                    readWriteNet = new OmronHostLinkCModeOverTcp();
+                    break;
+            }
+
+            // The debug line is written only after the switch, and it is written even when no
+            // device was created.
+            if (InstanceLogBase.IsDebugEnable)
+            {
+                RunningLog.WriteDebug(Core.Enums.VPModule.SECS, nameof(PLCOrmronConnector), $"Create readWriteNet={protocol}.");
+            }
+
+            return readWriteNet;
+        }
+
+        /// <summary>
+        /// The order of the type checks matters only if one Omron class derives from another; the
+        /// first match wins and the remaining branches are skipped.
+        /// </summary>
+        protected override void Config()
+        {
+            base.Config();
+            // Every branch below uses the same converted format, so the conversion happens once
+            // here.
+            var dataFormat = HslHelper.ToHslDataFormat(PlcDataFormat);
+            var IsStringReverseByteWord = IsStringSeversal;
+
+            if (Device is OmronHostLinkOverTcp omronHostLinkOverTcp)
+            {
+                // Slot is cast to byte, so values above 255 wrap; for example 256 becomes 0.
+                omronHostLinkOverTcp.UnitNumber = (byte)Slot;
+                omronHostLinkOverTcp.ByteTransform.DataFormat = dataFormat;
+                omronHostLinkOverTcp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+            }
+            else if (Device is OmronFinsNet omronFinsTcp)
+            {
+                omronFinsTcp.ByteTransform.DataFormat = dataFormat;
+                omronFinsTcp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+                omronFinsTcp.SA1 = Convert.ToByte(Ip.Split('.')[0]);
+            }
+            else if (Device is OmronFinsUdp omronFinsUdp)
+            {
+                omronFinsUdp.ByteTransform.DataFormat = dataFormat;
+                omronFinsUdp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+                omronFinsUdp.SA1 = Convert.ToByte(Ip.Split('.')[0]);
+            }
+            else if (Device is OmronHostLink omronHostLink)
+            {
+                omronHostLink.ByteTransform.DataFormat = dataFormat;
+                omronHostLink.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+                omronHostLink.UnitNumber = (byte)Slot;
+            }
+            else if (Device is OmronCipNet omronCipNet)
+            {
+                omronCipNet.ByteTransform.DataFormat = dataFormat;
+                omronCipNet.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+            }
+            else if (Device is OmronConnectedCipNet omronConnectedCipNet)
+            {
+                omronConnectedCipNet.ByteTransform.DataFormat = dataFormat;
+                omronConnectedCipNet.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+            }
+            else if (Device is OmronHostLinkCMode omronHostLinkCMode)
+            {
+                omronHostLinkCMode.ByteTransform.DataFormat = dataFormat;
+                omronHostLinkCMode.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+            }
+            else if (Device is OmronHostLinkCModeOverTcp omronHostLinkCModeOverTcp)
+            {
+                omronHostLinkCModeOverTcp.ByteTransform.DataFormat = dataFormat;
+                omronHostLinkCModeOverTcp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
+            }
+        }
+    }
+}

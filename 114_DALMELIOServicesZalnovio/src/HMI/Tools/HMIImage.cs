@@ -1,0 +1,53 @@
+using DALMELIO.Core.Collections;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.HMI;
+using DALMELIO.Models.Base.Specific.Output;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
+
+namespace DALMELIO.Services.Zalnovio.HMI.Tools
+{
+    /// <summary>
+    /// Image view tool; settings and display cell are created on first access.
+    /// </summary>
+    public class HMIImage : HMIToolBase
+    {
+        public HMIImage()
+            : base()
+        {
+        }
+        public HMIImage(double left, double top) 
+            :base(left, top)
+        {
+        }
+
+        private IDisplayCell _displayCell;
+        private IHMIInputSetting _inputSetting = null;
+
+        public override IHMIInputSetting InputSetting
+        {
+            get
+            {
+                if (_inputSetting == null)
+                {
+                    _inputSetting = new HMIImageInputSetting();
+                }
+                return _inputSetting;
+            }
+        }
+
+        public override IDisplayCell DisplayCell
+        {
+            get
+            {
+                if (_displayCell == null)
+                {
+                    var newDisplayCell = new HMIImageDisplayCell();
+
+                    _displayCell = newDisplayCell;
+                }
+                return _displayCell;
+            }
+        }
+    }
+}

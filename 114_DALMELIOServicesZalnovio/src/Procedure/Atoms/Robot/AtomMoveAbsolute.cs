@@ -1,0 +1,56 @@
+using System.Xml.Linq;
+using DALMELIO.Infrastructure.Communication;
+using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Procedure;
+
+namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Robot
+{
+    /// <summary>
+    /// Robot absolute move step that currently passes without doing any work.
+    /// </summary>
+    public class AtomMoveAbsolute : AtomBase
+    {
+
+        public override IAtom Clone()
+        {
+            AtomMoveAbsolute atomGetVersion = new();
+            DoClone(atomGetVersion);
+            return atomGetVersion;
+        }
+
+        protected override void CreateSetting()
+        {
+            Setting = new AtomMoveAbsoluteSetting();
+        }
+
+        protected override AtomStatus DoRun()
+        {
+            return AtomStatus.Pass;
+        }
+
+
+
+    }
+
+    /// <summary>
+    /// Has no fields; it saves an empty element and loading ignores it.
+    /// </summary>
+    public class AtomMoveAbsoluteSetting : AtomInputSettingBase
+    {
+
+        protected override void DoDeserialize(XElement ele)
+        {
+
+        }
+
+        protected override XElement DoSerialize()
+        {
+            XElement ele = new(SegSetting);
+
+            return ele;
+        }
+
+    }
+
+
+}

@@ -1,0 +1,55 @@
+using System.Xml.Linq;
+using DALMELIO.Infrastructure.Communication;
+using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Procedure;
+
+namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Robot
+{
+    /// <summary>
+    /// Vacuum gripper step that currently passes without doing any work.
+    /// </summary>
+    public class AtomVacuumGripperControl : AtomBase
+    {
+
+        public override IAtom Clone()
+        {
+            AtomVacuumGripperControl atomGetVersion = new();
+            DoClone(atomGetVersion);
+            return atomGetVersion;
+        }
+
+        protected override void CreateSetting()
+        {
+            Setting = new AtomVacuumGripperControlSetting();
+        }
+
+        protected override AtomStatus DoRun()
+        {
+            return AtomStatus.Pass;
+        }
+
+
+
+    }
+
+    /// <summary>
+    /// Has no fields; it saves an empty element and loading ignores it.
+    /// </summary>
+    public class AtomVacuumGripperControlSetting : AtomInputSettingBase
+    {
+
+        protected override void DoDeserialize(XElement ele)
+        {
+
+        }
+
+        protected override XElement DoSerialize()
+        {
+            XElement ele = new(SegSetting);
+
+            return ele;
+        }
+
+    }
+
+}
