@@ -80,7 +80,7 @@ public class IKAPBUFFERSTATUS : IDisposable {
                     // Ownership is dropped before the native delete, so a later Dispose or
                     // finalizer run on this object never frees the same struct a second time.
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_IKAPBUFFERSTATUS(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAPBUFFERSTATUS(swigCPtr);
                 }
                 // After this the handle is zero, so repeated Dispose calls, and a finalizer that
                 // still runs, do nothing.
@@ -90,31 +90,31 @@ public class IKAPBUFFERSTATUS : IDisposable {
     }
 
     public uint uFull {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uFull_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uFull_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUS_uFull_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUS_uFull_set(swigCPtr, value); }
     }
     public uint uEmpty {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uEmpty_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uEmpty_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUS_uEmpty_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUS_uEmpty_set(swigCPtr, value); }
     }
     public uint uTransfer {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uTransfer_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uTransfer_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUS_uTransfer_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUS_uTransfer_set(swigCPtr, value); }
     }
     public uint uOverflow {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uOverflow_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uOverflow_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUS_uOverflow_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUS_uOverflow_set(swigCPtr, value); }
     }
     public uint uLineNum {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uLineNum_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUS_uLineNum_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUS_uLineNum_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUS_uLineNum_set(swigCPtr, value); }
     }
 
     /// <summary>
     /// This allocates a fresh native struct and takes ownership, so Dispose or the finalizer
     /// deletes it.
     /// </summary>
-    public IKAPBUFFERSTATUS() : this(RenreToBoardPINVOKE.new_IKAPBUFFERSTATUS(), true) {
+    public IKAPBUFFERSTATUS() : this(IKapBoardPINVOKE.new_IKAPBUFFERSTATUS(), true) {
     }
 }
 /// <summary>
@@ -161,7 +161,7 @@ public class IKAPBUFFERSTATUSEX : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_IKAPBUFFERSTATUSEX(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAPBUFFERSTATUSEX(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -169,77 +169,77 @@ public class IKAPBUFFERSTATUSEX : IDisposable {
     }
 
     public uint uFull {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFull_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFull_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFull_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFull_set(swigCPtr, value); }
     }
     public uint uEmpty {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uEmpty_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uEmpty_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uEmpty_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uEmpty_set(swigCPtr, value); }
     }
     public uint uTransfer {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTransfer_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTransfer_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTransfer_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTransfer_set(swigCPtr, value); }
     }
     public uint uOverflow {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uOverflow_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uOverflow_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uOverflow_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uOverflow_set(swigCPtr, value); }
     }
     public uint uLineNum {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uLineNum_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uLineNum_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uLineNum_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uLineNum_set(swigCPtr, value); }
     }
     public ulong uCompressSize {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uCompressSize_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uCompressSize_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uCompressSize_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uCompressSize_set(swigCPtr, value); }
     }
     public ulong uTimestamp {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestamp_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestamp_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestamp_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestamp_set(swigCPtr, value); }
     }
     public double dFrameRate {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_dFrameRate_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_dFrameRate_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_dFrameRate_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_dFrameRate_set(swigCPtr, value); }
     }
     public uint uIntegrationSignal1Count {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uIntegrationSignal1Count_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uIntegrationSignal1Count_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uIntegrationSignal1Count_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uIntegrationSignal1Count_set(swigCPtr, value); }
     }
     public ulong uThumbnailSize {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uThumbnailSize_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uThumbnailSize_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uThumbnailSize_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uThumbnailSize_set(swigCPtr, value); }
     }
     public ulong uTimestampSinceEpoch {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestampSinceEpoch_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestampSinceEpoch_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestampSinceEpoch_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uTimestampSinceEpoch_set(swigCPtr, value); }
     }
     public uint uVaryFrameEnd {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uVaryFrameEnd_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uVaryFrameEnd_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uVaryFrameEnd_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uVaryFrameEnd_set(swigCPtr, value); }
     }
     public uint uLevel {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uLevel_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uLevel_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uLevel_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uLevel_set(swigCPtr, value); }
     }
     public ulong uFrameStartTimestamp {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameStartTimestamp_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameStartTimestamp_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameStartTimestamp_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameStartTimestamp_set(swigCPtr, value); }
     }
     public uint uFrameTriggerId {
-        get { return RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameTriggerId_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameTriggerId_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameTriggerId_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_uFrameTriggerId_set(swigCPtr, value); }
     }
     public SWIGTYPE_p_unsigned_int Reserved {
         get {
             // The returned wrapper is built with ownership false, so it is only a view into this
             // struct's memory. It is valid only while this object is undisposed, and disposing it
             // frees nothing. A zero pointer from the native side becomes null.
-            IntPtr ptr = RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_Reserved_get(swigCPtr);
+            IntPtr ptr = IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_Reserved_get(swigCPtr);
             return ptr == IntPtr.Zero ? null : new SWIGTYPE_p_unsigned_int(ptr, false);
         }
-        set { RenreToBoardPINVOKE.IKAPBUFFERSTATUSEX_Reserved_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
+        set { IKapBoardPINVOKE.IKAPBUFFERSTATUSEX_Reserved_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
     }
 
-    public IKAPBUFFERSTATUSEX() : this(RenreToBoardPINVOKE.new_IKAPBUFFERSTATUSEX(), true) {
+    public IKAPBUFFERSTATUSEX() : this(IKapBoardPINVOKE.new_IKAPBUFFERSTATUSEX(), true) {
     }
 }
 /// <summary>
@@ -286,7 +286,7 @@ public class IKAPERRORINFO : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_IKAPERRORINFO(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAPERRORINFO(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -294,39 +294,39 @@ public class IKAPERRORINFO : IDisposable {
     }
 
     public uint uBoardType {
-        get { return RenreToBoardPINVOKE.IKAPERRORINFO_uBoardType_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPERRORINFO_uBoardType_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPERRORINFO_uBoardType_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPERRORINFO_uBoardType_set(swigCPtr, value); }
     }
     public uint uBoardIndex {
-        get { return RenreToBoardPINVOKE.IKAPERRORINFO_uBoardIndex_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPERRORINFO_uBoardIndex_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPERRORINFO_uBoardIndex_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPERRORINFO_uBoardIndex_set(swigCPtr, value); }
     }
     public uint uErrorCode {
-        get { return RenreToBoardPINVOKE.IKAPERRORINFO_uErrorCode_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.IKAPERRORINFO_uErrorCode_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAPERRORINFO_uErrorCode_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAPERRORINFO_uErrorCode_set(swigCPtr, value); }
     }
 
-    public IKAPERRORINFO() : this(RenreToBoardPINVOKE.new_IKAPERRORINFO(), true) {
+    public IKAPERRORINFO() : this(IKapBoardPINVOKE.new_IKAPERRORINFO(), true) {
     }
 }
 /// <summary>
 /// This has the same ownership and disposal rules as IKAPBUFFERSTATUS. SlavePort hands out
 /// non-owning views into this struct.
 /// </summary>
-public class RENRETO_CXP_BOARD_INFO : IDisposable {
+public class IKAP_CXP_BOARD_INFO : IDisposable {
     private HandleRef swigCPtr;
     protected bool swigCMemOwn;
 
-    internal RENRETO_CXP_BOARD_INFO(IntPtr cPtr, bool cMemoryOwn) {
+    internal IKAP_CXP_BOARD_INFO(IntPtr cPtr, bool cMemoryOwn) {
         swigCMemOwn = cMemoryOwn;
         swigCPtr = new HandleRef(this, cPtr);
     }
 
-    internal static HandleRef getCPtr(RENRETO_CXP_BOARD_INFO obj) {
+    internal static HandleRef getCPtr(IKAP_CXP_BOARD_INFO obj) {
         return obj != null ? obj.swigCPtr : new HandleRef(null, IntPtr.Zero);
     }
 
-    internal static HandleRef swigRelease(RENRETO_CXP_BOARD_INFO obj) {
+    internal static HandleRef swigRelease(IKAP_CXP_BOARD_INFO obj) {
         if (obj == null) {
             return new HandleRef(null, IntPtr.Zero);
         }
@@ -339,7 +339,7 @@ public class RENRETO_CXP_BOARD_INFO : IDisposable {
         return released;
     }
 
-    ~RENRETO_CXP_BOARD_INFO() {
+    ~IKAP_CXP_BOARD_INFO() {
         Dispose(false);
     }
 
@@ -353,7 +353,7 @@ public class RENRETO_CXP_BOARD_INFO : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_RENRETO_CXP_BOARD_INFO(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAP_CXP_BOARD_INFO(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -361,60 +361,60 @@ public class RENRETO_CXP_BOARD_INFO : IDisposable {
     }
 
     public uint BoardIndex {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_BoardIndex_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_BoardIndex_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_BoardIndex_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_BoardIndex_set(swigCPtr, value); }
     }
     public uint MasterPort {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_MasterPort_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_MasterPort_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_MasterPort_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_MasterPort_set(swigCPtr, value); }
     }
     public uint SlaveCount {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_SlaveCount_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_SlaveCount_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_SlaveCount_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_SlaveCount_set(swigCPtr, value); }
     }
     public SWIGTYPE_p_unsigned_int SlavePort {
         get {
             // This is the same non-owning view as IKAPBUFFERSTATUSEX.Reserved. Do not keep it past
             // the Dispose of this board info object.
-            IntPtr ptr = RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_SlavePort_get(swigCPtr);
+            IntPtr ptr = IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_SlavePort_get(swigCPtr);
             return ptr == IntPtr.Zero ? null : new SWIGTYPE_p_unsigned_int(ptr, false);
         }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_SlavePort_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_SlavePort_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
     }
     public uint CameraIndex {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_CameraIndex_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_CameraIndex_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_CameraIndex_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_CameraIndex_set(swigCPtr, value); }
     }
     public uint Topology {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_Topology_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_Topology_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_Topology_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_Topology_set(swigCPtr, value); }
     }
     public string Reserved {
-        get { return RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_Reserved_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CXP_BOARD_INFO_Reserved_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_Reserved_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CXP_BOARD_INFO_Reserved_set(swigCPtr, value); }
     }
 
-    public RENRETO_CXP_BOARD_INFO() : this(RenreToBoardPINVOKE.new_RENRETO_CXP_BOARD_INFO(), true) {
+    public IKAP_CXP_BOARD_INFO() : this(IKapBoardPINVOKE.new_IKAP_CXP_BOARD_INFO(), true) {
     }
 }
 /// <summary>
 /// This has the same ownership and disposal rules as IKAPBUFFERSTATUS. The string properties are
 /// marshalled on every get and set rather than stored in this object.
 /// </summary>
-public class RENRETO_GVB_BOARD_INFO : IDisposable {
+public class IKAP_GVB_BOARD_INFO : IDisposable {
     private HandleRef swigCPtr;
     protected bool swigCMemOwn;
 
-    internal RENRETO_GVB_BOARD_INFO(IntPtr cPtr, bool cMemoryOwn) {
+    internal IKAP_GVB_BOARD_INFO(IntPtr cPtr, bool cMemoryOwn) {
         swigCMemOwn = cMemoryOwn;
         swigCPtr = new HandleRef(this, cPtr);
     }
 
-    internal static HandleRef getCPtr(RENRETO_GVB_BOARD_INFO obj) {
+    internal static HandleRef getCPtr(IKAP_GVB_BOARD_INFO obj) {
         return obj != null ? obj.swigCPtr : new HandleRef(null, IntPtr.Zero);
     }
 
-    internal static HandleRef swigRelease(RENRETO_GVB_BOARD_INFO obj) {
+    internal static HandleRef swigRelease(IKAP_GVB_BOARD_INFO obj) {
         if (obj == null) {
             return new HandleRef(null, IntPtr.Zero);
         }
@@ -427,7 +427,7 @@ public class RENRETO_GVB_BOARD_INFO : IDisposable {
         return released;
     }
 
-    ~RENRETO_GVB_BOARD_INFO() {
+    ~IKAP_GVB_BOARD_INFO() {
         Dispose(false);
     }
 
@@ -441,7 +441,7 @@ public class RENRETO_GVB_BOARD_INFO : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_RENRETO_GVB_BOARD_INFO(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAP_GVB_BOARD_INFO(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -449,72 +449,72 @@ public class RENRETO_GVB_BOARD_INFO : IDisposable {
     }
 
     public uint BoardIndex {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_BoardIndex_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_BoardIndex_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_BoardIndex_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_BoardIndex_set(swigCPtr, value); }
     }
     public uint MasterPort {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_MasterPort_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_MasterPort_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_MasterPort_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_MasterPort_set(swigCPtr, value); }
     }
     public string MAC {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_MAC_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_MAC_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_MAC_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_MAC_set(swigCPtr, value); }
     }
     public string Ip {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_Ip_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_Ip_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_Ip_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_Ip_set(swigCPtr, value); }
     }
     public string SubNetMask {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SubNetMask_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SubNetMask_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SubNetMask_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SubNetMask_set(swigCPtr, value); }
     }
     public string GateWay {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_GateWay_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_GateWay_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_GateWay_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_GateWay_set(swigCPtr, value); }
     }
     public uint SlaveCount {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SlaveCount_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SlaveCount_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SlaveCount_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SlaveCount_set(swigCPtr, value); }
     }
     public SWIGTYPE_p_unsigned_int SlavePort {
         get {
             // This is a non-owning view like the CXP SlavePort. It is valid only while this object
             // is undisposed.
-            IntPtr ptr = RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SlavePort_get(swigCPtr);
+            IntPtr ptr = IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SlavePort_get(swigCPtr);
             return ptr == IntPtr.Zero ? null : new SWIGTYPE_p_unsigned_int(ptr, false);
         }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_SlavePort_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_SlavePort_set(swigCPtr, SWIGTYPE_p_unsigned_int.getCPtr(value)); }
     }
     public uint EffectPixel {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_EffectPixel_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_EffectPixel_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_EffectPixel_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_EffectPixel_set(swigCPtr, value); }
     }
     public string Reserved2 {
-        get { return RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_Reserved2_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_GVB_BOARD_INFO_Reserved2_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_Reserved2_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_GVB_BOARD_INFO_Reserved2_set(swigCPtr, value); }
     }
 
-    public RENRETO_GVB_BOARD_INFO() : this(RenreToBoardPINVOKE.new_RENRETO_GVB_BOARD_INFO(), true) {
+    public IKAP_GVB_BOARD_INFO() : this(IKapBoardPINVOKE.new_IKAP_GVB_BOARD_INFO(), true) {
     }
 }
 /// <summary>
 /// This has the same ownership and disposal rules as IKAPBUFFERSTATUS. Dispose calls only
-/// delete_RENRETO_BUS_MEMORY on the struct itself.
+/// delete_IKAP_BUS_MEMORY on the struct itself.
 /// </summary>
-public class RENRETO_BUS_MEMORY : IDisposable {
+public class IKAP_BUS_MEMORY : IDisposable {
     private HandleRef swigCPtr;
     protected bool swigCMemOwn;
 
-    internal RENRETO_BUS_MEMORY(IntPtr cPtr, bool cMemoryOwn) {
+    internal IKAP_BUS_MEMORY(IntPtr cPtr, bool cMemoryOwn) {
         swigCMemOwn = cMemoryOwn;
         swigCPtr = new HandleRef(this, cPtr);
     }
 
-    internal static HandleRef getCPtr(RENRETO_BUS_MEMORY obj) {
+    internal static HandleRef getCPtr(IKAP_BUS_MEMORY obj) {
         return obj != null ? obj.swigCPtr : new HandleRef(null, IntPtr.Zero);
     }
 
-    internal static HandleRef swigRelease(RENRETO_BUS_MEMORY obj) {
+    internal static HandleRef swigRelease(IKAP_BUS_MEMORY obj) {
         if (obj == null) {
             return new HandleRef(null, IntPtr.Zero);
         }
@@ -527,7 +527,7 @@ public class RENRETO_BUS_MEMORY : IDisposable {
         return released;
     }
 
-    ~RENRETO_BUS_MEMORY() {
+    ~IKAP_BUS_MEMORY() {
         Dispose(false);
     }
 
@@ -541,7 +541,7 @@ public class RENRETO_BUS_MEMORY : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_RENRETO_BUS_MEMORY(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAP_BUS_MEMORY(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -549,43 +549,43 @@ public class RENRETO_BUS_MEMORY : IDisposable {
     }
 
     public ulong BusAddress {
-        get { return RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_BusAddress_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_BusAddress_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_BUS_MEMORY_BusAddress_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_BUS_MEMORY_BusAddress_set(swigCPtr, value); }
     }
     public uint Size {
-        get { return RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_Size_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_Size_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_BUS_MEMORY_Size_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_BUS_MEMORY_Size_set(swigCPtr, value); }
     }
     /// <summary>
     /// Only the pointer value is stored and read back. Nothing in this class frees the memory it
     /// points to, so that stays with whoever set it.
     /// </summary>
     public IntPtr UserPointer {
-        get { return RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_UserPointer_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_BUS_MEMORY_UserPointer_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_BUS_MEMORY_UserPointer_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_BUS_MEMORY_UserPointer_set(swigCPtr, value); }
     }
 
-    public RENRETO_BUS_MEMORY() : this(RenreToBoardPINVOKE.new_RENRETO_BUS_MEMORY(), true) {
+    public IKAP_BUS_MEMORY() : this(IKapBoardPINVOKE.new_IKAP_BUS_MEMORY(), true) {
     }
 }
 /// <summary>
 /// This has the same ownership and disposal rules as IKAPBUFFERSTATUS. The field widths follow the
 /// native layout: the two byte fields hold 0 to 255, and pos_x holds 0 to 65535.
 /// </summary>
-public class RENRETO_CENTRAL_INFO : IDisposable {
+public class IKAP_CENTRAL_INFO : IDisposable {
     private HandleRef swigCPtr;
     protected bool swigCMemOwn;
 
-    internal RENRETO_CENTRAL_INFO(IntPtr cPtr, bool cMemoryOwn) {
+    internal IKAP_CENTRAL_INFO(IntPtr cPtr, bool cMemoryOwn) {
         swigCMemOwn = cMemoryOwn;
         swigCPtr = new HandleRef(this, cPtr);
     }
 
-    internal static HandleRef getCPtr(RENRETO_CENTRAL_INFO obj) {
+    internal static HandleRef getCPtr(IKAP_CENTRAL_INFO obj) {
         return obj != null ? obj.swigCPtr : new HandleRef(null, IntPtr.Zero);
     }
 
-    internal static HandleRef swigRelease(RENRETO_CENTRAL_INFO obj) {
+    internal static HandleRef swigRelease(IKAP_CENTRAL_INFO obj) {
         if (obj == null) {
             return new HandleRef(null, IntPtr.Zero);
         }
@@ -598,7 +598,7 @@ public class RENRETO_CENTRAL_INFO : IDisposable {
         return released;
     }
 
-    ~RENRETO_CENTRAL_INFO() {
+    ~IKAP_CENTRAL_INFO() {
         Dispose(false);
     }
 
@@ -612,7 +612,7 @@ public class RENRETO_CENTRAL_INFO : IDisposable {
             if (swigCPtr.Handle != IntPtr.Zero) {
                 if (swigCMemOwn) {
                     swigCMemOwn = false;
-                    RenreToBoardPINVOKE.delete_RENRETO_CENTRAL_INFO(swigCPtr);
+                    IKapBoardPINVOKE.delete_IKAP_CENTRAL_INFO(swigCPtr);
                 }
                 swigCPtr = new HandleRef(null, IntPtr.Zero);
             }
@@ -620,23 +620,23 @@ public class RENRETO_CENTRAL_INFO : IDisposable {
     }
 
     public byte strength {
-        get { return RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_strength_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_strength_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CENTRAL_INFO_strength_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CENTRAL_INFO_strength_set(swigCPtr, value); }
     }
     public byte block_id {
-        get { return RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_block_id_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_block_id_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CENTRAL_INFO_block_id_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CENTRAL_INFO_block_id_set(swigCPtr, value); }
     }
     public ushort pos_x {
-        get { return RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_pos_x_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_pos_x_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CENTRAL_INFO_pos_x_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CENTRAL_INFO_pos_x_set(swigCPtr, value); }
     }
     public uint pos_y {
-        get { return RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_pos_y_get(swigCPtr); }
-        set { RenreToBoardPINVOKE.RENRETO_CENTRAL_INFO_pos_y_set(swigCPtr, value); }
+        get { return IKapBoardPINVOKE.IKAP_CENTRAL_INFO_pos_y_get(swigCPtr); }
+        set { IKapBoardPINVOKE.IKAP_CENTRAL_INFO_pos_y_set(swigCPtr, value); }
     }
 
-    public RENRETO_CENTRAL_INFO() : this(RenreToBoardPINVOKE.new_RENRETO_CENTRAL_INFO(), true) {
+    public IKAP_CENTRAL_INFO() : this(IKapBoardPINVOKE.new_IKAP_CENTRAL_INFO(), true) {
     }
 }
 }

@@ -340,6 +340,7 @@ namespace WelmeFen
 
     #region Commom structures
 
+#if false // repeats DalreNo_Structure_RotRectangleParam in DataStructure.cs (the fuller copy, used by callers)
     /// <summary>
     /// C# structs default to sequential layout, so field order and types here set the native memory
     /// layout. Don't reorder, insert or retype fields.
@@ -352,6 +353,7 @@ namespace WelmeFen
         public float Height;
         public float Radian;
     }
+#endif
 
     public struct DalreNo_Structure_CircleParam
     {
@@ -1124,6 +1126,7 @@ namespace WelmeFen
     #endregion
 
     #region PixelMap Structures
+#if false // repeats DalreNo_Structure_PixelMap_AutoMapParamaters and DalreNo_Structure_PixelMapTool_StandardPoint in DataStructure.cs (the fuller copy, used by callers)
     /// <summary>
     /// The names list OutMax and OutMin before the relative pair, and the native layout follows
     /// that order. Keep it.
@@ -1153,6 +1156,7 @@ namespace WelmeFen
         public bool IsSelected;
         public bool IsAutoCalculate;
     };
+#endif
 
     #endregion
     #endregion
