@@ -1,0 +1,431 @@
+// Stand-in for the outside vision library (Cognex.VisionPro): its constants, interfaces, events,
+// records, serializer and small helpers, written from their callers.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Serialization;
+using Cognex.VisionPro.Exceptions;
+
+namespace Cognex.VisionPro
+{
+    public enum CogToolResultConstants
+    {
+        Accept,
+        Warning,
+        Reject,
+        Error
+    }
+
+    /// <summary>
+    /// Serialization categories. A field marked with a category is saved only when the save asks
+    /// for that category; All asks for every one.
+    /// </summary>
+    [Flags]
+    public enum CogSerializationOptionsConstants
+    {
+        Minimum = 0,
+        ExcludeFromToolState = 0x1,
+        InputImages = 0x100,
+        DisplayOnlyNoCache = 0x200,
+        CloneOnly = 0x400,
+        All = ExcludeFromToolState | InputImages | DisplayOnlyNoCache | CloneOnly,
+        ClearName = 0x800,
+        Ignore = 0x1000,
+        ManuallySerialized = 0x2000,
+        UseBase64Encoding = 0x4000
+    }
+
+    [Flags]
+    public enum CogRecordUsageConstants
+    {
+        Configuration = 0x1,
+        Input = 0x2,
+        InputImage = 0x4,
+        Result = 0x8,
+        ResultGraphics = 0x10,
+        Graphics = 0x20,
+        Diagnostic = 0x40,
+        Diagnostics = Diagnostic,
+        LastRunDiagnostic = 0x80,
+        VisualizationOnly = 0x100,
+        WorkingGraphic = 0x200,
+        Bitmap = 0x400,
+        PrimaryBitmap = 0x800,
+        Diagram = 0x1000,
+        Operand = 0x2000,
+        View = 0x4000
+    }
+
+    [Flags]
+    public enum CogCopyShapeConstants
+    {
+        None = 0,
+        GeometryOnly = 0x1,
+        PreserveColor = 0x2,
+        All = GeometryOnly | PreserveColor
+    }
+
+    public enum CogColorConstants
+    {
+        Black,
+        White,
+        Red,
+        Green,
+        DarkGreen,
+        Blue,
+        Yellow,
+        Orange,
+        Magenta,
+        Cyan
+    }
+
+    public enum CogGraphicLineStyleConstants
+    {
+        Solid,
+        Dash,
+        DashDot
+    }
+
+    public enum CogImageCopyModeConstants
+    {
+        CopyPixels,
+        SharePixels
+    }
+
+    public enum CogImageDataModeConstants
+    {
+        Read,
+        Write,
+        ReadWrite
+    }
+
+    [Flags]
+    public enum CogPointMarkerDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        All = Position
+    }
+
+    public enum CogPointMarkerGraphicTypeConstants
+    {
+        Cross,
+        Crosshair,
+        PlusLine,
+        Pixel
+    }
+
+    [Flags]
+    public enum CogLineSegmentDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Rotation = 0x2,
+        Length = 0x4,
+        All = Position | Rotation | Length
+    }
+
+    public enum CogLineSegmentAdornmentConstants
+    {
+        None,
+        Arrow,
+        ArrowOut
+    }
+
+    [Flags]
+    public enum CogLineDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Rotation = 0x2,
+        All = Position | Rotation
+    }
+
+    [Flags]
+    public enum CogRectangleDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Size = 0x2,
+        All = Position | Size
+    }
+
+    [Flags]
+    public enum CogRectangleAffineDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Size = 0x2,
+        Rotation = 0x4,
+        Skew = 0x8,
+        All = Position | Size | Rotation | Skew
+    }
+
+    [Flags]
+    public enum CogCircleDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Size = 0x2,
+        All = Position | Size
+    }
+
+    [Flags]
+    public enum CogCircularArcDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Size = 0x2,
+        Span = 0x4,
+        All = Position | Size | Span
+    }
+
+    [Flags]
+    public enum CogEllipseDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Size = 0x2,
+        All = Position | Size
+    }
+
+    [Flags]
+    public enum CogCoordinateAxesDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        Rotation = 0x2,
+        All = Position | Rotation
+    }
+
+    public enum CogPolygonFillConstants
+    {
+        DoNotFill,
+        Fill
+    }
+
+    public static class CogEllipseRingSelectedSpaceConstants
+    {
+        public const string PixelAlignedRaw = "@";
+    }
+
+    public enum CogSpaceTreePathnameConstants
+    {
+        Absolute,
+        RelativePath,
+        RelativeToSpace,
+        ZeroOrMoreSpaceModifiers,
+        All
+    }
+
+    public enum CogAddSpaceConstants
+    {
+        ReplaceDuplicate,
+        OutputOnly,
+        Static
+    }
+
+    /// <summary>Names of the coordinate spaces every image has.</summary>
+    public static class CogImageSpaceConstants
+    {
+        public const string Base = "#";
+        public const string Raw = "@";
+        public const string RawPixelSpace = "@";
+        public const string Internal = ".";
+        public const string CalibratedImageSpace = "#";
+    }
+
+    public static class CogImageCoordinateSpaceConstants
+    {
+        public const string Raw = "@";
+    }
+
+    public static class CogCoordinateAxesConstants
+    {
+        public const string Root = "#";
+        public const string Image = "@";
+    }
+
+    public delegate void CogChangedEventHandler(object sender, CogChangedEventArgs e);
+
+    public delegate void CogDraggingStoppedEventHandler(object sender, CogDraggingEventArgs e);
+
+    /// <summary>Says which state flags of an object changed.</summary>
+    public class CogChangedEventArgs : EventArgs
+    {
+        public CogChangedEventArgs(long stateFlags)
+        {
+            StateFlags = stateFlags;
+        }
+
+        public long StateFlags { get; }
+    }
+
+    /// <summary>Sent when the user stops dragging an interactive graphic.</summary>
+    public class CogDraggingEventArgs : EventArgs
+    {
+        public CogDraggingEventArgs(ICogGraphicInteractive dragGraphic)
+        {
+            DragGraphic = dragGraphic;
+        }
+
+        public ICogGraphicInteractive DragGraphic { get; }
+    }
+
+    public interface ICogObject
+    {
+    }
+
+    public interface ICogTool : ICogObject
+    {
+        string Name { get; set; }
+        void Run();
+        ICogRunStatus RunStatus { get; }
+    }
+
+    public interface ICogRunStatus
+    {
+        CogToolResultConstants Result { get; }
+        string Message { get; }
+        double ProcessingTime { get; }
+        Exception Exception { get; }
+    }
+
+    public interface ICogRecord
+    {
+        string RecordKey { get; }
+        Type ContentType { get; }
+        CogRecordUsageConstants RecordUsage { get; }
+        object Content { get; }
+        string Annotation { get; }
+        CogRecords SubRecords { get; }
+    }
+
+    /// <summary>The sub-records of a record, in order, also found by key.</summary>
+    [Serializable]
+    public class CogRecords : IEnumerable<ICogRecord>
+    {
+        private readonly List<ICogRecord> _records = new List<ICogRecord>();
+
+        public int Count => _records.Count;
+
+        public ICogRecord this[int index] => _records[index];
+
+        public ICogRecord this[string recordKey] => _records.Find(r => r.RecordKey == recordKey);
+
+        public void Add(ICogRecord record)
+        {
+            _records.Add(record);
+        }
+
+        public void Clear()
+        {
+            _records.Clear();
+        }
+
+        public IEnumerator<ICogRecord> GetEnumerator() => _records.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _records.GetEnumerator();
+    }
+
+    /// <summary>A list of names.</summary>
+    [Serializable]
+    public class CogStringCollection : IEnumerable<string>
+    {
+        private readonly List<string> _items = new List<string>();
+
+        public int Count => _items.Count;
+
+        public string this[int index] => _items[index];
+
+        public void Add(string item)
+        {
+            _items.Add(item);
+        }
+
+        public IEnumerator<string> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
+    }
+
+    /// <summary>Saves objects to streams and loads them back with the formatter the caller names.</summary>
+    public static class CogSerializer
+    {
+        public static void SaveObjectToStream(object obj, Stream stream, Type formatterType, CogSerializationOptionsConstants options)
+        {
+            Formatter(formatterType, options, StreamingContextStates.File).Serialize(stream, obj);
+        }
+
+        public static object LoadObjectFromStream(Stream stream, Type formatterType, CogSerializationOptionsConstants options)
+        {
+            try
+            {
+                return Formatter(formatterType, options, StreamingContextStates.File).Deserialize(stream);
+            }
+            catch (SerializationException ex)
+            {
+                throw new CogException(ex.Message, ex);
+            }
+        }
+
+        public static object DeepCopyObject(object obj)
+        {
+            if (obj == null) return null;
+            using (var stream = new MemoryStream())
+            {
+                var formatter = Formatter(typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter), CogSerializationOptionsConstants.All, StreamingContextStates.Clone);
+                formatter.Serialize(stream, obj);
+                stream.Position = 0;
+                return formatter.Deserialize(stream);
+            }
+        }
+
+        private static IFormatter Formatter(Type formatterType, CogSerializationOptionsConstants options, StreamingContextStates state)
+        {
+            var formatter = (IFormatter)Activator.CreateInstance(formatterType);
+            formatter.Context = new StreamingContext(state, options);
+            return formatter;
+        }
+    }
+
+    /// <summary>Angle conversions.</summary>
+    public static class CogMisc
+    {
+        public static double RadToDeg(double radians)
+        {
+            return radians * 180.0 / Math.PI;
+        }
+
+        public static double DegToRad(double degrees)
+        {
+            return degrees * Math.PI / 180.0;
+        }
+    }
+
+    /// <summary>Geometry helpers.</summary>
+    public static class CogMath
+    {
+        /// <summary>
+        /// Intersects two lines given in the image's selected space: one point unless they are
+        /// parallel; angle is the angle from the first line to the second.
+        /// </summary>
+        public static void IntersectLineLine(CogLine lineA, CogLine lineB, ICogImage image, out int numIntersections, out double x, out double y, out double angle)
+        {
+            double ax = Math.Cos(lineA.Rotation), ay = Math.Sin(lineA.Rotation);
+            double bx = Math.Cos(lineB.Rotation), by = Math.Sin(lineB.Rotation);
+            angle = lineB.Rotation - lineA.Rotation;
+            double det = ax * by - ay * bx;
+            if (Math.Abs(det) < 1e-12)
+            {
+                numIntersections = 0;
+                x = y = 0;
+                return;
+            }
+            double t = ((lineB.X - lineA.X) * by - (lineB.Y - lineA.Y) * bx) / det;
+            numIntersections = 1;
+            x = lineA.X + t * ax;
+            y = lineA.Y + t * ay;
+        }
+    }
+}

@@ -1,0 +1,233 @@
+// Stand-in for the outside vision library (Cognex.VisionPro.ImageProcessing): copying a region
+// out of an image, plane/intensity conversion, adding a constant to pixels and blending images
+// into a mosaic, written from their callers.
+using System;
+using System.Collections.Generic;
+using Cognex.VisionPro.Exceptions;
+using Cognex.VisionPro.Implementation;
+
+namespace Cognex.VisionPro.ImageProcessing
+{
+    /// <summary>Copies the pixels under a rectangle or affine rectangle into a new image.</summary>
+    public class CogCopyRegion
+    {
+        public ICogImage Execute(ICogImage input, ICogRegion region, ICogImage destination, out bool flippedX, out bool flippedY, out ICogRegion destinationRegion)
+        {
+            if (input == null) throw new CogImageNullException();
+            flippedX = flippedY = false;
+            destinationRegion = region;
+            double ox, oy, ux, uy, vx, vy;
+            if (region is CogRectangle r)
+            {
+                ox = r.X; oy = r.Y; ux = r.Width; uy = 0; vx = 0; vy = r.Height;
+            }
+            else if (region is CogRectangleAffine a)
+            {
+                ox = a.CornerOriginX; oy = a.CornerOriginY;
+                ux = a.CornerXX - ox; uy = a.CornerXY - oy; vx = a.CornerYX - ox; vy = a.CornerYY - oy;
+            }
+            else if (region == null)
+            {
+                return input.CopyBase(CogImageCopyModeConstants.CopyPixels);
+            }
+            else
+            {
+                throw new CogException("Only rectangle regions can be copied.");
+            }
+            int w = Math.Max(1, (int)Math.Round(Math.Sqrt(ux * ux + uy * uy)));
+            int h = Math.Max(1, (int)Math.Round(Math.Sqrt(vx * vx + vy * vy)));
+            Func<int, int, (int, int)> source = (x, y) =>
+                ((int)Math.Floor(ox + ux * (x + 0.5) / w + vx * (y + 0.5) / h), (int)Math.Floor(oy + uy * (x + 0.5) / w + vy * (y + 0.5) / h));
+            if (input is CogImage8Grey grey) return Sample(grey, w, h, source);
+            if (input is CogImage24PlanarColor color)
+            {
+                var planes = new ICogImage8Root[3];
+                for (int p = 0; p < 3; p++) Sample(ImageConvert.Plane(color, p), w, h, source).GetRoot(out planes[p]);
+                var result = new CogImage24PlanarColor();
+                result.SetRoots(planes[0], planes[1], planes[2]);
+                return result;
+            }
+            throw new CogException("The image type cannot be copied.");
+        }
+
+        private static CogImage8Grey Sample(CogImage8Grey image, int w, int h, Func<int, int, (int, int)> source)
+        {
+            var result = new CogImage8Grey(w, h);
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    var (sx, sy) = source(x, y);
+                    if (sx >= 0 && sy >= 0 && sx < image.Width && sy < image.Height) result.SetPixel(x, y, image.GetPixel(sx, sy));
+                }
+            return result;
+        }
+    }
+
+    public enum CogImageConvertRunModeConstants
+    {
+        Intensity,
+        Plane0,
+        Plane1,
+        Plane2
+    }
+
+    [Serializable]
+    public class CogImageConvertParams
+    {
+        public CogImageConvertRunModeConstants RunMode { get; set; }
+    }
+
+    internal static class ImageConvert
+    {
+        internal static CogImage8Grey Plane(CogImage24PlanarColor image, int plane)
+        {
+            var bitmap = image.ToBitmap();
+            var result = new CogImage8Grey(image.Width, image.Height);
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                {
+                    var c = bitmap.GetPixel(x, y);
+                    result.SetPixel(x, y, plane == 0 ? c.R : plane == 1 ? c.G : plane == 2 ? c.B : (byte)((c.R + c.G + c.B) / 3));
+                }
+            return result;
+        }
+    }
+
+    /// <summary>Makes an 8-bit grey image from a colour plane, the intensity, or a grey image.</summary>
+    [Serializable]
+    public class CogImageConvertTool : CogToolBase
+    {
+        public ICogImage InputImage { get; set; }
+        public ICogImage OutputImage { get; private set; }
+        public CogImageConvertParams RunParams { get; } = new CogImageConvertParams();
+
+        protected override CogToolResultConstants InternalRun(ref string message)
+        {
+            OutputImage = null;
+            if (InputImage == null) throw new CogOperatorNoInputImageException();
+            if (InputImage is CogImage24PlanarColor color)
+                OutputImage = ImageConvert.Plane(color, RunParams.RunMode == CogImageConvertRunModeConstants.Intensity ? 3 : (int)RunParams.RunMode - 1);
+            else if (InputImage is CogImage8Grey grey)
+                OutputImage = grey.Copy(CogImageCopyModeConstants.CopyPixels);
+            else
+                OutputImage = new CogImage8Grey(InputImage.ToBitmap());
+            return CogToolResultConstants.Accept;
+        }
+
+        protected override object Clone() => CogSerializer.DeepCopyObject(this);
+    }
+
+    /// <summary>Adds ConstantValue to every pixel, clamped to 0..255.</summary>
+    [Serializable]
+    public class CogIPOneImageAddSubtractConstant
+    {
+        public double ConstantValue { get; set; }
+
+        internal CogImage8Grey Execute(CogImage8Grey image)
+        {
+            var result = image.Copy(CogImageCopyModeConstants.CopyPixels);
+            for (int y = 0; y < image.Height; y++)
+                for (int x = 0; x < image.Width; x++)
+                    result.SetPixel(x, y, (byte)Math.Max(0, Math.Min(255, Math.Round(image.GetPixel(x, y) + ConstantValue))));
+            return result;
+        }
+    }
+
+    [Serializable]
+    public class CogIPOneImageOperators : List<CogIPOneImageAddSubtractConstant>
+    {
+        public void Insert(CogIPOneImageAddSubtractConstant op, int index)
+        {
+            base.Insert(index, op);
+        }
+    }
+
+    /// <summary>Applies its operators in order to an 8-bit grey image.</summary>
+    [Serializable]
+    public class CogIPOneImageTool : CogToolBase
+    {
+        public ICogImage InputImage { get; set; }
+        public ICogImage OutputImage { get; private set; }
+        public CogIPOneImageOperators Operators { get; } = new CogIPOneImageOperators();
+
+        protected override CogToolResultConstants InternalRun(ref string message)
+        {
+            OutputImage = null;
+            if (InputImage == null) throw new CogOperatorNoInputImageException();
+            var image = InputImage as CogImage8Grey ?? throw new CogException("Only 8-bit grey images are supported.");
+            foreach (var op in Operators) image = op.Execute(image);
+            OutputImage = image;
+            return CogToolResultConstants.Accept;
+        }
+
+        protected override object Clone() => CogSerializer.DeepCopyObject(this);
+    }
+
+    /// <summary>
+    /// Blends images into a mosaic: each buffer pixel is the weighted mean of the image pixels that
+    /// the buffer transform places there.
+    /// </summary>
+    public class CogImageStitch
+    {
+        private int _width, _height;
+        private double[] _sum, _weight;
+        private CogTransform2DLinear _bufferFromImage;
+
+        /// <summary>Gives every pixel a weight that grows with its distance from the image border.</summary>
+        public static void FillDefaultWeightImage(CogImage8Grey weightImage)
+        {
+            for (int y = 0; y < weightImage.Height; y++)
+                for (int x = 0; x < weightImage.Width; x++)
+                {
+                    int d = Math.Min(Math.Min(x, y), Math.Min(weightImage.Width - 1 - x, weightImage.Height - 1 - y));
+                    weightImage.SetPixel(x, y, (byte)Math.Min(255, d + 1));
+                }
+        }
+
+        /// <summary>transform maps image coordinates to buffer pixels.</summary>
+        public void AllocateBlendingBuffer(int width, int height, CogTransform2DLinear transform)
+        {
+            _width = width;
+            _height = height;
+            _sum = new double[width * height];
+            _weight = new double[width * height];
+            _bufferFromImage = transform;
+        }
+
+        public void BlendImageIntoBuffer(CogImage8Grey image, CogImage8Grey weightImage)
+        {
+            if (_sum == null) throw new CogException("No blending buffer.");
+            if (image == null) throw new CogImageNullException();
+            var imageFromBuffer = _bufferFromImage.Invert();
+            for (int v = 0; v < _height; v++)
+                for (int u = 0; u < _width; u++)
+                {
+                    imageFromBuffer.MapPoint(u, v, out double fx, out double fy);
+                    int x = (int)Math.Round(fx), y = (int)Math.Round(fy);
+                    if (x < 0 || y < 0 || x >= image.Width || y >= image.Height) continue;
+                    double w = weightImage.GetPixel(x, y);
+                    _sum[v * _width + u] += w * image.GetPixel(x, y);
+                    _weight[v * _width + u] += w;
+                }
+        }
+
+        public void FillDestinationImageFromBuffer(CogImage8Grey destination)
+        {
+            if (_sum == null) throw new CogException("No blending buffer.");
+            for (int v = 0; v < Math.Min(_height, destination.Height); v++)
+                for (int u = 0; u < Math.Min(_width, destination.Width); u++)
+                {
+                    int i = v * _width + u;
+                    destination.SetPixel(u, v, _weight[i] > 0 ? (byte)Math.Round(_sum[i] / _weight[i]) : (byte)0);
+                }
+        }
+    }
+}
+
+namespace Cognex.VisionPro.ImageProcessing.Masking
+{
+    // The callers import this namespace but use nothing in it.
+    internal static class NamespaceMarker
+    {
+    }
+}
