@@ -6,7 +6,7 @@ using Automation.BDaq;
 
 namespace Automation.BDaq.Design
 {
-    internal class AiDesignerBase : AnalogDesignerBase
+    internal abstract class AiDesignerBase : AnalogDesignerBase
     {
         #region Private member declaration
        

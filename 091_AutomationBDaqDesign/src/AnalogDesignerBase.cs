@@ -13,7 +13,7 @@ namespace Automation.BDaq.Design
     /// the settings object only when it differs from the current one, so the caller can raise a
     /// component-changed notice just when something really changed.
     /// </summary>
-    internal class AnalogDesignerBase : DesignerBase
+    internal abstract class AnalogDesignerBase : DesignerBase
     {
         #region Private member declaration
         #endregion

@@ -9,7 +9,7 @@ namespace  Automation.BDaq.Design
     /// <summary>
     /// Shared base for analog output designers; it writes and reads the ValueRange of each channel.
     /// </summary>
-    internal class AoDesignerBase : AnalogDesignerBase
+    internal abstract class AoDesignerBase : AnalogDesignerBase
     {
         /// <summary>
         /// This attribute-count constant is not read in this class.

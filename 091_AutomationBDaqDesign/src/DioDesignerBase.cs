@@ -8,7 +8,7 @@ namespace Automation.BDaq.Design
     /// Shared scenario-file export and import for digital I/O designers. Import methods report a
     /// change only when a loaded value differs from the current one.
     /// </summary>
-    internal class DioDesignerBase : DesignerBase
+    internal abstract class DioDesignerBase : DesignerBase
     {
         private static readonly int AttributeCountForDigitalPortElement = 2;
 
