@@ -1080,6 +1080,9 @@ namespace BriveDor
         public Single      temperature_j29;
         public Single      temperature_j30;
     }
+    // EncoderModeEnum, EncoderTypeEnum, CtrlTypeEnum, BufTypeEnum, DeviceChangesEnum and EventTypeEnum
+    // repeat the enums in QuatanoLVMCommon.cs (the copy whose values match the SDK), which are built.
+#if false
     /// <summary>
     /// 0 means single-phase and 1 means double-phase, matching the int values the native side
     /// reads.
@@ -1098,6 +1101,7 @@ namespace BriveDor
         ENCODER_INPUT_TYPE2,
 
     }
+#endif
 
     /// <summary>
     /// Bit flags: one value can combine several of them, for example 3 = SOF|EOF for a frame that
@@ -1156,6 +1160,9 @@ namespace BriveDor
         LVM_IMAGE_FORMAT_16BITRGB_USHORT,
         LVM_IMAGE_FORMAT_8BIT_UCHAR,
         LVM_IMAGE_FORMAT_8BITRGB_UCHAR
+    // EncoderModeEnum, EncoderTypeEnum, CtrlTypeEnum, BufTypeEnum, DeviceChangesEnum and EventTypeEnum
+    // repeat the enums in QuatanoLVMCommon.cs (the copy whose values match the SDK), which are built.
+#if false
     }
     /// <summary>
     /// distinguish laser trigger modes
@@ -1174,6 +1181,7 @@ namespace BriveDor
         /// camera exposure mode trigger
         /// </summary>
         LVM_CTRL_CAMERA_EPX
+#endif
     }
     /// <summary>
     /// distinguish preset argument type
@@ -1252,6 +1260,9 @@ namespace BriveDor
         LVM_TRIGGER_DIO2
     }
     /// <summary>
+    // EncoderModeEnum, EncoderTypeEnum, CtrlTypeEnum, BufTypeEnum, DeviceChangesEnum and EventTypeEnum
+    // repeat the enums in QuatanoLVMCommon.cs (the copy whose values match the SDK), which are built.
+#if false
     /// 0 means point cloud and 1 means depth map. This decides whether lvm_buf_t.data points to an
     /// lvm_point_cloud_t or an lvm_depth_map_t.
     /// </summary>
@@ -1287,6 +1298,7 @@ namespace BriveDor
         EVENT_CAMERA_DATA
     }
     /// <summary>
+#endif
     /// Upgrade stages in order. SUCCESS (9) and FAILED (10) are the two final states.
     /// </summary>
     public enum UpgradeStatusEnum

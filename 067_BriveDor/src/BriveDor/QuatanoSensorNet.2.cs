@@ -31,8 +31,8 @@ namespace BriveDor
                     // returned handle points to, not from a return value. A non-zero
                     // dev.error_code still returns this handle; only an exception or an empty ip
                     // gives IntPtr.Zero.
-                    devHandle = QuatanoSensorSDK.lvm_create_dev(ip, (int)devTpe);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    devHandle = lvm_create_dev(ip, (int)devTpe);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     // The ip is stored only after the struct has been read without an exception.
@@ -89,15 +89,15 @@ namespace BriveDor
                 {
                     // The native return value is what a successful path hands back. The outcome is
                     // judged from dev.error_code, which is read right after the call.
-                    ret = QuatanoSensorSDK.lvm_connect_dev(DevHandle);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_connect_dev(DevHandle);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     if (errorCode == ErrorCodeEnum.CORRECT)
                     {
                         // Device info is read only when the connect reports CORRECT, because
                         // dev_info is dereferenced here.
-                        QuatanoSensorSDK.lvm_dev_info_t devInfo = (QuatanoSensorSDK.lvm_dev_info_t)Marshal.PtrToStructure(dev.dev_info, typeof(QuatanoSensorSDK.lvm_dev_info_t));
+                        lvm_dev_info_t devInfo = (lvm_dev_info_t)Marshal.PtrToStructure(dev.dev_info, typeof(lvm_dev_info_t));
                         // The name fields are fixed-size char arrays padded with '\0', so the
                         // padding is trimmed away.
                         sn = new string(devInfo.sn).Trim('\0');
@@ -155,8 +155,8 @@ namespace BriveDor
                 bool failed = false;
                 try
                 {
-                    ret = QuatanoSensorSDK.lvm_disconnect_dev(DevHandle);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_disconnect_dev(DevHandle);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     // Cached identity and task state are cleared only when the native disconnect
@@ -196,7 +196,7 @@ namespace BriveDor
             // held, including IntPtr.Zero.
             try
             {
-                QuatanoSensorSDK.lvm_destroy_dev(DevHandle);
+                lvm_destroy_dev(DevHandle);
                 AddLog(string.Format("lvm_destroy_dev(0x{0:x16})", DevHandle.ToInt64()));
 
                 // The handle and ip are cleared only after lvm_destroy_dev returns without an
@@ -224,7 +224,7 @@ namespace BriveDor
             {
                 // On success the native value is returned as is. On an exception the result is
                 // (int)SDK_EXCEPTION.
-                ret = QuatanoSensorSDK.lvm_deinit_sdk();
+                ret = lvm_deinit_sdk();
             }
             catch (Exception ex)
             {
@@ -259,9 +259,9 @@ namespace BriveDor
                     // The new buffer pointer replaces bufHandle even when the device reports an
                     // error. The caller should check ErrorCode and not only whether the pointer is
                     // zero.
-                    bufHandle = QuatanoSensorSDK.lvm_alloc_image_buf(DevHandle, frameNum);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
-                    QuatanoSensorSDK.lvm_dev_info_t info = (QuatanoSensorSDK.lvm_dev_info_t)Marshal.PtrToStructure(dev.dev_info, typeof(QuatanoSensorSDK.lvm_dev_info_t));
+                    bufHandle = lvm_alloc_image_buf(DevHandle, frameNum);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
+                    lvm_dev_info_t info = (lvm_dev_info_t)Marshal.PtrToStructure(dev.dev_info, typeof(lvm_dev_info_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     // grabMode is recorded here, and BindBuffer later uses it to choose
@@ -309,8 +309,8 @@ namespace BriveDor
                 {
                     // The native side takes the two channel switches as ints, with 1 for on and 0
                     // for off.
-                    bufHandle = QuatanoSensorSDK.lvm_alloc_pcld_buf(DevHandle, intensityEnable == true ? 1 : 0, uniformityEnable == true ? 1 : 0, height, frameNum);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    bufHandle = lvm_alloc_pcld_buf(DevHandle, intensityEnable == true ? 1 : 0, uniformityEnable == true ? 1 : 0, height, frameNum);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     grabMode = GrabModeEnum.POINT_CLOUD;
@@ -362,8 +362,8 @@ namespace BriveDor
                     }
                     // The third native argument is always 0. The log below records that 0 in place
                     // of dataMode.
-                    bufHandle = QuatanoSensorSDK.lvm_alloc_depth_map_buf(DevHandle, dataMode, 0, height, frameNum);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    bufHandle = lvm_alloc_depth_map_buf(DevHandle, dataMode, 0, height, frameNum);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     grabMode = GrabModeEnum.DEPTH_MAP;
@@ -404,8 +404,8 @@ namespace BriveDor
             {
                 try
                 {
-                    ret = QuatanoSensorSDK.lvm_bind_buf(DevHandle, buffer);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_bind_buf(DevHandle, buffer);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     if (errorCode == ErrorCodeEnum.CORRECT)
@@ -444,7 +444,7 @@ namespace BriveDor
         /// <param name="callBack">注册的回调函数句柄</param>
         /// <param name="isHighSpeed">是否为全速异步模式</param>
         /// <returns>标准错误码</returns>
-        public int EnableAsyncMode(QuatanoSensorSDK.lvm_frame_cb_t callBack, bool isHighSpeed = true)
+        public int EnableAsyncMode(lvm_frame_cb_t callBack, bool isHighSpeed = true)
         {
             int ret = 0;
             // Async mode requires a buffer that is already allocated or bound. A zero BufHandle is
@@ -462,11 +462,11 @@ namespace BriveDor
                     // The native side stores the callback. The caller has to keep the delegate
                     // referenced for as long as async mode runs, or the garbage collector may
                     // reclaim it while native code still calls it.
-                    ret = QuatanoSensorSDK.lvm_enable_async_mode(DevHandle, isHighSpeed == true ? 1 : 0, callBack);
+                    ret = lvm_enable_async_mode(DevHandle, isHighSpeed == true ? 1 : 0, callBack);
                     // isHsMode and isAsyncMode are set whenever the call returns without an
                     // exception, whatever dev.error_code says.
                     isHsMode = isHighSpeed;
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     {
@@ -506,8 +506,8 @@ namespace BriveDor
                 try
                 {
                     // timeoutms is passed through unchanged; the wait is done on the native side.
-                    outPtr = QuatanoSensorSDK.lvm_grab_frame(DevHandle, timeoutms);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    outPtr = lvm_grab_frame(DevHandle, timeoutms);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                 }
@@ -547,8 +547,8 @@ namespace BriveDor
                 {
                     // Only the buffer pointer goes to the native free. DevHandle is used
                     // afterwards to read the error state.
-                    ret = QuatanoSensorSDK.lvm_free_buf(buffer);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_free_buf(buffer);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     // Freeing a buffer other than the current one leaves bufHandle and currentTask
@@ -589,8 +589,8 @@ namespace BriveDor
                 {
                     // This overload frees whatever BufHandle holds, without checking for zero. It
                     // then clears the cached buffer and task even if the device reports an error.
-                    ret = QuatanoSensorSDK.lvm_free_buf(BufHandle);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_free_buf(BufHandle);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     bufHandle = IntPtr.Zero;
@@ -633,8 +633,8 @@ namespace BriveDor
                     // isGrabState is updated before the native call, so it reflects the request
                     // even if the call fails or throws.
                     isGrabState = enable;
-                    ret = QuatanoSensorSDK.lvm_trigger_en_ctrl(DevHandle, enable);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_trigger_en_ctrl(DevHandle, enable);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                 }
@@ -670,8 +670,8 @@ namespace BriveDor
                     // Grabbing is marked stopped before the native call. currentTask is reset only
                     // when the stop reports CORRECT.
                     isGrabState = false;
-                    ret = QuatanoSensorSDK.lvm_grab_stop(DevHandle);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_grab_stop(DevHandle);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                     if (errorCode == ErrorCodeEnum.CORRECT)
@@ -703,8 +703,8 @@ namespace BriveDor
             // checks and does not touch isGrabState.
             try
             {
-                int ret = QuatanoSensorSDK.lvm_grab_stop(DevHandle);
-                QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                int ret = lvm_grab_stop(DevHandle);
+                lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                 errorCode = (ErrorCodeEnum)dev.error_code;
                 errorMsg = FindErrorDescribe(errorCode);
                 if (errorCode == ErrorCodeEnum.CORRECT)
@@ -738,8 +738,8 @@ namespace BriveDor
                 {
                     // Success returns the native value; a rejected call or an exception returns
                     // (int)errorCode.
-                    ret = QuatanoSensorSDK.lvm_load_calib_param(DevHandle, filePath);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_load_calib_param(DevHandle, filePath);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                 }
@@ -771,8 +771,8 @@ namespace BriveDor
             {
                 try
                 {
-                    ret = QuatanoSensorSDK.lvm_save_param_to_dev(DevHandle);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_save_param_to_dev(DevHandle);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                 }
@@ -809,8 +809,8 @@ namespace BriveDor
                 {
                     // The grabMode parameter hides the field of the same name. The rate is asked
                     // for the mode passed in, not the one recorded by the last Alloc call.
-                    ret = QuatanoSensorSDK.lvm_get_dev_max_frame_rate(DevHandle, grabMode);
-                    QuatanoSensorSDK.lvm_dev_t dev = (QuatanoSensorSDK.lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(QuatanoSensorSDK.lvm_dev_t));
+                    ret = lvm_get_dev_max_frame_rate(DevHandle, grabMode);
+                    lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
                     errorCode = (ErrorCodeEnum)dev.error_code;
                     errorMsg = FindErrorDescribe(errorCode);
                 }

@@ -90,7 +90,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -221,7 +221,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -338,7 +338,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -459,7 +459,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -692,7 +692,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -805,7 +805,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }
@@ -918,7 +918,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
             }
-            else if (CurrentTask != DevTaskStatusEnum.FREE)
+            else if (CurrentTask != DevTaskStatusEnum.DEV_STATE_NO_TASK)
             {
                 errorCode = ErrorCodeEnum.SDK_DEV_IN_TASK;
             }

@@ -15,9 +15,9 @@ namespace BriveDor
         //*********************************************************************
         public Int32 GetXAixScale(ref Double xScale)
         {
-            // The return value is 0-based on ErrorCodeEnum. SUCCESS is returned on success, and
+            // The return value is 0-based on ErrorCodeEnum. CORRECT is returned on success, and
             // otherwise the failing ErrorCodeEnum is cast to Int32.
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             double temp = 0;
             // The connection is checked before the handle. A disconnected device therefore reports
             // DEV_NOT_LINK_ERROR even when the handle is also zero.
@@ -75,7 +75,7 @@ ERR:
         //*********************************************************************
         public Int32 GetZAixScale(ref Double zScale)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             double temp = 0;
             if (!isConnected)
             {
@@ -123,7 +123,7 @@ ERR:
         //*********************************************************************
         public Int32 SetInvalidThreshold(Int32 thresh)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -187,7 +187,7 @@ ERR:
         //*********************************************************************
         public Int32 GetInvalidThreshold(ref Int32 thresh)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             Int32 temp = 0;
             if (!isConnected)//未连接
             {
@@ -235,7 +235,7 @@ ERR:
         //*********************************************************************
         public Int32 SetIpAddress(String ip)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -295,7 +295,7 @@ ERR:
         //*********************************************************************
         public Int32 GetIpAddress(ref String ip)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -344,7 +344,7 @@ ERR:
         //*********************************************************************
         public Int32 SetNetworkMode(Int32 mode)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -402,7 +402,7 @@ ERR:
         //*********************************************************************
         public Int32 GetNetworkMode(ref Int32 mode)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -462,7 +462,7 @@ ERR:
         //*********************************************************************
         public Int32 SetEncoderWiring(Int32 nABSwap, Int32 nABInverse, Int32 nZEnable, Int32 nZInverse)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -524,7 +524,7 @@ ERR:
         //*********************************************************************
         public Int32 GetEncoderWiring(ref Int32 nABSwap, ref Int32 nABInverse, ref Int32 nZEnable, ref Int32 nZInverse)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -574,7 +574,7 @@ ERR:
         //*********************************************************************
         public Int32 SetEncoderPulseMode(EncoderModeEnum emMode)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -626,7 +626,7 @@ ERR:
         //*********************************************************************
         public Int32 GetEncoderPulseMode(ref EncoderModeEnum emMode)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -673,7 +673,7 @@ ERR:
         //*********************************************************************
         public Int32 SetTriggerPhase(UInt32 unPhase)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -727,7 +727,7 @@ ERR:
         //*********************************************************************
         public Int32 GetTriggerPhase(ref UInt32 unPhase)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -774,7 +774,7 @@ ERR:
         //*********************************************************************
         public Int32 SetTriggerENDebounce(UInt32 unDebounce)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
             if (!isConnected)//未连接
             {
                 this.errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -828,7 +828,7 @@ ERR:
         //*********************************************************************
         public Int32 GetTriggerENDebounce(ref UInt32 unDebounce)
         {
-            Int32 result = (Int32)ErrorCodeEnum.SUCCESS;
+            Int32 result = (Int32)ErrorCodeEnum.CORRECT;
 
             if (!isConnected)//未连接
             {

@@ -51,7 +51,7 @@ namespace BriveDor
                 // code; only the failure path below returns errorCode itself.
                 if (!hasException)
                 {
-                    this.AddLog(string.Format("{0} lvm_get_param_float_value(0x{3:x16} {4} 0x{5:x16}) error_code:{1} error_msg:{2}",
+                    AddLog(string.Format("{0} lvm_get_param_float_value(0x{3:x16} {4} 0x{5:x16}) error_code:{1} error_msg:{2}",
                                               this.SN, this.errorCode, this.errorMsg, ((IntPtr)this.DevHandle).ToInt64(), strKey, ptrValue.ToInt64()));
                     return result;
                 }
@@ -62,7 +62,7 @@ namespace BriveDor
             if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
                 this.errorMsg = this.FindErrorDescribe(errorCode);
 
-            this.AddLog(string.Format("{0} lvm_get_param_float_value(0x{1:x16}) error_code:{2} error_msg:{3}",
+            AddLog(string.Format("{0} lvm_get_param_float_value(0x{1:x16}) error_code:{2} error_msg:{3}",
                                       this.SN, ((IntPtr)this.DevHandle).ToInt64(), this.errorCode, this.errorMsg));
 
             return (int)errorCode;
@@ -114,7 +114,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertFrameTo16BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
+                AddLog(string.Format("{0} ConvertFrameTo16BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
 
@@ -149,7 +149,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertFrameTo16BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
+                AddLog(string.Format("{0} ConvertFrameTo16BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
 
@@ -220,7 +220,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertFrameTo8BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
+                AddLog(string.Format("{0} ConvertFrameTo8BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
 
@@ -264,7 +264,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertFrameTo8BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
+                AddLog(string.Format("{0} ConvertFrameTo8BitArray() error_code:{1} error_msg:{2}", this.SN, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
 
@@ -306,7 +306,7 @@ namespace BriveDor
                         }
                         else
                         {
-                            this.AddLog(string.Format("{0} ConvertIntPtrTo8BitArray(0x{1:x16}) Error copyLength:{2} "
+                            AddLog(string.Format("{0} ConvertIntPtrTo8BitArray(0x{1:x16}) Error copyLength:{2} "
                                                        + "i + startDesIndex:{3}", this.SN, sourceData, copyLength, i + startDesIndex));
                         }
                     }
@@ -316,7 +316,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertIntPtrTo8BitArray(0x{1:x16}) error_code:{2} error_msg:{3}",
+                AddLog(string.Format("{0} ConvertIntPtrTo8BitArray(0x{1:x16}) error_code:{2} error_msg:{3}",
                                           this.SN, sourceData, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
@@ -350,7 +350,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} ConvertIntPtrTo16BitArray(0x{1:x16}) error_code:{2} error_msg:{3}",
+                AddLog(string.Format("{0} ConvertIntPtrTo16BitArray(0x{1:x16}) error_code:{2} error_msg:{3}",
                                           this.SN, sourceData, this.errorCode, this.errorMsg));
                 return (int)errorCode;
             }
@@ -382,7 +382,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 // Failure returns the SDK_EXCEPTION code through the same int as the state value,
                 // so callers must check errorCode to tell an error from a reading that happens to
                 // equal it.
@@ -408,7 +408,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -428,7 +428,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -451,7 +451,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -471,7 +471,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -491,7 +491,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -511,7 +511,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -531,7 +531,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -553,7 +553,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -573,7 +573,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -593,7 +593,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -613,7 +613,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -633,7 +633,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -653,7 +653,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -673,7 +673,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -696,7 +696,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -716,7 +716,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -736,7 +736,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -755,7 +755,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -775,7 +775,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -795,7 +795,7 @@ namespace BriveDor
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = ex.ToString();
-                this.AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
+                AddLog(string.Format("{0} GetStateParam() Exception:{1}", this.SN, ex.ToString()));
                 return (int)errorCode;
             }
         }
@@ -843,7 +843,7 @@ namespace BriveDor
                 }
                 if (!hasException)
                 {
-                    this.AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
+                    AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
                                               ((IntPtr)this.DevHandle).ToInt64(), ParamTypeEnum.LVM_CONFIG_PARAM.ToString(), this.errorCode, this.errorMsg));
                     return result;
                 }
@@ -851,7 +851,7 @@ namespace BriveDor
 
             if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
                 this.errorMsg = this.FindErrorDescribe(errorCode);
-            this.AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
+            AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
                                       ((IntPtr)this.DevHandle).ToInt64(), ParamTypeEnum.LVM_CONFIG_PARAM.ToString(), this.errorCode, this.errorMsg));
             return (int)errorCode;
         }
@@ -889,7 +889,7 @@ namespace BriveDor
                 }
                 if (!hasException)
                 {
-                    this.AddLog(string.Format("{0} lvm_get_param(0x{1:x16}) piecewise_hdr_en:{2}", this.SN, ((IntPtr)this.DevHandle).ToInt64(), value));
+                    AddLog(string.Format("{0} lvm_get_param(0x{1:x16}) piecewise_hdr_en:{2}", this.SN, ((IntPtr)this.DevHandle).ToInt64(), value));
                     // result is always 0 on this path, and errorCode and errorMsg are not updated
                     // on success, so they may still hold an earlier call's error.
                     return result;
@@ -898,7 +898,7 @@ namespace BriveDor
 
             if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
                 this.errorMsg = this.FindErrorDescribe(errorCode);
-            this.AddLog(string.Format("{0} lvm_get_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
+            AddLog(string.Format("{0} lvm_get_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
                                       ((IntPtr)this.DevHandle).ToInt64(), ParamTypeEnum.LVM_CONFIG_PARAM.ToString(), this.errorCode, this.errorMsg));
             return (int)errorCode;
         }
@@ -946,7 +946,7 @@ namespace BriveDor
                 }
                 if (!hasException)
                 {
-                    this.AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
+                    AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
                                               ((IntPtr)this.DevHandle).ToInt64(), ParamTypeEnum.LVM_CONFIG_PARAM.ToString(), this.errorCode, this.errorMsg));
                     return result;
                 }
@@ -954,7 +954,7 @@ namespace BriveDor
 
             if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
                 this.errorMsg = this.FindErrorDescribe(errorCode);
-            this.AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
+            AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", this.SN,
                                       ((IntPtr)this.DevHandle).ToInt64(), ParamTypeEnum.LVM_CONFIG_PARAM.ToString(), this.errorCode, this.errorMsg));
             return (int)errorCode;
         }

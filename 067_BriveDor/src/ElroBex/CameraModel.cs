@@ -1052,6 +1052,32 @@ namespace ElroBex
             SDK_DEV_FLOW_ERROR = 90008
         }
 
+        /// <summary>Codes that CameraApi returns itself, taken from error_code_t so that they read
+        /// with the same table as the codes the device reports.</summary>
+        public enum lvm_error_code
+        {
+            LVM_OK = error_code_t.CORRECT,
+            LVM_ERR_NOINIT = error_code_t.SDK_NOT_INIT,
+            LVM_ERR_NO_CONNECTED = error_code_t.DEV_NOT_LINK_ERROR,
+            LVM_ERR_INVALID_PARAM = error_code_t.INPUT_PARAMETER_ERROR,
+            LVM_ERR_NO_DEVICE = error_code_t.SDK_HANDLE_ZERO,
+            LVM_ERR_DEV_EXCEP = error_code_t.SDK_EXCEPTION,
+            LVM_ERR_TIMEOUT = error_code_t.SDK_INTERFACE_TIMEOUT
+        }
+
+        /// <summary>Point cloud generation mode, passed as the first switch of lvm_alloc_pcld_buf.</summary>
+        public enum lvm_gen_pcld_mode_t
+        {
+            GEN_PCLD_MODE_VERTICLE = 0
+        }
+
+        /// <summary>Point cloud layout, passed as the second switch of lvm_alloc_pcld_buf.</summary>
+        public enum lvm_pcld_type_t
+        {
+            POINT_CLOUD_TYPE_FLOAT3 = 0,
+            POINT_CLOUD_TYPE_FLOAT3_AND_INTENSITY = 1
+        }
+
         /// <summary>摄像机帧标志位定义</summary>
         /// <remarks>
         /// <para>一般情况下，摄像机输入模式为“2”时，采集到达时间会过长，
@@ -1148,6 +1174,9 @@ namespace ElroBex
         /// <summary>图像数据类型设置</summary>
         public enum grab_mode_t
         {
+            /// <summary>No grab mode chosen; kept apart from the four real modes.</summary>
+            NONE = -1,
+
             /// <summary>亮度图像</summary>
             IMAGE = 0,
 

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 namespace ElroBex
 {
     using System.Runtime.InteropServices;
-    using CameraModel;
+    using static CameraModel;
     internal class CppApiConverter
     {
         #region constant
