@@ -98,5 +98,7 @@ namespace DALMELIO.Core
         Share,
         Clone,
         Reset,
+
+        Full = Clone,
     }
 }

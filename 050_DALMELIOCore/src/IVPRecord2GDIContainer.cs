@@ -3,7 +3,10 @@ namespace DALMELIO.Core
     public enum RecordToBitmapMode
     {
         Image,
-        Display
+        Display,
+
+        // Further conversion modes callers use.
+        Invalid, Original, Actual, Target, AutoStretch, Customize, ImagePixelSize, Gray, MagentaBlack, RecodToDefault
     }
 
     /// <summary>

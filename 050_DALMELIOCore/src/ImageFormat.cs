@@ -8,5 +8,11 @@ namespace DALMELIO.Core
         Bmp = 0,
         Jpg = 1,
         Png = 2,
+
+        // Other names callers use.
+        BMP = Bmp,
+        Bitmap = Bmp,
+        JPEG = Jpg,
+        Unknown = -1,
     }
 }

@@ -14,7 +14,7 @@ namespace DALMELIO.Core
         /// <param name="value"> 待转换的字符串 </param>
         /// <param name="isExternalPluginIcon"> 为true时转换失败不记录错误日志 </param>
         /// <returns> 返回值类型 </returns>
-        public static T CastFromString<T>(string value, bool isExternalPluginIcon = false)
+        public static T CastFromString<T>(this string value, bool isExternalPluginIcon = false)
         {
             // Null and empty both give default(T), so an empty string comes back as null even when
             // T is string.

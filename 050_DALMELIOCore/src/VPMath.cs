@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Runtime.ConstrainedExecution;
-using System.Runtime.TargetedPatchingOptOut;
+using System.Runtime;
 using System.Text;
 
 namespace DALMELIO.Core

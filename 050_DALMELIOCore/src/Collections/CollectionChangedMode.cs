@@ -9,6 +9,12 @@ namespace DALMELIO.Core.Collections
         None,
         Move,
         Reset,
-        Paste
+        Paste,
+
+        // Other names callers use for the same kinds: a plain add or remove, and a reset.
+        Add = None,
+        Update = None,
+        Clear = Reset,
+        Replace = Reset
     }
 }

@@ -17,4 +17,11 @@ namespace DALMELIO.Core.Collections
 
         bool TryGetValue(TKey key, out TValue item);
     }
+
+    /// <summary>
+    /// A readable dictionary keyed by string names.
+    /// </summary>
+    public interface IReadableDictionary<TValue> : IReadableDictionary<string, TValue> where TValue : class, INamedObject<string>
+    {
+    }
 }

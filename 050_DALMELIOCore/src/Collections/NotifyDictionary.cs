@@ -11,7 +11,7 @@ namespace DALMELIO.Core.Collections
     /// <typeparam name="TKey"></typeparam>
     /// <typeparam name="TValue"></typeparam>
     [Serializable]
-    public class NotifyDictionary<TKey, TValue> : IReadableDictionary<TKey, TValue>, IDictionary<TKey, TValue>
+    public class NotifyDictionary<TKey, TValue> : IReadableDictionary<TKey, TValue>, INamedList<TKey, TValue>, IDictionary<TKey, TValue>
                                                     where TValue : class, INamedObject<TKey>
     {
         private readonly Dictionary<TKey, TValue> _dictionary;

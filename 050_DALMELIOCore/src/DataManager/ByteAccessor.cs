@@ -5,7 +5,6 @@ using System.Diagnostics;
 
 using System.Runtime.InteropServices;
 using DALMELIO.Core.Interfaces;
-using DALMELIO.Core.Logger;
 
 namespace DALMELIO.Core.DataManager
 

@@ -40,5 +40,7 @@ namespace DALMELIO.Core.Enums
         /// </summary>
         [TranslaterDescription("Error")]
         Error = 4,
+
+        Normal = Verbose,
     }
 }

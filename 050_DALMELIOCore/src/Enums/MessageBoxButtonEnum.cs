@@ -14,6 +14,13 @@ namespace DALMELIO.Core.Enums
         YesNoCancel,
         OkCancelRetry,
         Cancel,
-        Close
+        Close,
+
+        // Other names callers use for the same sets of buttons.
+        OK = Ok, OKButton = Ok, YesOnly = Yes, YesOrNo = YesNo,
+        OKCancel = OkCancel, OK_CANCEL = OkCancel, OkAndCancel = OkCancel, OK_CANCEL_RETRY = OkCancelRetry,
+
+        // Further button sets callers ask for.
+        RetryCancel, Save, Setting, TakeImage, HaveSaveButton, Warning, Error, Number0
     }
 }

@@ -16,6 +16,8 @@ namespace DALMELIO.Core.Enums
         /// </summary>
         Yes = 6,
         No,
-        Retry
+        Retry,
+
+        Ok = OK
     }
 }

@@ -28,6 +28,12 @@ namespace DALMELIO.Core.Geometry
         CenterBottom,
 
         /// <summary>Bottom right.</summary>
-        RightBottom
+        RightBottom,
+
+        // Other names callers use; the baseline names sit on the bottom edge.
+        TopLeft = LeftTop, TopCenter = CenterTop, TopRight = RightTop, LeftUp = LeftTop,
+        MiddleLeft = LeftCenter, MiddleCenter = Center, Middle = Center, MiddleRight = RightCenter,
+        BottomLeft = LeftBottom, BottomCenter = CenterBottom, BottomRight = RightBottom,
+        BaseLeft = LeftBottom, BaseLineLeft = LeftBottom, BaseCenter = CenterBottom, BaseRight = RightBottom
     }
 }

@@ -25,6 +25,12 @@ namespace DALMELIO.Core.Geometry
         Point,
 
         /// <summary>Displays the point as a cross rotated 45 degrees.</summary>
-        Saltire
+        Saltire,
+
+        Corss = Cross,
+
+        // Further marker shapes callers draw.
+        Plus, PlusCircle, PlusSquare, PlusFilledCircle, PlusFilledSquare, PlusCircleInnerCross, SmallPlusSquare,
+        Small, Star, Pentacle, TargetPoint, PointSolidCross, Branch, Center, Multi, Normal, Pixel
     }
 }

@@ -10,6 +10,9 @@ namespace DALMELIO.Core.Geometry
         Median,
 
         /// <summary>Nine pixels, including median.</summary>
-        Neighbour
+        Neighbour,
+
+        // Further region kinds callers use.
+        None, Normal, Center, InSide, OutSide, PlusCircle, PointOrigin, PointRectangle2, Raster, RectRotated
     }
 }

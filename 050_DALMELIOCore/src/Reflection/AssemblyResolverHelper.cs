@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Concurrent;
-using DALMELIO.Core.Resource;
 using System.Reflection;
 
 namespace DALMELIO.Core.Reflection

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Text;
 using System.Xml;
 using System.Xml.Linq;
-using DALMELIO.Core.DataManager.FileSystem;
 using DALMELIO.Core.WindowAPI;
 
 namespace DALMELIO.Core.Serialization
@@ -124,7 +123,7 @@ namespace DALMELIO.Core.Serialization
         /// length must be a multiple of the sector size; the target is replaced only after the
         /// temporary file exists.
         /// </summary>
-        public static void SaveToDiskDirectly(XElement element, string path)
+        public static void SaveToDiskDirectly(this XElement element, string path)
         {
             string directory = Path.GetDirectoryName(path);
 
@@ -269,7 +268,7 @@ namespace DALMELIO.Core.Serialization
         /// Buffered variant: writes "path.tmp", flushes it through to the disk, then swaps it into
         /// place.
         /// </summary>
-        public static void SaveToDisk(XElement element, string path)
+        public static void SaveToDisk(this XElement element, string path)
         {
             string directory = Path.GetDirectoryName(path);
             if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory))

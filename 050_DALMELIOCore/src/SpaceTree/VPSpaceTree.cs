@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Sensor;
 using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.Core.SpaceTree

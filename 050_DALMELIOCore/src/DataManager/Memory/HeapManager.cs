@@ -111,7 +111,7 @@ namespace DALMELIO.Core.DataManager.Memory
         public void Dump()
         {
             IntPtr[] heaps = GetProcessHeaps();
-            Logger.Logger.ForceWriteLine("DumpHeaps:");
+            Logger.ForceWriteLine("DumpHeaps:");
 
             var changedHeaps = new Dictionary<IntPtr, HeapInfo>();
 
@@ -123,12 +123,12 @@ namespace DALMELIO.Core.DataManager.Memory
                 // Registered heaps are only named. Only heaps not registered here are walked.
                 if (_heaps.TryGetValue(heap, out vheap))
                 {
-                    Logger.Logger.ForceWriteLine("{0}\t:0x{1:X} - {2}", i, heap.ToInt64(), vheap);
+                    Logger.ForceWriteLine("{0}\t:0x{1:X} - {2}", i, heap.ToInt64(), vheap);
                     continue;
                 }
                 else
                 {
-                    Logger.Logger.ForceWriteLine("{0}\t:0x{1:X}", i, heap.ToInt64());
+                    Logger.ForceWriteLine("{0}\t:0x{1:X}", i, heap.ToInt64());
                 }
 
 
@@ -169,7 +169,7 @@ namespace DALMELIO.Core.DataManager.Memory
                 }
                 else
                 {
-                    Logger.Logger.WriteLineError("Failed to lock heap {0:X}", heap.ToInt64());
+                    Logger.WriteLineError("Failed to lock heap {0:X}", heap.ToInt64());
                 }
                 // This unlock also runs when the lock failed.
                 HeapAPI.HeapUnlock(heap);
@@ -179,12 +179,12 @@ namespace DALMELIO.Core.DataManager.Memory
             }
             if (changedHeaps.Count > 0)
             {
-                Logger.Logger.ForceWriteLine("Modified heaps:");
+                Logger.ForceWriteLine("Modified heaps:");
                 foreach (var h in changedHeaps)
                 {
                     var last = _heapSizes[h.Key];
                     // The data figures print raw byte counts even though they are labelled as M.
-                    Logger.Logger.ForceWriteLine("{5}-0x:{0:X}\t: items:{1}->{2}, mem:{3:F2}M->{4:F2}M, data:{6:F2}M->{7:F2}M", h.Key.ToInt64(), last.Items, h.Value.Items, last.Size / Mb, h.Value.Size / Mb, h.Value.Index, last.cbData, h.Value.cbData);
+                    Logger.ForceWriteLine("{5}-0x:{0:X}\t: items:{1}->{2}, mem:{3:F2}M->{4:F2}M, data:{6:F2}M->{7:F2}M", h.Key.ToInt64(), last.Items, h.Value.Items, last.Size / Mb, h.Value.Size / Mb, h.Value.Index, last.cbData, h.Value.cbData);
 
                     // The snapshot is stored so the next dump reports only what changed after this
                     // one.

@@ -54,7 +54,7 @@ namespace DALMELIO.Core.DataManager.Memory
                 // Options are 0, so the heap keeps its own serialisation. A maxSize of 0 lets it
                 // grow.
                 _heapPtr = HeapAPI.HeapCreate(0, (IntPtr)sizeInBytes, (IntPtr)maxSize);
-                Logger.Logger.ForceWriteLine("Create NativeHeap:(0x{0:X},{1})", (long) _heapPtr, sizeInBytes);
+                Logger.ForceWriteLine("Create NativeHeap:(0x{0:X},{1})", (long) _heapPtr, sizeInBytes);
                 if (_heapPtr == IntPtr.Zero)
                 {
                     throw new DMMemoryCrashException(string.Format("Create heap {0} failed. size:({1} bytes)", HeapName, sizeInBytes));
@@ -102,7 +102,7 @@ namespace DALMELIO.Core.DataManager.Memory
                 if (mem == IntPtr.Zero)
                 {
 
-                    Logger.Logger.WriteLineError("Heap:{0}. Failed to allocate memory. Size:{1}, error:{2}.\r\nHeapInfo:{3}. \r\nSys:{4}", HeapName, sizeInBytes, Marshal.GetLastWin32Error(), this, NativeMemory.DumpGlobalMemoryStatus());
+                    Logger.WriteLineError("Heap:{0}. Failed to allocate memory. Size:{1}, error:{2}.\r\nHeapInfo:{3}. \r\nSys:{4}", HeapName, sizeInBytes, Marshal.GetLastWin32Error(), this, NativeMemory.DumpGlobalMemoryStatus());
 
                     // The heap is unlocked before throwing so a failed allocation does not leave
                     // it locked.
@@ -151,7 +151,7 @@ namespace DALMELIO.Core.DataManager.Memory
             }
             if (!HeapAPI.HeapValidate(_heapPtr, 0, address))
             {
-                Logger.Logger.WriteLineError("CheckHeapValidate failed. Addr: 0x{0:X}", (long)address);
+                Logger.WriteLineError("CheckHeapValidate failed. Addr: 0x{0:X}", (long)address);
                 if (ResourceManager.GetValue<bool>("DebugBreaks", "DMCriticalError", false))
                 {
                     Debugger.Break();

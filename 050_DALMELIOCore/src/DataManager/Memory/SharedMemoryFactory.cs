@@ -1,6 +1,5 @@
 using System;
 
-using DALMELIO.Core.Logger;
 
 namespace DALMELIO.Core.DataManager.Memory
 {

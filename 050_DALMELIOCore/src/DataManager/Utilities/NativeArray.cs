@@ -52,12 +52,12 @@ namespace DALMELIO.Core.DataManager.Utilities
         /// </summary>
         public static void DumpDelta()
         {
-            Logger.Logger.ForceWriteLine("NativeArray.DumpDelta,Total: {0}", _nativeArrayCounter);
+            Logger.ForceWriteLine("NativeArray.DumpDelta,Total: {0}", _nativeArrayCounter);
             lock (((ICollection)_stacks).SyncRoot)
             {
                 foreach (var pair in _stacks)
                 {
-                    Logger.Logger.ForceWriteLine("Repeat counter:{0} Stack:\r\n{1}", pair.Value, pair.Key);
+                    Logger.ForceWriteLine("Repeat counter:{0} Stack:\r\n{1}", pair.Value, pair.Key);
                 }
                 _stacks.Clear();
             }
@@ -115,7 +115,7 @@ namespace DALMELIO.Core.DataManager.Utilities
                 || _nativeArrayCounter > 200 && Math.Abs(_nativeArrayCounter - _lastNativeArrayCounter) >= 20)
             {
                 _lastNativeArrayCounter = _nativeArrayCounter;
-                Logger.Logger.ForceWriteLine("NativeArray.MonitorIf({0}), Total: {1}", allocate, _nativeArrayCounter);
+                Logger.ForceWriteLine("NativeArray.MonitorIf({0}), Total: {1}", allocate, _nativeArrayCounter);
                 // The full heap dump runs only when the heap reports more than 102400000 used
                 // bytes.
                 if (_myMemory.Heap.UsedSize > 102400000)

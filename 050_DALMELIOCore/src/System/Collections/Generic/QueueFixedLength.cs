@@ -84,7 +84,7 @@ namespace System.Collections.Generic
                 var canDispose = !inUseService.CheckIsImageInUse(key);
                 if (!canDispose)
                 {
-                    RunningLog.WriteWarning(Enums.VPModule.Atom, "AtomSnap Dequeue Image", "Dequeue an image that is in use without being disposed");
+                    RunningLog.WriteWarning(DALMELIO.Core.Enums.VPModule.Atom, "AtomSnap Dequeue Image", "Dequeue an image that is in use without being disposed");
                 }
 
                 return canDispose;
