@@ -29,19 +29,19 @@ namespace ThridLibray
         private UnmanagedStatusHandle[] m_StatusProc = new UnmanagedStatusHandle[3];
 
         // 大华camera对象
-        private Dahua.LConv.CLC_Camera m_camera;
+        private Melnonex.LConv.CLC_Camera m_camera;
 
         // 大华event订阅对象
-        private Dahua.LConv.CLC_EventSubscribe m_event;
+        private Melnonex.LConv.CLC_EventSubscribe m_event;
 
         // connectarg event handler
-        private Dahua.LConv.ConnectArgDelegate m_connect_handler;
+        private Melnonex.LConv.ConnectArgDelegate m_connect_handler;
 
         // streamarg event handler
-        private Dahua.LConv.StreamArgDelegate m_stream_handler;
+        private Melnonex.LConv.StreamArgDelegate m_stream_handler;
 
         // msgchannelarg event handler
-        private Dahua.LConv.MsgChannelArgDelegate m_msgchannel_handler;
+        private Melnonex.LConv.MsgChannelArgDelegate m_msgchannel_handler;
 
         private Stream m_stream;
         private Trigger m_trigger;
@@ -54,7 +54,7 @@ namespace ThridLibray
 
         private IUserSet m_userSet;
 
-        public Device(Dahua.LConv.CLC_Camera camera)
+        public Device(Melnonex.LConv.CLC_Camera camera)
         {
             m_camera = camera;
         }
@@ -206,7 +206,7 @@ namespace ThridLibray
 			return m_camera.loadDeviceCfg(strFullFileName,ref oErrPropertyList);
 		}
 
-        internal Dahua.LConv.CLC_Camera Camera
+        internal Melnonex.LConv.CLC_Camera Camera
         {
             get
             {
@@ -241,7 +241,7 @@ namespace ThridLibray
 
             try
             {
-                if (!m_camera.connect(Dahua.LConv.CameraAccessPermission.Control))
+                if (!m_camera.connect(Melnonex.LConv.CameraAccessPermission.Control))
                 {
                     if (Catcher.bThrowExcption)
                     {
@@ -251,7 +251,7 @@ namespace ThridLibray
                 }
 
                 // 创建event订阅对象
-                m_event = new Dahua.LConv.CLC_EventSubscribe(m_camera);
+                m_event = new Melnonex.LConv.CLC_EventSubscribe(m_camera);
                 // 订阅ConnectArg
                 m_connect_handler = onConnect;
                 // The delegates are kept in fields so the same instances can be passed to
@@ -312,9 +312,9 @@ namespace ThridLibray
         /// Only the Lost event is handled. It unsubscribes all three handlers but keeps m_event, so
         /// Close can unsubscribe again and then dispose it.
         /// </summary>
-        void onConnect(Dahua.LConv.SConnectArg arg)
+        void onConnect(Melnonex.LConv.SConnectArg arg)
         {
-            if (arg.m_event == Dahua.LConv.EVType.Lost)		// connection lost
+            if (arg.m_event == Melnonex.LConv.EVType.Lost)		// connection lost
             {
                 // 断开连接时，需要事件反订阅
                 if (m_event != null)
@@ -336,7 +336,7 @@ namespace ThridLibray
             }
         }
 
-        void onStreamArgProc(Dahua.LConv.SStreamArg arg)
+        void onStreamArgProc(Melnonex.LConv.SStreamArg arg)
         {
             if (StreamArgEvent != null)
             {
@@ -347,7 +347,7 @@ namespace ThridLibray
             }
         }
 
-        private void onMsgChannelArgProc(Dahua.LConv.SMsgChannelArg arg)
+        private void onMsgChannelArgProc(Melnonex.LConv.SMsgChannelArg arg)
         {
             if (MsgChannelArgEvent != null)
             {

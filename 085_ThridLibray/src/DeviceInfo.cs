@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Dahua.LConv;
+using Melnonex.LConv;
 
 
 namespace ThridLibray

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using Dahua.Gui;
 
 
 namespace ThridLibray

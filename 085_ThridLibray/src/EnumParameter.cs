@@ -15,14 +15,14 @@ namespace ThridLibray
         /// </summary>
         private const int EnumerationNodeType = 0x30000000;
 
-        private Dahua.LConv.CLC_EnumNode m_node;
+        private Melnonex.LConv.CLC_EnumNode m_node;
         private string Name;
 
         /// <summary>
         /// name is used only to tag error messages, for example "The feature is not Readable:
         /// PixelFormat".
         /// </summary>
-        public EnumParameter(Dahua.LConv.CLC_EnumNode node, string name = "")
+        public EnumParameter(Melnonex.LConv.CLC_EnumNode node, string name = "")
         {
             this.m_node = node;
             this.Name = name;

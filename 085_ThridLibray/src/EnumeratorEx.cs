@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using DeviceType = System.UInt32;
-using Dahua.LConv;
+using Melnonex.LConv;
 
 namespace ThridLibray
 {
@@ -19,7 +19,7 @@ namespace ThridLibray
         /// Holds the cameras from the last discovery, in discovery order, after any type filtering.
         /// Every idx parameter in this class is an index into this list.
         /// </summary>
-        List<Dahua.LConv.CLC_Camera> m_DeviceList = new List<Dahua.LConv.CLC_Camera>();
+        List<Melnonex.LConv.CLC_Camera> m_DeviceList = new List<Melnonex.LConv.CLC_Camera>();
         /// <summary>
         /// Holds the info objects built by the last enumeration, in the same order as m_DeviceList.
         /// getDeviceInfoByKey searches this list.
@@ -48,7 +48,7 @@ namespace ThridLibray
                 if ((result == true) && (m_DeviceList.Count > 0))
                 {
                     DeviceInfo info;
-                    foreach (Dahua.LConv.CLC_Camera camera in m_DeviceList)
+                    foreach (Melnonex.LConv.CLC_Camera camera in m_DeviceList)
                     {
                         info = new DeviceInfo();
                         info.Name = camera.getName();  
@@ -59,7 +59,7 @@ namespace ThridLibray
                         info.SerialNumber = camera.getSerialNumber();  
                         // DeviceType keeps the raw SDK camera type. DeviceTypeEx holds the
                         // single-bit mask produced by CameraType2DeviceType.
-                        info.DeviceType = (UInt32)camera.getType(); 
+                        info.DeviceType = (int)camera.getType(); 
                         CameraType type = (CameraType)camera.getType();    
                         info.DeviceTypeEx = CameraType2DeviceType(type); 
                         info.ManufactureInfo = camera.getManufactureInfo();
@@ -88,7 +88,7 @@ namespace ThridLibray
         /// nDeviceType. For example, 3 keeps USB (1) and GigE (2) cameras. A mask of 0 removes
         /// every camera.
         /// </summary>
-        public virtual List<IDeviceInfo> EnumerateDevicesList(DeviceType nDeviceType)
+        public virtual List<IDeviceInfo> EnumerateDevicesList(UInt32 nDeviceType)
         {
             List<IDeviceInfo> deviceList = new List<IDeviceInfo>();
 
@@ -108,7 +108,7 @@ namespace ThridLibray
                     //filte
                     int i = 0;
                     CLC_Camera iCamera;
-                    DeviceType tmptype;
+                    UInt32 tmptype;
                     // Removing an item shifts the next item into position i, so i only advances
                     // when the current camera is kept. For example, with [USB, GigE, USB] and mask
                     // 2, the loop removes at 0, keeps at 0, then removes at 1, leaving [GigE].
@@ -131,7 +131,7 @@ namespace ThridLibray
                     }
 
                     DeviceInfo info;
-                    foreach (Dahua.LConv.CLC_Camera camera in m_DeviceList)
+                    foreach (Melnonex.LConv.CLC_Camera camera in m_DeviceList)
                     {
                         info = new DeviceInfo();
                         info.Name = camera.getName(); 
@@ -140,7 +140,7 @@ namespace ThridLibray
                         info.Model = camera.getModel();     
                         info.Version = camera.getVersion();     
                         info.SerialNumber = camera.getSerialNumber();  
-                        info.DeviceType = (UInt32)camera.getType(); 
+                        info.DeviceType = (int)camera.getType(); 
                         info.DeviceTypeEx = CameraType2DeviceType((CameraType)camera.getType());    
                         info.ManufactureInfo = camera.getManufactureInfo();
                         info.Index = m_DeviceList.IndexOf(camera);
@@ -180,7 +180,7 @@ namespace ThridLibray
                     deviceArray = new DeviceInfo[m_DeviceList.Count];
                     int i;
                     CameraType tmptype;
-                    foreach (Dahua.LConv.CLC_Camera camera in m_DeviceList)
+                    foreach (Melnonex.LConv.CLC_Camera camera in m_DeviceList)
                     {
                         // The array slot is chosen by list position, so the array order matches
                         // m_DeviceList and the idx-based methods.
@@ -193,7 +193,7 @@ namespace ThridLibray
                         deviceArray[i].Model = camera.getModel();  
                         deviceArray[i].Version = camera.getVersion(); 
                         deviceArray[i].SerialNumber = camera.getSerialNumber();     
-                        deviceArray[i].DeviceType = (UInt32)camera.getType();  
+                        deviceArray[i].DeviceType = (int)camera.getType();  
                         tmptype = (CameraType)camera.getType();    
                         deviceArray[i].DeviceTypeEx = CameraType2DeviceType(tmptype); 
                         deviceArray[i].ManufactureInfo = camera.getManufactureInfo();
@@ -215,7 +215,7 @@ namespace ThridLibray
         /// Filtered array form. Returns null if discovery fails or finds nothing. If every camera
         /// is filtered out, it returns an empty array instead.
         /// </summary>
-        public virtual IDeviceInfo[] EnumerateDevicesArray(DeviceType nDeviceType)
+        public virtual IDeviceInfo[] EnumerateDevicesArray(UInt32 nDeviceType)
         {
             IDeviceInfo[] deviceArray = null;
 
@@ -232,7 +232,7 @@ namespace ThridLibray
                     //filte
                     int j = 0;
                     CLC_Camera iCamera;
-                    DeviceType tmptype;
+                    UInt32 tmptype;
                     // Same in-place filter as in the list overload. The index advances only when a
                     // camera is kept.
                     while (j < m_DeviceList.Count)
@@ -253,7 +253,7 @@ namespace ThridLibray
                     // cameras that passed the mask.
                     deviceArray = new DeviceInfo[m_DeviceList.Count];
                     int i;
-                    foreach (Dahua.LConv.CLC_Camera camera in m_DeviceList)
+                    foreach (Melnonex.LConv.CLC_Camera camera in m_DeviceList)
                     {
                         i = m_DeviceList.IndexOf(camera);
 
@@ -264,7 +264,7 @@ namespace ThridLibray
                         deviceArray[i].Model = camera.getModel();   	         
                         deviceArray[i].Version = camera.getVersion(); 	         
                         deviceArray[i].SerialNumber = camera.getSerialNumber();	 
-                        deviceArray[i].DeviceType = (UInt32)camera.getType();	 
+                        deviceArray[i].DeviceType = (int)camera.getType();	 
                         deviceArray[i].DeviceTypeEx = CameraType2DeviceType((CameraType)camera.getType()); 
                         deviceArray[i].ManufactureInfo = camera.getManufactureInfo();
                         deviceArray[i].Index = i;
@@ -327,7 +327,7 @@ namespace ThridLibray
         {
             Device device = null;
 
-            foreach (Dahua.LConv.CLC_Camera item in m_DeviceList)
+            foreach (Melnonex.LConv.CLC_Camera item in m_DeviceList)
             {
                 if (item.getKey().CompareTo(key) == 0)
                 {
@@ -351,7 +351,7 @@ namespace ThridLibray
             try
             {
                 CLC_GigECamera camera;
-                foreach (Dahua.LConv.CLC_Camera item in m_DeviceList)
+                foreach (Melnonex.LConv.CLC_Camera item in m_DeviceList)
                 {
                     camera = new CLC_GigECamera(item);
                     // The using block disposes the wrapper when the block exits, including on the
@@ -681,7 +681,7 @@ namespace ThridLibray
         {
             Device device = null;
 
-            foreach (Dahua.LConv.CLC_Camera item in m_DeviceList)
+            foreach (Melnonex.LConv.CLC_Camera item in m_DeviceList)
             {
                 if (item.getName().CompareTo(strDeviceUserID) == 0)
                 {
@@ -728,9 +728,9 @@ namespace ThridLibray
         /// Maps the SDK camera type to a one-bit mask: USB 1, GigE 2, CameraLink 4, GenTL 8. Any
         /// other type, including undefined, maps to 0, which no filter mask matches.
         /// </summary>
-        private DeviceType CameraType2DeviceType(CameraType type)
+        private UInt32 CameraType2DeviceType(CameraType type)
         {
-            DeviceType deviceType = (uint)0;
+            UInt32 deviceType = (uint)0;
 
             if (CameraType.CAMERA_TYPE_USB == type)
             {

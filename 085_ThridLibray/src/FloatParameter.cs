@@ -13,11 +13,11 @@ namespace ThridLibray
         /// </summary>
         private const int FloatNodeType = 0x20000000;
 
-        private Dahua.LConv.CLC_DoubleNode m_node;
+        private Melnonex.LConv.CLC_DoubleNode m_node;
         private string Name;
 
 
-        public FloatParameter(Dahua.LConv.CLC_DoubleNode node, string name = "")
+        public FloatParameter(Melnonex.LConv.CLC_DoubleNode node, string name = "")
         {
             this.m_node = node;
             this.Name = name;

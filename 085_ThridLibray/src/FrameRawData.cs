@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Dahua.LConv;
+using Melnonex.LConv;
 using System.Drawing;
 
 namespace ThridLibray
@@ -57,7 +57,7 @@ namespace ThridLibray
                 GrabbedRawData data = new GrabbedRawData(pBuffer,
                                                         Convert.ToInt32(m_frame.getImageWidth()),
                                                         Convert.ToInt32(m_frame.getImageHeight()),
-                                                        m_frame.getImagePixelFormat(),
+                                                        (GvspPixelFormatType)m_frame.getImagePixelFormat(),
                                                         Convert.ToInt64(m_frame.getBlockId()),
                                                         Convert.ToInt64(m_frame.getImageTimeStamp()),
                                                         m_frame.getImagePaddingX(),
@@ -209,7 +209,7 @@ namespace ThridLibray
         {
             get
             {
-                return m_frame.getImagePixelFormat();
+                return (GvspPixelFormatType)m_frame.getImagePixelFormat();
             }
         }
 

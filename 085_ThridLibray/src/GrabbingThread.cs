@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Dahua.LConv;
+using Melnonex.LConv;
 
 namespace ThridLibray
 {
@@ -77,7 +77,7 @@ namespace ThridLibray
                                                        Convert.ToInt32(frame.getImageSize()),
                                                        Convert.ToInt32(frame.getImageWidth()),
                                                        Convert.ToInt32(frame.getImageHeight()),
-                                                       frame.getImagePixelFormat(),
+                                                       (GvspPixelFormatType)frame.getImagePixelFormat(),
                                                        Convert.ToInt64(frame.getBlockId()),
                                                        Convert.ToInt64(frame.getImageTimeStamp()),
                                                        frame.getImagePaddingX(),

@@ -1,5 +1,5 @@
 using System;
-using Dahua.LConv;
+using Melnonex.LConv;
 
 namespace ThridLibray {
     /// <summary>

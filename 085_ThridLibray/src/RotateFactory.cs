@@ -260,8 +260,8 @@ namespace ThridLibray
                 else { dstImageSize = (Int32)RGBFactory.EncodeLen(srcRaw_Width, srcRaw_Height, true); }
 
                 BmpFactory.IMGCNV_SOpenParam_Ex openParam = new BmpFactory.IMGCNV_SOpenParam_Ex();
-                openParam.nWidth = (uint)srcRaw_Width;
-                openParam.nHeight = (uint)srcRaw_Height;
+                openParam.nWidth = srcRaw_Width;
+                openParam.nHeight = srcRaw_Height;
                 // Zero padding tells the converter the rows are tightly packed, so the source must
                 // carry no per-row stride padding.
                 openParam.nPaddingX = 0;
@@ -270,7 +270,7 @@ namespace ThridLibray
                 // The size of the tightly packed input buffer is passed in as ndataSize, while
                 // dstImageSize travels by ref so the native call can overwrite it with the size it
                 // actually wrote.
-                openParam.ndataSize = (uint)dstImageSize;
+                openParam.ndataSize = dstImageSize;
                 // An angle value other than 90, 180 or 270 calls nothing and returns false, yet
                 // dstImageSize already holds the computed input size and width and height stay 0.
                 if (rotationAngle == ImageRotateEnum.rotation90Degrees)
@@ -340,17 +340,17 @@ namespace ThridLibray
                 else { dstImageSize = (Int32)RGBFactory.EncodeLen(srcRaw_Width, srcRaw_Height, true); }
 
                 BmpFactory.IMGCNV_SOpenParam_Ex openParam = new BmpFactory.IMGCNV_SOpenParam_Ex();
-                openParam.nWidth = (uint)srcRaw_Width;
-                openParam.nHeight = (uint)srcRaw_Height;
+                openParam.nWidth = srcRaw_Width;
+                openParam.nHeight = srcRaw_Height;
                 openParam.nPaddingX = 0;
                 openParam.nPaddingY = 0;
                 openParam.npixelFormat = (uint)srcPixel;
                 // The source size is handed over here; dstImageSize is then reused as the in/out
                 // destination size for the flip call.
-                openParam.ndataSize = (uint)dstImageSize;
-                // Any value other than flipVertically falls through to the horizontal flip, so an
+                openParam.ndataSize = dstImageSize;
+                // Any value other than flipToVertical falls through to the horizontal flip, so an
                 // unexpected enum value still flips the image.
-                if (flip == ImageFlipEnum.flipVertically)
+                if (flip == ImageFlipEnum.flipToVertical)
                 {
                     retVal = IMGCNV_FlipToVertical(pSrcData, ref openParam, pDstData, ref dstImageSize) == 0 ? true : false;
                     dstWidth = (Int32)openParam.nWidth;

@@ -466,13 +466,13 @@ namespace ThridLibray
 				switch (grabLoop)
 				{
 				case GrabLoop.ProvidedByStreamGrabber:
-					result = this.GrabbedByLoopThread(maxImages, strategy);
+					result = this.GrabbedByLoopThread(maxImages, (Melnonex.LConv.GrabStrategy)strategy);
 					break;
 				case GrabLoop.ProvidedByUser:
-					result = this.GrabbedByUser(maxImages, strategy);
+					result = this.GrabbedByUser(maxImages, (Melnonex.LConv.GrabStrategy)strategy);
 					break;
 				case GrabLoop.ProvidedByGrabberCache:
-					result = this.GrabbedByCache(maxImages, strategy);
+					result = this.GrabbedByCache(maxImages, (Melnonex.LConv.GrabStrategy)strategy);
 					break;
 				default:
 					result = false;
@@ -667,10 +667,10 @@ namespace ThridLibray
 					cLC_Frame.getChunkDataByIndex(num2, &num3, ref list);
 					chunkData.SetChunkData(num2, num3, list);
 				}
-				GvspPixelFormatType imagePixelFormat = cLC_Frame.getImagePixelFormat();
+				GvspPixelFormatType imagePixelFormat = (GvspPixelFormatType)cLC_Frame.getImagePixelFormat();
 				// Rotation here follows the same rule as the callback path: only Mono8, and only
 				// when an angle beyond Normal is set.
-				if (m_RotationAngle > ImageRotateEnum.Normal && imagePixelFormat == GvspPixelFormatType.gvspPixelMono8)
+				if (m_RotationAngle > ImageRotateEnum.noRotation && imagePixelFormat == GvspPixelFormatType.gvspPixelMono8)
 				{
 					try
 					{
@@ -690,7 +690,7 @@ namespace ThridLibray
 				}
 				else
 				{
-					data = new GrabbedRawData(array, System.Convert.ToInt32(cLC_Frame.getImageWidth()), System.Convert.ToInt32(cLC_Frame.getImageHeight()), cLC_Frame.getImagePixelFormat(), System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
+					data = new GrabbedRawData(array, System.Convert.ToInt32(cLC_Frame.getImageWidth()), System.Convert.ToInt32(cLC_Frame.getImageHeight()), (GvspPixelFormatType)cLC_Frame.getImagePixelFormat(), System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
 				}
 				// All pixels and chunk data have been copied into managed arrays above, so the
 				// frame can be disposed before returning.
@@ -860,10 +860,10 @@ namespace ThridLibray
 						chunkData.SetChunkData(num, num2, list);
 					}
 					IntPtr intPtr = IntPtr.Zero;
-					GvspPixelFormatType imagePixelFormat = frame.getImagePixelFormat();
+					GvspPixelFormatType imagePixelFormat = (GvspPixelFormatType)frame.getImagePixelFormat();
 					// Only Mono8 frames are rotated, because the rotation copies one byte per
 					// pixel. Any other format goes out unrotated even when an angle is set.
-					if (this.m_RotationAngle > ImageRotateEnum.Normal && imagePixelFormat == GvspPixelFormatType.gvspPixelMono8)
+					if (this.m_RotationAngle > ImageRotateEnum.noRotation && imagePixelFormat == GvspPixelFormatType.gvspPixelMono8)
 					{
 						try
 						{
@@ -894,7 +894,7 @@ namespace ThridLibray
 					}
 					else
 					{
-						this.ImageGrabbed_I(this, new GrabbedEventArgs(new GrabbedRawData(frame.getImage(), System.Convert.ToInt32(frame.getImageSize()), System.Convert.ToInt32(frame.getImageWidth()), System.Convert.ToInt32(frame.getImageHeight()), frame.getImagePixelFormat(), System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
+						this.ImageGrabbed_I(this, new GrabbedEventArgs(new GrabbedRawData(frame.getImage(), System.Convert.ToInt32(frame.getImageSize()), System.Convert.ToInt32(frame.getImageWidth()), System.Convert.ToInt32(frame.getImageHeight()), (GvspPixelFormatType)frame.getImagePixelFormat(), System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
 					}
 				}
 			}
