@@ -2,23 +2,10 @@ using System;
 using BelreTra;
 using BelreTra.Common;
 using BelreTra.Common.Params;
-using BelreTra.Edge;
-using BelreTra.Filter;
-using BelreTra.FrequencyProcessing;
-using BelreTra.FrequencyProcessing.Classes.Filter;
-using BelreTra.Measure;
 using BelreTra.BradadexContour;
 using BelreTra.BradadexContour.Params;
 using BelreTra.Region;
 using BelreTra.Region.Params;
-using BelreTra.Structure.Deformable;
-using BelreTra.Structure.Extraction;
-using BelreTra.Structure.Fitting;
-using BelreTra.Structure.Geometry;
-using BelreTra.Structure.OCR;
-using BelreTra.Structure.Shape;
-using BelreTra.Structure.Trainning;
-using BelreTra.TextIO;
 using BelreTra.WindowsControls.WindowsClasss;
 
 namespace BradadexCore
@@ -262,7 +249,7 @@ namespace BradadexCore
         /// <param name="objects2">要检查相等性的对象的忽略值</param>
         public int TestEqualObj(BradadexObject objects2)
         {
-            // Both operands must be the same kind; mixed kinds go to the INVALID_OBJ path below.
+            // Both operands must be the same kind; mixed kinds go to the invalid-argument path below.
             if (this is BradadexImage && objects2 is BradadexImage)
             {
                 return (this as BradadexImage).BradadexTestEqualImage(objects2 as BradadexImage);
@@ -303,9 +290,9 @@ namespace BradadexCore
                 return (this as BradadexContours).BradadexTestEqualContours(objects2 as BradadexContours);
             }
 
-            // Mixed or unknown kinds are reported as INVALID_OBJ, and 0 is returned if
+            // Mixed or unknown kinds are reported as an invalid argument, and 0 is returned if
             // ErrorMessage does not throw.
-            BradadexAPI.ErrorMessage((int)ErrorInfoEnum.INVALID_OBJ);
+            BradadexAPI.ErrorMessage((int)ErrorInfoEnum.BRADADEX_SYS_EINVAL);
             return 0;
         }
 

@@ -80,6 +80,15 @@ namespace BelreTra.Common
         }
 
         /// <summary>
+        /// Bitmap of a packed 8-bit image: one channel gives an 8-bit gray bitmap, three channels a
+        /// 24-bit one, through createBitmap.
+        /// </summary>
+        public Bitmap ToBitmap(BradadexImage image)
+        {
+            return createBitmap(image.imageData, image.Width, image.Height, image.Channel == 1);
+        }
+
+        /// <summary>
         /// 生产8位bmp
         /// </summary>
         /// <param name="originalImageData"></param>

@@ -1,7 +1,6 @@
 using System;
 using BelreTra.Common;
 using BelreTra.ImageRoi.Params;
-using BelreTra.BradadexImgProcess.Params;
 
 namespace BelreTra.ImageRoi
 {

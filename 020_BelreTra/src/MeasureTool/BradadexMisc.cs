@@ -1,6 +1,5 @@
 using System;
 using BelreTra.Common;
-using BelreTra.BradadexBlobTool.Params;
 
 
 namespace BelreTra.MeasureTool

@@ -24,7 +24,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
             if (!_IsDisposed)
             {
                 int hr = CalibrationApi.bradadexCalibRelease(ref handle);
-                if (hr == (int)ErrorInfoEnum.BRADADEX_OK)
+                if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     _IsDisposed = true;
                     handle = IntPtr.Zero;
@@ -63,7 +63,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
             // On a failed create, handle stays IntPtr.Zero and later calls only print "handle = 0"
             // before calling into native code anyway.
             int hr = CalibrationApi.bradadexCalibCreate(ref handle, ref param);
-            if (hr == (int)ErrorInfoEnum.BRADADEX_OK)
+            if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 _IsDisposed = false;
             }
@@ -82,7 +82,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
         {
             int hr = 0;
             hr = CalibrationApi.bradadexCalibRelease(ref handle);
-            if (hr == (int)ErrorInfoEnum.BRADADEX_OK)
+            if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 _IsDisposed = true;
                 handle = IntPtr.Zero;
@@ -252,7 +252,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
                 // zero pointer.
                 CalibrationApi.bradadexCalibRelease(ref handle);
                 handle = tempHandle;
-                if (hr == (int)ErrorInfoEnum.BRADADEX_OK)
+                if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     _IsDisposed = false;
                 }
@@ -277,7 +277,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
 
             internalBradadexCalibHomResult outResult = new internalBradadexCalibHomResult();
             int hr = CalibrationApi.bradadexCalibCalcHomography(handle, ref corners, ref outResult);
-            if (hr == (int)ErrorInfoEnum.BRADADEX_OK)
+            if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 result = new BradadexCalibHomResult();
 
@@ -324,7 +324,7 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
             IntPtr ptrCorners = MarshalTool.MarshalStructArrayToPtr(ptIn, npt);
             int hr = CalibrationApi.bradadexCalibTransPoint(handle, npt, ptrCorners, prtOut, flag);
 
-            if (hr == (int)ErrorInfoEnum.BRADADEX_OK && npt > 0)
+            if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK && npt > 0)
             {
                 ptOut = MarshalTool.MarshalPtrToStructArray1<BradadexPoint2D64f>(prtOut, npt);
             }

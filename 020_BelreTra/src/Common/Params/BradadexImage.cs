@@ -1936,11 +1936,11 @@ namespace BelreTra.Common.Params
                     {
                         return "uint2";
                     }
-                case (int)BradadexImgDataType.BRADADEX_IMGDTP_I16:
+                case (int)BradadexImgDataType.BRADADEX_IMGDTP_S16:
                     {
                         return "int2";
                     }
-                case (int)BradadexImgDataType.BRADADEX_IMGDTP_I32:
+                case (int)BradadexImgDataType.BRADADEX_IMGDTP_S32:
                     {
                         return "int4";
                     }
@@ -1948,7 +1948,7 @@ namespace BelreTra.Common.Params
                     {
                         return "real";
                     }
-                case (int)BradadexImgDataType.BRADADEX_IMGDTP_I1:
+                case (int)BradadexImgDataType.BRADADEX_IMGDTP_S8:
                     {
                         return "int1";
                     }

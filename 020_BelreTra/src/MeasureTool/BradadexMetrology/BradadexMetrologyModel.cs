@@ -1,6 +1,5 @@
 using BelreTra.Common;
 using BelreTra.Common.Params;
-using BelreTra.ExternCall;
 using BelreTra.BradadexContour.Params;
 using System;
 using System.Runtime.InteropServices;
@@ -314,7 +313,7 @@ namespace BelreTra.MeasureTool.BradadexMetrology
                 ref pTemp, ref outParamNum);
             // On a failed call, or when nothing is returned, the result is an empty array, not
             // null.
-            if (nResult == (int)ErrorCode.BRADADEX_OK && outParamNum > 0)
+            if (nResult == (int)ErrorInfoEnum.BRADADEX_SYS_OK && outParamNum > 0)
             {
                 fParameter = MarshalTool.MarshalPtrToStructArray1<float>(pTemp, outParamNum);
                 dParameter = new double[outParamNum];
@@ -366,7 +365,7 @@ namespace BelreTra.MeasureTool.BradadexMetrology
             int nResult = MetrologyApi.bradadexGetMetrologyObjectMeasures(ref contourStruct, metrologyHandle, ref index[0], index.Length,
                 (int)transition, ref pRow, ref pCol, ref length);
             BradadexAPI.ErrorMessage(nResult);
-            if (nResult == (int)ErrorCode.BRADADEX_OK)
+            if (nResult == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 if (length > 0)
                 {
@@ -437,7 +436,7 @@ namespace BelreTra.MeasureTool.BradadexMetrology
             int nResult = MetrologyApi.bradadexGetMetrologyObjectResult(metrologyHandle, ref index[0], index.Length, ref nGenParamName[0]
                 , genParamName.Length, ref nGenParamValue[0], nGenParamValue.Length, ref pTemp, ref outParamNum);
             // The result is empty when the call fails or returns no values.
-            if (nResult == (int)ErrorCode.BRADADEX_OK && outParamNum > 0)
+            if (nResult == (int)ErrorInfoEnum.BRADADEX_SYS_OK && outParamNum > 0)
             {
                 dParameter = new double[outParamNum];
                 float[] fParameter = MarshalTool.MarshalPtrToStructArray1<float>(pTemp, outParamNum);

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 
 namespace BelreTra.OCR.Params
 {
+#if OCR_ONE_FILE_PER_CLASS // these three structs are built from BradadexOCRParams.cs, the fuller copies with the native layout the OCR tools read
     /// <summary>
     /// 运行结果传出结构体(field文本，tag标记) 
     /// </summary>
@@ -47,6 +48,7 @@ namespace BelreTra.OCR.Params
         public int[] reserved;
 
     }
+#endif
     /// <summary>
     /// OCR文本结果的字符信息的接口定义
     /// </summary>

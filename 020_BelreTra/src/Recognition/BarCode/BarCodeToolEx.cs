@@ -262,7 +262,7 @@ namespace BelreTra.Recognition.BarCode
                     RegionApi.bradadexReleaseMaskRoi(ref maskRoi);
                 }
                 // Results are copied only on success; on failure result is left untouched.
-                if (errorCode != (int)ErrorInfoEnum.BRADADEX_OK)
+                if (errorCode != (int)ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     return (ErrorInfoEnum)errorCode;
                 }

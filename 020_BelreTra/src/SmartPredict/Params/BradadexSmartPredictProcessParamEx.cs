@@ -22,7 +22,7 @@ namespace BelreTra.SmartPredict.Params
 		/// <summary>
 		/// 输入掩膜ROI
 		/// </summary>
-		public BradadexMaskRoiEx maskRoi = null;
+		public BradadexMaskRoiEx maskRoi;
 
 		/// <summary>
 		/// 保留30个整数
