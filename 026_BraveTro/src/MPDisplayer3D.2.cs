@@ -316,11 +316,11 @@ namespace BraveTro
                         // kept, a value equal to z0 is pinned to z0, and a value below z0 clears
                         // the mask. A masked point keeps whatever its cloud and color slots held
                         // before.
-                        if (m_UnmanagedDataFrameFloat3D.Points[3 * start_offset + 2] > z0)
+                        if (m_UnmanagedDataFrameFloat3D.Data[start_offset].Z > z0)
                         {
-                            tmpVector3.Z = m_UnmanagedDataFrameFloat3D.Points[3 * start_offset + 2];
+                            tmpVector3.Z = m_UnmanagedDataFrameFloat3D.Data[start_offset].Z;
                         }
-                        else if (m_UnmanagedDataFrameFloat3D.Points[3 * start_offset + 2] == z0)
+                        else if (m_UnmanagedDataFrameFloat3D.Data[start_offset].Z == z0)
                         {
                             tmpVector3.Z = z0;
                         }
@@ -342,9 +342,9 @@ namespace BraveTro
                 // and the mask is left untouched.
                 Parallel.For(0L, (long)count, (dataPos) =>
                 {
-                    float pos = m_UnmanagedDataFrameFloat3D.Points[3 * dataPos + 2];
+                    float pos = m_UnmanagedDataFrameFloat3D.Data[dataPos].Z;
 
-                    m_PointCloud[dataPos] = new Vector3(m_UnmanagedDataFrameFloat3D.Points[3 * dataPos], m_UnmanagedDataFrameFloat3D.Points[3 * dataPos + 1], pos);
+                    m_PointCloud[dataPos] = new Vector3(m_UnmanagedDataFrameFloat3D.Data[dataPos].X, m_UnmanagedDataFrameFloat3D.Data[dataPos].Y, pos);
                     // Color bytes are stored as RGB triples and scaled from 0–255 to 0–1, with
                     // full alpha.
                     m_PointColor[dataPos] = new Color4(m_PointRGB[dataPos * 3] / 255.0f, m_PointRGB[dataPos * 3 + 1] / 255.0f, m_PointRGB[dataPos * 3 + 2] / 255.0f, 1.0f);
@@ -389,11 +389,11 @@ namespace BraveTro
                         tmpVector3.Y = y0 + yIncrement * y;
                         // Fix frames hold one value per pixel, so the index is the pixel index,
                         // not a triple.
-                        if (m_UnmanagedDataFrameFix3D.Points[start_offset] > z0)
+                        if (m_UnmanagedDataFrameFix3D.Data[start_offset].Z > z0)
                         {
-                            tmpVector3.Z = m_UnmanagedDataFrameFix3D.Points[start_offset];
+                            tmpVector3.Z = m_UnmanagedDataFrameFix3D.Data[start_offset].Z;
                         }
-                        else if (m_UnmanagedDataFrameFix3D.Points[start_offset] == z0)
+                        else if (m_UnmanagedDataFrameFix3D.Data[start_offset].Z == z0)
                         {
                             tmpVector3.Z = z0;
                         }
@@ -413,7 +413,7 @@ namespace BraveTro
                 ulong count = m_Size;
                 Parallel.For(0L, (long)count, (dataPos) =>
                 {
-                    float pos = m_UnmanagedDataFrameFix3D.Points[dataPos];
+                    float pos = m_UnmanagedDataFrameFix3D.Data[dataPos].Z;
 
                     // X comes from the column (dataPos / m_Height) and Y from the row (dataPos %
                     // m_Height). Each is scaled by the frame's increment and offset.
@@ -453,11 +453,11 @@ namespace BraveTro
                     // The comparison with z0 uses the raw map value. Only values that pass are
                     // multiplied by zIncrement. Values equal to z0 are stored as z0 without
                     // scaling.
-                    if (m_UnmanagedDataFrameFixZMap.Points[start_offset] > z0)
+                    if (m_UnmanagedDataFrameFixZMap.Data[start_offset].Z > z0)
                     {
-                        tmpVector3.Z = m_UnmanagedDataFrameFixZMap.Points[start_offset] * zIncrement;
+                        tmpVector3.Z = m_UnmanagedDataFrameFixZMap.Data[start_offset].Z * zIncrement;
                     }
-                    else if (m_UnmanagedDataFrameFixZMap.Points[start_offset] == z0)
+                    else if (m_UnmanagedDataFrameFixZMap.Data[start_offset].Z == z0)
                     {
                         tmpVector3.Z = z0;
                     }
@@ -501,11 +501,11 @@ namespace BraveTro
 
                     tmpVector3.X = x0 + xIncrement * x;
                     tmpVector3.Y = y0 + yIncrement * y;
-                    if (m_UnmanagedDataFrameFixZMapSimple.Points[start_offset] > z0)
+                    if (m_UnmanagedDataFrameFixZMapSimple.Z[start_offset] > z0)
                     {
-                        tmpVector3.Z = m_UnmanagedDataFrameFixZMapSimple.Points[start_offset] * zIncrement;
+                        tmpVector3.Z = m_UnmanagedDataFrameFixZMapSimple.Z[start_offset] * zIncrement;
                     }
-                    else if (m_UnmanagedDataFrameFixZMapSimple.Points[start_offset] == z0)
+                    else if (m_UnmanagedDataFrameFixZMapSimple.Z[start_offset] == z0)
                     {
                         tmpVector3.Z = z0;
                     }
@@ -553,11 +553,11 @@ namespace BraveTro
 
                         tmpVector3.X = x0 + xIncrement * x;
                         tmpVector3.Y = y0 + yIncrement * y;
-                        if (m_ManagedDataFrameFloat3D.Points[3 * start_offset + 2] > z0)
+                        if (m_ManagedDataFrameFloat3D.Data[start_offset].Z > z0)
                         {
-                            tmpVector3.Z = m_ManagedDataFrameFloat3D.Points[3 * start_offset + 2];
+                            tmpVector3.Z = m_ManagedDataFrameFloat3D.Data[start_offset].Z;
                         }
-                        else if (m_ManagedDataFrameFloat3D.Points[3 * start_offset + 2] == z0)
+                        else if (m_ManagedDataFrameFloat3D.Data[start_offset].Z == z0)
                         {
                             tmpVector3.Z = z0;
                         }
@@ -577,9 +577,9 @@ namespace BraveTro
                 ulong count = m_Size;
                 Parallel.For(0L, (long)count, (dataPos) =>
                 {
-                    float pos = m_ManagedDataFrameFloat3D.Points[3 * dataPos + 2];
+                    float pos = m_ManagedDataFrameFloat3D.Data[dataPos].Z;
 
-                    m_PointCloud[dataPos] = new Vector3(m_ManagedDataFrameFloat3D.Points[3 * dataPos], m_ManagedDataFrameFloat3D.Points[3 * dataPos + 1], pos);
+                    m_PointCloud[dataPos] = new Vector3(m_ManagedDataFrameFloat3D.Data[dataPos].X, m_ManagedDataFrameFloat3D.Data[dataPos].Y, pos);
                     m_PointColor[dataPos] = new Color4(m_PointRGB[dataPos * 3] / 255.0f, m_PointRGB[dataPos * 3 + 1] / 255.0f, m_PointRGB[dataPos * 3 + 2] / 255.0f, 1.0f);
                 });
             }
@@ -621,11 +621,11 @@ namespace BraveTro
 
                         tmpVector3.X = x0 + xIncrement * x;
                         tmpVector3.Y = y0 + yIncrement * y;
-                        if (m_ManagedDataFrameFix3D.Points[start_offset] > z0)
+                        if (m_ManagedDataFrameFix3D.Data[start_offset].Z > z0)
                         {
-                            tmpVector3.Z = m_ManagedDataFrameFix3D.Points[start_offset];
+                            tmpVector3.Z = m_ManagedDataFrameFix3D.Data[start_offset].Z;
                         }
-                        else if (m_ManagedDataFrameFix3D.Points[start_offset] == z0)
+                        else if (m_ManagedDataFrameFix3D.Data[start_offset].Z == z0)
                         {
                             tmpVector3.Z = z0;
                         }
@@ -645,7 +645,7 @@ namespace BraveTro
                 ulong count = m_Size;
                 Parallel.For(0L, (long)count, (dataPos) =>
                 {
-                    float pos = m_ManagedDataFrameFix3D.Points[dataPos];
+                    float pos = m_ManagedDataFrameFix3D.Data[dataPos].Z;
 
                     m_PointCloud[dataPos] = new Vector3(dataPos / m_Height * XIncrement + X0, dataPos % m_Height * YIncrement + Y0, pos);
                     m_PointColor[dataPos] = new Color4(m_PointRGB[dataPos * 3] / 255.0f, m_PointRGB[dataPos * 3 + 1] / 255.0f, m_PointRGB[dataPos * 3 + 2] / 255.0f, 1.0f);
@@ -678,11 +678,11 @@ namespace BraveTro
                 {
                     tmpVector3.X = x0 + xIncrement * x;
                     tmpVector3.Y = y0 + yIncrement * y;
-                    if (m_ManagedDataFrameFixZMap.Points[x_offset + y] > z0)
+                    if (m_ManagedDataFrameFixZMap.Data[x_offset + y].Z > z0)
                     {
-                        tmpVector3.Z = m_ManagedDataFrameFixZMap.Points[x_offset + y] * zIncrement;
+                        tmpVector3.Z = m_ManagedDataFrameFixZMap.Data[x_offset + y].Z * zIncrement;
                     }
-                    else if (m_ManagedDataFrameFixZMap.Points[x_offset + y] == z0)
+                    else if (m_ManagedDataFrameFixZMap.Data[x_offset + y].Z == z0)
                     {
                         tmpVector3.Z = z0;
                     }
@@ -725,11 +725,11 @@ namespace BraveTro
 
                     tmpVector3.X = x0 + xIncrement * x;
                     tmpVector3.Y = y0 + yIncrement * y;
-                    if (m_ManagedDataFrameFixZMapSimple.Points[start_offset] > z0)
+                    if (m_ManagedDataFrameFixZMapSimple.Z[start_offset] > z0)
                     {
-                        tmpVector3.Z = m_ManagedDataFrameFixZMapSimple.Points[start_offset] * zIncrement;
+                        tmpVector3.Z = m_ManagedDataFrameFixZMapSimple.Z[start_offset] * zIncrement;
                     }
-                    else if (m_ManagedDataFrameFixZMapSimple.Points[start_offset] == z0)
+                    else if (m_ManagedDataFrameFixZMapSimple.Z[start_offset] == z0)
                     {
                         tmpVector3.Z = z0;
                     }

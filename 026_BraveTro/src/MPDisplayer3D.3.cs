@@ -7,8 +7,6 @@ using System.Windows.Forms;
 using Cudafy;
 using Cudafy.Host;
 using Cudafy.Translator;
-using Cudafy.Maths.Types;
-using Cudafy.Atomics;
 
 using Bitmap = System.Drawing.Bitmap;
 using Color = System.Drawing.Color;
@@ -18,8 +16,6 @@ using Size = System.Drawing.Size;
 using PointF = System.Drawing.PointF;
 using Encoding = System.Text.Encoding;
 
-using MPTimeLogger = BraveTro.MPLogger.MPTimeLogger;
-using MPDebugLogger = BraveTro.MPLogger.MPDebugLogger;
 
 using OpenTK;
 using OpenTK.Graphics.OpenGL;

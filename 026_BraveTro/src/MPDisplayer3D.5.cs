@@ -66,12 +66,12 @@ namespace BraveTro
         /// </summary>
         unsafe public void UnmanagedDataFrameFloat3D2PointCloud(UnmanagedDataFrameFloat3DStruct m_UnmanagedDataFrameFloat3D)
         {
-            int yResolution = (int)m_UnmanagedDataFrameFloat3D.Y_Resolution;
-            int xResolution = (int)m_UnmanagedDataFrameFloat3D.X_Resolution;
-            float X0 = m_UnmanagedDataFrameFloat3D.X0;
-            float XIncrement = m_UnmanagedDataFrameFloat3D.XIncrement;
-            float Y0 = m_UnmanagedDataFrameFloat3D.Y0;
-            float YIncrement = m_UnmanagedDataFrameFloat3D.YIncrement;
+            int yResolution = (int)m_UnmanagedDataFrameFloat3D.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_UnmanagedDataFrameFloat3D.FrameInfo.DataInfo.XPixResolution;
+            float X0 = m_UnmanagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_UnmanagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_UnmanagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_UnmanagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
             // The work is split across columns. Each column walks down its rows. A resolution of
             // zero runs no iterations and leaves the point arrays untouched.
             System.Threading.Tasks.Parallel.For(0, xResolution,
@@ -123,16 +123,16 @@ namespace BraveTro
         /// </summary>
         unsafe public void UnmanagedDataFrameFixZMap2PointCloud(UnmanagedDataFrameFix3DStruct m_UnmanagedDataFrameFix3D)
         {
-            int yResolution = (int)m_UnmanagedDataFrameFix3D.Y_Resolution;
-            int xResolution = (int)m_UnmanagedDataFrameFix3D.X_Resolution;
-            float X0 = m_UnmanagedDataFrameFix3D.X0;
+            int yResolution = (int)m_UnmanagedDataFrameFix3D.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_UnmanagedDataFrameFix3D.FrameInfo.DataInfo.XPixResolution;
+            float X0 = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
 
-            float XIncrement = m_UnmanagedDataFrameFix3D.XIncrement;
-            float Y0 = m_UnmanagedDataFrameFix3D.Y0;
-            float YIncrement = m_UnmanagedDataFrameFix3D.YIncrement;
-            float Z0 = m_UnmanagedDataFrameFix3D.Z0;
+            float XIncrement = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
 
-            float ZIncrement = m_UnmanagedDataFrameFix3D.ZIncrement;
+            float ZIncrement = m_UnmanagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
@@ -171,16 +171,16 @@ namespace BraveTro
         /// </summary>
         unsafe public void UnmanagedDataFixZMap2PointCloud(UnmanagedDataFrameFixZMapStruct m_UnmanagedDataFrameFixZMap)
         {
-            int yResolution = (int)m_UnmanagedDataFrameFixZMap.Y_Resolution;
-            int xResolution = (int)m_UnmanagedDataFrameFixZMap.X_Resolution;
+            int yResolution = (int)m_UnmanagedDataFrameFixZMap.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_UnmanagedDataFrameFixZMap.FrameInfo.DataInfo.XPixResolution;
 
 
-            float X0 = m_UnmanagedDataFrameFixZMap.X0;
-            float XIncrement = m_UnmanagedDataFrameFixZMap.XIncrement;
-            float Y0 = m_UnmanagedDataFrameFixZMap.Y0;
-            float YIncrement = m_UnmanagedDataFrameFixZMap.YIncrement;
-            float Z0 = m_UnmanagedDataFrameFixZMap.Z0;
-            float ZIncrement = m_UnmanagedDataFrameFixZMap.ZIncrement;
+            float X0 = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+            float ZIncrement = m_UnmanagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
@@ -218,16 +218,16 @@ namespace BraveTro
         /// </summary>
         unsafe public void UnmanagedDataFixZMap2PointCloudSimple(UnmanagedDataFrameFixZMapSimpleStruct m_UnmanagedDataFrameFixZMapSimple)
         {
-            int yResolution = (int)m_UnmanagedDataFrameFixZMapSimple.Y_Resolution;
-            int xResolution = (int)m_UnmanagedDataFrameFixZMapSimple.X_Resolution;
+            int yResolution = (int)m_UnmanagedDataFrameFixZMapSimple.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_UnmanagedDataFrameFixZMapSimple.FrameInfo.DataInfo.XPixResolution;
 
 
-            float X0 = m_UnmanagedDataFrameFixZMapSimple.X0;
-            float XIncrement = m_UnmanagedDataFrameFixZMapSimple.XIncrement;
-            float Y0 = m_UnmanagedDataFrameFixZMapSimple.Y0;
-            float YIncrement = m_UnmanagedDataFrameFixZMapSimple.YIncrement;
-            float Z0 = m_UnmanagedDataFrameFixZMapSimple.Z0;
-            float ZIncrement = m_UnmanagedDataFrameFixZMapSimple.ZIncrement;
+            float X0 = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+            float ZIncrement = m_UnmanagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
@@ -270,12 +270,12 @@ namespace BraveTro
         /// </summary>
         public void ManagedDataFrameFloat3D2PointCloud(ManagedDataFrameFloat3DStruct m_ManagedDataFrameFloat3D)
         {
-            int yResolution = (int)m_ManagedDataFrameFloat3D.Y_Resolution;
-            int xResolution = (int)m_ManagedDataFrameFloat3D.X_Resolution;
-            float X0 = m_ManagedDataFrameFloat3D.X0;
-            float XIncrement = m_ManagedDataFrameFloat3D.XIncrement;
-            float Y0 = m_ManagedDataFrameFloat3D.Y0;
-            float YIncrement = m_ManagedDataFrameFloat3D.YIncrement;
+            int yResolution = (int)m_ManagedDataFrameFloat3D.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_ManagedDataFrameFloat3D.FrameInfo.DataInfo.XPixResolution;
+            float X0 = m_ManagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_ManagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_ManagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_ManagedDataFrameFloat3D.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
             {
@@ -310,16 +310,16 @@ namespace BraveTro
         /// </summary>
         public void ManagedDataFrameFix3D2PointCloud(ManagedDataFrameFix3DStruct m_ManagedDataFrameFix3D)
         {
-            int yResolution = (int)m_ManagedDataFrameFix3D.Y_Resolution;
-            int xResolution = (int)m_ManagedDataFrameFix3D.X_Resolution;
+            int yResolution = (int)m_ManagedDataFrameFix3D.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_ManagedDataFrameFix3D.FrameInfo.DataInfo.XPixResolution;
 
 
-            float X0 = m_ManagedDataFrameFix3D.X0;
-            float XIncrement = m_ManagedDataFrameFix3D.XIncrement;
-            float Y0 = m_ManagedDataFrameFix3D.Y0;
-            float YIncrement = m_ManagedDataFrameFix3D.YIncrement;
-            float Z0 = m_ManagedDataFrameFix3D.Z0;
-            float ZIncrement= m_ManagedDataFrameFix3D.ZIncrement;
+            float X0 = m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+            float ZIncrement= m_ManagedDataFrameFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
@@ -362,16 +362,16 @@ namespace BraveTro
         /// </summary>
         public void ManagedDataFixZMap2PointCloud(ManagedDataFrameFixZMapStruct m_ManagedDataFrameFixZMap)
         {
-            int yResolution = (int)m_ManagedDataFrameFixZMap.Y_Resolution;
-            int xResolution = (int)m_ManagedDataFrameFixZMap.X_Resolution;
+            int yResolution = (int)m_ManagedDataFrameFixZMap.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_ManagedDataFrameFixZMap.FrameInfo.DataInfo.XPixResolution;
 
 
-            float X0 = m_ManagedDataFrameFixZMap.X0;
-            float XIncrement = m_ManagedDataFrameFixZMap.XIncrement;
-            float Y0 = m_ManagedDataFrameFixZMap.Y0;
-            float YIncrement = m_ManagedDataFrameFixZMap.YIncrement;
-            float Z0 = m_ManagedDataFrameFixZMap.Z0;
-            float ZIncrement = m_ManagedDataFrameFixZMap.ZIncrement;
+            float X0 = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+            float ZIncrement = m_ManagedDataFrameFixZMap.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>
@@ -408,16 +408,16 @@ namespace BraveTro
         /// </summary>
         public void ManagedDataFixZMap2PointCloudSimple(ManagedDataFrameFixZMapSimpleStruct m_ManagedDataFrameFixZMapSimple)
         {
-            int yResolution = (int)m_ManagedDataFrameFixZMapSimple.Y_Resolution;
-            int xResolution = (int)m_ManagedDataFrameFixZMapSimple.X_Resolution;
+            int yResolution = (int)m_ManagedDataFrameFixZMapSimple.FrameInfo.DataInfo.YPixResolution;
+            int xResolution = (int)m_ManagedDataFrameFixZMapSimple.FrameInfo.DataInfo.XPixResolution;
 
 
-            float X0 = m_ManagedDataFrameFixZMapSimple.X0;
-            float XIncrement = m_ManagedDataFrameFixZMapSimple.XIncrement;
-            float Y0 = m_ManagedDataFrameFixZMapSimple.Y0;
-            float YIncrement = m_ManagedDataFrameFixZMapSimple.YIncrement;
-            float Z0 = m_ManagedDataFrameFixZMapSimple.Z0;
-            float ZIncrement = m_ManagedDataFrameFixZMapSimple.ZIncrement;
+            float X0 = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
+            float XIncrement = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.XIncrement;
+            float Y0 = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.Y0Pos;
+            float YIncrement = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.YIncrement;
+            float Z0 = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+            float ZIncrement = m_ManagedDataFrameFixZMapSimple.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
 
             System.Threading.Tasks.Parallel.For(0, xResolution,
             xIdx =>

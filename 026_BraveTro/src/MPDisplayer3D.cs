@@ -179,7 +179,6 @@ namespace BraveTro
         #endregion
 
         #region 控件
-        private System.ComponentModel.IContainer components = null;
         private GLControl mGlControl;
         private Button SettingsExpandBtn;
         private Button SetRangeBtn;

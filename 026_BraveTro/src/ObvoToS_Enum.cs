@@ -54,6 +54,7 @@ namespace BraveTro
         FixZMap = 0x03,    // 纯Z距离图,mm,Z
         FixZMapSimple = 0x05,    // 纯Z距离图,Simple mm,wibuTimeOut(byte),notValid(byte),Z
         Image2D = 0x08,    // 2D 图
+        Undefined = -1,    // no frame yet
     }
 
     public enum DeviceStateType : int

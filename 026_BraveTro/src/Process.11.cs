@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Cudafy;
 using Cudafy.Host;
 using Cudafy.Translator;
-using Cudafy.Atomics;
 
 namespace BraveTro
 {

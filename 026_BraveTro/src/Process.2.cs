@@ -2,7 +2,6 @@ using System;
 using Cudafy;
 using Cudafy.Translator;
 using Cudafy.Host;
-using Cudafy.Atomics;
 
 namespace BraveTro
 {

@@ -4,7 +4,6 @@ namespace BraveTro
 
     using Cudafy;
     using Cudafy.Host;
-    using Cudafy.Atomics;
     using Cudafy.Translator;
 
     public partial class Process

@@ -371,14 +371,6 @@ namespace BraveTro
         #endregion
 
         #region GPU_Module
-        private static GPGPU gGpu;
-
-        private static byte[] mMask_device_segmentMedianFilter;
-        private static ushort[] mUshortZ_device_segmentMedianFilter;
-        private static ushort[] mUshortZClone_device_segmentMedianFilter;
-        private static ushort[] mHistArray_segmentMedianFilter;
-        private static ushort[] mHighLevelHistArrayPtr_segmentMedianFilter;
-        private static int[] mSumUshortZArrayPtr_segmentMedianFilter;
 
         private static void FreePostProcessSegmentMedianFilter_Gpu()
         {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Cudafy;
 using Cudafy.Host;
-using Cudafy.Maths.RAND;
 using System.Drawing.Imaging;
 using System.Threading.Tasks;
 using System.Drawing.Drawing2D;

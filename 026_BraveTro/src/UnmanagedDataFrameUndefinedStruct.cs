@@ -155,6 +155,43 @@ namespace BraveTro
             return (ret);
         }
         /// <summary>
+        /// Copy a float point cloud into managed memory; a FixZMapSimple frame is turned into
+        /// points through its managed copy.
+        /// </summary>
+        public ManagedDataFrameFloat3DStruct ToManagedFloat3D()
+        {
+            if (FrameInfo.DataInfo.DataFormat == DataFormatType.FixZMapSimple)
+                return ToManagedFixZMapSimple().ToManagedFloat3D();
+            UnmanagedDataFrameFloat3DStruct src = ToUnmanagedFloat3D();
+            int count = FrameInfo.DataInfo.XPixResolution * FrameInfo.DataInfo.YPixResolution;
+            ManagedDataFrameFloat3DStruct ret = new ManagedDataFrameFloat3DStruct();
+            ret.FrameInfo = FrameInfo;
+            ret.Data = new DataPointFloat3DStruct[count];
+            ret.AuxiliaryWhite = src.AuxiliaryWhite != null ? new byte[count] : null;
+            ret.AuxiliaryRGB = src.AuxiliaryRGB != null ? new byte[count * 3] : null;
+            src.CopyToManagedFloat3D(ret);
+            return (ret);
+        }
+        /// <summary>
+        /// Copy a FixZMapSimple frame (Z map, then the auxiliary images) into managed memory.
+        /// </summary>
+        public ManagedDataFrameFixZMapSimpleStruct ToManagedFixZMapSimple()
+        {
+            UnmanagedDataFrameFixZMapSimpleStruct src = ToUnmanagedFixZMapSimple();
+            int count = FrameInfo.DataInfo.XPixResolution * FrameInfo.DataInfo.YPixResolution;
+            ManagedDataFrameFixZMapSimpleStruct ret = new ManagedDataFrameFixZMapSimpleStruct();
+            ret.FrameInfo = FrameInfo;
+            ret.Z = new ushort[count];
+            ret.AuxiliaryWhite = src.AuxiliaryWhite != null ? new byte[count] : null;
+            ret.AuxiliaryRGB = src.AuxiliaryRGB != null ? new byte[count * 3] : null;
+            ret.Data = new byte[count * 2 + (ret.AuxiliaryWhite != null ? count : 0) + (ret.AuxiliaryRGB != null ? count * 3 : 0)];
+            fixed (byte* p = ret.Data) Utils.CopyMemory((IntPtr)p, (IntPtr)Data, (uint)ret.Data.Length);
+            fixed (ushort* p = ret.Z) Utils.CopyMemory((IntPtr)p, (IntPtr)Data, (uint)count * 2);
+            if (ret.AuxiliaryWhite != null) fixed (byte* p = ret.AuxiliaryWhite) Utils.CopyMemory((IntPtr)p, (IntPtr)src.AuxiliaryWhite, (uint)count);
+            if (ret.AuxiliaryRGB != null) fixed (byte* p = ret.AuxiliaryRGB) Utils.CopyMemory((IntPtr)p, (IntPtr)src.AuxiliaryRGB, (uint)count * 3);
+            return (ret);
+        }
+        /// <summary>
         /// Save current data frame into a *.data file. It can be reloaded by this software in the future.
         /// Managed data will work as well, check ManagedDataFrameFloat3DStruct.SaveDataFrame.
         /// </summary>

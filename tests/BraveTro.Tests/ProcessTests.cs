@@ -1,0 +1,83 @@
+using System;
+using System.Runtime.InteropServices;
+using BraveTro;
+using Xunit;
+
+namespace BraveTro.Tests
+{
+    public unsafe class ProcessTests
+    {
+        const int W = 16, H = 16;
+
+        // A FixZMapSimple frame as the camera delivers it: raw Z steps of 0.001 mm above Z0 = 0.
+        static UnmanagedDataFrameFixZMapSimpleStruct ZMap(Func<int, int, ushort> z)
+        {
+            var frame = new UnmanagedDataFrameFixZMapSimpleStruct();
+            frame.FrameInfo.DataInfo.DataFormat = DataFormatType.FixZMapSimple;
+            frame.FrameInfo.DataInfo.XPixResolution = W;
+            frame.FrameInfo.DataInfo.YPixResolution = H;
+            frame.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos = 0;
+            frame.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement = 0.001f;
+            frame.Data = (byte*)Marshal.AllocHGlobal(W * H * 2);
+            frame.Z = (ushort*)frame.Data;
+            for (int y = 0; y < H; y++)
+                for (int x = 0; x < W; x++)
+                    frame.Z[x + y * W] = z(x, y);
+            return frame;
+        }
+
+        [Fact]
+        public void SegmentMedianFilterOnCpuRemovesASpikeFromAZMap()
+        {
+            var frame = ZMap((x, y) => (ushort)(x == 8 && y == 8 ? 3000 : 1000));
+            try
+            {
+                Process.PostProcessSegmentMedianFilter(frame, 0.5f, 5f, 0f, 5f, 3, 0.5f, 0.2f, 0.0025f, UseGpu: false);
+                for (int i = 0; i < W * H; i++)
+                    Assert.Equal(1000, frame.Z[i]);
+            }
+            finally { Marshal.FreeHGlobal((IntPtr)frame.Data); }
+        }
+
+        [Fact]
+        public void SegmentMedianFilterLeavesPointsOutsideTheSegmentAndTooSparseWindowsAlone()
+        {
+            // Left half below the segment (mask 0), right half inside it; one isolated valid point.
+            var frame = ZMap((x, y) => (ushort)(x < 8 ? 200 + x : 1000 + (x + y) % 3));
+            frame.Z[0 + 15 * W] = 0;
+            try
+            {
+                Process.PostProcessSegmentMedianFilter(frame, 0.5f, 5f, 0f, 5f, 3, 0.5f, 0.2f, 0.0025f);
+                Assert.Equal(0, frame.Z[0 + 15 * W]);
+                for (int y = 0; y < H; y++)
+                    for (int x = 8; x < W; x++)
+                        Assert.InRange(frame.Z[x + y * W], 1000, 1002);
+            }
+            finally { Marshal.FreeHGlobal((IntPtr)frame.Data); }
+        }
+
+        [Fact]
+        public void MendByHeightFillsAHoleFromItsNeighboursOnTheCpu()
+        {
+            var frame = ZMap((x, y) => (ushort)(x == 5 && y == 5 ? 0 : 1500));
+            try
+            {
+                Process.PostProcessMendByFeatures(frame, 2, 0, 0, 0, 0.5f, 0f, 10f, 2);
+                Assert.Equal(1500, frame.Z[5 + 5 * W]);
+            }
+            finally { Marshal.FreeHGlobal((IntPtr)frame.Data); }
+        }
+
+        [Fact]
+        public void AskingForTheGpuWithoutOneLeavesTheFrameAsItWas()
+        {
+            var frame = ZMap((x, y) => (ushort)(x == 8 && y == 8 ? 3000 : 1000));
+            try
+            {
+                Process.PostProcessSegmentMedianFilter(frame, 0.5f, 5f, 0f, 5f, 3, 0.5f, 0.2f, 0.0025f, UseGpu: true);
+                Assert.Equal(3000, frame.Z[8 + 8 * W]);
+            }
+            finally { Marshal.FreeHGlobal((IntPtr)frame.Data); }
+        }
+    }
+}
