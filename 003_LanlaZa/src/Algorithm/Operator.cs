@@ -343,7 +343,7 @@ namespace LanlaZa.Algorithm
                 // the column order in every row follows the search direction that FindLocalEdge
                 // scans.
                 double xBeg = inX, yBeg = inY, xEnd = outX, yEnd = outY;
-                if (direction == CircleSearchDirectionEnum.TowardInside)
+                if (direction == CircleSearchDirectionEnum.Inward)
                 {
                     xBeg = outX;
                     yBeg = outY;
@@ -2144,7 +2144,7 @@ namespace LanlaZa.Algorithm
                 {
                     // A missing or invalid reference is treated as a horizontal (0°) line. A
                     // vertical reference type then subtracts 90.
-                    if (RotateReferCord == RotateReferType.HorizontalDirection)
+                    if (RotateReferCord == RotateReferType.X)
                     {
                         newStartAngleRelative = newStartAngle;
                     }
@@ -2160,7 +2160,7 @@ namespace LanlaZa.Algorithm
                     // The reference angle in degrees is measured in pixel coordinates, from the
                     // line's end point toward its start point.
                     double angleTemp = Math.Atan2(pointA.Y - pointB.Y, pointA.X - pointB.X) / Math.PI * 180;
-                    if (RotateReferCord == RotateReferType.HorizontalDirection)
+                    if (RotateReferCord == RotateReferType.X)
                     {
                         newStartAngleRelative = newStartAngle - angleTemp;
                     }
@@ -2201,7 +2201,7 @@ namespace LanlaZa.Algorithm
             {
                 if (RotateReference == null || !RotateReference.Valid)
                 {
-                    if (RotateReferCord == RotateReferType.HorizontalDirection)
+                    if (RotateReferCord == RotateReferType.X)
                     {
                         newStartAngle = newStartAngleRelative;
                     }
@@ -2217,7 +2217,7 @@ namespace LanlaZa.Algorithm
                     double angleTemp = Math.Atan2(pointA.Y - pointB.Y, pointA.X - pointB.X) / Math.PI * 180;
                     // This is the inverse of UpdateRotateRelative. The reference angle, and 90 for
                     // vertical references, is added back.
-                    if (RotateReferCord == RotateReferType.HorizontalDirection)
+                    if (RotateReferCord == RotateReferType.X)
                     {
                         newStartAngle = newStartAngleRelative + angleTemp;
                     }

@@ -501,7 +501,7 @@ namespace LanlaZa.Feature
                 FixedPointVisible = !(RegionVisible);
             }
         }
-        private PointType mPointType = PointType.AveragePoint;
+        private PointType mPointType = PointType.Average;
 
         /// <summary>
         /// Upper filter ratio.
@@ -747,7 +747,7 @@ namespace LanlaZa.Feature
                             validPointCount++;
                             // The unfiltered average is summed on the fly; every other mode
                             // collects Z values for sorting.
-                            if (this.PointType == PointType.AveragePoint && this.UpperFilterRatio == 0.0 && this.LowerFilterRatio == 0.0)
+                            if (this.PointType == PointType.Average && this.UpperFilterRatio == 0.0 && this.LowerFilterRatio == 0.0)
                             {
                                 z = z + zValue;
 
@@ -780,7 +780,7 @@ namespace LanlaZa.Feature
                     // map back to the sampled points.
                     System.Array.Sort(zArray, pArray);
 
-                    if (this.PointType == PointType.AveragePoint)
+                    if (this.PointType == PointType.Average)
                     {
                         // This trims the lowest and highest fractions before averaging. Example:
                         // 100 points with lower 0.1 and upper 0.2 averages ranks 10 to 79.

@@ -1,8 +1,8 @@
-using DotNetApp;
+using LanlaZa.Framework; // was DotNetApp, declared nowhere: what these files take from it stands here
 using LanlaZa.Algorithm;
 using System;
 using System.Linq;
-using MSizectorS.Constant;
+// was MSizectorS.Constant, declared nowhere: its enums and constants stand in LanlaZa.Framework
 
 namespace LanlaZa.Framework
 {
@@ -181,7 +181,7 @@ namespace LanlaZa.Framework
         public override void OnBinningStateChanged(BinningStateEnum oldBinningState, BinningStateEnum newBinningState)
         {
             // An unknown previous state has no scale to convert from.
-            if (oldBinningState == BinningStateEnum.UnknowEnum) return;
+            if (oldBinningState == BinningStateEnum.Unknown) return;
             if (oldBinningState == newBinningState) return;
             // Only the two binning levels are assumed: entering 2x2 halves pixel quantities and
             // leaving it doubles them. Example: radius 50 becomes 25 in 2x2.

@@ -1,5 +1,5 @@
-using DotNetApp;
-using MSizectorS.Constant;
+using LanlaZa.Framework; // was DotNetApp, declared nowhere: what these files take from it stands here
+// was MSizectorS.Constant, declared nowhere: its enums and constants stand in LanlaZa.Framework
 using System.ComponentModel;
 using System.Linq;
 

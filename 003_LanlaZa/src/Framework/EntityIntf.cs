@@ -157,6 +157,18 @@ namespace LanlaZa.Framework
         Fixed,
         Center
     }
+    /// <summary>
+    /// The three low bits of a 3D point's Mask; a point is valid only when none is set
+    /// (MSystem.MaskValidBits).
+    /// </summary>
+    [Flags]
+    public enum MaskType : byte
+    {
+        Direction_Inward = 0x01,
+        Direction_Outward = 0x02,
+        InvalidData = 0x04
+    }
+
     public enum BinningStateEnum : int
     {
         Unknown,

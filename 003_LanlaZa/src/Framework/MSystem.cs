@@ -224,7 +224,7 @@ namespace LanlaZa.Framework
 
             // BinningState is only ever 1x1 when the frame reports 0; any other value is treated
             // as 2x2.
-            BinningStateEnum state = managedFrameFloat3D.FrameInfo.BasicSetings.BinningState == 0 ? BinningStateEnum.Binning_1X1 : BinningStateEnum.Binning_2X2;
+            BinningStateEnum state = managedFrameFloat3D.FrameInfo.BasicSetings.BinningState == 0 ? BinningStateEnum.Off : BinningStateEnum.Binning2x2;
             // Change notification fires only on a transition, so listeners are not woken for every
             // frame.
             if(BinningState != state)

@@ -1,4 +1,4 @@
-using DotNetApp;
+using LanlaZa.Framework; // was DotNetApp, declared nowhere: what these files take from it stands here
 using System;
 
 namespace LanlaZa.Framework

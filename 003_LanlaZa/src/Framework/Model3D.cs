@@ -66,7 +66,7 @@ namespace LanlaZa.Framework
                 }
 
                 // Any setting other than Off is reported as 2x2 binning.
-                return mFrame.FrameInfo.BasicSetings.BinningState == BraveTro.BinningState.Off ?
+                return mFrame.FrameInfo.BasicSetings.BinningState == 0 ?
                     BinningStateEnum.Off : BinningStateEnum.Binning2x2;
             }
         }

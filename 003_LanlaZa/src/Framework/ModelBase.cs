@@ -167,7 +167,18 @@ namespace LanlaZa.Framework
             return true;
         }
 
-        public void RelateNameWith(ModelBase relator,string prefix, string postfix)
+        // Setter form that takes the property name from the calling property.
+        protected bool Set<T>(ref T field, T newValue, [System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
+        {
+            if (EqualityComparer<T>.Default.Equals(field, newValue))
+                return false;
+
+            field = newValue;
+            OnPropertyChanged(propertyName);
+            return true;
+        }
+
+        public void RelateNameWith(ModelBase relator,string prefix = null, string postfix = null)
         {
             if (mNameRelator != null)
                 mNameRelator.PropertyChanged -= NameRelator_PropertyChanged;

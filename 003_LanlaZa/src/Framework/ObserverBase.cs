@@ -146,7 +146,7 @@ namespace LanlaZa.Framework
             return true;
         }
 
-        protected bool MonitorSourceUpdate(IDataBase source, Expression<Func<object>> dependentProperty_expr, bool enableMonitor)
+        protected bool MonitorSourceUpdate(IDataBase source, Expression<Func<object>> dependentProperty_expr, bool enableMonitor = true)
         {
             return MonitorSourceUpdate(source, GetMemberName(dependentProperty_expr), enableMonitor);
         }

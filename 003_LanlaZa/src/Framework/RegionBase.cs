@@ -1,6 +1,6 @@
-using DotNetApp;
+using LanlaZa.Framework; // was DotNetApp, declared nowhere: what these files take from it stands here
 using LanlaZa.Algorithm;
-using MSizectorS.Constant;
+// was MSizectorS.Constant, declared nowhere: its enums and constants stand in LanlaZa.Framework
 using System;
 using System.ComponentModel;
 using System.Linq;

@@ -99,7 +99,7 @@ namespace LanlaZa.Measure
             Name = Language.Translate("LanlaZa.Measure.CrossSectionInterceptMeasure") + " " + Id;
             // This goes through the Region setter, so it also sets up monitoring and runs a first
             // FigureOut before any model is assigned.
-            Region = RectangleRegion.CreateInstance();
+            Region = RectangleRegion.CreateInstance(true);
 
             MonitorSinglePropertyUpdate(()=>IsHorizontal);
             MonitorSinglePropertyUpdate(()=>UpperFilterRatio);

@@ -219,8 +219,8 @@ namespace LanlaZa.Measure
             // setter side effects fire.
             mUseCircleRegion = true;
             Name = Language.Translate("LanlaZa.Measure.SectionalAreaMeasure") + " " + Id;
-            RectRegion = RectangleRegion.CreateInstance();
-            CircRegion = CircleRegion.CreateInstance();
+            RectRegion = RectangleRegion.CreateInstance(true);
+            CircRegion = CircleRegion.CreateInstance(true);
 
             MonitorSinglePropertyUpdate(()=>FilterHeight);
         }

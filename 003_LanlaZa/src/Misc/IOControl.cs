@@ -194,7 +194,7 @@ namespace LanlaZa.Misc
             ObvoToS sensor = mSystem.Sensor;
             // With no sensor or an uninitialised one the write is skipped, so the pulse silently
             // does nothing.
-            if (sensor == null || sensor.DeviceState == DeviceStateType.DeviceUnInit)
+            if (sensor == null || sensor.DeviceState == DeviceStateType.Disconnected)
             {
                 return;
             }

@@ -1,5 +1,5 @@
 using LanlaZa.Framework;
-using LanlaZa.WorkSpace;
+// was LanlaZa.WorkSpace, declared nowhere: the module framework it used stands in LanlaZa.Framework
 using LanlaZa.UI;
 
 namespace LanlaZa.Misc

@@ -153,9 +153,7 @@ namespace LanlaZa.Preprocess
                     if ( (inputData.Mask & (byte)(MaskType.Direction_Inward | MaskType.Direction_Outward | MaskType.InvalidData)) == 0 )
                     {
 
-                        // All three coordinates are negated before rotating; flipping only some of
-                        // them would change the orientation of the result.
-                        Point3 A = new Point3(-inputData.X, -inputData.Y, -inputData.Z);
+                        Point3 A = new Point3(inputData.X, inputData.Y, inputData.Z);
                         Point3 B = rotation * A + translation;
                         // Figure out Model3D coordinates
                         Output3D.Data[k].X = (float)B.X;

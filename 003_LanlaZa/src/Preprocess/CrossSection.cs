@@ -228,7 +228,7 @@ namespace LanlaZa.Preprocess
 
             // Nearest-pixel mode takes the rounded pixel's X, Y, Z and mask as they are; Gray
             // stays 0.
-            if (crossSectionMethod == CrossSectionMethodType.NearEdgeSample)
+            if (crossSectionMethod == CrossSectionMethodType.Round)
             {
                 // Use model3D synchronously
                 int x_rounded = (int)Math.Round(x);

@@ -362,7 +362,7 @@ namespace LanlaZa.UI
 
             // 當觀察顯示的影像放大後 可能螢幕放不下 遇到binning時影像會timeout
             // 當binning state改變時 將控制項的scale改變一次
-            if (mBinningState == BinningStateEnum.None)
+            if (mBinningState == BinningStateEnum.Unknown)
                 mBinningState = SelectedModel3D.BinningState;
             else if (mBinningState != SelectedModel3D.BinningState)
             {

@@ -181,7 +181,7 @@ namespace LanlaZa.UI
                 cb.DataBindings.Add(dataBinding);
                 contentCtrl = cb;
             }
-            else if (settingAttr.Type == SettingType.Normal && pi.PropertyType == typeof(bool))
+            else if (settingAttr.Type == SettingType.Default && pi.PropertyType == typeof(bool))
             {
                 var checkBox = new CheckBox();
                 checkBox.Margin = new Padding(0, CheckBoxTopMargin, 0, 0);
