@@ -1,4 +1,5 @@
 using System;
+using Algorithm.WibuReader;
 
 namespace DALMELIO.Service.License.Identify
 {

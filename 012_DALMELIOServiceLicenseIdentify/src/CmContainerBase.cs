@@ -1,3 +1,5 @@
+using Algorithm.WibuReader;
+
 namespace DALMELIO.Service.License.Identify
 {
     /// <summary>

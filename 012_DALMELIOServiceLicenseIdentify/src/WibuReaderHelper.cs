@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using CodeMeter;
+using Algorithm.WibuReader;
 using Newtonsoft.Json;
 
 namespace DALMELIO.Service.License.Identify

@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using CodeMeter;
 using Algorithm.WibuReader;
+using DALMELIO.Service.License.Identify;
 using Algorithm.LicenseProviders;
 using App.Configuration;
 using LicenseReportParsing;
@@ -187,7 +188,7 @@ namespace CodeMeterLicensing
                         Dictionary<int, List<int>> tokenData = this.GetEntryData(license.Tertiary(), license.Quaternary(), CmConvert.ToGlobalEntryOption(64), license.Primary(), license.Secondary(), out errorMessage);
                         DateTime date = this.TryGetExpirationDate(tokenData);
                         license.SetCreatedAt(date);
-                        license.SetBorrowAccessFlag(TryGetBorrowAccessFlag(tokenData));
+                        license.SetEnabled(TryGetBorrowAccessFlag(tokenData));
                         license.SetItemMap(tokenData);
                         // Mask 3 records go to the licence list. Every other mask is treated as a
                         // token.
@@ -305,7 +306,7 @@ namespace CodeMeterLicensing
                                 record.SetModifiedAt(cmLicense.StartTime.ToLocalTime());
                             }
 
-                            record.SetUsagePeriodLifeSeconds(cmLicense.UsagePeriodLifeSeconds);
+                            record.SetRevision(cmLicense.UsagePeriodLifeSeconds);
 
                             if (null != cmLicense.EffectiveExpirationTime)
                             {
@@ -961,7 +962,7 @@ namespace CodeMeterLicensing
                             DateTime date = this.TryGetExpirationDate(entryData);
                             license.SetCreatedAt(date);
 
-                            license.SetBorrowAccessFlag(this.TryGetBorrowAccessFlag(entryData));
+                            license.SetEnabled(this.TryGetBorrowAccessFlag(entryData));
                             license.SetItemMap(entryData);
                             licenseList.Add(license);
                         }
@@ -975,7 +976,7 @@ namespace CodeMeterLicensing
                             DateTime date = this.TryGetExpirationDate(entryData);
                             license.SetCreatedAt(date);
 
-                            license.SetBorrowAccessFlag(this.TryGetBorrowAccessFlag(entryData));
+                            license.SetEnabled(this.TryGetBorrowAccessFlag(entryData));
                             license.SetItemMap(entryData);
                             tokenList.Add(license);
                         }

@@ -2,7 +2,7 @@ using System;
 using Newtonsoft.Json;
 using System.Runtime.InteropServices;
 using SenseShield;
-using WibuCmNET;
+using DALMELIO.Service.License.Identify;
 
 namespace LicenseRuntime
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using VirboxReader;
+using VirboxLicenseInfo = DALMELIO.Service.License.Identify.LicenseInfo;
 
 namespace SenseLicenseHelper
 {

@@ -1,4 +1,4 @@
-using WibuCmNET;
+using DALMELIO.Service.License.Identify;
 using Algorithm.LicenseProviders;
 
 namespace Algorithm.License

@@ -8,7 +8,7 @@ using System.Threading;
 using System;
 using System.Linq;
 using System.Text;
-using WibuCmNET;
+using DALMELIO.Service.License.Identify;
 using Algorithm.WibuReader;
 using System.Security.Cryptography;
 using LicenseClient;
@@ -353,7 +353,7 @@ namespace Algorithm.License
                 }
                 catch { }
             }
-            m_Instance = null;
+            _instance = null;
         }
 
         /// <summary>
