@@ -92,6 +92,26 @@ namespace ELLEVEL
 
         }
 
+        public FindLineExtremePointTool(FindLineExtremePointTool otherTool)
+            : base(otherTool)
+        {
+            this._InputImage = otherTool._InputImage;
+            this._LineResults = otherTool._LineResults;
+            this._LineRunParams = otherTool._LineRunParams;
+            this._displayUsedPoint = otherTool._displayUsedPoint;
+            this._displayCaliperLine = otherTool._displayCaliperLine;
+            this._displayMinimumPoint = otherTool._displayMinimumPoint;
+            this._displayMaximumPoint = otherTool._displayMaximumPoint;
+            if (otherTool._Result != null)
+            {
+                this._Result = (FindLineExtremePointToolResults)otherTool._Result.Clone();
+            }
+            if (otherTool._operator != null)
+            {
+                this._operator = (FindLineExtremePoints)otherTool._operator.Clone();
+            }
+        }
+
         protected override object Clone()
         {
             return new FindLineExtremePointTool(this);
@@ -272,14 +292,14 @@ namespace ELLEVEL
         /// </summary>
         protected override void InternalCreateCurrentRecord(ICogRecord newRecord, int mycurrentRecordEnable)
         {
-            if ((CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.ShowInputImage) > 0)
+            if ((CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.InputImage) > 0)
             {
                 CogRecord imageRecord = new CogRecord("原圖", typeof(ICogImage), CogRecordUsageConstants.Input, false, this._InputImage, "原圖");
                 newRecord.SubRecords.Add(imageRecord);
 
                 // This re-tests the flag already tested by the enclosing if; only the LineResults
                 // null check adds anything.
-                if ((CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.ShowInputImage) > 0 && this.LineResults != null)
+                if ((CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.InputImage) > 0 && this.LineResults != null)
                 {
                     if (this.DisplayUsedPoint)
                     {
@@ -308,13 +328,13 @@ namespace ELLEVEL
             }
         }
         /// <summary>
-        /// The minimum and maximum markers depend on ShowResultGraphics from the current-run flags,
+        /// The minimum and maximum markers depend on the Result flag of the current-run flags,
         /// not the last-run flags, and on a successful last run.
         /// </summary>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
 
-            if ((LastRunRecordEnable & CreatFindLineExtremePointsLastRunRecordConstants.InputImage) > 0)
+            if ((LastRunRecordEnable & CreatFindLineExtremePointsLastRunRecordConstants.OutputImages) > 0)
             {
                 if (this.LineResults != null)
                 {
@@ -347,7 +367,7 @@ namespace ELLEVEL
 
                         }
 
-                        if (this.DisplayMinimumPoint && (CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.ShowResultGraphics) > 0 && _Result.Message == "")
+                        if (this.DisplayMinimumPoint && (CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.Result) > 0 && _Result.Message == "")
                         {
                             CogPointMarker pmLocMarker = new CogPointMarker();
 
@@ -375,7 +395,7 @@ namespace ELLEVEL
                             imageRecord.SubRecords.Add(new CogRecord("最小點", typeof(ICogGraphic), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, true, pmLocMarker, "最小點"));
                         }
 
-                        if (this.DisplayMaximumPoint && (CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.ShowResultGraphics) > 0 && _Result.Message == "")
+                        if (this.DisplayMaximumPoint && (CurrentRunRecordEnable & CreatFindLineExtremePointsCurrentRunRecordConstants.Result) > 0 && _Result.Message == "")
                         {
                             CogPointMarker pmLocMarker = new CogPointMarker();
 

@@ -76,10 +76,10 @@ namespace ELLEVEL
             this._displayMinPoint=true;
             this._displayMaxPoint= true;
 
-            // The current record carries the input image and, through the LastRunRecord bit,
+            // The current record carries the input image and, through the Result bit,
             // permits the min and max markers in the last-run record.
-            this.CurrentRecordEnable_ = (int)CreatFindLineMinMaxPointsCurrentRunRecordConstants.InputImage | (int)CreatFindLineMinMaxPointsCurrentRunRecordConstants.LastRunRecord;
-            this.LastRunRecordEnable_ = (int)CreatFindLineMinMaxPointsLastRunRecordConstants.InputImage;
+            this.CurrentRecordEnable_ = (int)CreatFindLineMinMaxPointsCurrentRunRecordConstants.InputImage | (int)CreatFindLineMinMaxPointsCurrentRunRecordConstants.Result;
+            this.LastRunRecordEnable_ = (int)CreatFindLineMinMaxPointsLastRunRecordConstants.OutputImages;
             
         }
 
@@ -296,7 +296,7 @@ namespace ELLEVEL
         /// </summary>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((this.LastRunRecordEnable & CreatFindLineMinMaxPointsLastRunRecordConstants.InputImage) > 0 && this.LineResult != null && this.InputImage != null)
+            if ((this.LastRunRecordEnable & CreatFindLineMinMaxPointsLastRunRecordConstants.OutputImages) > 0 && this.LineResult != null && this.InputImage != null)
             {
                 CogRecord imRecord = new CogRecord("inputImage", typeof(ICogImage), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, _InputImage, "InputImage");     //创建一个子记录
                 newRecord.SubRecords.Add(imRecord);
@@ -319,8 +319,8 @@ namespace ELLEVEL
                             }
                         }
                         // The min and max markers depend on the CurrentRunRecordEnable
-                        // LastRunRecord bit, not on lastRunRecordEnable.
-                        if (this.DisplayMinPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.LastRunRecord) > 0)
+                        // Result bit, not on lastRunRecordEnable.
+                        if (this.DisplayMinPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.Result) > 0)
                         {
                             // An empty message means the last run succeeded; after a failed run no
                             // extreme markers are drawn.
@@ -351,7 +351,7 @@ namespace ELLEVEL
                                 imRecord.SubRecords.Add(new CogRecord("MinPoint", typeof(ICogGraphicInteractive), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, true, pointCross, "MinPoint"));
                             }
                         }
-                        if (this.DisplayMaxPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.LastRunRecord) > 0)
+                        if (this.DisplayMaxPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.Result) > 0)
                         {
                             if (_Result.Message == "")
                             {
@@ -390,7 +390,7 @@ namespace ELLEVEL
                                 imRecord.SubRecords.Add(new CogRecord("foundpoint", typeof(ICogGraphicInteractive), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, true, pointCross, " foundpoints"));     //显示在子结果中;
                             }
                         }
-                        if (this.DisplayMinPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.LastRunRecord) > 0)
+                        if (this.DisplayMinPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.Result) > 0)
                         {
                             if (_Result.Message == "")
                             {
@@ -415,7 +415,7 @@ namespace ELLEVEL
                                 imRecord.SubRecords.Add(new CogRecord("MinPoint", typeof(ICogGraphicInteractive), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, true, pointCross, "MinPoint"));
                             }
                         }
-                        if (this.DisplayMaxPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.LastRunRecord) > 0)
+                        if (this.DisplayMaxPoint && (this.CurrentRunRecordEnable & CreatFindLineMinMaxPointsCurrentRunRecordConstants.Result) > 0)
                         {
                             if (_Result.Message == "")
                             {

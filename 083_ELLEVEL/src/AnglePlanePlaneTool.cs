@@ -206,7 +206,7 @@ namespace ELLEVEL
 
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if (((LastRunRecordEnable & AnglePlanePlaneLastRunRecordConstants.InputImage) > 0L))
+            if (((LastRunRecordEnable & AnglePlanePlaneLastRunRecordConstants.OutputImages) > 0L))
             {
                 CogRecord record = new CogRecord("InputImage", typeof(CogImage16Range), CogRecordUsageConstants.Result, false, this._InputImage, "");
                 newRecord.SubRecords.Add(record);

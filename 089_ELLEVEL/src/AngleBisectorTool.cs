@@ -209,7 +209,7 @@ namespace ELLEVEL
             _displayAngleBisectorLine = true;
             _displayVerticalAngleBisectorLine = true;
             CurrentRecordEnable_ = 7;
-            LastRunRecordEnable_ = (int)CreatAvgLinesLastRunRecordConstants.ControlInOutImage;
+            LastRunRecordEnable_ = (int)CreatAvgLinesLastRunRecordConstants.OutputImages;
             _LineA = new Cognex.VisionPro.CogLine();
             _LineA.SelectedSpaceName = "#";
             _LineA.SetXYRotation(0.0, 0.0, 1.0);
@@ -250,18 +250,18 @@ namespace ELLEVEL
         {
             // The line records are nested under the image record, so nothing is recorded unless
             // the image bit is set.
-            if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.ControlInOutImage) > 0)
+            if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.InputImage) > 0)
             {
                 CogRecord imageRecord = new CogRecord("InputImage", typeof(ICogImage), CogRecordUsageConstants.Result, false, _InputImage, "1. 图像");
                 newRecord.SubRecords.Add(imageRecord);
 
-                if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.ControlLineA) > 0 && LineA != null)
+                if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.LineA) > 0 && LineA != null)
                 {
                     imageRecord.SubRecords.Add(new CogRecord("LineA", typeof(CogLine), CogRecordUsageConstants.Operand, true, LineA, "2.数垂直结果"));
                 }
                 // Line B is added when either the A bit or the B bit is set, so setting only
-                // ControlLineA still records line B.
-                if ((CurrentRunRecordEnable & (CreatAvgLinesCurrentRunRecordConstants.ControlLineA | CreatAvgLinesCurrentRunRecordConstants.ControlLineB)) > 0 && LineB != null)
+                // LineA still records line B.
+                if ((CurrentRunRecordEnable & (CreatAvgLinesCurrentRunRecordConstants.LineA | CreatAvgLinesCurrentRunRecordConstants.LineB)) > 0 && LineB != null)
                 {
                     imageRecord.SubRecords.Add(new CogRecord("graphicLiNeB", typeof(CogLine), CogRecordUsageConstants.Operand, true, LineB, "3.数平行结果"));
                 }
@@ -278,13 +278,13 @@ namespace ELLEVEL
         {
             // The last-run record is gated by the current-run mask for the lines. The bisector and
             // perpendicular only need that mask to be non-zero.
-            if ((LastRunRecordEnable & CreatAvgLinesLastRunRecordConstants.ControlInOutImage) > 0)
+            if ((LastRunRecordEnable & CreatAvgLinesLastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord imageRecord = new CogRecord("InputImage", typeof(ICogImage), CogRecordUsageConstants.Diagnostic, false, _InputImage, "1.图像");
                 newRecord.SubRecords.Add(imageRecord);
                 if (DisplayLineA)
                 {
-                    if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.ControlLineA) > 0 && LineA != null)
+                    if ((CurrentRunRecordEnable & CreatAvgLinesCurrentRunRecordConstants.LineA) > 0 && LineA != null)
                     {
                         if (LineA != null)
                             imageRecord.SubRecords.Add(new CogRecord("LineA", typeof(CogLine), CogRecordUsageConstants.Diagnostic, false, LineA, "2.直线A"));
@@ -292,7 +292,7 @@ namespace ELLEVEL
                 }
                 if (DisplayLineB)
                 {
-                    if ((CurrentRunRecordEnable & (CreatAvgLinesCurrentRunRecordConstants.ControlLineA | CreatAvgLinesCurrentRunRecordConstants.ControlLineB)) > 0 && LineB != null)
+                    if ((CurrentRunRecordEnable & (CreatAvgLinesCurrentRunRecordConstants.LineA | CreatAvgLinesCurrentRunRecordConstants.LineB)) > 0 && LineB != null)
                     {
                         if (LineB != null)
                             imageRecord.SubRecords.Add(new CogRecord("graphicLiNeB", typeof(CogLine), CogRecordUsageConstants.Diagnostic, false, LineB, "3.直线B"));

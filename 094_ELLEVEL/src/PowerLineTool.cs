@@ -457,7 +457,7 @@ namespace ELLEVEL
         public PowerLineTool()
         {
             CurrentRecordEnable_ = (int)(PowerLine_CurrentRunRecordConstants.InputImage | PowerLine_CurrentRunRecordConstants.TrainImage);
-            LastRunRecordEnable_ = (int)(PowerLine_LastRunRecordConstants.InputImage | PowerLine_LastRunRecordConstants.CalculatedResults);
+            LastRunRecordEnable_ = (int)(PowerLine_LastRunRecordConstants.OutputImages | PowerLine_LastRunRecordConstants.All);
             // The native handle must exist before anything attaches images or a model to it.
             InitializeToolPtr();
 
@@ -622,7 +622,7 @@ namespace ELLEVEL
             if (_easyLineToolPtr != 0)
             {
                 WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
-                toolPtr.Type = WelmeFen.DalreNo_Enum_ToolType_Advanced.DALRENO_TOOL_TYPE_EASYLINE;
+                toolPtr.Type = WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyLine;
                 toolPtr.ToolHandle = _easyLineToolPtr;
                 WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseTool_Advanced(ref toolPtr);
             }
@@ -760,7 +760,7 @@ namespace ELLEVEL
         /// </summary>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if (((int)LastRunRecordEnable & (int)PowerLine_LastRunRecordConstants.InputImage) > 0)
+            if (((int)LastRunRecordEnable & (int)PowerLine_LastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord record = new CogRecord(@"InputImage", typeof(CogImage8Grey),
                          (CogRecordUsageConstants)6, false, _inputImage, @"InputImage");
@@ -826,7 +826,7 @@ namespace ELLEVEL
             WelmeFen.BasicFunctions.DALRENO_ConfigDumpFile();
             WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
             toolPtr.ToolHandle = _easyLineToolPtr;
-            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.DALRENO_TOOL_TYPE_EASYLINE;
+            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             SetEasyLineToolPtr(_inputImage);
             // The native handle is refreshed with the current input image before each run. Any
             // non-empty message is treated as a failure.
@@ -861,7 +861,7 @@ namespace ELLEVEL
             // The valid flag is cleared first, so it stays false if initialisation throws.
             _toolPtrValid = false;
             WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
-            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.DALRENO_TOOL_TYPE_EASYLINE;
+            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             CheckFunction((int)BasicFunctions_advanced.DalreNo_Function_InitializeTool_Advanced(ref toolPtr));
             // Each tool instance owns its own native handle, and it is released in the finalizer.
             _easyLineToolPtr = toolPtr.ToolHandle;
@@ -900,7 +900,7 @@ namespace ELLEVEL
                 ICogImage8PixelMemory ImageMemory = inputImage.Get8GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, inputImage.Width, inputImage.Height);
                 WelmeFen.DalreNo_Structure_Image DC1DImage = new WelmeFen.DalreNo_Structure_Image();
                 DC1DImage.Data = (long)ImageMemory.Scan0;
-                DC1DImage.Type = DalreNo_Enum_ImageType.DALRENO_IMAGE_TYPE_U8;
+                DC1DImage.Type = DalreNo_Enum_ImageType.Grey8;
                 DC1DImage.Width = inputImage.Width;
                 DC1DImage.Height = inputImage.Height;
                 DC1DImage.Stride = ImageMemory.Stride;
@@ -1200,7 +1200,7 @@ namespace ELLEVEL
         {
             WelmeFen.BasicFunctions.LogFunctions myLog = new WelmeFen.BasicFunctions.LogFunctions(LogFunction);
             WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
-            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.DALRENO_TOOL_TYPE_EASYLINE;
+            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             toolPtr.ToolHandle = _easyLineToolPtr;
             long transformDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_transformData.ToArray(), 0);
             long valueDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_valueData.ToArray(), 0);
@@ -1280,15 +1280,15 @@ namespace ELLEVEL
             // sent as light-to-dark.
             if (CogTrainFindLineParams.CaliperRunParams.Edge0Polarity == CogCaliperPolarityConstants.DarkToLight)
             {
-                modelIn.EdgeTransition = WelmeFen.DalreNo_Enum_CaliperTool_SingleEdgeTransition.DALRENO_SINGLEEDGE_DARK2LIGHT;
+                modelIn.EdgeTransition = WelmeFen.DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleDarkToLight;
             }
             else
             {
-                modelIn.EdgeTransition = WelmeFen.DalreNo_Enum_CaliperTool_SingleEdgeTransition.DALRENO_SINGLEEDGE_LIGHT2DARK;
+                modelIn.EdgeTransition = WelmeFen.DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleLightToDark;
             }
             WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
             toolPtr.ToolHandle = _easyLineToolPtr;
-            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.DALRENO_TOOL_TYPE_EASYLINE;
+            toolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             // The train image must be attached to the native handle before the parameters are set
             // and the model is trained.
             SetEasyLineToolPtr(_trainImage);

@@ -139,7 +139,7 @@ namespace ELLEVEL
                 result.Line = line.MapLinear(tran1, Cognex.VisionPro.CogCopyShapeConstants.GeometryOnly);
                 result.Segment = lineSegment.MapLinear(tran1, CogCopyShapeConstants.GeometryOnly);
             // Release runs only on the success path; any exception thrown earlier skips it.
-            CheckFunction(WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseToolResults_Advanced(WelmeFen.DalreNo_Enum_ToolType_Advanced.DalreNo_EasyLine, pResultList));
+            CheckFunction(WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseToolResults_Advanced(WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyLine, pResultList));
             }
             catch (CogException e)
             {

@@ -11,7 +11,7 @@ using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro.ImageProcessing;
 using Cognex.VisionPro.Implementation;
 
-using PowerLineTool;
+using ELLEVEL;
 using System.Diagnostics.CodeAnalysis;
 
 namespace ELLEVEL
@@ -74,11 +74,11 @@ namespace ELLEVEL
       _displaySegmentLineB = true;
       _displaySegmentLineC = true;
       _displaySegmentLineD = true;
-      // The current-run record starts with InteractiveGraphics, Graphics and CalibrationImage all
-      // enabled. This is required, because the record code needs CalibrationImage before it adds
+      // The current-run record starts with ResultA, ResultC and InputImage all
+      // enabled. This is required, because the record code needs InputImage before it adds
       // anything.
-      CurrentRecordEnable_ = (int)(CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics | CreatFitLinesCurrentRunRecordConstants.Graphics | CreatFitLinesCurrentRunRecordConstants.CalibrationImage);
-      LastRunRecordEnable_ = (int)CreatFitLinesLastRunRecordConstants.InputImage;
+      CurrentRecordEnable_ = (int)(CreatFitLinesCurrentRunRecordConstants.ResultA | CreatFitLinesCurrentRunRecordConstants.ResultC | CreatFitLinesCurrentRunRecordConstants.InputImage);
+      LastRunRecordEnable_ = (int)CreatFitLinesLastRunRecordConstants.OutputImages;
     }
 
     /// <summary>
@@ -285,9 +285,9 @@ namespace ELLEVEL
 
     protected override void InternalCreateCurrentRecord (ICogRecord newRecord, int mycurrentRecordEnable)
     {
-      // The whole current-run record, image included, depends on the CalibrationImage flag. If it
+      // The whole current-run record, image included, depends on the InputImage flag. If it
       // is cleared, no segment is recorded even when the other flags are set.
-      if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.CalibrationImage) > 0)
+      if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InputImage) > 0)
       {
         CogRecord imgRecord = new CogRecord ("InputImage", typeof (ICogImage), CogRecordUsageConstants.Diagnostic, false, _InputImage, "");
         newRecord.SubRecords.Add (imgRecord);
@@ -298,43 +298,43 @@ namespace ELLEVEL
           case 2:
             // Each segment needs its flag mask, its input result being non-null, and its display
             // switch all to be true. A, B, C and D each use a different mask.
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentB, ""));
             }
             break;
           case 3:
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentB, ""));
             }
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.Graphics) > 0 && LineCResult != null && DisplaySegmentLineC)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultC) > 0 && LineCResult != null && DisplaySegmentLineC)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineC", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentC, ""));
             }
             break;
           case 4:
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentB, ""));
             }
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.Graphics) > 0 && LineCResult != null && DisplaySegmentLineC)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultC) > 0 && LineCResult != null && DisplaySegmentLineC)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineC", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentC, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.Graphics)) > 0 && LineDResult != null && DisplaySegmentLineD)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultC)) > 0 && LineDResult != null && DisplaySegmentLineD)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineD", typeof (CogLineSegment), CogRecordUsageConstants.Result, true, _Result.CogLineSegmentD, ""));
             }
@@ -345,7 +345,7 @@ namespace ELLEVEL
 
     protected override void InternalCreateLastRunRecord (ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
     {
-      if ((LastRunRecordEnable & CreatFitLinesLastRunRecordConstants.InputImage) > 0)
+      if ((LastRunRecordEnable & CreatFitLinesLastRunRecordConstants.OutputImages) > 0)
       {
         // Segments are added as children of the image record, so they are displayed on that image.
         CogRecord imgRecord = new CogRecord ("InputImage", typeof (ICogImage), CogRecordUsageConstants.Graphics, false, _InputImage, "");        
@@ -358,43 +358,43 @@ namespace ELLEVEL
             // The last-run record gates segments on the current-run flags, not the last-run flags.
             // Turning off a current-run flag therefore also hides that segment in the last-run
             // view.
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentB, ""));
             }
             break;
           case 3:
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentB, ""));
             }
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.Graphics) > 0 && LineCResult != null && DisplaySegmentLineC)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultC) > 0 && LineCResult != null && DisplaySegmentLineC)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineC", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentC, ""));
             }
             break;
           case 4:
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics) > 0 && LineAResult != null && DisplaySegmentLineA)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultA) > 0 && LineAResult != null && DisplaySegmentLineA)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineA", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentA, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.InteractiveGraphics)) > 0 && LineBResult != null && DisplaySegmentLineB)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultA)) > 0 && LineBResult != null && DisplaySegmentLineB)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineB", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentB, ""));
             }
-            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.Graphics) > 0 && LineCResult != null && DisplaySegmentLineC)
+            if ((CurrentRunRecordEnable & CreatFitLinesCurrentRunRecordConstants.ResultC) > 0 && LineCResult != null && DisplaySegmentLineC)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineC", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentC, ""));
             }
-            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.CalibrationImage | CreatFitLinesCurrentRunRecordConstants.Graphics)) > 0 && LineDResult != null && DisplaySegmentLineD)
+            if ((CurrentRunRecordEnable & (CreatFitLinesCurrentRunRecordConstants.InputImage | CreatFitLinesCurrentRunRecordConstants.ResultC)) > 0 && LineDResult != null && DisplaySegmentLineD)
             {
               imgRecord.SubRecords.Add (new CogRecord ("LineD", typeof (CogLineSegment), CogRecordUsageConstants.Graphics, false, _Result.CogLineSegmentD, ""));
             }

@@ -4,7 +4,7 @@ using Cognex.VisionPro.Caliper;
 using Cognex.VisionPro.Display;
 using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro.Implementation;
-using PowerLineTool;
+using ELLEVEL;
 using System;
 using System.CodeDom;
 using System.Collections.Generic;

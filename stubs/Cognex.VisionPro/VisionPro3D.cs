@@ -129,7 +129,7 @@ namespace Cognex.VisionPro3D
 
     /// <summary>The plane of points p with Normal . p = Offset.</summary>
     [Serializable]
-    public class Cog3DPlane
+    public class Cog3DPlane : ICloneable
     {
         public Cog3DPlane() : this(new Cog3DVect3(0, 0, 1), 0)
         {
@@ -154,6 +154,11 @@ namespace Cognex.VisionPro3D
         public double GetRotation()
         {
             return Math.Atan2(Normal.Y, Normal.X);
+        }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
         }
     }
 
