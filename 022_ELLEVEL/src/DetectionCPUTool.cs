@@ -52,9 +52,9 @@ namespace ELLEVEL
         public DetectionCPUTool()
         {
             CurrentRecordEnable_ = (int)(DetectionCurrentRunRecordConstants.InputImage
-                              | DetectionCurrentRunRecordConstants.Fixture
+                              | DetectionCurrentRunRecordConstants.Region
                               );
-            LastRunRecordEnable_ = (int)DetectionLastRunRecordConstants.InputImage;
+            LastRunRecordEnable_ = (int)DetectionLastRunRecordConstants.OutputImages;
 
             _Region = new CogRectangle();
             // "#" is the root coordinate space, so the default 150x150 box at the origin is placed
@@ -195,7 +195,7 @@ namespace ELLEVEL
                                             );
                 newRecord.SubRecords.Add(imageSubRecord);
 
-                if (((CurrentRunRecordEnable & DetectionCurrentRunRecordConstants.Fixture) != 0) && (_InputImage != null))
+                if (((CurrentRunRecordEnable & DetectionCurrentRunRecordConstants.Region) != 0) && (_InputImage != null))
                     imageSubRecord.SubRecords.Add(new CogRecord(
                                             "Region",
                                             typeof(CogRectangle),
@@ -209,7 +209,7 @@ namespace ELLEVEL
 
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & DetectionLastRunRecordConstants.InputImage) != 0)
+            if ((LastRunRecordEnable & DetectionLastRunRecordConstants.OutputImages) != 0)
             {
                 CogRecord imageSubRecord = new CogRecord(
                                             "OutputImage",

@@ -48,8 +48,8 @@ namespace ELLEVEL
 
         public SegmentCPUTool()
         {
-            CurrentRecordEnable_ = (int)(SegmentCurrentRunRecordConstants.Inputs | SegmentCurrentRunRecordConstants.Images);
-            LastRunRecordEnable_ = (int)SegmentLastRunRecordConstants.Outputs;
+            CurrentRecordEnable_ = (int)(SegmentCurrentRunRecordConstants.InputImage | SegmentCurrentRunRecordConstants.Region);
+            LastRunRecordEnable_ = (int)SegmentLastRunRecordConstants.OutputImages;
             _Region = new CogRectangle();
             _Region.SelectedSpaceName = CogCommon.PixelCoordSpaceName;
             // Default region is a 150x150 box at the pixel origin, interactive in every degree of
@@ -144,22 +144,22 @@ namespace ELLEVEL
         //--------  Record Control  --------------
         protected override void InternalCreateCurrentRecord(ICogRecord newRecord, int mycurrentRecordEnable)
         {
-            if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.Inputs) > 0)
+            if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.InputImage) > 0)
             {
                 CogRecord image_record = new CogRecord(CogCommon.Resource.ResourceManager.GetString("RecordData_Input_Image"), typeof(ICogImage), CogRecordUsageConstants.InputImage, false, _InputImage, CogCommon.Resource.ResourceManager.GetString("RecordNodeName_InputImage"));
                 newRecord.SubRecords.Add(image_record);
-                if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.Images) > 0)
+                if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.Region) > 0)
                     if (_InputImage != null)
                         image_record.SubRecords.Add(new CogRecord(CogCommon.Resource.ResourceManager.GetString("RecordData_Input"), typeof(CogRectangle), CogRecordUsageConstants.WorkingGraphic, true, _Region, CogCommon.Resource.ResourceManager.GetString("RecordNodeName_Input")));
             }
         }
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & SegmentLastRunRecordConstants.Outputs) > 0)
+            if ((LastRunRecordEnable & SegmentLastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord image_record = new CogRecord(CogCommon.Resource.ResourceManager.GetString("RecordData_Output_Image"), typeof(ICogImage), CogRecordUsageConstants.ResultGraphics, false, _OutputImage, CogCommon.Resource.ResourceManager.GetString("RecordNodeName_OutputImage"));
                 newRecord.SubRecords.Add(image_record);
-                if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.Inputs) > 0 && _Result != null)
+                if ((CurrentRunRecordEnable & SegmentCurrentRunRecordConstants.InputImage) > 0 && _Result != null)
                 {
 
                     if (_operator.IsDisplayRectangle && _Result.SegmentRectangles != null)

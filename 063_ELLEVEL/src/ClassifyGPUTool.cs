@@ -249,7 +249,7 @@ namespace ELLEVEL
                     CogRecordUsageConstants.Result, false, _InputImage,
                     "W_@@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_166,0 _ @@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_168,0 _ @@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_169,0");
                 newRecord.SubRecords.Add(InputImageRecord);
-                if ((CurrentRunRecordEnable & ClassifyCurrentRunRecordConstants.InputImageROIRegion) >
+                if ((CurrentRunRecordEnable & ClassifyCurrentRunRecordConstants.Region) >
                     (ClassifyCurrentRunRecordConstants)0)
                 {
                     if (_InputImage != null)
@@ -266,7 +266,7 @@ namespace ELLEVEL
             int lastRunRecordDiagEnable)
         {
             Cognex.VisionPro.Implementation.CogRecord ResultRecord, Sub1Record, GraphicRecord;
-            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.Result) > (ClassifyLastRunRecordConstants)0)
+            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.OutputImages) > (ClassifyLastRunRecordConstants)0)
             {
                 ResultRecord = new Cognex.VisionPro.Implementation.CogRecord("@@@w112.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@T1.39_176,0", typeof(Cognex.VisionPro.ICogImage),
                     CogRecordUsageConstants.Result | CogRecordUsageConstants.Diagnostics, false,

@@ -2,6 +2,7 @@ using System;
 
 namespace ELLEVEL
 {
+#if false // DCCKDL_IMAGE / DCCKDL_ENUM are built once in 022_ELLEVEL (DCCKDL_IMAGE.cs, DCCKDL_ENUM.cs)
 	public struct DCCKDL_IMAGE
 	{
 		public long Data;
@@ -16,6 +17,7 @@ namespace ELLEVEL
 		RGB8,
 		Grey16
 	}
+#endif
 
 	[Flags]
 	public enum ClassifyCurrentRunRecordConstants

@@ -352,7 +352,7 @@ namespace ELLEVEL
                 Type h_type = RoiImage.GetType();
                 // The type is checked by its runtime class name, so other image classes, including
                 // subclasses, get the "not supported" message.
-                if (h_type.Name == "CogImage8Root")
+                if (h_type.Name == "CogImage8Grey")
                 {
                     CogImage8Grey cogGrayImage = (CogImage8Grey)RoiImage;
                    // The descriptor holds a raw address into this pixel memory. It is only read by

@@ -75,7 +75,7 @@ namespace ELLEVEL
         public SegmentGPUTool()
         {
             base.CurrentRecordEnable_ = (int)(SegmentCurrentRunRecordConstants.InputImage | SegmentCurrentRunRecordConstants.Region);
-            base.LastRunRecordEnable_ = (int)(SegmentLastRunRecordConstants.InputImage);
+            base.LastRunRecordEnable_ = (int)(SegmentLastRunRecordConstants.OutputImages);
             _Region = new CogRectangle();
             _Region.SelectedSpaceName = "#RegionSpace";
             _Region.SetXYWidthHeight(0, 0, 150, 150);
@@ -247,7 +247,7 @@ namespace ELLEVEL
         /// <param name="lastRunRecordDiagEnable">The lastRunRecordDiagEnable for this instance</param>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & SegmentLastRunRecordConstants.InputImage) > 0)
+            if ((LastRunRecordEnable & SegmentLastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord inputImageSubRecord = new CogRecord("OutputImage", typeof(ICogImage), CogRecordUsageConstants.Result, false, _OutputImage, "输出图像");
                 newRecord.SubRecords.Add(inputImageSubRecord);

@@ -31,7 +31,7 @@ namespace ELLEVEL
         {
             // The value 3 includes bit 2, which adds the ROI sub-record to the current record.
             CurrentRecordEnable_ = 3;
-            LastRunRecordEnable_ = (int)ClassifyLastRunRecordConstants.OutputImage;
+            LastRunRecordEnable_ = (int)ClassifyLastRunRecordConstants.OutputImages;
             _CogRectangle = new CogRectangle();
             _CogRectangle.SelectedSpaceName = "@";
             _CogRectangle.SetXYWidthHeight(0, 0, 50, 50);
@@ -215,7 +215,7 @@ namespace ELLEVEL
         /// </summary>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.OutputImage) > 0)
+            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord Record = new CogRecord("OutputImage", typeof(CogImage8Grey), CogRecordUsageConstants.Result, false, _OutputImage, "");
                 newRecord.SubRecords.Add(Record);

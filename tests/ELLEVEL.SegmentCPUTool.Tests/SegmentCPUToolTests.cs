@@ -1,0 +1,39 @@
+using Cognex.VisionPro;
+using ELLEVEL;
+using Xunit;
+
+namespace SegmentCPUToolTests
+{
+    public class SegmentCPUToolTests
+    {
+        [Fact]
+        public void Run_IsRefusedWithoutLicence_AndEditorHostsTheTool()
+        {
+            using (var tool = new SegmentCPUTool())
+            {
+                tool.InputImage = new CogImage8Grey(32, 24);
+                tool.Run();
+
+                Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+                Assert.Equal("Authorizaton has expired !!!", tool.RunStatus.Message);
+                // The run's output image is recorded, and the input image record carries the region.
+                Assert.IsAssignableFrom<ICogImage>(tool.LastRunRecord.SubRecords[0].Content);
+                Assert.Single(tool.CreateCurrentRecord().SubRecords[0].SubRecords);
+                using (var editor = new segmenttoolV2 { Subject = tool })
+                    Assert.Same(tool, editor.Subject);
+            }
+        }
+
+        [Fact]
+        public void Run_WithoutInputImage_ReportsIt()
+        {
+            using (var tool = new SegmentCPUTool())
+            {
+                tool.Run();
+
+                Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+                Assert.Equal("_InputImage is Null", tool.RunStatus.Message);
+            }
+        }
+    }
+}
