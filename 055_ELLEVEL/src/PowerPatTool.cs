@@ -1006,7 +1006,7 @@ namespace ELLEVEL
 			if (flag)
 			{
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				WelmeFen.BasicFunctions.DalreNo_Function_ReleaseTool(ref dalreNo_Structure_ToolPtr);
 			}
@@ -1166,7 +1166,7 @@ namespace ELLEVEL
 		/// </summary>
 		protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
 		{
-			bool flag = ((PowerPat_LastRunRecordConstants)base.LastRunRecordEnable_ & PowerPat_LastRunRecordConstants.InputImage) > PowerPat_LastRunRecordConstants.None;
+			bool flag = ((PowerPat_LastRunRecordConstants)base.LastRunRecordEnable_ & PowerPat_LastRunRecordConstants.OutputImages) > PowerPat_LastRunRecordConstants.None;
 			if (flag)
 			{
 				CogRecord cogRecord = new CogRecord("InputImage~Area", typeof(CogImage8Grey), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this._inputImage, "InputImage");
@@ -1308,7 +1308,7 @@ namespace ELLEVEL
 		{
 			this._toolPtrValid = false;
 			WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-			dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+			dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 			this.CheckFunction(BasicFunctions.DalreNo_Function_InitializeTool(ref dalreNo_Structure_ToolPtr));
 			this._toolHandle = dalreNo_Structure_ToolPtr.ToolHandle;
 			this._toolPtrValid = true;
@@ -1339,7 +1339,7 @@ namespace ELLEVEL
 					throw new PowerPatToolException();
 				}
 				CogRectangleAffine cogRectangleAffine = this._modelRoi_include_rotRectangle.MapLinear(cogTransform2DLinear, 0);
-				result.Type = WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_RotRectangle;
+				result.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
 				result.RotRectangleParam.CenterX = (float)cogRectangleAffine.CenterX;
 				result.RotRectangleParam.CenterY = (float)cogRectangleAffine.CenterY;
 				result.RotRectangleParam.Width = (float)cogRectangleAffine.SideXLength;
@@ -1356,7 +1356,7 @@ namespace ELLEVEL
 					throw new PowerPatToolException();
 				}
 				CogEllipse cogEllipse = this._modelRoi_include_circle.MapLinear(cogTransform2DLinear, 0);
-				result.Type = WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_Circle;
+				result.Type = WelmeFen.DalreNo_Enum_RegionType.Circle;
 				result.CircleParam.CenterX = (float)cogEllipse.CenterX;
 				result.CircleParam.CenterY = (float)cogEllipse.CenterY;
 				// A mapped circle can come out as an ellipse under a non-uniform transform; the
@@ -1383,7 +1383,7 @@ namespace ELLEVEL
 				{
 					CogRectangleAffine cogRectangleAffine = this._modelRoi_exclude_rotRectangle[i].MapLinear(cogTransform2DLinear, 0);
 					WelmeFen.DalreNo_Structure_RegionTypeAndParam item = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
-					item.Type = WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_RotRectangle;
+					item.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
 					item.IsAdded = 0;
 					item.RotRectangleParam.CenterX = (float)cogRectangleAffine.CenterX;
 					item.RotRectangleParam.CenterY = (float)cogRectangleAffine.CenterY;
@@ -1400,7 +1400,7 @@ namespace ELLEVEL
 				{
 					CogEllipse cogEllipse = this._modelRoi_exclude_circle[j].MapLinear(cogTransform2DLinear, 0);
 					WelmeFen.DalreNo_Structure_RegionTypeAndParam item2 = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
-					item2.Type = WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_Circle;
+					item2.Type = WelmeFen.DalreNo_Enum_RegionType.Circle;
 					item2.IsAdded = 0;
 					item2.CircleParam.CenterX = (float)cogEllipse.CenterX;
 					item2.CircleParam.CenterY = (float)cogEllipse.CenterY;
@@ -1424,7 +1424,7 @@ namespace ELLEVEL
 			if (flag)
 			{
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				WelmeFen.DalreNo_Structure_RegionTypeAndParam region = this.ConfigTrainRoiFromCogGeometry();
 				long modelPtr_probes = 0L;
@@ -1511,7 +1511,7 @@ namespace ELLEVEL
 			{
 				BasicFunctions.LogFunctions logFunctions = new BasicFunctions.LogFunctions(this.LogFunction);
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Parameter dalreNo_Structure_EdgePatternNewTool_Parameter = default(WelmeFen.DalreNo_Structure_EdgePatternNewTool_Parameter);
 				dalreNo_Structure_EdgePatternNewTool_Parameter.AngleLow = (float)this._runParam_angleMin;
@@ -1547,7 +1547,7 @@ namespace ELLEVEL
 			{
 				BasicFunctions.LogFunctions logFunctions = new BasicFunctions.LogFunctions(this.LogFunction);
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				CogTransform2DLinear cogTransform2DLinear = this._trainImage.GetTransform("*", this._originPoint.SelectedSpaceName) as CogTransform2DLinear;
 				double output_x = 0.0;
@@ -1713,7 +1713,7 @@ namespace ELLEVEL
 			return new WelmeFen.DalreNo_Structure_Image
 			{
 				Data = (long)cogImage8PixelMemory.Scan0,
-				Type = WelmeFen.DalreNo_Enum_ImageType.DalreNo_Enum_ImageType_Gray,
+				Type = WelmeFen.DalreNo_Enum_ImageType.Grey8,
 				Width = cogImg.Width,
 				Height = cogImg.Height,
 				Stride = cogImage8PixelMemory.Stride
@@ -1851,7 +1851,7 @@ namespace ELLEVEL
 			{
 				BasicFunctions.LogFunctions logFunctions = new BasicFunctions.LogFunctions(this.LogFunction);
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
-				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DalreNo_Enum_ToolType_EdgePatternNew;
+				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				WelmeFen.DalreNo_Structure_Image inputImage = this.ConvertCogImg2ELLEVELImg(this._trainImage);
 				this.CheckFunction(BasicFunctions.DalreNo_Function_SetInputImage(this._toolHandle, inputImage, logFunctions));
@@ -1963,7 +1963,7 @@ namespace ELLEVEL
 				}
 				// The fine model region reports its own shape; only the matching rectangle or
 				// circle field is replaced, and the other keeps any earlier value.
-				bool flag = fineModelRoiRegion.Type == WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_RotRectangle;
+				bool flag = fineModelRoiRegion.Type == WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
 				if (flag)
 				{
 					this._fineModel_roi_rotRect = new CogRectangleAffine();

@@ -230,7 +230,7 @@ namespace ELLEVEL
                     // own selected space to "@" before its numbers are read.
                     var rt = inputImage.GetTransform("@", rotRectRoi.SelectedSpaceName) as CogTransform2DLinear;
                     var localRotRect = rotRectRoi.MapLinear(rt, CogCopyShapeConstants.GeometryOnly);
-                    rti.Type = WelmeFen.DalreNo_Enum_RegionType.DALRENO_ROT_RECT;
+                    rti.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
                     rti.RotRectangleParam = new WelmeFen.DalreNo_Structure_RotRectangleParam
                     {
                         CenterX = (float)localRotRect.CenterX,
@@ -245,7 +245,7 @@ namespace ELLEVEL
                 {
                     var rt = inputImage.GetTransform("@", circleRoi.SelectedSpaceName) as CogTransform2DLinear;
                     var localCircle = circleRoi.MapLinear(rt, CogCopyShapeConstants.GeometryOnly);
-                    rti.Type = WelmeFen.DalreNo_Enum_RegionType.DALRENO_CIRCULAR;
+                    rti.Type = WelmeFen.DalreNo_Enum_RegionType.Circle;
                     rti.CircleParam = new WelmeFen.DalreNo_Structure_CircleParam
                     {
                         CenterX = (float)localCircle.CenterX,
@@ -263,7 +263,7 @@ namespace ELLEVEL
                 CheckFunction(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(toolHandle, paramVec, regionTypeParam.Count, log));
                 //平台 执行检测
                 WelmeFen.DalreNo_Structure_ToolPtr ellevel_ToolPtr = new WelmeFen.DalreNo_Structure_ToolPtr();
-                ellevel_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.DALRENO_EDGE_PATTERN;
+                ellevel_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
                 ellevel_ToolPtr.ToolHandle = toolHandle;
                 // -1 and -2 are given their own messages. Any other nonzero code goes to
                 // CheckFunction, which throws, and the catch below turns it into the message.
