@@ -887,7 +887,7 @@ namespace BraveTro
 
                 while (size-- != 0)
                 {
-                    *ptr_maskPtr |= tablePtr[*ptr++];
+                    *ptr_maskPtr = tablePtr[*ptr++];
                     ptr_maskPtr++;
                 }
             });

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using BraveTro;
 
@@ -311,6 +312,20 @@ namespace EvveLin {
             }
         }
 
+        /// <summary> 鼠标移动时的响应函数: 显示光标处像素的RGB和HSV值 </summary>
+        private unsafe void cDisplayer2D_MouseMove(object sender, MouseEventArgs e) {
+            Point p = this.cDisplayer2D.CurPixelCord;
+            int width = this.mDataFrame.FrameInfo.DataInfo.XPixResolution;
+            int size = width * this.mDataFrame.FrameInfo.DataInfo.YPixResolution;
+            // The planes belong to the last processed frame; a newer frame not yet processed is
+            // not read.
+            if (this.mHSVPtr == null || this.mDataFrameChanged || p.X < 0 || p.Y < 0 || p.X >= width || p.Y * width + p.X >= size) return;
+            int i = p.Y * width + p.X;
+            this.cPixelInfoLbl.Text = string.Format("RGB : {0}, {1}, {2} / HSV : {3}, {4}, {5} @ ({6}, {7})",
+                this.mRGBPtr[i], this.mRGBPtr[i + size], this.mRGBPtr[i + 2 * size],
+                this.mHSVPtr[i], this.mHSVPtr[i + size], this.mHSVPtr[i + 2 * size], p.X, p.Y);
+        }
+
         #endregion //事件响应
 
 
@@ -318,6 +333,87 @@ namespace EvveLin {
         #region 图像处理
 
         unsafe byte* mRGBPtr = null;
+
+        /// <summary>
+        /// 图像处理: a new frame gets its RGB planes, their HSV conversion and the channel
+        /// bitmaps; then the window is thresholded per channel in the chosen colour space
+        /// (Mask123) and closed, opened and dilated with circular kernels (Mask456), the same
+        /// steps the SPI channel-3 post-process takes. Frames without an RGB image are skipped.
+        /// </summary>
+        private unsafe void Process() {
+            HeadPackStructType info = this.mDataFrame.FrameInfo;
+            if (this.mDataFrame.Data == null || !info.HasAuxiliaryRGBImage) return;
+            int width = info.DataInfo.XPixResolution, height = info.DataInfo.YPixResolution;
+            int size = width * height;
+
+            if (this.mDataFrameChanged) {
+                ushort* z = null;
+                byte* white = null, rgb = null;
+                BraveTro.Process.GetDataPtr(info, this.mDataFrame.Data, ref z, ref white, ref rgb);
+                this.mRGBPtr = rgb;
+                if (this.mHSVPtr != null) Marshal.FreeHGlobal((IntPtr)this.mHSVPtr);
+                this.mHSVPtr = (byte*)Marshal.AllocHGlobal(3 * size);
+                BraveTro.Process.RgbToHsv_Cpu(rgb, width, height, this.mHSVPtr);
+                this.mBitmapRGB = Utils.GetAuxiliaryBitmap(rgb, Auxiliary2DType.RGB, width, height);
+                this.mBitmapR = Utils.GetAuxiliaryBitmap(rgb, Auxiliary2DType.R, width, height);
+                this.mBitmapG = Utils.GetAuxiliaryBitmap(rgb, Auxiliary2DType.G, width, height);
+                this.mBitmapB = Utils.GetAuxiliaryBitmap(rgb, Auxiliary2DType.B, width, height);
+                this.mBitmapHSV = Utils.GetAuxiliaryBitmap(this.mHSVPtr, Auxiliary2DType.RGB, width, height);
+                this.mBitmapH = Utils.GetAuxiliaryBitmap(this.mHSVPtr, Auxiliary2DType.R, width, height);
+                this.mBitmapS = Utils.GetAuxiliaryBitmap(this.mHSVPtr, Auxiliary2DType.G, width, height);
+                this.mBitmapV = Utils.GetAuxiliaryBitmap(this.mHSVPtr, Auxiliary2DType.B, width, height);
+                this.mDataFrameChanged = false;
+            }
+
+            // The window is clipped to the image; an empty window leaves no result.
+            Rectangle win = Rectangle.Intersect(new Rectangle(this.WinStart, this.WinSize), new Rectangle(0, 0, width, height));
+            this.mBitmapMask123 = this.mBitmapMask456 = null;
+            if (win.Width > 0 && win.Height > 0) {
+                int w = win.Width, h = win.Height, wsize = w * h;
+                byte* src = (this.Mode % 2 != 0) ? this.mHSVPtr : this.mRGBPtr;
+                byte* planes = (byte*)Marshal.AllocHGlobal(3 * wsize);
+                byte* mask = (byte*)Marshal.AllocHGlobal(wsize);
+                byte* copy = (byte*)Marshal.AllocHGlobal(wsize);
+                for (int c = 0; c < 3; c++)
+                    for (int y = 0; y < h; y++)
+                        Utils.CopyMemory((IntPtr)(planes + c * wsize + y * w), (IntPtr)(src + c * size + (win.Y + y) * width + win.X), (uint)w);
+                fixed (byte* low = this.ColorLowerRange, high = this.ColorUpperRange) {
+                    BraveTro.Process.Threshold3Channel_Cpu(planes, planes + wsize, planes + 2 * wsize, w, h, mask, low, high);
+                }
+                this.mBitmapMask123 = GetMaskBitmap(mask, w, h);
+
+                for (int op = 0; op < 3; op++) {
+                    float radius = this.OperateKernelSize[op];
+                    int k = (int)radius * 2 + 1;
+                    byte* kernel = (byte*)Marshal.AllocHGlobal(k * k);
+                    BraveTro.Process.GenCircleKernel_Cpu(kernel, k, k, radius);
+                    Utils.CopyMemory((IntPtr)copy, (IntPtr)mask, (uint)wsize);
+                    if (op == 0) BraveTro.Process.Closing_Cpu(copy, mask, w, h, kernel, k, k);
+                    else if (op == 1) BraveTro.Process.Opening_Cpu(copy, mask, w, h, kernel, k, k);
+                    else BraveTro.Process.Dilate_Cpu(copy, mask, w, h, kernel, k, k);
+                    Marshal.FreeHGlobal((IntPtr)kernel);
+                }
+                this.mBitmapMask456 = GetMaskBitmap(mask, w, h);
+                Marshal.FreeHGlobal((IntPtr)planes);
+                Marshal.FreeHGlobal((IntPtr)mask);
+                Marshal.FreeHGlobal((IntPtr)copy);
+            }
+
+            UpdateDisplay();
+        }
+
+        /// <summary> 掩膜Bitmap: extracted pixels half-transparent red, the rest transparent </summary>
+        private static unsafe Bitmap GetMaskBitmap(byte* mask, int width, int height) {
+            Bitmap bitmap = new Bitmap(width, height, PixelFormat.Format32bppArgb);
+            BitmapData data = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+            for (int y = 0; y < height; y++) {
+                int* row = (int*)((byte*)data.Scan0 + y * data.Stride);
+                for (int x = 0; x < width; x++)
+                    row[x] = mask[y * width + x] == 255 ? 0x7FFF0000 : 0;
+            }
+            bitmap.UnlockBits(data);
+            return bitmap;
+        }
 
         #endregion //图像处理
 

@@ -350,7 +350,7 @@ namespace EvveLin
         /// </summary>
         private Byte LastDataNumber = 0;
 
-        private Auxiliary2DType m_Auxiliary2DType = Auxiliary2DType.NoChannel;
+        private Auxiliary2DType m_Auxiliary2DType = Auxiliary2DType.Gray;
         public Auxiliary2DType Auxiliary2DType { get { return m_Auxiliary2DType; } }
 
         /// <summary>
@@ -629,10 +629,10 @@ namespace EvveLin
         {
             switch(DataFrame.FrameInfo.DataInfo.DataFormat)
             {
-                case DataFormatType.Float3D:
+                case DataFormatType.FloatPointCloud:
                     Display(DataFrame.ToUnmanagedFloat3D());
                     break;
-                case DataFormatType.Fix3D:
+                case DataFormatType.FixPointCloud:
                     Display(DataFrame.ToUnmanagedFix3D());
                     break;
                 case DataFormatType.FixZMap:
@@ -641,7 +641,7 @@ namespace EvveLin
                 case DataFormatType.FixZMapSimple:
                     Display(DataFrame.ToUnmanagedFixZMapSimple());
                     break;
-                case DataFormatType.DataGray:
+                case DataFormatType.Image2D:
                     Display(DataFrame.ToUnmanaged2D());
                     break;
                 default:
@@ -1226,7 +1226,7 @@ namespace EvveLin
                                 switch (DisplayMode)
                                 {                                    
                                     case DisplayModeType.DisplayGray:
-                                        if (DisplayData_Unmanaged2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction) //if it is pre-exposure , then display it as colored graph
+                                        if (DisplayData_Unmanaged2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction2D) //if it is pre-exposure , then display it as colored graph
                                         {
                                             Displayer2D.Bitmap = DisplayData_Unmanaged2D.GetExposurePredictionBitmap();
                                         }
@@ -1365,7 +1365,7 @@ namespace EvveLin
                                 switch (DisplayMode)
                                 {
                                     case DisplayModeType.DisplayGray:
-                                        if (DisplayData_Managed2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction) //if it is pre - exposure , then display it as colored graph
+                                        if (DisplayData_Managed2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction2D) //if it is pre - exposure , then display it as colored graph
                                         {
                                             Displayer2D.Bitmap = DisplayData_Managed2D.GetExposurePredictionBitmap();
                                         }
@@ -1579,6 +1579,26 @@ namespace EvveLin
                 return GetAuxiliary2DPixelInfo(imagePtr, imgWidth, imgHeight, pixelCord, type);
             }
         }
+        /// <summary>
+        /// Text of an auxiliary image at a pixel: the W value, the value of one RGB plane, or
+        /// "r, g, b" for the colour image. The RGB block holds three width*height planes.
+        /// </summary>
+        private unsafe String GetAuxiliary2DPixelInfo(Byte* image, int imgWidth, int imgHeight, Point pixelCord, Auxiliary2DType type)
+        {
+            if (image == null) return "NaN";
+            int index = pixelCord.Y * imgWidth + pixelCord.X, size = imgWidth * imgHeight;
+            switch (type)
+            {
+                case Auxiliary2DType.RGB:
+                    return image[index] + ", " + image[index + size] + ", " + image[index + 2 * size];
+                case Auxiliary2DType.R:
+                case Auxiliary2DType.G:
+                case Auxiliary2DType.B:
+                    return image[index + (type - Auxiliary2DType.R) * size].ToString();
+                default:
+                    return image[index].ToString();
+            }
+        }
 
 
         /// <summary>
@@ -1645,7 +1665,7 @@ namespace EvveLin
                             mask = DisplayData_UnmanagedFloat3D.Data[index].Mask;
                             // Without an auxiliary channel the per-point gray is shown. White
                             // reads AuxiliaryWhite; every other channel reads AuxiliaryRGB.
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_UnmanagedFloat3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_UnmanagedFloat3D.AuxiliaryWhite : DisplayData_UnmanagedFloat3D.AuxiliaryRGB), (int)DisplayData_UnmanagedFloat3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFloat3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_UnmanagedFloat3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_UnmanagedFloat3D.AuxiliaryWhite : DisplayData_UnmanagedFloat3D.AuxiliaryRGB), (int)DisplayData_UnmanagedFloat3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFloat3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(UnmanagedDataFrameFix3DStruct))
@@ -1658,7 +1678,7 @@ namespace EvveLin
                             z = DisplayData_UnmanagedFix3D.Data[index].Z * DisplayData_UnmanagedFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement + DisplayData_UnmanagedFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
 
                             mask = DisplayData_UnmanagedFix3D.Data[index].Mask;
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_UnmanagedFix3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_UnmanagedFix3D.AuxiliaryWhite : DisplayData_UnmanagedFix3D.AuxiliaryRGB), (int)DisplayData_UnmanagedFix3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFix3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_UnmanagedFix3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_UnmanagedFix3D.AuxiliaryWhite : DisplayData_UnmanagedFix3D.AuxiliaryRGB), (int)DisplayData_UnmanagedFix3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFix3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
 
 
@@ -1693,7 +1713,7 @@ namespace EvveLin
                             z = DisplayData_UnmanagedFixZMap.Data[index].Z * Z_Resolution + Z_Offset;
 
                             mask = DisplayData_UnmanagedFixZMap.Data[index].Mask;
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_UnmanagedFixZMap.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_UnmanagedFixZMap.AuxiliaryWhite : DisplayData_UnmanagedFixZMap.AuxiliaryRGB), (int)DisplayData_UnmanagedFixZMap.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFixZMap.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_UnmanagedFixZMap.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_UnmanagedFixZMap.AuxiliaryWhite : DisplayData_UnmanagedFixZMap.AuxiliaryRGB), (int)DisplayData_UnmanagedFixZMap.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_UnmanagedFixZMap.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(UnmanagedDataFrameFixZMapSimpleStruct))
@@ -1720,7 +1740,7 @@ namespace EvveLin
                             mask = UnmanagedDataFrameFixZMapSimpleStruct.GetMaskValue(DisplayData_UnmanagedFixZMapSimple.Z[index]);
                             // This format has no per-point gray, so "0" is shown unless an
                             // auxiliary channel is selected.
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? "0" : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_UnmanagedFixZMapSimple.AuxiliaryWhite : DisplayData_UnmanagedFixZMapSimple.AuxiliaryRGB), (int)headInfo.DataInfo.XPixResolution, (int)headInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? "0" : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_UnmanagedFixZMapSimple.AuxiliaryWhite : DisplayData_UnmanagedFixZMapSimple.AuxiliaryRGB), (int)headInfo.DataInfo.XPixResolution, (int)headInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(UnmanagedDataFrame2DStruct))
@@ -1729,7 +1749,7 @@ namespace EvveLin
                             // plane. Example: 640 x 480, plane 2, pixel (10, 2) gives 640 * 480 *
                             // 2 + 1290 = 615690.
                             int index = DisplayData_Unmanaged2D.FrameInfo.DataInfo.XPixResolution * DisplayData_Unmanaged2D.FrameInfo.DataInfo.YPixResolution*m_GrayIndex + DisplayData_Unmanaged2D.FrameInfo.DataInfo.XPixResolution * PixelCord.Y + PixelCord.X;
-                            if (DisplayData_Unmanaged2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction)
+                            if (DisplayData_Unmanaged2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction2D)
                             {
                                 // In exposure prediction mode the value is an exposure, shown in
                                 // the Z field under the label "E: ".
@@ -1750,7 +1770,7 @@ namespace EvveLin
                             z = DisplayData_ManagedFloat3D.Data[index].Z;
 
                             mask = DisplayData_ManagedFloat3D.Data[index].Mask;
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_ManagedFloat3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_ManagedFloat3D.AuxiliaryWhite : DisplayData_ManagedFloat3D.AuxiliaryRGB), (int)DisplayData_ManagedFloat3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFloat3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_ManagedFloat3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_ManagedFloat3D.AuxiliaryWhite : DisplayData_ManagedFloat3D.AuxiliaryRGB), (int)DisplayData_ManagedFloat3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFloat3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(ManagedDataFrameFix3DStruct))
@@ -1761,7 +1781,7 @@ namespace EvveLin
                             z = DisplayData_ManagedFix3D.Data[index].Z * DisplayData_ManagedFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement + DisplayData_ManagedFix3D.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
 
                             mask = DisplayData_ManagedFix3D.Data[index].Mask;
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_ManagedFix3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_ManagedFix3D.AuxiliaryWhite : DisplayData_ManagedFix3D.AuxiliaryRGB), (int)DisplayData_ManagedFix3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFix3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_ManagedFix3D.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_ManagedFix3D.AuxiliaryWhite : DisplayData_ManagedFix3D.AuxiliaryRGB), (int)DisplayData_ManagedFix3D.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFix3D.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(ManagedDataFrameFixZMapStruct))
@@ -1785,7 +1805,7 @@ namespace EvveLin
                             z = DisplayData_ManagedFixZMap.Data[index].Z * Z_Resolution + Z_Offset;
 
                             mask = DisplayData_ManagedFixZMap.Data[index].Mask;
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? DisplayData_ManagedFixZMap.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_ManagedFixZMap.AuxiliaryWhite : DisplayData_ManagedFixZMap.AuxiliaryRGB), (int)DisplayData_ManagedFixZMap.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFixZMap.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? DisplayData_ManagedFixZMap.Data[index].Gray.ToString() : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_ManagedFixZMap.AuxiliaryWhite : DisplayData_ManagedFixZMap.AuxiliaryRGB), (int)DisplayData_ManagedFixZMap.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFixZMap.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(ManagedDataFrameFixZMapSimpleStruct))
@@ -1809,13 +1829,13 @@ namespace EvveLin
                             z = DisplayData_ManagedFixZMapSimple.Z[index] * Z_Resolution + Z_Offset;
 
                             mask = UnmanagedDataFrameFixZMapSimpleStruct.GetMaskValue(DisplayData_ManagedFixZMapSimple.Z[index]);
-                            gray = m_Auxiliary2DType == Auxiliary2DType.NoChannel ? "0" : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.White ? DisplayData_ManagedFixZMapSimple.AuxiliaryWhite : DisplayData_ManagedFixZMapSimple.AuxiliaryRGB), (int)DisplayData_ManagedFixZMapSimple.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFixZMapSimple.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
+                            gray = m_Auxiliary2DType == Auxiliary2DType.Gray ? "0" : GetAuxiliary2DPixelInfo((m_Auxiliary2DType == Auxiliary2DType.W ? DisplayData_ManagedFixZMapSimple.AuxiliaryWhite : DisplayData_ManagedFixZMapSimple.AuxiliaryRGB), (int)DisplayData_ManagedFixZMapSimple.FrameInfo.DataInfo.XPixResolution, (int)DisplayData_ManagedFixZMapSimple.FrameInfo.DataInfo.YPixResolution, PixelCord, m_Auxiliary2DType);
                             MoreInfoFlag = true;
                         }
                         else if (LastDisplayDataType == typeof(ManagedDataFrame2DStruct))
                         {
                             int index = DisplayData_Managed2D.FrameInfo.DataInfo.XPixResolution * DisplayData_Managed2D.FrameInfo.DataInfo.YPixResolution * m_GrayIndex + DisplayData_Managed2D.FrameInfo.DataInfo.XPixResolution * PixelCord.Y + PixelCord.X;
-                            if (DisplayData_Managed2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction) //if it is pre-exposure , then display it as colored graph
+                            if (DisplayData_Managed2D.FrameInfo.BasicSetings.WorkingMode == WorkingModeType.ExposurePrediction2D) //if it is pre-exposure , then display it as colored graph
                             {
                                 z = Utils.GetExposureValueFromExposurePredictionData(DisplayData_Managed2D.Data[index]);
                                 HDRFlag = true;

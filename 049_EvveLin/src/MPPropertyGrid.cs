@@ -14,6 +14,10 @@ namespace EvveLin
         protected override void OnLayout(LayoutEventArgs e)
         {
             int width = 210;
+            // Mono lays the grid out while its constructor is still adding children, and its grid
+            // has no MoveSplitterTo; there the label column keeps its default width.
+            if (Controls.Count > 2 && Controls[2].GetType().GetMethod("MoveSplitterTo", BindingFlags.NonPublic | BindingFlags.Instance) != null)
+            {
             Control ctrl = Controls[2];
 
             Type t = ctrl.GetType();
@@ -21,6 +25,7 @@ namespace EvveLin
                 BindingFlags.InvokeMethod | BindingFlags.NonPublic |
                 BindingFlags.Instance,
                 null, ctrl, new object[] { width });
+            }
 
             base.OnLayout(e);
         }  

@@ -331,7 +331,7 @@ namespace EvveLin
                     }
                     if (sender == this.O0InitDoneRbt)
                     {
-                        this.m_MirroredSettings.IOSettings.EXTIOO0Setting.PinMode = OutputPinModeType.SDKInitDone;
+                        this.m_MirroredSettings.IOSettings.EXTIOO0Setting.PinMode = OutputPinModeType.InitDone;
                     }
                     if (sender == this.O0UnderExposureRbt)
                     {
@@ -343,7 +343,7 @@ namespace EvveLin
                     }
                     if (sender == this.O0TriggerWRGBRbt)
                     {
-                        this.m_MirroredSettings.IOSettings.EXTIOO0Setting.PinMode = OutputPinModeType.TriggerWithRGB;
+                        this.m_MirroredSettings.IOSettings.EXTIOO0Setting.PinMode = OutputPinModeType.TriggerExternalExposure;
                     }
                     // The complete pin setting is sent, so the polarity flag stored in the same
                     // struct is resent along with the mode.
@@ -364,7 +364,7 @@ namespace EvveLin
                     }
                     if (sender == this.O1InitDoneRbt)
                     {
-                        this.m_MirroredSettings.IOSettings.EXTIOO1Setting.PinMode = OutputPinModeType.SDKInitDone;
+                        this.m_MirroredSettings.IOSettings.EXTIOO1Setting.PinMode = OutputPinModeType.InitDone;
                     }
                     if (sender == this.O1UnderExposureRbt)
                     {
@@ -376,7 +376,7 @@ namespace EvveLin
                     }
                     if (sender == this.O1TriggerWRGBRbt)
                     {
-                        this.m_MirroredSettings.IOSettings.EXTIOO1Setting.PinMode = OutputPinModeType.TriggerWithRGB;
+                        this.m_MirroredSettings.IOSettings.EXTIOO1Setting.PinMode = OutputPinModeType.TriggerExternalExposure;
                     }
                     this.m_Device.EXTIO1Setting = this.m_MirroredSettings.IOSettings.EXTIOO1Setting;
                 }
@@ -549,10 +549,10 @@ namespace EvveLin
                 // list has four entries, so this never indexes past the list.
                 switch (this.Device.MultiHeadConfig)
                 {
-                    case DisplayHeadConfigType._2Heads:
+                    case (uint)MultiHeadConfigType.TwoHead:
                         loop = 2;
                         break;
-                    case DisplayHeadConfigType._4Heads:
+                    case (uint)MultiHeadConfigType.FourHead:
                         loop = 4;
                         break;
                     default:
@@ -599,9 +599,9 @@ namespace EvveLin
 
         private void CorrectDistortionBtn_Click(object sender, EventArgs e)
         {
-            // This runs on a thread-pool task, so CorrectDistortionMethod must marshal any UI
+            // This runs on a thread-pool task, so CorrectDistortion must marshal any UI
             // access itself.
-            Task.Factory.StartNew(CorrectDistortionMethod);
+            Task.Factory.StartNew(CorrectDistortion);
         }
 
 

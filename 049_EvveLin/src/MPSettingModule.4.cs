@@ -18,7 +18,7 @@ namespace EvveLin
             // neither SuperDynamic nor SuperFast.
             if (!(Device.CurrentDeviceInfo.FWVersion <= 200 || Device.CurrentDeviceInfo.FWVersion >= 300)
                 || !(Device.CurrentDeviceInfo.FWVersion > 102.16 && Device.CurrentDeviceInfo.FWVersion < 102.17
-                || Device.CurrentDeviceInfo.FWVersion > 102.18 || Device.WorkingMode == WorkingModeType.SuperDynamic || Device.WorkingMode == WorkingModeType.SuperFast))
+                || Device.CurrentDeviceInfo.FWVersion > 102.18 || Device.WorkingMode == WorkingModeType.SuperDynamic3D || Device.WorkingMode == WorkingModeType.SuperFast3D))
             {
                 ExpertModeEnablePnl.Visible = false;
                 WorkingModeSuperFastRbt.Visible = false;
@@ -65,7 +65,7 @@ namespace EvveLin
 
             // The expert panel and the Super mode buttons are shown only while one of the two
             // Super modes is active.
-            if(Device.WorkingMode != WorkingModeType.SuperDynamic && Device.WorkingMode != WorkingModeType.SuperFast)
+            if(Device.WorkingMode != WorkingModeType.SuperDynamic3D && Device.WorkingMode != WorkingModeType.SuperFast3D)
             {
                 return;
             }
@@ -106,7 +106,7 @@ namespace EvveLin
         {
             // Device writes are skipped while InUpdateUI is set, so filling the controls from the
             // device does not send the values back.
-            return m_Device != null && m_Device.DeviceState != DeviceStateType.NoDevice && !InUpdateUI;
+            return m_Device != null && m_Device.DeviceState != DeviceStateType.Disconnected && !InUpdateUI;
         }
     }
 }

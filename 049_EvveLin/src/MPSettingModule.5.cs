@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Linq;
 using BraveTro;
-using BraveTro.UtilityComponents;
 
 namespace EvveLin
 {
@@ -85,9 +84,9 @@ namespace EvveLin
                     // Shown for any multi-projector head configuration, or when the settings
                     // already use more than one projection, even on a single-projector
                     // configuration.
-                    MultiHeadSettingsBackPnl.Visible = DeviceInfo.MultiHeadConfig != MultiHeadConfigType.SingleProjector || Settings.MultiHeadSettings.ProjectionNumber > 1;
-                    Proj2EnableCbx.Enabled = DeviceInfo.MultiHeadConfig == MultiHeadConfigType.MultiProjector || Settings.MultiHeadSettings.ProjectionNumber > 2;
-                    Proj3EnableCbx.Enabled = DeviceInfo.MultiHeadConfig == MultiHeadConfigType.MultiProjector || Settings.MultiHeadSettings.ProjectionNumber > 2;
+                    MultiHeadSettingsBackPnl.Visible = DeviceInfo.MultiHeadConfig != MultiHeadConfigType.SingleHead || Settings.MultiHeadSettings.ProjectionNumber > 1;
+                    Proj2EnableCbx.Enabled = DeviceInfo.MultiHeadConfig == MultiHeadConfigType.FourHead || Settings.MultiHeadSettings.ProjectionNumber > 2;
+                    Proj3EnableCbx.Enabled = DeviceInfo.MultiHeadConfig == MultiHeadConfigType.FourHead || Settings.MultiHeadSettings.ProjectionNumber > 2;
 
                     DataOutModeZMapRbt.Enabled = DeviceInfo.FWVersion >= 14f;
                     DataOutModeZMapSimpleRbt.Enabled = DeviceInfo.FWVersion >= 14f;
@@ -97,7 +96,7 @@ namespace EvveLin
                     // True for non-single-projector heads on firmware above 15.31 and below 100,
                     // or on 100.9 and up. It is also true whenever the stored mode is 0 to 3,
                     // whatever the hardware.
-                    m_MultiHeadExpoVarVisible = (DeviceInfo.MultiHeadConfig != MultiHeadConfigType.SingleProjector && ((DeviceInfo.FWVersion > 15.31f && DeviceInfo.FWVersion < 100f) || DeviceInfo.FWVersion >= 100.9)) || (Settings.ExposureSettings.MultiHeadExpoVarMode <= 3);
+                    m_MultiHeadExpoVarVisible = (DeviceInfo.MultiHeadConfig != MultiHeadConfigType.SingleHead && ((DeviceInfo.FWVersion > 15.31f && DeviceInfo.FWVersion < 100f) || DeviceInfo.FWVersion >= 100.9)) || (Settings.ExposureSettings.MultiHeadExpoVarMode <= 3);
 
                 }
 
@@ -122,18 +121,18 @@ namespace EvveLin
             //Basic
             switch (m_MirroredSettings.BasicSetings.WorkingMode)
             {
-                case WorkingModeType.Fast: WorkingModeFastRbt.Checked = true; break;
-                case WorkingModeType.Standard: WorkingModeStandardRbt.Checked = true; break;
-                case WorkingModeType.Precise: WorkingModePreciseRbt.Checked = true; break;
-                case WorkingModeType.SuperPrecise: WorkingModeSuperPreciseRbt.Checked = true; break;
-                case WorkingModeType.White: WorkingModeWhiteRbt.Checked = true; break;
-                case WorkingModeType.Black: WorkingModeBlackRbt.Checked = true; break;
-                case WorkingModeType.Grid: WorkingModeGridRbt.Checked = true; break;
-                case WorkingModeType.ExposurePrediction: WorkingModeExposurePredictionRbt.Checked = true; break;
+                case WorkingModeType.Fast3D: WorkingModeFastRbt.Checked = true; break;
+                case WorkingModeType.Standard3D: WorkingModeStandardRbt.Checked = true; break;
+                case WorkingModeType.Precise3D: WorkingModePreciseRbt.Checked = true; break;
+                case WorkingModeType.SuperPrecise3D: WorkingModeSuperPreciseRbt.Checked = true; break;
+                case WorkingModeType.White2D: WorkingModeWhiteRbt.Checked = true; break;
+                case WorkingModeType.Black2D: WorkingModeBlackRbt.Checked = true; break;
+                case WorkingModeType.Grid2D: WorkingModeGridRbt.Checked = true; break;
+                case WorkingModeType.ExposurePrediction2D: WorkingModeExposurePredictionRbt.Checked = true; break;
                 // SuperFast and SuperDynamic also turn on the expert checkbox, so their related
                 // options are shown together with the mode.
-                case WorkingModeType.SuperFast: WorkingModeSuperFastRbt.Checked = true; ExpertSettingCkb.Checked = true; break;
-                case WorkingModeType.SuperDynamic: WorkingModeSuperDynamicRbt.Checked = true; ExpertSettingCkb.Checked = true; break;
+                case WorkingModeType.SuperFast3D: WorkingModeSuperFastRbt.Checked = true; ExpertSettingCkb.Checked = true; break;
+                case WorkingModeType.SuperDynamic3D: WorkingModeSuperDynamicRbt.Checked = true; ExpertSettingCkb.Checked = true; break;
             }
             // Any nonzero binning state counts as on.
             BinningStateCkb.Checked = m_MirroredSettings.BasicSetings.BinningState == 0 ? false : true;
@@ -145,10 +144,10 @@ namespace EvveLin
 
             switch (m_MirroredSettings.BasicSetings.TriggerSource)
             {
-                case TriggerSourceType.SW: TriggerSourceSWRbt.Checked = true; break;
-                case TriggerSourceType.AT: TriggerSourceATRbt.Checked = true; break;
-                case TriggerSourceType.I0: TriggerSourceI0Rbt.Checked = true; break;
-                case TriggerSourceType.I1: TriggerSourceI1Rbt.Checked = true; break;
+                case TriggerSourceType.SoftTriggerOnly: TriggerSourceSWRbt.Checked = true; break;
+                case TriggerSourceType.KeepRunning: TriggerSourceATRbt.Checked = true; break;
+                case TriggerSourceType.HardTriggerI0: TriggerSourceI0Rbt.Checked = true; break;
+                case TriggerSourceType.HardTriggerI1: TriggerSourceI1Rbt.Checked = true; break;
             }
 
             // ProjectionMode holds one enable bit per projector, bit 0 for projector 0 up to bit 3
@@ -165,10 +164,10 @@ namespace EvveLin
             MergeParameters2MPInt.Value = Math.Max(Math.Min(m_MirroredSettings.MultiHeadSettings.MergeParam1 & 0x07, 7), 0);
             MergeParameters3MPInt.Value = Math.Max(Math.Min((m_MirroredSettings.MultiHeadSettings.MergeParam1 >> 4) & 0x07, 7), 0);
             // The threshold is forced into 0..7 before it reaches the control.
-            MergeThresholdMPInt.Value = Math.Max(Math.Min(m_MirroredSettings.MultiHeadSettings.MergeThreshold, 7), 0);
+            MergeThresholdMPInt.Value = Math.Max(Math.Min((int)m_MirroredSettings.MultiHeadSettings.MergeThreshold, 7), 0);
             // The merge number is forced into 1..4, so a stored 0 shows as 1 and a stored 9 shows
             // as 4.
-            MergeNumberMPInt.Value = Math.Max(Math.Min(m_MirroredSettings.MultiHeadSettings.MergeParam2, 4), 1);
+            MergeNumberMPInt.Value = Math.Max(Math.Min((int)m_MirroredSettings.MultiHeadSettings.MergeParam2, 4), 1);
 
             //Exposure
             switch (m_MirroredSettings.ExposureSettings.ExposureBasicSetting.ExposureMode)
@@ -289,9 +288,9 @@ namespace EvveLin
             //Post-Processing
             switch (m_MirroredSettings.PostProcessSettings.DataOutMode)
             {
-                case DataOutModeType.Fix: DataOutModeFixRbt.Checked = true; break;
-                case DataOutModeType.ZMap: DataOutModeZMapRbt.Checked = true; break;
-                case DataOutModeType.ZMapSimple: DataOutModeZMapSimpleRbt.Checked = true; break;
+                case DataOutModeType.FixPointCloud: DataOutModeFixRbt.Checked = true; break;
+                case DataOutModeType.FixZMap: DataOutModeZMapRbt.Checked = true; break;
+                case DataOutModeType.FixZMapSimple: DataOutModeZMapSimpleRbt.Checked = true; break;
                 // Any output mode other than Fix, ZMap or ZMapSimple shows as float.
                 default: DataOutModeFloatRbt.Checked = true; break;
             }
@@ -351,7 +350,7 @@ namespace EvveLin
                 case OutputPinModeType.InitDone: O0InitDoneRbt.Checked = true; break;
                 case OutputPinModeType.UnderExposure: O0UnderExposureRbt.Checked = true; break;
                 case OutputPinModeType.Busy: O0BusyRbt.Checked = true; break;
-                case OutputPinModeType.PreTriggerFilter: O0TriggerWRGBRbt.Checked = true; break;
+                case OutputPinModeType.TriggerExternalExposure: O0TriggerWRGBRbt.Checked = true; break;
                 // Unknown pin modes show as user controlled.
                 default: O0UserControlledRbt.Checked = true; break;
             }
@@ -362,7 +361,7 @@ namespace EvveLin
                 case OutputPinModeType.InitDone: O1InitDoneRbt.Checked = true; break;
                 case OutputPinModeType.UnderExposure: O1UnderExposureRbt.Checked = true; break;
                 case OutputPinModeType.Busy: O1BusyRbt.Checked = true; break;
-                case OutputPinModeType.PreTriggerFilter: O1TriggerWRGBRbt.Checked = true; break;
+                case OutputPinModeType.TriggerExternalExposure: O1TriggerWRGBRbt.Checked = true; break;
                 default: O1UserControlledRbt.Checked = true; break;
             }
             O1PolarityReversedCkb.Checked = m_MirroredSettings.IOSettings.EXTIOO1Setting.IsReversedForSpecialFunction == 0 ? false : true;
@@ -517,7 +516,7 @@ namespace EvveLin
             ushort height = 0xFFFF;
             ObvoToS.ObvoToS_GetExpROIHeight(Device.m_SizectorS_Instance, out height, m_CurIndex);
             ExpROIShapeType shape = default(ExpROIShapeType);
-            ObvoToS.ObvoToS_GetExpROIShape(Device.m_SizectorS_Instance, ref shape, m_CurIndex);
+            ObvoToS.ObvoToS_GetExpROIShape(Device.m_SizectorS_Instance, out shape, m_CurIndex);
             // Casts the shape enum to a list position, so the combo items must follow the enum
             // order.
             ExpROIShapeCbx.SelectedIndex = (int)shape;

@@ -560,7 +560,7 @@ namespace EvveLin
             string[] array = new string[] { "zh-cn" };
 			string[][] array2 = new string[][]
 			{
-                MPSettingModule.zh_cnLan
+                this.zh_cnLan
 			};
 			for (int i = 0; i < array.Length; i++)
 			{

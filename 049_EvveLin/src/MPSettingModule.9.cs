@@ -56,7 +56,7 @@ namespace EvveLin
                 );
                 var SaveResult = MessageBoxResult == System.Windows.Forms.DialogResult.OK;
                 // The third argument is true only when the user chose OK in the save prompt.
-                if (!this.Device.CorrectDistortion(expI, WorkingModeType.强度复合模式, SaveResult))
+                if (!this.Device.CorrectDistortion(expI, WorkingModeType.SuperPrecise3D, SaveResult))
                 {
                     MessageBox.Show("矫正畸变失败!");
 
@@ -66,8 +66,8 @@ namespace EvveLin
                 }
                 ManagedDataFrameFixZMapSimpleStruct zmap = default(ManagedDataFrameFixZMapSimpleStruct);
                 double sigma = 0;
-                if (this.Device.TestMultiHeadError(ref zmap, ref sigma, expI,
-                    WorkingModeType.强度复合模式))
+                if (this.Device.TestMultiHeadError(out zmap, out sigma, expI,
+                    WorkingModeType.SuperPrecise3D))
                 {
                     // Sigma is shown to four decimals, e.g. 0.012347 becomes 0.0123.
                     MessageBox.Show("矫正畸变成功! 畸变标准差: " + Math.Round(sigma, 4));

@@ -14,25 +14,25 @@ namespace EvveLin
             if (((RadioButton)sender).Checked && IsDeviceUpdateNeeded())
             {
                 if (sender == WorkingModeFastRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Fast;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Fast3D;
                 else if (sender == WorkingModeStandardRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Standard;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Standard3D;
                 else if (sender == WorkingModePreciseRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Precise;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Precise3D;
                 else if (sender == WorkingModeSuperPreciseRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperPrecise;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperPrecise3D;
                 else if (sender == WorkingModeWhiteRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.White;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.White2D;
                 else if (sender == WorkingModeBlackRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Black;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Black2D;
                 else if (sender == WorkingModeGridRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Grid;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Grid2D;
                 else if (sender == WorkingModeExposurePredictionRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.ExposurePred;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.ExposurePrediction2D;
                 else if (sender == WorkingModeSuperFastRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperFast;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperFast3D;
                 else if (sender == WorkingModeSuperDynamicRbt)
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperDynamic;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.SuperDynamic3D;
 
                 // SuperFast and SuperDynamic are not part of the normal radio group. Choosing one
                 // clears the normal mode buttons, and choosing a normal mode unchecks both of
@@ -88,11 +88,11 @@ namespace EvveLin
                 ExpertSettingPnl.Visible = false;
                 // If the device and the local copy are both in an expert-only mode, they fall back
                 // to Fast. Otherwise the device would stay in a mode whose button is now hidden.
-                if ((m_Device.WorkingMode == WorkingModeType.SuperFast && m_MirroredSettings.BasicSetings.WorkingMode == WorkingModeType.SuperFast) ||
-                    (m_Device.WorkingMode == WorkingModeType.SuperDynamic && m_MirroredSettings.BasicSetings.WorkingMode == WorkingModeType.SuperDynamic))
+                if ((m_Device.WorkingMode == WorkingModeType.SuperFast3D && m_MirroredSettings.BasicSetings.WorkingMode == WorkingModeType.SuperFast3D) ||
+                    (m_Device.WorkingMode == WorkingModeType.SuperDynamic3D && m_MirroredSettings.BasicSetings.WorkingMode == WorkingModeType.SuperDynamic3D))
                 {
                     WorkingModeFastRbt.Checked = true;
-                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Fast;
+                    m_MirroredSettings.BasicSetings.WorkingMode = WorkingModeType.Fast3D;
                     m_Device.WorkingMode = m_MirroredSettings.BasicSetings.WorkingMode;
                 }
             }
@@ -168,13 +168,13 @@ namespace EvveLin
             if (((RadioButton)sender).Checked && IsDeviceUpdateNeeded())
             {
                 if (sender == TriggerSourceSWRbt)
-                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.SW;
+                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.SoftTriggerOnly;
                 else if (sender == TriggerSourceATRbt)
-                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.AT;
+                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.KeepRunning;
                 else if (sender == TriggerSourceI0Rbt)
-                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.IN0;
+                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.HardTriggerI0;
                 else if (sender == TriggerSourceI1Rbt)
-                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.IN1;
+                    m_MirroredSettings.BasicSetings.TriggerSource = TriggerSourceType.HardTriggerI1;
 
                 m_Device.TriggerSource = m_MirroredSettings.BasicSetings.TriggerSource;
 
@@ -275,15 +275,15 @@ namespace EvveLin
             ExposureBasicSettingStructType exposureBasicSettingStruct = new ExposureBasicSettingStructType();
             if (ExposureModeManualRbt.Checked == true)
             {
-                exposureBasicSettingStruct.ExposureMode = ExposureModeType.SingleManual;
+                exposureBasicSettingStruct.ExposureMode = ExposureModeType.Manual;
             }
             else if (ExposureModeManualRepeatRbt.Checked == true)
             {
-                exposureBasicSettingStruct.ExposureMode = ExposureModeType.RepeatManual;
+                exposureBasicSettingStruct.ExposureMode = ExposureModeType.ManualRepeat;
             }
             else if (ExposureModeAutoNHDRRbt.Checked == true)
             {
-                exposureBasicSettingStruct.ExposureMode = ExposureModeType.AutoHDR;
+                exposureBasicSettingStruct.ExposureMode = ExposureModeType.AutoNHDR;
             } 
             else if (ExposureModeAutoPHDRRbt.Checked == true)
             {
@@ -291,7 +291,7 @@ namespace EvveLin
             }
             else
             {
-                exposureBasicSettingStruct.ExposureMode = ExposureModeType.SingleManual;
+                exposureBasicSettingStruct.ExposureMode = ExposureModeType.Manual;
             }
 
             if (SingleExposureRbt.Checked == true)
@@ -570,32 +570,32 @@ namespace EvveLin
                 {
                     if(DataOutModeFloatRbt.Checked)
                     {
-                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.Float;
-                        m_Device.DataOutMode = DataOutModeType.Float;
+                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.FloatPointCloud;
+                        m_Device.DataOutMode = DataOutModeType.FloatPointCloud;
                     }
                 }
                 else if (sender == DataOutModeFixRbt)
                 {
                     if (DataOutModeFixRbt.Checked)
                     {
-                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.Fix;
-                        m_Device.DataOutMode = DataOutModeType.Fix;
+                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.FixPointCloud;
+                        m_Device.DataOutMode = DataOutModeType.FixPointCloud;
                     }
                 }
                 else if (sender == DataOutModeZMapRbt)
                 {
                     if (DataOutModeZMapRbt.Checked)
                     {
-                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.ZMap;
-                        m_Device.DataOutMode = DataOutModeType.ZMap;
+                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.FixZMap;
+                        m_Device.DataOutMode = DataOutModeType.FixZMap;
                     }
                 }
                 else if (sender == DataOutModeZMapSimpleRbt)
                 {
                     if (DataOutModeZMapSimpleRbt.Checked)
                     {
-                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.ZMapSimple;
-                        m_Device.DataOutMode = DataOutModeType.ZMapSimple;
+                        m_MirroredSettings.PostProcessSettings.DataOutMode = DataOutModeType.FixZMapSimple;
+                        m_Device.DataOutMode = DataOutModeType.FixZMapSimple;
                     }
                 }
                 else if (sender == RTMatrixEnableCkb)

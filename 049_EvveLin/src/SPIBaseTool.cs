@@ -170,7 +170,7 @@ namespace EvveLin
       {
         // Only simplified raw XYZ frames are accepted. Any other format is silently ignored, and
         // the previous frame and bitmaps stay in place.
-        if (value.FrameInfo.DataInfo.DataFormat != DataFormatType.DataFormatRawXYZ3Simplified)
+        if (value.FrameInfo.DataInfo.DataFormat != DataFormatType.FixZMapSimple)
           return;
         this.mDataFrame = value;
         this.mImageWidth = (int) this.mDataFrame.FrameInfo.DataInfo.XPixResolution;
@@ -225,6 +225,73 @@ namespace EvveLin
       {
         this.UpdateChannelCbxAndBitmapHandle();
       }
+    }
+
+    /// <summary>
+    /// Rebuilds the channel bitmaps of the current frame and offers in ChannelCbx only the
+    /// channels it carries; the selected channel stays selected when the new frame has it.
+    /// </summary>
+    private void UpdateChannelCbxAndBitmapHandle()
+    {
+      object selected = this.ChannelCbx.SelectedItem;
+      this.mColorDepthBitmap = this.mLastDataFixZMapSimple.GetColorDepthBitmap(this.ColorMax, this.ColorMin);
+      this.mGrayBitmap = this.mLastDataFixZMapSimple.GetGrayBitmap();
+      this.mWBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.W);
+      this.mRGBBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.RGB);
+      this.mRBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.R);
+      this.mGBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.G);
+      this.mBBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.B);
+      this.ChannelCbx.Items.Clear();
+      this.ChannelCbx.Items.Add((object) SPIBaseTool.Display2DType.ColorDepth);
+      if (this.mWBitmap != null)
+        this.ChannelCbx.Items.Add((object) SPIBaseTool.Display2DType.W);
+      if (this.mRGBBitmap != null)
+        this.ChannelCbx.Items.AddRange(new object[] { SPIBaseTool.Display2DType.RGB, SPIBaseTool.Display2DType.R, SPIBaseTool.Display2DType.G, SPIBaseTool.Display2DType.B });
+      this.ChannelCbx.SelectedItem = selected != null && this.ChannelCbx.Items.Contains(selected) ? selected : (object) SPIBaseTool.Display2DType.ColorDepth;
+    }
+
+    /// <summary>
+    /// Labels every pixel with its plane-fit grid cell, counted gridX + columns * gridY as the
+    /// mouse readout counts them, and draws the grid lines alone and over each channel bitmap.
+    /// </summary>
+    unsafe private void DrawPartions()
+    {
+      if (this.mPartionsResult != null)
+        Marshal.FreeHGlobal((IntPtr) this.mPartionsResult);
+      this.mPartionsResult = (int*) Marshal.AllocHGlobal(this.mImageWidth * this.mImageHeight * 4);
+      int gridColumns = (this.mImageWidth + this.gridSize - 1) / this.gridSize;
+      for (int y = 0; y < this.mImageHeight; ++y)
+      {
+        for (int x = 0; x < this.mImageWidth; ++x)
+          this.mPartionsResult[x + y * this.mImageWidth] = x / this.gridSize + gridColumns * (y / this.gridSize);
+      }
+      this.mPartionsBitmap = this.DrawGrid(new Bitmap(this.mImageWidth, this.mImageHeight));
+      this.mColorDepthBitmapWithPartions = this.DrawGrid(this.mColorDepthBitmap);
+      this.mRGBBitmapWithPartions = this.DrawGrid(this.mRGBBitmap);
+      this.mRBitmapWithPartions = this.DrawGrid(this.mRBitmap);
+      this.mGBitmapWithPartions = this.DrawGrid(this.mGBitmap);
+      this.mBBitmapWithPartions = this.DrawGrid(this.mBBitmap);
+      this.mWBitmapWithPartions = this.DrawGrid(this.mWBitmap);
+      this.mGrayBitmapWithPartions = this.DrawGrid(this.mGrayBitmap);
+      this.mPartionsResultReady = true;
+    }
+
+    private Bitmap DrawGrid(Bitmap source)
+    {
+      if (source == null)
+        return (Bitmap) null;
+      Bitmap bitmap = new Bitmap((Image) source);
+      using (Graphics graphics = Graphics.FromImage((Image) bitmap))
+      {
+        using (Pen pen = new Pen(Color.Yellow, 3f))
+        {
+          for (int x = this.gridSize; x < bitmap.Width; x += this.gridSize)
+            graphics.DrawLine(pen, x, 0, x, bitmap.Height);
+          for (int y = this.gridSize; y < bitmap.Height; y += this.gridSize)
+            graphics.DrawLine(pen, 0, y, bitmap.Width, y);
+        }
+      }
+      return bitmap;
     }
 
     /// <summary>
@@ -698,8 +765,8 @@ namespace EvveLin
             {
               // This corrects mLastDataFixZMapSimple in place. The depth bitmap is then rebuilt
               // from the corrected data, and the old partitions become invalid.
-              Process.PostProcessPlaneCorrection(this.mLastDataFixZMapSimple, srcMarkX, srcMarkY, pointCount, regionWidth, regionHeight, (int) this.mMarkOffsetX, (int) this.mMarkOffsetY, (uint) this.gridSize, this.minPlaneMarkDistanceRatio, this.minGridPointsDistanceRatio, -5f, 5f, 0U, 1f, 0.0f);
-              this.mColorDepthBitmap = this.mLastDataFixZMapSimple.GetColorDepthBitmap((double) this.ColorMax, (double) this.ColorMin);
+              Process.PostProcessPlaneCorrection(this.mLastDataFixZMapSimple, srcMarkX, srcMarkY, pointCount, regionWidth, regionHeight, this.mMarkOffsetX, this.mMarkOffsetY, (uint) this.gridSize, this.minPlaneMarkDistanceRatio, this.minGridPointsDistanceRatio, -5f, 5f, 0U, 1f, 0.0f);
+              this.mColorDepthBitmap = this.mLastDataFixZMapSimple.GetColorDepthBitmap(this.ColorMax, this.ColorMin);
               this.mPartionsResultReady = false;
               string selectedFileName = this.GetCurSelectedFileName();
               string exportFilePathTb = this.ExportFilePathTb.Text;
@@ -773,8 +840,8 @@ namespace EvveLin
         if (this.PostProcessEnableCkb.Checked)
         {
           UnmanagedDataFrameFixZMapSimpleStruct simpleStruct = this.DataFrame.ToUnmanagedFixZMapSimple();
-          Process.PostProcessRegionMend(simpleStruct, regionMarkX, regionMarkY, srcWidthList, srcHeightList, lowThresholds, highThresholds, uint.Parse(this.ValidPointNumTb.Text), (int) this.mMarkOffsetX, (int) this.mMarkOffsetY);
-          this.mColorDepthBitmap = simpleStruct.GetColorDepthBitmap((double) this.ColorMax, (double) this.ColorMin);
+          Process.PostProcessRegionMend(simpleStruct, regionMarkX, regionMarkY, srcWidthList, srcHeightList, lowThresholds, highThresholds, uint.Parse(this.ValidPointNumTb.Text), this.mMarkOffsetX, this.mMarkOffsetY);
+          this.mColorDepthBitmap = simpleStruct.GetColorDepthBitmap(this.ColorMax, this.ColorMin);
           string selectedFileName = this.GetCurSelectedFileName();
           string exportFilePathTb = this.ExportFilePathTb.Text;
           if (!Directory.Exists(exportFilePathTb))

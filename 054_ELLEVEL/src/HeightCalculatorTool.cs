@@ -60,7 +60,7 @@ namespace ELLEVEL
         public HeightCalculatorTool() : base()
         {
             this.CurrentRecordEnable_ = (int)HeightCalculatorCurrentRunRecordConstants.All;
-            this.LastRunRecordEnable_ = (int)HeightCalculatorLastRunRecordConstants.InputImage;
+            this.LastRunRecordEnable_ = (int)HeightCalculatorLastRunRecordConstants.OutputImages;
 
             _Region = new CogRectangle();
             // Default 100 by 100 region at 320, 240, editable by the user.
@@ -249,7 +249,7 @@ namespace ELLEVEL
         /// <param name="lastRunRecordDiagEnable">The last run record diag enable</param>
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & HeightCalculatorLastRunRecordConstants.InputImage) > 0)
+            if ((LastRunRecordEnable & HeightCalculatorLastRunRecordConstants.OutputImages) > 0)
             {
                 // Add Input image subRecords...
                 CogRecord subInputImageRecord = new CogRecord("InputImage", typeof(ICogImage), CogRecordUsageConstants.Input | CogRecordUsageConstants.View, false, _InputImage, "InputImage");

@@ -272,7 +272,7 @@ namespace ELLEVEL
                         // this block also skips this release.
                         CheckFunction(WelmeFen.BasicFunctions_advanced.
                             DalreNo_Function_ReleaseToolResults_Advanced(
-                            WelmeFen.DalreNo_Enum_ToolType_Advanced.DalreNo_ToolType_EasyCircle_Advanced, outPtr));
+                            WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyCircle, outPtr));
                     }
                 }
                 catch (CogException ex)

@@ -599,7 +599,7 @@ namespace ELLEVEL
 
                 tempToolPtr.ToolHandle = _easyCircleHandle;
 
-                tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircleTool;
+                tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircle;
 
                 BasicFunctions_advanced.DalreNo_Function_ReleaseTool_Advanced(ref tempToolPtr);
             }
@@ -729,7 +729,7 @@ namespace ELLEVEL
 
             tempToolPtr.ToolHandle = _easyCircleHandle;
 
-            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircleTool;
+            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircle;
 
             // Tool configuration
             SetEasyCircleToolPtr(_inputImage);
@@ -862,18 +862,18 @@ namespace ELLEVEL
             // Zero selects the A-to-B transition; any other value selects B-to-A.
             if (_edgeTranslation == 0)
             {
-                modelParam.EdgeTransition = DalreNo_Enum_CaliperTool_SingleEdgeTransition.Transition_Is_A_To_B;
+                modelParam.EdgeTransition = DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleDarkToLight;
             }
             else
             {
-                modelParam.EdgeTransition = DalreNo_Enum_CaliperTool_SingleEdgeTransition.Transition_Is_B_To_A;
+                modelParam.EdgeTransition = DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleLightToDark;
             }
             // Local ELLEVEL objects
             DalreNo_Structure_ToolPtr_Advanced tempToolPtr = new DalreNo_Structure_ToolPtr_Advanced();
 
             tempToolPtr.ToolHandle = _easyCircleHandle;
 
-            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircleTool;
+            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircle;
 
             // Train Model
             SetEasyCircleToolPtr(_trainImage);
@@ -1050,7 +1050,7 @@ namespace ELLEVEL
             // Local ELLEVEL objects
             DalreNo_Structure_ToolPtr_Advanced tempToolPtr = new DalreNo_Structure_ToolPtr_Advanced();
 
-            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircleTool;
+            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircle;
 
             tempToolPtr.ToolHandle = _easyCircleHandle;
 
@@ -1200,7 +1200,7 @@ namespace ELLEVEL
 
             DalreNo_Structure_ToolPtr_Advanced tempToolPtr = new DalreNo_Structure_ToolPtr_Advanced();
 
-            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircleTool;
+            tempToolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyCircle;
 
             CheckFunction(BasicFunctions_advanced.DalreNo_Function_InitializeTool_Advanced(ref tempToolPtr));
 
@@ -1222,7 +1222,7 @@ namespace ELLEVEL
 
                 DalreNo_Structure_Image tempInputImage = new DalreNo_Structure_Image();
                 tempInputImage.Data = (long)tempImageData.Scan0;
-                tempInputImage.Type = DalreNo_Enum_ImageType.DALRENO_Image_InputImage;
+                tempInputImage.Type = DalreNo_Enum_ImageType.Grey8;
                 tempInputImage.Width = inputImage.Width;
                 tempInputImage.Height = inputImage.Height;
                 tempInputImage.Stride = tempImageData.Stride;

@@ -20,6 +20,7 @@ namespace ELLEVEL
     None = 0,
     InputImage = 1,
     BasePlane = 2,
+    InputImageGraphics = 4,
     /// <summary>
     /// All combines both bits, giving 3, so InputImage and BasePlane records are both kept.
     /// </summary>
@@ -33,10 +34,19 @@ namespace ELLEVEL
     AllPixels = 4,
     UsedPixels = 3,
     OutputImages = 1,
+    InputImageGraphics = 8,
+    Operator = 16,
     /// <summary>
     /// All works out to 7, the union of bits 1, 2 and 4; UsedPixels adds no bit of its own.
     /// </summary>
     All = OutputImages | UsedPixels | AllPixels | Volume
+  }
+  /// <summary>
+  /// RoiType values: 0 measures the whole image, RoiSelected measures inside the ROI rectangle.
+  /// </summary>
+  public enum VolumeCalculator_RoiConstants
+  {
+    RoiSelected = 1
   }
 }
 #pragma warning restore 1591

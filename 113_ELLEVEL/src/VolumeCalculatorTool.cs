@@ -217,7 +217,7 @@ namespace ELLEVEL
 
             this.CurrentRecordEnable_ = (int)(VolumeCalculator_CurrentRunRecordConstants.InputImage | VolumeCalculator_CurrentRunRecordConstants.InputImageGraphics);
 
-            this.LastRunRecordEnable_ = (int)(VolumeCalculator_LastRunRecordConstants.InputImage | VolumeCalculator_LastRunRecordConstants.InputImageGraphics | VolumeCalculator_LastRunRecordConstants.Operator);
+            this.LastRunRecordEnable_ = (int)(VolumeCalculator_LastRunRecordConstants.OutputImages | VolumeCalculator_LastRunRecordConstants.InputImageGraphics | VolumeCalculator_LastRunRecordConstants.Operator);
         }
 
         /// <summary>
@@ -330,7 +330,7 @@ namespace ELLEVEL
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable) /* implement */
         {
             // With no input image, no last-run records are built at all.
-            if (((int)LastRunRecordEnable & (int)VolumeCalculator_LastRunRecordConstants.InputImage) > 0)
+            if (((int)LastRunRecordEnable & (int)VolumeCalculator_LastRunRecordConstants.OutputImages) > 0)
             {
                 if (this._inputImage == null)
                 {
