@@ -102,7 +102,7 @@ namespace ELLEVEL
         public RangeImageStitchTool()
         {
             CurrentRecordEnable_ = (int)RangeImageStitchCurrentRunRecordConstants.All;
-            LastRunRecordEnable_ = (int)RangeImageStitchLastRunRecordConstants.InspectionResult;
+            LastRunRecordEnable_ = (int)RangeImageStitchLastRunRecordConstants.OutputImages;
             _useMultiplePyramid = false;
             _pyramidWidth_bottom = 1;
             _pyramidWidth_top = 1;//通常情况下三个参数共用，但也可以单使用，修正倾斜
@@ -399,19 +399,19 @@ namespace ELLEVEL
         protected override void InternalCreateCurrentRecord(ICogRecord newRecord, int currentRecordEnable)
         {
             //  创建输入图像记录
-            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UseRange) > 0)
+            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.InputCalibrationImage1) > 0)
             {
                 CogRecord subbRec1 = new CogRecord("InputCalibImage1", typeof(CogImage16Range), CogRecordUsageConstants.Input, false, _InputCalibrationImage1, "1");
                 newRecord.SubRecords.Add(subbRec1);  //  添加输入图像记录
                 // Region and point sub-records are nested under the calibration image record they
                 // were drawn on, so they display over that image. Each list is recorded only when
                 // its enable bit and the image's own enable bit are both set.
-                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UseRegions) > 0)//存储区域
+                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.Polygons) > 0)//存储区域
                     for (int i = 0; i < Polygons.Count; i++)
                     {
                         subbRec1.SubRecords.Add(new CogRecord("Polygon", typeof(CogPolygon), CogRecordUsageConstants.Configuration, false, Polygons[i], "Polygone"));//红色多边形区域
                     }
-                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UsePoints) > 0)//存储点集
+                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.Points) > 0)//存储点集
                     for (int i = 0; i < PointMarkers.Count; i++)
                     {
                         // Point markers are registered with the CogPolygon type even though each
@@ -419,27 +419,27 @@ namespace ELLEVEL
                         subbRec1.SubRecords.Add(new CogRecord("point", typeof(CogPolygon), CogRecordUsageConstants.Configuration, false, PointMarkers[i], "pointvsdf"));//pointMarkers是producse_train之后为float参数拟平面参数它是特征点集
                     }
             }
-            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UseRange2) > 0)
+            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.InputCalibrationImage2) > 0)
             {
                 CogRecord subbRec2 = new CogRecord("InputCalibImage2", typeof(CogImage16Range), CogRecordUsageConstants.Input, false, _InputCalibrationImage2, "21");
                 newRecord.SubRecords.Add(subbRec2);  //  添加输入图像记录
-                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UseRegions2) > 0)
+                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.Polygons2) > 0)
                     for (int i = 0; i < Polygons2.Count; i++)
                     {
                         subbRec2.SubRecords.Add(new CogRecord("red polygones2", typeof(CogPolygon), CogRecordUsageConstants.Configuration, false, Polygons2[i], "Polygone2"));//红色多边形区域
                 }
-                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UsePoints2) > 0)
+                if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.Points2) > 0)
                     for (int i = 0; i < PointMarkers2.Count; i++)
                 {
                     subbRec2.SubRecords.Add(new CogRecord("point2s", typeof(CogPolygon), CogRecordUsageConstants.Configuration, false, PointMarkers2[i], "point2vssdf"));//pointMarkers是producse_train之后为float参数拟平面参数它是特征点集
                 }
             }
-            if ((CurrentRunRecordEnable & (RangeImageStitchCurrentRunRecordConstants.UseImage)) > 0)
+            if ((CurrentRunRecordEnable & (RangeImageStitchCurrentRunRecordConstants.InputImage)) > 0)
             {
                 CogRecord subbRec2 = new CogRecord("imageskl", typeof(CogImage16Range), CogRecordUsageConstants.Input, false, _InputImage, "imagselklkljs");
                 newRecord.SubRecords.Add(subbRec2);  //  添加输入图像记录
             }
-            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.UseImage2) > 0)
+            if ((CurrentRunRecordEnable & RangeImageStitchCurrentRunRecordConstants.InputImage2) > 0)
             {
                 CogRecord subbRec2 = new CogRecord("image2skl", typeof(CogImage16Range), CogRecordUsageConstants.Input, false, _InputImage2, "image2selklkljs");
                 newRecord.SubRecords.Add(subbRec2);  //  添加输入图像记录

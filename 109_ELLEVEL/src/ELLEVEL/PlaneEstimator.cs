@@ -26,6 +26,7 @@ using Cognex.VisionPro.Symbolic;
 using Cognex.VisionPro.ChangeBased;
 using Cognex.VisionPro.Implementation.Internal;
 using Cognex.VisionPro3D;
+using PlaneEstimation;
 
 
 namespace ELLEVEL
@@ -121,10 +122,10 @@ namespace ELLEVEL
 
                 //X和Y是矫正后的数据，Z是高度原始数据
                 CogTransform2DLinear pointToImgTansform = image.GetTransform(CogCoordinateSpaceTree.RootName, pointSpaceName) as CogTransform2DLinear;
-                // Both transforms involve WordFormat.WordFormat, so that space name must exist in
-                // the image's coordinate tree or the mapping fails.
-                CogTransform2DLinear imgTopointTansform = image.GetTransform(WordFormat.WordFormat, CogCoordinateSpaceTree.RootName) as CogTransform2DLinear;
-                CogTransform2DLinear rawToImgTansform = image.GetTransform(CogCoordinateSpaceTree.RootName, WordFormat.WordFormat) as CogTransform2DLinear;
+                // Both transforms involve the raw pixel space (WordFormat in the note below), the
+                // same space that imgToRawTransform maps into above.
+                CogTransform2DLinear imgTopointTansform = image.GetTransform(CogImageSpaceConstants.Raw, CogCoordinateSpaceTree.RootName) as CogTransform2DLinear;
+                CogTransform2DLinear rawToImgTansform = image.GetTransform(CogCoordinateSpaceTree.RootName, CogImageSpaceConstants.Raw) as CogTransform2DLinear;
 
                 for (int i = 0; i < points.Count; i++)
                 {
@@ -143,7 +144,7 @@ namespace ELLEVEL
                     double rawX = 0;
                     double rawY = 0;
                     // Picked points go from their own space into root space and then into
-                    // WordFormat pixel space, where the buffers are indexed.
+                    // raw pixel space, where the buffers are indexed.
                     imgTopointTansform.MapPoint(imgX, imgY, out rawX, out rawY);
 
                     // AwayFromZero rounding means that, for example, 12.5 becomes pixel 13.

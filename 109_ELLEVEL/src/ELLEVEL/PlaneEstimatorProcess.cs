@@ -26,6 +26,7 @@ using Cognex.VisionPro.Symbolic;
 using Cognex.VisionPro.ChangeBased;
 using Cognex.VisionPro.Implementation.Internal;
 using Cognex.VisionPro3D;
+using PlaneEstimation;
 using Algorithm.License;
 
 

@@ -4,6 +4,7 @@ using Cognex.VisionPro.Implementation;
 using Cognex.VisionPro;
 
 using Cognex.VisionPro3D;
+using PlaneEstimation;
 using System.Runtime.Serialization;
 using Cognex.VisionPro.Exceptions;
 
@@ -97,10 +98,10 @@ namespace ELLEVEL
             // record shows only the image.
             this.CurrentRecordEnable_ = (Int32)(
                 PlaneEstimatorCurrentRunRecordConstants.InputImage |
-                                     PlaneEstimatorCurrentRunRecordConstants.Graphics
+                                     PlaneEstimatorCurrentRunRecordConstants.Points
                 );
             this.LastRunRecordEnable_ = (Int32)(
-               PlaneEstimatorLastRunRecordConstants.Image
+               PlaneEstimatorLastRunRecordConstants.OutputImages
                );
 
             CogPointMarker newPoint = new CogPointMarker();
@@ -393,7 +394,7 @@ namespace ELLEVEL
                 // The graphics need an image because its transform maps the points into the
                 // sampling-rectangle space.
                 if ((this.CurrentRunRecordEnable &
-                  PlaneEstimatorCurrentRunRecordConstants.Graphics) > 0 && this._InputImage != null)
+                  PlaneEstimatorCurrentRunRecordConstants.Points) > 0 && this._InputImage != null)
                 {
                     // Get the transform useful for mapping to the source image
                     ICogTransform2D sourceTransform = this._InputImage.GetTransform(
@@ -451,7 +452,7 @@ namespace ELLEVEL
             int lastRunRecordDiagEnable)
         {
             if ((this.LastRunRecordEnable &
-               PlaneEstimatorLastRunRecordConstants.Image) > 0)
+               PlaneEstimatorLastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord recImageName = new CogRecord(
                     "InputImage",
@@ -465,7 +466,7 @@ namespace ELLEVEL
                 if (this._operator.DisplayPoints)
                 {
                     if ((this.CurrentRunRecordEnable &
-                                     PlaneEstimatorCurrentRunRecordConstants.Graphics) > 0)
+                                     PlaneEstimatorCurrentRunRecordConstants.Points) > 0)
                     {
                         for (int i = 0; i < Points.Count; i++)
                         {
