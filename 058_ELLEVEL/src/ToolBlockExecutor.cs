@@ -3,6 +3,7 @@ using Cognex.VisionPro;
 using Cognex.VisionPro.Implementation;
 using Cognex.VisionPro.ImageProcessing;
 using Cognex.VisionPro.Exceptions;
+using ToolBlockErrors;
 #pragma warning disable SYSLIB0011
 
 namespace ELLEVEL
@@ -52,7 +53,7 @@ namespace ELLEVEL
             }
             catch (Exception ex)
             {
-                throw new GarmeRenException(ex.Message);
+                throw new ToolBlockException(ex.Message);
             }
         }
 

@@ -7,7 +7,7 @@ namespace ToolBlockErrors
     /// A VisionPro exception that carries its text in a public Detail field rather than the base
     /// message.
     /// </summary>
-    internal class ToolBlockException : CogException
+    public class ToolBlockException : CogException
     {
         public ToolBlockException()
         {
