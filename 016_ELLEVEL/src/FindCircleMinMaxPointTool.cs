@@ -59,12 +59,11 @@ namespace ELLEVEL
             _displayUsedPoint = false;
             _displayMinPoint = true;
             _displayMaxPoint = true;
-            // Current-run records are enabled only for Thresholded and GreyscaleFeatures.
-            // FailUsedPoints is off by default, so the min and max markers in the last-run record
-            // stay hidden until it is enabled.
-            CurrentRecordEnable_ = ((Int32)CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Thresholded) |
-                ((Int32)CreatFindCircleMinMaxPointsCurrentRunRecordConstants.GreyscaleFeatures);
-            LastRunRecordEnable_ = ((Int32)CreatFindCircleMinMaxPointsLastRunRecordConstants.TrainImage);
+            // Current-run records are enabled for InputImage and Result. The Result bit also
+            // lets the min and max markers into the last-run record.
+            CurrentRecordEnable_ = ((Int32)CreatFindCircleMinMaxPointsCurrentRunRecordConstants.InputImage) |
+                ((Int32)CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Result);
+            LastRunRecordEnable_ = ((Int32)CreatFindCircleMinMaxPointsLastRunRecordConstants.OutputImages);
         }
         private FindCircleMinMaxPointTool(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
         protected override object Clone()
@@ -219,16 +218,16 @@ namespace ELLEVEL
         protected override void InternalCreateCurrentRecord(
             ICogRecord newRecord, int mycurrentRecordEnable)
         {
-            // The Thresholded flag controls both the image sub-record and the green used-point
+            // The InputImage flag controls both the image sub-record and the green used-point
             // markers below it. When the flag is off, this record gets no sub-records at all.
-            if ((CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Thresholded) > 0)
+            if ((CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.InputImage) > 0)
             {
                 CogRecord InputImageRecord = new CogRecord("Image", typeof(ICogImage), CogRecordUsageConstants.Diagnostic,
                      false, _InputImage, "Image");
                 newRecord.SubRecords.Add(InputImageRecord);
 
                 // Each used point is drawn at its raw X and Y without any space mapping.
-                if ((CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Thresholded) > 0
+                if ((CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.InputImage) > 0
                     && CircleResult != null && DisplayUsedPoint)
                 {
                     for (int i = 0; i < CircleResult.Count; i++)
@@ -251,7 +250,7 @@ namespace ELLEVEL
         {
             // The last-run record is built only after a circle result has been assigned. Without
             // one, nothing is added, not even the image.
-            if ((LastRunRecordEnable & CreatFindCircleMinMaxPointsLastRunRecordConstants.TrainImage) > 0
+            if ((LastRunRecordEnable & CreatFindCircleMinMaxPointsLastRunRecordConstants.OutputImages) > 0
                 && CircleResult != null)
             {
                 CogRecord InputImageRecord = new CogRecord("Image", typeof(ICogImage), CogRecordUsageConstants.Graphics,
@@ -275,11 +274,11 @@ namespace ELLEVEL
                         }
                     }
 
-                    // The min marker needs DisplayMinPoint, the FailUsedPoints bit of the
+                    // The min marker needs DisplayMinPoint, the Result bit of the
                     // current-run mask (not the last-run mask), and a successful last run, shown
                     // by an empty Message.
                     if (DisplayMinPoint
-                            && (CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.FailUsedPoints) > 0
+                            && (CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Result) > 0
                             && _Result.Message == "")
                     {
                         CogPointMarker point = new CogPointMarker();
@@ -304,7 +303,7 @@ namespace ELLEVEL
                         InputImageRecord.SubRecords.Add(new CogRecord("MinPointRecord", typeof(CogPointMarker), CogRecordUsageConstants.Graphics, true, point, "MinPointRecord"));
                     }
                     if (DisplayMaxPoint
-                            && (CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.FailUsedPoints) > 0
+                            && (CurrentRunRecordEnable & CreatFindCircleMinMaxPointsCurrentRunRecordConstants.Result) > 0
                             && _Result.Message == "")
                     {
                         CogPointMarker point = new CogPointMarker();

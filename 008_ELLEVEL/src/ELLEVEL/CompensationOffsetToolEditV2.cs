@@ -116,7 +116,7 @@ namespace ELLEVEL
             }
         }
 
-        private void Subject_NotifyRead()
+        private void Subject_NotifyRead(object this_)
         {
             // Switches to the third tab whenever the tool reports a read.
             this.tabControl.SelectedIndex = 2;

@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 using Cognex.VisionPro;
 using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro.Implementation;
+using CompensationOffsets;
 
 namespace ELLEVEL
 {
@@ -374,7 +375,7 @@ namespace ELLEVEL
             // No current-run record is produced; the last-run record holds the input image with
             // the graphics.
             CurrentRecordEnable_ = (int)CompensationOffsetCurrentRunRecordConstants.None;
-            LastRunRecordEnable_ = (int)CompensationOffsetLastRunRecordConstants.InputImage;
+            LastRunRecordEnable_ = (int)CompensationOffsetLastRunRecordConstants.OutputImages;
 
             _orginalPoints = new List<CogPointMarker>();
             _modelPoints = new List<CogPointMarker>();
@@ -692,8 +693,8 @@ namespace ELLEVEL
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord,
                         int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            // Only the InputImage bit matters; with it cleared the last-run record stays empty.
-            if ((LastRunRecordEnable & CompensationOffsetLastRunRecordConstants.InputImage) > 0)
+            // Only the OutputImages bit matters; with it cleared the last-run record stays empty.
+            if ((LastRunRecordEnable & CompensationOffsetLastRunRecordConstants.OutputImages) > 0)
             {
                 // Record named InputImage actually holds _outputimage, which is the same input
                 // image after a successful run and null after a license failure.
