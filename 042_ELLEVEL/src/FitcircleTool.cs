@@ -89,7 +89,7 @@ namespace ELLEVEL
             _displayCircleD = true;
 
             CurrentRecordEnable_ = 7;
-            LastRunRecordEnable_ = (int)CreatFitCirclesLastRunRecordConstants.ResultGraphicsAndImage;
+            LastRunRecordEnable_ = (int)CreatFitCirclesLastRunRecordConstants.OutputImages;
         }
         #endregion
 
@@ -342,52 +342,52 @@ namespace ELLEVEL
                 switch (Operator.InputCircleNum)
                 {
                     case 2:
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
 
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
                         break;
                     case 3:
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleCGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultC) > 0)
                         {
                             if (CircleCResult != null && DisplayCircleC)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleCResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleCResult.GetCircle(), "CircleCResult"));
                         }
                         break;
                     case 4:
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleCGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultC) > 0)
                         {
                             if (CircleCResult != null && DisplayCircleC)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleCResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleCResult.GetCircle(), "CircleCResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleDGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultD) > 0)
                         {
                             if (CircleDResult != null && DisplayCircleD)
                                 imageRecord.SubRecords.Add(new CogRecord("CircleDResult", typeof(CogCircle), (CogRecordUsageConstants)2, false, CircleDResult.GetCircle(), "CircleDResult"));
@@ -402,14 +402,14 @@ namespace ELLEVEL
         /// <summary>
         /// Builds the record of the last run: the input image, the input circles selected by
         /// InputCircleNum, and the fitted circle. All of these are added only when
-        /// ResultGraphicsAndImage is enabled.
+        /// OutputImages is enabled.
         /// </summary>
         protected override void InternalCreateLastRunRecord(
             ICogRecord newRecord,
             int lastRunRecordEnable,
             int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & CreatFitCirclesLastRunRecordConstants.ResultGraphicsAndImage) > 0)
+            if ((LastRunRecordEnable & CreatFitCirclesLastRunRecordConstants.OutputImages) > 0)
             {
                 var inputImageRecord = new CogRecord("InputImage", typeof(ICogImage), (CogRecordUsageConstants)6, false, _InputImage, "InputImage");
                 newRecord.SubRecords.Add(inputImageRecord);
@@ -420,51 +420,51 @@ namespace ELLEVEL
                         // The per-circle checks here test CurrentRunRecordEnable bits, so the
                         // current-run setting also controls which input circles show in the
                         // last-run record.
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
                         break;
                     case 3:
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleCGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultC) > 0)
                         {
                             if (CircleCResult != null && DisplayCircleC)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleCResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleCResult.GetCircle(), "CircleCResult"));
                         }
                         break;
                     case 4:
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleAGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultA) > 0)
                         {
                             if (CircleAResult != null && DisplayCircleA)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleAResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleAResult.GetCircle(), "CircleAResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleBGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultB) > 0)
                         {
                             if (CircleBResult != null && DisplayCircleB)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleBResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleBResult.GetCircle(), "CircleBResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleCGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultC) > 0)
                         {
                             if (CircleCResult != null && DisplayCircleC)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleCResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleCResult.GetCircle(), "CircleCResult"));
                         }
-                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.CircleDGraphics) > 0)
+                        if ((CurrentRunRecordEnable & CreatFitCirclesCurrentRunRecordConstants.ResultD) > 0)
                         {
                             if (CircleDResult != null && DisplayCircleD)
                                 inputImageRecord.SubRecords.Add(new CogRecord("CircleDResult", typeof(CogCircle), (CogRecordUsageConstants)6, false, CircleDResult.GetCircle(), "CircleDResult"));

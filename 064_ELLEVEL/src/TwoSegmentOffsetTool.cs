@@ -390,6 +390,31 @@ namespace ELLEVEL
 
         }
 
+        /// <summary>
+        /// Copy constructor used by Clone: the input image is shared, the segments are copied,
+        /// offsets and display switches are taken over, result and operator are cloned.
+        /// </summary>
+        public TwoSegmentOffsetTool(TwoSegmentOffsetTool other)
+            : base(other)
+        {
+            _InputImage = other._InputImage;
+            _segmentA = other._segmentA?.Copy(CogCopyShapeConstants.All);
+            _segmentB = other._segmentB?.Copy(CogCopyShapeConstants.All);
+            _offsetX1 = other._offsetX1;
+            _offsetY1 = other._offsetY1;
+            _offsetX2 = other._offsetX2;
+            _offsetY2 = other._offsetY2;
+            _displayCenter = other._displayCenter;
+            _displayOffsetSegmentA = other._displayOffsetSegmentA;
+            _displayOffsetSegmentB = other._displayOffsetSegmentB;
+            _displaySourceSegmentA = other._displaySourceSegmentA;
+            _displaySourceSegmentB = other._displaySourceSegmentB;
+            _displaySourceLineA = other._displaySourceLineA;
+            _displaySourceLineB = other._displaySourceLineB;
+            _result = (TwoSegmentOffset_Results)other._result?.Clone();
+            _operator = (TwoSegmentOffset_Process)other._operator?.Clone();
+        }
+
       
         #endregion
 
@@ -413,7 +438,7 @@ namespace ELLEVEL
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
             //1. if tool run, input image shows as background, the show the tool result graphic as foregroud.
-            if ((LastRunRecordEnable & TwoSegmentOffset_LastRunRecordConstants.ShowResultGrap) != TwoSegmentOffset_LastRunRecordConstants.None)
+            if ((LastRunRecordEnable & TwoSegmentOffset_LastRunRecordConstants.OutputImages) != TwoSegmentOffset_LastRunRecordConstants.None)
             {
                 // The composite record holds the input image, and every overlay below is added as
                 // a sub-record so it draws on top of it.

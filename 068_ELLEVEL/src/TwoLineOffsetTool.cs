@@ -73,7 +73,7 @@ namespace ELLEVEL
   
             // 7 sets the lowest three bits of the current-record mask.
             this.CurrentRecordEnable_ = 7; // CurrentRecord default is 7(111b)
-            this.LastRunRecordEnable_ = (int)(TwoLineOffset_LastRunRecordConstants.InputImage); // For last run record
+            this.LastRunRecordEnable_ = (int)(TwoLineOffset_LastRunRecordConstants.OutputImages); // For last run record
 
             _lineA = new CogLine();
             // Both default lines start in the pixel-aligned raw space at the origin with rotation
@@ -105,6 +105,29 @@ namespace ELLEVEL
             : base(info, context)
         {
 
+        }
+
+        /// <summary>
+        /// Copy constructor used by Clone: the input image is shared, the lines are copied,
+        /// offsets and display switches are taken over, result and operator are cloned.
+        /// </summary>
+        public TwoLineOffsetTool(TwoLineOffsetTool other)
+            : base(other)
+        {
+            _InputImage = other._InputImage;
+            _lineA = other._lineA == null ? null : (CogLine)other._lineA.Copy(CogCopyShapeConstants.All);
+            _lineB = other._lineB == null ? null : (CogLine)other._lineB.Copy(CogCopyShapeConstants.All);
+            _offsetX1 = other._offsetX1;
+            _offsetY = other._offsetY;
+            _offsetX2 = other._offsetX2;
+            _offsetY2 = other._offsetY2;
+            _displayCenter = other._displayCenter;
+            _displayOffsetLineA = other._displayOffsetLineA;
+            _displayOffsettLineB = other._displayOffsettLineB;
+            _displaySourceLineA = other._displaySourceLineA;
+            _displaySourceLineB = other._displaySourceLineB;
+            _result = other._result == null ? null : (TwoLineOffset_Results)other._result.Clone();
+            _operator = other._operator == null ? null : (TwoLineOffset_Process)other._operator.Clone();
         }
 
         /// <summary>
@@ -397,7 +420,7 @@ namespace ELLEVEL
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
             //** Record for subject
-            if((this.LastRunRecordEnable & TwoLineOffset_LastRunRecordConstants.InputImage ) > 0 )
+            if((this.LastRunRecordEnable & TwoLineOffset_LastRunRecordConstants.OutputImages ) > 0 )
             {
                 CogRecord recordSubject = new CogRecord(Strings.RECORD_INPUT_IMAGE, typeof(ICogImage), CogRecordUsageConstants.Result, false, this._InputImage, Strings.RECORD_INPUT_IMAGE_ANNOTATION);
                 newRecord.SubRecords.Add(recordSubject);

@@ -34,7 +34,7 @@ namespace ELLEVEL
             CurrentRecordEnable_ = 31;
             // After a run, only the input image record is enabled by default. Its graphics are
             // then gated by the Display flags.
-            LastRunRecordEnable_ = (int)FourLineCenter_LastRunRecordConstants.InputImage;
+            LastRunRecordEnable_ = (int)FourLineCenter_LastRunRecordConstants.OutputImages;
             _topLine = new CogLine();
             _topLine.SelectedSpaceName = "Image Space";
             // Each line starts at the origin with a rotation of 1 radian, so all four coincide
@@ -67,6 +67,36 @@ namespace ELLEVEL
         // Required for serialization.
         private FourLineCenterTool(SerializationInfo info, StreamingContext context) : base(info, context)
         {
+        }
+
+        /// <summary>
+        /// Copy constructor used by Clone: the input image is shared, the lines are copied, the
+        /// angle range and display switches are taken over, result and operator are cloned.
+        /// </summary>
+        public FourLineCenterTool(FourLineCenterTool other) : base(other)
+        {
+            _InputImage = other._InputImage;
+            _topLine = other._topLine?.Copy();
+            _bottomLine = other._bottomLine?.Copy();
+            _leftLine = other._leftLine?.Copy();
+            _rightLine = other._rightLine?.Copy();
+            _checkAngleRange = other._checkAngleRange;
+            _angleMinThreshold = other._angleMinThreshold;
+            _angleMaxThreshold = other._angleMaxThreshold;
+            _displayCenter = other._displayCenter;
+            _displayTopLine = other._displayTopLine;
+            _displayBottomLine = other._displayBottomLine;
+            _displayLeftLine = other._displayLeftLine;
+            _displayRightLine = other._displayRightLine;
+            _display4Corners = other._display4Corners;
+            _displayHorzLine = other._displayHorzLine;
+            _displayVertLine = other._displayVertLine;
+            _displayTopSeg = other._displayTopSeg;
+            _displayBottomSeg = other._displayBottomSeg;
+            _displayLeftSeg = other._displayLeftSeg;
+            _displayRightSeg = other._displayRightSeg;
+            _result = (FourLineCenter_Results)other._result?.Clone();
+            _operator = (FourLineCenter_Process)other._operator?.Clone();
         }
         /// <summary>
         /// Cloning goes through a copy constructor taking this tool.
@@ -301,7 +331,7 @@ namespace ELLEVEL
         }
         protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
         {
-            if ((LastRunRecordEnable & FourLineCenter_LastRunRecordConstants.InputImage) > 0)
+            if ((LastRunRecordEnable & FourLineCenter_LastRunRecordConstants.OutputImages) > 0)
             {
                 CogRecord rInputImage = new CogRecord("InputImage", typeof(ICogImage), CogRecordUsageConstants.LastRunDiagnostic, false, InputImage, "Final Input Image");
                 newRecord.SubRecords.Add(rInputImage);

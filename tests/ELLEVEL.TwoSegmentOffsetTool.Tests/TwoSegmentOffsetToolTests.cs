@@ -1,0 +1,66 @@
+using Cognex.VisionPro;
+using Xunit;
+
+namespace ELLEVEL.Tests
+{
+    // TwoSegmentOffsetEditV2 is not created here: its designer loads "imlButtons.ImageStream" from
+    // a .resx that is not in the repo (MissingManifestResourceException).
+    public class TwoSegmentOffsetToolTests
+    {
+        static CogLineSegment Segment(double x0, double y0, double x1, double y1)
+        {
+            return new CogLineSegment { StartX = x0, StartY = y0, EndX = x1, EndY = y1 };
+        }
+
+        // Feature 581 is in the licence service's default profile, so the tool computes here.
+        [Fact]
+        public void RunCrossesBothSegmentsAfterTheirOffsets()
+        {
+            var tool = new TwoSegmentOffsetTool
+            {
+                InputImage = new CogImage8Grey(50, 50),
+                SegmentA = Segment(0, 0, 10, 0),
+                SegmentB = Segment(0, 0, 0, 10),
+                OffsetY1 = 5,
+                OffsetX2 = 3,
+            };
+
+            tool.Run();
+
+            Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
+            Assert.Equal(3, tool.Result.IntersectionX, 9);
+            Assert.Equal(5, tool.Result.IntersectionY, 9);
+            Assert.Equal(5, tool.Result.OffsetSegmentA.StartY, 9);
+            Assert.Equal(3, tool.Result.OffsetSegmentB.EndX, 9);
+            Assert.NotNull(tool.LastRunRecord.SubRecords["LastRunRecord"].SubRecords["Center"]);
+        }
+
+        [Fact]
+        public void RunWithoutInputImageIsAnError()
+        {
+            var tool = new TwoSegmentOffsetTool();
+
+            tool.Run();
+
+            Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+            Assert.IsType<Cognex.VisionPro.Exceptions.CogOperatorNoInputImageException>(tool.RunStatus.Exception);
+        }
+
+        [Fact]
+        public void ParallelSegmentsEndTheRunWithTheirMessage()
+        {
+            var tool = new TwoSegmentOffsetTool
+            {
+                InputImage = new CogImage8Grey(50, 50),
+                SegmentA = Segment(0, 0, 10, 0),
+                SegmentB = Segment(0, 4, 10, 4),
+            };
+
+            tool.Run();
+
+            Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+            Assert.Equal("Segment A and Segment B are Parallels", tool.RunStatus.Message);
+            Assert.Null(tool.Result.OffsetSegmentA);
+        }
+    }
+}
