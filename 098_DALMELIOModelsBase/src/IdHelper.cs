@@ -15,10 +15,8 @@ namespace DALMELIO.Models.Base
             {
                 type = IdType.Atom;
             }
-            else if (id.StartsWith(IDGenerator.PrefixHMI))
+            else if (id.StartsWith(IDGenerator.PrefixHMI) && !id.StartsWith(IDGenerator.PrefixHMIWindow))
             {
-                // HMI is tested before HMIWindow and also matches it, so "HMIWindow_1" comes back
-                // as HMI.
                 type = IdType.HMI;
             }
             else if (id.StartsWith(IDGenerator.PrefixVariable))

@@ -4,6 +4,7 @@ using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.Models.Base.DataFormatConversion
 {
+#if false // repeat of the enum built in BooleanToStringModeEnum.cs
     /// <summary>
     /// 布尔类型的转换目标格式
     /// </summary>
@@ -12,6 +13,7 @@ namespace DALMELIO.Models.Base.DataFormatConversion
         ToString,
         ToByte,
     }
+#endif
     public class BooleanToStringFormatContext : TypeConversionFormatContextBase, IBooleanToStringFormatContext
     {
         public override string Name => "BooleanToString";

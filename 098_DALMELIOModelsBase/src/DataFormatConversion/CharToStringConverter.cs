@@ -4,12 +4,14 @@ using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.Models.Base.DataFormatConversion
 {
+#if false // repeat of the enum built in CharToStringModeEnum.cs
     public enum CharToStringModeEnum
     {
         ToString,
         ToDec,
         ToHex,
     }
+#endif
     public class CharToStringFormatContext : TypeConversionFormatContextBase, ICharToStringFormatContext
     {
         public override string Name => "CharToString";
@@ -78,11 +80,11 @@ namespace DALMELIO.Models.Base.DataFormatConversion
                     case CharToStringModeEnum.ToDec:
                         // The character's UTF-16 code is written in decimal, for example 'A' gives
                         // "65".
-                        return Convert.ToString((int)value, 10);
+                        return System.Convert.ToString((int)value, 10);
                     case CharToStringModeEnum.ToHex:
                         // The hex output is lowercase and not padded, for example 'A' gives "41"
                         // and '\n' gives "a".
-                        return Convert.ToString((int)value, 16);
+                        return System.Convert.ToString((int)value, 16);
                 }
             }
             // A null or unrelated context, or an undefined Mode value, falls back to the plain

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-using DALMELIO.Models.Base.Specific.Connector;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.HMI.PanelControl;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Models.Base.Specific

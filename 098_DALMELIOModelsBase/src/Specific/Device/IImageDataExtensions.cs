@@ -32,7 +32,7 @@ namespace DALMELIO.Models.Base.Specific.Device
         {
             // Bitmap-typed data goes straight to the image service; any other type goes through a
             // Cog image first and is then turned into a bitmap, which costs two conversions.
-            if (imageData.Type == DataTypeEnum.VpBitmap)
+            if (imageData.Type == ImageType.Bitmap)
                 return ServiceManager.Instance.GetService<IImageService>().ImageDataToBitmap(imageData);
             ICogService cogImageService = ServiceManager.Instance.GetService<ICogService>();
             var cogImage = cogImageService.ImageDataToICogImage(imageData);
@@ -42,7 +42,7 @@ namespace DALMELIO.Models.Base.Specific.Device
         {
             // This mirrors ImageDataToBitmap: bitmap-typed data takes the two-step route, here by
             // way of a bitmap.
-            if (imageData.Type == DataTypeEnum.VpBitmap)
+            if (imageData.Type == ImageType.Bitmap)
             {
                 var bitmapService = ServiceManager.Instance.GetService<IImageService>();
                 var cogService = ServiceManager.Instance.GetService<ICogService>();

@@ -2,7 +2,7 @@ using System;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 
-namespace DALMELIO.Models.Base.Specific.PLC
+namespace DALMELIO.Models.Base.Specific.Device
 {
     /// <summary>
     /// Adds a data area and a read/write mode to a PLC data point.

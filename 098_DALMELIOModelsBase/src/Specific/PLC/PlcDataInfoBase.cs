@@ -3,7 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 
-namespace DALMELIO.Models.Base.Specific.PLC
+namespace DALMELIO.Models.Base.Specific.Device
 {
     public class PlcCallbackValueEventArgs:EventArgs
     {

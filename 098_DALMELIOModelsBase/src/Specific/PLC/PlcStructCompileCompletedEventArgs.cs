@@ -1,7 +1,6 @@
 using System;
-using DALMELIO.Models.Base.Base;
 
-namespace DALMELIO.Models.Base.Specific.PLC
+namespace DALMELIO.Models.Base.Specific.Device
 {
     /// <summary>
     /// Result of compiling a PLC struct; ErrorMessage may be null even when HasError is true.

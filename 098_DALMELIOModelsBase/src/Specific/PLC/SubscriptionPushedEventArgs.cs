@@ -1,7 +1,7 @@
 using System;
-using DALMELIO.Models.Base.Specific.PLC;
+using DALMELIO.Models.Base.Specific.Device;
 
-namespace DALMELIO.Models.Base.Specific.PLC
+namespace DALMELIO.Models.Base.Specific.Device
 {
     /// <summary>
     /// Raised when a subscription pushes a new value for a PLC data point.

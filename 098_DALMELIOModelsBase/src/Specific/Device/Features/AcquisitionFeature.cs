@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace DALMELIO.Models.Base.Specific.Device.Features
+namespace DALMELIO.Models.Base.Specific.Device
 {
     /// <summary>
     /// One camera feature; IsSupported records whether the connected camera offers it.

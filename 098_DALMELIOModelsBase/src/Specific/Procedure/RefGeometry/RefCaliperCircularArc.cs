@@ -1,5 +1,4 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Base;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 using System;

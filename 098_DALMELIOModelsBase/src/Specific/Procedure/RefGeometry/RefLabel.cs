@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
+using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry

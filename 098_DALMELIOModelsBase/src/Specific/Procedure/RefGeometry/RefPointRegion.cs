@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
+using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 {
