@@ -5,11 +5,31 @@ using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // The tool itself opens a handle of the native 2D vision library when it is created, and that
-    // library is not here; its operator checks the licence and its inputs before calling it.
+    // The native 2D vision engine is the stand-in stubs/native/Vision2D: it gives the tool a handle
+    // and fails every search.
     public class PowerLineProcessTests
     {
-        // Feature 581 is in the licence service's default profile, so the inputs are checked next.
+        // As the tool runner does: create the tool, give it its image, run it. Untrained, it stops
+        // before the engine; trained, feature 581 (in the licence service's default profile) lets it
+        // search, and the engine's failure code comes back as the run's message. The tool marks a
+        // failed run with the result value -1 (its own cast), not with Error.
+        [Fact]
+        public void RunReportsTheEngineFailureAsAnError()
+        {
+            var tool = new PowerLineTool();
+            tool.InputImage = new CogImage8Grey(64, 64);
+
+            tool.Run();
+            Assert.Equal((CogToolResultConstants)(-1), tool.RunStatus.Result);
+            Assert.Equal("", tool.RunStatus.Message);
+
+            tool.TrainFlag = true;
+            tool.Run();
+            Assert.Equal((CogToolResultConstants)(-1), tool.RunStatus.Result);
+            Assert.Equal("-1", tool.RunStatus.Message);
+            Assert.Null(tool.Results.Segment);
+        }
+
         [Fact]
         public void ExecuteAsksForAnImageAndAFindLineTool()
         {

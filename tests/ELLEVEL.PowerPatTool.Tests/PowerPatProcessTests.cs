@@ -1,26 +1,30 @@
 using Cognex.VisionPro;
-using WelmeFen;
 using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // The tool opens a handle of the native 2D vision library when it is created, and that library
-    // is not here; its operator runs without it.
+    // The native 2D vision engine is the stand-in stubs/native/Vision2D: it gives the tool a handle
+    // and fails every search.
     public class PowerPatProcessTests
     {
-        // Feature 581 is in the licence service's default profile, so the search goes on to the
-        // native engine; its failure comes back as the result's message (which the tool's run turns
-        // into an Error), not as a throw.
+        // As the tool runner does: create the tool, give it its image, run it. Untrained, it stops
+        // before the engine; trained, feature 581 (in the licence service's default profile) lets it
+        // search, and the engine's failure comes back as the tool's own message, with no matches.
         [Fact]
-        public void ExecuteReportsAnEngineFailureInTheMessageInsteadOfThrowing()
+        public void RunReportsTheEngineFailureAsAnError()
         {
-            var rs = new PowerPat_Process().Execute(0, new DalreNo_Structure_Image(), new CogImage8Grey(20, 20), 1,
-                new CogRectangleAffine(), new CogCircle(), 0, new CogRectangleAffine(), new CogCircle());
+            var tool = new PowerPatTool();
+            tool.InputImage = new CogImage8Grey(64, 64);
 
-            Assert.Equal(0, rs.Count);
-            Assert.Empty(rs.Items);
-            Assert.False(string.IsNullOrEmpty(rs.Message));
-            Assert.NotEqual("授权已过期", rs.Message);
+            tool.Run();
+            Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+            Assert.Equal("", tool.RunStatus.Message);
+
+            tool.Trained = true;
+            tool.Run();
+            Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+            Assert.Equal("检测失败，出现内部异常", tool.RunStatus.Message);
+            Assert.Equal(0, tool.Result.Count);
         }
     }
 }
