@@ -19,7 +19,8 @@ namespace ELLEVEL.Tests
                 Plane2 = new Cog3DPlane(new Cog3DVect3(0, 1, 0), 0),
             };
 
-            tool.Run();
+            using (new AnglePlanePlaneEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
             Assert.Equal("授权验证失败!", tool.RunStatus.Message);

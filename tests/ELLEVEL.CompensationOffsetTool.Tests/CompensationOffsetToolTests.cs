@@ -6,8 +6,6 @@ namespace ELLEVEL.Tests
     public class CompensationOffsetToolTests
     {
         // Feature 581 is in the licence service's default profile, so the tool computes here.
-        // CompensationOffsetToolEditV2 is not created: its designer loads "imlButtons.ImageStream"
-        // from a .resx that is not in the repo.
         [Fact]
         public void RunLabelsTheModelPointsAndLinksEachToTheNext()
         {
@@ -16,7 +14,8 @@ namespace ELLEVEL.Tests
             for (int i = 0; i < 3; i++)
                 tool.ModelPoints.Add(new CogPointMarker { X = 10 * i, Y = 5, TipText = "P" + i });
 
-            tool.Run();
+            using (new CompensationOffsetToolEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
             Assert.Same(image, tool.OutputImage);

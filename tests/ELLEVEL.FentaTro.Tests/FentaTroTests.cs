@@ -8,8 +8,6 @@ using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // FentaTroEditV2 is not created here: its designer loads "imlButtons.ImageStream" and
-    // "button2.Image" from a .resx that is not in the repository.
     public class FentaTroTests
     {
         static FentaTro Block()
@@ -27,7 +25,8 @@ namespace ELLEVEL.Tests
         {
             var block = Assert.IsType<FentaTro>(((ICloneable)Block()).Clone());
 
-            block.Run();
+            using (new FentaTroEditV2 { Subject = block })
+                block.Run();
 
             Assert.Equal(CogToolResultConstants.Error, block.RunStatus.Result);
             Assert.StartsWith("Convert: ", block.RunStatus.Message);

@@ -17,14 +17,13 @@ namespace ELLEVEL.Tests
             new CogFindCircleResult(-4, 0, true, false), new CogFindCircleResult(5, 2, true, true));
 
         // Feature 581 is in the licence service's default profile, so the tool computes here.
-        // FindCircleMinMaxPointToolEditV2 is not created: its designer loads
-        // "imlButtons.ImageStream" from a .resx that is not in the repo.
         [Fact]
         public void RunFindsTheUsedPointsWithSmallestAndLargestXAndMarksThem()
         {
             var tool = new FindCircleMinMaxPointTool { InputImage = new CogImage8Grey(20, 20), CircleResult = ThreeUsedOneUnused };
 
-            tool.Run();
+            using (new FindCircleMinMaxPointToolEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
             Assert.Equal(new[] { 1.0, 9.0, 5.0, 2.0 }, new[] { tool.Result.MinX, tool.Result.MinY, tool.Result.MaxX, tool.Result.MaxY });

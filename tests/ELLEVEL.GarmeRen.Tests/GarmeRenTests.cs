@@ -10,8 +10,6 @@ using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // GarmeRenEditV2 is not created here: its designer loads "imlButtons.ImageStream" and
-    // "pNX6QmY3q.Image" from a .resx that is not in the repository.
     public class GarmeRenTests
     {
         static GarmeRen Block()
@@ -29,7 +27,8 @@ namespace ELLEVEL.Tests
         {
             var block = Block();
 
-            block.Run();
+            using (new GarmeRenEditV2 { Subject = block })
+                block.Run();
 
             Assert.Equal(CogToolResultConstants.Error, block.RunStatus.Result);
             Assert.StartsWith("Convert: ", block.RunStatus.Message);

@@ -8,8 +8,7 @@ namespace ELLEVEL.Tests
     {
         // Feature 581 is in the licence service's default profile, so the tool gets past its
         // licence check. The checkerboard calibration is the vision library's engine and fails in
-        // the stand-in, so the tool stays uncalibrated and reports that itself. The edit control
-        // is not created: its designer reads "imlButtons.ImageStream" from a .resx not in the repo.
+        // the stand-in, so the tool stays uncalibrated and reports that itself.
         [Fact]
         public void RunBeforeASuccessfulCalibrationReportsTheToolsOwnMessage()
         {
@@ -17,7 +16,8 @@ namespace ELLEVEL.Tests
             tool.SnapCalibImages(2);
             Assert.ThrowsAny<CogException>(() => tool.Calibration());
 
-            tool.Run();
+            using (new ImagesStitchEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.False(tool.IsCalibed);
             Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);

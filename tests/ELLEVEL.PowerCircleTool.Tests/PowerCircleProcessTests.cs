@@ -15,6 +15,7 @@ namespace ELLEVEL.Tests
         public void RunReportsTheEngineFailureAsAnError()
         {
             var tool = new PowerCircleTool();
+            using var edit = new PowerCircleEditV2 { Subject = tool };
             tool.InputImage = new CogImage8Grey(64, 64);
 
             tool.Run();

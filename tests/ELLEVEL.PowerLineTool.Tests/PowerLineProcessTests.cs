@@ -17,6 +17,7 @@ namespace ELLEVEL.Tests
         public void RunReportsTheEngineFailureAsAnError()
         {
             var tool = new PowerLineTool();
+            using var edit = new PowerLineEditV2 { Subject = tool };
             tool.InputImage = new CogImage8Grey(64, 64);
 
             tool.Run();

@@ -12,7 +12,8 @@ namespace ELLEVEL.Tests
         {
             var tool = new RadToDegTool { InputAngle = 2.5 };
 
-            tool.Run();
+            using (new RadToDegToolEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
             Assert.Equal("", tool.RunStatus.Message);

@@ -3,8 +3,6 @@ using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // TwoSegmentOffsetEditV2 is not created here: its designer loads "imlButtons.ImageStream" from
-    // a .resx that is not in the repo (MissingManifestResourceException).
     public class TwoSegmentOffsetToolTests
     {
         static CogLineSegment Segment(double x0, double y0, double x1, double y1)
@@ -25,7 +23,8 @@ namespace ELLEVEL.Tests
                 OffsetX2 = 3,
             };
 
-            tool.Run();
+            using (new TwoSegmentOffsetEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
             Assert.Equal(3, tool.Result.IntersectionX, 9);

@@ -4,8 +4,6 @@ using Xunit;
 
 namespace ELLEVEL.Tests
 {
-    // VolumeCalculatorEditV2 is not created here: its designer loads "imlButtons.ImageStream" from
-    // a .resx that is not in the repository.
     public class VolumeCalculatorToolTests
     {
         static VolumeCalculatorTool Tool()
@@ -25,7 +23,8 @@ namespace ELLEVEL.Tests
             var tool = Tool();
             tool.ROI = new CogRectangle();
 
-            tool.Run();
+            using (new VolumeCalculatorEditV2 { Subject = tool })
+                tool.Run();
 
             Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
             Assert.Equal("使用期限已到", tool.RunStatus.Message);
