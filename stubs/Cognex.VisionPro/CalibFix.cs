@@ -2,6 +2,7 @@
 // calibration tool. Finding the checkerboard is the library's engine: here calibration finds no
 // features and fails, and the tool's run gives no output image. Written from its callers.
 using System;
+using System.Runtime.Serialization;
 using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro.Implementation;
 
@@ -44,6 +45,9 @@ namespace Cognex.VisionPro.CalibFix
     [Serializable]
     public class CogCalibCheckerboardTool : CogToolBase
     {
+        public CogCalibCheckerboardTool() { }
+        protected CogCalibCheckerboardTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public ICogImage OutputImage { get; private set; }
         public CogCalibCheckerboard Calibration { get; } = new CogCalibCheckerboard();

@@ -219,6 +219,9 @@ namespace Cognex.VisionPro.Caliper
     [Serializable]
     public class CogFitLineTool : CogToolBase
     {
+        public CogFitLineTool() { }
+        protected CogFitLineTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public CogFitPoints RunParams { get; } = new CogFitPoints();
         public CogFitLineResults Result { get; private set; }
@@ -257,6 +260,9 @@ namespace Cognex.VisionPro.Caliper
     [Serializable]
     public class CogFitCircleTool : CogToolBase
     {
+        public CogFitCircleTool() { }
+        protected CogFitCircleTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public CogFitPoints RunParams { get; } = new CogFitPoints();
         public CogFitCircleResults Result { get; private set; }

@@ -1,6 +1,7 @@
 // Stand-in for the outside vision library (Cognex.VisionPro.Dimensioning): line-line
 // intersection and point-line distance tools, written from their callers.
 using System;
+using System.Runtime.Serialization;
 using Cognex.VisionPro.Implementation;
 
 namespace Cognex.VisionPro.Dimensioning
@@ -9,6 +10,9 @@ namespace Cognex.VisionPro.Dimensioning
     [Serializable]
     public class CogIntersectLineLineTool : CogToolBase
     {
+        public CogIntersectLineLineTool() { }
+        protected CogIntersectLineLineTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public CogLine LineA { get; set; }
         public CogLine LineB { get; set; }
@@ -39,6 +43,9 @@ namespace Cognex.VisionPro.Dimensioning
     [Serializable]
     public class CogDistancePointLineTool : CogToolBase
     {
+        public CogDistancePointLineTool() { }
+        protected CogDistancePointLineTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public CogLine Line { get; set; }
         public double X { get; set; }

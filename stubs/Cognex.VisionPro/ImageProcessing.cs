@@ -2,6 +2,7 @@
 // out of an image, plane/intensity conversion, adding a constant to pixels and blending images
 // into a mosaic, written from their callers.
 using System;
+using System.Runtime.Serialization;
 using System.Collections.Generic;
 using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro.Implementation;
@@ -97,6 +98,9 @@ namespace Cognex.VisionPro.ImageProcessing
     [Serializable]
     public class CogImageConvertTool : CogToolBase
     {
+        public CogImageConvertTool() { }
+        protected CogImageConvertTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public ICogImage OutputImage { get; private set; }
         public CogImageConvertParams RunParams { get; } = new CogImageConvertParams();
@@ -146,6 +150,9 @@ namespace Cognex.VisionPro.ImageProcessing
     [Serializable]
     public class CogIPOneImageTool : CogToolBase
     {
+        public CogIPOneImageTool() { }
+        protected CogIPOneImageTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
         public ICogImage InputImage { get; set; }
         public ICogImage OutputImage { get; private set; }
         public CogIPOneImageOperators Operators { get; } = new CogIPOneImageOperators();
