@@ -20,7 +20,16 @@ namespace DALMELIO.Infrastructure {
         DBManager,
         Logger,
         ScreenRecord,
-        ImageStorage
+        ImageStorage,
+        Tools,
+        UI,
+        System,
+        System_AccountLogOutTimer,
+        VM,
+        Uvw,
+        ZalnovioDevice,
+        Hardware,
+        None = Unkown
     }
 
     /// <summary>
@@ -30,7 +39,13 @@ namespace DALMELIO.Infrastructure {
     {
         Info = 0,
         Warning,
-        Error
+        Error,
+        Success,
+        Warn = Warning,
+        Fault = Error,
+        INFO = Info,
+        WARNING = Warning,
+        ERROR = Error
     }
 
     public interface IMessage
@@ -52,7 +67,7 @@ namespace DALMELIO.Infrastructure {
         int MessageCount { get; }
 
         List<IMessage> GetMessages();
-        void AddMessage(object sender, string message, MessageType messageType,SenderType senderType);
+        void AddMessage(object sender, string message, MessageType messageType,SenderType senderType = SenderType.Unkown);
         void RemoveMessage(IMessage message);
         void ClearMessages();
 

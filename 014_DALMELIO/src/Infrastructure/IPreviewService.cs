@@ -16,7 +16,17 @@ namespace DALMELIO.Infrastructure
         VP,
         VM,
         HALCON,
-        AlgoTools
+        AlgoTools,
+        ColorMap,
+        XYT,
+        Image,
+        Property,
+        IO,
+        Cognex = Cog,
+        CogType = Cog,
+        Halcon = HALCON,
+        BITMAP_VIEW = Bmp,
+        VP_RECORD = VP
     }
 
     public interface IPreviewService : IValueViewModelCreatorFactory<PreviewType, IPreviewViewModel>

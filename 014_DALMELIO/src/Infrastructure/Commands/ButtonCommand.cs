@@ -31,6 +31,14 @@ namespace DALMELIO.Infrastructure.Commands
         {
         }
 
+        /// <summary>
+        /// A command with a can-execute predicate and no post-execute step.
+        /// </summary>
+        public ButtonCommand(string id, Action<object> executeMethod, Func<object, bool> onCanExecute)
+            : base(id, executeMethod, null, onCanExecute)
+        {
+        }
+
         public object Icon
         {
             get { return _icon; }

@@ -18,5 +18,13 @@ namespace DALMELIO.Infrastructure.Commands
             : base(id, executeMethod, postExecuteMethod, canExecuteMethod, null)
         {
         }
+
+        /// <summary>
+        /// A command with a can-execute predicate and no post-execute step.
+        /// </summary>
+        public Command(string id, Action<object> executeMethod, Func<object, bool> onCanExecute)
+            : base(id, executeMethod, null, onCanExecute, null)
+        {
+        }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using DALMELIO.Core.Extensions;
 
 namespace DALMELIO.Infrastructure.Commands
 {

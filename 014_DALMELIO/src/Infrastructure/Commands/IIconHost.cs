@@ -1,4 +1,3 @@
-using DALMELIO.Core.Extensions;
 
 namespace DALMELIO.Infrastructure.Commands
 {

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.IO.Compression;
 using DALMELIO.Core;
 namespace DALMELIO.Infrastructure.Extensions
 {

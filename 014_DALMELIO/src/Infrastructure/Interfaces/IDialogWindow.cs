@@ -1,5 +1,5 @@
 using System;
-using DALMELIO.Core.Interface;
+using DALMELIO.Core.Interfaces;
 
 namespace DALMELIO.Infrastructure.Interfaces
 {

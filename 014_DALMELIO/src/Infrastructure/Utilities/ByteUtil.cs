@@ -34,17 +34,17 @@ namespace DALMELIO.Infrastructure.Utilities
         /// </summary>
         public static byte[] BoolsToBytes(bool[] bools)
         {
-            var bits = new BitArray(bools.Reverse().ToArray());
+            var bits = new BitArray(Enumerable.Reverse(bools).ToArray());
             var ret = new byte[(bits.Length - 1) / 8 + 1];
             bits.CopyTo(ret, 0);
-            ret = ret.Reverse().ToArray();
+            ret = Enumerable.Reverse(ret).ToArray();
             return ret;
         }
 
         public static bool[] BytesToBools(byte[] bytes)
         {
             // {0x01} gives seven false values followed by true.
-            return BitArrayToBools(new BitArray(bytes.Reverse().ToArray())).Reverse().ToArray();
+            return Enumerable.Reverse(BitArrayToBools(new BitArray(Enumerable.Reverse(bytes).ToArray()))).ToArray();
         }
     }
 }

@@ -864,8 +864,8 @@ namespace DALMELIO.Infrastructure.Utilities
             }
 
             
-            private static float Sin(float[] parameters) { return (float)Math.Sin(((double)parameters[0]).ToRadians()); }
-            private static float Cos(float[] parameters) { return (float)Math.Cos(((double)parameters[0]).ToRadians()); }
+            private static float Sin(float[] parameters) { return (float)Math.Sin(NumericTools.ToRadians(parameters[0])); }
+            private static float Cos(float[] parameters) { return (float)Math.Cos(NumericTools.ToRadians(parameters[0])); }
             private static float Tan(float[] parameters) 
             {
                 // Tangent is undefined at odd multiples of 90 degrees, and Math.Tan near pi/2
@@ -883,11 +883,11 @@ namespace DALMELIO.Infrastructure.Utilities
                     return float.NaN;
                 }
 
-                return (float)Math.Tan(((double)parameters[0]).ToRadians()); }
+                return (float)Math.Tan(NumericTools.ToRadians(parameters[0])); }
             /// <summary>
             /// Result in degrees: atan(1) = 45.
             /// </summary>
-            private static float Atan(float[] parameters) { return (float)Math.Atan(parameters[0]).ToDegrees(); }
+            private static float Atan(float[] parameters) { return (float)NumericTools.ToDegrees(Math.Atan(parameters[0])); }
             private static float Ln(float[] parameters) { return (float)Math.Log(parameters[0]); }
             private static float Max(float[] parameters) { return parameters.Max(); }
             private static float Min(float[] parameters) { return parameters.Min(); }

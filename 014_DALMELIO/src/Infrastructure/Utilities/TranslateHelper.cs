@@ -7,7 +7,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Xml;
-using DALMELIO.Configuration;
 using DALMELIO.Core;
 using DALMELIO.Core.Utilities;
 
@@ -494,7 +493,7 @@ namespace DALMELIO.Infrastructure.Utilities
         /// In bilingual mode the result is the second-language text, or empty when there is none or
         /// it equals the primary text, and the key fallback never applies.
         /// </summary>
-        public static string Translate(string key, bool ignoreWhiteSpace = true, bool bilingual = false)
+        public static string Translate(this string key, bool ignoreWhiteSpace = true, bool bilingual = false)
         {
             if (string.IsNullOrEmpty(key))
             {

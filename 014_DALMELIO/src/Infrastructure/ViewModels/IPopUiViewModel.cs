@@ -12,6 +12,7 @@ namespace DALMELIO.Infrastructure.ViewModels
     {
         None,
         Suspend,
-        Complete
+        Complete,
+        Confirmed
     }
 }

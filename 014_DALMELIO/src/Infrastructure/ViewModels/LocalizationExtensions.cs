@@ -65,7 +65,7 @@ namespace DALMELIO.Infrastructure.ViewModels
             }
         }
 
-        public static void CleanItemsSubscribeLocalization<T>(IEnumerable<T> source)
+        public static void CleanItemsSubscribeLocalization<T>(this IEnumerable<T> source)
         {
             if (source == null)
             {

@@ -11,6 +11,14 @@ namespace DALMELIO.Infrastructure.ViewModels
         Yes = 4,
         No = 8,
         Retry = 16,
-        Close = 32
+        Close = 32,
+        Abort = 64,
+        Ignore = 128,
+        Continue = 256,
+        /// <summary>
+        /// A button that shows its own description.
+        /// </summary>
+        Custom = 512,
+        OK = Ok
     }
 }

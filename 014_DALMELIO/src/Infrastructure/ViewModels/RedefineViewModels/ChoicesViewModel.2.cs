@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq.Expressions;
-using DALMELIO.Core.Base;
 using DALMELIO.Core.Collections;
 using DALMELIO.Infrastructure.Utilities;
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using DALMELIO.Core;
-using DALMELIO.Core.Base;
 using DALMELIO.Core.Collections;
 using DALMELIO.Infrastructure.Utilities;
 
