@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Extentions;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Models.Base.Common;
 using DALMELIO.Models.Base.ParamMetas;
@@ -419,6 +418,14 @@ namespace DALMELIO.Services.SystemService
                     Logger.WriteLineError("Failed to parse file {0}. Ex:{1}", nationalLanguageSupportFilePath, e.Message);
                 }
             }
+        }
+
+        /// <summary>
+        /// True when a saved (non-runtime) parameter differs from the default applied to it.
+        /// </summary>
+        public bool IsParameterValueChanged()
+        {
+            return Parameters.Any(x => x.ParamValueDirty && !(x is IRuntimeParameter));
         }
 
         public void SaveModifiedParameters()
