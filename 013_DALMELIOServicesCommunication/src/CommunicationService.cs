@@ -1,7 +1,7 @@
-using DALMELIO.Core.Extensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core.Enums;
 using DALMELIO.ProcessBridge;
+using Log = DALMELIO.Models.Base.Specific.Log;
 using System;
 using System.Linq;
 using System.Threading;
