@@ -270,8 +270,6 @@ namespace DALMELIO.Windows.Infrastructure
         {
             Type type = null;
             int depth = 0;
-            // Array suffixes are reapplied only on the generic branch; a non-generic name loses
-            // its array depth.
             while (str.EndsWith("[]"))
             {
                 depth++;
@@ -299,14 +297,15 @@ namespace DALMELIO.Windows.Infrastructure
                     typeArgs.Add(StringToType(t, dic));
                 }
                 type = type.MakeGenericType(typeArgs.ToArray());
-                for (int i = 0; i < depth; i++)
-                {
-                    type = type.MakeArrayType();
-                }
             }
             else
             {
                 type = CreateType(dic[str]);
+            }
+
+            for (int i = 0; type != null && i < depth; i++)
+            {
+                type = type.MakeArrayType();
             }
 
             return type;

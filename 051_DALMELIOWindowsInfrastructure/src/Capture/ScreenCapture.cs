@@ -135,7 +135,7 @@ namespace DALMELIO.Windows.Infrastructure.Capture
             NativeBitmap result = new NativeBitmap(capturedRegion.Width, capturedRegion.Height, NativeBitmap.PixelFormat.Format24bppRgb, true);
             // The GDI+ bitmap wraps the NativeBitmap's own buffer, so CopyFromScreen writes
             // straight into result. The wrapper alone is disposed, and result keeps its data.
-            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(result.Width, result.Height, result.Stride, result.Format, result.Data);
+            System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(result.Width, result.Height, result.Stride, (System.Drawing.Imaging.PixelFormat)result.Format, result.Data);
             System.Drawing.Graphics graphics = null;
             try
             {

@@ -76,24 +76,24 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
 
         public void BeginInvoke(VDispatcherPriority priority, Action method)
         {
-            _impl.BeginInvoke(priority, method);
+            _impl.BeginInvoke((DispatcherPriority)priority, method);
         }
 
         public void BeginInvoke<T>(VDispatcherPriority priority, Action<T> method, T arg)
         {
-            _impl.BeginInvoke(priority, method, arg);
+            _impl.BeginInvoke((DispatcherPriority)priority, method, arg);
         }
 
         public void BeginInvoke<T1, T2>(VDispatcherPriority priority, Action<T1, T2> method, T1 arg1, T2 arg2)
         {
-            _impl.BeginInvoke(priority, method, arg1, arg2);
+            _impl.BeginInvoke((DispatcherPriority)priority, method, arg1, arg2);
         }
 
         public void BeginInvoke(VDispatcherPriority priority, Delegate method, params object[] args)
         {
             // This overload passes the delegate first and the priority second, unlike the typed
             // overloads.
-            _impl.BeginInvoke(method, priority, args);
+            _impl.BeginInvoke(method, (DispatcherPriority)priority, args);
         }
 
         #endregion
@@ -122,38 +122,38 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
 
         public void Invoke(VDispatcherPriority priority, Action method)
         {
-            _impl.Invoke(priority, method);
+            _impl.Invoke((DispatcherPriority)priority, method);
         }
 
         public void Invoke<T>(VDispatcherPriority priority, Action<T> method, T arg)
         {
-            _impl.Invoke(priority, method, arg);
+            _impl.Invoke((DispatcherPriority)priority, method, arg);
         }
 
         public void Invoke<T1, T2>(VDispatcherPriority priority, Action<T1, T2> method, T1 arg1, T2 arg2)
         {
-            _impl.Invoke(priority, method, arg1, arg2);
+            _impl.Invoke((DispatcherPriority)priority, method, arg1, arg2);
         }
 
         public TResult Invoke<TResult>(VDispatcherPriority priority, Func<TResult> method)
         {
             // The cast throws if the delegate's result cannot convert to TResult.
-            return (TResult)_impl.Invoke(priority, method);
+            return (TResult)_impl.Invoke((DispatcherPriority)priority, method);
         }
 
         public void Invoke(VDispatcherPriority priority, Delegate method, params object[] args)
         {
-            _impl.Invoke(method, priority, args);
+            _impl.Invoke(method, (DispatcherPriority)priority, args);
         }
 
         public TResult Invoke<T, TResult>(VDispatcherPriority priority, Func<T, TResult> method, T arg)
         {
-            return (TResult) _impl.Invoke(priority, method, arg);
+            return (TResult) _impl.Invoke((DispatcherPriority)priority, method, arg);
         }
 
         public object Invoke2(VDispatcherPriority priority, Delegate method, params object[] args)
         {
-            return _impl.Invoke(method, priority, args);
+            return _impl.Invoke(method, (DispatcherPriority)priority, args);
         }
 
         #endregion
@@ -161,13 +161,13 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
         public void InvokeAsyc(VDispatcherPriority priority, Action method)
         {
             // The operation is not kept, so the caller cannot await or observe failure.
-            var ret = _impl.InvokeAsync(method, priority);
+            var ret = _impl.InvokeAsync(method, (DispatcherPriority)priority);
 
         }
 
         public TResult InvokeAsyc<TResult>(VDispatcherPriority priority, Func<TResult> method)
         {
-            var op = _impl.InvokeAsync(method, priority);
+            var op = _impl.InvokeAsync(method, (DispatcherPriority)priority);
 
             // Blocks the caller until the dispatcher runs the function; called on the dispatcher's
             // own thread with the queue busy, this can stall.
@@ -178,7 +178,7 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
 
         public IDelayAction CreateDelayAction(int delayAsMs, VDispatcherPriority priority, Action action, Action onBeginInvoking = null, Action onCancel = null)
         {
-            return new DelayAction(delayAsMs, priority, action, _impl, onBeginInvoking, onCancel);
+            return new DelayAction(delayAsMs, (DispatcherPriority)priority, action, _impl, onBeginInvoking, onCancel);
         }
 
         public IDispatcherTimer CreateTimer(VDispatcherPriority priority)
@@ -199,7 +199,7 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
         public IDelayAction CreateDelayAction(TimeSpan delayTime, VDispatcherPriority priority, Action action, Action onBeginInvoking = null,
             Action onCancel = null)
         {
-            return new DelayAction(delayTime, priority, action, _impl, onBeginInvoking, onCancel);
+            return new DelayAction(delayTime, (DispatcherPriority)priority, action, _impl, onBeginInvoking, onCancel);
         }
 
         public void UnsafeWait(double intervalAsSeconds, VDispatcherPriority priority = VDispatcherPriority.Normal,
@@ -210,7 +210,7 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
             // the modal check.
             if (!Equals(this, dispatcher))
             {
-                Invoke<double, DispatcherPriority>(IdleHelper.UnsafeWait, intervalAsSeconds, priority);
+                Invoke<double, DispatcherPriority>(IdleHelper.UnsafeWait, intervalAsSeconds, (DispatcherPriority)priority);
                 return;
             }
 
@@ -227,12 +227,12 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
                 }
             }
             
-            IdleHelper.UnsafeWait(intervalAsSeconds, priority);
+            IdleHelper.UnsafeWait(intervalAsSeconds, (DispatcherPriority)priority);
         }
 
         public void DispatcherWait(double intervalAsSeconds, VDispatcherPriority priority = VDispatcherPriority.Normal)
         {
-            IdleHelper.Wait(intervalAsSeconds, priority);
+            IdleHelper.Wait(intervalAsSeconds, (DispatcherPriority)priority);
         }
 
         public void DoEvents(VDispatcherPriority priority)
@@ -241,11 +241,11 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
             // Same marshalling as UnsafeWait, so events are pumped on this wrapper's thread.
             if (!Equals(this, dispatcher))
             {
-                Invoke<DispatcherPriority>(IdleHelper.DoEvents, priority);
+                Invoke<DispatcherPriority>(IdleHelper.DoEvents, (DispatcherPriority)priority);
                 return;
             }
 
-            IdleHelper.DoEvents(priority);
+            IdleHelper.DoEvents((DispatcherPriority)priority);
         }
 
         public IDispatcherWaitAction CreateDispatcherWaitAction()

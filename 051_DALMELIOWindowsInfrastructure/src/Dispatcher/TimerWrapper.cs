@@ -17,7 +17,7 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
         public TimerWrapper(System.Windows.Threading.Dispatcher impl, VDispatcherPriority priority)
         {
             // The timer is bound to the given dispatcher, so Tick runs on its thread.
-            Control = new DispatcherTimer(priority, impl);    
+            Control = new DispatcherTimer((DispatcherPriority)priority, impl);    
         }
 
         /// <summary>

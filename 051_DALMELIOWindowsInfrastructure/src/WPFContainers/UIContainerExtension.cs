@@ -12,7 +12,7 @@ using System.Windows.Media;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Models.Base;
 using DALMELIO.Windows.Infrastructure.Utilities;
-using DALMELIO.PlatformSpecific.Annotations;
+using JetBrains.Annotations;
 
 namespace DALMELIO.Windows.Infrastructure.WPFContainers
 {
