@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using BasicFunctions;
+using static WelmeFen.BasicFunctions;
 
 namespace WelmeFen
 {

@@ -1,4 +1,4 @@
-using BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using System;
 using System.Runtime.Remoting.Messaging;
 using DALMELIO.Core.Utilities;

@@ -181,7 +181,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
         /// Moves the ROI into the target space before conversion. Shapes other than rectangles and
         /// circles stay of type Invalid.
         /// </summary>
-        public static WelmeFen.DalreNo_Structure_RegionTypeAndParam VPGeometryToRegionParam(VPGeometry roi, bool isMask, VPTransform transform)
+        public static WelmeFen.DalreNo_Structure_RegionTypeAndParam VPGeometryToRegionParam(this VPGeometry roi, bool isMask, VPTransform transform)
         {
             WelmeFen.DalreNo_Structure_RegionTypeAndParam dalreNo_Structure_RegionTypeAndParam;
             dalreNo_Structure_RegionTypeAndParam = new WelmeFen.DalreNo_Structure_RegionTypeAndParam();
@@ -218,7 +218,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
         /// Applies the transform after building the shape. Any region type other than RotRectangle
         /// or Circle returns null.
         /// </summary>
-        public static VPGeometry RegionParamToVPGeometry(WelmeFen.DalreNo_Structure_RegionTypeAndParam regionParam, VPTransform transform)
+        public static VPGeometry RegionParamToVPGeometry(this WelmeFen.DalreNo_Structure_RegionTypeAndParam regionParam, VPTransform transform)
         {
             if (regionParam.Type == WelmeFen.DalreNo_Enum_RegionType.RotRectangle)
             {

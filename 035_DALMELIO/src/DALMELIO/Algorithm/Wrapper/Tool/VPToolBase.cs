@@ -1,17 +1,12 @@
 using System;
 using WelmeFen;
 using DALMELIO.Core;
-using DALMELIO.Core.Response;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Algorithm.Wrapper.Mat;
-using DALMELIO.Core.JetLogging;
-using DALMELIO.Core.Exceptions;
+using Log = DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Specific.Exceptions;
-using DALMELIO.Models.Base.Production;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool
 {

@@ -92,7 +92,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                 // unchecked use of maskROIs.Count holds here.
                 regionAndParams = ConvertROIParameter(roi, maskROIs, roiToPixel);
             }
-            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(Handle.ToolHandle, regionAndParams, regionAndParams.Length, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regionAndParams, regionAndParams.Length, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -105,8 +105,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             // This passes the address of a local struct as a 64-bit integer. The address is only
             // valid while this method's frame exists. The struct is also read again later for the
             // WhetherDetect flags.
-            Int64 toolparameterptr = (Int64)&toolparameter;
-            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(Handle, toolparameterptr, LogFunc), out errorCode))
+            Int64 toolparameterptr = (long)&toolparameter;
+            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, toolparameterptr, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -116,7 +116,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             // The morphology list is cleared first because operators are only ever added. Without
             // the clear, operators from earlier calls on the same handle would pile up. The engine
             // receives the operators in the order of parameter.Morphs.
-            if (!Check(BlobFunctions.DalreNo_Function_BlobTool_ClearMorphOperator(Handle, LogFunc), out errorCode))
+            if (!Check(BlobFunctions.DalreNo_Function_BlobTool_ClearMorphOperator(toolPtr, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -125,7 +125,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             // clear above.
             foreach (DalreNo_Enum_BlobTool_MorphologyOperatorType blobMorphologyOperatorFilterType in parameter.Morphs)
             {
-                if (!Check(BlobFunctions.DalreNo_Function_BlobTool_AddMorphOperator(Handle, blobMorphologyOperatorFilterType, LogFunc), out errorCode))
+                if (!Check(BlobFunctions.DalreNo_Function_BlobTool_AddMorphOperator(toolPtr, blobMorphologyOperatorFilterType, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -135,7 +135,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             DalreNo_Structure_TransformMatrix outer2RoiMatrix = DALRENOHelper.VPTransformToStructure(matrix);
             // This transform must be set before the calibration call below, because that call uses
             // all the state configured so far.
-            if (!Check(BlobFunctions.DalreNo_Function_BlobTool_SetTransform_Outer2ROI(Handle, outer2RoiMatrix, LogFunc), out errorCode))
+            if (!Check(BlobFunctions.DalreNo_Function_BlobTool_SetTransform_Outer2ROI(toolPtr, outer2RoiMatrix, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -143,7 +143,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             // This call runs the tool. Region, tool parameters, morphology list and transform all
             // have to be set before it, or the run uses whatever the handle held from an earlier
             // call.
-            if (!Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(Handle, LogFunc),out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc),out errorCode))
             {
                 return false;
             }
@@ -153,10 +153,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             // A failed fetch returns before the try block, so its finally never runs here. Results
             // and result images are released on this path directly, so a failed fetch leaves
             // nothing allocated.
-            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(Handle, ref toolResultPtr, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref toolResultPtr, LogFunc), out errorCode))
             {
                 BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, toolResultPtr);
-                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref Handle);
+                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
                 return false;
             }
 
@@ -359,7 +359,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                         // through the same Pixel-to-current-space transform as the result's
                         // SpaceName, so contours and SpaceName agree. For example, with a pure
                         // translation of (10, 5), pixel point (3, 4) is stored as (13, 9).
-                        matrix.Transform((double)pResultArray[j].ContourPonitsPtr[i].X, (double)pResultArray[j].ContourPonitsPtr[i].Y, ref dx, ref dy);
+                        matrix.Transform((double)pResultArray[j].ContourPonitsPtr[i].X, (double)pResultArray[j].ContourPonitsPtr[i].Y, out dx, out dy);
                         singleresult.ContourPoints[i] = new DPoint(dx, dy);
                     }
 
@@ -369,7 +369,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                 // The processed binary image is read from the tool handle after the run. A failure
                 // here returns false, but the results already added to result stay in place.
                 DalreNo_Structure_Image hv_CalibedImage = new DalreNo_Structure_Image();
-                if (!Check(BasicFunctions.DalreNo_Function_GetCalibedImage(Handle.ToolHandle, ref hv_CalibedImage, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref hv_CalibedImage, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -380,7 +380,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                 DalreNo_Structure_TransformMatrix spaceImageToShowImageTm = new DalreNo_Structure_TransformMatrix();
                 // This is the transform from the processed image into the source image's pixel
                 // space, which is needed to place the overlay below.
-                if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(Handle.ToolHandle, ref spaceImageToShowImageTm, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref spaceImageToShowImageTm, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -413,7 +413,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                 }
                 // Result images are released on every path through the try block, matching the
                 // release on the fetch-failure path above.
-                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref Handle);
+                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
             }
         }
 

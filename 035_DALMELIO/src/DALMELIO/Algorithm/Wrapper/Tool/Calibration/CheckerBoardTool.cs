@@ -1,5 +1,5 @@
 using WelmeFen;
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using System;
 using System.Linq;
 using DALMELIO.Core;
@@ -84,21 +84,21 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
             // The native API takes the struct's stack address as a long, so structureParm must
             // stay a local that lives until SetToolParameter returns.
             long calParm = (long)(&structureParm);
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_SetToolParameter(ToolRunInfo, calParm, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, calParm, LogFunc), out errMsg)))
             {
                 result.ErrorCode = errMsg;
                 return result;
             }
             // Calibration must run before any Get call below, because those read from the node it
             // creates.
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(ToolRunInfo, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errMsg)))
             {
                 result.ErrorCode = errMsg;
                 return result;
             }
             //获取去畸变变换
             DalreNo_Structure_TransformMatrix transform = new DalreNo_Structure_TransformMatrix();
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetCalibedTransform(ToolRunInfo.ToolHandle, ref transform, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetCalibedTransform(toolPtr.ToolHandle, ref transform, LogFunc), out errMsg)))
             {
                 result.ErrorCode = errMsg;
                 return result;
@@ -113,7 +113,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
             result.Transform_Img2Calibed_Array[1, 2]);
             //获取图像到DMC平面变换
             DalreNo_Structure_TransformMatrix transformMatrix = new DalreNo_Structure_TransformMatrix();
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(ToolRunInfo.ToolHandle, ref transformMatrix, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transformMatrix, LogFunc), out errMsg)))
             {
                 result.ErrorCode = errMsg;
                 return result;
@@ -121,7 +121,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
             result.Transform_Src2Dst_Array = DalreNo_Structure_TransformMatrixToArray(transformMatrix);
             //获取校正图像
             DalreNo_Structure_Image image1 = new DalreNo_Structure_Image();
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetCalibedImage(ToolRunInfo.ToolHandle, ref image1, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref image1, LogFunc), out errMsg)))
             {
                 result.ErrorCode = errMsg;
                 return result;
@@ -130,12 +130,12 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
 
             //获取结果
             long resultptr = 0;
-            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetToolResults(ToolRunInfo, ref resultptr, LogFunc), out errMsg)))
+            if (!(result.Success = this.Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref resultptr, LogFunc), out errMsg)))
             {
                 // Results and result images are released on this failure path too, since the
                 // native call may have allocated them.
                 BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultptr);
-                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref ToolRunInfo);
+                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
                 result.ErrorCode = errMsg;
                 return result;
             }
@@ -170,7 +170,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
                 {
                     RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.Base, this.GetType().Name, this.GetType().Name, errMsg);
                 }
-                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref ToolRunInfo);
+                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
             }
             return result;
         }

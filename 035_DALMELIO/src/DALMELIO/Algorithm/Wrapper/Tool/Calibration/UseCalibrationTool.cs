@@ -4,7 +4,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Geometry;
 
-using static WelmeFen.CheckerboardFunctions;
+using static WelmeFen.CheckerBoardFunctions;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
 {

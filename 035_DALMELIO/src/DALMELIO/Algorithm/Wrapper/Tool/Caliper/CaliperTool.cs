@@ -55,25 +55,25 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Caliper
             {
                 // With no ROI, the whole image is used: for example, 640x480 gives centre
                 // (320,240) and size 640x480.
-                roiLocal = new VPRectAffine(image.Width / 2, image.Height / 2, image.Width, image.Height);
+                roiLocal = new VPRectAffine(image.Width / 2, image.Height / 2, image.Width, image.Height, 0);
             }
             
             var parametersStruct = this.ConvertParameter(roiLocal, parameter);
             // The address of a local struct is passed. It only stays valid during this method, so
             // it has to be used before returning.
             var parametersPtr = (long)&parametersStruct;
-            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(this.ToolPtr, parametersPtr, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(this.toolPtr, parametersPtr, LogFunc), out errorCode))
             {
                 return false;
             }
 
-            if (!Check(BasicFunctions.DalreNo_Function_Compute(this.ToolPtr, 0, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_Compute(this.toolPtr, 0, LogFunc), out errorCode))
             {
                 return false;
             }
 
             var resultPtr = 0L;
-            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(this.ToolPtr, ref resultPtr, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(this.toolPtr, ref resultPtr, LogFunc), out errorCode))
             {
                 // Results are released even when fetching them fails.
                 BasicFunctions.DalreNo_Function_ReleaseToolResults(this.Type, resultPtr);
@@ -89,9 +89,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Caliper
                 for (var i = 0; i < resultStruct->EdgeCount; ++i)
                 {
                     double x = 0, y = 0, lineX1 = 0, lineY1 = 0, lineX2 = 0, lineY2 = 0;
-                    transformRoi.Transform(resultStruct->EdgePositions[i].X, resultStruct->EdgePositions[i].Y, ref x, ref y);
-                    transformRoi.Transform(resultStruct->DisplayPoints1[i].X, resultStruct->DisplayPoints1[i].Y, ref lineX1, ref lineY1);
-                    transformRoi.Transform(resultStruct->DisplayPoints2[i].X, resultStruct->DisplayPoints2[i].Y, ref lineX2, ref lineY2);
+                    transformRoi.Transform(resultStruct->EdgePositions[i].X, resultStruct->EdgePositions[i].Y, out x, out y);
+                    transformRoi.Transform(resultStruct->DisplayPoints1[i].X, resultStruct->DisplayPoints1[i].Y, out lineX1, out lineY1);
+                    transformRoi.Transform(resultStruct->DisplayPoints2[i].X, resultStruct->DisplayPoints2[i].Y, out lineX2, out lineY2);
 
                     var itemResult = new CaliperSingleResult
                     {

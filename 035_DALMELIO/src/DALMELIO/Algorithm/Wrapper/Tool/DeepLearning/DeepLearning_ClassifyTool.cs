@@ -1,5 +1,6 @@
 using WelmeFen;
 using DalroVel;
+using BasicFunctions_advanced = DalroVel.BasicFunctions_advanced;
 using System;
 using DALMELIO.Core;
 using DALMELIO.Core.Image;
@@ -53,6 +54,20 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.DeepLearning
         protected DeepLearning_ClassifyTool(IAtom atom) : base(atom)
         {
         }
+
+        /// <summary>
+        /// Creates the native tool of this DLToolType; a failed creation throws, as in the GPU
+        /// detection tool.
+        /// </summary>
+        protected override void InitializeTool()
+        {
+            dlToolPtr = new DalreNo_Structure_DLToolPtr_Advanced { type = DLToolType };
+            if (!Check(InitializeDLTool(ref dlToolPtr, LogFunc), out string errorCode))
+            {
+                throw new Exception(errorCode);
+            }
+        }
+
         #region 继承
 
         /// <summary>

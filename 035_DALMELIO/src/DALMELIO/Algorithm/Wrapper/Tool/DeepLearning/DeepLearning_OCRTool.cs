@@ -1,5 +1,6 @@
 using WelmeFen;
 using DalroVel;
+using BasicFunctions_advanced = DalroVel.BasicFunctions_advanced;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -105,6 +106,19 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.DeepLearning
 
         protected DeepLearning_OCRTool(IAtom atom) : base(atom)
         {
+        }
+
+        /// <summary>
+        /// Creates the native tool of this DLToolType; a failed creation throws, as in the GPU
+        /// detection tool.
+        /// </summary>
+        protected override void InitializeTool()
+        {
+            dlToolPtr = new DalreNo_Structure_DLToolPtr_Advanced { type = DLToolType };
+            if (!Check(InitializeDLTool(ref dlToolPtr, LogFunc), out string errorCode))
+            {
+                throw new Exception(errorCode);
+            }
         }
 
 
@@ -217,9 +231,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.DeepLearning
         protected override DLResult DoRun(OcrWorkMode workMode, out string errorCode)
         {
             errorCode = string.Empty;
-            // Only WholeImgOCR runs full-image inference. Every other mode falls through to single
+            // Only LocateAndRecognize runs full-image inference. Every other mode falls through to single
             // recognition.
-            if (workMode == OcrWorkMode.WholeImgOCR)
+            if (workMode == OcrWorkMode.LocateAndRecognize)
             {
                 WriteLogDebug("DalreNo_Function_OCRGpuTool_Infer");
                 if (!Check(OCRInnerFunction.DalreNo_Function_OCRGpuTool_Infer(dlToolPtr, LogFunc), out errorCode))
@@ -289,8 +303,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.DeepLearning
         protected override DLResult DoRun(OcrWorkMode workMode, out string errorCode)
         {
             errorCode = string.Empty;
-            // Any mode other than WholeImgOCR uses single recognition, just as in the GPU variant.
-            if (workMode == OcrWorkMode.WholeImgOCR)
+            // Any mode other than LocateAndRecognize uses single recognition, just as in the GPU variant.
+            if (workMode == OcrWorkMode.LocateAndRecognize)
             {
                 WriteLogDebug("DalreNo_Function_OCRGpuTool_Infer");
                 if (!Check(OCRInnerFunction.DalreNo_Function_OCRCpuTool_Infer(dlToolPtr, LogFunc), out errorCode))

@@ -1,5 +1,4 @@
-using DALRENOHelper = DALMELIO.Algorithm.Wrapper.Tool.Base.DALRENOHelper;
-using DALMELIO.Algorithm.Wrapper.Tool.Base;
+using DALRENOHelper = DALMELIO.Algorithm.Wrapper.Tool.DALRENOHelper;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -7,6 +6,7 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Log;
 using WelmeFen;
 using PelnoLio;
+using BasicFunctions_advanced = PelnoLio.BasicFunctions_advanced;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;

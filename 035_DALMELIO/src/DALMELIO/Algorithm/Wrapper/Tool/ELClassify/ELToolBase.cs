@@ -1,6 +1,4 @@
-using DALRENOHelper = DALMELIO.Algorithm.Wrapper.Tool.Base.DALRENOHelper;
-using DALMELIO.Algorithm.Wrapper.Tool.Base;
-using DALMELIO.Algorithm.Wrapper.Utils;
+using DALRENOHelper = DALMELIO.Algorithm.Wrapper.Tool.DALRENOHelper;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
@@ -12,8 +10,8 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using WelmeFen;
-using ELLEVELPlatformShell;
 using PelnoLio;
+using BasicFunctions_advanced = PelnoLio.BasicFunctions_advanced;
 using DALMELIO.Core.Image;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
@@ -245,7 +243,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
 
         /// <summary>
         /// Initializing the license flag must come before the native initialize call. The handle is
-        /// stored in ad even when initialization fails, and InitializedResult reports whether it
+        /// stored in toolPtr even when initialization fails, and InitializedResult reports whether it
         /// succeeded.
         /// </summary>
         protected override unsafe void InitializeTool()
@@ -290,7 +288,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                 }
             }
 
-            ad.ToolHandle = _toolPtr.toolHandle;
+            toolPtr.ToolHandle = _toolPtr.toolHandle;
         }
 
         /// <summary>

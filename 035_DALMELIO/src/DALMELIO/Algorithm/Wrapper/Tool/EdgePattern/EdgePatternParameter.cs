@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 
-using DALMELIO.Algorithm.Wrapper.Serialization;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
 
-using DALMELIO.Algorithm.Wrapper.Serialization;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 
-using DALMELIO.Algorithm.Wrapper.Serialization;
 using DALMELIO.Core;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Geometry;

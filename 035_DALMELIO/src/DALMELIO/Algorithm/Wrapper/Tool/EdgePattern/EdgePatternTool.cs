@@ -4,7 +4,7 @@ using System.Linq;
 
 using WelmeFen;
 
-using DALMELIO.Algorithm.Wrapper.Serialization;
+using DALMELIO.Core.DataTypes;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
@@ -38,7 +38,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
 
             // Clears regions left from an earlier training so the new ROI and masks are not added
             // on top of them.
-            if (!Check(DalreNo_Function_EdgePatternNew_ResetTrainRegionParams(_handle), out errorCode)) {
+            if (!Check(DalreNo_Function_EdgePatternNew_ResetTrainRegionParams(toolPtr), out errorCode)) {
                 return false;
             }
 
@@ -46,17 +46,17 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
             // the engine works in pixel coordinates.
             var convertROIs = ConvertROIParameter(roi, maskROIs,
                 image.GetTransform(roi.SpaceName, "Pixel"));
-            if (!Check(DalreNo_Function_AddRegionParams4Prepare(_handle, 0, convertROIs,
+            if (!Check(DalreNo_Function_AddRegionParams4Prepare(toolPtr, 0, convertROIs,
                     convertROIs.Length, LogFunc), out errorCode)) {
                 return false;
             }
 
             var convertParam = ConvertTrainParameter(parameter);
-            if (!Check(DalreNo_Function_EdgePatternNew_SetTrainParams(_handle, convertParam), out errorCode)) {
+            if (!Check(DalreNo_Function_EdgePatternNew_SetTrainParams(toolPtr, convertParam), out errorCode)) {
                 return false;
             }
 
-            if (!Check(DalreNo_Function_EdgePatternNew_TrainATemplate(_handle), out errorCode)) {
+            if (!Check(DalreNo_Function_EdgePatternNew_TrainATemplate(toolPtr), out errorCode)) {
                 return false;
             }
 
@@ -91,7 +91,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
                 VPTransform transformROIToPixel = image.GetTransform(roi.SpaceName, "Pixel");
                 convertROI = ConvertROIParameter(roi, new List<VPGeometry>(), transformROIToPixel);
             }
-            if (!Check(DalreNo_Function_SetRegionParam(_handle.ToolHandle, convertROI, convertROI.Length, LogFunc),
+            if (!Check(DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, convertROI, convertROI.Length, LogFunc),
                 out errorCode)) {
                 return false;
             }
@@ -100,20 +100,20 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
             // from the ROI's space.
             var convertParam = ConvertParameter(parameter, origin,
                 image.GetTransform(origin.SpaceName, "Pixel"));
-            if (!Check(DalreNo_Function_SetToolParameter(_handle, (long)&convertParam, LogFunc),
+            if (!Check(DalreNo_Function_SetToolParameter(toolPtr, (long)&convertParam, LogFunc),
                 out errorCode)) {
                 return false;
             }
 
-            DalreNo_Function_Compute(_handle, 0, LogFunc);
-            if (!Check(DalreNo_Function_Compute(_handle, 0, LogFunc), out errorCode)) {
+            DalreNo_Function_Compute(toolPtr, 0, LogFunc);
+            if (!Check(DalreNo_Function_Compute(toolPtr, 0, LogFunc), out errorCode)) {
                 return false;
             }
 
             long resultPtr = 0;
             // On failure the buffer is still released, because the engine may have allocated it
             // before reporting the error.
-            if (!Check(DalreNo_Function_GetToolResults(_handle, ref resultPtr, LogFunc), out errorCode)) {
+            if (!Check(DalreNo_Function_GetToolResults(toolPtr, ref resultPtr, LogFunc), out errorCode)) {
                 DalreNo_Function_ReleaseToolResults(DalreNo_Enum_ToolType.EdgePatternTool, resultPtr);
                 return false;
             }
@@ -129,7 +129,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
                     for (int i = 0; i < count; i++) {
                         double x = 0, y = 0;
                         transformToPixel.Transform(pResults[i].Pose.StartPoint.X, pResults[i].Pose.StartPoint.Y,
-                            ref x, ref y);
+                            out x, out y);
                         // Pose and contour points are converted from pixel space to the image's
                         // current space so results match the caller's coordinates.
                         var item = new EdgePatternSingleResult() {
@@ -154,7 +154,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
                                 double xx = 0, yy = 0;
                                 transformToPixel.Transform(pResults[i].DisplayContoursPtr[j].X,
                                     pResults[i].DisplayContoursPtr[j].Y,
-                                    ref xx, ref yy);
+                                    out xx, out yy);
                                 // Contour points are narrowed to float on storage.
                                 item.Contours[j] = new Core.DataTypes.DPoint() { X = (float)xx, Y = (float)yy };
                             }
@@ -234,7 +234,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
             float autoEdgeThresholdLow = 0f, autoEdgeThresholdHigh = 0f;
             // All out values start at zero. If the call fails, the returned model is empty and
             // errorCode is set.
-            if (!Check(DalreNo_Function_EdgePatternNew_GetModel(_handle,
+            if (!Check(DalreNo_Function_EdgePatternNew_GetModel(toolPtr,
                 ref addrReserved, ref addrCoarseProbeArray, ref coarseProbeArrayLength,
                 ref coarseGranularity, ref coarseCenterX, ref coarseCenterY,
                 ref addrCoarseDisplayPointsIntXY, ref coarseDisplayPointsNumber,
@@ -380,7 +380,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
             fixed (DalreNo_Structure_EdgePatternNewTool_Dipole* pFineDipolesLow = model.FineDipolesLow)
             fixed (DalreNo_Structure_EdgePatternNewTool_Dipole* pFineDipolesHigh = model.FineDipolesHigh)
             fixed (int* pDisplayPoints = model.FineDisplayPoints.SelectMany(p => new int[] { (int)p.X, (int)p.Y }).ToArray()) {
-                if (!Check(DalreNo_Function_EdgePatternNew_SetModel(_handle,
+                if (!Check(DalreNo_Function_EdgePatternNew_SetModel(toolPtr,
                     (long)pCoarseProbe, model.CoarseProbes.Length,
                     (float)model.CoarseGranularity, (float)model.CoarseCenterX, (float)model.CoarseCenterY,
                     (long)pCoarseDisplayPoints, model.CoarseDisplayPoints.Length,

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 
-using DALMELIO.Algorithm.Wrapper.Serialization;
 using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {

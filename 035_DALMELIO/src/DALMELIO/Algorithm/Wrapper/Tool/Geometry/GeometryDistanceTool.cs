@@ -1,6 +1,5 @@
 using System;
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.DalreNoWrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -48,17 +47,17 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Geometry
                     // The parameter lives on the stack, so the native call must consume it before
                     // this method returns.
                     IntPtr ptr1 = (IntPtr)(&param);
-                    if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(ad, (long)ptr1, LogFunc), out errorCode))
+                    if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, (long)ptr1, LogFunc), out errorCode))
                     {
 
                         return false;
                     }
-                    if (!Check(BasicFunctions.DalreNo_Function_Compute(ad, 0L, LogFunc), out errorCode))
+                    if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, 0L, LogFunc), out errorCode))
                     {
 
                         return false;
                     }
-                    if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(ad, ref resultPtr, LogFunc), out errorCode))
+                    if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref resultPtr, LogFunc), out errorCode))
                     {
 
                         return false;

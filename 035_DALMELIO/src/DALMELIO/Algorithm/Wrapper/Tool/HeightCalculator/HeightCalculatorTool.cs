@@ -1,5 +1,4 @@
 using PellaZa;
-using DALMELIO.Algorithm.Wrapper.Ellevel3DWrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;

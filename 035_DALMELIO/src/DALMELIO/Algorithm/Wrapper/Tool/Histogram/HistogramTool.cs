@@ -1,6 +1,6 @@
 using System;
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.DalreNoWrapper;
+using DALMELIO.Core.Geometry;
 using DALMELIO.Core;
 using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific.Log;
@@ -40,7 +40,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Histogram
                 // region expects pixels.
                 regions[0] =  DALRENOHelper.VPGeometryToRegionParam(roi, false, image.GetTransform(roi.SpaceName, "Pixel"));
             }
-            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(ad.ToolHandle, regions, regions.Length, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regions, regions.Length, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -57,16 +57,16 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Histogram
                 // The pointer to a stack local stays valid only inside this method, so the native
                 // side must copy the parameter during this call.
                 IntPtr param = (IntPtr)(&hist);
-                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(ad, (long)param, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, (long)param, LogFunc), out errorCode))
                 {
                     return false;
                 }
-                if (!Check(BasicFunctions.DalreNo_Function_Compute(ad, 0L, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, 0L, LogFunc), out errorCode))
                 {
                     return false;
                 }
                 long resultPtr = 0;
-                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(ad, ref resultPtr, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref resultPtr, LogFunc), out errorCode))
                 {
                     // The result buffer is released even when fetching fails, because resultPtr
                     // may already be set.

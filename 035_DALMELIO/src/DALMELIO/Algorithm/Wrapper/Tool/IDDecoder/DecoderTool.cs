@@ -1,6 +1,4 @@
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.Common;
-using DALMELIO.Algorithm.Wrapper.Common.Structures;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -68,7 +66,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
                     var geo2Root = image.GetTransform(roi.SpaceName, "Pixel");
                     regionParams[0] = DALRENOHelper.VPGeometryToRegionParam(roi, false, geo2Root);
                 }
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(ad.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -87,7 +85,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
                 param.QrParams = default(DalreNo_Structure_DecoderTool_QRParams);
                 //参数结构体指针化
                 long m_param = (long)&param;
-                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_SetToolParameter_Decoder(ad, m_param, LogFunc), out errorCode))
+                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_SetToolParameter_Decoder(toolPtr, m_param, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -97,12 +95,12 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
                 IntPtr enhancementFolder_intptr = Marshal.StringToHGlobalAnsi(enhancementFolder);
                 try
                 {
-                    if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_DecoderTool_EnableDLLocation(ad, enableDLLocation== true? (byte)1:(byte)0,
+                    if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_DecoderTool_EnableDLLocation(toolPtr, enableDLLocation== true? (byte)1:(byte)0,
                         modelPath_intptr.ToInt64(), LogFunc), out errorCode))
                     {
                         return false;
                     }
-                    if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_DecoderTool_EnableDLEnhancement(ad, enableDLEnhancement == true ? (byte)1 : (byte)0,
+                    if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_DecoderTool_EnableDLEnhancement(toolPtr, enableDLEnhancement == true ? (byte)1 : (byte)0,
                         enhancementFolder_intptr.ToInt64(), LogFunc), out errorCode))
                     {
                         return false;
@@ -114,14 +112,14 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
                     Marshal.FreeHGlobal(enhancementFolder_intptr);
                 }
                 //执行
-                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_Compute_Decoder(ad, 0, LogFunc), out errorCode))
+                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_Compute_Decoder(toolPtr, 0, LogFunc), out errorCode))
                 {
                     return false;
                 }
 
                 // Result memory is owned by the native side and released in the outer finally,
                 // even on failure.
-                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_GetToolResults_Decoder(ad, ref uintPtr, LogFunc), out errorCode))
+                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_GetToolResults_Decoder(toolPtr, ref uintPtr, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -219,9 +217,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
         /// </summary>
         protected override void InitializeTool()
         {
-            ad.Type = Type;
-            Check(WelmeFen.DecodeFunctions.DalreNo_Function_InitializeTool_Decoder(ref ad), out var erroInfo);
-            Check(WelmeFen.BasicFunctions.DalreNo_Function_SetLogFunction(ad.ToolHandle, LogFunc), out erroInfo);
+            toolPtr.Type = Type;
+            Check(WelmeFen.DecodeFunctions.DalreNo_Function_InitializeTool_Decoder(ref toolPtr), out var erroInfo);
+            Check(WelmeFen.BasicFunctions.DalreNo_Function_SetLogFunction(toolPtr.ToolHandle, LogFunc), out erroInfo);
         }
 
         /// <summary>
@@ -233,7 +231,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
             {
                 return;
             }
-            WelmeFen.DecodeFunctions.DalreNo_Function_ReleaseTool_Decoder(ref ad);
+            WelmeFen.DecodeFunctions.DalreNo_Function_ReleaseTool_Decoder(ref toolPtr);
             _disposed = true;
         }
     }

@@ -1,6 +1,4 @@
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.Common;
-using DALMELIO.Algorithm.Wrapper.Common.Structures;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -56,7 +54,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ImageFilter
                     var geo2Root = image.GetTransform(roi.SpaceName, "Pixel");
                     regionParams[0] = DALRENOHelper.VPGeometryToRegionParam(roi, false, geo2Root);
                 }
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(ad.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -73,19 +71,19 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ImageFilter
                     // The list struct lives on the stack; its address is valid only for the
                     // duration of this call.
                     long lp = (long)&m_siParameter;
-                    if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetToolParameter(ad, lp, LogFunc), out errorCode))
+                    if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, lp, LogFunc), out errorCode))
                     {
                         return false;
                     }
                 }
 
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(ad, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errorCode))
                 {
                     return false;
                 }
 
                 DalreNo_Structure_Image dstImage = new DalreNo_Structure_Image();
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetCalibedImage(ad.ToolHandle, ref dstImage, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref dstImage, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -94,7 +92,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ImageFilter
                 filtedImage = DALRENOHelper.StructureToVPImage(dstImage) as VPImage8Gray;
 
                 DalreNo_Structure_TransformMatrix transformMatrix = new DalreNo_Structure_TransformMatrix();
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(ad.ToolHandle, ref transformMatrix, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transformMatrix, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -111,7 +109,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ImageFilter
                 {
                     RunningLog.WriteError(Core.Enums.VPModule.Algorithm, GetType().Name, GetType().Name, errorInfo);
                 }
-                WelmeFen.BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref ad);
+                WelmeFen.BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
             }
             return true;
         }
@@ -134,7 +132,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ImageFilter
                 m_siParameter.paramPtr = ptrArr;
 
                 long lp = (long)&m_siParameter;
-                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetToolParameter(ad, lp, LogFunc), out var erroInfo);
+                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, lp, LogFunc), out var erroInfo);
             }
         }
     }

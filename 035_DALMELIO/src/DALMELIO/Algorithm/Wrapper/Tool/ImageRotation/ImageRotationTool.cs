@@ -6,6 +6,7 @@ using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific;
 using WelmeFen;
 using DALMELIO.Core.Geometry;
+using Log = DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool.ImageRotation
 {

@@ -1,5 +1,3 @@
-using DALMELIO.Algorithm.Wrapper.Common;
-using DALMELIO.Algorithm.Wrapper.Common.Structures;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;

@@ -6,7 +6,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.Transformers;
 using WelmeFen;
 
 namespace DALMELIO.Algorithm.Wrapper.Tool.NPoint

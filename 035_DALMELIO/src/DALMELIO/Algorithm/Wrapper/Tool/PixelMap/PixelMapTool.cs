@@ -1,6 +1,4 @@
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.Common;
-using DALMELIO.Algorithm.Wrapper.Common.Structures;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -47,7 +45,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 // The native tool reports whether the input was taken as 16-bit, which sets the
                 // top grey level for the placeholder inputs.
                 byte isImage16 = (byte)0;
-                WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_UseImage16(ad, ref isImage16, LogFunc);
+                WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_UseImage16(toolPtr, ref isImage16, LogFunc);
                 int maxGrey = 255;
                 if (isImage16 == (byte)1)
                 {
@@ -61,11 +59,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 //为避免点的顺序影响，这里先重置各点的输入灰度并将输出置0，则在计算过程中的序号固定
                 for (int i = startGreyLevel.Count - 1; i >= 0; i--)
                 {
-                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(ad, i, 3, startGreyLevel[i], LogFunc), out errorCode))
+                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(toolPtr, i, 3, startGreyLevel[i], LogFunc), out errorCode))
                     {
                         return false;
                     }
-                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(ad, i, 4, 0, LogFunc), out errorCode))
+                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(toolPtr, i, 4, 0, LogFunc), out errorCode))
                     {
                         return false;
                     }
@@ -73,21 +71,21 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 //重新设置点输出位置
                 foreach (var bm in benchMarks)
                 {
-                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(ad, benchMarks.IndexOf(bm), 3, bm.SourceGreyValue, LogFunc), out errorCode))
+                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(toolPtr, benchMarks.IndexOf(bm), 3, bm.SourceGreyValue, LogFunc), out errorCode))
                     {
                         return false;
                     }
-                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(ad, benchMarks.IndexOf(bm), 4, bm.TargetGreyValue, LogFunc), out errorCode))
+                    if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_ModifyStandardPoint(toolPtr, benchMarks.IndexOf(bm), 4, bm.TargetGreyValue, LogFunc), out errorCode))
                     {
                         return false;
                     }
                 }
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(ad, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errorCode))
                 {
                     return false;
                 }
                 DalreNo_Structure_Image dstImage = new DalreNo_Structure_Image();
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetCalibedImage(ad.ToolHandle, ref dstImage, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref dstImage, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -95,7 +93,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 // MapedImage then throws into the catch and returns false.
                 MapedImage = DALRENOHelper.StructureToVPImage(dstImage) as VPImage8Gray;
                 DalreNo_Structure_TransformMatrix transform = new DalreNo_Structure_TransformMatrix();
-                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(ad.ToolHandle, ref transform, LogFunc), out errorCode))
+                if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transform, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -113,7 +111,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
             }
             finally
             {
-                WelmeFen.BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref ad);
+                WelmeFen.BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
             }
             return true;
         }
@@ -143,7 +141,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 {
                     return false;
                 }
-                if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_StandardPoints(ad, ref ptr, ref count, LogFunc), out errorCode))
+                if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_StandardPoints(toolPtr, ref ptr, ref count, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -194,12 +192,12 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
                 var geo2Root = image.GetTransform(roi.SpaceName, "Pixel");
                 regionParams[0] = DALRENOHelper.VPGeometryToRegionParam(roi, false, geo2Root);
             }
-            if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(ad.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
+            if (!Check(WelmeFen.BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regionParams, regionParams.Length, LogFunc), out errorCode))
             {
                 return false;
             }
             // Automatic calculation is switched off so the points set by the caller are used.
-            if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_EnableAutoCalculate(ad, 0, LogFunc), out errorCode))
+            if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_EnableAutoCalculate(toolPtr, 0, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -209,7 +207,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
         {
             errorCode = "";
             //设置点数
-            if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_SetLinearPoints(ad, pointNum, LogFunc), out errorCode))
+            if (!Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_SetLinearPoints(toolPtr, pointNum, LogFunc), out errorCode))
             {
                 return false;
             }
@@ -226,12 +224,12 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
             if (image is VPImage8Gray)
             {
                 var structure = DALRENOHelper.VPImageToStructure(image);
-                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetInputImage(ad.ToolHandle, structure, LogFunc), out errorCode);
+                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetInputImage(toolPtr.ToolHandle, structure, LogFunc), out errorCode);
             }
             else if (image is VPImage16Range image16Range)
             {
                 var structure = this.VPImage16RangeToStructure(image16Range);
-                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetInputImage(ad.ToolHandle, structure, LogFunc), out errorCode);
+                return Check(WelmeFen.BasicFunctions.DalreNo_Function_SetInputImage(toolPtr.ToolHandle, structure, LogFunc), out errorCode);
             }
             return false;
         }

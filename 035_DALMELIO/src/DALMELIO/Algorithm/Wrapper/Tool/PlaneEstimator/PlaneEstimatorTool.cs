@@ -31,7 +31,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PlaneEstimator
             Ellevel3D_Structure_RangeImage center_grid_image = ELLEVEL3DHelper.VPImage16RangeToStructure(image);
             Ellevel3D_Structure_Roi roiStructure= new Ellevel3D_Structure_Roi();
             result = new Ellevel3D_Structure_FitPlane_Result();
-            if (dataSource == EstimatorDataSource.Image_shape)
+            if (dataSource == EstimatorDataSource.FromROI)
             {
                 // In the shape branch roi is dereferenced here without a null check, so a null ROI
                 // throws.

@@ -37,24 +37,24 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     regions[0] = DALRENOHelper.VPGeometryToRegionParam(roi, false, inputImage.GetTransform(roi.SpaceName, "Pixel"));
                 }
 
-                if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(ad.ToolHandle, regions, regions.Length, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regions, regions.Length, LogFunc), out errorCode))
                 {
                     return false;
                 }
 
                 bool status = false;
-                if (Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(ad, LogFunc), out errorCode))
+                if (Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errorCode))
                 {
                     DalreNo_Structure_Image outputImage;
                     outputImage = new DalreNo_Structure_Image();
-                    if (Check(BasicFunctions.DalreNo_Function_GetCalibedImage(ad.ToolHandle, ref outputImage, LogFunc), out errorCode))
+                    if (Check(BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref outputImage, LogFunc), out errorCode))
                     {
                         result.Mask = DALRENOHelper.StructureToVPImage(outputImage);
                     }
 
                     DalreNo_Structure_Image colorImage;
                     colorImage = new DalreNo_Structure_Image();
-                    if (Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_GetColorImage(ad, ref colorImage, LogFunc), out errorCode))
+                    if (Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_GetColorImage(toolPtr, ref colorImage, LogFunc), out errorCode))
                     {
                         result.OutputColorImage = DALRENOHelper.StructureToVPImage(colorImage);
                     }
@@ -63,7 +63,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     transform = new DalreNo_Structure_TransformMatrix();
                     // Mask and OutputColorImage are still null if their fetch failed, and
                     // ConstructSpaceTreeFromImage below is called on them anyway.
-                    if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(ad.ToolHandle, ref transform, LogFunc), out errorCode))
+                    if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transform, LogFunc), out errorCode))
                     {
                         return false;
                     }
@@ -79,7 +79,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     long ptr = 0;
                     try
                     {
-                        if (Check(BasicFunctions.DalreNo_Function_GetToolResults(ad, ref ptr, LogFunc), out errorCode))
+                        if (Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref ptr, LogFunc), out errorCode))
                         {
                             DalreNo_Structure_ColorExtractTool_Result* calibrationCheckerResultPtr = (DalreNo_Structure_ColorExtractTool_Result*)ptr;
                             result.SearchPixelCount = calibrationCheckerResultPtr->PixelCount;
@@ -116,7 +116,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
             {
                 // Runs on every exit path, including early returns and exceptions, so the images
                 // the engine holds are released.
-                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref ad);
+                BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
             }
         }
 
@@ -133,7 +133,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
             {
                 DalreNo_Structure_String nameStu = new DalreNo_Structure_String() { Data = nameArrayPtr, Size = nameArray.Length };
 
-                if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_AddRegionParam(ad, nameStu, LogFunc), out errorCode))
+                if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_AddRegionParam(toolPtr, nameStu, LogFunc), out errorCode))
                 {
                     RunningLog.WriteError(VPModule.ALGORITHM, GetType().Name, GetType().Name, errorCode, string.Empty);
                     return false;
@@ -145,7 +145,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
 
         public bool RemoveRegionParameter(int index, out string errorCode)
         {
-            if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_RemoveRegionParam(ad, index, LogFunc), out errorCode))
+            if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_RemoveRegionParam(toolPtr, index, LogFunc), out errorCode))
             {
                 RunningLog.WriteError(VPModule.ALGORITHM, GetType().Name, GetType().Name, errorCode, string.Empty);
                 return false;
@@ -193,7 +193,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     };
                 }
 
-                if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_SetExtractRegionParam(ad, nameStu, ref roiParam, isAdd, parameter.Used ? 1 : 0, onlyUpdate ? 1 : 0, parameter.DilateSize, parameter.MinArea, nameStu), out errorCode))
+                if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_SetExtractRegionParam(toolPtr, nameStu, ref roiParam, isAdd, parameter.Used ? 1 : 0, onlyUpdate ? 1 : 0, parameter.DilateSize, parameter.MinArea, nameStu), out errorCode))
                 {
                     RunningLog.WriteError(VPModule.ALGORITHM, GetType().Name, GetType().Name, errorCode, string.Empty);
                     return false;
@@ -213,7 +213,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
             long ptr = 0;
             int count = 0;
 
-            if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_AllRegionParams(ad, ref ptr, ref count), out errorCode))
+            if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_AllRegionParams(toolPtr, ref ptr, ref count), out errorCode))
             {
                 RunningLog.WriteError(VPModule.ALGORITHM, GetType().Name, GetType().Name, errorCode, string.Empty);
                 return false;
@@ -230,7 +230,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                 param.Mask = DALRENOHelper.StructureToVPImage(regions[i].Mask);
                 param.RoiImage = DALRENOHelper.StructureToVPImage(regions[i].RoiImg);
                 param.RegionType = regions[i].RegionType;
-                param.PickMode = regions[i].IsAdded == 1 ? PickMode.Add : PickMode.Sub;
+                param.PickMode = regions[i].IsAdded == 1 ? PickMode.Add : PickMode.Remove;
                 param.Used = regions[i].IsUsed == 1;
                 param.DilateSize = regions[i].DilateSize;
                 param.RegionSteps = regions[i].RegionSteps;
@@ -293,7 +293,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
 
                     fixed (DalreNo_Structure_ColorExtractTool_RegionParam* regionPtr = regionParams)
                     {
-                        if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_InitializeExtractRegions(ad, (long)regionPtr, regionParams.Length, LogFunc), out string errorCode))
+                        if (!Check(ColorExtractFunctions.DalreNo_Function_ColorExtractTool_InitializeExtractRegions(toolPtr, (long)regionPtr, regionParams.Length, LogFunc), out string errorCode))
                         {
                             RunningLog.WriteError(VPModule.ALGORITHM, GetType().Name, GetType().Name, errorCode, " Initialize extract regions error.");
                         }

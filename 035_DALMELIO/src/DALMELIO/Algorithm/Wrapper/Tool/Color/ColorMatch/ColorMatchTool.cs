@@ -44,17 +44,17 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
                 regions = new DalreNo_Structure_RegionTypeAndParam[1];
                 // The angle is kept, so rotated regions reach the native side as given, in pixel
                 // coordinates.
-                regions[0] = DALRENOHelper.VPGeometryToRegionParam(roi, isIgnoreAngle: false, inputImage.GetTransform(roi.SpaceName, "Pixel"));
+                regions[0] = DALRENOHelper.VPGeometryToRegionParam(roi, isMask: false, inputImage.GetTransform(roi.SpaceName, "Pixel"));
             }
-            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(NativeTool.ToolHandle, regions, regions.Length, LogFunc), out errorCode)) return false;
+            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regions, regions.Length, LogFunc), out errorCode)) return false;
             var ret = false;
             // Compute is called with 0 as its flag argument.
-            if (Check(BasicFunctions.DalreNo_Function_Compute(NativeTool, 0x00000000, LogFunc), out errorCode))
+            if (Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, 0x00000000, LogFunc), out errorCode))
             {
                 var ptrResults = 0L;
                 try
                 {
-                    if (Check(BasicFunctions.DalreNo_Function_GetToolResults(NativeTool, ref ptrResults, LogFunc), out errorCode))
+                    if (Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref ptrResults, LogFunc), out errorCode))
                     {
                         // The returned address points into native memory and is valid only until
                         // ReleaseToolResults in the finally block, so all values are copied out
@@ -173,7 +173,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
                     Name = strName,
                     RegionTypeAndParam = region
                 };
-                if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_AddAExtractRegion(NativeTool, ref param, LogFunc), out errorCode))
+                if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_AddAExtractRegion(toolPtr, ref param, LogFunc), out errorCode))
                 {
                     return false;
                 }
@@ -190,7 +190,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
         public bool RemoveRegionParameter(int index, out string errorCode)
         {
             // Regions are removed by position in the native list, not by name.
-            if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_RemoveAnExtractRegion(NativeTool, index), out errorCode))
+            if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_RemoveAnExtractRegion(toolPtr, index), out errorCode))
             {
                 return false;
             }
@@ -210,7 +210,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
             int numOfRegions = 0;
             // The native list is copied into managed objects and then freed, so the returned list
             // does not depend on native memory.
-            if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_AllExtractColorRegions(NativeTool, ref ptrRegionParam, ref numOfRegions), out errorCode))
+            if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_AllExtractColorRegions(toolPtr, ref ptrRegionParam, ref numOfRegions), out errorCode))
             {
                 return false;
             }
@@ -282,7 +282,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
                 }
                 fixed (void* ptrRegions = nativeRegions)
                 {
-                    if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_InitializeExtractRegions(NativeTool, (long)ptrRegions, nativeRegions.Length), out errorCode)) return false;
+                    if (!Check(ColorMatchFunctions.DalreNo_Function_ColorMatchTool_InitializeExtractRegions(toolPtr, (long)ptrRegions, nativeRegions.Length), out errorCode)) return false;
                 }
             }
             finally
@@ -341,7 +341,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
             // parameter is a stack local, so taking its address needs no pinning.
             void* ptrParam = &parameter;
             {
-                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(NativeTool, (long)ptrParam, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, (long)ptrParam, LogFunc), out errorCode))
                 {
                     return false;
                 }

@@ -76,7 +76,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ConvertImage
                 regions[0] = region;
             }
             // Regions must be set before the parameters and the calibration step, which read them.
-            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(NativeTool.ToolHandle, regions, regions.Length, LogFunc), out errorCode)) return false;
+            if (!Check(BasicFunctions.DalreNo_Function_SetRegionParam(toolPtr.ToolHandle, regions, regions.Length, LogFunc), out errorCode)) return false;
             var nativeParam = new DalreNo_Structure_ConvertImage_Parameters()
             {
                 type = param.ConvertImageType,
@@ -88,19 +88,19 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ConvertImage
             // pinning while the call runs.
             void* p = &nativeParam;
             {
-                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(NativeTool, (long)p, LogFunc), out errorCode)) return false;
+                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, (long)p, LogFunc), out errorCode)) return false;
                 try
                 {
-                    if (Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(NativeTool, LogFunc), out errorCode))
+                    if (Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errorCode))
                     {
                         var nativeOutput = new DalreNo_Structure_Image();
-                        if (Check(BasicFunctions.DalreNo_Function_GetCalibedImage(NativeTool.ToolHandle, ref nativeOutput, LogFunc), out errorCode))
+                        if (Check(BasicFunctions.DalreNo_Function_GetCalibedImage(toolPtr.ToolHandle, ref nativeOutput, LogFunc), out errorCode))
                         {
                             result.OutputImage = DALRENOHelper.StructureToVPImage(nativeOutput);
                             DalreNo_Structure_TransformMatrix transform = new DalreNo_Structure_TransformMatrix();
                             // Returning here still runs the finally block, so the result images
                             // are released, but OutputImage is already set.
-                            if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(NativeTool.ToolHandle, ref transform, LogFunc), out errorCode)) return false;
+                            if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transform, LogFunc), out errorCode)) return false;
                             VPTransform tempTransform = DALRENOHelper.StructureToVPTransform(transform);
                             // The source-to-destination transform is chained with the input's
                             // pixel-to-root transform, so output pixels map to the same root space
@@ -118,7 +118,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ConvertImage
                 {
                     // Runs on every path after the parameters are set, so native result images are
                     // freed even when a step fails.
-                    BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref NativeTool);
+                    BasicFunctions.DalreNo_Function_ReleaseToolResultImages(ref toolPtr);
                 }
             }
             return true;

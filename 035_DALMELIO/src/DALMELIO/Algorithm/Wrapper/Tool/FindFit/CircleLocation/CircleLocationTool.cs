@@ -50,18 +50,18 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation
             DalreNo_Structure_CircleLocationTool_Parameter para = ConvertParameter(roiPixel, parameter);
 
             IntPtr i_para = (IntPtr)(DalreNo_Structure_CircleLocationTool_Parameter*)&para;
-            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(AE, i_para.ToInt64(), LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_para.ToInt64(), LogFunc), out errorCode))
             {
                 return false;
             }
-            if (!Check(BasicFunctions.DalreNo_Function_Compute(AE, 0, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, 0, LogFunc), out errorCode))
             {
                 return false;
             }
             long ptr = 0;
             // The results are released even when fetching them fails, in case the native side
             // already allocated them.
-            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(AE, ref ptr, LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref ptr, LogFunc), out errorCode))
             {
                 BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, ptr);
                 return false;
@@ -136,7 +136,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation
                 SmoothKernelSize = parameter.SmoothKernelSize,
                 Transition = parameter.EdgeTransation1,
                 SwitchPoint = parameter.SwitchPoint,
-                Direction = roi.IsInsideOut ? DalreNo_Enum_CircleLocation_EdgeDirection.InnerToOuter : DalreNo_Enum_CircleLocation_EdgeDirection.OuterToInner,
+                Direction = roi.IsInsideOut ? DalreNo_Enum_CircleLocation_EdgeDirection.InsideOut : DalreNo_Enum_CircleLocation_EdgeDirection.OutsideIn,
                 OutlierNumber = parameter.OutlierNumber,
 
                 CaliperNumber = roi.Count,

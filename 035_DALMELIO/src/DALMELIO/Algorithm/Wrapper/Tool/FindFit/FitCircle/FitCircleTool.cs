@@ -43,7 +43,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitCircle
 
             var pi_p = (DalreNo_Structure_FitCircleTool_Parameter*)&inputParam;
             var i_p = (IntPtr)pi_p;
-            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(AE, i_p.ToInt64(), LogFunc), out errorCode))
+            if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_p.ToInt64(), LogFunc), out errorCode))
             {
                 return false;
             }
@@ -80,14 +80,14 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitCircle
                 };
                 var pi_is = (DalreNo_Structure_PointSet*)&i_ps;
                 var i_is = (IntPtr)pi_is;
-                if (!Check(BasicFunctions.DalreNo_Function_Compute(AE, i_is.ToInt64(), LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, i_is.ToInt64(), LogFunc), out errorCode))
                 {
                     return false;
                 }
 
                 ///**********获取结果***********
                 long ptr = 0;
-                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(AE, ref ptr, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref ptr, LogFunc), out errorCode))
                 {
                     // The results are released even when fetching them fails, in case the native
                     // side already allocated them.

@@ -85,18 +85,18 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.LineLocation
                 // para is a stack local, so its address stays valid for the whole call; the native
                 // side receives it as a 64-bit integer.
                 IntPtr i_para = (IntPtr)(DalreNo_Structure_LineLocationTool_Parameter*)&para;
-                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(AE, i_para.ToInt64(), LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_para.ToInt64(), LogFunc), out errorCode))
                 {
                     return false;
                 }
-                if (!Check(BasicFunctions.DalreNo_Function_Compute(AE, 0, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, 0, LogFunc), out errorCode))
                 {
                     return false;
                 }
                 long ptr = 0;
                 // The results are released even when fetching them fails, because the native side
                 // may already have allocated them at that point.
-                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(AE, ref ptr, LogFunc), out errorCode))
+                if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref ptr, LogFunc), out errorCode))
                 {
                     BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, ptr);
                     return false;
