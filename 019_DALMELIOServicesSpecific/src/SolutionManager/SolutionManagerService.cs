@@ -14,14 +14,12 @@ using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Base.MPA;
 using DALMELIO.Models.Base.Parameters;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.GlueWizard;
 using DALMELIO.Models.Base.Specific.MPA;
 using DALMELIO.Models.Base.Specific.SolutionManager;
-using DALMELIO.Models.Base.SystemDefault;
 using DALMELIO.Services.SystemServices;
 
 namespace DALMELIO.Services.Specific.SolutionManager

@@ -30,6 +30,10 @@ namespace DALMELIO.Infrastructure.Services
         void Startup(string title, string message, Action task, double progressValue, WizardButtonEnum wizardButtons, bool isRingProgress);
         void Startup(string title, string message, Action task, double progressValue, WizardButton[] wizardButtons, bool isRingProgress);
         void Startup(string title, string message, Action task, double progressValue, WizardButton wizardButton, bool isRingProgress);
+        /// <summary>
+        /// isCancelable tells whether the user may cancel the running wizard.
+        /// </summary>
+        void Startup(string title, string message, Action task, double progressValue, bool isCancelable);
 
         void UpdateProgress(double progressValue);
 
