@@ -42,6 +42,8 @@ namespace DALMELIO.Services.Specific
 
         public bool AtomLogicOperationDeleting { get; set; }
 
+        public bool IsResponsePopupWindow { get; set; }
+
         /// <summary>
         /// Clears only Atom and HMITool. Every other reference held here survives a release and
         /// must be reset by whoever set it.

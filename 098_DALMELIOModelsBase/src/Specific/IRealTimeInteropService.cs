@@ -18,6 +18,11 @@ namespace DALMELIO.Models.Base.Specific
         IHMITool HMITool { get; set; }
 
         /// <summary>
+        /// True while a device's response pop-up window is open.
+        /// </summary>
+        bool IsResponsePopupWindow { get; set; }
+
+        /// <summary>
         /// Copied display cells, each stored with its XML and tool info, waiting to be pasted.
         /// </summary>
         IDictionary<KeyValuePair<IDisplayCell, XElement>, ToolInfo> CopyedTempItems { get; set; }
