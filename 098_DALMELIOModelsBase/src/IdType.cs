@@ -16,6 +16,14 @@ namespace DALMELIO.Models.Base
         GroupInput,
         InnerAtom,
         AlgoFlow,
-        AlgoFlowVar
+        AlgoFlowVar,
+
+        // Kinds the engine's reference checks name; IDHelper gives no id these kinds.
+        ParaInput,
+        ParaOutput,
+        InputImageData,
+        InputBinData,
+        Image3dLocation,
+        AlgoFlowAtom
     }
 }

@@ -144,7 +144,7 @@ namespace DALMELIO.Services.Zalnovio
             }
             catch
             {
-                throw new Exception(TranslateHelper.Translate("FailedToLoadDataItem", isShowAlerm: true) + "(" + Name + "): " + TranslateHelper.Translate("CannotFindType", isShowAlerm: true) + "(" + ele.GetAttributeValue(SegType, (string)null) + ")");
+                throw new Exception(TranslateHelper.Translate("FailedToLoadDataItem") + "(" + Name + "): " + TranslateHelper.Translate("CannotFindType") + "(" + ele.GetAttributeValue(SegType, (string)null) + ")");
             }
         }
 
@@ -156,7 +156,7 @@ namespace DALMELIO.Services.Zalnovio
         {
             var value = Name;
             Name = newName;
-            NotifyDataItemChanged(this, DataItemChangeMode.Rename, value, newName);
+            NotifyDataItemChanged(this, DataItemChangeMode.Renamed, value, newName);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace DALMELIO.Services.Zalnovio
             {
                 ResetValue();
             }
-            NotifyDataItemChanged(this, DataItemChangeMode.ValueChange, type, newType);
+            NotifyDataItemChanged(this, DataItemChangeMode.TypeChanged, type, newType);
         }
 
         /// <summary>
@@ -183,10 +183,10 @@ namespace DALMELIO.Services.Zalnovio
         public virtual bool SetValue(object value, bool isManual = false)
         {
             var oldValue = Value;
-            // No type check is made and the result is always true. Every call raises a ValueChange
+            // No type check is made and the result is always true. Every call raises a ValueChanged
             // event, including those made by ResetValue.
             Value = value;
-            NotifyDataItemChanged(this, DataItemChangeMode.ValueChange, oldValue, Value);
+            NotifyDataItemChanged(this, DataItemChangeMode.ValueChanged, oldValue, Value);
             return true;
         }
 

@@ -63,7 +63,7 @@ namespace DALMELIO.Services.Zalnovio
                 RegisterDataItem(item);
 
                 // notify DataItemChanged
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Add, null, item);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Added, null, item);
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -87,7 +87,7 @@ namespace DALMELIO.Services.Zalnovio
                 _items.Remove(item);
                 _items.Insert(newIndex, item);
 
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Move, oldIndex, newIndex);  // 索引发生了变化
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Moved, oldIndex, newIndex);  // 索引发生了变化
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -105,7 +105,7 @@ namespace DALMELIO.Services.Zalnovio
                 _items.Remove(item);  // items的索引位置
                 UnregisterDataItem(item);
 
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Remove, item, null);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Removed, item, null);
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -156,7 +156,7 @@ namespace DALMELIO.Services.Zalnovio
                     _nameToIdDic.Remove(oldName);
 
                 _nameToIdDic[newName] = item.Id;
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Rename, oldName, newName);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.Renamed, oldName, newName);
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -167,7 +167,7 @@ namespace DALMELIO.Services.Zalnovio
             {
                 Type oldType = item.Type;
                 item.ChangeType(newType);
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ChangeType, oldType, newType);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.TypeChanged, oldType, newType);
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -202,7 +202,7 @@ namespace DALMELIO.Services.Zalnovio
                 object oldValue = item.GetValue();
                 // 调用IDataItem的方法
                 bool isSuc = item.SetValue(value, false);
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ModifyValue, oldValue, value);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ValueChanged, oldValue, value);
                 DataItemChanged?.Invoke(this, e);
                 return isSuc;
             }
@@ -216,7 +216,7 @@ namespace DALMELIO.Services.Zalnovio
                 object oldValue = item.GetValue();
                 // 调用IDataItem的方法
                 bool isSuc = item.SetValue(value, false);
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ModifyValue, oldValue, value);
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ValueChanged, oldValue, value);
                 DataItemChanged?.Invoke(this, e);
                 return isSuc;
             }
@@ -233,7 +233,7 @@ namespace DALMELIO.Services.Zalnovio
                 item.ResetValue();
                 // The new value is read back after the reset, because the reset value depends on
                 // the item's type.
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ModifyValue, oldValue, item.GetValue());
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ValueChanged, oldValue, item.GetValue());
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -245,7 +245,7 @@ namespace DALMELIO.Services.Zalnovio
             {
                 object oldValue = item.GetValue();
                 item.ResetValue();
-                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ModifyValue, oldValue, item.GetValue());
+                DataItemEventArgs e = new DataItemEventArgs(item, DataItemChangeMode.ValueChanged, oldValue, item.GetValue());
                 DataItemChanged?.Invoke(this, e);
             }
         }
@@ -342,7 +342,7 @@ namespace DALMELIO.Services.Zalnovio
         /// </summary>
         private void DataItem_DataItemChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.Rename)
+            if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 string oldName = e.OldValue as string;
                 string newName = e.NewValue as string;

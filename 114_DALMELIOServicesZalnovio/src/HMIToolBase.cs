@@ -52,7 +52,7 @@ namespace DALMELIO.Services.Zalnovio
         public HMIToolBase()
         {
             // Only this constructor assigns an Id; the positional one leaves Id null.
-            Id = IDGenerator.Instance.Generator(IdType.DesignTool);
+            Id = IDGenerator.Instance.Generator(IdType.HMI);
         }
 
         /// <summary>

@@ -460,7 +460,7 @@ namespace DALMELIO.Services.Zalnovio
             }
         }
 
-        public void SetReference(RefItemBase item, string sourceId, string info)
+        public void SetReference(RefItemBase item, string sourceId, string info = null)
         {
             // The old entry is always removed and, if a source is given, a new RefInfo is created.
             // Because of the removal, the else branch below is not reached.

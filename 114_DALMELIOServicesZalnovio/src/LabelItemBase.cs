@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Win32;
-using DALMELIO.Core.WindowsHook;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;

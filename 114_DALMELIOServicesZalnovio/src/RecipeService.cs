@@ -58,7 +58,7 @@ namespace DALMELIO.Services.Zalnovio
 
         public IRecipeTemplate AddRecipeTemplate(string name)
         {
-            var recipe = new RecipeTemplate(IDGenerator.Instance.Generator(IdType.RecipeTemplate), name);
+            var recipe = new RecipeTemplate(IDGenerator.Instance.Generator(IdType.Recipe), name);
             AddRecipeTemplate(recipe);
             return recipe;
         }
@@ -69,7 +69,7 @@ namespace DALMELIO.Services.Zalnovio
             RegisterRecipe(recipe);
             // The generator is told about the used id, so later generated ids do not collide with
             // ids that came from a file or an import.
-            IDGenerator.Instance.SetId(IdType.RecipeTemplate, recipe.Id);
+            IDGenerator.Instance.SetId(IdType.Recipe, recipe.Id);
             RecipeTemplateChanged?.Invoke(this, new RecipeTemplateEventArgs(recipe, RecipeTemplateChangeMode.Add, null, recipe));
         }
 
@@ -110,7 +110,7 @@ namespace DALMELIO.Services.Zalnovio
                 var recipe = new RecipeTemplate(templateEle);
                 RegisterRecipe(recipe);
                 _recipes.Add(recipe);
-                IDGenerator.Instance.SetId(IdType.RecipeTemplate, recipe.Id);
+                IDGenerator.Instance.SetId(IdType.Recipe, recipe.Id);
                 RecipeTemplateChanged?.Invoke(this, new RecipeTemplateEventArgs(recipe, RecipeTemplateChangeMode.Add, null, recipe));
             }
             // Indexes are reassigned only after every template is loaded, so GetNewInstanceIndex
@@ -210,7 +210,7 @@ namespace DALMELIO.Services.Zalnovio
         public IRecipeTemplate CloneRecipeTemplate(IRecipeTemplate recipeTemplate)
         {
             var cloned = (IRecipeTemplate)recipeTemplate.Clone();
-            string newId = IDGenerator.Instance.Generator(IdType.RecipeTemplate);
+            string newId = IDGenerator.Instance.Generator(IdType.Recipe);
             cloned.SetId(newId);
             cloned.Rename(GetClonedTemplateName(cloned.Name));
             _recipes.Add(cloned);
@@ -480,7 +480,7 @@ namespace DALMELIO.Services.Zalnovio
             return _recipes.Any(x => x.Instances.Any(y => y.Index == index));
         }
 
-        public (IRecipeTemplate template, IRecipeInstance instance) GetRecipeInstance(int index)
+        public (IRecipeTemplate, IRecipeInstance) GetRecipeInstance(int index)
         {
             foreach (var recipeTemplate in _recipes)
             {

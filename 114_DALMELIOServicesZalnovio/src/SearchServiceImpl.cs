@@ -4,20 +4,16 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.Interfaces;
-using VP.Exceptions.Base;
-using VP.Exceptions.Base.Specific.VPAPI;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Unit;
-using DALMELIO.Models.Base.Specific.VPAPI;
 using System.Linq;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Algorithm.Operations;
-using DALMELIO.Algorithm.Operations.Atoms;
-using DALMELIO.Algorithm.Operations.Atoms.FixturePlatform;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.HMI;
+using DALMELIO.Models.Base.Specific.Recipe;
 using DALMELIO.Core.PinYin;
 
 #endregion Using Directives
@@ -105,6 +101,27 @@ namespace DALMELIO.Services.Zalnovio
             }
             return VariableItems;
         }
+        public List<ISearchResult<IDevice>> SearchDevices(string key)
+        {
+            return ServiceManager.Instance.GetService<IDeviceService>().Devices
+                .Where(x => x.DisplayName.ToUpper().Contains(key.ToUpper()))
+                .Select(x => (ISearchResult<IDevice>)new SearchResult<IDevice>(x)).ToList();
+        }
+
+        public List<ISearchResult<IHMITool>> SearchHMIs(string key)
+        {
+            return ServiceManager.Instance.GetService<IHMIService>().HMIWindowSet.ChildWindows
+                .SelectMany(w => w.HMIToolList).Where(x => x.Name.ToUpper().Contains(key.ToUpper()))
+                .Select(x => (ISearchResult<IHMITool>)new SearchResult<IHMITool>(x)).ToList();
+        }
+
+        public List<ISearchResult<IRecipeItem>> SearchRecipes(string key)
+        {
+            return ServiceManager.Instance.GetService<IRecipeService>().Templates
+                .SelectMany(t => t.Items).Where(x => x.Name.ToUpper().Contains(key.ToUpper()))
+                .Select(x => (ISearchResult<IRecipeItem>)new SearchResult<IRecipeItem>(x)).ToList();
+        }
+
         public void Reset()
         {
 

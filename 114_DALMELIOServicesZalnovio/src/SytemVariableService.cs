@@ -7,16 +7,12 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.DataManager;
 using DALMELIO.Core.Interfaces;
-using DALMELIO.Core.PLC;
 using DALMELIO.Core.Threads;
-using VP.Exceptions.Base;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.DataSource;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Unit;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Services.Zalnovio.SytemVariable;
 

@@ -354,12 +354,12 @@ namespace DALMELIO.Services.Zalnovio
         private void Group_VariableChanged(object sender, DataItemEventArgs e)
         {
             // Keeps the map in step with group adds and removes before passing the event on.
-            if(e.ChangeMode == DataItemChangeMode.Add)
+            if(e.ChangeMode == DataItemChangeMode.Added)
             {
                 var variable = (e.NewValue as IVariableItem);
                 _idToVariableDic[variable.Id] = variable;
             }
-            else if(e.ChangeMode == DataItemChangeMode.Remove)
+            else if(e.ChangeMode == DataItemChangeMode.Removed)
             {
                 var variable = (e.OldValue as IVariableItem);
                 _idToVariableDic.Remove(variable.Id);

@@ -592,7 +592,7 @@ namespace DALMELIO.Services.Zalnovio {
                     ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.Save(_zalnovioFolder);
 
                     break;
-                case FeatureType.HMIWindow:
+                case FeatureType.HMI:
                     ServiceManager.Instance.GetService<IHMIService>().HMIWindowSet.Save(_zalnovioFolder);
 
                     break;
@@ -609,7 +609,7 @@ namespace DALMELIO.Services.Zalnovio {
 
                     ServiceManager.Instance.GetService<IRecipeService>().Save(_zalnovioFolder);
                     break;
-                case FeatureType.Log:
+                case FeatureType.ZalnovioLog:
 
                     ServiceManager.Instance.GetService<ILoggerService>().Save(_zalnovioFolder);
                     break;
@@ -801,13 +801,13 @@ namespace DALMELIO.Services.Zalnovio {
                 // 重新读入 cognex version and license
                 if (cognex != null) {
                     cognex.ClearFailedCogAtom();
-                    string zalnovioCogVersion = zalnovioElement.GetAttributeValue(SegCognexVersion, null);
-                    string zalnovioCogLicense = zalnovioElement.GetAttributeValue(SegCognexLicense, null);
+                    string zalnovioCogVersion = zalnovioElement.GetAttributeValue(SegCognexVersion, (string)null);
+                    string zalnovioCogLicense = zalnovioElement.GetAttributeValue(SegCognexLicense, (string)null);
                     cognex.SetZalnovioCogInfo(zalnovioCogVersion, zalnovioCogLicense);
                 }
             }
 
-            string buildNum = zalnovioElement.GetAttributeValue(SegBuildNumber, null);
+            string buildNum = zalnovioElement.GetAttributeValue(SegBuildNumber, (string)null);
             if (!string.IsNullOrEmpty(buildNum)) {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, GetType().Name, LogKeyWords.Load, $"Load ZALNOVIO buildNum: {buildNum}");
                 Logger.ForceWriteLine($"Load ZALNOVIO buildNum: {buildNum}");

@@ -1,15 +1,7 @@
 using System.Collections.Concurrent;
-using DALMELIO.Core.Device;
 using DALMELIO.Core.Utilities;
-using DALMELIO.Infrastructure.Utils;
-using DALMELIO.Models.Base.Collection;
-using DALMELIO.Models.Base.Definitions;
-using DALMELIO.Models.Base.Model;
-using DALMELIO.Models.Base.Runtime;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Variables;
 using DALMELIO.Services.DB;
-using DALMELIO.Services.DB.FileSystem;
 
 namespace DALMELIO.Services.Zalnovio
 {

@@ -216,9 +216,10 @@ namespace DALMELIO.Core.HandEye
         string CalibFileFullName { get; }
 
         /// <summary>
-        /// Takes an image for the command; the flag tells whether it succeeded.
+        /// Takes an image for the command; returns the image, the command to go on with, and
+        /// whether the step is to be skipped.
         /// </summary>
-        (IVPImage, ICalibCommand, bool) Snap(ICalibCommand command = null);
+        (IVPImage image, ICalibCommand command, bool ignore) Snap(ICalibCommand command = null);
 
         void Calibrate(ICalibCommand command, IVPImage image, bool needIgnore,
             ref IVPRecord record, ref double x, ref double y, ref double pixelX, ref double pixelY, out string returnCommand, out string errorMessage);
@@ -228,6 +229,8 @@ namespace DALMELIO.Core.HandEye
         void UpdateCheckerboardParameterToCalibData();
 
         void SaveCalibData(string fileName, bool needDistortionCorrection);
+
+        void ClearCalibData();
 
         IDeviationAnalysisData GetDeviationAnalysisData(IMainCameraStand mainStand);
 

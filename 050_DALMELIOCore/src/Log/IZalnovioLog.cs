@@ -66,6 +66,10 @@ namespace DALMELIO.Core.Log
     /// </summary>
     public interface IUserLog : IZalnovioLog
     {
+        /// <summary>
+        /// Writes an entry under the level the atom chose (shown as the entry's LogLevel).
+        /// </summary>
+        void WriteLog(string logLevel, string message, string title1, string title2);
     }
 
     /// <summary>

@@ -35,6 +35,14 @@ namespace DALMELIO.Core.UtilityService
         }
 
         /// <summary>
+        /// Blocks until the work has run, or was cancelled before it started.
+        /// </summary>
+        public void Wait()
+        {
+            ((System.IAsyncResult)Task).AsyncWaitHandle.WaitOne();
+        }
+
+        /// <summary>
         /// Marks the work as started; false when it was cancelled first.
         /// </summary>
         internal bool TryStart()

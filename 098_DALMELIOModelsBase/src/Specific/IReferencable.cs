@@ -32,7 +32,7 @@ namespace DALMELIO.Models.Base.Specific
         /// <summary>
         /// Links the item to the source. info is stored with the link as descriptive text.
         /// </summary>
-        void SetReference(RefItemBase item, string sourceId, string info);
+        void SetReference(RefItemBase item, string sourceId, string info = null);
 
         bool ContainsReference(string sourceId);
 

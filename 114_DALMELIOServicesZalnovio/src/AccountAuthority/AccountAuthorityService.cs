@@ -5,6 +5,7 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Core.Log;
+using Log = DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.Utilities;
@@ -553,8 +554,8 @@ VALUES
                 var ids = VPAccounts.Select(x => x.ID).ToList();
                 var query = account.GetInsertAccountQuery(CurrentAccount.ID);
                 var rst = SQLiteDBService.Insert(DataBaseFilePath, query);
-                var result = rst ? CreateAccountResult.OK : CreateAccountResult.InsertDBError;
-                if (result == CreateAccountResult.OK)
+                var result = rst ? CreateAccountResult.Success : CreateAccountResult.Failed;
+                if (result == CreateAccountResult.Success)
                 {
                     VPAccounts.Add(account);
                     LoggerService.OperationLog.WriteLog("已创建新用户 : " + account.Name);
@@ -564,7 +565,7 @@ VALUES
             }
             else
             {
-                return CreateAccountResult.NotAllowed;
+                return CreateAccountResult.NameExists;
             }
         }
 
@@ -572,16 +573,16 @@ VALUES
         {
             if (account.Name == "admin")
             {
-                return DeleteResult.CanNotDeleteAdmin;
+                return DeleteResult.Failed;
             }
             if (account.Name == CurrentAccount.Name)
             {
-                return DeleteResult.CanNotDeleteCurrent;
+                return DeleteResult.Self;
             }
             string query = account.GetDeleteAccountQuery();
             var rst = SQLiteDBService.Delete(DataBaseFilePath, query);
-            var result = rst ? DeleteResult.OK : DeleteResult.DeleteDBError;
-            if (result == DeleteResult.OK)
+            var result = rst ? DeleteResult.Success : DeleteResult.Failed;
+            if (result == DeleteResult.Success)
             {
                 VPAccounts.Remove(account);
                 LoggerService.OperationLog.WriteLog("已删除用户 : " + account.Name);
@@ -751,8 +752,8 @@ VALUES
                 IVPRole roleObj = VPRoles.Where(x => x.ID == RoleID).FirstOrDefault();
                 if (roleObj != null)
                 {
-                    roleObj.Name = XmlHelper.GetAttributeValue(role, "Name", null);
-                    roleObj.Description = XmlHelper.GetAttributeValue(role, "Description", null);
+                    roleObj.Name = XmlHelper.GetAttributeValue(role, "Name", (string)null);
+                    roleObj.Description = XmlHelper.GetAttributeValue(role, "Description", (string)null);
                     roleObj.Enabled = XmlHelper.GetAttributeValue(role, "Enabled", false);
                     roleObj.Forbidden = XmlHelper.GetAttributeValue(role, "Forbidden", false);
                     roleObj.Level = XmlHelper.GetAttributeValue(role, "Level", 0);
@@ -768,17 +769,17 @@ VALUES
             var accountEle = node.Element("Accounts");
             foreach (XElement account in accountEle.Elements())
             {
-                string ID = XmlHelper.GetAttributeValue(account, "ID", null);
-                string Name = XmlHelper.GetAttributeValue(account, "Name", null);
+                string ID = XmlHelper.GetAttributeValue(account, "ID", (string)null);
+                string Name = XmlHelper.GetAttributeValue(account, "Name", (string)null);
                 int AccountRole = XmlHelper.GetAttributeValue(account, "AccountRole", 0);
-                string Description = XmlHelper.GetAttributeValue(account, "Description", null);
-                string Password = XmlHelper.GetAttributeValue(account, "Password", null);
-                string ExternalID = XmlHelper.GetAttributeValue(account, "ExternalID", null);
+                string Description = XmlHelper.GetAttributeValue(account, "Description", (string)null);
+                string Password = XmlHelper.GetAttributeValue(account, "Password", (string)null);
+                string ExternalID = XmlHelper.GetAttributeValue(account, "ExternalID", (string)null);
                 bool UseExternalID = XmlHelper.GetAttributeValue(account, "UseExternalID", false);
                 bool Enabled = XmlHelper.GetAttributeValue(account, "Enabled", false);
                 bool Forbidden = XmlHelper.GetAttributeValue(account, "Forbidden", false);
                 DateTime CreateTime = XmlHelper.GetAttributeValue(account, "CreateTime", new DateTime());
-                string CreatorID = XmlHelper.GetAttributeValue(account, "CreatorID", null);
+                string CreatorID = XmlHelper.GetAttributeValue(account, "CreatorID", (string)null);
                 if (Name == "admin")
                 {
                     var adminAccount = VPAccounts.Where(x => x.Name == Name).FirstOrDefault();

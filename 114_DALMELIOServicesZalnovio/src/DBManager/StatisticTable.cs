@@ -5,7 +5,6 @@ using System.Text;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.UI.ViewModel;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.DBManager;
 

@@ -49,26 +49,26 @@ namespace DALMELIO.Services.Zalnovio.Device
             parameterRange = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.TCPPort:
+                case DeviceParameterEnum.TcpPort:
                     {
                         // Allowed range matches CommunicationHelper.MinTcpPort and MaxTcpPort (0
                         // to 65535).
                         parameterRange = new ParameterRange() { Min = 0, Max = 65535 };
                         break;
                     }
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     {
                         parameterRange = new ParameterRange() { Min = 0, Max = 8 };
                         break;
                     }
                 // The baud rate has no upper bound beyond int.MaxValue, so any non-negative value
                 // passes.
-                case DeviceParameterEnum.BandRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     {
                         parameterRange = new ParameterRange() { Min = 0, Max = int.MaxValue };
                         break;
                     }
-                case DeviceParameterEnum.TCPIP:
+                case DeviceParameterEnum.TcpIp:
                     {
                         // The IP is free text and has no numeric range.
                         result = ParamResultEnum.RangeNotSupport;
@@ -90,42 +90,42 @@ namespace DALMELIO.Services.Zalnovio.Device
             paramValue = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.TCPPort:
+                case DeviceParameterEnum.TcpPort:
                     {
                         paramValue = this._tcpPort;
                         break;
                     }
-                case DeviceParameterEnum.TCPIP:
+                case DeviceParameterEnum.TcpIp:
                     {
                         paramValue = this._tcpip;
                         break;
                     }
-                case DeviceParameterEnum.PortName:
+                case DeviceParameterEnum.SerialPortName:
                     {
                         paramValue = this._portName;
                         break;
                     }
-                case DeviceParameterEnum.BandRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     {
                         paramValue = this._baudRate;
                         break;
                     }
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     {
                         paramValue = this._dataBits;
                         break;
                     }
-                case DeviceParameterEnum.Parity:
+                case DeviceParameterEnum.SerialParity:
                     {
                         paramValue = this._parity;
                         break;
                     }
-                case DeviceParameterEnum.StopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     {
                         paramValue = this._stopBits;
                         break;
                     }
-                case DeviceParameterEnum.VisiterIsConnected:
+                case DeviceParameterEnum.ConnectionState:
                     {
                         paramValue = this.IsConnected;
                         break;
@@ -141,7 +141,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                         break;
                     }
-                case DeviceParameterEnum.VisitorLastErrorMessage:
+                case DeviceParameterEnum.LastErrorMessgae:
                     {
                         paramValue = this._lastErrorMsg;
                         break;
@@ -165,7 +165,7 @@ namespace DALMELIO.Services.Zalnovio.Device
             var result = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.TCPPort:
+                case DeviceParameterEnum.TcpPort:
                     {
                         // While connected, the write is ignored but Success is still returned, so
                         // callers cannot tell the value was kept.
@@ -177,7 +177,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         break;
                     }
-                case DeviceParameterEnum.TCPIP:
+                case DeviceParameterEnum.TcpIp:
                     {
                         if (!IsConnected)
                         {
@@ -185,7 +185,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         break;
                     }
-                case DeviceParameterEnum.PortName:
+                case DeviceParameterEnum.SerialPortName:
                     {
                         if (!IsConnected)
                         {
@@ -193,7 +193,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         break;
                     }
-                case DeviceParameterEnum.BandRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     {
                         if (!IsConnected)
                         {
@@ -201,7 +201,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         break;
                     }
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     {
                         if (!IsConnected)
                         {
@@ -210,7 +210,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                         break;
                     }
-                case DeviceParameterEnum.Parity:
+                case DeviceParameterEnum.SerialParity:
                     {
                         if (!IsConnected)
                         {
@@ -218,7 +218,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         break;
                     }
-                case DeviceParameterEnum.StopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     {
                         if (!IsConnected)
                         {
@@ -228,7 +228,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     }
                 // Error state and message are produced internally, so writes to them are refused.
                 case DeviceParameterEnum.VisitorIsError:
-                case DeviceParameterEnum.VisitorLastErrorMessage:
+                case DeviceParameterEnum.LastErrorMessgae:
                     {
                         result = ParamResultEnum.ReadOnlyVisitor;
                         break;

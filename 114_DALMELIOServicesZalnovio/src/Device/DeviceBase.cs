@@ -61,8 +61,8 @@ namespace DALMELIO.Services.Zalnovio.Device
 
         #region Status
         private int _sequence = -1;
-        private DeviceStatus _status = DeviceStatus.NonInited;
-        private DeviceStatus _lastStatus = DeviceStatus.NonInited;
+        private DeviceStatus _status = DeviceStatus.None;
+        private DeviceStatus _lastStatus = DeviceStatus.None;
         public DeviceStatus Status
         {
             get { return _status; }
@@ -75,7 +75,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                     // Only a drop from GoodOn to GoodOff while not editing raises an operator
                     // message; other transitions just fire StatusChanged.
-                    if (oldStatus == DeviceStatus.GoodOn && value == DeviceStatus.GoodOff && IsRuntime)
+                    if (oldStatus == DeviceStatus.Opened && value == DeviceStatus.Error && IsRuntime)
                     {
                         PopErrorHappensMsg(string.Empty);
                     }
@@ -164,7 +164,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         public DeviceBase(string name)
         {
             Name = name;
-            Id = IDGenerator.Instance.Generator(IdType.DeviceId);
+            Id = IDGenerator.Instance.Generator(IdType.Device);
 
             _deviceService = ServiceManager.Instance.GetService<IDeviceService>();
             _messengerService = ServiceManager.Instance.GetService<IMessengerService>();
@@ -186,11 +186,11 @@ namespace DALMELIO.Services.Zalnovio.Device
             // -1 means no sequence was saved, so DisplayName will generate a new one on first
             // read.
             _sequence = XmlHelper.GetAttributeValue(ele, SegSequence, -1);
-            IDGenerator.Instance.SetId(IdType.DeviceId, Id);
+            IDGenerator.Instance.SetId(IdType.Device, Id);
             (Setting as ISerialize)?.Deserialize(ele.Element(nameof(Setting)));
-            _lastStatus = XmlHelper.GetAttributeValue(ele, SegLastStatus, DeviceStatus.NonInited);
+            _lastStatus = XmlHelper.GetAttributeValue(ele, SegLastStatus, DeviceStatus.None);
 
-            if (RunningLog.InstanceLog.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.ZALNOVIO, nameof(DeviceBase), XmlHelper.GetAttributeValue(ele, SegKey, string.Empty), $"Deserialize Name={CustomizedName},LastStatus={_lastStatus}");
             }
@@ -213,7 +213,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 ele.Add(((ISerialize)Setting).Serialize());
             }
 
-            if (RunningLog.InstanceLog.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.ZALNOVIO, nameof(DeviceBase), ToolInfo.Key, $"Serialize Name={CustomizedName},LastStatus={Status}");
             }
@@ -234,7 +234,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         public DeviceResultEnum Initialize()
         {
             double startTime = CpuClock.Current;
-            if (RunningLog.InstanceLog.IsInfoEnable)
+            if (RunningLog.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, DisplayName, "Initialize Starting");
             }
@@ -243,14 +243,14 @@ namespace DALMELIO.Services.Zalnovio.Device
             // below returns without touching Status.
             if (!this.HasDriver)
             {
-                if (RunningLog.InstanceLog.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.ZALNOVIO, DisplayName, "Initialize Failed Since DriverNotInstalled");
                 }
-                this.Status = DeviceStatus.GoodOff;
-                return DeviceResultEnum.DriverNotIDstalled;
+                this.Status = DeviceStatus.Error;
+                return DeviceResultEnum.DriverNotInstalled;
             }
-            if (CheckPermission() != DeviceLicensePermissionEnum.Permitted)
+            if (CheckPermission() != DeviceLicensePermissionEnum.LicenseOK)
             {
                 // Operator pop-ups are raised only outside editing; log entries are written in
                 // both modes.
@@ -261,7 +261,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     PopMessage(msg);
                 }
 
-                if (RunningLog.InstanceLog.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.ZALNOVIO, DisplayName, "Initialize Failed Since NoLicense");
                 }
@@ -289,7 +289,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 }
                 RunningLog.WriteError(VPModule.ZALNOVIO,DeviceType.ToString(), DisplayName, "0x00700000", $"Ex:{ex}");
 
-                return DeviceResultEnum.DeviceException;
+                return DeviceResultEnum.Failed;
             }
 
             // A non-success result that did not throw only produces a message at runtime; in
@@ -304,7 +304,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     {
                         // Falls back to the error text held by the visitor when OnInitialize left
                         // LastErrorMessage empty.
-                        Visitor.GetParamValue(DeviceParameterEnum.LastErrorMsg, ref pError);
+                        Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out pError);
                     }
                     if (string.IsNullOrEmpty(pError))
                     {
@@ -325,7 +325,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 }
             }
 
-            if (RunningLog.InstanceLog.IsInfoEnable)
+            if (RunningLog.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, DisplayName, $"Device ID={Id} Initialize Finished. Status={Status},TimeUsed={(CpuClock.Current - startTime)*1000} ms");
             }
@@ -335,19 +335,19 @@ namespace DALMELIO.Services.Zalnovio.Device
         public DeviceResultEnum UnInitialize()
         {
             double startTime = CpuClock.Current;
-            if (RunningLog.InstanceLog.IsInfoEnable)
+            if (RunningLog.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, DisplayName, "UnInitialize Starting");
             }
 
             if (!this.HasDriver)
             {
-                this.Status = DeviceStatus.GoodOff;
-                if (RunningLog.InstanceLog.IsWarningEnable)
+                this.Status = DeviceStatus.Error;
+                if (RunningLog.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.ZALNOVIO, DisplayName, "UnInitialize Failed Since DriverNotInstalled");
                 }
-                return DeviceResultEnum.DriverNotIDstalled;
+                return DeviceResultEnum.DriverNotInstalled;
             }
             var rs = DeviceResultEnum.Success;
             try
@@ -356,17 +356,17 @@ namespace DALMELIO.Services.Zalnovio.Device
                 LastErrorMessage = string.Empty;
                 // Status returns to NonInited only when OnUnInitialize does not throw, whatever
                 // result it returns.
-                this.Status = DeviceStatus.NonInited;
+                this.Status = DeviceStatus.None;
             }
             catch (Exception ex)
             {
                 // On an exception Status and LastErrorMessage are left unchanged and no operator
                 // message is raised.
-                rs = DeviceResultEnum.DeviceException;
+                rs = DeviceResultEnum.Failed;
                 RunningLog.WriteError(VPModule.ZALNOVIO,DeviceType.ToString(), DisplayName, "0x00700002", $"Ex:{ex}");
 
             }
-            if (RunningLog.InstanceLog.IsInfoEnable)
+            if (RunningLog.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, DisplayName, $"Device ID={Id} UnInitialize Finished. r={rs}.TimeUsed={(CpuClock.Current - startTime) * 1000} ms");
             }
@@ -449,7 +449,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         {
             // Reconnects only when the debug switch is on and the device is not GoodOn; Initialize
             // runs again with its full checks and messages.
-            if (Status != DeviceStatus.GoodOn && _tryConneteDevice)
+            if (Status != DeviceStatus.Opened && _tryConneteDevice)
             {
                 Initialize();
             }

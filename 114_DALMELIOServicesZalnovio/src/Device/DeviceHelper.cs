@@ -15,74 +15,74 @@ namespace DALMELIO.Services.Zalnovio.Device
         {
             // Each call fills both directions of the lookup, and a later call with the same enum
             // value or key overwrites the earlier entry.
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_ELLEVEL, "Camera.ELLEVEL");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_BASLER, "Camera.Basler");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_COGNEX, "Camera.Cognex");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_HIKROBOT, "Camera.DorderixRobot");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_HIKROBOT_P_CIE, "Camera.DorderixRobotPCIe");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_DORDERIX, "Camera.Dorderix");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_HUARAY, "Camera.Huaray");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_DALSA, "Camera.DALSA");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_LINK_HOU, "Camera.LinkHou");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_FLIR, "Camera.Flir");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_SPINNAKER, "Camera.Spinnaker");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_DO3THINK, "Camera.Do3Think");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_UVC, "Camera.UVC");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_MINDVISION, "Camera.MindVision");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_IKAP, "Camera.IKap");
-            InnerBuildMap(DeviceTypeEnum.DVT_CAM_OPT, "Camera.OPT");
+            InnerBuildMap(DeviceTypeEnum.CameraELLEVEL, "Camera.ELLEVEL");
+            InnerBuildMap(DeviceTypeEnum.CameraBasler, "Camera.Basler");
+            InnerBuildMap(DeviceTypeEnum.CameraCognex, "Camera.Cognex");
+            InnerBuildMap(DeviceTypeEnum.CameraDorderixRobot, "Camera.DorderixRobot");
+            InnerBuildMap(DeviceTypeEnum.CameraDorderixRobotPCIe, "Camera.DorderixRobotPCIe");
+            InnerBuildMap(DeviceTypeEnum.CameraDorderixVision, "Camera.Dorderix");
+            InnerBuildMap(DeviceTypeEnum.CameraTalvoDor, "Camera.Huaray");
+            InnerBuildMap(DeviceTypeEnum.CameraDALSA, "Camera.DALSA");
+            InnerBuildMap(DeviceTypeEnum.CameraLinkHou, "Camera.LinkHou");
+            InnerBuildMap(DeviceTypeEnum.CameraFlir, "Camera.Flir");
+            InnerBuildMap(DeviceTypeEnum.CameraSpinnaker, "Camera.Spinnaker");
+            InnerBuildMap(DeviceTypeEnum.CameraDo3Think, "Camera.Do3Think");
+            InnerBuildMap(DeviceTypeEnum.CameraUVC, "Camera.UVC");
+            InnerBuildMap(DeviceTypeEnum.CameraMindVision, "Camera.MindVision");
+            InnerBuildMap(DeviceTypeEnum.CameraIKap, "Camera.IKap");
+            InnerBuildMap(DeviceTypeEnum.CameraOPT, "Camera.OPT");
 
-            InnerBuildMap(DeviceTypeEnum.DVT_SCANNER_SMART_RAY, "3D.ZendaDex");
+            InnerBuildMap(DeviceTypeEnum.Camera3DZendaDex, "3D.ZendaDex");
             // The PLC-named enum value is mapped under the 3D group key, so GetDeviceGroup reports
             // it as 3D.
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_SSZN, "3D.SSZN");
-            InnerBuildMap(DeviceTypeEnum.DVT_SCANNER_LVM, "3D.LVM");
-            InnerBuildMap(DeviceTypeEnum.DVT_SCANNER_LMI, "3D.LMI");
-            InnerBuildMap(DeviceTypeEnum.DVT_3DSCANNER_ObvoToS, "3D.ObvoToS");
-            InnerBuildMap(DeviceTypeEnum.DVT_3DSCANNER_SMART_RAY_CUSTOMIZED, "3D.ZendaDexCustomized");
-            InnerBuildMap(DeviceTypeEnum.DVT_3DSCANNER_KEYENCE, "3D.Keyence");
-            InnerBuildMap(DeviceTypeEnum.DVT_3DSCANNER_HIKROBOT, "3D.DorderixRobot");
-            InnerBuildMap(DeviceTypeEnum.DVT_SCANNER_PHOSKEY, "3D.Phoskey");
-            InnerBuildMap(DeviceTypeEnum.DVT_3DSCANNER_RVC, "3D.RVC");
+            InnerBuildMap(DeviceTypeEnum.Camera3DSSZN, "3D.SSZN");
+            InnerBuildMap(DeviceTypeEnum.Camera3DLVM, "3D.LVM");
+            InnerBuildMap(DeviceTypeEnum.Camera3DLMI, "3D.LMI");
+            InnerBuildMap(DeviceTypeEnum.Camera3DObvoToS, "3D.ObvoToS");
+            InnerBuildMap(DeviceTypeEnum.Camera3DZendaDexCustomized, "3D.ZendaDexCustomized");
+            InnerBuildMap(DeviceTypeEnum.Camera3DKeyence, "3D.Keyence");
+            InnerBuildMap(DeviceTypeEnum.Camera3DDorderixRobot, "3D.DorderixRobot");
+            InnerBuildMap(DeviceTypeEnum.Camera3DPhoskey, "3D.Phoskey");
+            InnerBuildMap(DeviceTypeEnum.Camera3DRVC, "3D.RVC");
 
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_KEYENCE, "PLC.Keyence");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_SIEMENS, "PLC.Siemens");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_INOVANCE, "PLC.Inovance");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_MITSUBISHI, "PLC.Mitsubishi");
+            InnerBuildMap(DeviceTypeEnum.PLCKeyence, "PLC.Keyence");
+            InnerBuildMap(DeviceTypeEnum.PLCSiemens, "PLC.Siemens");
+            InnerBuildMap(DeviceTypeEnum.PLCInovance, "PLC.Inovance");
+            InnerBuildMap(DeviceTypeEnum.PLCMitsubishi, "PLC.Mitsubishi");
             // The key is "PLC.Ormron", and ConvertDeviceTypeFromString needs exactly this
             // spelling, because lookups are exact and case-sensitive.
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_OMRON, "PLC.Ormron");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_BECKHOFF, "PLC.Beckhoff");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_ALLEN_BRADLEY, "PLC.AllenBradley");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_OpcUa, "PLC.OpcUA");
-            InnerBuildMap(DeviceTypeEnum.DVT_PLC_MODBUS, "PLC.ModBus");
+            InnerBuildMap(DeviceTypeEnum.PLCOrmron, "PLC.Ormron");
+            InnerBuildMap(DeviceTypeEnum.PLCBeckhoff, "PLC.Beckhoff");
+            InnerBuildMap(DeviceTypeEnum.PLCAllenBradley, "PLC.AllenBradley");
+            InnerBuildMap(DeviceTypeEnum.OpcUA, "PLC.OpcUA");
+            InnerBuildMap(DeviceTypeEnum.PLCModBus, "PLC.ModBus");
 
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_COGNEXCC24, "Communication.CognexCC24");
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_SERIALPORT, "Communication.SerialPort");
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_TCP, "Communication.Tcp");
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_TCP_STREAM, "Communication.TcpStream");
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_MODBUS, "Communication.Modbus");
-            InnerBuildMap(DeviceTypeEnum.DVT_COM_PIPE, "Communication.Namedpipe");
+            InnerBuildMap(DeviceTypeEnum.CommunicationCognexCC24, "Communication.CognexCC24");
+            InnerBuildMap(DeviceTypeEnum.CommunicationSerialPort, "Communication.SerialPort");
+            InnerBuildMap(DeviceTypeEnum.CommunicationTcp, "Communication.Tcp");
+            InnerBuildMap(DeviceTypeEnum.CommunicationTcpStream, "Communication.TcpStream");
+            InnerBuildMap(DeviceTypeEnum.CommunicationModbus, "Communication.Modbus");
+            InnerBuildMap(DeviceTypeEnum.CommunicationNamedPipe, "Communication.Namedpipe");
 
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_ADLINK, "IOCard.Adlink");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_ADVANTECH, "IOCard.AdvantechIO");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_ZHOUCE, "IOCard.MivoLia");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_ICP, "IOCard.ICPNASIO");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_KAGO, "IOCard.KAGO");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_PCIOCARD, "IOCard.PCIOCard");
-            InnerBuildMap(DeviceTypeEnum.DVT_IO_LeadShine, "IOCard.LeadShine");
+            InnerBuildMap(DeviceTypeEnum.IOCardAdlink, "IOCard.Adlink");
+            InnerBuildMap(DeviceTypeEnum.IOCardAdvantechIO, "IOCard.AdvantechIO");
+            InnerBuildMap(DeviceTypeEnum.IOCardMivoLia, "IOCard.MivoLia");
+            InnerBuildMap(DeviceTypeEnum.IOCardICPNASIO, "IOCard.ICPNASIO");
+            InnerBuildMap(DeviceTypeEnum.IOCardKAGO, "IOCard.KAGO");
+            InnerBuildMap(DeviceTypeEnum.IOCardPCIOCard, "IOCard.PCIOCard");
+            InnerBuildMap(DeviceTypeEnum.IOCardLeadShineIO, "IOCard.LeadShine");
 
 
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_ELLEVEL, "Light.ELLEVELLight");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_CST, "Light.CST");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_LINKHOU, "Light.LinkHou");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_OPT, "Light.OPT");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_JIALI, "Light.JiaLi");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_VLight, "Light.VisionLight");
-            InnerBuildMap(DeviceTypeEnum.DVT_LGT_Lux, "Light.Lux");
+            InnerBuildMap(DeviceTypeEnum.LightELLEVEL, "Light.ELLEVELLight");
+            InnerBuildMap(DeviceTypeEnum.LightCST, "Light.CST");
+            InnerBuildMap(DeviceTypeEnum.LightLinkHou, "Light.LinkHou");
+            InnerBuildMap(DeviceTypeEnum.LightOPT, "Light.OPT");
+            InnerBuildMap(DeviceTypeEnum.LightJiaLi, "Light.JiaLi");
+            InnerBuildMap(DeviceTypeEnum.LightVision, "Light.VisionLight");
+            InnerBuildMap(DeviceTypeEnum.LightLux, "Light.Lux");
 
-            InnerBuildMap(DeviceTypeEnum.DVT_LENS_OPTICS, "Lens.Optics");
-            InnerBuildMap(DeviceTypeEnum.DVT_FAKEDEVICE, "FakeDevice.FakeDevice");
+            InnerBuildMap(DeviceTypeEnum.LensOptics, "Lens.Optics");
+            InnerBuildMap(DeviceTypeEnum.FakeDevice, "FakeDevice.FakeDevice");
         }
 
         /// <summary>
@@ -105,7 +105,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         {
             // A null key makes TryGetValue throw ArgumentNullException; any other unmapped key
             // gives DVT_UNKNOW.
-            return _map1.TryGetValue(deviceKey, out DeviceTypeEnum deviceType) ? deviceType : DeviceTypeEnum.DVT_UNKNOW;
+            return _map1.TryGetValue(deviceKey, out DeviceTypeEnum deviceType) ? deviceType : DeviceTypeEnum.Unknown;
         }
 
         /// <summary>

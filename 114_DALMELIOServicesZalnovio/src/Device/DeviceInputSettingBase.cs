@@ -1,4 +1,3 @@
-using DALMELIO.Core.Localization;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;

@@ -68,7 +68,7 @@ namespace DALMELIO.Services.Zalnovio.Device
             {
                 // Scanning runs only while the device is offline; once it is online the loop ends
                 // by itself without calling OnStopped.
-                if (this.Device.Status == DeviceStatus.OFFLINE)
+                if (this.Device.Status == DeviceStatus.Error)
                 {
                     // The interval is clamped to at least 1 ms, so a ScanInterval of zero or below
                     // cannot make the loop spin.

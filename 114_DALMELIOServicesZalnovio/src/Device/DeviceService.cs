@@ -15,8 +15,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.IOCard;
-using DALMELIO.Models.Base.Specific.Device.PLC;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Log;
@@ -203,7 +201,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         }
                         // For a missing factory or driver, the device is marked Error and the
                         // translated message is stored on a fake device so it can be shown later.
-                        if (result == DeviceCreatedResultEnum.DriverNotExist || result == DeviceCreatedResultEnum.NotFound)
+                        if (result == DeviceCreatedResultEnum.DriverNotInstalled || result == DeviceCreatedResultEnum.ComponentNotInstalled)
                         {
                             (device as DeviceBase)?.UpdateStatus(DeviceStatus.Error);
                             var errorMsg = PopDeviceCreateFailedMsg(result, info.Key);
@@ -496,9 +494,9 @@ namespace DALMELIO.Services.Zalnovio.Device
 
         private void InnerAutoConnect(IDevice device)
         {
-            // Only devices whose last status was Disconnected are initialized. Fake placeholders
+            // Only devices that were open when last saved are initialized again. Fake placeholders
             // are skipped.
-            if (device.LastStatus == DeviceStatus.Disconnected && !(device is IFakeDevice))
+            if (device.LastStatus == DeviceStatus.Opened && !(device is IFakeDevice))
             {
                 RunningLog.WriteInfo(VPModule.NONE, LogName, $"'{device.DisplayName}' AutoConnect Starting.");
                 try
@@ -552,13 +550,13 @@ namespace DALMELIO.Services.Zalnovio.Device
                 {
                     // This is returned before Create is called, so device stays null even when
                     // forceCreate is true.
-                    return DeviceCreatedResultEnum.NotFound;
+                    return DeviceCreatedResultEnum.ComponentNotInstalled;
                 }
 
                 var permission = CheckDeviceCreatePermission(toolInfo);
-                if (permission != DeviceLicensePermissionEnum.Normal)  //license不允许创建
+                if (permission != DeviceLicensePermissionEnum.LicenseOK)  //license不允许创建
                 {
-                    result = DeviceCreatedResultEnum.NotInLicense;
+                    result = DeviceCreatedResultEnum.NoLicesence;
                     if (!forceCreate)
                     {
                         return result;
@@ -568,7 +566,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 // When both checks fail, the driver result overwrites NotInLicense.
                 if (_deviceFactoryManager.DeviceDriverManager.IsDriverInstalled(toolInfo.Key) == false) //驱动检查
                 {
-                    result = DeviceCreatedResultEnum.DriverNotExist;
+                    result = DeviceCreatedResultEnum.DriverNotInstalled;
                     if (!forceCreate)
                     {
                         return result;
@@ -629,12 +627,12 @@ namespace DALMELIO.Services.Zalnovio.Device
             // RcsApp devices and fake placeholders are never limited by the license.
             if (deviceGroup == DeviceGroupEnum.RcsApp || device is IFakeDevice)
             {
-                return DeviceLicensePermissionEnum.Normal;
+                return DeviceLicensePermissionEnum.LicenseOK;
             }
 
             if (deviceGroup == DeviceGroupEnum.NONE)
             {
-                return DeviceLicensePermissionEnum.NotFound;
+                return DeviceLicensePermissionEnum.NoLicense;
             }
 
             // An existing device supplies its own feature code; otherwise the code for the group
@@ -644,12 +642,12 @@ namespace DALMELIO.Services.Zalnovio.Device
             // A feature value of zero means the license does not include this group at all.
             if (data == 0)
             {
-                return DeviceLicensePermissionEnum.NotFound;
+                return DeviceLicensePermissionEnum.NoLicense;
             }
 
             if (permission == DevicPermission.Normal)
             {
-                return DeviceLicensePermissionEnum.Normal;
+                return DeviceLicensePermissionEnum.LicenseOK;
             }
 
             // Existing devices in the group, including fakes, count against the limit; for
@@ -661,7 +659,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 //比如设备有4个，许可只允许3个，此时不能创建新的，但是可以初始化
                 if (devList.Count >= data)
                 {
-                    return DeviceLicensePermissionEnum.OverLimit;
+                    return DeviceLicensePermissionEnum.DeviceNumberReachLicenseLimit;
                 }
             }
             else //UI 和 初始化中的check
@@ -670,19 +668,19 @@ namespace DALMELIO.Services.Zalnovio.Device
                 //如果为空则没有权限,避免空指针
                 if (device == null)
                 {
-                    return DeviceLicensePermissionEnum.NotFound;
+                    return DeviceLicensePermissionEnum.NoLicense;
                 }
                 // Initialize and UI permission depend only on the flag that
                 // UpdateDevicesLicenseEnabled sets.
                 if (device.IsLicenseEnabled)
                 {
-                    return DeviceLicensePermissionEnum.Normal;
+                    return DeviceLicensePermissionEnum.LicenseOK;
                 }
 
-                return DeviceLicensePermissionEnum.OverLimit;
+                return DeviceLicensePermissionEnum.DeviceNumberReachLicenseLimit;
             }
 
-            return DeviceLicensePermissionEnum.Normal;
+            return DeviceLicensePermissionEnum.LicenseOK;
         }
 
         void IPostInitialize.PostInitialize()
@@ -852,7 +850,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                             var failedMsg = GetDeviceCreateFailedMsg(DeviceCreatedResultEnum.Failed, device.DisplayName);
                             wizardManager.UpdateProgress(failedMsg, double.NaN);
                         }
-                        if (result == DeviceCreatedResultEnum.DriverNotExist || result == DeviceCreatedResultEnum.NotFound)
+                        if (result == DeviceCreatedResultEnum.DriverNotInstalled || result == DeviceCreatedResultEnum.ComponentNotInstalled)
                         {
                             (device as DeviceBase)?.UpdateStatus(DeviceStatus.Error);
                             // An unknown key leaves info null, so this line throws when the result

@@ -1,9 +1,6 @@
 using System.IO.Ports;
 using System.Net.Sockets;
-using DALMELIO.Core.KeyboardMouse;
 using DALMELIO.Core.Utilities;
-using DALMELIO.Models.Base.Definitions;
-using DALMELIO.Services.Zalnovio.Device.Connectors;
 using Parity = System.IO.Ports.Parity;
 
 namespace DALMELIO.Services.Zalnovio.Device

@@ -1,4 +1,3 @@
-using DALMELIO.Core.KeyboardMouse;
 using DALMELIO.Core.Utilities;
 
 namespace DALMELIO.Services.Zalnovio.Device

@@ -4,16 +4,12 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Attributes;
-using DALMELIO.Models.Attributes;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.PLC;
-using DALMELIO.Services.Zalnovio.Device.PLC.OpcUa;
-using DALMELIO.Services.Zalnovio.Device.PLC.S7;
 
 namespace DALMELIO.Services.Zalnovio.Device
 {
@@ -59,7 +55,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         protected override DeviceResultEnum OnInitialize()
         {
             PLCInputSettingBase config = Setting as PLCInputSettingBase;
-            if (Status != DeviceStatus.Idle)
+            if (Status != DeviceStatus.Opened)
             {
                 bool value;
                 //IP地址
@@ -68,10 +64,10 @@ namespace DALMELIO.Services.Zalnovio.Device
                     // Network protocols take IP, port and the extra connection list. Every other
                     // protocol is treated as serial.
                     var netConfig = config.NetConfig;
-                    TrySetParamValueToVisitor<string>(DeviceParameterEnum.PLCIP, netConfig.IP, "Initialize Set IP");
+                    TrySetParamValueToVisitor<string>(DeviceParameterEnum.TcpIp, netConfig.IP, "Initialize Set IP");
                     //端口地址
-                    TrySetParamValueToVisitor<int>(DeviceParameterEnum.PLCPORT, netConfig.Port, "Initialize Set Port");
-                    TrySetParamValueToVisitor<PlcNetMultiConnectionItemSetting[]>(DeviceParameterEnum.PlcNetMultiConnections, config.PlcNetMultiConnectionsConfig.Items.ToArray(), "Initialize Set PLCMultiConnections");
+                    TrySetParamValueToVisitor<int>(DeviceParameterEnum.TcpPort, netConfig.Port, "Initialize Set Port");
+                    TrySetParamValueToVisitor<PlcNetMultiConnectionItemSetting[]>(DeviceParameterEnum.PLCMultiConnections, config.PlcNetMultiConnectionsConfig.Items.ToArray(), "Initialize Set PLCMultiConnections");
                 }
                 else
                 {
@@ -84,20 +80,20 @@ namespace DALMELIO.Services.Zalnovio.Device
                 }
                 // The protocol, model, encoder and format are set only after the transport
                 // parameters, and all of them are set before PLCStart.
-                TrySetParamValueToVisitor<PLCCommunicationProtocolEnum>(DeviceParameterEnum.PLCCommunicationProtocol, config.CommunicationProtocol, "Initialize Set CommunicationType");
+                TrySetParamValueToVisitor<PLCCommunicationProtocolEnum>(DeviceParameterEnum.PLCCommunicationType, config.CommunicationProtocol, "Initialize Set CommunicationType");
                 //型号
                 TrySetParamValueToVisitor<PLCModelEnums>(DeviceParameterEnum.PLCModel, config.Model, "Initialize Set Model");
                 //解析器
-                TrySetParamValueToVisitor<PLCCodeEnum>(DeviceParameterEnum.PLCCodeEnum, config.Code, "Initialize Set Encoder");
+                TrySetParamValueToVisitor<PLCCodeEnum>(DeviceParameterEnum.PLCEncoder, config.Code, "Initialize Set Encoder");
                 //槽
                 TrySetParamValueToVisitor<int>(DeviceParameterEnum.PLCSlot, config.Slot, "Initialize Set Slot");
                 //数据格式
                 TrySetParamValueToVisitor<PLCDataFormatEnum>(DeviceParameterEnum.PLCDataFormat, config.DataFormat, "Initialize Set PLCDataFormat");
-                TrySetParamValueToVisitor<bool>(DeviceParameterEnum.PLCEnableStringSeversal, config.IsStringSeversal, "Initialize Set PLCDataFormat");
+                TrySetParamValueToVisitor<bool>(DeviceParameterEnum.PLCIsStringSeversal, config.IsStringSeversal, "Initialize Set PLCDataFormat");
                 //连接及开始
                 TrySetParamValueToVisitor<bool>(DeviceParameterEnum.PLCStart, true, "Initialize StartPLC");
                 //重连接
-                TrySetParamValueToVisitor<int>(DeviceParameterEnum.PLCReConnectInterval, config.ReConnectInterval, "Initialize set ReConnectInterval");
+                TrySetParamValueToVisitor<int>(DeviceParameterEnum.ReConnectInterval, config.ReConnectInterval, "Initialize set ReConnectInterval");
                 TrySetParamValueToVisitor<int>(DeviceParameterEnum.ReConnecTimes, config.ReConnecTimes, "Initialize Set ReConnecTimes");
 
                 // PLCStart is read back to find out whether the start actually took effect.
@@ -108,12 +104,12 @@ namespace DALMELIO.Services.Zalnovio.Device
                 if (value == false)
                 {
 
-                    return DeviceResultEnum.UnKnown;
+                    return DeviceResultEnum.Failed;
                 }
 
                 // Status must be Idle before StartScan, because OnCanStartScan checks for Idle on
                 // the structured-block path.
-                Status = DeviceStatus.Idle;
+                Status = DeviceStatus.Opened;
 
                 StartScan();
             }
@@ -141,7 +137,7 @@ namespace DALMELIO.Services.Zalnovio.Device
             }
 
             // A point not owned by this device is ignored rather than rejected.
-            if (Status == DeviceStatus.Idle && Contains(info.ID))
+            if (Status == DeviceStatus.Opened && Contains(info.ID))
             {
                 PlcDataReadWriteModeEnum readWriteMode = PlcSetting.GetDataMode(info);
 
@@ -211,7 +207,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 RunningLog.WriteDebug(VPModule.Device, nameof(PLCDeviceBase), $"Write address={info?.Name},  Status ={Status}.");
             }
 
-            if (Status == DeviceStatus.Idle && Contains(info.ID))
+            if (Status == DeviceStatus.Opened && Contains(info.ID))
             {
                 PlcDataReadWriteModeEnum readWriteMode = PlcSetting.GetDataMode(info);
 
@@ -275,7 +271,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     if (PlcSetting.IsReadOnlyStructEnabled || PlcSetting.IsWriteOnlyStructEnabled)
                     {
                         // Even then, the block scan only starts while the device is Idle.
-                        return Status == DeviceStatus.Idle;
+                        return Status == DeviceStatus.Opened;
                     }
                 }
                 
@@ -303,7 +299,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
             // A GENERAL model has no area table, so it uses the .NET type name and omits the
             // address.
-            if (setting.Model == PLCModelEnums.GENERAL)
+            if (setting.Model == PLCModelEnums.None)
             {
                 return $"{plcDataInfo.Name}_{plcDataInfo.Length}_{type.Name}";
             }

@@ -11,7 +11,9 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
     using DALMELIO.Core.Enums;
     using DALMELIO.Core.Interfaces;
     using DALMELIO.Core.Threads;
+    using DALMELIO.Infrastructure.Utilities;
     using DALMELIO.Models.Base.Specific;
+    using DALMELIO.Models.Base.Specific.Algorithm;
     using DALMELIO.Models.Base.Specific.GlobalSignal;
     using DALMELIO.Models.Base.Specific.Log;
     using DALMELIO.Models.Base.Specific.Procedure;
@@ -161,7 +163,7 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
                 foreach (var s in signals)
                 {
                     //当前原子模块在离线列表中时将原子模块的状态设置为当前系统交互状态
-                    if (models.Any(m => m.ModelType == ModelType.Atom && m.ModelID == s.Id))
+                    if (models.Any(m => m.ModelType == ModelType.Normal && m.ModelID == s.Id))
                     {
                         (s as IOnlineAtom).OnLineStatus = this.OnLineStatus;
                     }
@@ -205,7 +207,7 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
         {
             if (signal is null)
             {
-                RunningLog.WriteError(VPModule.VP_PROCEDURE, "Null", "0x00410F02", SysEnvironment.LanuageInfo.GetString("8558"));
+                RunningLog.WriteError(VPModule.VP_PROCEDURE, "Null", "0x00410F02", TranslateHelper.Translate("8558"));
                 return false;
             }
             // The signal's own Trigger decides success; subscribers are notified only when it

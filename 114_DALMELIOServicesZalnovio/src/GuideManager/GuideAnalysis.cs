@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Wrapper.Common;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Services.Zalnovio.ChangeoverManager.Manager;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 

@@ -16,7 +16,6 @@ using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.UndoMananger;
-using DALMELIO.Services.Zalnovio.HMI.Runtime;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Services.Zalnovio.HMI.UndoManager;
 

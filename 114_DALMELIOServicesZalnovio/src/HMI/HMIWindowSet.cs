@@ -11,7 +11,6 @@ using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Input;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;

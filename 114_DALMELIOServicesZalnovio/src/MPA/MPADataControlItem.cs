@@ -1,11 +1,8 @@
 using System;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Enums;
-using DALMELIO.Models.Base.Extensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Operator;
 
 namespace DALMELIO.Services.Zalnovio.MPA
 {

@@ -1,12 +1,8 @@
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Enums;
-using DALMELIO.Models.Base.Extensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Operator;
-using DALMELIO.Models.Base.Specific.Packet.MPA;
 
 namespace DALMELIO.Services.Zalnovio.MPA
 {

@@ -1,10 +1,6 @@
-using DALMELIO.Algorithm.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.DeviceData;
-using DALMELIO.Models.Base.Specific.Inspection;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.AlgorithmBase;
 
 namespace DALMELIO.Services.Zalnovio.Procedure
 {

@@ -1,10 +1,7 @@
 using System;
-using DALMELIO.Models.Base.Enumerations.UI;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Enumerations;
-using DALMELIO.Core.ServiceImplements;
 using DALMELIO.Core;
 
 namespace DALMELIO.Services.Zalnovio.Procedure

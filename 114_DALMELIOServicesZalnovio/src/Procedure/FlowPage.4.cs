@@ -6,8 +6,6 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Extension;
-using DALMELIO.Core.Ioc;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Services;
@@ -15,13 +13,11 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Models.Base.Specific.HardwareLink;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.UndoMananger;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Others;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal;
-using DALMELIO.Services.Zalnovio.Procedure.Connectors;
 
 namespace DALMELIO.Services.Zalnovio.Procedure
 {
@@ -585,7 +581,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                     Logger.WriteLineError("Cannot find TargetAtom, Id = " + targetId);
                     continue;
                 }
-                var signalType = XmlHelper.GetAttributeValue<SignalTypeEnum>(xConnector, nameof(IConnector.SignalType));
+                var signalType = XmlHelper.GetAttributeValue<SignalTypeEnum>(xConnector, nameof(IConnectorSignal.SignalType));
                 // Only connectors whose two ends both resolved are added. The returned list
                 // contains just those connectors.
                 if (sourceAtom != null && targetAtom != null)

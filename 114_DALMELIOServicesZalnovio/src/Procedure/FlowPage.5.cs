@@ -363,7 +363,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 
         protected virtual string GetNewAtomId()
         {
-            return IDGenerator.Instance.Generator(IdType.FlowPageAtom);
+            return IDGenerator.Instance.Generator(IdType.Atom);
         }
 
         /// <summary>

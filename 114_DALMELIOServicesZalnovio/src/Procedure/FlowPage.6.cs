@@ -6,19 +6,11 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.IoC;
-using DALMELIO.Extension.Utils;
-using DALMELIO.Infrastructure.Helpers;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Alarm;
-using DALMELIO.Models.Base.Specific.Authentication;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.ImportExport;
-using DALMELIO.Models.Base.Specific.Procedure.ProcedureRun;
-using DALMELIO.Models.Base.Specific.Protocol;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 using DALMELIO.Services.Zalnovio.Procedure.UndoManager;
 
@@ -84,12 +76,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure
         private void OnAtomOutputItemChanged(object sender, DataItemEventArgs e)
         {
             IReferencedDataService referencedDataService = ServiceManager.Instance.GetService<IReferencedDataService>();
-            if (e.ChangeMode == DataItemChangeMode.ADD)
+            if (e.ChangeMode == DataItemChangeMode.Added)
             {
                 referencedDataService.AddItem(
                 e.NewValue as IOutputItem);
             }
-            else if (e.ChangeMode == DataItemChangeMode.REMOVE)
+            else if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 // On removal, a missing or non-output old value passes a null id to the service.
                 referencedDataService.RemoveItem((e.OldValue as IOutputItem)?.Id);

@@ -4,7 +4,6 @@ using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Services;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 
@@ -82,14 +81,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 			// not cascade removals to other connectors.
 			_connectors.Remove(connector);
 			//升级层级与刷新节点
-			var branchEndTuple = GetBranchEnd(connector.TargetAtom, isSelf: true);
+			var branchEndTuple = GetBranchEnd(connector.TargetAtom, false);
 			{
 				if (branchEndTuple.Item1 != null)
 					branchEndTuple.Item1.Refresh();
 			}
 			if (connector.TargetAtom is IAtomBranchEnd branchEnd)
 				branchEnd.Refresh();
-			var whileEndTuple = GetWhileEnd(connector.TargetAtom, isSelf: true);
+			var whileEndTuple = GetWhileEnd(connector.TargetAtom, false);
 			{
 				if (whileEndTuple.Item1 != null)
 					whileEndTuple.Item1.Refresh();
@@ -178,7 +177,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 				}
 			}
 			{
-				var atomTuple = this.GetBranchEndOrWhileEnd(atom, isSelf: true);
+				var atomTuple = this.GetBranchEndOrWhileEnd(atom, false);
 				if (atomTuple.Item1 is IAtomBranchEnd atomBranchEnd)
 				{
 					atomBranchEnd.Refresh();
@@ -195,7 +194,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 				{
 					((IAtomWhile)atomWhileEnd).Refresh();
 					//检查是否还能正确连接
-					var preWhileStartAtomTuple = this.GetWhileStart(atom, isSelf: true);
+					var preWhileStartAtomTuple = this.GetWhileStart(atom, false);
 					// Likewise, a loop end with no reachable loop start loses its connector.
 					if (atomWhileEnd != null && atomTuple.Item2 != null && preWhileStartAtomTuple.Item1 == null)
 					{

@@ -1,20 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALMELIO.Algorithm.Wrapper.Algorithm;
-using DALMELIO.Algorithm.Wrapper.Models;
 using DALMELIO.Core.Collections;
-using DALMELIO.Infrastructure.LocalizationService;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Method;
-using DALMELIO.Models.Base.Parameter;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Result;
-using DALMELIO.Models.Base.Specific.Tools.LVM;
-using DALMELIO.Models.Base.Specific.UI;
-using DALMELIO.Models.Base.Specific.Vision.Parameters;
 using DALMELIO.Models.Base.UndoMananger;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 using System.Data;
@@ -112,7 +103,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 {
                     // This counts the entries already made for the same signal, so the suffix is
                     // that count before the new entry is added.
-                    var integrantList = resultList.Where(x => x.PreSignal.Id.Equals(signal.Id));
+                    var integrantList = resultList.Where(x => x.Signal.Id.Equals(signal.Id));
                     resultList.Add(new AtomFlowPairInfo(signal, sourceAtom) { Id = signal.Id + $"_{integrantList.Count()}" });
                 }
             }

@@ -1,8 +1,6 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Interfaces;
-using DALMELIO.Core.Services;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Io;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure;

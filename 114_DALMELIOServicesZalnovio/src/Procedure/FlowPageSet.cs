@@ -6,7 +6,6 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Services;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core;
-using DALMELIO.Core.Algorithms.Retrivals;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;

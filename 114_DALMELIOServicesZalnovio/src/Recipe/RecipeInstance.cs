@@ -141,7 +141,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                 Add(recipeItem);
                 // Reports each loaded id to the generator, so ids issued later do not clash with
                 // those read from file.
-                IDGenerator.Instance.SetId(Models.Base.IdType.RecipeItem, recipeItem.Id);
+                IDGenerator.Instance.SetId(Models.Base.IdType.Recipe, recipeItem.Id);
                 if (Activated)
                 {
                     referenceService.AddItem(recipeItem);

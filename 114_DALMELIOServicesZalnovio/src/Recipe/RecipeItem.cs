@@ -25,13 +25,13 @@ namespace DALMELIO.Services.Zalnovio.Recipe
         private const string SegEditMode = "EditMode";
         private const string SegConnectorData = "ConnectorData";
 
-        public DataItemEditMode EditMode { get; set; } = DataItemEditMode.System;
+        public DataItemEditMode EditMode { get; set; } = DataItemEditMode.Write;
 
         private object _lockObj = new object();
 
         #region Constructor 
 
-        internal RecipeItem(string id, string name, Type type) : base(id, name, type)
+        internal RecipeItem(string id, string name, Type type) : base(id, name, type, null)
         {
            // The base constructor sets the type first, so the reset can pick the right default
            // value.
@@ -133,10 +133,10 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                 return;
             }
 
-            // Description defaults to null and EditMode to Fixed when the attributes are absent,
-            // whereas a newly created item starts as System.
+            // Description defaults to null and EditMode to Read when the attributes are absent,
+            // whereas a newly created item starts as Write.
             Description = XmlHelper.GetAttributeValue(ele, SegDescription, (string)null);
-            EditMode = XmlHelper.GetAttributeValue(ele, SegEditMode, DataItemEditMode.Fixed);
+            EditMode = XmlHelper.GetAttributeValue(ele, SegEditMode, DataItemEditMode.Read);
 
             string value = XmlHelper.GetAttributeValue(ele, SegValue, (string)null);
             if (Type.IsPrimitive || Type == typeof(string))
@@ -245,7 +245,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
             var origType = Type;
             Type = newType;
             Description = string.Empty;
-            EditMode = DataItemEditMode.System;
+            EditMode = DataItemEditMode.Write;
             // Description and edit mode are cleared before the reset so the item looks freshly
             // created under its new type.
             ResetValue();

@@ -299,7 +299,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                 {
                     instance.Remove(id);
                 }
-                this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Remove, result, null));
+                this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Removed, result, null));
             }
         }
         /// <summary>
@@ -323,7 +323,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                 {
                     string oldValue = instance.Name;
                     instance.Rename(id, newName);
-                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Rename, oldValue, newName));
+                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Renamed, oldValue, newName));
                 }
             }
             return true;
@@ -350,7 +350,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                     {
                         instance.MoveForeward(id);
                     }
-                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Move, index, index - 1));
+                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Moved, index, index - 1));
                 }
             }
         }
@@ -375,7 +375,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                     {
                         instance.MoveBackward(id);
                     }
-                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Move, index, index + 1));
+                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Moved, index, index + 1));
                 }
             }
         }
@@ -542,7 +542,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
 
             // Only value changes on the active instance's ModulePath items raise SignalTrigger.
             // Edits on inactive instances are forwarded as events but never reach the machine.
-            if (e.ChangeMode == DataItemChangeMode.SetValue)
+            if (e.ChangeMode == DataItemChangeMode.ValueChanged)
             {
                 var instance = sender as IRecipeInstance;
                 if (instance != null && this.ActivatedInstance != null && instance.Id == this.ActivatedInstance.Id)
@@ -838,7 +838,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                 // The lookup relies on the loop above having added the item under the same id.
                 referenceService.AddItem(this.ActivatedInstance.Items.FirstOrDefault(x => x.Id == item.Id));
             }
-            this.DataItemChanged?.Invoke(this, new DataItemEventArgs(item, DataItemChangeMode.Add, null, item));
+            this.DataItemChanged?.Invoke(this, new DataItemEventArgs(item, DataItemChangeMode.Added, null, item));
         }
         //生成实例Id
         ///<returns>返回值及参数说明<see cref="string"/></returns>

@@ -4,12 +4,10 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Statistics;
 using DALMELIO.Core.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Statistics;
 using DALMELIO.Models.Base.Specific.Variable;
 
 namespace DALMELIO.Services.Zalnovio.Variable
@@ -93,7 +91,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                 referencedDataService.AddItem(item);
                 // Reporting each loaded id to the generator keeps later generated ids from
                 // colliding with ones read from XML.
-                IDGenerator.Instance.SetId(IdType.VariableItem, item.Id);
+                IDGenerator.Instance.SetId(IdType.Variable, item.Id);
                 // The item is already registered with the referenced-data service above, so going
                 // through Insert registers it a second time.
                 Add(item);
@@ -155,7 +153,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                             continue;
                         }
 
-                        IDGenerator.Instance.SetId(IdType.VariableItem, variable.Id);
+                        IDGenerator.Instance.SetId(IdType.Variable, variable.Id);
                         referencedDataService.AddItem(variable);
                         this.Add(variable);
                         addedVariables.Add(variable);

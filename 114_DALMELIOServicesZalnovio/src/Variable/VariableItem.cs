@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using System.Collections.Generic;
 
 using DALMELIO.Core;
+using DALMELIO.Core.Enums;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
@@ -58,7 +59,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
         /// <summary>
         /// 变量编辑状态
         /// </summary>
-        public DataItemEditMode EditMode { get; set; } = DataItemEditMode.ReadAndWriteInControlProgram;
+        public DataItemEditMode EditMode { get; set; } = DataItemEditMode.Write;
 
         /// <summary>
         /// 构造函数
@@ -158,7 +159,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             }
             catch (Exception ex)
             {
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500007", ex.ToString());
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x00500007", ex.ToString());
             }
             return element;
         }
@@ -178,15 +179,15 @@ namespace DALMELIO.Services.Zalnovio.Variable
                 ServiceManager.Instance.GetService<IMessengerService>().AddMessage(
                                     TranslateHelper.Translate(SegParentId),
                                     ex.Message, MessageType.Error, SenderType.System);
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500008", ex.ToString());
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x00500008", ex.ToString());
                 return;
             }
             try
             {
                 Description = XmlHelper.GetAttributeValue<string>(ele, SegDescription, string.Empty);
-                // A missing EditMode loads as NotEditable, while new and retyped variables get
-                // ReadAndWriteInControlProgram.
-                EditMode = XmlHelper.GetAttributeValue<DataItemEditMode>(ele, SegEditMode, DataItemEditMode.NotEditable);
+                // A missing EditMode loads as Read, while new and retyped variables get
+                // Write.
+                EditMode = XmlHelper.GetAttributeValue<DataItemEditMode>(ele, SegEditMode, DataItemEditMode.Read);
                 RevertToDefaultValue = XmlHelper.GetAttributeValue<bool>(ele, SegRevertToDefaultValue, false);
                 Definition = XmlHelper.GetAttributeValue<string>(ele, SegDefinition, string.Empty);
                 string curValue = XmlHelper.GetAttributeValue<string>(ele, SegValue, null);
@@ -321,7 +322,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             }
             catch (Exception ex)
             {
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500009", ex.ToString());
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x00500009", ex.ToString());
             }
         }
 
@@ -333,7 +334,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
         {
             if (newType == null)
             {
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x0050000A", null);
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x0050000A", null);
                 throw new ArgumentNullException("newType");
             }
             if (this.Type == newType)
@@ -346,7 +347,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             RevertToDefaultValue = false;
             Description = string.Empty;
             Definition = string.Empty;
-            EditMode = DataItemEditMode.ReadAndWriteInControlProgram;
+            EditMode = DataItemEditMode.Write;
             this.ResetValue();
             NotifyDataItemChanged(this, DataItemChangeMode.TypeChanged, oldType, newType);
             WriteUserOperationLog(
@@ -362,7 +363,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
         public bool SetDefinition(string definition)
         {
             // An empty definition always passes. For int, uint and double it must match the range
-            // syntax, e.g. ">=0&&<=100".
+            // syntax, e.g. "<=100&&>=0".
             if (CheckDefinitionFormat(definition, this.Type))
             {
                 this.Definition = definition;
@@ -428,7 +429,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                         }
                         catch (Exception ex)
                         {
-                            RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500001", ex.ToString());
+                            RunningLog.WriteError(VPModule.Base, this.Name, "0x00500001", ex.ToString());
                             return false;
                         }
                         this.Value = valueChanged;
@@ -438,7 +439,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                         // 非空类型不能赋空值
                         if (!this.IsNullable(Type))
                         {
-                            RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500002", null);
+                            RunningLog.WriteError(VPModule.Base, this.Name, "0x00500002", null);
                             return false;
                         }
                         this.Value = null;
@@ -480,7 +481,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             }
             catch (Exception ex)
             {
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500003", ex.ToString());
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x00500003", ex.ToString());
                 return false;
             }
         }
@@ -551,7 +552,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                         }
                         catch (Exception ex)
                         {
-                            RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500004", ex.ToString());
+                            RunningLog.WriteError(VPModule.Base, this.Name, "0x00500004", ex.ToString());
                             return false;
                         }
                     }
@@ -562,7 +563,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                     // 非空类型不能赋空值
                     if (!this.IsNullable(Type))
                     {
-                        RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500005", null);
+                        RunningLog.WriteError(VPModule.Base, this.Name, "0x00500005", null);
                         return false;
                     }
                     this.DefaultValue = null;
@@ -576,7 +577,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             }
             catch (Exception ex)
             {
-                RunningLog.WriteError(VPModule.Basic, this.Name, "0x00500006", ex.ToString());
+                RunningLog.WriteError(VPModule.Base, this.Name, "0x00500006", ex.ToString());
                 return false;
             }
         }

@@ -33,4 +33,18 @@ namespace DALMELIO.Infrastructure.Services
         IBitmap ConvertToBmp(IImage image);
     }
 
+    /// <summary>
+    /// The pin-setting service built on the platform's own algorithms.
+    /// </summary>
+    public interface IVPDLSetPinService : IDLSetPinService
+    {
+    }
+
+    /// <summary>
+    /// The pin-setting service built on the vision-library tools.
+    /// </summary>
+    public interface ICogDLSetPinService : IDLSetPinService
+    {
+    }
+
 }

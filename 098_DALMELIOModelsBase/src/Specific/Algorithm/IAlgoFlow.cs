@@ -51,6 +51,11 @@ namespace DALMELIO.Models.Base.Specific.Algorithm
     /// </summary>
     public interface IAtomAlgoCntr : IAtom
     {
+        /// <summary>
+        /// Called before a run of the flow that holds the step starts.
+        /// </summary>
+        void PreStart();
+
         bool ReferenceDataValidata(IList<IAtom> preAtoms, out string errorMessage);
     }
 
@@ -77,5 +82,10 @@ namespace DALMELIO.Models.Base.Specific.Algorithm
         void RenameOutput(string oldName, string newName);
 
         void RetypeOutput(string name, Type type);
+
+        /// <summary>
+        /// Id of the flow this runner runs; the flow service groups runners by it.
+        /// </summary>
+        string GetConnectedFlowId();
     }
 }

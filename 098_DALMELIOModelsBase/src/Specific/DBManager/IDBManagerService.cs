@@ -43,6 +43,9 @@ namespace DALMELIO.Models.Base.Specific.DBManager
 
         void Load(string evrinexPath, XElement ele);
 
+        /// <summary>Loads the service without a solution file.</summary>
+        void Load();
+
         XElement SaveDB(string evrinexPath);
 
         XElement SaveZalnovio(string evrinexPath);

@@ -33,6 +33,9 @@ namespace DALMELIO.Models.Base.Specific.DBManager
 
         int Insert(RowData row);
 
+        /// <summary>Runs one insert statement on the table.</summary>
+        int Insert(string sql);
+
         DataTable Query(string sql);
 
         DataTable Query(int startIndex, int count);
@@ -66,5 +69,8 @@ namespace DALMELIO.Models.Base.Specific.DBManager
     public interface IStatisticTable : ITable
     {
         List<StatisticColumnSetting> ColumnSettings { get; set; }
+
+        /// <summary>Adds the rows to the statistics of their columns.</summary>
+        void InsertRowData(List<RowData> rows);
     }
 }

@@ -62,4 +62,11 @@ namespace DALMELIO.Models.Base.Specific.Device
     public interface IRVCCamera : IParameterControl
     {
     }
+
+    /// <summary>
+    /// An ObvoTo 3D camera; it takes its exposure as the multi-sector exposure time.
+    /// </summary>
+    public interface IObvoToCamera
+    {
+    }
 }

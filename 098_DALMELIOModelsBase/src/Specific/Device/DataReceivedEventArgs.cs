@@ -26,5 +26,16 @@ namespace DALMELIO.Models.Base.Specific.Device
         {
             Command = command;
         }
+
+        public DataDirectionEnum Direction { get; }
+
+        /// <summary>
+        /// Used for data a device sends out, e.g. the status of a 3D camera.
+        /// </summary>
+        public DataReceivedEventArgs(string command, object data, DataDirectionEnum direction, ReceiveDataTypeEnum dataType)
+            : this(command, data, 0, dataType)
+        {
+            Direction = direction;
+        }
     }
 }

@@ -60,6 +60,26 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// </summary>
         Stop,
 
+        /// <summary>
+        /// 设备指令（光源命令）。
+        /// </summary>
+        Cmd,
+
+        /// <summary>
+        /// 设备名称。
+        /// </summary>
+        Device_Name,
+
+        /// <summary>
+        /// 访问器是否处于错误状态（未连接时返回DeviceNotConnect）。
+        /// </summary>
+        VisitorIsError,
+
+        /// <summary>
+        /// 设备的实时值。
+        /// </summary>
+        RealValue,
+
         #endregion
 
         /// <summary>
@@ -384,6 +404,36 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// </summary>
         WhiteBalanceRatioB,
 
+        /// <summary>
+        /// 所有相机信息（只读）。
+        /// </summary>
+        AllCameraInfo,
+
+        /// <summary>
+        /// 是否使用帧触发（FrameStart）。
+        /// </summary>
+        UseFrameStart,
+
+        /// <summary>
+        /// 取硬触发缓存的图像。
+        /// </summary>
+        SnapData,
+
+        /// <summary>
+        /// 取像。
+        /// </summary>
+        Snap,
+
+        /// <summary>
+        /// 加载。
+        /// </summary>
+        Load,
+
+        /// <summary>
+        /// 相机的附加信息，以字符串形式返回（只读）。
+        /// </summary>
+        CamInfo,
+
         #endregion
 
         #region 通讯
@@ -434,6 +484,31 @@ namespace DALMELIO.Models.Base.Specific.Device
         IPList,
 
         /// <summary>
+        /// 接收的数据按多行处理。
+        /// </summary>
+        MultiLinesData,
+
+        /// <summary>
+        /// 回车作为数据分隔符。
+        /// </summary>
+        EnterToSeparator,
+
+        /// <summary>
+        /// 最近一次收到的字节流数据。
+        /// </summary>
+        LastData,
+
+        /// <summary>
+        /// 打开状态。
+        /// </summary>
+        OpenState,
+
+        /// <summary>
+        /// IO状态。
+        /// </summary>
+        IOStatus,
+
+        /// <summary>
         /// Serial port ids are set explicitly at 2200 so the TCP ids above can grow without
         /// colliding with them.
         /// </summary>
@@ -468,6 +543,11 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// Implicit value, 2206. This id carries the combined serial settings.
         /// </summary>
         SerialSetting,
+
+        /// <summary>
+        /// 串口DTR信号。
+        /// </summary>
+        SerialDTR,
 
         #endregion
 
@@ -590,6 +670,11 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// 多通道亮度设置值.
         /// </summary>
         LightChannelMultiSetIntensity,
+
+        /// <summary>
+        /// 光源同步。
+        /// </summary>
+        LightSync,
         #endregion
 
         #region IO卡
@@ -1128,6 +1213,11 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// 最大二值化参考灰度值
         /// </summary>
         Camera3DMaxGrayThre,
+
+        /// <summary>
+        /// 已发现的三维相机列表（只读）。
+        /// </summary>
+        Camera3D_Cameras,
         #endregion
 
         #region 自定义参数域

@@ -20,6 +20,9 @@ namespace DALMELIO.Models.Base.Specific.Device
         //设备已打开。
         DeviceAlreadyOpened = -2147483644,
 
+        //设备功能未实现或未配置（如相机未设置SN）。
+        NotImplement = -2147483643,
+
         //设备执行检测成功。
         Success = 0,
     }

@@ -19,5 +19,15 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// 表示设备发生错误。
         /// </summary>
         Error,
+
+        /// <summary>
+        /// 表示设备未设置状态。
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// 表示设备已关机。
+        /// </summary>
+        Off,
     }
 }

@@ -15,6 +15,7 @@ namespace DALMELIO.Models.Base.Specific.Device
         AllenBradley,
         ModBus,
         Opc_UA,
+        PLC_FANUC,
         MC3E_Binary_100 = 100,
         MC3E_Ascii_200 = 200,
         MC1E_Ascii_300 = 300,

@@ -22,6 +22,11 @@ namespace DALMELIO.Models.Base.Specific.IO
         public bool IsAsync { get; set; }
 
         /// <summary>
+        /// Whether Dispose also releases Image; false keeps an image that another owner still uses.
+        /// </summary>
+        public bool CanDisposeICogImage { get; set; }
+
+        /// <summary>
         /// Both the container and Image must be set, so this cannot run after Dispose.
         /// </summary>
         public void DoSave()
@@ -30,10 +35,11 @@ namespace DALMELIO.Models.Base.Specific.IO
         }
 
         /// <summary>
-        /// Only drops the references; nothing is disposed here.
+        /// Drops the references; Image is disposed first only when CanDisposeICogImage is set.
         /// </summary>
         public void Dispose()
         {
+            if (CanDisposeICogImage) Image?.Dispose();
             CogImageFileToolContainer = null;
             Image = null;
         }

@@ -11,7 +11,8 @@ namespace DALMELIO.Models.Base.Specific.Device
         {
             Read,
             Write,
-            Subscribe
+            Subscribe,
+            StopRead
         }
         public PlcCallbackValueEventArgs(bool isSuccess, object value, CallbackModeEnum mode)
         {

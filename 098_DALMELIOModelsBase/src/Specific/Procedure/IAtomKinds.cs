@@ -23,6 +23,13 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         void Pause();
 
         void Resume();
+
+        /// <summary>
+        /// Starts and stops listening for the signal; false when that failed.
+        /// </summary>
+        bool Start();
+
+        bool Stop();
     }
 
     /// <summary>
@@ -66,7 +73,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure
     {
         IAtomBranchStart Start { get; set; }
 
-        IAtomBranchNode CurrentBranch { get; }
+        IAtomBranchNode CurrentBranch { get; set; }
 
         /// <summary>
         /// Updates the end after the block changed.
@@ -90,6 +97,12 @@ namespace DALMELIO.Models.Base.Specific.Procedure
     public interface IAtomWhileEnd : IAtomWhile
     {
         IAtomWhileStart Start { get; set; }
+
+        /// <summary>
+        /// Whether its run sets the wait handle; the flow turns it on only for the pass that
+        /// leaves the loop.
+        /// </summary>
+        bool CanSetEvent { get; set; }
     }
 
     /// <summary>
@@ -197,7 +210,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         void Stop();
     }
 
-    public interface IAtomDelay : IAtom
+    public interface IAtomDelay : IAtom, IAtomStartStop
     {
     }
 
@@ -260,6 +273,20 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         string Password { get; }
 
         event EventHandler<string> PasswordChanged;
+    }
+
+    /// <summary>
+    /// Something standing in for an object that could not be loaded.
+    /// </summary>
+    public interface IFake
+    {
+    }
+
+    /// <summary>
+    /// The stand-in step loaded in place of a step whose tool or saved setting cannot be read.
+    /// </summary>
+    public interface IAtomFake : IAtom
+    {
     }
 
     /// <summary>

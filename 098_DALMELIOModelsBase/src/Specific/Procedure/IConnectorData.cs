@@ -13,6 +13,9 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         uint DecimalDigits { get; set; }
 
         bool Result { get; }
+
+        /// <summary>Replaces the pins with the given number of new ones.</summary>
+        void InitializePins(int count);
     }
 
     /// <summary>

@@ -73,6 +73,11 @@ namespace DALMELIO.Models.Base.Specific.Procedure
 
         IList<IAtomBranchNode> GetBranchNodes(IAtomBranchEnd atom);
 
+        /// <summary>
+        /// The branch node the atom lies behind, with the connector leaving that node.
+        /// </summary>
+        (IAtomBranchNode node, IConnector connector) GetBranchNode(IAtom atom);
+
         IList<IAtom> GetBranchAtoms(IAtomBranchNode atom, bool needBranchHierarchicalAtoms = false, bool includeNextConnect = false);
 
         IList<IAtom> GetBranchAtoms(IAtomBranchStart branchStart, bool needBranchHierarchicalAtoms = false, bool needWhileHierarchicalAtoms = false);

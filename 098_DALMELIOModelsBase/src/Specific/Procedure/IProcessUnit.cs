@@ -22,7 +22,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         /// <summary>
         /// True once a run started by the signal has gone through all its steps.
         /// </summary>
-        bool IsCycleFinished { get; }
+        bool IsCycleFinished { get; set; }
 
         /// <summary>
         /// Builds the run order from the connectors of the page.

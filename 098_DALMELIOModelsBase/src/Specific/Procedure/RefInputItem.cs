@@ -55,11 +55,17 @@ namespace DALMELIO.Models.Base.Specific.Procedure
         }
 
         /// <summary>
+        /// Raised after SetRefItem replaced the wrapped item.
+        /// </summary>
+        public event EventHandler RefItemChanged;
+
+        /// <summary>
         /// Replaces the wrapped item, for example when the input changes its type.
         /// </summary>
         public void SetRefItem(RefItemBase refItem)
         {
             Item = refItem ?? throw new ArgumentNullException(nameof(refItem));
+            RefItemChanged?.Invoke(this, EventArgs.Empty);
         }
 
         public XElement Serialize()

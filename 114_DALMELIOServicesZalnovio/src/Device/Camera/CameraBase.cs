@@ -1,21 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALMELIO.Algorithm.AIPipeLine;
-using DALMELIO.Algorithm.Wrapper.Common;
 using DALMELIO.Core;
-using DALMELIO.Core.Common;
-using DALMELIO.Core.Common.Base;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Exception;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Services.Zalnovio.Device.HardWare.Limits;
 
 namespace DALMELIO.Services.Zalnovio.Device.Camera
 {
@@ -89,7 +82,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
         public IImageData Snap(uint timeout)
         {
             // 设备状态非正常初始化，并且允许尝试连接设备
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
                 // When reconnect attempts are not allowed, an unconnected camera fails at once
                 // with no attempt to open it.
@@ -118,7 +111,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
 
             // Status is read a second time because the reconnect attempt above can fail; GrabImage
             // is called only on an initialized device.
-            return Status != DeviceStatus.Initialized
+            return Status != DeviceStatus.Opened
                 ? new ImageDataImpl($"{TranslateHelper.Translate("Device.NotConnected", true, false)}")
                 : Visitor.GrabImage((int)timeout);
         }
@@ -143,29 +136,29 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
             TrySetParamValueToVisitor(DeviceParameterEnum.Gain, setting.Gain, "Initialize SetGain");
             TrySetParamValueToVisitor(DeviceParameterEnum.Gamma, setting.Gamma, "Initialize SetGamma");
             TrySetParamValueToVisitor(DeviceParameterEnum.Brightness, setting.TargetBrightness, "Initialize Set Brightness");
-            TrySetParamValueToVisitor(DeviceParameterEnum.IsWhiteBalance, setting.IsWhiteBalance, "Initialize Set WhiteBalance");
-            TrySetParamValueToVisitor(DeviceParameterEnum.FillterWidth, setting.LineDebouncerTime, "Initialize Set FillterWidth");
+            TrySetParamValueToVisitor(DeviceParameterEnum.WhiteBalance, setting.IsWhiteBalance, "Initialize Set WhiteBalance");
+            TrySetParamValueToVisitor(DeviceParameterEnum.LineDebouncerTime, setting.LineDebouncerTime, "Initialize Set FillterWidth");
             TrySetParamValueToVisitor(DeviceParameterEnum.CropX, cropRegion.X, "Initialize SetCropX");
             TrySetParamValueToVisitor(DeviceParameterEnum.CropY, cropRegion.Y, "Initialize SetCropY");
             TrySetParamValueToVisitor(DeviceParameterEnum.CropWidth, cropRegion.Width, "Initialize SetCropWidth");
             TrySetParamValueToVisitor(DeviceParameterEnum.CropHeight, cropRegion.Height, "Initialize SetCropHeight");
-            TrySetParamValueToVisitor(DeviceParameterEnum.AOIX, aoiRegion.X, "Initialize AOIX");
-            TrySetParamValueToVisitor(DeviceParameterEnum.AOIY, aoiRegion.Y, "Initialize AOIY");
-            TrySetParamValueToVisitor(DeviceParameterEnum.AOIWidth, aoiRegion.Width, "Initialize AOIWidth");
-            TrySetParamValueToVisitor(DeviceParameterEnum.AOIHeight, aoiRegion.Height, "Initialize AOIHeight");
+            TrySetParamValueToVisitor(DeviceParameterEnum.AutoAOIOffsetX, aoiRegion.X, "Initialize AOIX");
+            TrySetParamValueToVisitor(DeviceParameterEnum.AutoAOIOffsetY, aoiRegion.Y, "Initialize AOIY");
+            TrySetParamValueToVisitor(DeviceParameterEnum.AutoAOIWidth, aoiRegion.Width, "Initialize AOIWidth");
+            TrySetParamValueToVisitor(DeviceParameterEnum.AutoAOIHeight, aoiRegion.Height, "Initialize AOIHeight");
             // The trigger source, edge and count are written before HardTrigger switches trigger
             // mode on, so the mode is enabled with its inputs already in place.
             TrySetParamValueToVisitor(DeviceParameterEnum.AutoExposureType, setting.AutoExposureType, "Initialize SetAutoExposureType");
-            TrySetParamValueToVisitor(DeviceParameterEnum.HardTriggerNum, setting.HardImageNum, "Initialize SetHardTriggerNum");
+            TrySetParamValueToVisitor(DeviceParameterEnum.HardImageNum, setting.HardImageNum, "Initialize SetHardTriggerNum");
             TrySetParamValueToVisitor(DeviceParameterEnum.HardTriggerDelay, setting.HardTriggerDelay, "Initialize SetHardTriggerDelay");
             TrySetParamValueToVisitor(DeviceParameterEnum.HardTriggerSource, setting.HardTriggerSource, "Initialize SetHardTriggerSource");
-            TrySetParamValueToVisitor(DeviceParameterEnum.HardTriggerMode, setting.HardTriggerActivation, "Initialize SetHardTriggerMode");
+            TrySetParamValueToVisitor(DeviceParameterEnum.HardTriggerActivation, setting.HardTriggerActivation, "Initialize SetHardTriggerMode");
             TrySetParamValueToVisitor(DeviceParameterEnum.HardTrigger, setting.IsHardTrigger, "Initialize SetHardTrigger");
             TrySetParamValueToVisitor(DeviceParameterEnum.AcquisitionFrequency, setting.AcquisitionFrequency, "Initialize SetAcquisitionFrequency");
             // Acquisition and line start are set after the frequency they depend on.
             TrySetParamValueToVisitor(DeviceParameterEnum.IsAcquisitionStart, setting.IsAcquisitionStart, "Initialize SetIsAcquisitionStart");
             TrySetParamValueToVisitor(DeviceParameterEnum.IsLineStart, setting.IsLineStart, "Initialize SetIsLineStart");
-            TrySetParamValueToVisitor(DeviceParameterEnum.StroboscopicOutput, setting.StroboscopicOutput, "Initialize SetStroboscopicOutput");
+            TrySetParamValueToVisitor(DeviceParameterEnum.StroboscopicOutputLine, setting.StroboscopicOutput, "Initialize SetStroboscopicOutput");
             TrySetParamValueToVisitor(DeviceParameterEnum.IsStroboscopicPhoto, setting.IsStroboscopicPhoto, "Initialize SetIsStroboscopicPhoto");
             if (InstanceLogBase.IsInfoEnable)
             {
@@ -180,7 +173,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
         {
             // Opening is skipped when the camera is already initialized, so repeated
             // initialization does not reopen the device.
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
                 var setting = this.Setting as CameraSettingBase;
 
@@ -195,7 +188,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
                 {
                     // Format is set after Open but before Connect, because the connection takes
                     // its image format from the device settings.
-                    TrySetParamValueToVisitor(DeviceParameterEnum.Format, setting.Format, "Initialize SetFormat");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.CurrentFormat, setting.Format, "Initialize SetFormat");
 
                     Visitor.Connect();
                     if (InstanceLogBase.IsDebugEnable)
@@ -208,7 +201,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
                     {
                         return DeviceResultEnum.NotImplement;
                     }
-                    Status = DeviceStatus.Initialized;
+                    Status = DeviceStatus.Opened;
                 }
                 else
                 {
@@ -229,7 +222,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
             // Teardown runs in the reverse order of setup: stop grabbing, disconnect, close, then
             // destroy the handle. It runs only from the Initialized state, so calling it twice is
             // harmless.
-            if (Status == DeviceStatus.Initialized)
+            if (Status == DeviceStatus.Opened)
             {
                 Visitor.StopGrabbing();
 
@@ -238,7 +231,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
                 Visitor.Close();
                 Visitor.Destroy();
 
-                Status = DeviceStatus.UnInitialized;
+                Status = DeviceStatus.Closed;
                 if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.Device, nameof(CameraBase), $"OnUnInitialize done.");
@@ -257,7 +250,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
         {
             // Image data is converted to IBitmap to match ReceiveDataType before subscribers see
             // it.
-            var image = imageData.ToIBitmap();
+            var image = IImageDataExtensions.ToIBitmap(imageData);
             this.OnDataReceivedEvent(new DataReceivedEventArgs(image, index, ReceiveDataTypeEnum.Grab));
         }
 

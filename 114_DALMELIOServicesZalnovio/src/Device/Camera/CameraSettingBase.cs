@@ -2,7 +2,6 @@ using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Services.Zalnovio.Model.Setting;
 namespace DALMELIO.Services.Zalnovio.Device.Camera
 {
     /// <summary>

@@ -189,16 +189,16 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		paramValue = null;
 		switch (paramName)
 		{
-		case DeviceParameterEnum.CameraID:
+		case DeviceParameterEnum.CurrentSN:
 			paramValue = _currentSn;
 			break;
 		case DeviceParameterEnum.AllCameraInfo:
 			paramValue = _cameraInfos.Values.ToArray();
 			break;
-		case DeviceParameterEnum.CameraCurrentPixelFormat:
+		case DeviceParameterEnum.CurrentFormat:
 			paramValue = _currentPixelFormat;
 			break;
-		case DeviceParameterEnum.CameraAllPixelFormat:
+		case DeviceParameterEnum.PixelFormats:
 			paramValue = CameraFeatures.PixelFormat.Values.ToArray();
 			break;
 		case DeviceParameterEnum.Exposure:
@@ -213,19 +213,19 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		case DeviceParameterEnum.TargetBrightness:
 			paramValue = _targetBrightness;
 			break;
-		case DeviceParameterEnum.IsWhiteBalance:
+		case DeviceParameterEnum.WhiteBalance:
 			paramValue = _isWhiteBalance;
 			break;
-		case DeviceParameterEnum.LineDebouncerTimeInUs:
+		case DeviceParameterEnum.LineDebouncerTime:
 			paramValue = _lineDebouncerTime;
 			break;
 		case DeviceParameterEnum.UserEnableCrop:
 			paramValue = _isUserEnableCrop;
 			break;
-		case DeviceParameterEnum.CropOffsetX:
+		case DeviceParameterEnum.CropX:
 			paramValue = _cropX;
 			break;
-		case DeviceParameterEnum.CropOffsetY:
+		case DeviceParameterEnum.CropY:
 			paramValue = _cropY;
 			break;
 		case DeviceParameterEnum.CropWidth:
@@ -234,28 +234,28 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		case DeviceParameterEnum.CropHeight:
 			paramValue = _cropHeight;
 			break;
-		case DeviceParameterEnum.CropTransform:
+		case DeviceParameterEnum.Transform:
 			paramValue = _cropTransform;
 			break;
-		case DeviceParameterEnum.AutoBrightnessMode:
+		case DeviceParameterEnum.AutoExposureType:
 			paramValue = _autoExposure;
 			break;
-		case DeviceParameterEnum.AutoBrightnessRegionHeight:
+		case DeviceParameterEnum.AutoAOIHeight:
 			paramValue = _autoAOIHeight;
 			break;
-		case DeviceParameterEnum.AutoBrightnessRegionWidth:
+		case DeviceParameterEnum.AutoAOIWidth:
 			paramValue = _autoAOIWidth;
 			break;
-		case DeviceParameterEnum.AutoBrightnessRegionOffsetX:
+		case DeviceParameterEnum.AutoAOIOffsetX:
 			paramValue = _autoAOIOffsetX;
 			break;
-		case DeviceParameterEnum.AutoBrightnessRegionOffsetY:
+		case DeviceParameterEnum.AutoAOIOffsetY:
 			paramValue = _autoAOIOffsetY;
 			break;
 		case DeviceParameterEnum.UseFrameStart:
 			paramValue = _isFrameStart;
 			break;
-		case DeviceParameterEnum.TriggerNum:
+		case DeviceParameterEnum.HardImageNum:
 			paramValue = _hardTriggerNum;
 			break;
 		case DeviceParameterEnum.HardTriggerDelay:
@@ -267,28 +267,28 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		case DeviceParameterEnum.HardTriggerSource:
 			paramValue = _triggerSource;
 			break;
-		case DeviceParameterEnum.UseAcquisitionStart:
+		case DeviceParameterEnum.IsAcquisitionStart:
 			paramValue = _isAcquisitionStart;
 			break;
 		case DeviceParameterEnum.AcquisitionFrequency:
 			paramValue = _acquisitionFrequency;
 			break;
-		case DeviceParameterEnum.UseLineStart:
+		case DeviceParameterEnum.IsLineStart:
 			paramValue = _isLineStart;
 			break;
 		case DeviceParameterEnum.IsStroboscopicPhoto:
 			paramValue = _isStroboscopicPhoto;
 			break;
-		case DeviceParameterEnum.LostConnect_TimesForReConnect:
+		case DeviceParameterEnum.ReConnecTimes:
 			paramValue = _reConnectTimes;
 			break;
-		case DeviceParameterEnum.LostConnect_IntervalForReConnect:
+		case DeviceParameterEnum.ReConnectInterval:
 			paramValue = _reConnectInterval;
 			break;
-		case DeviceParameterEnum.SnapInterval:
+		case DeviceParameterEnum.GrabberInterval:
 			paramValue = _grabberInterval;
 			break;
-		case DeviceParameterEnum.StroboscopicOutput:
+		case DeviceParameterEnum.StroboscopicOutputLine:
 			paramValue = _stroboscopicOutput;
 			break;
 		// In hard-trigger mode with a software source, a software trigger fires before the
@@ -330,7 +330,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 				paramResultEnum = ParamResultEnum.NotConnected;
 			}
 			break;
-		case DeviceParameterEnum.LastErrorMessage:
+		case DeviceParameterEnum.LastErrorMessgae:
 			paramValue = _lastErrorMessage;
 			break;
 		default:
@@ -356,16 +356,16 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		{
 			switch (paramName)
 			{
-			case DeviceParameterEnum.LostConnect_TimesForReConnect:
+			case DeviceParameterEnum.ReConnecTimes:
 				_reConnectTimes = (int)paramValue;
 				break;
-			case DeviceParameterEnum.LostConnect_IntervalForReConnect:
+			case DeviceParameterEnum.ReConnectInterval:
 				_reConnectInterval = (int)paramValue;
 				break;
 			case DeviceParameterEnum.UserEnableCrop:
 				_isUserEnableCrop = (bool)paramValue;
 				break;
-			case DeviceParameterEnum.SnapInterval:
+			case DeviceParameterEnum.GrabberInterval:
 				_grabberInterval = (int)paramValue;
 				break;
 			case DeviceParameterEnum.UseFrameStart:
@@ -385,7 +385,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.UseAcquisitionStart:
+			case DeviceParameterEnum.IsAcquisitionStart:
 				if (IsConnected)
 				{
 					if (!CameraFeatures.AcquisitionStart.IsSupported)
@@ -402,7 +402,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.UseLineStart:
+			case DeviceParameterEnum.IsLineStart:
 				if (IsConnected)
 				{
 					if (!CameraFeatures.LineStart.IsSupported)
@@ -419,12 +419,12 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.CameraAllPixelFormat:
+			case DeviceParameterEnum.PixelFormats:
 			case DeviceParameterEnum.AllCameraInfo:
-			case DeviceParameterEnum.CameraID:
+			case DeviceParameterEnum.CurrentSN:
 				paramResultEnum = ParamResultEnum.ParamReadOnly;
 				break;
-			case DeviceParameterEnum.CameraCurrentPixelFormat:
+			case DeviceParameterEnum.CurrentFormat:
 				if (IsConnected || IsOpen)
 				{
 					if (!CameraFeatures.PixelFormat.IsSupported)
@@ -520,7 +520,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.IsWhiteBalance:
+			case DeviceParameterEnum.WhiteBalance:
 				if (IsConnected)
 				{
 					if (!CameraFeatures.AutoAOIUsageWhiteBalance.IsSupported)
@@ -537,7 +537,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.LineDebouncerTimeInUs:
+			case DeviceParameterEnum.LineDebouncerTime:
 				if (IsConnected)
 				{
 					if (!CameraFeatures.LineDebouncerTime.IsSupported)
@@ -554,8 +554,8 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.CropOffsetX:
-			case DeviceParameterEnum.CropOffsetY:
+			case DeviceParameterEnum.CropX:
+			case DeviceParameterEnum.CropY:
 			case DeviceParameterEnum.CropWidth:
 			case DeviceParameterEnum.CropHeight:
 				if (IsConnected)
@@ -577,7 +577,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 				}
 				break;
 			// The transform is cached even without a device, so it can be applied later.
-			case DeviceParameterEnum.CropTransform:
+			case DeviceParameterEnum.Transform:
 				if (IsGrabbing)
 				{
 					paramResultEnum = ParamResultEnum.ParamUnableChange;
@@ -587,10 +587,10 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					SetTransform(paramName, (CameraTransformEnum)paramValue);
 				}
 				break;
-			case DeviceParameterEnum.AutoBrightnessRegionWidth:
-			case DeviceParameterEnum.AutoBrightnessRegionHeight:
-			case DeviceParameterEnum.AutoBrightnessRegionOffsetX:
-			case DeviceParameterEnum.AutoBrightnessRegionOffsetY:
+			case DeviceParameterEnum.AutoAOIWidth:
+			case DeviceParameterEnum.AutoAOIHeight:
+			case DeviceParameterEnum.AutoAOIOffsetX:
+			case DeviceParameterEnum.AutoAOIOffsetY:
 				if (IsConnected)
 				{
 					SetAOIValue(paramName, (int)paramValue);
@@ -600,7 +600,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotOpen;
 				}
 				break;
-			case DeviceParameterEnum.AutoBrightnessMode:
+			case DeviceParameterEnum.AutoExposureType:
 			{
 				if (IsConnected)
 				{
@@ -645,7 +645,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.TriggerNum:
+			case DeviceParameterEnum.HardImageNum:
 			{
 				if (!IsConnected)
 				{
@@ -741,7 +741,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					paramResultEnum = ParamResultEnum.NotConnected;
 				}
 				break;
-			case DeviceParameterEnum.StroboscopicOutput:
+			case DeviceParameterEnum.StroboscopicOutputLine:
 				if (IsConnected)
 				{
 					if (!CameraFeatures.LineSelector.IsSupported)
@@ -832,7 +832,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 			{
 				SyncParamToDevice();
 			}
-			_device?.SoftTriggerManager.Reset();
+			_device?.SoftTriggerManager.Reset(_device);
 			if (!IsHardTrigger && !_isLineStart)
 			{
 				_device?.SoftTriggerManager.Enable();
@@ -886,7 +886,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		bool isOpen = IsOpen;
 		LoadParamFromCamera();
 		SyncCameraSettings();
-		CameraBase.UpdateStatus(isOpen ? DeviceStatus.Connected : DeviceStatus.Connecting);
+		CameraBase.UpdateStatus(isOpen ? DeviceStatus.Opened : DeviceStatus.Closed);
 	}
 
 	/// <summary>
@@ -1222,7 +1222,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 	protected void OnCameraConnectionLost()
 	{
 		_isLostConnect = true;
-		CameraBase.UpdateStatus(DeviceStatus.ConnectionError);
+		CameraBase.UpdateStatus(DeviceStatus.Error);
 		string message = "0x00700030" + TranslateHelper.Translate("Camera.LostConnect");
 		_lastErrorMessage = message;
 		OnStateChanged(message, DeviceStateEnum.Error);
@@ -1257,7 +1257,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		// StartGrabbing would return early while IsGrabbing is true.
 		IsGrabbing = false;
 		string reconnectingFormat = TranslateHelper.Translate("Camera.ReConnecting");
-		while (CameraBase.Status != DeviceStatus.Connected)
+		while (CameraBase.Status != DeviceStatus.Opened)
 		{
 			if (!_isCameraReConnecting)
 			{
@@ -1274,7 +1274,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 				// a handle that has lost its connection.
 				OnDestroy();
 				CameraBase.Initialize();
-				connected = CameraBase.Status == DeviceStatus.Connected;
+				connected = CameraBase.Status == DeviceStatus.Opened;
 			}
 			if (connected)
 			{
@@ -1291,7 +1291,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 			Thread.Sleep(reConnectInterval);
 		}
 		_isCameraReConnecting = false;
-		if (CameraBase.Status != DeviceStatus.Connected)
+		if (CameraBase.Status != DeviceStatus.Opened)
 		{
 			string failedMessage = TranslateHelper.Translate("Camera.ReconnetcFailed");
 			failedMessage = "0x00700014" + string.Format(failedMessage, retryCount);
@@ -1513,16 +1513,16 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		{
 			switch (paramName)
 			{
-			case DeviceParameterEnum.AutoBrightnessRegionOffsetX:
+			case DeviceParameterEnum.AutoAOIOffsetX:
 				_device.AutoAOIOffsetX = paramValue;
 				break;
-			case DeviceParameterEnum.AutoBrightnessRegionOffsetY:
+			case DeviceParameterEnum.AutoAOIOffsetY:
 				_device.AutoAOIOffsetY = paramValue;
 				break;
-			case DeviceParameterEnum.AutoBrightnessRegionWidth:
+			case DeviceParameterEnum.AutoAOIWidth:
 				_device.AutoAOIWidth = paramValue;
 				break;
-			case DeviceParameterEnum.AutoBrightnessRegionHeight:
+			case DeviceParameterEnum.AutoAOIHeight:
 				_device.AutoAOIHeight = paramValue;
 				break;
 			}
@@ -1544,10 +1544,10 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		{
 			switch (paramName)
 			{
-			case DeviceParameterEnum.CropOffsetX:
+			case DeviceParameterEnum.CropX:
 				_device.X = paramValue;
 				break;
-			case DeviceParameterEnum.CropOffsetY:
+			case DeviceParameterEnum.CropY:
 				_device.Y = paramValue;
 				break;
 			case DeviceParameterEnum.CropWidth:

@@ -60,7 +60,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                 {
                     RunningLog.WriteDebug(VPModule.System, Name, "Start read zmap.");
                 }
-                if (Status == DeviceStatus.Connected)
+                if (Status == DeviceStatus.Opened)
                 {
                     return (Visitor as ICamera3DVisitor).ReadZMap(height, timeout);
                 }
@@ -78,7 +78,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Connected)
+            if (Status != DeviceStatus.Opened)
             {
                 var setting = Setting as Camera3DSettingBase;
                 var ip = GetIP();
@@ -90,8 +90,8 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                 _isAcqDataOngoing = false;
                 bool isFirstConnect = setting.IsFirstConnect;
 
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DReconnectTime, setting.ReConnectInterval, "Initialize SetReConnectInterval");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DReconnectCount, setting.ReConnecTimes, "Initialize SetReConnecTimes");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnectInterval, setting.ReConnectInterval, "Initialize SetReConnectInterval");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnecTimes, setting.ReConnecTimes, "Initialize SetReConnecTimes");
 
                 this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DIP, ip, "Initialize Set 3D IP");
 
@@ -112,7 +112,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         UploadParamValueToDevice();
                     }
 
-                    Status = DeviceStatus.Connected;
+                    Status = DeviceStatus.Opened;
 
                     if (InstanceLogBase.IsDebugEnable)
                     {
@@ -132,10 +132,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
         {
             var setting = Setting as Camera3DSettingBase;
 
-            this.TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DGAIN, newvalue => setting.BatchPoint = newvalue, "DownloadParam BatchPoint");
+            this.TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DBatchPoint, newvalue => setting.BatchPoint = newvalue, "DownloadParam BatchPoint");
             this.TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Camera3DExposure, newvalue => setting.Exposure = newvalue, "DownloadParam Exposure");
             this.TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Camera3DSamplingCycle, newvalue => setting.SamplingCycle = newvalue, "DownloadParam SamplingCycle");
-            this.TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DTrigger, newvalue => setting.TriggerMode = newvalue, "DownloadParam TriggerMode");
+            this.TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DTriggerMode, newvalue => setting.TriggerMode = newvalue, "DownloadParam TriggerMode");
 
             if (InstanceLogBase.IsInfoEnable)
             {
@@ -147,10 +147,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
         {
             var setting = Setting as Camera3DSettingBase;
 
-            this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DGAIN, setting.BatchPoint, "UploadParam BatchPoint");
+            this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DBatchPoint, setting.BatchPoint, "UploadParam BatchPoint");
             this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure, setting.Exposure, "UploadParam Exposure");
             this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DSamplingCycle, setting.SamplingCycle, "UploadParam SamplingCycle");
-            this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DTrigger, setting.TriggerMode, "UploadParam TriggerMode");
+            this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DTriggerMode, setting.TriggerMode, "UploadParam TriggerMode");
 
             if (InstanceLogBase.IsInfoEnable)
             {
@@ -160,7 +160,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 
         protected override DeviceResultEnum OnUnInitialize()
         {
-            if (Status == DeviceStatus.Connected)
+            if (Status == DeviceStatus.Opened)
             {
                 this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DStart, false, "UnInitialize 3D Start");
 
@@ -169,7 +169,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 
                 if (!isStart)
                 {
-                    Status = DeviceStatus.Disconnected;
+                    Status = DeviceStatus.Closed;
 
                     if (InstanceLogBase.IsDebugEnable)
                     {

@@ -11,10 +11,8 @@ using DALMELIO.Core.Times;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.Scanner;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Services.Device;
 
 namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 {
@@ -114,19 +112,19 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             paramValue = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.Camera3D_ReConnectTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     paramValue = _reConnectTimes;
                     break;
-                case DeviceParameterEnum.Camera3D_ReConnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     paramValue = _reConnectInterval;
                     break;
-                case DeviceParameterEnum.Camera3D_IP:
+                case DeviceParameterEnum.Camera3DIP:
                     paramValue = _ip;
                     break;
-                case DeviceParameterEnum.Camera3D_Port:
+                case DeviceParameterEnum.Camera3DPort:
                     paramValue = _port;
                     break;
-                case DeviceParameterEnum.Camera3D_IsConnected:
+                case DeviceParameterEnum.Camera3DStart:
                     paramValue = _device != null && _device.IsConnected;
                     break;
                 case DeviceParameterEnum.Camera3D_Cameras:
@@ -137,7 +135,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         }
                         break;
                     }
-                case DeviceParameterEnum.Camera3D_Spectrum_BatchPoint:
+                case DeviceParameterEnum.Camera3DBatchPoint:
                     if (IsConnected)
                     {
                         paramValue = _device.BatchPoint;
@@ -147,7 +145,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_SamplingCycle:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (IsConnected)
                     {
                         paramValue = _device.SamplingCycle;
@@ -157,7 +155,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_Exposure:
+                case DeviceParameterEnum.Camera3DExposure:
                     if (IsConnected)
                     {
                         paramValue = _device.Exposure;
@@ -167,7 +165,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_TriggerMode:
+                case DeviceParameterEnum.Camera3DTriggerMode:
                     if (IsConnected)
                     {
                         paramValue = _device.TriggerMode;
@@ -200,25 +198,25 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             ParamResultEnum ret = ParamResultEnum.SUCCESS;
             switch (paramName)
             {
-                case DeviceParameterEnum.Camera3D_ReConnectTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     // A direct cast: paramValue must already be a boxed int, or an
                     // InvalidCastException is thrown. The spectrum cases below use Convert, which
                     // also accepts other numeric types and strings.
                     _reConnectTimes = (int)paramValue;
                     break;
-                case DeviceParameterEnum.Camera3D_ReConnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     _reConnectInterval = (int)paramValue;
                     break;
-                case DeviceParameterEnum.Camera3D_IP:
+                case DeviceParameterEnum.Camera3DIP:
                     _ip = (string)paramValue;
                     break;
-                case DeviceParameterEnum.Camera3D_Port:
+                case DeviceParameterEnum.Camera3DPort:
                     _port = (int)paramValue;
                     break;
-                case DeviceParameterEnum.Camera3D_DeviceId:
+                case DeviceParameterEnum.Camera3DDeviceId:
                     _deviceId = (int)paramValue;
                     break;
-                case DeviceParameterEnum.Camera3D_IsConnected:
+                case DeviceParameterEnum.Camera3DStart:
                     if ((bool)paramValue)
                     {
                         Open();
@@ -236,7 +234,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = (_device == null) ? ParamResultEnum.SUCCESS : ParamResultEnum.FAIL_UNKNOW;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_TriggerMode:
+                case DeviceParameterEnum.Camera3DTriggerMode:
                     if (IsConnected)
                     {
                         _device.TriggerMode = Convert.ToInt32(paramValue);
@@ -246,7 +244,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_Exposure:
+                case DeviceParameterEnum.Camera3DExposure:
                     if (IsConnected)
                     {
                         _device.Exposure = Convert.ToDouble(paramValue);
@@ -260,7 +258,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_SamplingCycle:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (IsConnected)
                     {
                         _device.SamplingCycle = Convert.ToDouble(paramValue);
@@ -271,7 +269,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         ret = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3D_Spectrum_BatchPoint:
+                case DeviceParameterEnum.Camera3DBatchPoint:
                     if (IsConnected)
                     {
                         _device.BatchPoint = Convert.ToInt32(paramValue);
@@ -536,7 +534,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             // This can be raised from the device's event thread. The flag is volatile so that
             // readers on other threads see the offline state.
             _isLostConnect = true;
-            this.Camera3DBase.UpdateStatus(DeviceStatus.Offline);
+            this.Camera3DBase.UpdateStatus(DeviceStatus.Closed);
             var lastMsg = "0x00700030" + TranslateHelper.Translate("Camera.LostConnect");
             _lastErrorMessage = lastMsg;
             OnStateChanged(lastMsg, DeviceStateEnum.Error);
@@ -574,7 +572,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             // The loop also stops when ResetLostConnet clears _isCameraReConnecting, which happens
             // on a manual initialise. With the defaults it makes at most 5 tries, 5000 ms apart: 4
             // sleeps, about 20 s plus the connect time.
-            while (this.Camera3DBase.Status != DeviceStatus.Normal)
+            while (this.Camera3DBase.Status != DeviceStatus.Opened)
             {
                 if (!this._isCameraReConnecting)
                 {
@@ -591,7 +589,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                     // Initialize is expected to reopen the device and set Status, and success is
                     // judged only by Status becoming Normal.
                     this.Camera3DBase.Initialize();
-                    ok = (this.Camera3DBase.Status == DeviceStatus.Normal);
+                    ok = (this.Camera3DBase.Status == DeviceStatus.Opened);
                 }
                 if (ok)
                 {
@@ -611,7 +609,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 
             //测试重连多次失败后，退出循环并弹出Message。
             this._isCameraReConnecting = false;
-            if (this.Camera3DBase.Status != DeviceStatus.Normal)
+            if (this.Camera3DBase.Status != DeviceStatus.Opened)
             {
                 string lastErrorMsg = TranslateHelper.Translate("Device.ReconnetcFailed");
                 lastErrorMsg = "0x00700014" + string.Format(lastErrorMsg, curReConnetCameraTimes);

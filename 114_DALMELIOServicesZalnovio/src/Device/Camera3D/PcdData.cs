@@ -300,13 +300,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             {
                 FirsLine,
                 "VERSION " + Version,
-                "FIELDS " + this.Fields.FormatToString(" "),
-                "SIZE " + this.Size.FormatToString(" "),
-                "TYPE " + this.Type.Select(ConvertPcdTypeToString).ToArray().FormatToString(" "),
-                "COUNT " + this.Count.FormatToString(" "),
+                "FIELDS " + PLC.DataHelper.FormatToString(this.Fields, " "),
+                "SIZE " + PLC.DataHelper.FormatToString(this.Size, " "),
+                "TYPE " + PLC.DataHelper.FormatToString(this.Type.Select(ConvertPcdTypeToString).ToArray(), " "),
+                "COUNT " + PLC.DataHelper.FormatToString(this.Count, " "),
                 $"{SegWidth} {this.Width}",
                 $"{SegHeight} {this.Height}",
-                "VIEWPOINT " + this.ViewPoint.FormatToString(" "),
+                "VIEWPOINT " + PLC.DataHelper.FormatToString(this.ViewPoint, " "),
                 $"{SegPoints} {this.PointCount}",
                 "DATA " + ConvertPcdDataEnumToString(PcdDataEnum.Ascii)
             };

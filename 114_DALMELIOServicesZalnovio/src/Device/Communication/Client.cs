@@ -1,5 +1,4 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.IO;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Utilities;
 using DALMELIO.Infrastructure.Utilities;

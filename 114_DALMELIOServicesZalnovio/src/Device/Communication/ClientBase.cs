@@ -1,4 +1,3 @@
-using DALMELIO.Models.Base.Specific.Curve;
 using DALMELIO.Models.Base.Specific.Log;
 using System;
 using System.Buffers;
@@ -432,8 +431,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 if ((ex.InnerException is SocketException))
                 {
                     // A receive timeout is normal here because ReceiveTimeout is kept short. It is
-                    // reported as -1 so the reader loop keeps running.
-                    if (((SocketException)ex.InnerException).SocketErrorCode == SocketError.TimedOut)
+                    // reported as -1 so the reader loop keeps running. Mono reports the timeout as
+                    // WouldBlock.
+                    var socketError = ((SocketException)ex.InnerException).SocketErrorCode;
+                    if (socketError == SocketError.TimedOut || socketError == SocketError.WouldBlock)
                     {
                         //超时错误忽略
                         return -1;

@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Device.DeviceEntities;
-using DALMELIO.Services.Zalnovio.Device.DeviceVisitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.Communication
 {
@@ -22,11 +21,20 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.SerialPort;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationSerialPort;
 
         public override void ClearCache(int port = 0)
         {
-            TrySetParamValueToVisitor(DeviceParameterEnum.CleanCache, port, "CleanCache");
+            TrySetParamValueToVisitor(DeviceParameterEnum.ClearCache, port, "CleanCache");
+        }
+
+        /// <summary>
+        /// 串口按字符串收数据，不支持按字节读取
+        /// </summary>
+        public override IDeviceRunResult ReadData(int timeOut, int port, out byte[] datas)
+        {
+            datas = null;
+            return new DeviceRunResultBase(false, "Not Supported");
         }
 
         /// <summary>
@@ -40,14 +48,14 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             if (InstanceLogBase.IsDebugEnable)
             {
-                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"ReadData start, port={port}, datas={datas}");
+                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"ReadData start, port={port}, datas={datas}");
             }
 
-            if (Status != DeviceStatus.Started)// 检查设备工作状态
+            if (Status != DeviceStatus.Opened)// 检查设备工作状态
             {
                 if (!_tryConneteDevice)
                 {
-                    RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), Name, "0x0070001D", " "+ TranslateHelper.Translate("Device.NotConnected"));
+                    RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), Name, "0x0070001D", " "+ TranslateHelper.Translate("Device.NotConnected"));
                     return new DeviceRunResultBase(false, TranslateHelper.Translate("Device.NotConnected"));
                 }
                 else
@@ -56,14 +64,14 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 }
             }
 
-            if (Status == DeviceStatus.Started)
+            if (Status == DeviceStatus.Opened)
             {
                 // timeOut and port are passed to the visitor as a two-element array in that order.
-                return new DeviceRunResultBase(TryGetParamValueFromVisitor(DeviceParameterEnum.ReceiveData, new[] { timeOut, port }, out datas, "Serial ReadData") && !string.IsNullOrEmpty(datas), "Not Available");
+                return new DeviceRunResultBase(TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, new[] { timeOut, port }, out datas, "Serial ReadData") && !string.IsNullOrEmpty(datas), "Not Available");
             }
             else
             {
-                RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), Name, "0x0070001D", " "+ TranslateHelper.Translate("Device.NotConnected"));
+                RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), Name, "0x0070001D", " "+ TranslateHelper.Translate("Device.NotConnected"));
                 return new DeviceRunResultBase(false, TranslateHelper.Translate("Device.NotConnected"));
             }
         }
@@ -78,7 +86,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             if (InstanceLogBase.IsDebugEnable)
             {
-                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"WriteData start, port={port}, datas={datas}");
+                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"WriteData start, port={port}, datas={datas}");
             }
 
             return runRes;
@@ -91,7 +99,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             if (InstanceLogBase.IsDebugEnable)
             {
-                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"WriteData start, port={port}, datas length={datas.Length}");
+                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"WriteData start, port={port}, datas length={datas.Length}");
             }
 
             return runRes;
@@ -105,14 +113,14 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         {
             if (InstanceLogBase.IsDebugEnable)
             {
-                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"InnerWriteData start, Status={Status}");
+                RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"InnerWriteData start, Status={Status}");
             }
 
-            if (Status != DeviceStatus.Started)
+            if (Status != DeviceStatus.Opened)
             {
                 if (!_tryConneteDevice)
                 {
-                    RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), Name, "0x0070001E", " "+ TranslateHelper.Translate("Device.NotConnected"));
+                    RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), Name, "0x0070001E", " "+ TranslateHelper.Translate("Device.NotConnected"));
                     return new DeviceRunResultBase(false, TranslateHelper.Translate("Device.NotConnected"));
                 }
                 else
@@ -121,13 +129,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 }
             }
 
-            if (Status == DeviceStatus.Started)
+            if (Status == DeviceStatus.Opened)
             {
-                return new DeviceRunResultBase(TrySetParamValueToVisitor(DeviceParameterEnum.SendData, data, "Serial WriteData"), TranslateHelper.Translate("Data.NotAvailable"));
+                return new DeviceRunResultBase(TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, data, "Serial WriteData"), TranslateHelper.Translate("Data.NotAvailable"));
             }
             else
             {
-                RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), Name, "0x0070001E", " "+ TranslateHelper.Translate("Device.NotConnected"));
+                RunningLog.WriteError(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), Name, "0x0070001E", " "+ TranslateHelper.Translate("Device.NotConnected"));
                 return new DeviceRunResultBase(false, TranslateHelper.Translate("Device.NotConnected"));
             }
         }
@@ -149,7 +157,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         protected override DeviceResultEnum OnInitialize()
         {
             var setting = Setting as SerialPortSetting;
-            if (Status != DeviceStatus.Started)// 每次都要重新连接新建Device
+            if (Status != DeviceStatus.Opened)// 每次都要重新连接新建Device
             {
                 TrySetParamValueToVisitor(DeviceParameterEnum.SerialPortName, setting.PortName, "Initialize Set SerialPortName");
                 TrySetParamValueToVisitor(DeviceParameterEnum.SerialBaudRate, setting.BaudRate, "Initialize Set SerialBaudRate");
@@ -169,19 +177,19 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                 if (InstanceLogBase.IsDebugEnable)
                 {
-                    RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"OnInitialize done, Status={opened}");
+                    RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"OnInitialize done, Status={opened}");
                 }
 
                 if (!opened)
                 {
                     // A failed open leaves Status unchanged and reports ConnectCameraFailed.
-                    return DeviceResultEnum.ConnectCameraFailed;
+                    return DeviceResultEnum.Failed;
                 }
 
-                Status = DeviceStatus.Started;
+                Status = DeviceStatus.Opened;
             }
 
-            return DeviceResultEnum.OK;
+            return DeviceResultEnum.Success;
         }
 
         /// <summary>
@@ -190,7 +198,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         /// </summary>
         protected override DeviceResultEnum OnUnInitialize()
         {
-            if (Status == DeviceStatus.Started)
+            if (Status == DeviceStatus.Opened)
             {
                 TrySetParamValueToVisitor(DeviceParameterEnum.SerialPortStart, false, "Initialize Stop SerialPort");
 
@@ -199,22 +207,22 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                 if (InstanceLogBase.IsDebugEnable)
                 {
-                    RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.SerialPort.ToString(), $"OnUnInitialize done, Status={opened}");
+                    RunningLog.WriteDebug(VPModule.Services, DeviceTypeEnum.CommunicationSerialPort.ToString(), $"OnUnInitialize done, Status={opened}");
                 }
 
                 if (!opened)
                 {
-                    Status = DeviceStatus.Stopped;
-                    return DeviceResultEnum.OK;
+                    Status = DeviceStatus.Closed;
+                    return DeviceResultEnum.Success;
                 }
                 else
                 {
-                    return DeviceResultEnum.ConnectCameraFailed;
+                    return DeviceResultEnum.Failed;
                 }
             }
             else
             {
-               return DeviceResultEnum.OK;
+               return DeviceResultEnum.Success;
             }
         }
     }

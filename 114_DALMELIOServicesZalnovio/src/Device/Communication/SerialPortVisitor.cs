@@ -130,15 +130,15 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             parameterRange = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.SerialPortDataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     parameterRange = new ParameterRange { Min = 0, Max = 8 };
                     break;
-                case DeviceParameterEnum.SerialPortBaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     parameterRange = new ParameterRange { Min = 0, Max = int.MaxValue };
                     break;
-                case DeviceParameterEnum.SerialPortPortName:
-                case DeviceParameterEnum.SerialPortParity:
-                case DeviceParameterEnum.SerialPortStopBits:
+                case DeviceParameterEnum.SerialPortName:
+                case DeviceParameterEnum.SerialParity:
+                case DeviceParameterEnum.SerialStopBits:
                     resultEnum = ParamResultEnum.NoRangeParam;
                     break;
                 default:
@@ -161,28 +161,28 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             paramValue = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.SerialPortPortName:
+                case DeviceParameterEnum.SerialPortName:
                     paramValue = _portName;
                     break;
-                case DeviceParameterEnum.SerialPortBaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     paramValue = _baudRate;
                     break;
-                case DeviceParameterEnum.SerialPortDataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     paramValue = _dataBits;
                     break;
-                case DeviceParameterEnum.SerialPortParity:
+                case DeviceParameterEnum.SerialParity:
                     paramValue = _parity;
                     break;
-                case DeviceParameterEnum.SerialPortStopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     paramValue = _stopBits;
                     break;
-                case DeviceParameterEnum.SerialPortDtr:
+                case DeviceParameterEnum.SerialDTR:
                     paramValue = _dtr;
                     break;
-                case DeviceParameterEnum.ConnectSwitch:
+                case DeviceParameterEnum.SerialPortStart:
                     paramValue = IsConnected;
                     break;
-                case DeviceParameterEnum.ReceiveData:
+                case DeviceParameterEnum.ReadData:
                     // The last received line can only be read while the port is open. After a
                     // close the old value stays cached, but this returns NotOpened instead.
                     if (IsConnected)
@@ -197,10 +197,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         resultEnum = ParamResultEnum.NotOpened;
                     }
                     break;
-                case DeviceParameterEnum.LastErrorMsg:
+                case DeviceParameterEnum.LastErrorMessgae:
                     paramValue = _lastErrorMsg;
                     break;
-                case DeviceParameterEnum.SendData:
+                case DeviceParameterEnum.WriteData:
                     resultEnum = ParamResultEnum.OnlyWriteParam;
                     break;
                 default:
@@ -223,7 +223,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             bool isSuccess;
             switch (paramName)
             {
-                case DeviceParameterEnum.SerialPortPortName:
+                case DeviceParameterEnum.SerialPortName:
                     // Port parameters are taken only while disconnected. A set during a connection
                     // is silently ignored but still reaches the success check below, so it comes
                     // back as CommunicationError.
@@ -232,37 +232,37 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         _portName = (string)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.SerialPortBaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     if (!IsConnected)
                     {
                         _baudRate = (int)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.SerialPortDataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     if (!IsConnected)
                     {
                         _dataBits = (int)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.SerialPortParity:
+                case DeviceParameterEnum.SerialParity:
                     if (!IsConnected)
                     {
                         _parity = (Parity)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.SerialPortStopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     if (!IsConnected)
                     {
                         _stopBits = (StopBits)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.SerialPortDtr:
+                case DeviceParameterEnum.SerialDTR:
                     if (!IsConnected)
                     {
                         _dtr = (bool)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.ConnectSwitch:
+                case DeviceParameterEnum.SerialPortStart:
                     if (((bool)paramValue))
                     {
                         // InnerStart first closes any open port, so turning the switch on while
@@ -274,11 +274,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         InnerStop();
                     }
                     break;
-                case DeviceParameterEnum.ReceiveData:
-                case DeviceParameterEnum.LastErrorMsg:
+                case DeviceParameterEnum.ReadData:
+                case DeviceParameterEnum.LastErrorMessgae:
                     resultEnum = ParamResultEnum.OnlyReadParam;
                     break;
-                case DeviceParameterEnum.SendData:
+                case DeviceParameterEnum.WriteData:
                     if (IsConnected)
                     {
                         // A string is sent as text and a byte array as raw bytes. Any other type,
@@ -302,7 +302,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         resultEnum = ParamResultEnum.NotOpened;
                     }
                     break;
-                case DeviceParameterEnum.IsSync:
+                case DeviceParameterEnum.ClearCache:
                     // The value is passed to ClearCache as a count, but the serial version ignores
                     // it. Only the partial-line buffer and the last line are cleared, then a Reset
                     // is raised.
@@ -316,7 +316,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             }
             // Despite its name, isSuccess only marks a SendData call. Any other parameter that
             // succeeds while the port is open is reported as CommunicationError.
-            isSuccess = paramName == DeviceParameterEnum.SendData;
+            isSuccess = paramName == DeviceParameterEnum.WriteData;
             if (resultEnum == ParamResultEnum.Success && IsConnected && !isSuccess)
             {
                 resultEnum = ParamResultEnum.CommunicationError;
@@ -473,7 +473,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                             {
                                 _index++;
                             }
-                            _serialPortDevice.RaiseDataReceivedEvent(new DataReceivedEventArgs(str, _index));
+                            _serialPortDevice.RaiseDataReceivedEvent(new DataReceivedEventArgs((object)str, _index));
                             if (InstanceLogBase.IsDebugEnable)
                             {
                                 RunningLog.WriteDebug(VPModule.VisionDevice, Name, $"RaiseDataReceivedEvent:{str},Index={_index}");

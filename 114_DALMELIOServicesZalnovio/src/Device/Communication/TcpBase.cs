@@ -31,7 +31,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
         #region Override
 
-        public override DeviceTypeEnum DeviceType => (DeviceTypeEnum)BaseDeviceTypeEnum.Tcp;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationTcp;
 
         /// <summary>
         /// 清除缓存
@@ -40,7 +40,16 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         {
             // The port is handed to the visitor as the stream parameter; the default 0 is passed
             // through unchanged.
-            this.TrySetParamValueToVisitor(DeviceParameterEnum.StreamClearCache, port, "CleanCache");
+            this.TrySetParamValueToVisitor(DeviceParameterEnum.ClearCache, port, "CleanCache");
+        }
+
+        /// <summary>
+        /// 按字节读取只由数据流方式（TcpStream）支持
+        /// </summary>
+        public override IDeviceRunResult ReadData(int timeOut, int port, out byte[] datas)
+        {
+            datas = null;
+            return new DeviceRunResultBase(false, "Not Supported");
         }
 
         /// <summary>
@@ -55,7 +64,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             // Cleared first so every failure path returns with datas null unless the visitor
             // filled it.
             datas = null;
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
                 // Without the reconnect flag a disconnected device fails at once; with it, one
                 // connection attempt is made and the status is checked again below.
@@ -74,11 +83,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 RunningLog.WriteDebug(VPModule.None, nameof(TcpBase), $"ReadData done {nameof(Status)}={Status}.");
             }
             // Status is read again because EnsureDeviceConnected may have changed it.
-            if (Status == DeviceStatus.Initialized)
+            if (Status == DeviceStatus.Opened)
             {
                 // An empty or null string counts as failure even when the visitor call succeeds;
                 // timeout and port travel together as a two-element array in that order.
-                return new DeviceRunResultBase(this.TryGetParamValueFromVisitor(DeviceParameterEnum.StreamDataAvailable, new int[] { timeOut, port }, out datas, "ReadData") && !string.IsNullOrEmpty(datas), TranslateHelper.Translate("Data.NotAvailable"));
+                return new DeviceRunResultBase(this.TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, new int[] { timeOut, port }, out datas, "ReadData") && !string.IsNullOrEmpty(datas), TranslateHelper.Translate("Data.NotAvailable"));
             }
             else
             {
@@ -203,7 +212,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         {
             // Shared gate for every WriteData overload: fail when disconnected unless reconnect is
             // enabled, then send only if the status is now Initialized.
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
                 if (!_tryConneteDevice)
                 {
@@ -220,10 +229,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 RunningLog.WriteDebug(VPModule.None, nameof(TcpBase), $"{nameof(WriteData)} done {nameof(Status)}={Status}.");
             }
 
-            if (Status == DeviceStatus.Initialized)
+            if (Status == DeviceStatus.Opened)
             {
                 // The returned message is always "Data.NotAvailable", even when the call succeeds.
-                return new DeviceRunResultBase(this.TrySetParamValueToVisitor(DeviceParameterEnum.StreamWrite, dataInfo, "Tcp WriteData"), TranslateHelper.Translate("Data.NotAvailable"));
+                return new DeviceRunResultBase(this.TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, dataInfo, "Tcp WriteData"), TranslateHelper.Translate("Data.NotAvailable"));
             }
             else
             {
@@ -248,7 +257,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         /// </summary>
         internal void RaiseDataReceivedEvent(string data)
         {
-            base.RaiseDataReceivedEvent(new DataReceivedEventArgs(data, default));
+            base.RaiseDataReceivedEvent(new DataReceivedEventArgs((object)data, default));
         }
 
         /// <summary>
@@ -268,35 +277,35 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         /// </summary>
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
                 TcpInputSetttings setting = this.Setting as TcpInputSetttings;
                 // The reconnect interval is sent as the open timeout, and the reconnect count as
                 // the retry count.
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenTimeout, setting.ReConnectInterval, "Initialize set ReConnectInterval");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenRetry, setting.ReConnecTimes, "Initialize Set ReConnecTimes");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnectInterval, setting.ReConnectInterval, "Initialize set ReConnectInterval");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnecTimes, setting.ReConnecTimes, "Initialize Set ReConnecTimes");
                 // The client flag goes straight to the server-mode parameter; its meaning depends
                 // on the visitor.
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPServerMode, setting.IsClient, "Initialize Set IsClient");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenTargetIP, setting.IP, "Initialize Set IP");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenTargetPort, setting.Port, "Initialize Set Port");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenMultiDataLine, setting.MultiLineData, "Initialize Set MultiLineData");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenEnterSeparateMark, setting.EnterToSeparator, "Initialize Set EnterToSeparator");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenUseLocal, setting.EnLocal, "Initialize Set EnLocal");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenLocalIP, setting.LocalIP, "Initialize Set LocalIP");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenLocalPort, setting.LocalPort, "Initialize Set LocalPort");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IsTcpClient, setting.IsClient, "Initialize Set IsClient");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpIp, setting.IP, "Initialize Set IP");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpPort, setting.Port, "Initialize Set Port");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.MultiLinesData, setting.MultiLineData, "Initialize Set MultiLineData");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.EnterToSeparator, setting.EnterToSeparator, "Initialize Set EnterToSeparator");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpEnLocal, setting.EnLocal, "Initialize Set EnLocal");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpLocalIP, setting.LocalIP, "Initialize Set LocalIP");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpLocalPort, setting.LocalPort, "Initialize Set LocalPort");
                 // SyncRead is kept on the device, not sent to the visitor.
                 this.SyncRead = setting.SyncRead;
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenStatus, true, "Start TCP");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpStart, true, "Start TCP");
             }
             if (RunningLog.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.None, nameof(TcpBase), $"{nameof(OnInitialize)} done {nameof(Status)}={Status}.");
             }
             // None, not a failure code, is returned when opening did not reach Initialized.
-            if (Status != DeviceStatus.Initialized)
+            if (Status != DeviceStatus.Opened)
             {
-                return DeviceResultEnum.None;
+                return DeviceResultEnum.Failed;
             }
             else
             {
@@ -306,19 +315,19 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
         protected override DeviceResultEnum OnUnInitialize()
         {
-            this.TrySetParamValueToVisitor(DeviceParameterEnum.TCPOpenStatus, false, "Stop TCP");
+            this.TrySetParamValueToVisitor(DeviceParameterEnum.TcpStart, false, "Stop TCP");
             if (RunningLog.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.None, nameof(TcpBase), $"{nameof(OnUnInitialize)} done {nameof(Status)}={Status}.");
             }
             // Success only when closing has left the status Uninitialized.
-            if (Status == DeviceStatus.Uninitialized)
+            if (Status == DeviceStatus.Error)
             {
                 return DeviceResultEnum.Success;
             }
             else
             {
-                return DeviceResultEnum.None;
+                return DeviceResultEnum.Failed;
             }
         }
 

@@ -30,7 +30,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             _actualData = new byte[4];
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.TCP_DATA_STREAM;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationTcpStream;
 
         /// <summary>
         ///     read data from stream interface
@@ -43,7 +43,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         {
             datas = null;
 
-            if (this.Status != DeviceStatus.Connected)
+            if (this.Status != DeviceStatus.Opened)
             {
                 // When reconnecting is not allowed, a disconnected device fails at once instead of
                 // being reconnected.
@@ -58,9 +58,9 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             // A read counts as successful only if the visitor succeeds and returns at least one
             // byte. The same message covers both the visitor failing and an empty result.
-            if (this.Status == DeviceStatus.Connected)
+            if (this.Status == DeviceStatus.Opened)
                 return new DeviceRunResultBase(
-                    this.TryGetParamValueFromVisitor(DeviceParameterEnum.DATA, new[] { timeOut, port }, out datas,
+                    this.TryGetParamValueFromVisitor(DeviceParameterEnum.LastData, new[] { timeOut, port }, out datas,
                         "ReadData") &&
                     datas != null && datas.Length > 0, TranslateHelper.Translate("Data.NotAvailable"));
             // This point is reached when the reconnect attempt did not connect.

@@ -103,7 +103,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 this._tcpDevice = tcpDevice;
                 this._connectionState = ConnectionStateEnum.Normal;
                 //! set the device with connected status
-                this._tcp.UpdateStatus(DeviceStatus.Connected);
+                this._tcp.UpdateStatus(DeviceStatus.Opened);
 
 
 
@@ -114,11 +114,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                 if (this._isReconnecting)
                 {
-                    this._tcp.UpdateStatus(DeviceStatus.Reconneting);
+                    this._tcp.UpdateStatus(DeviceStatus.Error);
                 }
                 else
                 {
-                    this._tcp.UpdateStatus(DeviceStatus.NotConnect);
+                    this._tcp.UpdateStatus(DeviceStatus.Error);
                 }
                 // Rethrowing with "throw e" resets the stack trace to this line.
                 throw e;
@@ -175,7 +175,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             this.ClearClientObjs();
             this._connectionState = ConnectionStateEnum.closed;
-            this._tcp.UpdateStatus(DeviceStatus.NotConnect);
+            this._tcp.UpdateStatus(DeviceStatus.Error);
         }
 
 
@@ -235,32 +235,32 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
             switch (paramName)
             {
-                case DeviceParameterEnum.ServerPort:
+                case DeviceParameterEnum.TcpPort:
                     paramValue = this._port;
                     break;
 
-                case DeviceParameterEnum.ClientLocalPort:
+                case DeviceParameterEnum.TcpLocalPort:
                     paramValue = this._localPort;
                     break;
-                case DeviceParameterEnum.ReconnetInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     paramValue = this._reconnetInterval;
                     break;
-                case DeviceParameterEnum.ReconnectTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     paramValue = this._reconnectTimes;
                     break;
-                case DeviceParameterEnum.ClientLocalIpAddress:
+                case DeviceParameterEnum.TcpLocalIP:
                     paramValue = this._localIP;
                     break;
-                case DeviceParameterEnum.EnClientProxyLocalPort:
+                case DeviceParameterEnum.TcpEnLocal:
                     paramValue = this._enLocal;
                     break;
-                case DeviceParameterEnum.ServerIPAddress:
+                case DeviceParameterEnum.TcpIp:
                     paramValue = this._IP;
                     break;
-                case DeviceParameterEnum.IsClient:
+                case DeviceParameterEnum.IsTcpClient:
                     paramValue = this._isClient;
                     break;
-                case DeviceParameterEnum.IsConnected:
+                case DeviceParameterEnum.TcpStart:
                     paramValue = this.IsConnected;
                     break;
                 case DeviceParameterEnum.ConnectionState:
@@ -290,14 +290,14 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                     }
                     break;
-                case DeviceParameterEnum.LastErrorMessage:
+                case DeviceParameterEnum.LastErrorMessgae:
                     paramValue = this._lastErrorMessage;
                     break;
 
                 case DeviceParameterEnum.IOStatus:
                     re = ParamResultEnum.NoCmd;
                     break;
-                case DeviceParameterEnum.ClientsInfo:
+                case DeviceParameterEnum.TcpClients:
                     lock (this._clientCollectionLocker)
                     {
                         paramValue = this._clientsInfos.ToArray();

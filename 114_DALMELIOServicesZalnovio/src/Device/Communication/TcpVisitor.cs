@@ -12,12 +12,9 @@ using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Mode;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Response;
-using DALMELIO.Services.Zalnovio.Device.DeviceVisitors;
 using DALMELIO.Services.Zalnovio.GlobalSignal;
-using DALMELIO.Services.Zalnovio.StringTransfer;
 
 namespace DALMELIO.Services.Zalnovio.Device.Communication
 {

@@ -96,25 +96,25 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             parameterRange = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.Port:
-                case DeviceParameterEnum.LocalPort:
+                case DeviceParameterEnum.TcpPort:
+                case DeviceParameterEnum.TcpLocalPort:
                     parameterRange = new ParameterRange() { Min = MinPort, Max = MaxPort };
                     break;
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     // The reported range starts at -1, matching the lower bound that the setter
                     // applies to ReconnectTimes.
                     parameterRange = new ParameterRange() { Min = -1, Max = int.MaxValue };
                     break;
                 case DeviceParameterEnum.ConnectionState:
-                case DeviceParameterEnum.ClearCachedData:
-                case DeviceParameterEnum.RetrieveReceivedData:
-                case DeviceParameterEnum.Write:
-                case DeviceParameterEnum.IsConnected:
-                case DeviceParameterEnum.IsClient:
-                case DeviceParameterEnum.IP:
-                case DeviceParameterEnum.LocalCanUse:
-                case DeviceParameterEnum.LocalIP:
-                case DeviceParameterEnum.ClientsInfo:
+                case DeviceParameterEnum.ClearCache:
+                case DeviceParameterEnum.ReadData:
+                case DeviceParameterEnum.WriteData:
+                case DeviceParameterEnum.TcpStart:
+                case DeviceParameterEnum.IsTcpClient:
+                case DeviceParameterEnum.TcpIp:
+                case DeviceParameterEnum.TcpEnLocal:
+                case DeviceParameterEnum.TcpLocalIP:
+                case DeviceParameterEnum.TcpClients:
                     r = ParamResultEnum.ParamNotCanReset;
                     break;
                 default:
@@ -134,40 +134,40 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             paramValue = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.Port:
+                case DeviceParameterEnum.TcpPort:
                     paramValue = _port;
                     break;
-                case DeviceParameterEnum.LocalPort:
+                case DeviceParameterEnum.TcpLocalPort:
                     paramValue = _localPort;
                     break;
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     paramValue = _reconnetInterval;
                     break;
-                case DeviceParameterEnum.ReconnectTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     paramValue = _reconnectTimes;
                     break;
-                case DeviceParameterEnum.LocalIP:
+                case DeviceParameterEnum.TcpLocalIP:
                     paramValue = _localIP;
                     break;
-                case DeviceParameterEnum.LocalCanUse:
+                case DeviceParameterEnum.TcpEnLocal:
                     paramValue = _enLocal;
                     break;
-                case DeviceParameterEnum.IP:
+                case DeviceParameterEnum.TcpIp:
                     paramValue = _IP;
                     break;
-                case DeviceParameterEnum.IsClient:
+                case DeviceParameterEnum.IsTcpClient:
                     paramValue = _isClient;
                     break;
-                case DeviceParameterEnum.IsConnected:
+                case DeviceParameterEnum.TcpStart:
                     paramValue = IsConnected;
                     break;
                 case DeviceParameterEnum.ConnectionState:
                     paramValue = _connectionState;
                     break;
-                case DeviceParameterEnum.ClearCachedData:
+                case DeviceParameterEnum.ClearCache:
                     r = ParamResultEnum.ParamNotCanGet;
                     break;
-                case DeviceParameterEnum.RetrieveReceivedData:
+                case DeviceParameterEnum.ReadData:
                     {
                         // The caller passes an int array and the port is read from index 1, so the
                         // array needs at least two elements. Port 0 returns the latest message
@@ -189,13 +189,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
                     }
                     break;
-                case DeviceParameterEnum.LastError:
+                case DeviceParameterEnum.LastErrorMessgae:
                     paramValue = _lastErrorMessage;
                     break;
-                case DeviceParameterEnum.Write:
+                case DeviceParameterEnum.WriteData:
                     r = ParamResultEnum.ParamNotCanGet;
                     break;
-                case DeviceParameterEnum.ClientsInfo:
+                case DeviceParameterEnum.TcpClients:
                     lock (_clientCollectionLocker)
                     {
                         // A copy of the list is returned, so callers can enumerate it without
@@ -225,7 +225,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             ParamResultEnum r = ParamResultEnum.None;
             switch (paramName)
             {
-                case DeviceParameterEnum.Port:
+                case DeviceParameterEnum.TcpPort:
                     int port = (int)paramValue;
                     if (!IsConnected)
                     {
@@ -240,7 +240,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
                     }
                     break;
-                case DeviceParameterEnum.LocalPort:
+                case DeviceParameterEnum.TcpLocalPort:
                     port = (int)paramValue;
                     if (!IsConnected)
                     {
@@ -254,7 +254,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
                     }
                     break;
-                case DeviceParameterEnum.ReconnectTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     int times = (int)paramValue;
                     // The upper bound always holds for an int, so only values below -1 are
                     // rejected.
@@ -267,39 +267,39 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         r = ParamResultEnum.TargetValueInvalid;
                     }
                     break;
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     // The interval is stored unchecked, although the reported range starts at -1.
                     _reconnetInterval = (int)paramValue;
                     break;
-                case DeviceParameterEnum.LocalIP:
+                case DeviceParameterEnum.TcpLocalIP:
                     string localip = (string)paramValue;
                     if (!IsConnected)
                     {
                         _localIP = localip;
                     }
                     break;
-                case DeviceParameterEnum.LocalCanUse:
+                case DeviceParameterEnum.TcpEnLocal:
                     bool ipLocalEn = (bool)paramValue;
                     if (!IsConnected)
                     {
                         _enLocal = ipLocalEn;
                     }
                     break;
-                case DeviceParameterEnum.IP:
+                case DeviceParameterEnum.TcpIp:
                     string ip = (string)paramValue;
                     if (!IsConnected)
                     {
                         _IP = ip;
                     }
                     break;
-                case DeviceParameterEnum.IsClient:
+                case DeviceParameterEnum.IsTcpClient:
                     bool isClient = (bool)paramValue;
                     if (!IsConnected)
                     {
                         _isClient = isClient;
                     }
                     break;
-                case DeviceParameterEnum.IsConnected:
+                case DeviceParameterEnum.TcpStart:
                     bool t = (bool)paramValue;
                     // The last error is cleared before every connect or disconnect request, so a
                     // failure here leaves only this attempt's message.
@@ -357,12 +357,12 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                     }
                     break;
                 case DeviceParameterEnum.ConnectionState:
-                case DeviceParameterEnum.RetrieveReceivedData:
-                case DeviceParameterEnum.LastError:
-                case DeviceParameterEnum.ClientsInfo:
+                case DeviceParameterEnum.ReadData:
+                case DeviceParameterEnum.LastErrorMessgae:
+                case DeviceParameterEnum.TcpClients:
                     r = ParamResultEnum.ParamNotCanSet;
                     break;
-                case DeviceParameterEnum.Write:
+                case DeviceParameterEnum.WriteData:
                     // When not connected, a write does nothing and r stays None.
                     if (IsConnected)
                     {
@@ -425,7 +425,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
                     }
                     break;
-                case DeviceParameterEnum.ClearCachedData:
+                case DeviceParameterEnum.ClearCache:
                     int index = (int)paramValue;
                     ClearCache(index);
                     // MessageClear is raised even when the given port had no cached entry.
@@ -454,10 +454,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             // far with r still None is reported as HighPriorityModuleIsEnable when connected. The
             // connection-settings cases skip their assignment while connected, so the caller gets
             // that code and the value stays unchanged.
-            bool faultCountSet = paramName == DeviceParameterEnum.ReconnectInterval
-                                            || paramName == DeviceParameterEnum.ReconnectTimes
-                                            || paramName == DeviceParameterEnum.Write
-                                            || paramName == DeviceParameterEnum.IsConnected;
+            bool faultCountSet = paramName == DeviceParameterEnum.ReConnectInterval
+                                            || paramName == DeviceParameterEnum.ReConnecTimes
+                                            || paramName == DeviceParameterEnum.WriteData
+                                            || paramName == DeviceParameterEnum.TcpStart;
             if (r == ParamResultEnum.None)
             {
                 if (IsConnected && !faultCountSet)
@@ -562,7 +562,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 // leaves _tcpDevice null and the state at Connecting.
                 _tcpDevice = tcpDev;
                 _connectionState = ConnectionStateEnum.Connected;
-                _tcp.UpdateStatus(DeviceStatus.Idle);
+                _tcp.UpdateStatus(DeviceStatus.Opened);
             }
             catch (Exception e)
             {
@@ -571,7 +571,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 // caller or the reconnect loop handles it.
                 if (_isReconnecting)
                 {
-                    _tcp.UpdateStatus(DeviceStatus.Warning);
+                    _tcp.UpdateStatus(DeviceStatus.Error);
                 }
                 else
                 {
@@ -745,7 +745,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 RunningLog.WriteError(VPModule.PLC, "TCPBase", Name, "0x00700021", $" MyStartReconnectThread IP={this._IP} Port={_port} InnerStop Error.Ex:{e}");
             }
 
-            _tcp.UpdateStatus(DeviceStatus.Warning);
+            _tcp.UpdateStatus(DeviceStatus.Error);
             //update state
             string msg = $"0x00700030{TranslateHelper.Translate("Camera.LostConnect")}";
             this._lastErrorMessage = msg;
@@ -782,7 +782,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             int curTimes = 0;
             string template = TranslateHelper.Translate("Camera.ReConnecting");
 
-            while (_tcp.Status != DeviceStatus.Idle)
+            while (_tcp.Status != DeviceStatus.Opened)
             {
                 // Clearing _isReconnecting or setting _isManualStop from a manual disconnect stops
                 // the loop before the next attempt.
@@ -796,14 +796,14 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                     // InnerStart already sets Idle on success. The loop tests the device status
                     // rather than the absence of an exception.
-                    this._tcp.UpdateStatus(DeviceStatus.Idle);
+                    this._tcp.UpdateStatus(DeviceStatus.Opened);
                 }
                 catch (Exception e)
                 {
                     RunningLog.WriteError(VPModule.PLC, "TCPBase", Name, "0x00700021", $" Ip={this._IP} Port={_port} Failed.Ex:{e}");
                 }
 
-                if (_tcp.Status == DeviceStatus.Idle)
+                if (_tcp.Status == DeviceStatus.Opened)
                 {
                     //success
                     break;
@@ -823,7 +823,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             // The flag is cleared before the outcome is reported, so a later lost link can start a
             // new reconnect thread.
             _isReconnecting = false;
-            if (_tcp.Status != DeviceStatus.Idle)
+            if (_tcp.Status != DeviceStatus.Opened)
             {
                 string tipTemp = TranslateHelper.Translate("Device.ReconnetcFailed");
                 var msg = $"0x00700014{string.Format(tipTemp, curTimes)}";

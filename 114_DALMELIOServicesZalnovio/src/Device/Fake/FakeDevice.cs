@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.ErrorCodeDef;
 using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Services.Zalnovio.Device.Fake
@@ -80,7 +79,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Fake
             }
             // The device is marked Inited straight after loading, because OnInitialize has nothing
             // to do.
-            this.Status = DeviceStatus.Inited;
+            this.Status = DeviceStatus.Opened;
         }
 
         public override XElement Serialize()

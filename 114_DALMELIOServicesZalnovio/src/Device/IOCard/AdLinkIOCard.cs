@@ -42,14 +42,14 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
         /// </summary>
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status == DeviceStatus.Invalid)
+            if (Status == DeviceStatus.None)
             {
                 // Assumes the setting is an AdLinkIOCardSetting, which CreateIOCardSetting
                 // guarantees.
                 var setting = this.Setting as AdLinkIOCardSetting;
 
                 //注意：AdLink的初始化还有设置卡号接口，必须先设置再启动卡。
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_CARDNUMBER, setting.CardNo, "Initialize Set CardNumber");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCardNo, setting.CardNo, "Initialize Set CardNumber");
 
                 return base.OnInitialize();
             }

@@ -109,11 +109,11 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
             // Returns false both when the bit is off and when the device is not valid, so the two
             // cases cannot be told apart.
-            if (this.Status == DeviceStatus.Valid)
+            if (this.Status == DeviceStatus.Opened)
             {
                 // The result of the read attempt is ignored, so a failed read returns whatever
                 // value was put out.
-                this.TryGetParamValueFromVisitor(DeviceParameterEnum.IOCARD_IODATA, io, out bool value, "ReadIO");
+                this.TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, io, out bool value, "ReadIO");
 
                 return value;
             }
@@ -145,13 +145,13 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
             this.EnsureDeviceConnected();
 
-            if (this.Status == DeviceStatus.Valid)
+            if (this.Status == DeviceStatus.Opened)
             {
                 // The change event is raised before the write is tried, so listeners are told even
                 // if the write then fails.
                 this.RaiseBitValueChanged(io.BitIndex, value, true);
 
-                return this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_IOWRITE, value, io, $"Write IO");
+                return this.TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, value, io, $"Write IO");
             }
             else
             {
@@ -187,7 +187,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
                 RunningLog.WriteDebug(VPModule.Device, this.DisplayName, "OnInitialize.");
             }
 
-            if (this.Status != DeviceStatus.Valid)
+            if (this.Status != DeviceStatus.Opened)
             {
                 // The IO list is refreshed only when inputs or outputs are empty, so an existing
                 // configuration is kept.
@@ -198,31 +198,31 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                 // Model and protocol are sent even in offline mode, before the offline early
                 // return.
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_MODEL, this._setting.Model, "Initialize Set Model");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_PROTOCOL, this._setting.Protocol, "Initialize Set Prototol");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCardModel, this._setting.Model, "Initialize Set Model");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCardProtocol, this._setting.Protocol, "Initialize Set Prototol");
 
                 // Offline mode is marked valid without starting the card or the scanner, and it
                 // skips base.OnInitialize.
                 if (this._setting.IsOffline)
                 {
-                    this.Status = DeviceStatus.Valid;
+                    this.Status = DeviceStatus.Opened;
 
-                    return DeviceResultEnum.Ok;
+                    return DeviceResultEnum.Success;
                 }
 
                 this.IOCardScanner.ScanInterval = this._setting.ScanInterval;
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_START, true, "Initialize Start IoCard");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCardStart, true, "Initialize Start IoCard");
                 // The card counts as started only when the read-back start flag is true. Otherwise
                 // the method returns Unhandle and the status stays as it was.
-                this.TryGetParamValueFromVisitor(DeviceParameterEnum.IOCARD_START, null, out bool temp, "Initialize Get IoCardStart");
+                this.TryGetParamValueFromVisitor(DeviceParameterEnum.IOCardStart, null, out bool temp, "Initialize Get IoCardStart");
                 if (temp)
                 {
-                    this.Status = DeviceStatus.Valid;
+                    this.Status = DeviceStatus.Opened;
                     this.IOCardScanner.Start();
                 }
                 else
                 {
-                    return DeviceResultEnum.Unhandle;
+                    return DeviceResultEnum.Failed;
                 }
             }
 
@@ -236,19 +236,19 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
                 RunningLog.WriteDebug(VPModule.Device, this.DisplayName, "OnUnInitialize.");
             }
 
-            if (this.Status == DeviceStatus.Valid)
+            if (this.Status == DeviceStatus.Opened)
             {
                 if (this._setting.IsOffline)
                 {
-                    this.Status = DeviceStatus.Invalid;
+                    this.Status = DeviceStatus.None;
 
-                    return DeviceResultEnum.Ok;
+                    return DeviceResultEnum.Success;
                 }
 
                 // Stops the card, reads the start flag back, and stops the scanner whatever the
                 // result.
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_START, false, "UnInitialize Stop IOCardStart");
-                this.TryGetParamValueFromVisitor(DeviceParameterEnum.IOCARD_START, null, out bool temp, "UnInitialize Get IOCardStart");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.IOCardStart, false, "UnInitialize Stop IOCardStart");
+                this.TryGetParamValueFromVisitor(DeviceParameterEnum.IOCardStart, null, out bool temp, "UnInitialize Get IOCardStart");
 
                 this.IOCardScanner.Stop();
 
@@ -256,12 +256,12 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
                 // stopped.
                 if (!temp)
                 {
-                    this.Status = DeviceStatus.Invalid;
-                    return DeviceResultEnum.Ok;
+                    this.Status = DeviceStatus.None;
+                    return DeviceResultEnum.Success;
                 }
                 else
                 {
-                    return DeviceResultEnum.Unhandle;
+                    return DeviceResultEnum.Failed;
                 }
             }
 

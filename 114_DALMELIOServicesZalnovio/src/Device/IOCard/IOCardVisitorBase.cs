@@ -2,7 +2,6 @@ using System;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.OperLogManager;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Enums;
 
@@ -47,10 +46,10 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
             switch (paramName)
             {
                 case DeviceParameterEnum.Device_Name:
-                case DeviceParameterEnum.Device_Connected:
-                case DeviceParameterEnum.IOCard_Index:
-                case DeviceParameterEnum.IOCard_Model:
-                case DeviceParameterEnum.IOCard_Protocol:
+                case DeviceParameterEnum.IOCardStart:
+                case DeviceParameterEnum.IOCardNo:
+                case DeviceParameterEnum.IOCardModel:
+                case DeviceParameterEnum.IOCardProtocol:
                     {
                         // The identity and connection parameters are reported as read-write;
                         // everything else is read-only.
@@ -90,27 +89,27 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
             switch (paramName)
             {
-                case DeviceParameterEnum.Device_Connected:
+                case DeviceParameterEnum.IOCardStart:
                     {
                         paramValue = this.IsConnected;
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Model:
+                case DeviceParameterEnum.IOCardModel:
                     {
                         paramValue = this._model;
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Protocol:
+                case DeviceParameterEnum.IOCardProtocol:
                     {
                         paramValue = this._protocol;
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Index:
+                case DeviceParameterEnum.IOCardNo:
                     {
                         paramValue = this._cardNo;
                         break;
                     }
-                case DeviceParameterEnum.IOCard_InputState:
+                case DeviceParameterEnum.ReadData:
                     {
                         if (this.IsConnected)
                         {
@@ -137,12 +136,12 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                         break;
                     }
-                case DeviceParameterEnum.IOCard_ErrorMsg:
+                case DeviceParameterEnum.LastErrorMessgae:
                     {
                         paramValue = this._lastErrorMsg;
                         break;
                     }
-                case DeviceParameterEnum.IOCard_OutputState:
+                case DeviceParameterEnum.WriteData:
                     {
                         // Outputs cannot be read back through this visitor.
                         r = ParamResultEnum.ParamWriteOnly;
@@ -180,7 +179,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
             switch (paramName)
             {
-                case DeviceParameterEnum.Device_Connected:
+                case DeviceParameterEnum.IOCardStart:
                     {
                         // paramValue must be a bool, or the cast throws.
                         if ((bool)paramValue)
@@ -198,7 +197,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Model:
+                case DeviceParameterEnum.IOCardModel:
                     {
                         // Model, protocol and card index change only while disconnected; otherwise
                         // the request is ignored and reported as an error by the check below.
@@ -210,7 +209,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Protocol:
+                case DeviceParameterEnum.IOCardProtocol:
                     {
                         if (!this.IsConnected)
                         {
@@ -219,7 +218,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                         break;
                     }
-                case DeviceParameterEnum.IOCard_Index:
+                case DeviceParameterEnum.IOCardNo:
                     {
                         if (!this.IsConnected)
                         {
@@ -228,7 +227,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
                         break;
                     }
-                case DeviceParameterEnum.IOCard_OutputState:
+                case DeviceParameterEnum.WriteData:
                     {
                         if (this.IsConnected)
                         {
@@ -260,7 +259,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
 
             // Any non-output setting that ends OK while connected is turned into SystemError. This
             // also covers a successful connect, which returns SystemError instead of OK.
-            bool isWOP = (paramName == DeviceParameterEnum.IOCard_OutputState);
+            bool isWOP = (paramName == DeviceParameterEnum.WriteData);
             if ((r == ParamResultEnum.ParamValueOK) && IsConnected && !isWOP)
             {
                 r = ParamResultEnum.SystemError;

@@ -1,5 +1,4 @@
 using System.IO.Ports;
-using DALMELIO.Core.Attributes.Navigation;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
@@ -19,7 +18,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.JalreNor_Deivce_LightDeviceController_Cst;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightCST;
 
         /// <summary>
         /// The visitor is bound to this device instance.

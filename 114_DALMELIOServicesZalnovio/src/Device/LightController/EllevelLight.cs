@@ -1,5 +1,4 @@
 using System.IO.Ports;
-using DALMELIO.Core.Attributes.Navigation;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
@@ -18,7 +17,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.JalreNor_Deivce_LightDeviceController_ELLEVEL;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightELLEVEL;
 
         protected override LightSettingBase CreateLightSetting()
         {
@@ -47,7 +46,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 DeviceResultEnum re = base.OnInitialize();
                 if (re == DeviceResultEnum.Success)
                 {
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.Light_SpMode, setting.SpMode, "Initialize Set LightSpMode");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.LightSpMode, setting.SpMode, "Initialize Set LightSpMode");
                 }
                 return re;
             }

@@ -1,5 +1,4 @@
 using System.IO.Ports;
-using DALMELIO.Core.Attributes.Navigation;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
@@ -20,7 +19,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.JalreNor_Deivce_LightDeviceController_JiaLi;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightJiaLi;
 
         /// <summary>
         /// Settings type for JiaLi; its defaults decide the link that is used.

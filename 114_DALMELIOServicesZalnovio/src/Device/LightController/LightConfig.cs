@@ -53,7 +53,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 return;
             }
 
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.Algorithm, nameof(LightConfig), "Load config file =" + configPath + ".");
 
             var xdoc = VPXDocument.LoadXDocument(configPath);

@@ -66,12 +66,12 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
 
         public ILightRunResult SetChannel(LampChannelInfo channel, byte value)
         {
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, $"SetChannel channel={channel.DisplayName} Index={channel.ChannelIndex} Value={value}");
             // This may change Status, so the Idle check has to come after it.
             EnsureDeviceConnected();
 
-            if (Status == DeviceStatus.Idle)
+            if (Status == DeviceStatus.Opened)
             {
                 // Each attempt writes the value again. The loop stops at the first success, so for
                 // example a retry count of 3 makes between 1 and 3 calls.
@@ -84,9 +84,9 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
 
                 for (int i = 0; i < retryTimes; i++)
                 {
-                    successful = TrySetParamValueToVisitor(DeviceParameterEnum.LightIntensity,channel.ChannelIndex, value, "SetChannel");
+                    successful = TrySetParamValueToVisitor(DeviceParameterEnum.LightChannelSetIntensity,channel.ChannelIndex, value, "SetChannel");
 
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (InstanceLogBase.IsDebugEnable)
                         RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, $"SetChannel channel={channel.DisplayName} Index={channel.ChannelIndex}  Value={value} Retrytimes={i + 1}, TimeUsed:{clock.TotalMilliSeconds:f3} ms. Result:{successful}.");
 
                     if (successful)
@@ -97,7 +97,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 {
                     // The device error is fetched only after every attempt has failed. On success
                     // lastError stays empty.
-                    TryGetParamValueFromVisitor(DeviceParameterEnum.LastErrorMsg, null, out lastError, "Get LastErrorMessgae");
+                    TryGetParamValueFromVisitor(DeviceParameterEnum.LastErrorMessgae, null, out lastError, "Get LastErrorMessgae");
                 }
 
                 // The event is raised only for a confirmed write, so subscribers never see a value
@@ -117,15 +117,15 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             var ss = ls.SerialSettings;
             var ns = ls.NetSettings;
 
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, "OnInitialize serialSetting PortName=" + ss.PortName + ", IP=" + ns.IP);
-            if (Status != DeviceStatus.Idle)
+            if (Status != DeviceStatus.Opened)
             {
                 // A TCP endpoint (model, protocol, IP, port) that another controller has already
-                // opened is not connected a second time. This is reported as SECURITY_SHUTTER_OFF.
+                // opened is not connected a second time. This is reported as DeviceAlreadyOpened.
                 if (ls.Protocol.IsTcpProtocol() && LampHelper.IsAlreadOpened(ls))
                 {
-                    return DeviceResultEnum.SECURITY_SHUTTER_OFF;
+                    return DeviceResultEnum.DeviceAlreadyOpened;
                 }
 
                 // Model and protocol are sent before the port and network parameters. Both serial
@@ -146,7 +146,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 TrySetParamValueToVisitor(DeviceParameterEnum.LightStart, true, "Initialize Set LightStart");
                 TryGetParamValueFromVisitor(DeviceParameterEnum.LightStart, null, out bool started, "Initialize Get LightStart");
                 if (!started)
-                    return DeviceResultEnum.UNKNOWN;
+                    return DeviceResultEnum.Failed;
 
                 if (ls.Protocol.IsTcpProtocol())
                 {
@@ -155,19 +155,19 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                     LampHelper.Opened(ls);
                 }
 
-                Status = DeviceStatus.Idle;
+                Status = DeviceStatus.Opened;
             }
 
-            return DeviceResultEnum.SUCCESS;
+            return DeviceResultEnum.Success;
         }
 
         protected override DeviceResultEnum OnUnInitialize()
         {
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, $"OnUnInitialize.");
             }
-            if (Status == DeviceStatus.Idle)
+            if (Status == DeviceStatus.Opened)
             {
                 // Stop is requested and then read back. The TCP registration is released even if
                 // the stop is not confirmed.
@@ -182,13 +182,13 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 }
 
                 // Only a confirmed stop moves the status to Disconnected. Otherwise it returns
-                // UNKNOWN and stays Idle.
+                // Failed and stays Idle.
                 if (!start)
                 {
-                    Status = DeviceStatus.Disconnected;
-                    return DeviceResultEnum.SUCCESS;
+                    Status = DeviceStatus.Closed;
+                    return DeviceResultEnum.Success;
                 }
-                return DeviceResultEnum.UNKNOWN;
+                return DeviceResultEnum.Failed;
             }
             return base.OnUnInitialize();
         }
@@ -199,11 +199,11 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
         /// </summary>
         public ILightRunResult SetChannels(LampChannelInfo[] channels, byte[] values)
         {
-            if (Log.InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, "SetChannels channels=" + string.Join(",", channels.Select(x => x.DisplayName).ToArray()) + " Value=" + values.FormatToString(","));
+            if (InstanceLogBase.IsDebugEnable)
+                RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, "SetChannels channels=" + string.Join(",", channels.Select(x => x.DisplayName).ToArray()) + " Value=" + PLC.DataHelper.FormatToString(values, ","));
             EnsureDeviceConnected();
 
-            if (Status == DeviceStatus.Idle)
+            if (Status == DeviceStatus.Opened)
             {
                 int retryTimes = _SetChannelIntensityRetryTimes;
 
@@ -216,17 +216,17 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 {
                     // Sends every channel in one array write. A retry resends the whole set, not
                     // just the channels that failed.
-                    successful = TrySetParamValueToVisitor(DeviceParameterEnum.LightIntensityArray, channels.Select(x => x.Channel).ToArray(), values, "SetChannes");
+                    successful = TrySetParamValueToVisitor(DeviceParameterEnum.LightChannelMultiSetIntensity, channels.Select(x => x.Channel).ToArray(), values, "SetChannes");
 
-                    if (Log.InstanceLogBase.IsDebugEnable)
-                        RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, $"SetChannels channels={string.Join(",", channels.Select(x => x.DisplayName).ToArray())} Value=({values.FormatToString(",")}) ,Retrytimes={i + 1}, TimeUsed:{clock.TotalMilliSeconds:f3} ms. Result:{successful}.");
+                    if (InstanceLogBase.IsDebugEnable)
+                        RunningLog.WriteDebug(VPModule.Algorithm, DisplayName, $"SetChannels channels={string.Join(",", channels.Select(x => x.DisplayName).ToArray())} Value=({PLC.DataHelper.FormatToString(values, ",")}) ,Retrytimes={i + 1}, TimeUsed:{clock.TotalMilliSeconds:f3} ms. Result:{successful}.");
 
                     if (successful)
                         break;
                 }
 
                 if (!successful)
-                    TryGetParamValueFromVisitor(DeviceParameterEnum.LastErrorMsg, null, out lastError, "Get LastErrorMessgae");
+                    TryGetParamValueFromVisitor(DeviceParameterEnum.LastErrorMessgae, null, out lastError, "Get LastErrorMessgae");
 
                 if (successful)
                     RaiseLightChannelIntensityChanged(channels, values.Select(x => (int)x).ToArray());

@@ -40,11 +40,11 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
 
         public static bool IsTcpProtocol(this LightCommunicationProtocolEnum protocol)
         {
-            // Relies on UserTCP1 through UserTCP10 being declared consecutively in the enum. Any
+            // Relies on UserCustomTCP1 through UserCustomTCP10 being declared consecutively in the enum. Any
             // member placed between them would also count as TCP.
             if (protocol == LightCommunicationProtocolEnum.TCP
-                || (protocol >= LightCommunicationProtocolEnum.UserTCP1
-                && protocol <= LightCommunicationProtocolEnum.UserTCP10))
+                || (protocol >= LightCommunicationProtocolEnum.UserCustomTCP1
+                && protocol <= LightCommunicationProtocolEnum.UserCustomTCP10))
             {
                 return true;
             }

@@ -148,7 +148,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 RunningLog.WriteDebug(VPModule.DEVICE, "LightVistorBase", "DoSerialize start.");
             }
             // 序列化
-            XElement ele = new XElement(this.SegSetting);
+            XElement ele = new XElement(SegSetting);
             //序列化--串口信息
             ele.Add(SerialSettings.Serialize());
             // 序列化1

@@ -73,10 +73,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             {
                 // These light parameters are reported as having no range, so range queries for
                 // them fail instead of reaching the base class.
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightEnable:
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightModel:
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightCommunicationProtocol:
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightSync:
+                case DeviceParameterEnum.LightStart:
+                case DeviceParameterEnum.LightModel:
+                case DeviceParameterEnum.LightCommunicationProtocol:
+                case DeviceParameterEnum.LightSync:
                     result = ParamResultEnum.InvalidDeviceParamName;
                     break;
                 default:
@@ -108,13 +108,13 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             bool passOn = false;
             switch (paramName)
             {
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightEnable:
+                case DeviceParameterEnum.LightStart:
                     paramValue = IsConnected;
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightModel:
+                case DeviceParameterEnum.LightModel:
                     paramValue = _model;
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightCommunicationProtocol:
+                case DeviceParameterEnum.LightCommunicationProtocol:
                     paramValue = _communicationProtocol;
                     break;
                 // A connected device gives Success with a null value; only the result code carries
@@ -125,18 +125,18 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         result = ParamResultEnum.DeviceIsNotOpen;
                     }
                     break;
-                case DeviceParameterEnum.LastError:
+                case DeviceParameterEnum.LastErrorMessgae:
                     paramValue = _lastErrorMsg;
                     break;
                 case DeviceParameterEnum.Cmd:
                     result = ParamResultEnum.CanNotRead;
                     break;
-                // ConnectTimeout and DeviceCount are reused here to carry the reconnect interval
+                // ReConnectInterval and ReConnecTimes carry the reconnect interval
                 // in milliseconds and the retry count.
-                case DeviceParameterEnum.ConnectTimeout:
+                case DeviceParameterEnum.ReConnectInterval:
                     paramValue = _reconnectInterval;
                     break;
-                case DeviceParameterEnum.DeviceCount:
+                case DeviceParameterEnum.ReConnecTimes:
                     paramValue = _reconnectTimes;
                     break;
                 default:
@@ -168,7 +168,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             bool skipError;
             switch (paramName)
             {
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightEnable:
+                case DeviceParameterEnum.LightStart:
                     if ((bool)paramValue)
                     {
                         // Clearing the manual-stop flag lets a later lost connection start the
@@ -188,7 +188,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         InnerStop();
                     }
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightModel:           //设置光源类型
+                case DeviceParameterEnum.LightModel:           //设置光源类型
                     // Model and protocol can change only while disconnected; a call made while
                     // connected is ignored, and the check at the end then reports it.
                     if (!IsConnected)
@@ -196,7 +196,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         _model = (LightModelEnum)paramValue;
                     }
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightCommunicationProtocol:     //通信协议
+                case DeviceParameterEnum.LightCommunicationProtocol:     //通信协议
                     if (!IsConnected)
                     {
                         _communicationProtocol = (LightCommunicationProtocolEnum)paramValue;
@@ -240,7 +240,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         result = ParamResultEnum.DeviceIsNotOpen;
                     }
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightSetIntensity:   //打开光源
+                case DeviceParameterEnum.LightChannelSetIntensity:   //打开光源
                     if (IsConnected)
                     {
                         LightCommandInfo info = new LightCommandInfo()
@@ -262,7 +262,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         result = ParamResultEnum.WrongDeviceOperateMode;
                     }
                     break;
-                case (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightMultipleSetIntensity:   //打开光源
+                case DeviceParameterEnum.LightChannelMultiSetIntensity:   //打开光源
                     if (IsConnected)
                     {
                         // paramValue holds the channel indices and param holds one intensity byte
@@ -288,10 +288,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                         result = ParamResultEnum.WrongDeviceOperateMode;
                     }
                     break;
-                case DeviceParameterEnum.ConnectTimeout:
+                case DeviceParameterEnum.ReConnectInterval:
                     _reconnectInterval = (int)paramValue;
                     break;
-                case DeviceParameterEnum.DeviceCount:
+                case DeviceParameterEnum.ReConnecTimes:
                     _reconnectTimes = (int)paramValue;
                     break;
                 default:
@@ -310,8 +310,8 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             // for every parameter except commands and intensity writes, even though the value was
             // applied.
             skipError = paramName == DeviceParameterEnum.Cmd 
-                || paramName == (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightSetIntensity
-                || paramName == (DeviceParameterEnum)CommunicationDeviceParameterEnum.LightMultipleSetIntensity;
+                || paramName == DeviceParameterEnum.LightChannelSetIntensity
+                || paramName == DeviceParameterEnum.LightChannelMultiSetIntensity;
             if (result == ParamResultEnum.Success && IsConnected && skipError == false)
             {
                 result = ParamResultEnum.WrongDeviceOperateMode;
@@ -648,7 +648,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 RunningLog.WriteError(VPModule.DEVICE, "Light", Name, "Reconnect Success. Msg=" + msg);
                 PopBubbleMsg($"{TranslateHelper.Translate("Light")} {_model} {msg}.", MessageType.Success);
                 OnStateChanged(msg, DeviceStateEnum.Connected);
-                _curDevice.UpdateStatus(DeviceStatus.Idle);    //重连成功，将设备状态设置为可用
+                _curDevice.UpdateStatus(DeviceStatus.Opened);    //重连成功，将设备状态设置为可用
             }
             return 0;
         }
@@ -743,7 +743,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 RunningLog.WriteError(VPModule.DEVICE, "Light", Name, "Reconnect Success. Msg=" + msg);
                 PopBubbleMsg($"{TranslateHelper.Translate("Light")} {_model} {msg}.", MessageType.Success);
                 OnStateChanged(msg, DeviceStateEnum.Connected);
-                _curDevice.UpdateStatus(DeviceStatus.Idle);    //重连成功，将设备状态设置为可用
+                _curDevice.UpdateStatus(DeviceStatus.Opened);    //重连成功，将设备状态设置为可用
 
                 // The light is turned back on only after the device is marked Idle.
                 LightControllerBase.LampHelper.Opened(_curDevice.Setting as LightSettingBase);

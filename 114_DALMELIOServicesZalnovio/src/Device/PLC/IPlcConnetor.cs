@@ -1,6 +1,5 @@
 using System;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.Diagnostics;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {

@@ -1,5 +1,6 @@
 using System.Linq;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Services.Zalnovio.Device.PLC.AllenBradley;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
@@ -43,7 +44,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             var setting = PlcSetting;
             var dataType = plcDataInfo.DataType;
             var type = PLCHelper.GetType(dataType);
-            if (setting.Model == PLCModel.Custom)
+            if (setting.Model == PLCModelEnums.None)
             {
                 return $"{plcDataInfo.Name}_{plcDataInfo.Length}_{type.Name}";
             }

@@ -1,4 +1,5 @@
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC

@@ -141,7 +141,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             string supportDataTypes = XmlHelper.GetAttributeValue(ele, "SupportDataTypes", string.Empty);
             if (!string.IsNullOrEmpty(supportDataTypes))
             {
-                foreach (string item in supportDataTypes.FromString(_Spilts))
+                foreach (string item in TokenHelper.FromString(supportDataTypes, _Spilts))
                 {
                     // Names that do not parse, None, and types not defined in the DataTypes
                     // section are skipped.

@@ -1,6 +1,7 @@
 using HslCommunication.Profinet.Inovance;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {
@@ -19,7 +20,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// <summary>
         /// DeviceType and Profinet together identify this class as the Inovance PLC device.
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLC_Inovance;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLCInovance;
 
         public override PLCProfinetEnum Profinet => PLCProfinetEnum.Inovance;
 

@@ -190,7 +190,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         var notes = info.Length > 5 ? info[5] : string.Empty;
                         if (string.IsNullOrEmpty(name)) { continue; }
                         if (area == string.Empty || dataType == PLCDataTypeEnum.Unknown) { continue; }
-                        if (PlcAddressValidatorManager.Validate(this.Profinet, addredd) != AddressValidateResults.Ok) { continue; }
+                        if (PlcAddressValidatorManager.Validate(this.Profinet, addredd) != PlcAddressValidateResultEnum.Success) { continue; }
                         // Duplicate addresses within the file are dropped; only the first row for
                         // an address is kept.
                         if (temp.Any(x => x.Address == addredd)) { continue; }

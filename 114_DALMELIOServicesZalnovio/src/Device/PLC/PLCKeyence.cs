@@ -1,6 +1,7 @@
 using HslCommunication.Profinet.Keyence;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {
@@ -20,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// <summary>
         /// DeviceType and Profinet together identify this class as the Keyence PLC device.
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLC_Keyence;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLCKeyence;
 
         public override PLCProfinetEnum Profinet => PLCProfinetEnum.Keyence;
 

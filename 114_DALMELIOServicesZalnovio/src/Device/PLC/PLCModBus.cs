@@ -1,5 +1,6 @@
 using System.Linq;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {
@@ -18,7 +19,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// </summary>
         public override PLCProfinetEnum Profinet => PLCProfinetEnum.ModBus_800;
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.ModBus;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLCModBus;
 
         /// <summary>
         /// 设置数据封装对象
@@ -35,7 +36,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// <returns></returns>
         protected override IPLCVisitor CreatePLCVisitor()
         {
-            return new ModBus.PLCModBusVistor(this as IPLC);
+            return new ModBus.PLCModBusVistor(this);
         }
 
         /// <summary>
@@ -56,7 +57,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
 
             // Custom models have no configured area table, so the description uses the .NET type
             // name.
-            if (plcInputSetting.Model == PLCModelEnum.Custom)
+            if (plcInputSetting.Model == PLCModelEnums.None)
             {
                 return $"{plcDataInfo.Name}_{plcDataInfo.Length}_{dotNetType.Name}";
             }

@@ -1,6 +1,7 @@
 using HslCommunication.Profinet.Omron;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {
@@ -19,7 +20,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// <summary>
         /// DeviceType and Profinet together identify this class as the Ormron PLC device.
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLC_Ormron;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.PLCOrmron;
 
         public override PLCProfinetEnum Profinet => PLCProfinetEnum.Ormron;
 

@@ -1,4 +1,5 @@
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC
 {

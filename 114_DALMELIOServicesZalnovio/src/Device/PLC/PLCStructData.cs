@@ -60,7 +60,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     // total counts them. Once the total reaches or passes the block length, that
                     // item and all later ones are left undecoded and keep their previous cached
                     // values.
-                    length += _plc.Profinet == ProfinetType.Siemens && item.DataType == PLCDataTypeEnum.String
+                    length += _plc.Profinet == PLCProfinetEnum.Siemens && item.DataType == PLCDataTypeEnum.String
                         ? item.Length + 2
                         : item.Length;
                     if (length >= _plcStructData.Length)
@@ -145,12 +145,12 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         ? (object)_resolver.TransDouble(buffer, index)
                         : _resolver.TransDouble(buffer, index, len);
                 case PLCDataTypeEnum.String:
-                    var encoding = (_plc.Setting as PLCInputSettingBase).Code.GetEncoding();
+                    var encoding = PLCHelper.GetEncoding((_plc.Setting as PLCInputSettingBase).Code);
                     var result = _resolver.TransString(buffer, index, len, encoding);
                     // For Siemens strings, all whitespace is removed, then trailing NULs are
                     // trimmed. The first character is then dropped, but only when more than one
                     // character remains.
-                    if (_plc.Profinet == ProfinetType.Siemens && dataType == PLCDataTypeEnum.String)
+                    if (_plc.Profinet == PLCProfinetEnum.Siemens && dataType == PLCDataTypeEnum.String)
                     {
                         result = Regex.Replace(result, @"\s", "");
                         result = result.TrimEnd('\x0');
@@ -204,7 +204,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     result = len == 1 ? _resolver.TransByte((double)value) : _resolver.TransByte((double[])value);
                     break;
                 case PLCDataTypeEnum.String:
-                    var encoding = (_plc.Setting as PLCInputSettingBase).Code.GetEncoding();
+                    var encoding = PLCHelper.GetEncoding((_plc.Setting as PLCInputSettingBase).Code);
                     result = _resolver.TransByte((string)value, len, encoding);
                     break;
             }

@@ -4,7 +4,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using DALMELIO.Core;
-using DALMELIO.Core.Base;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Threads;
 using DALMELIO.Infrastructure;
@@ -136,35 +135,34 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     // is not a port.
                     parameterRange = new ParameterRange() { Min = 0, Max = 65535 };
                     break;
-                case DeviceParameterEnum.Slot:
+                case DeviceParameterEnum.PLCSlot:
                     parameterRange = new ParameterRange() { Min = 0, Max = 65535 };
                     break;
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     // The range allows up to 8 data bits.
                     parameterRange = new ParameterRange() { Min = 0, Max = 8 };
                     break;
-                case DeviceParameterEnum.BaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     parameterRange = new ParameterRange() { Min = 0, Max = int.MaxValue };
                     break;
-                case DeviceParameterEnum.Works:
+                case DeviceParameterEnum.LastErrorMessgae:
                 case DeviceParameterEnum.TcpIp:
-                case DeviceParameterEnum.PortName:
-                case DeviceParameterEnum.Parity:
-                case DeviceParameterEnum.StopBits:
-                case DeviceParameterEnum.ConnectionState:
-                case DeviceParameterEnum.Model:
-                case DeviceParameterEnum.ErrorMssage:
-                case DeviceParameterEnum.Code:
-                case DeviceParameterEnum.MultiConnections:
-                case DeviceParameterEnum.CommunicationProtocol:
-                case DeviceParameterEnum.PlcDataFormat:
-                case DeviceParameterEnum.IsStringSeversal:
+                case DeviceParameterEnum.SerialPortName:
+                case DeviceParameterEnum.SerialParity:
+                case DeviceParameterEnum.SerialStopBits:
+                case DeviceParameterEnum.PLCStart:
+                case DeviceParameterEnum.PLCModel:
+                case DeviceParameterEnum.PLCEncoder:
+                case DeviceParameterEnum.PLCMultiConnections:
+                case DeviceParameterEnum.PLCCommunicationType:
+                case DeviceParameterEnum.PLCDataFormat:
+                case DeviceParameterEnum.PLCIsStringSeversal:
                     // These parameters have no numeric range to report. ReadOnlyParam here only
                     // means "no range"; some of them, such as TcpIp and Model, can still be set
                     // through OnSetParamValue.
                     ret = ParamResultEnum.ReadOnlyParam;
                     break;
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     // The lower bound of -1 matches the sentinel that the ReconnectMaxTimes setter
                     // accepts. The interval setter itself does not check this range.
                     parameterRange = new ParameterRange() { Min = -1, Max = int.MaxValue };
@@ -202,44 +200,44 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 case DeviceParameterEnum.TcpIp:
                     paramValue = _tcpip;
                     break;
-                case DeviceParameterEnum.PortName:
+                case DeviceParameterEnum.SerialPortName:
                     paramValue = this._portName;
                     break;
-                case DeviceParameterEnum.BaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     paramValue = this._baudRate;
                     break;
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     paramValue = this._dataBits;
                     break;
-                case DeviceParameterEnum.Parity:
+                case DeviceParameterEnum.SerialParity:
                     paramValue = this._parity;
                     break;
-                case DeviceParameterEnum.StopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     paramValue = this._stopBits;
                     break;
-                case DeviceParameterEnum.MultiConnections:
+                case DeviceParameterEnum.PLCMultiConnections:
                     // ToArray gives the caller a copy, so changing the returned array does not
                     // change the stored setting. A null setting is returned as null.
                     paramValue = this._multiConnections?.ToArray();
                     break;
-                case DeviceParameterEnum.ConnectionState:
+                case DeviceParameterEnum.PLCStart:
                     paramValue = this.IsConnected;
                     break;
-                case DeviceParameterEnum.Model:
+                case DeviceParameterEnum.PLCModel:
                     paramValue = this._model;
                     break;
-                case DeviceParameterEnum.Code:
+                case DeviceParameterEnum.PLCEncoder:
                     paramValue = this._code;
                     break;
-                case DeviceParameterEnum.Slot:
+                case DeviceParameterEnum.PLCSlot:
                     paramValue = this._slot;
                     break;
-                case DeviceParameterEnum.CommunicationProtocol:
+                case DeviceParameterEnum.PLCCommunicationType:
                     paramValue = this._communicationProtocol;
                     break;
                 // Here param selects the data: a single PLCInfo reads one area and a PLCInfo[]
                 // reads a batch. Any other type leaves the result as Success with a null value.
-                case DeviceParameterEnum.PlcData:
+                case DeviceParameterEnum.ReadData:
                     if (this.IsConnected)
                     {
                         if (param is PLCInfo info)
@@ -319,24 +317,24 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         ret = ParamResultEnum.GetParamWhenDisconnected;
                     }
                     break;
-                case DeviceParameterEnum.Works:
+                case DeviceParameterEnum.LastErrorMessgae:
                     // The Works parameter returns the last error message recorded by a read, write
                     // or connect, rather than any work state.
                     paramValue = this._lastErrorMsg;
                     break;
-                case DeviceParameterEnum.PlcData_Params:
+                case DeviceParameterEnum.WriteData:
                     ret = ParamResultEnum.ReadNotSupportedParam;
                     break;
-                case DeviceParameterEnum.PlcDataFormat:
+                case DeviceParameterEnum.PLCDataFormat:
                     paramValue = this._plcDataFormat;
                     break;
-                case DeviceParameterEnum.IsStringSeversal:
+                case DeviceParameterEnum.PLCIsStringSeversal:
                     paramValue = this._isStringSeversal;
                     break;
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     paramValue = this._reconnectInterval;
                     break;
-                case DeviceParameterEnum.ReconnectMaxTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     paramValue = this._reconnectTimes;
                     break;
                 default:
@@ -382,43 +380,43 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         this._tcpip = (string)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.PortName:
+                case DeviceParameterEnum.SerialPortName:
                     if (!this.IsConnected)
                     {
                         this._portName = (string)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.BaudRate:
+                case DeviceParameterEnum.SerialBaudRate:
                     if (!this.IsConnected)
                     {
                         this._baudRate = (int)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.DataBits:
+                case DeviceParameterEnum.SerialDataBits:
                     if (!this.IsConnected)
                     {
                         this._dataBits = (int)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.Parity:
+                case DeviceParameterEnum.SerialParity:
                     if (!this.IsConnected)
                     {
                         this._parity = (Parity)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.StopBits:
+                case DeviceParameterEnum.SerialStopBits:
                     if (!this.IsConnected)
                     {
                         this._stopBits = (StopBits)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.MultiConnections:
+                case DeviceParameterEnum.PLCMultiConnections:
                     if (!this.IsConnected)
                     {
                         this._multiConnections = (PlcNetMultiConnectionItemSetting[])paramValue;
                     }
                     break;
-                case DeviceParameterEnum.ConnectionState:
+                case DeviceParameterEnum.PLCStart:
                     // true connects and false disconnects. A successful connect request still ends
                     // as SetNotDisconnectParam, because the check after the switch sees
                     // IsConnected.
@@ -441,29 +439,29 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         this.InnerStop();
                     }
                     break;
-                case DeviceParameterEnum.Model:
+                case DeviceParameterEnum.PLCModel:
                     if (!this.IsConnected)
                     {
                         this._model = (PLCModelEnums)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.Code:
+                case DeviceParameterEnum.PLCEncoder:
                     if (!this.IsConnected)
                     {
                         this._code = (PLCCodeEnum)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.Slot:
+                case DeviceParameterEnum.PLCSlot:
                     // Unlike the other settings, Slot is stored even while connected. It only
                     // takes effect when connectors are next created, and the call still returns
                     // SetNotDisconnectParam.
                     this._slot = (int)paramValue;
                     break;
-                case DeviceParameterEnum.PlcData:
-                case DeviceParameterEnum.Works:
+                case DeviceParameterEnum.ReadData:
+                case DeviceParameterEnum.LastErrorMessgae:
                     ret = ParamResultEnum.WriteNotSupportedParam;
                     break;
-                case DeviceParameterEnum.CommunicationProtocol:
+                case DeviceParameterEnum.PLCCommunicationType:
                     if (!this.IsConnected)
                     {
                         this._communicationProtocol = (PLCCommunicationProtocolEnum)paramValue;
@@ -472,7 +470,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 #endregion
                 // For writes the roles are swapped compared with reads: paramValue carries the
                 // PLCInfo or PLCInfo[] and param carries the value or the object[] of values.
-                case DeviceParameterEnum.PlcData_Params:
+                case DeviceParameterEnum.WriteData:
                     if (this.IsConnected)
                     {
                         if (paramValue is PLCInfo info)
@@ -545,19 +543,19 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         ret = ParamResultEnum.GetParamWhenDisconnected;
                     }
                     break;
-                case DeviceParameterEnum.PlcDataFormat:
+                case DeviceParameterEnum.PLCDataFormat:
                     if (!this.IsConnected)
                     {
                         this._plcDataFormat = (PLCDataFormatEnum)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.IsStringSeversal:
+                case DeviceParameterEnum.PLCIsStringSeversal:
                     if (!this.IsConnected)
                     {
                         this._isStringSeversal = (bool)paramValue;
                     }
                     break;
-                case DeviceParameterEnum.ReconnectMaxTimes:
+                case DeviceParameterEnum.ReConnecTimes:
                     {
                         int reconnectTimes = (int)paramValue;
                         // With an int, the upper bound always holds, so only values below -1 are
@@ -572,7 +570,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         }
                         break;
                     }
-                case DeviceParameterEnum.ReconnectInterval:
+                case DeviceParameterEnum.ReConnectInterval:
                     this._reconnectInterval = (int)paramValue;
                     break;
                 default:
@@ -582,7 +580,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
 
             // PlcData_Params is the one setter that runs while connected. It is excluded so that a
             // successful write is not reported as SetNotDisconnectParam.
-            var comsetFlag = paramName == DeviceParameterEnum.PlcData_Params;
+            var comsetFlag = paramName == DeviceParameterEnum.WriteData;
             // Any setting that succeeds while connected, including a successful ConnectionState
             // true, is reported as SetNotDisconnectParam instead of Success.
             if (ret == ParamResultEnum.Success && this.IsConnected && !comsetFlag)
@@ -817,7 +815,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             }
             var msg = $"0x00700030{TranslateHelper.Translate("Device.LostConnect")}";
             this.OnStateChanged(msg, DeviceStateEnum.Failed);
-            this._curDevice.UpdateStatus(DeviceStatus.Failed);
+            this._curDevice.UpdateStatus(DeviceStatus.Error);
 
             // The failure is still reported before this check, so a drop during a manual stop or
             // an ongoing reconnect still marks the device as Failed.
@@ -906,7 +904,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 RunningLog.WriteError(VPModule.None, "PLCVistor", this.Name, "0x00700014", $"Reconnect Failed. Msg={failMsg}");
                 this.PopBubbleMsg($"PLC {this._model} {failMsg}.", MessageType.Error);
                 this.OnStateChanged(failMsg, DeviceStateEnum.Failed);
-                this._curDevice.UpdateStatus(DeviceStatus.Failed);
+                this._curDevice.UpdateStatus(DeviceStatus.Error);
             }
             else
             {
@@ -914,7 +912,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 RunningLog.WriteInfo(VPModule.None, this.Name, $"Reconnect Success. Msg={successMsg}");
                 this.PopBubbleMsg($"PLC {this._model} {successMsg}.", MessageType.Success);
                 this.OnStateChanged(successMsg, DeviceStateEnum.Success);
-                this._curDevice.UpdateStatus(DeviceStatus.Success);
+                this._curDevice.UpdateStatus(DeviceStatus.Opened);
             }
             return 0;
         }

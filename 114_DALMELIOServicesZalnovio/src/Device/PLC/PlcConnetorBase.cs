@@ -5,17 +5,11 @@ using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Device;
 using HslCommunication;
 using HslCommunication.Core;
-using HslCommunication.Core.Device;
 using HslCommunication.Core.Net;
 using HslCommunication.ModBus;
-using HslCommunication.OpenProtocol;
 using HslCommunication.Serial;
-using DALMELIO.Design.Data;
-using DALMELIO.Design.Device.Connector;
-using DALMELIO.Design.Device.Connector.Para;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Misc;
 using DALMELIO.Services.Zalnovio.Device.PLC.Hsl;
 using DALMELIO.Models.Base.Specific.Log;
 
@@ -519,7 +513,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     {
                         // The cast requires ReadString, including any override, to return a
                         // PLCRunResult.
-                        op = (PLCRunResult)this.ReadString(dataAddress, len, code.GetEncoding());
+                        op = (PLCRunResult)this.ReadString(dataAddress, len, PLCHelper.GetEncoding(code));
                     }
                     break;
             }
@@ -757,7 +751,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                         // For strings, len is passed on to the device write together with the
                         // encoding chosen by code. The cast requires WriteString to return a
                         // PLCRunResult.
-                        op = (PLCRunResult)WriteString(dataAddress, (string)data, len, code.GetEncoding());
+                        op = (PLCRunResult)WriteString(dataAddress, (string)data, len, PLCHelper.GetEncoding(code));
                     }
                     break;
             }
@@ -841,7 +835,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
 
         protected virtual string GetDataArea(string area)
         {
-            return area.GetArea();
+            return PLCHelper.GetArea(area);
         }
 
         /// <summary>

@@ -65,20 +65,20 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             var settings = this.Setting as PLCInputSettingAbstractBase;
             // Skipped when already PreInitialized, so a second Initialize returns Success without
             // touching the connection.
-            if (this.Status != DeviceStatus.PreInitialized)
+            if (this.Status != DeviceStatus.Opened)
             {
-                this.TrySetParamValueToVisitor(PLCParamEnums.CommunicationProtocol, settings.CommunicationProtocol, "Initialize Set CommunicationType");
-                this.TrySetParamValueToVisitor(PLCParamEnums.Model, settings.Model, "Initialize Set Model");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.PLCCommunicationType, settings.CommunicationProtocol, "Initialize Set CommunicationType");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.PLCModel, settings.Model, "Initialize Set Model");
                 // Protocol and model are pushed before StartPLC so the start uses them; the
                 // reconnect values are set after the start.
-                this.TrySetParamValueToVisitor(PLCParamEnums.StartPLC, true, "Initialize StartPLC");
-                this.TryGetParamValueFromVisitor(PLCParamEnums.StartPLC, null, out bool plcStart, "Initialize Get PLCStart");
-                this.TrySetParamValueToVisitor(PLCParamEnums.ReConnectInterval, settings.ReConnectInterval, "Initialize set ReConnectInterval");
-                this.TrySetParamValueToVisitor(PLCParamEnums.ReConnecTimes, settings.ReConnecTimes, "Initialize Set ReConnecTimes");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.PLCStart, true, "Initialize StartPLC");
+                this.TryGetParamValueFromVisitor(DeviceParameterEnum.PLCStart, null, out bool plcStart, "Initialize Get PLCStart");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnectInterval, settings.ReConnectInterval, "Initialize set ReConnectInterval");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.ReConnecTimes, settings.ReConnecTimes, "Initialize Set ReConnecTimes");
                 // The start result is read back rather than trusted; on failure Status stays
                 // unchanged and scanning is not started.
-                if (plcStart == false) { return DeviceResultEnum.Fail; }
-                this.Status = DeviceStatus.PreInitialized;
+                if (plcStart == false) { return DeviceResultEnum.Failed; }
+                this.Status = DeviceStatus.Opened;
                 // Status is set first because OnCanStartScan lets PreInitialized devices start
                 // even with no scan items.
                 StartScan();
@@ -90,11 +90,11 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         {
             // Only a PreInitialized device is stopped; any other status returns Success with
             // nothing done.
-            if (this.Status == DeviceStatus.PreInitialized)
+            if (this.Status == DeviceStatus.Opened)
             {
                 //关闭PLC
-                this.TrySetParamValueToVisitor(PLCParamEnums.StartPLC, false, "UnInitialize Stop PLC");
-                this.TryGetParamValueFromVisitor(PLCParamEnums.StartPLC, null, out bool plcStart, "UnInitialize Get PLCStart");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.PLCStart, false, "UnInitialize Stop PLC");
+                this.TryGetParamValueFromVisitor(DeviceParameterEnum.PLCStart, null, out bool plcStart, "UnInitialize Get PLCStart");
 
                 // Scanning stops whether or not the PLC reported stopped, but Status only drops to
                 // UnInitialize when StartPLC reads back false.
@@ -102,11 +102,11 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
 
                 if (plcStart == false)
                 {
-                    Status = DeviceStatus.UnInitialize;
+                    Status = DeviceStatus.None;
                 }
                 else
                 {
-                    return DeviceResultEnum.Fail;
+                    return DeviceResultEnum.Failed;
                 }
             }
             if (InstanceLogBase.IsDebugEnable) { RunningLog.WriteDebug(VPModule.System, nameof(PlcDeviceAbstractBase), "OnUnInitialize done."); }
@@ -164,7 +164,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             using (_plcPerfTest.StartPerf(GetIPlcDataInfoDescription(info) ?? "", true))
             {
                 var readSw = CpuClock.Now;
-                var result = this.Visitor.GetParamValue(PLCParamEnums.PLC, info, out var readValue);
+                var result = this.Visitor.GetParamValue(DeviceParameterEnum.ReadData, info, out var readValue);
 
                 var readTimeConsume = readSw.TotalMilliSeconds;
                 if (_LogReadPerformance)
@@ -187,7 +187,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             using (_plcPerfTest.StartPerf(GetIPlcDataInfoDescription(info) ?? "", false))
             {
                 var writeSw = CpuClock.Now;
-                var result = Visitor.SetParamValue(PLCParamEnums.PLCWrite, value, info);
+                var result = Visitor.SetParamValue(DeviceParameterEnum.WriteData, value, info);
 
                 var writeTimeConsume = writeSw.TotalMilliSeconds;
                 if (_LogWritePerformance)
@@ -209,7 +209,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             using (_plcPerfTest.StartPerf($"MultipleWritePlc Num='{infos.Length}'", false))
             {
                 var writeSw = CpuClock.Now;
-                var result = Visitor.SetParamValue(PLCParamEnums.PLCWrite, values, infos);
+                var result = Visitor.SetParamValue(DeviceParameterEnum.WriteData, values, infos);
                 var writeTimeConsume = writeSw.TotalMilliSeconds;
                 if (_LogWritePerformance)
                 {
@@ -234,7 +234,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             using (_plcPerfTest.StartPerf($"MultipleReadPlc Num='{infos.Length}'", true))
             {
                 var readSw = CpuClock.Now;
-                var result = Visitor.GetParamValue(PLCParamEnums.PLC, infos, out var value);
+                var result = Visitor.GetParamValue(DeviceParameterEnum.ReadData, infos, out var value);
 
                 var readTimeConsume = readSw.TotalMilliSeconds;
                 if (_LogReadPerformance)
@@ -285,7 +285,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         {
             // Before initialization the scanner runs only if items are queued; after it, it always
             // may start.
-            if (Status != DeviceStatus.PreInitialized)
+            if (Status != DeviceStatus.Opened)
             {
                 return (_scanner?.ScanItemsCount ?? 0) > 0;
             }
@@ -304,7 +304,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             var plc = PlcSetting;
             var plcType = plcDataInfo.DataType;
             var dataType = PLCHelper.GetType(plcType);
-            if (plc.Model == PLCModelEnums.NotSet)
+            if (plc.Model == PLCModelEnums.None)
             {
                 return $"{plcDataInfo.Name}_{plcDataInfo.Length}_{dataType.Name}";
             }

@@ -3,8 +3,6 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
-using DALMELIO.Services.Zalnovio.Procedure.Output;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools
 {

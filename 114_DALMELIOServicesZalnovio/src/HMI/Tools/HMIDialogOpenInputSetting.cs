@@ -3,7 +3,6 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools
 {

@@ -7,7 +7,6 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools
 {

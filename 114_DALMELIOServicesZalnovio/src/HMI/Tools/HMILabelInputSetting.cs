@@ -8,7 +8,6 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools
 {

@@ -156,7 +156,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteError(Enums.VPModule.ProcedureEngine, Name, Owner, "0x00450044", string.Empty);
+                    RunningLog.WriteError(VPModule.Procedure, Name, Owner, "0x00450044", string.Empty);
                 }
 
                 return (false, TranslateHelper.GetTranslation("Atom.Device.NotFound", false));
@@ -165,7 +165,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteInfo(Enums.VPModule.ProcedureEngine, Name, Owner, $"CheckDeviceStatus: Device {device.DisplayName} License not valid");
+                    RunningLog.WriteInfo(VPModule.Procedure, Name, Owner, $"CheckDeviceStatus: Device {device.DisplayName} License not valid");
                 }
                 return (false, string.Format(TranslateHelper.GetTranslation("Atom.Device.NoLicense", false), device.DisplayName));
             }
@@ -173,7 +173,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteInfo(Enums.VPModule.ProcedureEngine, Name, Owner, $"CheckDeviceStatus:Device {device.DisplayName} not opened, status={device.Status}, and TryEnsureDeviceConnect");
+                    RunningLog.WriteInfo(VPModule.Procedure, Name, Owner, $"CheckDeviceStatus:Device {device.DisplayName} not opened, status={device.Status}, and TryEnsureDeviceConnect");
                 }
                 // This may change Status, so every status test below reads it again after the
                 // call.
@@ -183,15 +183,15 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteInfo(Enums.VPModule.ProcedureEngine, Name, Owner, $"CheckDeviceStatus:Device {device.DisplayName} is closed, status={device.Status}");
+                    RunningLog.WriteInfo(VPModule.Procedure, Name, Owner, $"CheckDeviceStatus:Device {device.DisplayName} is closed, status={device.Status}");
                 }
                 return (false, string.Format(TranslateHelper.GetTranslation("Atom.Device.NotConnected", false), device.DisplayName));
             }
-            if (device.Status == DeviceStatus.ErrorHappened)
+            if (device.Status == DeviceStatus.Error)
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteInfo(Enums.VPModule.ProcedureEngine, Owner, $"CheckDeviceStatus:Device {device.DisplayName} ErrorHappened, status={device.Status}");
+                    RunningLog.WriteInfo(VPModule.Procedure, Owner, $"CheckDeviceStatus:Device {device.DisplayName} ErrorHappened, status={device.Status}");
                 }
                 return (false, string.Format(TranslateHelper.GetTranslation("Atom.Device.ErrorHappened", false), device.DisplayName));
             }
@@ -202,7 +202,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
             {
                 if (InstanceLogBase.IsInfoEnable)
                 {
-                    RunningLog.WriteInfo(Enums.VPModule.ProcedureEngine, Owner, $"CheckDeviceStatus:Device {device.DisplayName} not opened, status={device.Status}");
+                    RunningLog.WriteInfo(VPModule.Procedure, Owner, $"CheckDeviceStatus:Device {device.DisplayName} not opened, status={device.Status}");
                 }
                 return (false, string.Format(TranslateHelper.GetTranslation("Atom.Device.NotConnected", false), device.DisplayName));
             }

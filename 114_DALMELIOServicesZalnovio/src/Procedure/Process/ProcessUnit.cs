@@ -12,6 +12,8 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
+using DALMELIO.Models.Base.Specific.Algorithm;
+using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
@@ -143,7 +145,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                 {
                     if (info.Value != null)
                     {
-                        if (imageInUseService.GetImageHashCode(info.Value, ref imageHashCode))
+                        if (imageInUseService.GetImageHashCode(info.Value, out imageHashCode))
                         {
                             list.Add(imageHashCode);
                         }
@@ -618,7 +620,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                     if (atom is IAtomFlow)
                     {
                         // 分支会插入一个不存在的虚拟 Node
-                        preAtoms = flowPage.GetPreConnectors(atom, finalConnector: false)
+                        preAtoms = flowPage.GetPreConnectors(atom, false)
                            .Where(x => !(x.SourceAtom is IAtomBranchNode))
                            .Select(x => x.SourceAtom).Distinct().ToList();
                     }
@@ -643,7 +645,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                         algoAtom.PreStart();
 
                         string atomError = "";
-                        if (algoAtom.ReferenceDataValidata(preAtoms, ref atomError) == false)
+                        if (algoAtom.ReferenceDataValidata(preAtoms, out atomError) == false)
                         {
                             ServiceManager.MainDispatcher.Invoke(() => buildResultService.Add(atom, InfoType.Error, atomError));
 
@@ -665,7 +667,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                             IdType type = IDHelper.GetIdType(referenceInfo.SourceId);
                             switch (type)
                             {
-                                case IdType.Tool:
+                                case IdType.Atom:
                                     {
                                         string atomId;
                                         IDHelper.ExtractParentId(referenceInfo.SourceId, out atomId);
@@ -720,7 +722,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                                         }
                                     }
                                     break;
-                                case IdType.GroupInputItem:
+                                case IdType.GroupInput:
                                     {
                                         if (!referenceDataService.Contains(referenceInfo.SourceId))
                                         {

@@ -1,25 +1,16 @@
-using DALMELIO.Core.Extensions;
-using DALMELIO.Core.Wrapper;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Plc;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.System;
 using System;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Config;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Core.UtilityService;
-using DALMELIO.Models.Base.Specific.Procedure.Atoms.Plc;
 using System.Collections.Generic;
-using DALMELIO.Models.Base.Specific.Procedure.Atoms.Signal;
 using System.Linq;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Core;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Motion;
-using DALMELIO.Core.CommunicationProtocol;
 using System.Threading;
 using System.Threading.Tasks;
 

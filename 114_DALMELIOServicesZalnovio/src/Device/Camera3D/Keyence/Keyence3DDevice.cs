@@ -208,7 +208,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
 
         private void LoadParam()
         {
-            var exposureParam = IsLJSLaser ? LJX8IF_Program_SettingItem.Exposure_LJ_S : LJX8IF_Program_SettingItem.Exposure;
+            var exposureParam = IsLJSLaser ? LJX8IF_Program_SettingItem.Expsure_LS : LJX8IF_Program_SettingItem.Exposure;
             TryGetIntValue(exposureParam, ref _exposure);
 
             if (KeyenceCameraType.LJ_S != LJFunc.LJType)
@@ -804,7 +804,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
                     }
                     else
                     {
-                        var exposureParam = IsLJSLaser ? LJX8IF_Program_SettingItem.Exposure_LJ_S : LJX8IF_Program_SettingItem.Exposure;
+                        var exposureParam = IsLJSLaser ? LJX8IF_Program_SettingItem.Expsure_LS : LJX8IF_Program_SettingItem.Exposure;
 
                         if (!TrySetIntValue(ref _exposure, exposureParam, newExposure))
                         {

@@ -1,4 +1,5 @@
-using DALMELIO.Core.Helpers;
+using System.Collections.Generic;
+using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
@@ -40,7 +41,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
 
         switch (paramName)
         {
-            case DeviceParameterEnum.LJ3DExposure:
+            case DeviceParameterEnum.Camera3DExposure:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     parameterRange = new ParameterRange() { Min = 0, Max = _keyence3DDevice.Exposures.Length - 1 };
@@ -51,7 +52,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                 }
 
                 break;
-            case DeviceParameterEnum.LJ3DSampleCycles:
+            case DeviceParameterEnum.Camera3DSamplingCycle:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     parameterRange = new ParameterRange() { Min = 0, Max = _keyence3DDevice.SamplingCycles.Length - 1 };
@@ -62,7 +63,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                 }
 
                 break;
-            case DeviceParameterEnum.KDeviceProgramNo:
+            case DeviceParameterEnum.Camera3DProgramNo:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     parameterRange = new ParameterRange() { Min = Keyence3DParams.ProgramNo_Min, Max = Keyence3DParams.ProgramNo_Max };
@@ -101,7 +102,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
 
         switch (paramName)
         {
-            case DeviceParameterEnum.LJ3DBatchProcessing:
+            case DeviceParameterEnum.Camera3DIsBatchProcess:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     _keyence3DDevice.IsBatchProcessing = (bool)paramValue;
@@ -111,7 +112,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceTriggerMode:
+            case DeviceParameterEnum.Camera3DTriggerMode:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     _keyence3DDevice.KTriggerMode = (KeyenceTriggerModeEnum)paramValue;
@@ -122,7 +123,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceExposure:
+            case DeviceParameterEnum.Camera3DExposure:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     // Convert.ToInt32 accepts any convertible number or numeric string. The other
@@ -136,7 +137,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceProgramNo:
+            case DeviceParameterEnum.Camera3DProgramNo:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     _keyence3DDevice.ProgramNo = (int)paramValue;
@@ -147,7 +148,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceHighSpeedPort:
+            case DeviceParameterEnum.CameraKeyence3DHighSpeedPort:
                 // This value is only cached and is accepted even while disconnected. It is used
                 // the next time CreateCamera3DDevice builds a device.
                 _highSpeedPort = (int)paramValue;
@@ -178,10 +179,10 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
         {
             // Returns the cached value, which is 0 until it is set, and never reads from the
             // device.
-            case DeviceParameterEnum.KDeviceHighSpeedPort:
+            case DeviceParameterEnum.CameraKeyence3DHighSpeedPort:
                 paramValue = _highSpeedPort;
                 break;
-            case DeviceParameterEnum.LJ3DBatchProcessing:
+            case DeviceParameterEnum.Camera3DIsBatchProcess:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     paramValue = _keyence3DDevice.IsBatchProcessing;
@@ -191,7 +192,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceTriggerMode:
+            case DeviceParameterEnum.Camera3DTriggerMode:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     paramValue = _keyence3DDevice.KTriggerMode;
@@ -201,7 +202,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.KDeviceProgramNo:
+            case DeviceParameterEnum.Camera3DProgramNo:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     paramValue = _keyence3DDevice.ProgramNo;
@@ -211,7 +212,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.LJ3DExposures:
+            case DeviceParameterEnum.Camera3DExposureList:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     paramValue = _keyence3DDevice.Exposures;
@@ -221,7 +222,7 @@ public class Keyence3DVisitor : Camera3DVisitor, ISettingIPCameraVistor
                     result = ParamResultEnum.Param_NotAvaliable;
                 }
                 break;
-            case DeviceParameterEnum.LJ3DSamplingCycles:
+            case DeviceParameterEnum.Camera3DSamplingCycleList:
                 if (IsConnected && _keyence3DDevice != null)
                 {
                     paramValue = _keyence3DDevice.SamplingCycles;

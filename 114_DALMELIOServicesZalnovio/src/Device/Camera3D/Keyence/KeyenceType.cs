@@ -338,4 +338,55 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
         /// </summary>
         Expsure_LS=0x0400,//露光量(LJS8XXXXのみ)
     }
+
+    /// <summary>
+    /// Addresses one setting item: byType selects the program (16 + program number), byCategory
+    /// and byItem come from the LJX8IF_Program_SettingItem code.
+    /// </summary>
+    public struct LJX8IF_TARGET_SETTING
+    {
+        public byte byType;
+        public byte byCategory;
+        public byte byItem;
+    }
+
+    /// <summary>
+    /// Request and response of the batch profile reads; no caller fills or reads a field yet.
+    /// </summary>
+    public struct LJX8IF_GET_BATCH_PROFILE_REQUEST
+    {
+    }
+
+    public struct LJX8IF_GET_BATCH_PROFILE_RESPONSE
+    {
+    }
+
+    /// <summary>
+    /// Return codes of the LJ-X/LJ-S calls. Ok (0) is success; the error codes are told apart only
+    /// for the message text in Keyence3DDevice.GetErrorMessage.
+    /// </summary>
+    public enum Rc
+    {
+        Ok = 0,
+        ErrOpenDevice,
+        ErrNoDevice,
+        ErrSend,
+        ErrReceive,
+        ErrTimeout,
+        ErrNomemory,
+        ErrParameter,
+        ErrRecvFmt,
+        ErrHispeedNoDevice,
+        ErrHispeedOpenYet,
+        ErrHispeedRecvYet,
+        ErrBufferShort,
+    }
+
+    /// <summary>
+    /// Exposure indices of the LJ-S table (Keyence3DParams.Exposures_LJ_S).
+    /// </summary>
+    public enum KeyenceExposureEnum
+    {
+        us4800 = 14,
+    }
 }

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Models.Base.Specific.Alarm;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Core.DataStruct;
 using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
@@ -19,13 +17,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraSszn3D;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DSSZN;
 
         #region I3DEnumExposureCamera 接口
         /// <summary>
         /// Multiple cameras are joined along X, with at most two per station.
         /// </summary>
-        public IMultiCameraController.JointDirection JointDir => IMultiCameraController.JointDirection.X;
+        public IMultiCameraController.JointDirection JointDir => IMultiCameraController.JointDirection.Horizontal;
 
         public uint MaxCameraCount => 2;
 
@@ -86,7 +84,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             base.DownloadParamValueFromDevice();
             // A Setting of another type makes this null, and the callbacks below would then throw.
             SsznSetting sszn3dSetting = Setting as SsznSetting;
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.CameraSszn3DProgramNo,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DProgramNo,
                 x =>
                 {
                     sszn3dSetting.ProgramNo = x;
@@ -117,7 +115,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
         protected override void UploadParamValueToDevice()
         {
             SsznSetting sszn3dSetting = Setting as SsznSetting;
-            TrySetParamValueToVisitor(DeviceParameterEnum.CameraSszn3DProgramNo,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DProgramNo,
                 sszn3dSetting.ProgramNo, "UploadParam ProgramNo");
             TrySetParamValueToVisitor(DeviceParameterEnum.CameraSszn3DTriggerMode,
                 sszn3dSetting.SsznTriggerMode, "UploadParam CameraSszn3DTriggerMode");

@@ -143,7 +143,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             parameterRange = null;
             switch (paramName)
             {
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznExposure:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.CameraSszn3DExposure:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         // Fixed exposure range of 10 to 67000 is returned without asking the
@@ -199,7 +199,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             DALMELIO.Models.Base.Specific.Device.ParamResultEnum result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.Ok;
             switch (paramName)
             {
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DIsBatchProcessing:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DIsBatchProcess:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         _sszn3DDevice.IsBatchProcessing = (bool)paramValue;
@@ -221,7 +221,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznTriggerMode:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.CameraSszn3DTriggerMode:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         // The SSZN trigger mode parameter maps to the device's IOTriggerMode
@@ -234,7 +234,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznExposure:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.CameraSszn3DExposure:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         _sszn3DDevice.SsznExposure = (SsznExposureEnum)paramValue;
@@ -256,7 +256,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznImageType:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DImageType:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         _sszn3DDevice.ImageType = (SsznImageTypeEnum)paramValue;
@@ -313,7 +313,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             DALMELIO.Models.Base.Specific.Device.ParamResultEnum result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.Ok;
             switch (paramName)
             {
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DIsBatchProcessing:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DIsBatchProcess:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         paramValue = _sszn3DDevice.IsBatchProcessing;
@@ -335,7 +335,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznTriggerMode:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.CameraSszn3DTriggerMode:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         paramValue = _sszn3DDevice.IOTriggerMode;
@@ -346,7 +346,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznExposure:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.CameraSszn3DExposure:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         paramValue = _sszn3DDevice.SsznExposure;
@@ -368,7 +368,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                     }
 
                     break;
-                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DSsznImageType:
+                case DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.Camera3DImageType:
                     if (IsConnected && _sszn3DDevice != null)
                     {
                         paramValue = _sszn3DDevice.ImageType;
@@ -466,7 +466,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
         {
             get
             {
-                return DeviceTypeEnum.KeyenceCamera;
+                return DeviceTypeEnum.Camera3DKeyence;
             }
         }
 
@@ -556,13 +556,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
                 var setting = Setting as Keyence3DSetting;
                 // An empty or null IP fails initialization before any parameter is sent and before
                 // the base runs.
-                if (string.IsNullOrEmpty(setting.NetSettings.IP)) return DeviceResultEnum.Fail;
+                if (string.IsNullOrEmpty(setting.NetSettings.IP)) return DeviceResultEnum.Failed;
                 // The first-connect flag is read but not used below.
                 bool first = setting.IsFirstConnect;
 
                 this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DPort, setting.NetSettings.Port,"Initialize Set 3D Port");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DHighSpeedPort, setting.HighSpeedPort, "Initialize Set 3D HighSpeedPort");
-                this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDeviceIndex, setting.DeviceId, "Initialize Set 3D DeviceId");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.CameraKeyence3DHighSpeedPort, setting.HighSpeedPort, "Initialize Set 3D HighSpeedPort");
+                this.TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDeviceId, setting.DeviceId, "Initialize Set 3D DeviceId");
 
                 if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {

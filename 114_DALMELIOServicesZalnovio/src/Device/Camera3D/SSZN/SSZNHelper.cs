@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using DALMELIO.Core.DataStruct;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Models.Base.Specific.Alarm;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 

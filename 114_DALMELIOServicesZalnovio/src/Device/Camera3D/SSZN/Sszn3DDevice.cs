@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using DALMELIO.Core.Constants;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Times;
-using DALMELIO.Core.VPL;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Services.Zalnovio.Algorithm.Vision.Core;
-using DALMELIO.Services.Zalnovio.Cache.Core;
-using VPA = DALMELIO.Algorithm.API;
-using VPAI = DALMELIO.Algorithm.Wrapper;
 
 namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
 {
@@ -204,7 +198,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
 
         private bool IsOK(int ret)
         {
-            return ret == (int)SR7IF_ERROR.SR7IF_NORMAL;
+            return ret == (int)SR7IF_ERROR.SR7IF_OK;
         }
         /// <summary>
         /// Returns the number of active heads. SR7IF_GetOnlineCameraB returns 0 when the second
@@ -221,13 +215,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             return 2; // 0 for online & power on
         }
         /// <summary>
-        /// SR7IF_NORMAL gives an empty string. A known error gives its text plus the code. An
+        /// SR7IF_OK gives an empty string. A known error gives its text plus the code. An
         /// unknown code gives "Unknown error" plus the code.
         /// </summary>
         public static string GetErrorMessage(int errorCode)
         {
             SR7IF_ERROR err = (SR7IF_ERROR)errorCode;
-            if (err == SR7IF_ERROR.SR7IF_NORMAL)
+            if (err == SR7IF_ERROR.SR7IF_OK)
             {
                 return string.Empty;
             }
@@ -447,12 +441,12 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             }
             bool hasIntensityData = false;
             // Brightness is fetched only when the cached image type and the device's own
-            // BATCH_OUTPUT both say World. If the device disagrees, a warning is logged and only
+            // BATCH_OUTPUT both say Height_Intensity. If the device disagrees, a warning is logged and only
             // heights are returned.
-            if (ImageType == SsznImageTypeEnum.World)
+            if (ImageType == SsznImageTypeEnum.Height_Intensity)
             {
                 bool ret = GetParam(SR7IF_SETTING_ITEM.BATCH_OUTPUT, out int p);
-                if (ret && p == (int)SsznImageTypeEnum.World)
+                if (ret && p == (int)SsznImageTypeEnum.Height_Intensity)
                 {
                     timeNow = CpuClock.Current;
                     using (PinnedObject intensityDataPin = new PinnedObject(intensityData))

@@ -23,7 +23,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication.Robot
         public Robot() : base("")
         {
         }
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Robot;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationRobot;
 
         protected override IDeviceInputSetting CreateSetting()
         {
@@ -33,12 +33,12 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication.Robot
 
         protected override DeviceResultEnum OnInitialize()
         {
-            return DeviceResultEnum.OK;
+            return DeviceResultEnum.Success;
         }
 
         protected override DeviceResultEnum OnUnInitialize()
         {
-            return DeviceResultEnum.OK;
+            return DeviceResultEnum.Success;
         }
     }
 }

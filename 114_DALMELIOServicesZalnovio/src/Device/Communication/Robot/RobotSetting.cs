@@ -4,9 +4,7 @@ using DALMELIO.Core.Utilities;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.Camera;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.ViewModel;
 
 namespace DALMELIO.Services.Zalnovio.Device.Communication.Robot
 {

@@ -1,5 +1,4 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.IO;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.IO;

@@ -6,7 +6,6 @@ using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Database.Zalnovio.Device;
 
 namespace DALMELIO.Services.Zalnovio.Device.IOCard.AdLink
 {

@@ -1,10 +1,12 @@
+using DALMELIO.Models.Base.Specific;
+
 namespace DALMELIO.Services.Zalnovio.Device.LightController.Cst
 {
     public class CstLightConnector : LightConnectorBase
     {
         public CstLightConnector(LightModelEnum model, LightCommunicationProtocolEnum protocol) : base(model, protocol) { }
 
-        protected override Algorithm.Wrapper.IReadWritePipe CreateReadWrite()
+        protected override IReadWritePipe CreateReadWrite()
         {
             return new CstPipe(GetChNum(this.Model));
         }

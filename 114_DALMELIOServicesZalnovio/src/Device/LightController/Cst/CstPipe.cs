@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Text;
 
-using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;

@@ -1,4 +1,3 @@
-using DALMELIO.Core.Implementation;
 using DALMELIO.Models.Base.Specific.Device;
 
 namespace DALMELIO.Services.Zalnovio.Device.LightController.Ellevel
@@ -22,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Ellevel
 
         protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName, object param, object paramValue)
         {
-            if(paramName == DeviceParameterEnum.SpMode)
+            if(paramName == DeviceParameterEnum.LightSpMode)
             {
                 // The cast throws if paramValue is not a boxed bool; the value is stored even when
                 // no device is connected.
@@ -42,7 +41,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Ellevel
 
         protected override ParamResultEnum OnGetParamValue(DeviceParameterEnum paramName, object param, out object paramValue)
         {
-            if (paramName == DeviceParameterEnum.SpMode)
+            if (paramName == DeviceParameterEnum.LightSpMode)
             {
                 // Returns the cached flag, not a value read from the device.
                 paramValue = _spMode;

@@ -1,6 +1,5 @@
 using System.Net.Sockets;
 using DALMELIO.Core.Log;
-using DALMELIO.Algorithm.Wrapper;
 
 namespace DALMELIO.Services.Zalnovio.Device.LightController.Ellevel
 {

@@ -1,4 +1,3 @@
-using DALMELIO.Algorithm.Wrapper;
 
 namespace DALMELIO.Services.Zalnovio.Device.LightController.JiaLi
 {

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 
-using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;

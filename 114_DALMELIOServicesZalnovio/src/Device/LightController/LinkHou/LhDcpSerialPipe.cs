@@ -1,6 +1,5 @@
 using System.Runtime.Remoting.Messaging;
 
-using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Remoting.Messaging;
 
-using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;

@@ -51,7 +51,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
     /// </summary>
     internal class LinkHouLightVisitor : LightVisitorBase
     {
-        public LinkHouLightVisitor(Models.Base.Specific.Device.DeviceBase device) : base(device)
+        public LinkHouLightVisitor(DeviceBase device) : base(device)
         {
 
         }

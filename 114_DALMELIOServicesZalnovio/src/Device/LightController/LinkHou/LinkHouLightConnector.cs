@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using DALMELIO.Core.Implementation;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Implementation;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;

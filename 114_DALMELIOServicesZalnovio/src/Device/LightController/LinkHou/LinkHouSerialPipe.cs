@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;

@@ -1,10 +1,12 @@
+using DALMELIO.Models.Base.Specific;
+
 namespace DALMELIO.Services.Zalnovio.Device.LightController.Lux
 {
     public class LuxLightConnector : LightConnectorBase
     {
         public LuxLightConnector(LightModelEnum model, LightCommunicationProtocolEnum protocol) : base(model, protocol) { }
 
-        protected override Algorithm.Wrapper.IReadWritePipe CreateReadWrite()
+        protected override IReadWritePipe CreateReadWrite()
         {
             // Network protocols get a TCP pipe; everything else uses the serial pipe.
             if(LightHelper.IsTcpProtocol(this.Protocol))

@@ -134,7 +134,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Lux
         /// <returns></returns>
         protected ILightRunResult CheckReceivedResult(Predicate<byte[]> func)
         {
-            var res = SPReceived();
+            var res = SPReceived(true);
             // strDataReceived is decoded from the first reply, and resultInfo keeps that first
             // reply even when a second read follows.
             var strDataReceived = Encoding.ASCII.GetString(res.Item2) ?? string.Empty;
@@ -155,7 +155,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Lux
                         {
                             // On a mismatch one more read is tried, and only the second reply then
                             // decides IsSuccess.
-                            res = SPReceived();
+                            res = SPReceived(true);
                             if (res.Item2 != null)
                             {
                                 receiveSuccessful = func(res.Item2);

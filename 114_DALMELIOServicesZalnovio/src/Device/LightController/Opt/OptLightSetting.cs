@@ -46,7 +46,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
     internal class OptLightVisitor : LightVisitorBase
     {
 
-        public OptLightVisitor(Models.Base.Specific.Device.DeviceBase device) : base(device)
+        public OptLightVisitor(DeviceBase device) : base(device)
         {
 
         }

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Implementation;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
@@ -186,7 +185,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
         /// <returns></returns>
         private ILightRunResult CheckReceivedResult(Predicate<byte[]> func)
         {
-            var comResult = SPReceived(true);
+            (SpResult sp, byte[] data) comResult = SPReceived(true);
             var strData = System.Text.Encoding.ASCII.GetString(comResult.data) ?? string.Empty;
             var errMsg = $"Data={strData};Length={strData.Length}";
             LightRunResult preJob = new LightRunResult()

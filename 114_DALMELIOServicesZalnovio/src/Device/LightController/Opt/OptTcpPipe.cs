@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Implementation;
 using DALMELIO.Models.Base.Specific;
 
 namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
@@ -113,7 +112,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
         /// <returns></returns>
         private ILightRunResult CheckReceivedResult(int len, Predicate<byte[]> func)
         {
-            var comResult = Read(len);
+            (SpResult sp, byte[] data) comResult = Read(len);
             var strData = System.Text.Encoding.ASCII.GetString(comResult.data) ?? string.Empty;
             var errMsg = $"Data={strData};Length={strData.Length}";
             LightRunResult preJob = new LightRunResult()
@@ -143,7 +142,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
             }
             else
             {
-                preJob.ErrorMsg = $"{Core.Implementation.SerialPipe.GetMsg(comResult.sp)},{errMsg}";
+                preJob.ErrorMsg = $"{SerialPipe.GetMsg(comResult.sp)},{errMsg}";
             }
 
             return preJob;

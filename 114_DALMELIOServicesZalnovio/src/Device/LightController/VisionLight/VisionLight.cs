@@ -46,7 +46,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.VisionLight
     /// </summary>
     internal class VisionLightVisitor : LightVisitorBase
     {
-        public VisionLightVisitor(Models.Base.Specific.Device.DeviceBase device) : base(device)
+        public VisionLightVisitor(DeviceBase device) : base(device)
         {
 
         }

@@ -15,7 +15,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.VisionLight
         {
 
         }
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.VisionLight;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightVision;
 
         protected override LightSettingBase CreateLightSetting()
         {

@@ -4,7 +4,6 @@ using System.Text;
 
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Implementation;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
@@ -68,7 +67,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.VisionLight
         /// <returns></returns>
         protected ILightRunResult CheckReceivedResult(Predicate<byte[]> func)
         {
-            var comResult = SPReceived(true);
+            (SpResult sp, byte[] data) comResult = SPReceived(true);
             var strData = Encoding.ASCII.GetString(comResult.data) ?? string.Empty;
             var errMsg = $"Data={strData};Length={strData.Length}";
             // Result and ErrorMsg both start with a text dump of the first reply, so a failure

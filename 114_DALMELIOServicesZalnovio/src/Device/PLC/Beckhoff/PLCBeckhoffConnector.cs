@@ -3,11 +3,11 @@ using HslCommunication.Core;
 using HslCommunication.LogNet;
 using HslCommunication.Profinet.AllenBradley;
 using HslCommunication.Profinet.Beckhoff;
-using HslCommunication.WebSocket;
 using System;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
+using DALMELIO.Services.Zalnovio.Device.PLC.Inovance;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
 {

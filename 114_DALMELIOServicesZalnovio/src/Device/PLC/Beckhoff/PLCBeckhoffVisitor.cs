@@ -3,7 +3,6 @@ using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Event.Base;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
 {

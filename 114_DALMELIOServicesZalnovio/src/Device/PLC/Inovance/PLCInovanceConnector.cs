@@ -5,7 +5,6 @@ using HslCommunication.ModBus;
 using HslCommunication.Profinet.Inovance;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Services.Zalnovio.Model.Specific;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Inovance
 {

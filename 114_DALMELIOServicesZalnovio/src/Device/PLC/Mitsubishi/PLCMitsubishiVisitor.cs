@@ -2,9 +2,6 @@ using HslCommunication;
 using HslCommunication.Core;
 using HslCommunication.Core.Net;
 using HslCommunication.Profinet.Omron;
-using DALMELIO.FactoryCenter;
-using DALMELIO.Models.Specific.Device;
-using DALMELIO.Services.Zalnovio.Model.Specific;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Mitsubishi
 {

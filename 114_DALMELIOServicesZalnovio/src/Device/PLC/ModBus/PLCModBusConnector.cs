@@ -1,10 +1,7 @@
 using HslCommunication.Core;
 using HslCommunication.ModBus;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes.Navigation;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Extensions;
-using DALMELIO.Core.ResourceResolver;
 using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.ModBus

@@ -1,4 +1,3 @@
-using DALMELIO.Core.Attributes.Navigation;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.ModBus
 {

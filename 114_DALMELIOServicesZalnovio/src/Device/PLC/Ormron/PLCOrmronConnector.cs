@@ -3,14 +3,9 @@ using System.Net.Sockets;
 using HslCommunication;
 using HslCommunication.Core;
 using HslCommunication.Core.Net;
-using HslCommunication.MQTT;
 using HslCommunication.Profinet.Omron;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Utils;
-using DALMELIO.FactoryCenter;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Specific.Device;
-using DALMELIO.Services.Zalnovio.Model.Specific;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Ormron
 {

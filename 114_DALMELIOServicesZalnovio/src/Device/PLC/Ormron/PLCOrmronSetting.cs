@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using DALMELIO.Models.Base.Specific.Setting;
 
 namespace DALMELIO.Services.Zalnovio.Device.PLC.Ormron
 {

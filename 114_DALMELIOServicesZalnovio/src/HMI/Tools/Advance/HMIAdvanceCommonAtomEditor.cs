@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.HMI;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Core;
-using DALMELIO.Models.Core.Types.Serializable;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Advance
 {

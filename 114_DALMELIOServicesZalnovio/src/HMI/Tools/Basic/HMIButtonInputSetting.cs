@@ -3,7 +3,6 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {
@@ -123,7 +122,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
         {
             // The ImagePath element must exist, or this throws; only the image path is kept as a
             // child element, and every other field is an attribute.
-            _imagePath.Deserialize(ele.Element(SegImagePath).Element(RefItem.eleName));
+            _imagePath.Deserialize(ele.Element(SegImagePath).Element(RefItemBase.SegRefItem));
             _imageStretch = ele.GetAttributeValue<VPStretch>(SegImageStretch);
 
             // Interval, IsPressed, PressMills and Content take no fallback, so if the attributes

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Services.Zalnovio.HMI.IOCard;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {

@@ -23,7 +23,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
             }
         }
 
-        private IDisplayCell _displayCell;
+        private HMIDisplayCell _displayCell;
         public override IDisplayCell DisplayCell
         {
             get

@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {
@@ -67,7 +66,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
             var elSourceVar = ele.Element(SegSourceVar);
             if (elSourceVar != null)
             {
-                _sourceVar.Deserialize(elSourceVar.Element(RefItem.eleName));
+                _sourceVar.Deserialize(elSourceVar.Element(RefItemBase.SegRefItem));
             }
             else
             {

@@ -1,7 +1,6 @@
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Services.Zalnovio.Infrastructure.Device;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {

@@ -1,6 +1,5 @@
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {

@@ -1,6 +1,5 @@
 using System.Xml.Linq;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {

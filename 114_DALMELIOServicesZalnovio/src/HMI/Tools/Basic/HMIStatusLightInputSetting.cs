@@ -1,9 +1,7 @@
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.HMI;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {
@@ -75,8 +73,8 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
         {
             // Replaces the RefItem instances instead of deserializing into them, so references
             // held to the old objects go stale. Both child elements must exist.
-            IsEnabled = CreateRefItem(ele.Element(SegIsEnabled).Element(RefItem.eleName)) as RefItem<bool>;
-            Status = CreateRefItem(ele.Element(SegStatus).Element(RefItem.eleName)) as RefItem<bool>;
+            IsEnabled = CreateRefItem(ele.Element(SegIsEnabled).Element(RefItemBase.SegRefItem)) as RefItem<bool>;
+            Status = CreateRefItem(ele.Element(SegStatus).Element(RefItemBase.SegRefItem)) as RefItem<bool>;
 
             TrueColor = ele.GetAttributeValue<string>(SegTrueColor);
             FalseColor = ele.GetAttributeValue<string>(SegFalseColor);

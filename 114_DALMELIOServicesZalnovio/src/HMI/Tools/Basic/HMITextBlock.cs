@@ -1,11 +1,7 @@
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.HMI;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Schedule;
-using DALMELIO.Models.Core;
-using DALMELIO.Models.Core.Types.Serializable;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {

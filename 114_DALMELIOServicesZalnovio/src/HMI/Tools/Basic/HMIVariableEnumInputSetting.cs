@@ -6,8 +6,6 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Zalnovio;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {
@@ -82,7 +80,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
             var elSourceVar = ele.Element(SegSourceVar);
             if (elSourceVar != null)
             {
-                _sourceVar.Deserialize(elSourceVar.Element(RefItem.eleName));
+                _sourceVar.Deserialize(elSourceVar.Element(RefItemBase.SegRefItem));
             }
             else
             {

@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Logging;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.Zalnovio;
-using DALMELIO.Services.Zalnovio.Infrastructure.HMI;
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 {
     public class HMIVisionControlerSetting : HMIInputSettingBase

@@ -1,9 +1,7 @@
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.Output;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.HMI.Tools.BaseToolWrapper;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.Shape
 {

@@ -1,7 +1,6 @@
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.HMI;
 
 namespace DALMELIO.Services.Zalnovio.HMI.Tools.TabControl
 {

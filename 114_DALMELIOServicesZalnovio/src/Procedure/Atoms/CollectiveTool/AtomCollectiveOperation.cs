@@ -59,7 +59,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
                 {
                     var result = item.Execute();
                     // The first failing item stops the run, and the items after it never execute.
-                    if (item.Result != Services.Zalnovio.Procedure.Atoms.CommonOperation.RunStatus.Success)
+                    if (item.Result != StringTool.StringOperationResultEnum.OK)
                     {
                         string errorInfo = string.Format("Execute {0} Failed:{1}", item.Name, item.Result);
                         this.SetErrorInfo("0x0045006A", errorInfo);

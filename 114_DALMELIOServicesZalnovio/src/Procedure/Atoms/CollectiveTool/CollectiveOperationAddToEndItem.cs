@@ -21,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationAddToEndItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.AddToEnd)
+            base(atomSetting, CollectiveOperationMethodEnums.AddToEnd)
         {
 
         }

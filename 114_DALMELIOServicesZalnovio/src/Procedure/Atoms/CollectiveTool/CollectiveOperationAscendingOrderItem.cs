@@ -21,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationAscendingOrderItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.AscendingOrder)
+            base(atomSetting, CollectiveOperationMethodEnums.AscendingOrder)
         {
 
         }

@@ -18,7 +18,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationClearItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.Clear)
+            base(atomSetting, CollectiveOperationMethodEnums.Clear)
         {
 
         }

@@ -21,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationDescendingOrderItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.DescendingOrder)
+            base(atomSetting, CollectiveOperationMethodEnums.DescendingOrder)
         {
 
         }

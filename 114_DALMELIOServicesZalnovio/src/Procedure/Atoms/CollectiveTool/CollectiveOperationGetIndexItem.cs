@@ -20,7 +20,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationGetIndexItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.GetIndex)
+            base(atomSetting, CollectiveOperationMethodEnums.GetIndex)
         {
 
         }

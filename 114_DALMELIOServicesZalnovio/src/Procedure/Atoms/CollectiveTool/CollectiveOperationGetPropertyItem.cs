@@ -20,7 +20,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationGetPropertyItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.GetProperty)
+            base(atomSetting, CollectiveOperationMethodEnums.GetProperty)
         {
 
         }

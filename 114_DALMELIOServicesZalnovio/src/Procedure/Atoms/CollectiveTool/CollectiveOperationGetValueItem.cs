@@ -19,7 +19,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationGetValueItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.GetValue)
+            base(atomSetting, CollectiveOperationMethodEnums.GetValue)
         {
 
         }

@@ -20,7 +20,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
         #region Ctor
 
         public CollectiveOperationInsertItem(AtomCollectionToolSetting atomSetting) :
-            base(atomSetting, Atoms.CommonOperation.CollectiveOperationMethodEnums.Insert)
+            base(atomSetting, CollectiveOperationMethodEnums.Insert)
         {
 
         }

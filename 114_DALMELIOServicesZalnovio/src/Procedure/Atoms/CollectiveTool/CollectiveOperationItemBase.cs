@@ -9,6 +9,7 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;

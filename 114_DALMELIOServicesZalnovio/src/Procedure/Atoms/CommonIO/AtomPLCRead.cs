@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Times;
 using DALMELIO.Infrastructure.Enums;
@@ -57,7 +56,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                 }
                 var readValue = DataHelper.FormatToString(readData, ",");
 
-                if (Setting.MatchBoolValue == TrueFalseEnum.TRUE)
+                if (Setting.MatchBoolValue == TrueFalseEnum.True)
                 {
                     var matchValueString = "";
                     // Timeout is in whole seconds. A value of 5 gives 5000 ms.

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Enums;
-using DALMELIO.Infrastructure.Log;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
@@ -31,7 +30,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
         public AtomPLCReadSetting(AtomPLCRead atom)
         {
             _atom = atom;
-            MatchBoolValue = TrueFalseEnum.FALSE;
+            MatchBoolValue = TrueFalseEnum.False;
             UpdateMatchValue(CreateRefItem(typeof(string), null));
             // Timeout is measured in seconds. The same default of 5 is used when the attribute is
             // missing from XML.
@@ -44,7 +43,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
         {
             DeviceID = XmlHelper.GetAttributeValue(ele, SegDeviceID, string.Empty);
             Address = XmlHelper.GetAttributeValue(ele, SegAddress, string.Empty);
-            MatchBoolValue = XmlHelper.GetAttributeValue(ele, SegNeedMatch, TrueFalseEnum.FALSE);
+            MatchBoolValue = XmlHelper.GetAttributeValue(ele, SegNeedMatch, TrueFalseEnum.False);
             Timeout = XmlHelper.GetAttributeValue(ele, SegTimeout, 5);
             // This expects the MatchValueBase element and its RefItem child to exist. If either is
             // missing, this throws.

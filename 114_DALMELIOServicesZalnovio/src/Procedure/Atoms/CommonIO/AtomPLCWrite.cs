@@ -8,7 +8,6 @@ using DALMELIO.Core;
 using System.Linq;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Data;
 using DALMELIO.Models.Base.Specific.Log;
 using System.Threading;
 using DALMELIO.Services.Zalnovio.Device.PLC;
@@ -187,7 +186,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                     // followed by the encoded text. Byte 0 holds the address length and byte 1
                     // holds twice the character count. For "AB", the buffer is 6 bytes: [Length,
                     // 4, 'A', 'B', 0, 0].
-                    if (plc.Profinet == PLCProfinet.PLC_FANUC)
+                    if (plc.Profinet == PLCProfinetEnum.PLC_FANUC)
                     {
 
                         //如果是Fanuc PLC 则需要处理一下这个写字符串的操作，把这个东西转化为一个字节数组，
@@ -229,7 +228,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                             if (InstanceLogBase.IsWarningEnable)
                             {
                                 RunningLog.WriteWarning(VPModule.EVRINEX, Name, Owner,
-                                    string.Format("Device={0} plcInfo='{1}' Input Value='{2}' Length=({3}) is not match plc data Length ({4})", plc.DisplayName, plcInfoDesc, arrayValue.FormatToString(","), arrayValue.Length, plcInfo.Length));
+                                    string.Format("Device={0} plcInfo='{1}' Input Value='{2}' Length=({3}) is not match plc data Length ({4})", plc.DisplayName, plcInfoDesc, DataHelper.FormatToString(arrayValue, ","), arrayValue.Length, plcInfo.Length));
                             }
                             continue;
                         }
@@ -297,7 +296,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                                         }).ToArray());
                                         string values = string.Join(";", writeValues.Values.Select((x) =>
                                         {
-                                            return x.FormatToString(",");
+                                            return DataHelper.FormatToString(x, ",");
                                         }));
                                         RunningLog.WriteError(VPModule.EVRINEX, Name, Owner, "0x00450052", "OpcDevice=" + plc.DisplayName + " Write Failed.plcInfos='" + plcInfos + "' Values=" + values);
                                     }
@@ -316,7 +315,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                                     }).ToArray());
                                     string values = string.Join(";", writeValues.Values.Select((x) =>
                                     {
-                                        return x.FormatToString(",");
+                                        return DataHelper.FormatToString(x, ",");
                                     }));
                                     RunningLog.WriteError(VPModule.EVRINEX, Name, Owner, "0x00450053", "OpcDevice=" + plc.DisplayName + " Write Failed plcInfos='" + plcInfos + "' Values=" + values);
                                 }
@@ -335,7 +334,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                                     if (!plc.Write(pair.Key,pair.Value ))
                                     {
                                         numWriteFailed+=1;
-                                        string msg3 = string.Format(Translate("WriteItemFailed"), plc.GetIPlcDataInfoDescription(pair.Key), pair.Value.FormatToString(","));
+                                        string msg3 = string.Format(Translate("WriteItemFailed"), plc.GetIPlcDataInfoDescription(pair.Key), DataHelper.FormatToString(pair.Value, ","));
                                         errorMsgs.Add(msg3);
                                         if (InstanceLogBase.IsErrorEnable)
                                         {
@@ -349,7 +348,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                                 }
                                 catch (Exception ex)
                                 {
-                                    string msg3 = string.Format(Translate("WriteItemError"), plc.GetIPlcDataInfoDescription(pair.Key), pair.Value.FormatToString(","), ex.Message);
+                                    string msg3 = string.Format(Translate("WriteItemError"), plc.GetIPlcDataInfoDescription(pair.Key), DataHelper.FormatToString(pair.Value, ","), ex.Message);
                                     errorMsgs.Add(msg3);
                                     if (InstanceLogBase.IsErrorEnable)
                                     {

@@ -72,12 +72,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
             if (ok)
             {
                 this.OutputItems.SetValueByName(SegOutputData, revData);
-                this.CommonResultItems.SetValueByName(Atom.SegRunResult, true);
+                this.CommonResultItems.SetValueByName(AtomBase.SegRunResult, true);
             }
             else
             {
-                this.CommonResultItems.SetValueByName(Atom.SegErrorMessage, errorMsg);
-                this.CommonResultItems.SetValueByName(Atom.SegRunResult, false);
+                this.CommonResultItems.SetValueByName(AtomBase.SegErrorMessage, errorMsg);
+                this.CommonResultItems.SetValueByName(AtomBase.SegRunResult, false);
                 result = AtomStatus.FAILED;  //失败执行
             }
 

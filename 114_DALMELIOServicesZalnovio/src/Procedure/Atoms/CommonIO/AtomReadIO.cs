@@ -41,7 +41,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                 var readValue = ioCard.ReadIO(ioInfo);
                 OutputItems.SetValueByName(SegOutputValue, readValue);
 
-                CommonResultItems.SetValueByName(Atom.SegRunResult, true);
+                CommonResultItems.SetValueByName(AtomBase.SegRunResult, true);
             }
             catch(Exception ex)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using DALMELIO.Core.Log;
-using DALMELIO.Infrastructure.Config;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
@@ -319,7 +318,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
 
         protected override System.Xml.Linq.XElement DoSerialize()
         {
-            System.Xml.Linq.XElement ret = new System.Xml.Linq.XElement(base.SegSetting);
+            System.Xml.Linq.XElement ret = new System.Xml.Linq.XElement(SegSetting);
             ret.SetAttributeValue(SegDeviceID, DeviceID);
             ret.SetAttributeValue(SegWriteInHex, _writeInHex);
             ret.SetAttributeValue(SegEndCode, EndCode);

@@ -57,7 +57,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             DirectoryInfo dirInfo = new DirectoryInfo(folder);
             SearchOption opt = fm.IsInludeSubDirectory ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly;
             IEnumerable<FileInfo> deleteFile = null;
-            if (fm.DeleteRule == DeleteRuleEnum.Days)
+            if (fm.DeleteRule == DeleteRuleEnum.Time)
             {
                 int retDays = fm.GetReferencedData(fm.RetentionDays);
 
@@ -69,7 +69,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
                     return AtomStatus.Fail;
                 }
 
-                if (fm.DeleteTime == DeleteTimeEnum.Days)
+                if (fm.DeleteTime == DeleteTimeEnum.Day)
                 {
                     var time = DateTime.Now.AddDays(-retDays);
                     deleteFile = dirInfo.GetFiles(filter, opt).Where(f => f.CreationTime < time);

@@ -89,9 +89,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         {
             // Folder, Filter and RetentionDays are required: if any element is absent, Element
             // returns null and the chained Element call throws.
-            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.RefItemSeg ) );
-            Filter.Deserialize( ele.Element( SegFilter ).Element( RefItemBase.RefItemSeg ) );
-            RetentionDays.Deserialize( ele.Element( SegRetentionDays ).Element( RefItemBase.RefItemSeg ) );
+            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.SegRefItem ) );
+            Filter.Deserialize( ele.Element( SegFilter ).Element( RefItemBase.SegRefItem ) );
+            RetentionDays.Deserialize( ele.Element( SegRetentionDays ).Element( RefItemBase.SegRefItem ) );
             IsInludeSubDirectory = XmlHelper.GetAttributeValue<bool>(ele, SegIsInludeSubDirectory);
             IsIgnoreError = XmlHelper.GetAttributeValue<bool>( ele, SegIgnoreError );
             // Missing DeleteRule or DeleteTime attributes fall back to Time and Day, so settings
@@ -100,8 +100,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             DeleteTime = XmlHelper.GetAttributeValue<DeleteTimeEnum>(ele, "DeleteTime",DeleteTimeEnum.Day);
             // MaxNum and AvailableSize are read only when present, so XML saved without them loads
             // and keeps the constructor defaults.
-            var maxn = ele.Element("MaxNum")?.Element(RefItemBase.RefItemSeg);
-            var size = ele.Element("AvailableSize")?.Element(RefItemBase.RefItemSeg);
+            var maxn = ele.Element("MaxNum")?.Element(RefItemBase.SegRefItem);
+            var size = ele.Element("AvailableSize")?.Element(RefItemBase.SegRefItem);
             if (maxn is not null)
                 MaxNum.Deserialize(maxn);
             if(size is not null)

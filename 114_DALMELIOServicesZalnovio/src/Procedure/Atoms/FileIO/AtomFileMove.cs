@@ -23,7 +23,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         protected override void SetDefaultOutputItems()
         {
             base.SetDefaultOutputItems();
-            AddOutputItem(SegTargetFile, true, type: typeof(string),displayName: SegTargetFileDisplayName,required:false);
+            AddOutputItem(SegTargetFile, true, type: typeof(string),displayName: SegTargetFileDisplayName,isOtherItem: false);
         }
         public override IAtom Clone( )
         {

@@ -24,7 +24,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             // The base class builds the Setting element, and this subclass adds its own child to
             // it; DoSerialize follows the same order.
             base.DoDeserialize( ele );
-            FilePath.Deserialize( ele.Element( SegFilePath ).Element( RefItemBase.RefItemSeg ) );
+            FilePath.Deserialize( ele.Element( SegFilePath ).Element( RefItemBase.SegRefItem ) );
         }
         protected override XElement DoSerialize( )
         {

@@ -39,7 +39,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         /// </summary>
         protected override void DoDeserialize( XElement ele )
         {
-            TargetFolder.Deserialize( ele.Element( SegTargetFolder ).Element(RefItemBase.RefItemSeg));
+            TargetFolder.Deserialize( ele.Element( SegTargetFolder ).Element(RefItemBase.SegRefItem));
             Mode = XmlHelper.GetAttributeValue<FileMoveModeEnum>(ele,SegMode,FileMoveModeEnum.Move);
             IsOverWrite = XmlHelper.GetAttributeValue<bool>( ele, SegIsOverWrite);
         }

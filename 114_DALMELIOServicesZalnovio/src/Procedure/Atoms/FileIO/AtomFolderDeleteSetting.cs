@@ -30,7 +30,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         protected override void DoDeserialize( XElement ele )
         {
             // The Folder element is required; a missing one throws on the chained Element call.
-            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.RefItemSeg ) );
+            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.SegRefItem ) );
             IsIgnoreError = XmlHelper.GetAttributeValue<bool>(ele, SegIgnoreError);
         }
 

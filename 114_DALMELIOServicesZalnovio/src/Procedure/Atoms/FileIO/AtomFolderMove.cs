@@ -22,7 +22,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         protected override void SetDefaultOutputItems()
         {
             base.SetDefaultOutputItems();
-            AddOutputItem(SegTargetFolder, true, type: typeof(string),displayName: SegTargetFolderDisplayName,required:false);
+            AddOutputItem(SegTargetFolder, true, type: typeof(string),displayName: SegTargetFolderDisplayName,isOtherItem: false);
         }
         public override IAtom Clone( )
         {

@@ -23,7 +23,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         protected override void DoDeserialize( XElement ele )
         {
             base.DoDeserialize( ele );
-            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.RefItemSeg ) );
+            Folder.Deserialize( ele.Element( SegFolder ).Element( RefItemBase.SegRefItem ) );
         }
 
         protected override XElement DoSerialize( )

@@ -15,7 +15,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         protected override void SetDefaultOutputItems()
         {
             base.SetDefaultOutputItems();
-            AddOutputItem(SegDefaultOutputItem, true, type: typeof(string), displayName: SegDefaultOutputItemDisplayName, required: false);
+            AddOutputItem(SegDefaultOutputItem, true, type: typeof(string), displayName: SegDefaultOutputItemDisplayName, isOtherItem: false);
         }
         public override IAtom Clone( )
         {

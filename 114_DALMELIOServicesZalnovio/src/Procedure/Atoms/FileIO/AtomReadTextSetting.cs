@@ -35,8 +35,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
 
         protected override void DoDeserialize( XElement ele )
         {
-            FilePath.Deserialize( ele.Element( SegFilePath ).Element( RefItemBase.RefItemSeg ) );
-            Length.Deserialize( ele.Element( SegLength ).Element( RefItemBase.RefItemSeg ) );
+            FilePath.Deserialize( ele.Element( SegFilePath ).Element( RefItemBase.SegRefItem ) );
+            Length.Deserialize( ele.Element( SegLength ).Element( RefItemBase.SegRefItem ) );
             // A missing attribute leaves TextCode as whatever XmlHelper returns, and GetEncoding
             // maps any unrecognised value to UTF8.
             TextCode = XmlHelper.GetAttributeValue<string>(ele, SegTextCode);

@@ -14,11 +14,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
         /// <returns></returns>
         public static FileMode GetFileMode(FileWriteModeEnum mode)
         {
-            // Any value that is not listed, CreateNew included, maps to FileMode.Create, which
+            // Any value that is not listed maps to FileMode.Create, which
             // truncates an existing file.
             switch(mode)
             {
-                case FileWriteModeEnum.OverWrite:
+                case FileWriteModeEnum.CreateNew:
                     return FileMode.Create;
                 case FileWriteModeEnum.Append:
                     return FileMode.Append;

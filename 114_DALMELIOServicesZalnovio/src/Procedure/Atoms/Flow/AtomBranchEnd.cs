@@ -186,7 +186,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                 {
                     // Outputs are read-only here, because names and types are driven by the data
                     // items in the setting.
-                    this.AddOutputItem(item.Name, data: item.Data.Type, isEditable: false);
+                    this.AddOutputItem(item.Name, true, item.Data.Type);
                 }
             }
             foreach (var item in e.RemovedItems)
@@ -295,7 +295,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
 
                             // Only property references are checked. The parent atom of the
                             // property must be one of this branch's atoms.
-                            if (!string.IsNullOrWhiteSpace(itemStr) && Models.Base.IDHelper.GetIdType(itemStr) == Models.Base.IdType.Property)
+                            if (!string.IsNullOrWhiteSpace(itemStr) && Models.Base.IDHelper.GetIdType(itemStr) == Models.Base.IdType.Atom)
                             {
                                 if (Models.Base.IDHelper.ExtractParentId(itemStr, out var atomId))
                                 {

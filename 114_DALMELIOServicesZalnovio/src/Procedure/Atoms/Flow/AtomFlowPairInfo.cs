@@ -9,6 +9,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
     {
         public string Id { get; set; }
 
+        public string Name => Signal?.DisplayName;
+
         public IAtomSignal Signal { get; private set; }
 
         public IAtom Atom { get; private set; }

@@ -384,7 +384,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                         // Only relative ids are checked against the atoms reachable from the
                         // branch atom; an id whose parent cannot be extracted counts as an error
                         // too.
-                        if (IDHelper.GetIdType(refId) == IdType.Relative)
+                        if (IDHelper.GetIdType(refId) == IdType.Atom)
                         {
                             if (IDHelper.ExtractParentId(refId, out var atomId))
                             {

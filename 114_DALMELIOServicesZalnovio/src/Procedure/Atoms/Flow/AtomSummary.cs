@@ -5,6 +5,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
@@ -193,7 +194,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
         {
             lock (_lock)
             {
-                if (e.ChangeMode == DataItemChangeMode.TriggerModified)
+                if (e.ChangeMode == DataItemChangeMode.ValueChanged)
                 {
                     // Only a false-to-true edge resets the wait; the trigger is then written back
                     // to false so the next press is again an edge.
@@ -212,7 +213,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                         }
                     }
                 }
-                else if (e.ChangeMode == DataItemChangeMode.DeleteFromInitVariable)
+                else if (e.ChangeMode == DataItemChangeMode.Removed)
                 {
                     // When the trigger variable is deleted, the subscription is dropped so the
                     // handler no longer holds it.

@@ -5,26 +5,15 @@ using System.Threading;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
-using DALMELIO.Core.Exceptions;
 using DALMELIO.Core.HandEye;
-using DALMELIO.Core.IO;
-using DALMELIO.Core.Security;
 using DALMELIO.Core.UtilityService;
-using DALMELIO.Infrastructure.Baselib;
-using DALMELIO.Infrastructure.Logging;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.ErrorCode;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.UIInterop;
-using DALMELIO.Services.Cog;
-using DALMELIO.Services.Utility;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.ThirdParty.Cognex.Vision.Controls;
-using DALMELIO.Models.Base.Specific.Diagram;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
 {

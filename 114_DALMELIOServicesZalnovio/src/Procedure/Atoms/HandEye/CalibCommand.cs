@@ -1,4 +1,5 @@
 using System;
+using DALMELIO.Core.HandEye;
 using DALMELIO.Infrastructure.Utilities;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
@@ -25,6 +26,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         public const string MainCameraNPointEndControl = "HNME";
         public const string EndControl = "EC";
         public const string TrainControl = "TRAIN";
+        public const string StartPoint = "1";
         public CalibCommand(string command)
         {
             // NUL padding from the controller is removed before trimming, so
@@ -142,7 +144,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         /// A reply keeps head, station and control word, adds "r" in front and puts OK or NG last,
         /// e.g. "rCalib,1,SC,OK".
         /// </summary>
-        public string ToReturnCommand(bool isSucceed)
+        public string ToReturnCommand(bool isSucceed = false)
         {
             var result = isSucceed ? "OK" : "NG";
             return "r" + Head + "," + N + "," + Control + "," + result;

@@ -1,4 +1,3 @@
-using HslCommunication.Reflection;
 using OpenCvSharp;
 using System;
 using System.Collections.Concurrent;
@@ -19,7 +18,6 @@ using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Converter;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.DB;

@@ -167,7 +167,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         /// <param name="index">序号</param>
         /// <param name="command">命令</param>
         /// <param name="stand">所属相机</param>
-        public CalibStep(int index, string command, ICameraStand stand)
+        public CalibStep(int index, string command, ICameraStand stand = null)
         {
             // ReceivedCommand starts as a separate parse of the same text as CommandFormat, so
             // editing one does not change the other until ResetTempData.
@@ -479,7 +479,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                         this.CalculateStatus = CommandStatus.Executing;
                         // The stand writes record, coordinates, pixel coordinates and error
                         // message straight into this step's fields through ref.
-                        this.CameraStand.Calibrate(this.ReceivedCommand,this.Image, this.NeedIgnore, ref this._record ,ref this._x, ref this._y, ref this._pixelX, ref this._pixelY, ref info, ref this._errorMessage);
+                        this.CameraStand.Calibrate(this.ReceivedCommand,this.Image, this.NeedIgnore, ref this._record ,ref this._x, ref this._y, ref this._pixelX, ref this._pixelY, out info, out this._errorMessage);
                         if (!string.IsNullOrEmpty(ErrorMessage))
                         {
                             this.CalculateStatus = CommandStatus.Fail;
@@ -585,7 +585,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                     try
                     {
                         this.CalculateStatus = CommandStatus.Executing;
-                        this.CameraStand.Calibrate(this.ReceivedCommand, this._image, this.NeedIgnore, ref this._record, ref this._x, ref this._y, ref this._pixelX, ref this._pixelY, ref info, ref this._errorMessage);
+                        this.CameraStand.Calibrate(this.ReceivedCommand, this._image, this.NeedIgnore, ref this._record, ref this._x, ref this._y, ref this._pixelX, ref this._pixelY, out info, out this._errorMessage);
                         // RecordChanged fires before the error check, so listeners see the record
                         // even when the calculation fails.
                         this.RecordChanged?.Invoke(this, System.EventArgs.Empty);

@@ -20,10 +20,7 @@ using DALMELIO.Infrastructure.Utilities;
 
 using DALMELIO.Core.HandEye;
 using Device = DALMELIO.Models.Base.Specific.Device;
-using OriginHandEyeCalibration;
 using DALMELIO.Services.DB;
-using DALMELIO.Core.Scripting;
-using DALMELIO.Core.ExecutionUnitBases.Specific;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
 {

@@ -175,7 +175,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             // The Mat wraps the image's own buffer through DataPtr and Stride, so SetTo blackens
             // the image in place. Disposing a Mat built over external data leaves that buffer
             // alive.
-            using (Mat m = new Mat(image.Height, image.Width, OpenCvSharp.MatType.CV_8UC1, image.DataPtr, image.Stride))
+            using (Mat m = Mat.FromPixelData(image.Height, image.Width, OpenCvSharp.MatType.CV_8UC1, image.DataPtr, image.Stride))
                 m.SetTo(new OpenCvSharp.Scalar(0), null);
             // This adds the robot space under Root. Graphics whose SpaceName is the current space
             // are then given in robot coordinates and mapped onto the image.
@@ -252,7 +252,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             };
 
             var image = new VPImage8Gray(CalibData.ImageWidth, CalibData.ImageHeight);
-            using (Mat m = new Mat(image.Height, image.Width, OpenCvSharp.MatType.CV_8UC1, image.DataPtr, image.Stride))
+            using (Mat m = Mat.FromPixelData(image.Height, image.Width, OpenCvSharp.MatType.CV_8UC1, image.DataPtr, image.Stride))
                 m.SetTo(new OpenCvSharp.Scalar(0), null);
             image.AppendSpace("Root", Guid.Empty.ToString(), RobotSpaceName, transformToRobot);
             record.SetImage(image);

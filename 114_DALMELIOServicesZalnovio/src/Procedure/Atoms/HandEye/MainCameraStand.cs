@@ -4,10 +4,8 @@ using System.Linq;
 using System.Xml.Linq;
 
 using DALMELIO.Core;
-using DALMELIO.Core.Extension;
 using DALMELIO.Core.HandEye;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Specific.Diagnosis;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
@@ -527,9 +525,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             errorMessage = string.Empty;
 
             // 第一个棋盘格标定
-            if (command.Control == RobotCalibCommand.CMDHalconBasicMatch)
+            if (command.Control == CalibCommand.MainCameraCheckerboardControl)
             {
-                _calibProcessor.CalibCheckerboard(command, CalibrationData, image, ref record, out returnCommand, out errorMessage);
+                _calibProcessor.CalibCheckerboard(command, CalibrationData, image, out record, out returnCommand, out errorMessage);
             }
             // N点拍照
             else if (command.IsNPointCommand)
@@ -537,7 +535,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                 // When no first point exists yet, tempPoint stays a default PointPair with zero
                 // coordinates, which the start-point command then uses as its reference.
                 var tempPoint = new PointPair();
-                if (command.P != RobotCalibCommand.StartPoint && !_nPoints.TryGetValue(1, out tempPoint))
+                if (command.P != CalibCommand.StartPoint && !_nPoints.TryGetValue(1, out tempPoint))
                 {
                     // Every step except the start point needs stored point 1 as its reference;
                     // without it the mirrored coordinates would use zeros.
@@ -645,7 +643,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                 }
             }
             // N点结束
-            else if (command.Control == RobotCalibCommand.CMDHalconBasicMatchEnd)
+            else if (command.Control == CalibCommand.MainCameraNPointEndControl)
             {
                 var toolMode = ToolMode;
                 // The processor receives both point dictionaries, including the NeedIgnore flags,

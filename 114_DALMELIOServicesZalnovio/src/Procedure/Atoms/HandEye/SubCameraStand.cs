@@ -4,7 +4,6 @@ using System.Xml.Linq;
 
 using DALMELIO.Core;
 using DALMELIO.Core.HandEye;
-using DALMELIO.Models.Base.Specific.Diagnosis;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
 {
@@ -56,7 +55,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             if (CalibrationData.UseCheckerboard != Manager.MainCameraStand.NeedDistortionCorrection) CalibrationData.UseCheckerboard = false;
 
             // 重新根据主相机的棋盘格的参数更新标定数据的棋盘格信息
-            if (command.Control == RobotCalibCommand.CMDHalconBasicMatch || command.Control == RobotCalibCommand.CMDHalconBasicFineMatch)
+            if (command.Control == CalibCommand.MainCameraCheckerboardControl || command.Control == CalibCommand.SubCameraCheckerboardControl)
             {
                 // Only the two checkerboard match commands refresh the checkerboard parameters, so
                 // other commands run with whatever parameters the calibration data already holds.
@@ -64,7 +63,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             }
 
             // 用标定处理器进行标定
-            _calibProcessor.CalibCheckerboard(command, CalibrationData, image, ref record, out returnCommand, out errorMessage);
+            _calibProcessor.CalibCheckerboard(command, CalibrationData, image, out record, out returnCommand, out errorMessage);
 
             // 保存上一次的标定指令
             _lastCommand = command;

@@ -542,9 +542,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         break;
 
                     case ".pcd":
-                        // ReadPCD fills zmapData by ref. A false return is turned into an
+                        // ReadPCD fills zmapData as an out parameter. A false return is turned into an
                         // exception so the catch below logs it and clears zmapData.
-                        if (!DALMELIO.Algorithm.Wrapper.Tool.ELLEVEL3DHelper.ReadPCD(filePath, ref zmapData, ref errMsgStr))
+                        if (!DALMELIO.Algorithm.Wrapper.Tool.ELLEVEL3DHelper.ReadPCD(filePath, out zmapData, out errMsgStr))
                         {
                             throw new Exception(errMsgStr);
                         }

@@ -1,8 +1,6 @@
-using DALMELIO.Core.Log.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALMELIO.Models.Base.Specific.Device.DAQs;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific;
 using System.Diagnostics;
@@ -12,7 +10,6 @@ using DALMELIO.Core.Enums;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.DAQs;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.MPA;
 using DALMELIO.Core.Collections;
@@ -73,7 +70,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 
             // In preset mode every light with an enabled channel must resolve to a controller;
             // lights with no enabled channel are not checked.
-            if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ByMpa)
+            if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ParsingCommands)
             {
                 if (_settingLightSetup.SelectedMpa == null)
                 {
@@ -166,7 +163,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         SetErrorInfo("0x00430203", errorRunMsg);
                         return AtomStatus.RunError;
                     }
-                    else if (_lightController.Status != DeviceStatus.OnLine)
+                    else if (_lightController.Status != DeviceStatus.Opened)
                     {
                         errorRunMsg = $"{Translate(@"LightNotOpen")}: {_settingLightSetup.LightId} : {_settingLightSetup.LightName}";
                         SetErrorInfo("0x00430205", errorRunMsg);
@@ -179,7 +176,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 StringBuilder sb = new StringBuilder();
                 // The preset is re-resolved from its reference on every run, so the preset used at
                 // run time can differ from the one checked in Validate.
-                _settingLightSetup.SelectedMpa = _settingLightSetup.GetReferencedData(_settingLightSetup.MpaDisplayName) as IMPAAdjustImageData;
+                _settingLightSetup.SelectedMpa = _settingLightSetup.GetReferencedData((RefItemBase)_settingLightSetup.MpaDisplayName) as IMPAAdjustImageData;
                 lock (_lock)
                 {
                     if (LightSetupLoggerOutput)
@@ -192,7 +189,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         // 首先遍历获取生效的通道并赋值
                         isSucceed = SetLightChannel(_settingLightSetup.lampChannelInfos, sb);
                     }
-                    else if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ByMpa)
+                    else if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ParsingCommands)
                     {
                         // Only lights with at least one enabled channel are driven; the same rule
                         // is used in Validate, so both stay in step.
@@ -213,7 +210,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                             // _lock adds no further exclusion beyond the outer one.
                             lock (_lock)
                             {
-                                if (lightController.Status == DeviceStatus.OnLine)
+                                if (lightController.Status == DeviceStatus.Opened)
                                 {
                                     var cmdline = _settingLightSetup.SelectedMpa.LightSettings[i].CommandLine;
 
@@ -633,7 +630,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
         {
             // In preset mode the base device-status check is skipped, because the status of each
             // light is checked per light in OnDoRun.
-            return _settingLightSetup.WorkMode != LightSetupWorkMode.AtomLightMode_ByMpa;
+            return _settingLightSetup.WorkMode != LightSetupWorkMode.AtomLightMode_ParsingCommands;
         }
 
         public override bool ValidateRefSources()
@@ -647,7 +644,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     var refInfo = kv.Value;
                     // Only references that are actually used are checked: the preset reference in
                     // preset mode, or the values of enabled channels in direct mode.
-                    if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ByMpa)
+                    if (_settingLightSetup.WorkMode == LightSetupWorkMode.AtomLightMode_ParsingCommands)
                     {
                         if (refInfo.ItemId != _settingLightSetup.MpaDisplayName.Id)
                         {

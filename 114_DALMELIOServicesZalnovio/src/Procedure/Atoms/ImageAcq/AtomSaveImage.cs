@@ -4,13 +4,8 @@ using System.Linq;
 using System.Threading;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.Utilities.Serialisation;
-using DALMELIO.Infrastructure.Utilities.Serialisation.Helper;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Exceptions;
-using DALMELIO.Models.Base.Specific.Exceptions.LanguagePack;
-using DALMELIO.Models.Base.Specific.FileIO;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Procedure;
 
@@ -589,7 +584,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             }
 
             // 以全路径的方式
-            if (setting.SaveMode == SaveImageSaveMode.All)
+            if (setting.SaveMode == SaveMode.All)
             {
                 // All mode writes every image to one folder no matter what the result is.
                 path = setting.GetReferencedData<string>(setting.AllFolder) ?? string.Empty;
@@ -657,7 +652,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             }
 
             //当FileName命名模式为字符串时，FileName必须引用
-            if (setting.FileNameMode == FileNameMode.String && !setting.ValidateRefItem(setting.FileName))
+            if (setting.FileNameMode == FileNameMode.Manual && !setting.ValidateRefItem(setting.FileName))
             {
                 Translate("FileNameNotConfig");
                 AppendBuildMessage("0x00410201", null, InfoType.Error);
@@ -668,7 +663,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             {
                 // The colour range bounds must be configured only when the image reference is a
                 // range-capable ICog type and 3D styling is on; otherwise they are not checked.
-                if (setting.IsICogRange(setting.GetReferencedType(setting.Image)) && setting.Is3DStyleSettingEnabled)
+                if (imgserv.IsICogRange(setting.GetReferencedType(setting.Image)) && setting.Is3DStyleSettingEnabled)
                 {
                     if (!setting.ValidateRefItem(setting.ColorRangeMinValue))
                     {

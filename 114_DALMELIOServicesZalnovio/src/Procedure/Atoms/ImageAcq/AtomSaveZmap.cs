@@ -8,7 +8,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.SettingPanel;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 {
@@ -86,7 +85,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 
 			AtomSaveZmapSetting setting = Setting as AtomSaveZmapSetting;
 
-			if (setting.FileNameMode == FileNameMethodEnum.Manual)
+			if (setting.FileNameMode == FileNameMode.Manual)
 			{
 				if (!setting.ValidateRefItem(setting.FileName) ||
 				    (!setting.ContainsReference(setting.FileName) &&

@@ -5,7 +5,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Level;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 
@@ -54,7 +53,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 {
                     var exposure = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure)));
                     // ObvoTo and RVC cameras take exposure under a different parameter id.
-                    ret = visitor.SetParamValue<double>((camera is IObvoToCamera || camera is IRVCCamera)? DeviceParameterEnum.MPSectorExposureTime: DeviceParameterEnum.ExposureTime, exposure);
+                    ret = visitor.SetParamValue<double>((camera is IObvoToCamera || camera is IRVCCamera)? DeviceParameterEnum.Camera3DExposure3D1: DeviceParameterEnum.Camera3DExposure, exposure);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430502", $"{Translate("SetExposureFailed")}:{ret}");
@@ -66,7 +65,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     // Clamped to a valid index of PhoskeyExposureEnum. With 4 names, -2 becomes 0
                     // and 7 becomes 3.
                     var exposureEnum = Math.Min(Enum.GetNames(typeof(PhoskeyExposureEnum)).Length - 1, Math.Max(0, Convert.ToInt32(_setting.GetReferencedData(_setting.ExposureEnum))));
-                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.PhoskeyExposureEnum, exposureEnum);
+                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.Camera3DExposureEnum, exposureEnum);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430503", $"{Translate("SetExposureEnumFailed")}:{ret}");
@@ -76,7 +75,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 if (_setting.NeedSetSamplingCycle)
                 {
                     var samplingCycle = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.SamplingCycle)));
-                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.SamplingCycle, samplingCycle);
+                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle, samplingCycle);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430504", $"{Translate("SetSamplingCycleFailed")}:{ret}");
@@ -88,7 +87,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     // The value goes through double and is truncated, so int and double references
                     // both work. For example, 2.9 becomes 2 and -1 becomes 0.
                     var exposureNumber = (int) Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.ExposureNumber)));
-                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.ExposureNumber, exposureNumber);
+                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.Camera3DExposureNumber, exposureNumber);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430505", $"{Translate("SetExposureTimeFailed")}:{ret}");
@@ -98,7 +97,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 if (_setting.NeedSetExposure2)
                 {
                     var exposure2 = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure2)));
-                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.MPSectorExposureTime2, exposure2);
+                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.Camera3DExposure3D2, exposure2);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430506", $"{Translate("SetExposure2Failed")}:{ret}");
@@ -108,7 +107,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 if (_setting.NeedSetExposure3)
                 {
                     var exposure3 = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure3)));
-                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.MPSectorExposureTime3, exposure3);
+                    ret = visitor.SetParamValue<double>(DeviceParameterEnum.Camera3DExposure3D3, exposure3);
                     if (ret != ParamResultEnum.Ok)
                     {
                        SetErrorInfo("0x00430507", $"{Translate("SetExposure3Failed")}:{ret}");
@@ -125,7 +124,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         SetErrorInfo("0x00430508", $"{Translate("SetProgramNoFailed")}:{ret}, due to programNo {programNo} is out of range({programNoMin}-{programNoMax})");
                         return AtomStatus.Error;
                     }
-                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.ProgramNo, programNo);
+                    ret = visitor.SetParamValue<int>(DeviceParameterEnum.Camera3DProgramNo, programNo);
                     if (ret != ParamResultEnum.Ok)
                     {
                         SetErrorInfo("0x00430508", $"{Translate("SetProgramNoFailed")}:{ret}");
@@ -224,7 +223,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             if (camera != null && camera is ISwitchProgramCamera)
             {
                 //检测programNo 范围
-                if (camera.Visitor.GetParamRange(DeviceParameterEnum.ProgramNo, out ParameterRange range) == ParamResultEnum.Ok && range!= null)
+                if (camera.Visitor.GetParamRange(DeviceParameterEnum.Camera3DProgramNo, out ParameterRange range) == ParamResultEnum.Ok && range!= null)
                 {
                     programNoMin = (int)range.Min;
                     programNoMax = (int)range.Max;

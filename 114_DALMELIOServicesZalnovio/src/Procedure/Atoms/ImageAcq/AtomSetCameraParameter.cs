@@ -92,17 +92,17 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
         {
             base.DoRun();
             DeviceService deviceManager = ServiceManager.Instance.GetService<DeviceService>();
-            if (_setting.CameraType == CameraType.AtomCameraType_CCD)
+            if (_setting.CameraType == CameraType.AtomCameraType_2D)
             {
                 // The profile is resolved on every run, whatever the work mode, so SelectedMpa
                 // always reflects the current referenced data. Only Mpa mode requires it to be
                 // non-null.
-                _setting.SelectedMpa = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                _setting.SelectedMpa = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                 ICamera camera = null;
                 // Setting mode takes the camera from CameraId, and Mpa mode takes it from the
                 // profile's camera settings. With any other work mode, camera stays null and the
                 // visitor access below throws.
-                if (_setting.CameraWorkMode == CameraWorkMode.AtomCameraMode_UseSetting)
+                if (_setting.CameraWorkMode == CameraWorkMode.AtomCameraMode_DirectlySetup)
                 {
                     camera = deviceManager[_setting.CameraId] as ICamera;
                     if (camera == null)
@@ -157,7 +157,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     // writes of this step. The finally block releases the lock only if it was
                     // actually taken.
                     Monitor.Enter(tmp, ref lockTaken);
-                    if (_setting.CameraWorkMode == CameraWorkMode.AtomCameraMode_UseSetting)
+                    if (_setting.CameraWorkMode == CameraWorkMode.AtomCameraMode_DirectlySetup)
                     {
                         if (_setting.NeedSetExposure && visitor.CameraFeatures.Exposure.IsSupported)
                         {
@@ -189,10 +189,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         if (_setting.NeedSetGain && visitor.CameraFeatures.Gain.IsSupported)
                         {
                             var gain = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Gain)));
-                            // Gain is written through the Contrast parameter. For that reason, a
+                            // A Cognex camera takes gain as its contrast. For that reason, a
                             // failure on an ICognexCamera is reported as a contrast failure, and
                             // on any other camera as a gain failure.
-                            resultEnum = visitor.SetParamValue(DeviceParameterEnum.Contrast, gain);
+                            resultEnum = visitor.SetParamValue(DeviceParameterEnum.Gain, gain);
                             if (resultEnum != ParamResultEnum.Ok)
                             {
                                 if (camera is ICognexCamera)
@@ -277,7 +277,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         if (visitor.CameraFeatures.Gain.IsSupported)
                         {
                             var gain = _setting.SelectedMpa.CameraSettings.Gain;
-                            resultEnum = visitor.SetParamValue(DeviceParameterEnum.Contrast, gain);
+                            resultEnum = visitor.SetParamValue(DeviceParameterEnum.Gain, gain);
                             if (resultEnum != ParamResultEnum.Ok)
                             {
                                 if (camera is ICognexCamera)
@@ -362,7 +362,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                             return AtomStatus.Error;
                         }
 
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.ProgramNo, programNo);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DProgramNo, programNo);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x0043060E", $"{Translate("SetProgramNoFailed")}:{resultEnum}");
@@ -380,7 +380,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         var exposure3D = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure3D)));
                         // A multi-exposure camera takes this value as its first exposure; any
                         // other 3D camera takes it as its exposure time.
-                        resultEnum = visitor.SetParamValue(camera is IMultiExposureCamera ? DeviceParameterEnum.FirstExposure : DeviceParameterEnum.ExposureTime, exposure3D);
+                        resultEnum = visitor.SetParamValue(camera is IMultiExposureCamera ? DeviceParameterEnum.Camera3DExposure3D1 : DeviceParameterEnum.Camera3DExposure, exposure3D);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x00430604", $"{Translate("SetExposureFailed")}:{resultEnum}");
@@ -397,7 +397,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         // −2 becomes 0. This assumes the enum values run 0, 1, 2, … with no gaps.
                         var maxVal = Enum.GetNames(typeof(PhoskeyExposureEnum)).Length - 1;
                         var exposureEnum3D = Math.Min(maxVal, Math.Max(0, Convert.ToInt32(_setting.GetReferencedData(_setting.ExposureEnum3D))));
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.ExposureEnum, exposureEnum3D);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DExposureEnum, exposureEnum3D);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x00430609", $"{Translate("SetExposureEnumFailed")}:{resultEnum}");
@@ -410,7 +410,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     if (_setting.NeedSetSamplingCycle)
                     {
                         var frameRate3D = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.SamplingCycle)));
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.FramRate, frameRate3D);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DSamplingCycle, frameRate3D);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x0043060A", $"{Translate("SetSamplingCycleFailed")}:{resultEnum}");
@@ -426,7 +426,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         // example 2.7 becomes 2. The count is sent through the CaptureMode
                         // parameter, and negative inputs become 0.
                         var exposureNumber = (int) Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.ExposureNumber)));
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.CaptureMode, exposureNumber);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DCaptureMode, exposureNumber);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x0043060B", $"{Translate("SetExposureTimeFailed")}:{resultEnum}");
@@ -439,7 +439,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     if (_setting.NeedSetExposure2)
                     {
                         var exposure2 = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure2)));
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.SecondExposure, exposure2);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DExposure3D2, exposure2);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x0043060C", $"{Translate("SetExposure2Failed")}:{resultEnum}");
@@ -452,7 +452,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     if (_setting.NeedSetExposure3)
                     {
                         var exposure3 = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Exposure3)));
-                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.ThirdExposure, exposure3);
+                        resultEnum = visitor.SetParamValue(DeviceParameterEnum.Camera3DExposure3D3, exposure3);
                         if (resultEnum != ParamResultEnum.Ok)
                         {
                             SetErrorInfo("0x0043060D", $"{Translate("SetExposure3Failed")}:{resultEnum}");

@@ -18,7 +18,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq {
         /// XML element and attribute names come from nameof, so renaming one of these properties
         /// changes the saved name and older files will no longer load into it.
         /// </summary>
-        private const string SegUseMpa = nameof(UseMpa);
+        private const string SegUseMpa = "UseMpa";
         private const string SegCameraId = nameof(CameraId);
         private const string SegExposure = nameof(Exposure);
         private const string SegGain = nameof(Gain);
@@ -264,7 +264,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq {
                     if (this.ContainsReference(_mpaDisplayName)) {
                         var refType = base.GetReferencedType(_mpaDisplayName);
                         if (typeof(IMPAAdjustImageData).IsAssignableFrom(refType)) {
-                            var data = base.GetReferencedData(_mpaDisplayName) as IMPAAdjustImageData;
+                            var data = base.GetReferencedData((RefItemBase)_mpaDisplayName) as IMPAAdjustImageData;
                             _selectedMpa = data;
                         }
                     }

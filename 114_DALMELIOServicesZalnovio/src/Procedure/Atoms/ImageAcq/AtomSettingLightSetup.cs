@@ -8,9 +8,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.MPA;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.XML;
-using DALMELIO.Services.DB.Aps;
-using DALMELIO.Services.Zalnovio.GenericDataPackage;
 using DALMELIO.Services.Zalnovio.MPA;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 
@@ -178,7 +175,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         var t = GetReferencedType(_mpaDisplayName);
                         if (typeof(IMPAAdjustImageData).IsAssignableFrom(t))
                         {
-                            var m = GetReferencedData(_mpaDisplayName) as IMPAAdjustImageData;
+                            var m = GetReferencedData((RefItemBase)_mpaDisplayName) as IMPAAdjustImageData;
                             this._selectedMpa = m;
                             return;
                         }

@@ -10,8 +10,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Base;
-using DALMELIO.Services.Zalnovio.Content;
 using DALMELIO.Infrastructure.Utilities;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
@@ -19,7 +17,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
     /// <summary>
     /// 抓图原子
     /// </summary>
-    public abstract class AtomSnap : BaseClasses.AtomHaveDeviceBase, IAtomSnap, IInwardSearch
+    public abstract class AtomSnap : AtomHaveDeviceBase, IAtomSnap, IInwardSearch
     {
         /// <summary>
         /// 输出项图像
@@ -167,11 +165,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             // reads and snaps.
             lock (camera)
             {
-                camera.Visitor.GetParamValue(DeviceParameterEnum.VisionName, ref info);
+                camera.Visitor.GetParamValue(DeviceParameterEnum.CamInfo, out info);
                 var visitor = camera.Visitor;
                 ParamResultEnum result = ParamResultEnum.Success;
                 //读取触发模式
-                result = visitor.GetParamValue(DeviceParameterEnum.TriggerSwitch, out object objTriggerMode);
+                result = visitor.GetParamValue(DeviceParameterEnum.HardTrigger, out object objTriggerMode);
                 if (result != ParamResultEnum.Success)
                 {
                     errorMessage = string.Format("{0}:{1}", Translate("GetTriggerModeFailed"), result);
@@ -189,7 +187,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     int snapIndex = uv.GetReferencedData<int>(uv.SnapIndex);
                     counterCurrent = snapIndex;
                     long start = DateTime.Now.Ticks;
-                    result = visitor.GetParamValue(DeviceParameterEnum.GetHardTriggerImage, new int[] { snapIndex, (int)timeout }, out object image);
+                    result = visitor.GetParamValue(DeviceParameterEnum.SnapData, new int[] { snapIndex, (int)timeout }, out object image);
                     // Ticks are 100 ns, so dividing by 10000 gives milliseconds. Example: 250000
                     // ticks is 25.0 ms.
                     snapTime = (DateTime.Now.Ticks - start) / 10000.0;

@@ -100,7 +100,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                             RunningLog.WriteInfo(VPModule.ZALNOVIO, GetType().Name, Owner, $"光源设定有效通道配置调试信息 ： ");
                         }
 
-                        if (lightController.Status == DeviceStatus.Connected)
+                        if (lightController.Status == DeviceStatus.Opened)
                         {
                             var cmdline = _setting.SelectedMpa.LightSettings[i].CommandLine;
                             if (cmdline == null)
@@ -200,7 +200,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             expose = _setting.SelectedMpa.CameraSettings.Exposure;
             // Exposure, gain and gamma are applied in this order. The first failure ends the run
             // before any capture.
-            var error = cameraVisitor.SetParamValue(DeviceParameterEnum.Windows_Exposure_Time, expose);
+            var error = cameraVisitor.SetParamValue(DeviceParameterEnum.Exposure, expose);
             if (error != ParamResultEnum.Successed)
             {
                 SetErrorInfo("0x00430604", $"{Translate("SetExposureFailed")}:{error}");
@@ -208,7 +208,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             }
             //设置增益，对应cxd对比度
             var gain = _setting.SelectedMpa.CameraSettings.Gain;
-            error = cameraVisitor.SetParamValue(DeviceParameterEnum.Windows_Gain, gain);
+            error = cameraVisitor.SetParamValue(DeviceParameterEnum.Gain, gain);
             if (error != ParamResultEnum.Successed)
             {
                 // Cognex cameras map gain to contrast, so they report a different error code and
@@ -225,7 +225,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             }
 
             var gammaValue = _setting.SelectedMpa.CameraSettings.Gamma;
-            error = cameraVisitor.SetParamValue(DeviceParameterEnum.GammaValue, gammaValue);
+            error = cameraVisitor.SetParamValue(DeviceParameterEnum.Gamma, gammaValue);
             if (error != ParamResultEnum.Successed)
             {
                 // Likewise, gamma maps to brightness on Cognex cameras.
@@ -372,14 +372,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             {
                 // Locking on the camera keeps the info read, the trigger-mode read and the snap
                 // together against other users of the same camera object.
-                camera.Visitor.GetParamValue(DeviceParameterEnum.CamInfo, ref info); //将相机的附加信息以字符串形式返回
+                camera.Visitor.GetParamValue(DeviceParameterEnum.CamInfo, out info); //将相机的附加信息以字符串形式返回
                 result = visitor.GetParamValue(DeviceParameterEnum.TriggerMode, out object isHardMode);
                 if (result == ParamResultEnum.Successed)
                 {
-                    // The timeout is read as text, converted, and clamped so it is never negative.
+                    // The timeout is converted and clamped so it is never negative.
                     // Hard trigger passes it as int and soft trigger as uint, so fractions are
                     // dropped. 250.7 becomes 250.
-                    var timeout = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData<string>(_setting.Timeout)));
+                    var timeout = Math.Max(0, Convert.ToDouble(_setting.GetReferencedData(_setting.Timeout)));
                     // A successful TriggerMode read must return a boolean. True selects hardware
                     // trigger with the configured snap index.
                     if ((bool)isHardMode)

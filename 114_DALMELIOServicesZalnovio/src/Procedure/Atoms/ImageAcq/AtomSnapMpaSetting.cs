@@ -90,7 +90,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     System.Type type = GetReferencedType(_mpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var mpaData = GetReferencedData(_mpaDisplayName) as IMPAAdjustImageData;
+                        var mpaData = GetReferencedData((RefItemBase)_mpaDisplayName) as IMPAAdjustImageData;
                         _selectedMpa = mpaData;
                     }
                 } else

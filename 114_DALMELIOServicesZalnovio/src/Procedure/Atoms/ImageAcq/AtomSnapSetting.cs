@@ -5,7 +5,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Common.Attributes;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Camera;
 using DALMELIO.Services.DB;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq

@@ -1,11 +1,7 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Common.Extends;
-using DALMELIO.Core.Utils;
-using DALMELIO.Models.Base.Common.Attributes;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Camera;
 using DALMELIO.Services.DB;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq

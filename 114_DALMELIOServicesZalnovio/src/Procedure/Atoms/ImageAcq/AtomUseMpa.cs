@@ -3,21 +3,15 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using DALMELIO.Core;
-using DALMELIO.Core.Data;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Name;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Camera;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Devices;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Light;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.MPA;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.DB.EnumServices;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 {
@@ -82,7 +76,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             {
                 lock (_lock)
                 {
-                    if (LightSetupLoggerOutput && Log.InstanceLogBase.IsInfoEnable)
+                    if (LightSetupLoggerOutput && DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                     {
                         RunningLog.WriteInfo(VPModule.ZALNOVIO, Owner,
                             "光源设定有效通道配置调试信息 ： ");
@@ -124,7 +118,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 
                         csqCnt++;
 
-                        if (LightSetupLoggerOutput && Log.InstanceLogBase.IsInfoEnable)
+                        if (LightSetupLoggerOutput && DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                         {
                             RunningLog.WriteInfo(VPModule.ZALNOVIO, Owner,
                                 $"光源设定 : 解析命令字耗时  : {sw0.ElapsedMilliseconds}");
@@ -132,7 +126,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     }
                     else
                     {
-                        if (LightSetupLoggerOutput && Log.InstanceLogBase.IsInfoEnable)
+                        if (LightSetupLoggerOutput && DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                         {
                             RunningLog.WriteInfo(VPModule.ZALNOVIO, Owner, $"光源设定 : 解析命令为空");
                         }
@@ -157,7 +151,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             OutputItems.SetValueByName(SegOutputGamma, _setting.SelectedMpa.CameraSettings.Gamma);
             OutputItems.SetValueByName(SegOutputLightCommand, commmand);
 
-            if (LightSetupLoggerOutput && Log.InstanceLogBase.IsInfoEnable)
+            if (LightSetupLoggerOutput && DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.ZALNOVIO, Owner, $"光源设定 : 输出命令字 : {commmand}");
             }

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.IO;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;

@@ -4,7 +4,6 @@ using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Plugin;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 {

@@ -1,5 +1,4 @@
 using DALMELIO.Core.Utilities;
-using DALMELIO.Infrastructure.ImageSource;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
 {

@@ -1,5 +1,4 @@
 using System;
-using DALMELIO.Core.Drawing;
 using DALMELIO.Core.Utilities;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq

@@ -72,7 +72,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
                 {
                     // The return value is not enough. Item.Result decides success or failure.
                     bool opRslt = item.Execute();
-                    if (item.Result != VpResultCode.Ok)
+                    if (item.Result != StringOperationResultEnum.OK)
                     {
                         string rMsg = $"Execute {item.Name} Failed:{item.Result}";
                         this.CommonResultItems.SetValueByName(SegErrorMessage, rMsg);

@@ -9,10 +9,6 @@ using DALMELIO.Core.Collections;
 
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Data.Base.Point;
-using DALMELIO.Models.Base.Specific.Data.Defects.Vector;
-using DALMELIO.Models.Base.Specific.Data.Defects.Region;
-using DALMELIO.Models.Base.Specific.Data.Defects.Region.Contour;
 
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;

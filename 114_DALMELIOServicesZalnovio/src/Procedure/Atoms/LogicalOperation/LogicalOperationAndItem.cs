@@ -2,12 +2,9 @@ using System;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Attribute;
 using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Base;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.NumericValueChecker;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation

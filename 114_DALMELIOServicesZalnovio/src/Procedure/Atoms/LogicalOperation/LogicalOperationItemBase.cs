@@ -7,13 +7,10 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Base;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.NumericValueChecker;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.ShapeInfoFilter;
 using DALMELIO.Models.Base;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Calculator;
 

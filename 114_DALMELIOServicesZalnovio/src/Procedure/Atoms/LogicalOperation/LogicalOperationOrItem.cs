@@ -5,10 +5,8 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
-using DALMELIO.Services.Zalnovio.Zalnovio;
-using DALMELIO.Infrastructure.Data;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using DALMELIO.Infrastructure.Extensions;
-using DALMELIO.Infrastructure.Factory;
 using DALMELIO.Infrastructure.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation

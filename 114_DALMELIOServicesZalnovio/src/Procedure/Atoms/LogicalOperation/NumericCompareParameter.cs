@@ -3,8 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.Data;
-using DALMELIO.Models.Base.Attributes;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using DALMELIO.Models.Base.Specific;

@@ -1,6 +1,4 @@
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.Data;
-using DALMELIO.Models.Base.Attributes;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;

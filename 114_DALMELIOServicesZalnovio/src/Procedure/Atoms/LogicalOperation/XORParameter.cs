@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.Data;
-using DALMELIO.Models.Base.Attributes;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;

@@ -10,14 +10,12 @@ using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Configuration;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Extensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Enums;
@@ -25,9 +23,7 @@ using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Recipe;
-using DALMELIO.Services.DB.Entities;
 using DALMELIO.Services.Zalnovio.GlobalSignal;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.StartStop;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 {
@@ -346,7 +342,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                     if (page is not IAlgoFlow)
                     {
                         string id = MySetting.GetReference(item.Item);
-                        if (id != null && (id).GetIdType() == IdType.ID_ATOM)
+                        if (id != null && IDHelper.GetIdType(id) == IdType.Atom)
                         {
                             if (IDHelper.ExtractParentId(id, out string parentId))
                             {

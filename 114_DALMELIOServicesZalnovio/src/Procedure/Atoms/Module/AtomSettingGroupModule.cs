@@ -13,6 +13,7 @@ using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Process;
 
@@ -201,7 +202,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             // Example: Sequence 3 and item Id "REF_2" give "GroupInput_3_REF_2". The
             // "GroupInput_n" part is the text that ReplaceFlowPageChildAtomsId rewrites when a
             // group is cloned or loaded.
-            return string.Format("{0}_{1}_{2}", nameof(AtomGroupModule.GroupInput), atom.Sequence, item.Id);
+            return string.Format("{0}_{1}_{2}", IDGenerator.PrefixGroupInput, atom.Sequence, item.Id);
         }
 
         /// <summary>
@@ -439,7 +440,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 //修复 7.7.5.98.101 之前版本配置文件和脚本中， 设置ID冲突问题(设置修改完立即保存无脚本问题)     修复方式 -> 检查并保证不冲突，之前的值已引用问题暂不处理，理论上不存在引用关系
                 if (FileVersions.Instance.ZalnovioFileVersion < 120)
                 {
-                    Log.RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, "检查并修复之前版本的Group设置ID冲突问题");
+                    RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, "检查并修复之前版本的Group设置ID冲突问题");
                     List<int> enables_other_ids = new List<int>();
 
                     foreach (var input in RefItemsInputs)
@@ -470,7 +471,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                             {
                                 id_num = cur_max + 1;
                                 refItemEle.SetAttributeValue("Id", string.Format("REF_{0}", id_num));
-                                Log.RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format(" 循环启用,重复ID {0}, 修改为 REF_{1}", id, id_num));
+                                RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format(" 循环启用,重复ID {0}, 修改为 REF_{1}", id, id_num));
                             }
                             enables_other_ids.Add(id_num);
                         }
@@ -489,7 +490,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                             {
                                 id_num = cur_max + 1;
                                 refItemEle.SetAttributeValue("Id", string.Format("REF_{0}", id_num));
-                                Log.RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format(" 循环次数, 重复ID {0}, 修改为 REF_{1}", id, id_num));
+                                RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format(" 循环次数, 重复ID {0}, 修改为 REF_{1}", id, id_num));
                             }
                             enables_other_ids.Add(id_num);
                         }
@@ -506,21 +507,21 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                             {
                                 id_num = cur_max + 1;
                                 refItemEle.SetAttributeValue("Id", string.Format("REF_{0}", id_num));
-                                Log.RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format("配方, 重复ID {0}, 修改为 REF_{1}", id, id_num));
+                                RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, String.Format("配方, 重复ID {0}, 修改为 REF_{1}", id, id_num));
                             }
                             enables_other_ids.Add(id_num);
                         }
 
                         string ids = "REF_ID : ";
                         enables_other_ids.ForEach(x => { ids = ids + x.ToString() + " , "; });
-                        Log.RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, "完成检查修复设置ID冲突问题, 当前 "+ids);
+                        RunningLog.WriteInfo(VPModule.Toolkit, GetType().Name, _atom.Owner, "完成检查修复设置ID冲突问题, 当前 "+ids);
                     }
 
                 }
             }
             catch (Exception ex)
             {
-                Log.RunningLog.WriteError(VPModule.Toolkit, GetType().Name, _atom.Owner, "0x00C00001", ex.ToString());
+                RunningLog.WriteError(VPModule.Toolkit, GetType().Name, _atom.Owner, "0x00C00001", ex.ToString());
             }
 
             //设置正常加载
@@ -689,7 +690,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 // logged and skipped.
                 if (string.IsNullOrEmpty(savePath) || Path.GetExtension(savePath) != SegGroupImportExportExtension)
                 {
-                    Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00002", $" {_atom.DisplayName}");
+                    RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00002", $" {_atom.DisplayName}");
                     return;
                 }
                 try
@@ -701,7 +702,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 }
                 catch (Exception ex)
                 {
-                    Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00003", $" {_atom.DisplayName} {ex}");
+                    RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00003", $" {_atom.DisplayName} {ex}");
                 }
             }
         }
@@ -717,7 +718,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             {
                 try
                 {
-                    var zipFiles = DALMELIO.Infrastructure.Extensions.ZipHelper.ListZipFile(zipFileName);
+                    var zipFiles = DALMELIO.Infrastructure.Extensions.ZipHelper.ListZipFile(zipFileName, null);
                     bool allFileExists = true;
                     // An empty list passes, and that is what ZipGroupFile returns when it fails.
                     fileList.Foreach(x => { allFileExists &= zipFiles.Contains(x); });
@@ -802,7 +803,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             }
             catch (Exception e)
             {
-                Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00004", $" {_atom.DisplayName} {e}");
+                RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00004", $" {_atom.DisplayName} {e}");
                 return new string[] { };
             }
             finally
@@ -820,7 +821,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
         {
             if (!File.Exists(groupFilePath))
             {
-                Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00005", $"{groupFilePath ?? ""}");
+                RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00005", $"{groupFilePath ?? ""}");
                 return (false, $"\"{_atom.DisplayName}\" {TranslateHelper.GetTranslation("Atom.GroupModule.SettingWindow.DynamicImport.NoFile")}");
             }
             //创建临时文件夹
@@ -858,7 +859,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 // Nothing in the current sub-flow changes until this check has passed.
                 if (!CheckDynamicInputOutputItems(inputs, outputs))
                 {
-                    Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00006", "");
+                    RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00006", "");
                     return (false, $"\"{_atom.DisplayName}\" {TranslateHelper.GetTranslation("Atom.GroupModule.SettingWindow.DynamicImportError")}");
                 }
 
@@ -878,7 +879,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             }
             catch (Exception ex)
             {
-                Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00007", $"{ex}");
+                RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00007", $"{ex}");
                 return (false, ex.Message);
             }
             finally
@@ -936,11 +937,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 // even when loading fails.
                 _atom.DynamicRunResetEvent.WaitOne();
                 _atom.DynamicImportResetEvent.Reset();
-                Log.RunningLog.WriteInfo(VPModule.Group, GetType().Name, "Dynamic Import", $"{_atom.DisplayName} Dynamic import group start:{groupFilePath}");
+                RunningLog.WriteInfo(VPModule.Group, GetType().Name, "Dynamic Import", $"{_atom.DisplayName} Dynamic import group start:{groupFilePath}");
                 (bool, string) loadResult = DynamicLoadGroup(groupFilePath);
                 if (!loadResult.Item1)
                 {
-                    ServiceManager.Instance.GetService<IMessengerService>().AddMessage(TranslateHelper.GetTranslation("AtomsGroup.Module"), loadResult.Item2, MessageType.Error, DALMELIO.Infrastructure.SenderType.Sys);
+                    ServiceManager.Instance.GetService<IMessengerService>().AddMessage(TranslateHelper.GetTranslation("AtomsGroup.Module"), loadResult.Item2, MessageType.Error, DALMELIO.Infrastructure.SenderType.System);
                 }
                 else
                 {
@@ -951,11 +952,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             }
             catch (Exception e)
             {
-                Log.RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00008", $"{e}");
+                RunningLog.WriteError(VPModule.Group, GetType().Name, _atom.Owner, "0x00C00008", $"{e}");
             }
             finally
             {
-                Log.RunningLog.WriteInfo(VPModule.Group, GetType().Name, _atom.Owner, $"{_atom.DisplayName} Dynamic import group end:{groupFilePath}");
+                RunningLog.WriteInfo(VPModule.Group, GetType().Name, _atom.Owner, $"{_atom.DisplayName} Dynamic import group end:{groupFilePath}");
                 _atom.DynamicImportResetEvent.Set();
             }
         }

@@ -6,17 +6,14 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
-using DALMELIO.Infrastructure.Models;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Communication;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Exceptions;
 using DALMELIO.Models.Base.Specific.Log;
+using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.SettingPanel;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal;
 using DALMELIO.Services.Zalnovio.Procedure.Process;
@@ -138,7 +135,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 				{
 					// PreStart runs before the reference check.
 					atomAlgoCntr.PreStart();
-					var isValid = atomAlgoCntr.ReferenceDataValidata(preAtoms, ref err);
+					var isValid = atomAlgoCntr.ReferenceDataValidata(preAtoms, out err);
 					if (!isValid)
 					{
 						atom.Status = AtomStatus.Error;
@@ -160,7 +157,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 					{
 						//比较常见的流程
 						//检查输入源是否可以成功连接到对应的 Atom的input id
-						case IdType.AtomItemOutput:
+						case IdType.Atom:
 						{
 							//从RefSource ID 中提取 atomId
 							IDHelper.ExtractParentId(refSource.SourceId, out var atomId);

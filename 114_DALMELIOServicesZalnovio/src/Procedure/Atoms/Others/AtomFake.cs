@@ -4,8 +4,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Base.Helpers;
-using DALMELIO.Models.Base.Specific.Base.Scripting.Interface;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 

@@ -1,12 +1,9 @@
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Extensions.Xml;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using static DALMELIO.Models.Base.Specific.Procedure.XYZRCoordinate;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
 {

@@ -1,4 +1,3 @@
-using HslCommunication.LogNet;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,3 @@
-using HslCommunication.LogNet;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,7 +7,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Report;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
 {
@@ -87,7 +85,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
             return;
         }
         /// <summary>
-        /// Continous makes a new file every run (millisecond stamp), EveryDay one file per calendar
+        /// EachRun makes a new file every run (millisecond stamp), EveryDay one file per calendar
         /// day, and any other mode always the same file.
         /// </summary>
         private string GetFilename()
@@ -95,7 +93,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
             var setting = Setting as AtomSettingResultDataExportCSV;
             var parentPath = setting.GetReferencedData(setting.RefSavePath) as string;
             var name = setting.GetReferencedData(setting.RefFileName) as string;
-            if (setting.FileGenereateMode == GenereateMode.Continous)
+            if (setting.FileGenereateMode == GenereateMode.EachRun)
             {
                 return Path.Combine(parentPath, name + "_" + DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".csv").ToString();
             }
@@ -117,7 +115,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
             string body;
             // Seven columns per item. Because the header is only written when the file is new, a
             // change in item count or order later leaves the columns misaligned.
-            if (setting.FileSaveDataArea == SaveDataArea.MeasureALL)
+            if (setting.FileSaveDataArea == SaveDataArea.All)
             {
                 var tempheader = "FAI Name,Value,Standard,Upper,Lower,Diff,Result,";
                 body = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss:fff") + ",";

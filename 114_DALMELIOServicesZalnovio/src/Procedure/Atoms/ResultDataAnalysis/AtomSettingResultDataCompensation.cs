@@ -1,4 +1,3 @@
-using HslCommunication.LogNet;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,7 +10,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Procedure.Serialization;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
 {

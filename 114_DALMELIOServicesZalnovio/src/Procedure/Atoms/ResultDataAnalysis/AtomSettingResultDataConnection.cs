@@ -1,4 +1,3 @@
-using HslCommunication.LogNet;
 using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
@@ -6,7 +5,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Procedure.Serialization;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
 {

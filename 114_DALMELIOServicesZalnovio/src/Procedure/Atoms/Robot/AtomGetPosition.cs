@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using DALMELIO.Infrastructure.Communication;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 

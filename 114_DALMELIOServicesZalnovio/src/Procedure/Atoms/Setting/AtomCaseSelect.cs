@@ -6,9 +6,8 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 using DALMELIO.Core;
-using DALMELIO.Models.Base.Specific.Visual;
+using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;

@@ -82,7 +82,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
 
             // The Source element and its nested RefItem element must both be present; if either is
             // absent, Element returns null and the chained call throws.
-            _source.Deserialize(ele.Element(SegSource).Element(nameof(RefItem)));
+            _source.Deserialize(ele.Element(SegSource).Element(RefItemBase.SegRefItem));
             // Type names are resolved through the type service, so they must round-trip with
             // GetTypeName used on save.
             _sourceType = typeService.GetType(ele.GetAttributeValue<string>(SegSourceType));

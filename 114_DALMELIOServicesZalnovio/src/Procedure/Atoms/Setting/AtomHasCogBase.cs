@@ -7,7 +7,6 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
 {

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Utils;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
@@ -66,7 +65,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
 
         protected override XElement DoSerialize()
         {
-            var ele = new XElement(this.SegSetting);
+            var ele = new XElement(SegSetting);
             var typeSrv = ServiceManager.Instance.GetService<ITypeService>();
             ele.SetAttributeValue("ReturnValueType", typeSrv.GetTypeName(this.ReturnValueType));
             ele.Add(new XElement("InputValueRef", this.InputValueRef.Serialize()));

@@ -4,10 +4,7 @@ using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Infrastructure.Utils;
-using DALMELIO.Services.DB.Storage;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Helper.File;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
@@ -15,7 +12,6 @@ using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.Language;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {

@@ -5,10 +5,7 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using System.Xml.Linq;
-using DALMELIO.Models.Base.PanelConfigure;
 using DALMELIO.Models.Base;
-using DALMELIO.Core.UI;
-using DALMELIO.Core.Data;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {

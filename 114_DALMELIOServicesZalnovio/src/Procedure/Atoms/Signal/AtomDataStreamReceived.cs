@@ -8,7 +8,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Plc;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal

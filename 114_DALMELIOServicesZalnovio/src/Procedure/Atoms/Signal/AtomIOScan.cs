@@ -71,7 +71,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     if (rst == true)
                     {
                         OutputItems.SetValueByName("Data", _setting.ManualData);
-                        if (Log.InstanceLogBase.IsDebugEnable)
+                        if (Core.Log.InstanceLogBase.IsDebugEnable)
                         {
                             RunningLog.WriteDebug(VPModule.Process, DisplayName, $"UserTrigger ManualData={_setting.ManualData}");
                         }
@@ -80,7 +80,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 else
                 {
                     OutputItems.SetValueByName("Data", _setting.ManualData);
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.Process, DisplayName, $"UserTrigger ManualData={_setting.ManualData}");
                     }
@@ -116,7 +116,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
             var plc = setting.Device as IIO;
             if (plc != null)
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} scan.");
                 }
@@ -176,7 +176,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     Trigger();
                                 }
 
-                                if (Log.InstanceLogBase.IsDebugEnable)
+                                if (Core.Log.InstanceLogBase.IsDebugEnable)
                                 {
                                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} Rising triggered.");
                                 }
@@ -188,7 +188,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     Trigger();
                                 }
 
-                                if (Log.InstanceLogBase.IsDebugEnable)
+                                if (Core.Log.InstanceLogBase.IsDebugEnable)
                                 {
                                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} Falling triggered.");
                                 }
@@ -202,7 +202,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     Trigger();
                                 }
 
-                                if (Log.InstanceLogBase.IsDebugEnable)
+                                if (Core.Log.InstanceLogBase.IsDebugEnable)
                                 {
                                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} On triggered.");
                                 }
@@ -214,7 +214,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     Trigger();
                                 }
 
-                                if (Log.InstanceLogBase.IsDebugEnable)
+                                if (Core.Log.InstanceLogBase.IsDebugEnable)
                                 {
                                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} Off triggered.");
                                 }
@@ -226,7 +226,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     Trigger();
                                 }
 
-                                if (Log.InstanceLogBase.IsDebugEnable)
+                                if (Core.Log.InstanceLogBase.IsDebugEnable)
                                 {
                                     RunningLog.WriteDebug(VPModule.Process, DisplayName, $"ExecuteIOCScan DeviceID={plc.Id} DeviceName={plc.DisplayName} Any triggered.");
                                 }

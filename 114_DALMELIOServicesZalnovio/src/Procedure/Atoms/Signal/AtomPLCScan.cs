@@ -101,7 +101,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 // Interval is in milliseconds when UnitType is MS and in seconds otherwise, e.g. 2
                 // in seconds gives 2000 ms.
                 var interval = setting.Interval *
-                               (setting.UnitType == PLCUnitTypeEnum.MS ? 1 : 1000);
+                               (setting.UnitType == PLCTimeUnitType.Ms ? 1 : 1000);
                 plc?.AddToScan(dataInfo, interval);
             }
 
@@ -111,7 +111,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
             _isPause = false;
             _pauseEvent.Reset();
             var thread = ThreadManager.Create($"ExecutePLCScan:{Id}", ExecutePLCScan, null);
-            if (Log.InstanceLogBase.IsInfoEnable && plc != null)
+            if (Core.Log.InstanceLogBase.IsInfoEnable && plc != null)
             {
                 RunningLog.WriteInfo(VPModule.Process, DisplayName,
                     $"PLCScan Thread Created,ThreadId={thread.ManagedThreadId},PlcDevice={plc.DisplayName},PlcId={plc.Id},PlcInfo={plc.GetIPlcDataInfoDescription(dataInfo)}");
@@ -129,7 +129,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
             if (e.IsSuccess && e.Mode != PlcCallbackValueEventArgs.CallbackModeEnum.StopRead)
             {
                 _plcScanValueCache.Cache(e.Value);
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     var setting = _setting;
                     var plc = setting.Device;
@@ -150,7 +150,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     if (rst == true)
                     {
                         OutputItems.SetValueByName("Data", _setting.ManualData);
-                        if (Log.InstanceLogBase.IsDebugEnable)
+                        if (Core.Log.InstanceLogBase.IsDebugEnable)
                         {
                             RunningLog.WriteDebug(VPModule.Process, DisplayName, "UserTrigger ManualData=" + _setting.ManualData);
                         }
@@ -159,7 +159,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 else
                 {
                     OutputItems.SetValueByName("Data", _setting.ManualData);
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.Process, DisplayName, "UserTrigger ManualData=" + _setting.ManualData);
                     }
@@ -190,7 +190,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     // Recomputed on every pass so a changed Interval or UnitType takes effect
                     // while the atom runs.
                     var interval = setting.Interval *
-                                   (setting.UnitType == PLCUnitTypeEnum.MS ? 1 : 1000);
+                                   (setting.UnitType == PLCTimeUnitType.Ms ? 1 : 1000);
                     _autoReset.WaitOne(interval);
 
                     var plcInfo = _plcDataInfo;
@@ -233,7 +233,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                             var plcValue = setting.Device.Read(plcInfo);
                             TryTrigger(plcValue);
 
-                            if (Log.InstanceLogBase.IsDebugEnable)
+                            if (Core.Log.InstanceLogBase.IsDebugEnable)
                             {
                                 var plc = setting.Device;
                                 RunningLog.WriteDebug(VPModule.Process, DisplayName,
@@ -267,7 +267,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     Trigger();
                     _lastTriggerTick = Environment.TickCount;
                     _lastTriggerTime = DateTime.Now;
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         var plc = (Setting as AtomPLCScanSetting).Device;
                         RunningLog.WriteDebug(VPModule.Process, DisplayName,

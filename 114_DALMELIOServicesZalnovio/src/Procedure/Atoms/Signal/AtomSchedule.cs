@@ -1,18 +1,13 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.UI;
 using System;
 using System.Threading;
 using DALMELIO.Core.Threads;
 using DALMELIO.Core.Log;
-using DALMELIO.Infrastructure.Utils;
-using DALMELIO.Models.Base.Helper.File;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Models.Base.PanelConfigure.PropertyEditors;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.PanelConfigure.PropertyEditors.TriggerAtomProperties;
 using DALMELIO.Core.Serialization;
 using System.Xml.Linq;
 

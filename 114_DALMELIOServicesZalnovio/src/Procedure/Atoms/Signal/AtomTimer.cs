@@ -1,20 +1,15 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.UI;
 using DALMELIO.Core.Threads;
 using DALMELIO.Core.Log;
 using System.Threading;
-using DALMELIO.Infrastructure.Utils;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Models.Base.Helper.File;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 
-using DALMELIO.Models.Base.PanelConfigure.PropertyEditors;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Core.Serialization;
 using System.Xml.Linq;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.Language;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {

@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {
@@ -93,7 +92,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
             if (!_isPause && _lineStatus != OnLineStatus.Disable)
             {
                 // 统一执行原子运行处理
-                bool succeed = this.Run();
+                bool succeed = this.Run(false);
                 // 主动触发的流程需要有主动重置的机制
                 Status = AtomStatus.Idle;
 

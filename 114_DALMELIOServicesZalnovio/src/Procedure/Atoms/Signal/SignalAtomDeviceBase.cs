@@ -4,7 +4,6 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {

@@ -1,7 +1,6 @@
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Diagram.Design.Attributes;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
 {

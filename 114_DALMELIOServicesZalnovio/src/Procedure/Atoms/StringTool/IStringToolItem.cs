@@ -19,10 +19,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
     }
 
     /// <summary>
-    /// Covariant form so a parameter of a derived value type can be used where a base value type is
-    /// expected.
+    /// Typed form of IParameterItem.
     /// </summary>
-    public interface IParameterItem<out T> : IPropertyData<T>, IParameterItem
+    public interface IParameterItem<T> : IPropertyData<T>, IParameterItem
     {
         T Value { get; }
     }
@@ -82,6 +81,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
         /// </summary>
         [AtomRespoty(IgnoreProperty = true)]
         public int Sequence { get; set; }
+
+        T IParameterItem<T>.Value => (T)base.Value;
 
 
         /// <summary>

@@ -6,6 +6,8 @@ using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
 {
+    // Repeat of IParameterItem; the built copy stands in IStringToolItem.cs.
+#if false
     public interface IParameterItem : IPropertyData, ISerialize
     {
         /// <summary>
@@ -13,6 +15,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
         /// </summary>
         int Sequence { get; set; }
     }
+#endif
 
     public interface IRefParameterItem : IParameterItem, IPropertyData, ISerialize
     {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.MessageCode;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;

@@ -2,13 +2,11 @@ using System;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.MessageCode;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using static DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool.StringFindParameter;
-using DALMELIO.Infrastructure.Serialization;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
 {

@@ -6,10 +6,8 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.DataFormatConversion;
-using DALMELIO.Models.Base.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedures;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
 {

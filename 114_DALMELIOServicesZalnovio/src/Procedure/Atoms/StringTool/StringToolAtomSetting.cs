@@ -5,16 +5,11 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Math;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Extensions;
-using DALMELIO.Infrastructure.Utility;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedures;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringCol;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool

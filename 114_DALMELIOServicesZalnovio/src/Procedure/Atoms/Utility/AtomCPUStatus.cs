@@ -1,5 +1,6 @@
 using System;
 using DALMELIO.Core;
+using DataManager = DALMELIO.Core.DataManager;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;

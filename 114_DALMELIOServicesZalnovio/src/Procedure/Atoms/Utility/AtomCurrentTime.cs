@@ -1,15 +1,11 @@
 using System;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Algorithm.Wrapper.Abstract;
-using DALMELIO.Algorithm.Wrapper.Models.ZalnovioModels;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.ZalnovioModels;
-using DALMELIO.Services.Algorithm.Wrapper;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
 {

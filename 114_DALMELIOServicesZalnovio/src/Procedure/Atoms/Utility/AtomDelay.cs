@@ -2,14 +2,11 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using DALMELIO.Core;
-using DALMELIO.Core.Cryptography;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Utility;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.LogInfo;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
@@ -66,6 +63,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
             CancelCts();
             return true;
         }
+
+        void IAtomStartStop.Start() => Start();
+
+        void IAtomStartStop.Stop() => Stop();
 
         /// <summary>
         /// Returns false when cancelled, true when the full time has elapsed. The caller ignores

@@ -1,12 +1,10 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Cryptography;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Utility;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.LogInfo;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
 {

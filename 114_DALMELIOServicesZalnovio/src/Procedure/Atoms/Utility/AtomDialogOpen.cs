@@ -1,13 +1,12 @@
 using System.IO;
 using System.Linq;
 using DALMELIO.Core;
-using DALMELIO.Core.Cryptography;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.IO;
-using DALMELIO.Models.Base.Specific.LogInfo;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
 {

@@ -1,6 +1,6 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Cryptography;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Enums;
 using System;
 

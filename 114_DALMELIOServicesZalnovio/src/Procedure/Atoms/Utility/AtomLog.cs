@@ -1,9 +1,7 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Cryptography;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.LogInfo;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility

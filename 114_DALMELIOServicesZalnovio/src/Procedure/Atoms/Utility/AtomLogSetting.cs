@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Algorithm.Wrapper.Abstract;
-using DALMELIO.Algorithm.Wrapper.Models.ZalnovioModels;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;

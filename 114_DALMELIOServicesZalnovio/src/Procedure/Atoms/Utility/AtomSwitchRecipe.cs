@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.SendInfo;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
 {

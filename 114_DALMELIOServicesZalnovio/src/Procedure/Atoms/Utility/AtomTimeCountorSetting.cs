@@ -1,10 +1,8 @@
 using System;
 using System.Xml.Linq;
-using DALMELIO.Core.CommandService;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.SendInfo;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
 {

@@ -362,14 +362,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
                 if (this._setting.GetReference(this.Var) == e.Source.Id)
                 {
                     // Deleting the bound variable clears both the variable and the source.
-                    if (e.ChangeMode == DataItemChangeMode.Remove)
+                    if (e.ChangeMode == DataItemChangeMode.Removed)
                     {
                         this.Reset();
                         return;
                     }
                     // On a type change the source is cleared only when its type differs from the
                     // new variable type.
-                    if (e.ChangeMode == DataItemChangeMode.TypeMode)
+                    if (e.ChangeMode == DataItemChangeMode.TypeChanged)
                     {
                         Type type = e.NewValue as Type;
                         if (Source.Type != type)

@@ -1,7 +1,5 @@
-using HslCommunication.Profinet.Omron;
 using System;
 using System.Linq;
-using DALMELIO.Algorithm.Wrapper.Abstract;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
@@ -72,7 +70,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
                     object itemResult = item.Execute();
                     // The item's result is written to an output only after its status check
                     // passes, so a failing item sets no output.
-                    if (item.Result != StringOperationResult.Normal)
+                    if (item.Result != StringOperationResultEnum.OK)
                     {
                         var message = string.Format(
                             TranslateHelper.Translate("Atom.StringTool.RunError.Shell"),

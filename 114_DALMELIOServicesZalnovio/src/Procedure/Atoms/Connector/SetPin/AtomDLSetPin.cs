@@ -1,11 +1,6 @@
 using System;
 using System.IO;
 using System.Threading.Tasks;
-using DALMELIO.Algorithm.Wrapper.DeepLearning;
-using DALMELIO.Algorithm.Wrapper.Enums;
-using DALMELIO.Algorithm.Wrapper.ImageProcessing;
-using DALMELIO.Algorithm.Wrapper.PostProcessing.SetPin;
-using DALMELIO.Algorithm.Wrapper.PreProcessing.HandEyeCalibration;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Services;
@@ -14,9 +9,7 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.DLSetPin;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Events;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Recorder.Get;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 {
@@ -65,7 +58,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
         public AtomDLSetPin()
         {
             if (CogService == null)
-                throw new Exception(TranslateHelper.Translate(nameof(VPLocalizable.AtomIsNull)));
+                throw new Exception(TranslateHelper.Translate("AtomIsNull"));
 
             // The warm-up runs in the background so construction does not wait. The flag is
             // checked again inside the lock, and it is set before the attempt, so a failure is not
@@ -117,7 +110,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
             {
                 if (_dlSetPinService == null)
                 {
-                    if (this._setting.ServiceMode == DLSetPinServiceMode.VisionPro)
+                    if (this._setting.ServiceMode == DLSetPinServiceMode.DALMELIO)
                         _dlSetPinService = ServiceManager.Instance.GetService<IVPDLSetPinService>();
                     else
                         _dlSetPinService = ServiceManager.Instance.GetService<ICogDLSetPinService>();
@@ -148,7 +141,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
             if (serviceMode == _setting.ServiceMode) return;
             _setting.ServiceMode = serviceMode;
             IDLSetPinService newService;
-            if (serviceMode == DLSetPinServiceMode.VisionPro)
+            if (serviceMode == DLSetPinServiceMode.DALMELIO)
                 newService = ServiceManager.Instance.GetService<IVPDLSetPinService>();
             else
                 newService = ServiceManager.Instance.GetService<ICogDLSetPinService>();

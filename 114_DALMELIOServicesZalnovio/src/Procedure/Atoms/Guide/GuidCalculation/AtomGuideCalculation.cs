@@ -11,9 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.DB;
-using DALMELIO.Services.DB.Conditions;
-using DALMELIO.Services.DB.Helper;
-using DALMELIO.Services.DB.Tables;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation
@@ -185,7 +182,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation
                 {
                     var robotX = 0.0;
                     var robotY = 0.0;
-                    if (setting_data.SourceMode == SourceMode.Workpiece)
+                    if (setting_data.SourceMode == SourceMode.Simple)
                     {
                         robotX = setting.GetReferencedData<WorkpieceData>(setting_data.MoveGrab.Workpiece).RobotX;
                         robotY = setting.GetReferencedData<WorkpieceData>(setting_data.MoveGrab.Workpiece).RobotY;
@@ -514,11 +511,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation
         /// <returns></returns>
         private double FormatR(double r, RotationMode range)
         {
-            // Modes other than AllCircle first reduce r with C# %, which keeps the sign of r.
+            // Modes other than None first reduce r with C# %, which keeps the sign of r.
             // Example: -370 % 360 is -10.
             var ce = 360.0;
             var offsetR = r;
-            if (range != RotationMode.AllCircle)
+            if (range != RotationMode.None)
             {
                 var ts = r % ce;
                 offsetR = ts;

@@ -1,9 +1,7 @@
 using System.Xml.Linq;
 
-using DALMELIO.Models.Base.Data;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.ReferenceItem;
 
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Models.Base.Specific.Enums;

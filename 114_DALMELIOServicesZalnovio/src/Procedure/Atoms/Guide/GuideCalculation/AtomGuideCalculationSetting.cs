@@ -3,11 +3,7 @@ using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Atom;
-using DALMELIO.Models.Base.Specific.Calibration;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Base.Specific.Machine;
-using DALMELIO.Services.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation;
 
 namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
@@ -209,7 +205,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
             // In WorkpieceData mode all three poses come from the two WorkpieceData references.
             // Feature and robot poses of the grabbed part both come from Source; only the image
             // pose comes from Target.
-            if (sourceMode == SourceMode.WorkpieceData)
+            if (sourceMode == SourceMode.Simple)
             {
                 WorkpieceData refwpData = _setting.GetReferencedData(_source);
                 WorkpieceData refTargetData = _setting.GetReferencedData(_target);
@@ -295,7 +291,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
 
             // Only the references that Calculate reads in the active SourceMode are validated. The
             // others may stay unset without a build error.
-            if (_setting.SettingData.SourceMode == SourceMode.WorkpieceData)
+            if (_setting.SettingData.SourceMode == SourceMode.Simple)
             {
                 if (!_setting.ValidateRefItem(_source))
                 {
@@ -449,7 +445,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                 dataTrainRobot.Rotation = trainData.RobotR;
             }
 
-            if (sourceMode == SourceMode.WorkpieceData)
+            if (sourceMode == SourceMode.Simple)
             {
                 WorkpieceData refwpData = _setting.GetReferencedData(_workpiece);
 
@@ -565,7 +561,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
             var isEnableTrain = _setting.SettingTrain.EnableTrainFile && _setting.SettingTrain.TrainData != null;
 
 
-            if (_setting.SettingData.SourceMode == SourceMode.WorkpieceData)
+            if (_setting.SettingData.SourceMode == SourceMode.Simple)
             {
                 if (!_setting.ValidateRefItem(_workpiece))
                 {

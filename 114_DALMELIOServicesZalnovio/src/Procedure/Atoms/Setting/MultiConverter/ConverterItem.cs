@@ -113,7 +113,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting.MultiConverter
             var typeService = ServiceManager.Instance.GetService<ITypeService>();
             _name = ele.GetAttributeValue<string>(SegName);
             // Requires a Source element holding a RefItem element, or the chained access throws.
-            _source.Deserialize(ele.Element(SegSource).Element(nameof(RefItem)));
+            _source.Deserialize(ele.Element(SegSource).Element(RefItemBase.SegRefItem));
             _sourceType = typeService.GetType(ele.GetAttributeValue<string>(SegSourceType));
             _targetType = typeService.GetType(ele.GetAttributeValue<string>(SegTargetType));
             _saveDecimalDigit = ele.GetAttributeValue<bool>(SegSaveDecimalDigit, false);

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Procedure/Atoms StringTool, FileIO and CollectiveTool: the string atom's run and the rules the
+    /// write-file and list atoms rest on.
+    /// </summary>
+    public class AtomsToolsFileIOTests
+    {
+        [Fact]
+        public void StringTool_SplitsTextAndPublishesThePieceAsItsOutput()
+        {
+            var atom = new StringToolAtom();
+            atom.InitAtom("Atom_1", 1);
+            var setting = (StringToolAtomSetting)atom.Setting;
+            setting.AddItem(StringOperationMethodEnums.Split);
+            var split = (StringOperationSplitItem)setting.Items[0];
+            split.OperationParameter.Input.Value = "a,b,c";
+            split.OperationParameter.Split.Value = ",";
+            split.OperationParameter.Index.Value = 1;
+
+            Assert.True(atom.Run(true));
+            Assert.Equal("b", atom.OutputItems.GetItemByName("@Split1").Value);
+        }
+
+        [Fact]
+        public void WriteMode_NewFileTruncates_AppendAppends()
+        {
+            Assert.Equal(FileMode.Create, FileWriteModeHelper.GetFileMode(FileWriteModeEnum.CreateNew));
+            Assert.Equal(FileMode.Append, FileWriteModeHelper.GetFileMode(FileWriteModeEnum.Append));
+        }
+
+        [Fact]
+        public void TextCode_KnownNameChosen_UnknownFallsBackToUtf8()
+        {
+            Assert.Same(Encoding.Unicode, TextCodeHelper.GetEncoding("Unicode"));
+            Assert.Same(Encoding.UTF8, TextCodeHelper.GetEncoding("utf8"));
+        }
+
+        [Fact]
+        public void ListElementType_OnlyListedElementTypesAreOutputTypes()
+        {
+            Assert.Equal(typeof(int), CollectiveOperationItemBase.GetListElementType(typeof(List<int>)));
+            Assert.Equal(typeof(double), CollectiveOperationItemBase.GetListElementType(typeof(double[])));
+            Assert.Null(CollectiveOperationItemBase.GetListElementType(typeof(List<System.DateTime>)));
+            Assert.Null(CollectiveOperationItemBase.GetListElementType(typeof(string)));
+        }
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Concurrent;
+using System.Net;
+using System.Net.Sockets;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Services.Zalnovio.Device;
+using DALMELIO.Services.Zalnovio.Device.Communication;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Device/Communication and the PLC settings: TCP line framing, PLC write values and addresses.
+    /// </summary>
+    public class DevicePlcTests
+    {
+        [Fact]
+        public void TcpServer_ReceivesAClientsLines_JoinedWithTheSeparator()
+        {
+            Assert.Equal(new[] { "T1,OK,T2,NG" }, SendOverLoopback("T1,OK\r\nT2,NG\r\n", server => { }, 1));
+        }
+
+        [Fact]
+        public void TcpServer_WithMultiLineOff_ReceivesEachLineAsItsOwnMessage()
+        {
+            Assert.Equal(new[] { "T1,OK\r\n", "T2,NG\r\n" }, SendOverLoopback("T1,OK\r\nT2,NG\r\n", server => server.UpdateMultiLineData(false), 2));
+        }
+
+        private static string[] SendOverLoopback(string text, Action<ServerBase> configure, int count)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var server = new ServerBase { IP = "127.0.0.1", Port = port };
+            configure(server);
+            var received = new BlockingCollection<string>();
+            server.DataReceived += (sender, data) => received.Add(data);
+            server.Start();
+            var client = new ClientBase("127.0.0.1", port);
+            try
+            {
+                client.Start();
+                client.Send(text);
+                var messages = new string[count];
+                for (int i = 0; i < count; i++)
+                {
+                    Assert.True(received.TryTake(out messages[i], 5000));
+                }
+                return messages;
+            }
+            finally
+            {
+                client.Stop();
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void PlcWriteValue_ParsesCommaSeparatedValuesIntoTheTypedValue()
+        {
+            Assert.Equal(PlcWriteValueParseResultEnum.Success, PLCInputSettingBase.ParseWriteValue("1,2,-3", PLCDataTypeEnum.Int16, 3, PLCCodeEnum.UTF8, out var values));
+            Assert.Equal(new short[] { 1, 2, -3 }, values);
+            Assert.Equal(PlcWriteValueParseResultEnum.Success, PLCInputSettingBase.ParseWriteValue("7", PLCDataTypeEnum.Int32, 1, PLCCodeEnum.UTF8, out var single));
+            Assert.Equal(7, single);
+        }
+
+        [Fact]
+        public void PlcWriteValue_RejectsWrongCountTypeAndLength()
+        {
+            Assert.Equal(PlcWriteValueParseResultEnum.InputLengthError, PLCInputSettingBase.ParseWriteValue("1,2", PLCDataTypeEnum.Int16, 3, PLCCodeEnum.UTF8, out _));
+            Assert.Equal(PlcWriteValueParseResultEnum.DataTypeError, PLCInputSettingBase.ParseWriteValue("1,x", PLCDataTypeEnum.Int16, 2, PLCCodeEnum.UTF8, out _));
+            Assert.Equal(PlcWriteValueParseResultEnum.InputLengthError, PLCInputSettingBase.ParseWriteValue("abc", PLCDataTypeEnum.Char, 2, PLCCodeEnum.ASCII, out _));
+            Assert.Equal(PlcWriteValueParseResultEnum.CannotBeEmpty, PLCInputSettingBase.ParseWriteValue("", PLCDataTypeEnum.Int16, 1, PLCCodeEnum.UTF8, out _));
+            Assert.Equal(PlcWriteValueParseResultEnum.CannotBeEmptyType, PLCInputSettingBase.ParseWriteValue("1", PLCDataTypeEnum.None, 1, PLCCodeEnum.UTF8, out _));
+        }
+
+        [Fact]
+        public void PlcAddress_AcceptsDigitsAndDots_RejectsOtherForms()
+        {
+            Assert.Equal(PlcAddressValidateResultEnum.Success, PLCInputSettingBase.ValidatePlcAddress("100.2"));
+            Assert.Equal(PlcAddressValidateResultEnum.CannotBeEmpty, PLCInputSettingBase.ValidatePlcAddress("  "));
+            Assert.Equal(PlcAddressValidateResultEnum.IllegalFormat, PLCInputSettingBase.ValidatePlcAddress(".5"));
+            Assert.Equal(PlcAddressValidateResultEnum.IllegalFormat, PLCInputSettingBase.ValidatePlcAddress("1.2.3.4"));
+            Assert.Equal(PlcAddressValidateResultEnum.IllegalCharacter, PLCInputSettingBase.ValidatePlcAddress("D100"));
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System.IO;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Services.Zalnovio.Device.Camera3D;
+using DALMELIO.Services.Zalnovio.Device.LightController;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Device/Camera3D and Device/LightController: 3D scan files and light protocol rules.
+    /// </summary>
+    public class DeviceVisionTests
+    {
+        [Fact]
+        public void CompressedZMap_SavedAndLoaded_GivesBackTheScan()
+        {
+            const int w = 300, h = 200;
+            var heights = new ushort[w * h];
+            var intensity = new ushort[w * h];
+            for (int i = 0; i < heights.Length; i++)
+            {
+                heights[i] = (ushort)(i * 37 % 65521);
+                intensity[i] = (ushort)(i % 256);
+            }
+            var zmap = new DCZMapData { DataWidth = w, DataHeight = h, XResolution = 0.01f, ZResolution = 0.002f, YResolution = 0.05f, Data = heights, Intensity = intensity };
+            var path = Path.GetTempFileName();
+            try
+            {
+                zmap.Save(path, ZMapDataSaveMode.Data | ZMapDataSaveMode.Intensity);
+                Assert.True(DCZMapData.IsCompressedFile(path));
+
+                var loaded = new DCZMapData();
+                loaded.LoadFromFile(path);
+                Assert.Equal(w, loaded.DataWidth);
+                Assert.Equal(h, loaded.DataHeight);
+                Assert.Equal(0.002f, loaded.ZResolution);
+                Assert.Equal(0.05f, loaded.YResolution);
+                Assert.Equal(heights, loaded.Data);
+                Assert.Equal(intensity, loaded.Intensity);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void PointCloud_SavedAsPcd_LoadsTheSamePoints()
+        {
+            var pcd = new PcdData { Width = 2, Height = 1, PointCount = 2 };
+            pcd.Points.Add(new PcdPoint3D { X = 1.5f, Y = -2f, Z = 0.25f });
+            pcd.Points.Add(new PcdPoint3D { X = 3f, Y = 4f, Z = -5.5f });
+            var path = Path.GetTempFileName();
+            try
+            {
+                pcd.Save(path);
+                var loaded = new PcdData();
+                loaded.LoadFromFile(path);
+                Assert.Equal(2, loaded.PointCount);
+                Assert.Equal(2, loaded.Points.Count);
+                Assert.Equal(-2f, loaded.Points[0].Y);
+                Assert.Equal(-5.5f, loaded.Points[1].Z);
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void LightProtocol_TcpRange_TellsTcpFromSerial()
+        {
+            Assert.True(LightCommunicationProtocolEnum.TCP.IsTcpProtocol());
+            Assert.True(LightCommunicationProtocolEnum.UserCustomTCP10.IsTcpProtocol());
+            Assert.False(LightCommunicationProtocolEnum.UserCustomSerialPort10.IsTcpProtocol());
+            Assert.True(LightCommunicationProtocolEnum.LHLMDSerialPort.IsSerialPortProtocol());
+        }
+    }
+}

@@ -1,0 +1,142 @@
+using System.Linq;
+using System.Xml.Linq;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Calculator;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
+using DALMELIO.Windows.Infrastructure;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Procedure (engine): an atom reads another atom's output through a reference, runs, reports
+    /// its results, and is saved, loaded and copied.
+    /// </summary>
+    public class EngineTests
+    {
+        private static readonly IReferencedDataService RefData;
+
+        static EngineTests()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            if (ServiceManager.Instance.GetService<ITypeService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(ITypeService), new TypeService());
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+            RefData = ServiceManager.Instance.GetService<IReferencedDataService>();
+        }
+
+        /// <summary>
+        /// A case-select atom whose input references the output "Value" of atom ATOM_900 (holding
+        /// input), with one case "2" returning "two" and the default "other".
+        /// </summary>
+        private static AtomCaseSelect NewCaseSelect(object input)
+        {
+            var source = new OutputItem("ATOM_900_Output_1", "Value", true, typeof(int), input);
+            RefData.AddItem(source);
+            var atom = new AtomCaseSelect();
+            atom.InitAtom(null, 0);
+            var setting = atom.MySetting;
+            setting.ReturnValueType = typeof(string);
+            setting.SetReference(setting.InputValueRef, source.Id, "Value");
+            setting.DefaultOutputValueRef = setting.CreateRefItem(typeof(string));
+            setting.DefaultOutputValueRef.CustomValue = "other";
+            var item = new CaseSelectCompareItem(setting) { ConstValue = "2" };
+            item.CompareToValueRef.Item.CustomValue = "two";
+            setting.CaseSelectCompareItems.Add(item);
+            return atom;
+        }
+
+        [Fact]
+        public void Run_ReadsReferencedOutput_AndReportsResults()
+        {
+            var atom = NewCaseSelect(2);
+
+            Assert.True(atom.Run(false));
+            Assert.Equal("two", atom.OutputItems.GetValueByName("Result"));
+            Assert.Equal(AtomStatus.Successful, atom.Status);
+            Assert.Equal(true, atom.CommonResultItems.GetValueByName(AtomBase.SegRunResult));
+            Assert.Equal(1, atom.CommonResultItems.GetValueByName(AtomBase.SegRunTimes));
+            Assert.True(atom.ManualResetEvent.WaitOne(0));
+        }
+
+        [Fact]
+        public void SaveLoad_KeepsIdNameSettingAndOutputIds()
+        {
+            var atom = NewCaseSelect(5);
+            atom.CustomizedName = "Pick";
+            atom.IsEnabled = false;
+            var xml = atom.Serialize();
+
+            var loaded = new AtomCaseSelect();
+            loaded.InitAtom(null, 0);
+            loaded.Deserialize(XElement.Parse(xml.ToString()));
+
+            Assert.Equal(atom.Id, loaded.Id);
+            Assert.Equal("Pick", loaded.DisplayName);
+            Assert.False(loaded.IsEnabled);
+            Assert.Equal(atom.OutputItems.GetItemByName("Result").Id, loaded.OutputItems.GetItemByName("Result").Id);
+            Assert.True(loaded.Run(false));
+            Assert.Equal("other", loaded.OutputItems.GetValueByName("Result"));
+        }
+
+        [Fact]
+        public void Clone_GetsOwnIdAndKeepsSetting()
+        {
+            var atom = NewCaseSelect(2);
+            var copy = (AtomCaseSelect)atom.Clone();
+
+            Assert.NotEqual(atom.Id, copy.Id);
+            Assert.StartsWith(copy.Id + "_", copy.OutputItems.GetItemByName("Result").Id);
+            Assert.True(copy.Run(false));
+            Assert.Equal("two", copy.OutputItems.GetValueByName("Result"));
+        }
+
+        [Fact]
+        public void Run_Failure_RecordsErrorAndStatus()
+        {
+            var atom = NewCaseSelect(2);
+            atom.MySetting.CaseSelectCompareItems.Clear();
+
+            Assert.False(atom.Run(false));
+            Assert.Equal(AtomStatus.Failed, atom.Status);
+            Assert.Equal(0x00430741, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            Assert.Equal(false, atom.CommonResultItems.GetValueByName(AtomBase.SegRunResult));
+        }
+
+        [Fact]
+        public void TryLock_OnlyFirstCallerUntilReset()
+        {
+            var atom = NewCaseSelect(2);
+
+            Assert.True(atom.TryLock());
+            Assert.False(atom.TryLock());
+            atom.ResetStatus();
+            Assert.True(atom.TryLock());
+        }
+
+        [Fact]
+        public void Calculator_MatchesLongestParameterNamesWithoutOverlap()
+        {
+            var atom = new AtomNumericExpression();
+            atom.InitAtom(null, 0);
+            var calc = atom.CalculatorSetting;
+            for (var i = 0; i < 10; i++)
+            {
+                calc.AddRefParameter();
+            }
+
+            var matches = calc.MatchParamaterNames("@arg10*@arg1");
+
+            Assert.Equal(new[] { 0, 7 }, matches.Keys.OrderBy(k => k).ToArray());
+            Assert.Equal("@arg10", matches[0]);
+            Assert.Equal("@arg1", matches[7]);
+        }
+    }
+}
