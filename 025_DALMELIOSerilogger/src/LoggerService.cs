@@ -116,13 +116,13 @@ namespace DALMELIO.Serilogger
                 log.ID = GetLogID();
                 // New logs get a fresh ID and a translated default name with a generated suffix;
                 // loaded logs keep their saved ID, or get a new one if it is missing.
-                log.DisplayName = TranslateHelper.Translate("Log.UserLog") + IDGenerator.Instance.GetId(IdType.LogItemName);
+                log.DisplayName = TranslateHelper.Translate("Log.UserLog") + IDGenerator.Instance.GetId(IdType.Log);
             }
             else
             {
                 log.Deserialize(element);
                 if (string.IsNullOrEmpty(log.ID))
-                    log.ID = IDGenerator.Instance.Generator(IdType.LogItemName);
+                    log.ID = IDGenerator.Instance.Generator(IdType.Log);
             }
             // The log is initialized before it is added, so list change handlers see a logger that
             // is ready to write.
@@ -353,7 +353,7 @@ namespace DALMELIO.Serilogger
         /// </summary>
         private string GetLogID()
         {
-            var id = IDGenerator.Instance.Generator(IdType.LogItemName);
+            var id = IDGenerator.Instance.Generator(IdType.Log);
             bool isUnique = true;
             foreach (var item in _userLogs)
             {

@@ -93,7 +93,7 @@ namespace DALMELIO.Core.Log
         /// <summary>
         /// How many entries a log view shows at most.
         /// </summary>
-        int DisplayCount { get; }
+        int DisplayCount { get; set; }
 
         /// <summary>
         /// The folder the log files are written under.
