@@ -54,7 +54,7 @@ namespace DALMELIO.Presentation.ViewModels
             var sourceType = IDHelper.GetIdType(sourceId);
             switch (sourceType)
             {
-                case IdType.FlowItem:
+                case IdType.Atom:
                     if (IDHelper.ExtractParentId(sourceId, out var atomId))
                     {
                         var flowPageService = ServiceManager.Instance.GetService<IFlowPageService>();
@@ -74,7 +74,7 @@ namespace DALMELIO.Presentation.ViewModels
                             // Output items are checked before common result items, so an id found
                             // in both resolves to the output item. The result is formatted as
                             // "Atom.Item".
-                            var item = atom.OutputItems.GetItemById(sourceId);
+                            IDataItem item = atom.OutputItems.GetItemById(sourceId);
                             if (item == null)
                             {
                                 item = atom.CommonResultItems.GetItemById(sourceId);
@@ -97,7 +97,7 @@ namespace DALMELIO.Presentation.ViewModels
                     }
 
                     break;
-                case IdType.RecipeItem:
+                case IdType.Recipe:
                     if (IDHelper.ExtractParentId(sourceId, out var recipeId))
                     {
                         var recipe = ServiceManager.Instance.GetService<IRecipeService>().Templates.FirstOrDefault(x => x.Id == recipeId);
@@ -111,7 +111,7 @@ namespace DALMELIO.Presentation.ViewModels
                         }
                     }
                     break;
-                case IdType.SystemStatusItem:
+                case IdType.SystemVariable:
                     var systemStatusItem = ServiceManager.Instance.GetService<ISystemVariableService>().GetItemById(sourceId);
                     if (systemStatusItem != null)
                     {
@@ -119,7 +119,7 @@ namespace DALMELIO.Presentation.ViewModels
                     }
 
                     break;
-                case IdType.ModuleStartStep:
+                case IdType.GroupInput:
                     // Module start steps resolve only when the setting belongs to a group module;
                     // any other setting gives an empty name.
                     if (this.Setting is AtomSettingGroupModule atomSettingGroupModule)

@@ -147,7 +147,7 @@ namespace DALMELIO.Presentation.ViewModels
         {
             switch (e.ChangeMode)
             {
-                case DataItemChangeMode.Add:
+                case DataItemChangeMode.Added:
                     var item = e.NewValue as IDataItem;
                     // Adds with an id that is already present are ignored, so each id appears at
                     // most once.
@@ -164,7 +164,7 @@ namespace DALMELIO.Presentation.ViewModels
                     }
 
                     break;
-                case DataItemChangeMode.Remove:
+                case DataItemChangeMode.Removed:
                     {
                         var removedItem = e.OldValue as IDataItem;
                         var vm = this.TotalItems.FirstOrDefault(x => x.Id == removedItem.Id);

@@ -10,7 +10,6 @@ using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Parameters;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.UI.Menu;
 using DALMELIO.Services.SystemServices;
 
 namespace DALMELIO.Presentation.ViewModels

@@ -12,6 +12,9 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
 using DALMELIO.Windows.Infrastructure;
 using Xunit;
 
+// The engine's services and translations are process-wide, so the test classes run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace DALMELIO.Services.Zalnovio.Tests
 {
     /// <summary>

@@ -9,7 +9,6 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
     using System.Windows.Threading;
     using DALMELIO.Core;
     using DALMELIO.Core.Collections;
-    using DALMELIO.Core.ComponentModel;
     using DALMELIO.Core.Serialization;
     using DALMELIO.Infrastructure.Commands;
     using DALMELIO.Infrastructure.Enums;
@@ -19,16 +18,9 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
     using DALMELIO.Infrastructure.ViewModels;
     using DALMELIO.Core.Enums;
     using DALMELIO.Core.Log;
-    using DALMELIO.Algorithm.Wrapper.Enums;
-    using DALMELIO.Models.Base.Infrastructure;
-    using DALMELIO.Models.Base.Models;
     using DALMELIO.Models.Base.Specific;
-    using DALMELIO.Models.Base.Specific.Config;
     using DALMELIO.Models.Base.Specific.Log;
-    using DALMELIO.Models.Base.Specific.SystemExtend;
-    using DALMELIO.Models.Base.Specific.UserInfo;
     using DALMELIO.Models.Base.ViewModels;
-    using DALMELIO.Models.Base.VP.Algorithms;
     using DALMELIO.Services.Zalnovio.AccountAuthority;
 
     public class AccountAuthoritySettingViewModel : ViewModel
@@ -259,7 +251,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
             }
         }
 
-        private readonly SelectedPage _selectedIndex;
+        private SelectedPage _selectedIndex;
 
         public SelectedPage SelectedIndex
         {
@@ -270,6 +262,8 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
 
             set
             {
+                this._selectedIndex = value;
+                this.RaisePropertyChanged("SelectedIndex");
             }
         }
         #endregion
@@ -682,7 +676,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
                 if (MessageBoxResultExtend.OK == msgResult)
                 {
                     var res = this.accountService.DeleteAccount(this.SelectedVPAccount);
-                    if (res == DeleteResult.OK)
+                    if (res == DeleteResult.Success)
                     {
                         this.UpdateItemsource();
                     }
@@ -756,7 +750,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
 
                 if (MessageBoxResultExtend.OK == msgResult)
                 {
-                    DeleteResult res = DeleteResult.OK;
+                    DeleteResult res = DeleteResult.Success;
                     // Only "admin" may clear accounts, and this is checked after the confirmation
                     // dialog.
                     if (this.accountService.CurrentAccount.Name != "admin")
@@ -774,7 +768,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
                             // Only the last result is reported, so a failure other than
                             // AreLoggedIn can be hidden by a later OK.
                             res = this.accountService.DeleteAccount(item);
-                            if (res == DeleteResult.AreLoggedIn)
+                            if (res == DeleteResult.Self)
                             {
                                 break;
                             }
@@ -835,7 +829,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
                 // On failure the service's reason text is shown and the create page stays open
                 // with its input.
                 var createResult = this.accountService.CreateAccount(newAccount, out string reason);
-                if (createResult == CreateAccountResult.OK)
+                if (createResult == CreateAccountResult.Success)
                 {
                     this.UpdateItemsource();
                     this.SelectedIndex = SelectedPage.AccountListPage;

@@ -243,7 +243,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
         {
             // The event may come from another thread, so the rebuild is marshalled to the main
             // dispatcher.
-            DALMELIO.Core.ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Normal, new Action(() =>
+            DALMELIO.Core.ServiceManager.MainDispatcher.BeginInvoke(DALMELIO.Core.VDispatcherPriority.Normal, new Action(() =>
             {
                 UpdateAllRoles();
                 UpdateEnable();

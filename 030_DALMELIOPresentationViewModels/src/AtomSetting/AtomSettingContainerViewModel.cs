@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using DALMELIO.Core;
-using DALMELIO.Core.Attribute;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Core.Times;
 using DALMELIO.Core.UtilityService;

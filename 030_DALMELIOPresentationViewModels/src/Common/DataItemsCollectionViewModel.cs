@@ -95,7 +95,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
                     // construction, so it must exist before the first assignment.
                     _showViewerCommand = new ButtonCommand("ShowViewer", ShowViewer)
                     {
-                        Icon = Infrastructure.Enums.IconEnum.Layers,
+                        Icon = Infrastructure.Enums.IconEnum.ObjectViewer,
                         Description = "Viewer"
 
                     };

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALMELIO.Core.Exceptions;
 using DALMELIO.Infrastructure.ViewModels;
 
 namespace DALMELIO.Presentation.ViewModels.Common

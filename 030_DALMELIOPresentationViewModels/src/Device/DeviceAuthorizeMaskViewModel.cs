@@ -30,7 +30,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
         public void UpdateAuthorize()
         {
             var permission = _deviceService.CheckDevicePermission(_device);
-            if (permission == DeviceLicensePermissionEnum.Valid)
+            if (permission == DeviceLicensePermissionEnum.LicenseOK)
             {
                 IsVisible = false;
                 PermissionText = string.Empty;

@@ -4,10 +4,8 @@ namespace DALMELIO.Presentation.ViewModels.Device
     using System.Collections.ObjectModel;
     using DALMELIO.Infrastructure.Commands;
     using DALMELIO.Infrastructure.MessageService;
-    using DALMELIO.Infrastructure.Model.Xml;
     using DALMELIO.Infrastructure.Utilities;
     using DALMELIO.Infrastructure.ViewModels;
-    using DALMELIO.Infrastructure.ViewModels.Tables;
     using DALMELIO.Models.Base;
     using DALMELIO.Models.Base.Specific.Device;
     using DALMELIO.Presentation.ViewModels.Common;
@@ -58,7 +56,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
         /// </summary>
         static DeviceDebugViewModelBase()
         {
-            _IsShowDeviceTestPage = ResourceManager.GetValue<bool>("FactoryDebug", "IsShowDeviceTestPage");
+            _IsShowDeviceTestPage = ResourceManager.GetValue<bool>("FactoryDebug", "IsShowDeviceTestPage", false);
         }
 
         public DeviceDebugViewModelBase(DeviceViewModelBase deviceViewModel)
@@ -99,7 +97,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
         /// </summary>
         private void Device_StatusChanged(object sender, EventArgs e)
         {
-            if (IsTesting && Device.Status != DeviceStatus.Ready)
+            if (IsTesting && Device.Status != DeviceStatus.Opened)
             {
                 StopTest();
             }
@@ -166,7 +164,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
         /// </summary>
         protected virtual bool CanTest()
         {
-            if (Device.Status != DeviceStatus.Ready)
+            if (Device.Status != DeviceStatus.Opened)
             {
                 MessageBoxService.ShowMessageBox("Tips", "Device.NotConnected", "DeviceManagerWindow");
                 return false;

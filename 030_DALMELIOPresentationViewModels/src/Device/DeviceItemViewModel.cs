@@ -5,13 +5,8 @@ namespace DALMELIO.Presentation.ViewModels.Device
     using DALMELIO.Core;
     using DALMELIO.Core.CustomEventArgs;
     using DALMELIO.Core.Enums;
-    using DALMELIO.Core.Threading;
-    using DALMELIO.Infrastructure.Models.Helper;
-    using DALMELIO.Infrastructure.Resources;
-    using DALMELIO.Infrastructure.Resources.Helper;
     using DALMELIO.Infrastructure.Utilities;
     using DALMELIO.Infrastructure.ViewModels;
-    using DALMELIO.Images.ZalnovioImage;
     using DALMELIO.Models.Base;
     using DALMELIO.Models.Base.Specific.Device;
     using DALMELIO.Models.Base;

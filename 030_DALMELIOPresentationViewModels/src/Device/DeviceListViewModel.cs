@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Threading;
 using DALMELIO.Core.Times;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Commands;
@@ -137,7 +136,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
             Items.ToArray().Foreach(RemoveDeviceVm);
             _deviceService.DevicesChanged -= OnDevicesChanged;
 
-            foreach (IViewModel viewModel in DeviceVms)
+            foreach (IClean viewModel in DeviceVms)
             {
                 try
                 {
@@ -209,7 +208,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
                     {
                         ToolInfo info = tool.Info;
                         var permission = _deviceService.CheckDeviceCreatePermission(info);
-                        if (permission != DeviceLicensePermissionEnum.Valid)
+                        if (permission != DeviceLicensePermissionEnum.LicenseOK)
                         {
                             string text = TranslateHelper.Translate(info.GroupName) + " " + TranslateHelper.Translate(EnumDescriptionHelper.GetTranslaterDescription(permission));
                             _messageBoxService.ShowMessageBox("Tips", text, "DeviceManagerWindow");

@@ -15,9 +15,7 @@ using System.Windows.Threading;
 using System.Windows.Input;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Device.License;
 using DALMELIO.Models.Base.Specific.Device.Factory;
-using DALMELIO.Infrastructure.Controls;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Models.Base.Specific.Log;
 
@@ -64,7 +62,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
             {
                 IsVisible = true;
                 string message = TranslateHelper.Translate(
-                    EnumDescriptionHelper.GetTranslaterDescription(DeviceCreatedResultEnum.LackofDriver));
+                    EnumDescriptionHelper.GetTranslaterDescription(DeviceCreatedResultEnum.DriverNotInstalled));
                 // The translated template takes the device display name as its {0} argument.
                 Description = string.Format(message, _device.DisplayName);
                 AuthorizeMaskVm.IsVisible = false;
@@ -72,9 +70,9 @@ namespace DALMELIO.Presentation.ViewModels.Device
             else
             {
                 var permissionResult = _deviceService.CheckDevicePermission(_device);
-                // Any result other than IsValid shows both overlays, with the group name and the
+                // Any result other than LicenseOK shows both overlays, with the group name and the
                 // reason joined by a space.
-                if (permissionResult != DeviceLicensePermissionEnum.IsValid)
+                if (permissionResult != DeviceLicensePermissionEnum.LicenseOK)
                 {
                     IsVisible = true;
                     AuthorizeMaskVm.IsVisible = true;

@@ -14,7 +14,6 @@ using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.ViewModels;
 
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Backup.Util;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
@@ -166,7 +165,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
                     _wizardManager.Startup("Loading", "Device.Importing", () =>
                     {
                         Import(filePath);
-                    }, modalAction: true);
+                    });
                 });
             }
         }

@@ -142,7 +142,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
         {
             var deviceService = ServiceManager.Instance.GetService<IDeviceService>();
             // Only LoadSuccess counts as permitted; any other permission result disables the tool.
-            return deviceService.CheckDevicePermission(info) == DeviceLicensePermissionEnum.LoadSuccess;
+            return deviceService.CheckDevicePermission(info) == DeviceLicensePermissionEnum.LicenseOK;
         }
 
         public static bool CheckDriver(string key)

@@ -7,7 +7,6 @@ using DALMELIO.Core.Log;
 using DALMELIO.Core.Times;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Controls;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Services;
@@ -269,15 +268,15 @@ namespace DALMELIO.Presentation.ViewModels.Device
         {
             // Setting IsChecked fires IsCheckedChanged, which also updates the button text and
             // control state.
-            this.ConnectCommand.IsChecked = (Device.Status == DeviceStatus.Connected);
-            if(Device.Status == DeviceStatus.Connected)
+            this.ConnectCommand.IsChecked = (Device.Status == DeviceStatus.Opened);
+            if(Device.Status == DeviceStatus.Opened)
             {
                 this.UpdateMessage("ConnectSuccess");
             }
             else
             {
                 string message;
-                this.Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessage, out message);
+                this.Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out message);
                 // An empty driver error falls back to the generic "UnConnected" key.
                 if (string.IsNullOrEmpty(message))
                 {
@@ -288,12 +287,12 @@ namespace DALMELIO.Presentation.ViewModels.Device
                     RunningLog.WriteDebug(Core.Enums.VPModule.Algorithm, DisplayName.Value ?? "", "UpdateMessage", 
                         message);
                 }
-                // Only InitializeFailed is shown as an error with the code prefix; other
+                // Only an Error status is shown as an error with the code prefix; other
                 // non-connected states show as plain information.
                 this.UpdateMessage(
-                   Device.Status == DeviceStatus.InitializeFailed
+                   Device.Status == DeviceStatus.Error
                        ? "0x00700018" + TranslateHelper.Translate(message)
-                       : message,Device.Status != DeviceStatus.InitializeFailed? MessageLevel.Information: MessageLevel.Error);
+                       : message,Device.Status != DeviceStatus.Error? MessageLevel.Information: MessageLevel.Error);
             }
             
             UpdateControlState();
@@ -359,11 +358,11 @@ namespace DALMELIO.Presentation.ViewModels.Device
         /// </summary>
         private void OnConnectExecuted(object obj)
         {
-            if (this.Device.Status == DeviceStatus.Connected)
+            if (this.Device.Status == DeviceStatus.Opened)
             {
                 this.OnDoDisconnect();
             }
-            else if (this.Device.Status != DeviceStatus.Connected)
+            else if (this.Device.Status != DeviceStatus.Opened)
             {
                 this.OnDoConnect();
             }
@@ -564,7 +563,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
             this.OnPreDisconnected();
             if (Device.UnInitialize() != DeviceResultEnum.Success)
             {
-                string lastErrorMsg = this.GetParamValue<string>(DeviceParameterEnum.LastErrorMessage);
+                string lastErrorMsg = this.GetParamValue<string>(DeviceParameterEnum.LastErrorMessgae);
                 if (string.IsNullOrEmpty(lastErrorMsg))
                 {
                     lastErrorMsg = "DisConnectFailed";
@@ -617,7 +616,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
                             {
                                 System.Threading.Thread.Sleep(delayTime);
                             }
-                            if (returnValue == DeviceResultEnum.FreeLicense)
+                            if (returnValue == DeviceResultEnum.NoLicense)
                             {
                                 UpdateMessage("0x00700018" + TranslateHelper.Translate("FreeLicense"), MessageLevel.Warning);
                                 // Returns before the UI-thread post-connect step, so neither
@@ -632,7 +631,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
                                 var lastErrorMessage = this.Device.LastErrorMessage;
                                 if (string.IsNullOrEmpty(lastErrorMessage))
                                 {
-                                    lastErrorMessage = this.GetParamValue<string>(DeviceParameterEnum.LastErrorMessage);
+                                    lastErrorMessage = this.GetParamValue<string>(DeviceParameterEnum.LastErrorMessgae);
                                     if (string.IsNullOrEmpty(lastErrorMessage))
                                     {
                                         lastErrorMessage = "0x00700018" + TranslateHelper.Translate("ConnectFailed");
@@ -725,7 +724,7 @@ namespace DALMELIO.Presentation.ViewModels.Device
 
         protected virtual void UpdateConnetButtonState()
         {
-            this.ConnectCommand.IsChecked = this.Device.Status == DeviceStatus.Connected;
+            this.ConnectCommand.IsChecked = this.Device.Status == DeviceStatus.Opened;
         }
 
         protected virtual bool CanDoConnet()

@@ -1,4 +1,3 @@
-using DALMELIO.Infrastructure.ViewModels.Tables;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Property;

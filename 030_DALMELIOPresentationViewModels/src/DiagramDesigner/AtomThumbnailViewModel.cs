@@ -2,7 +2,6 @@ using System.Windows.Input;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.DataTypes;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Services;
@@ -100,7 +99,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             _status = ((IRunAtom)atom).Status;
 			_atom.DisplayCell.Left.ValueChanged += new System.EventHandler(this.OnPropertyDataValueChanged);
 			_atom.DisplayCell.Top.ValueChanged += new System.EventHandler(this.OnPropertyDataValueChanged);
-			((IRunAtom)_atom).StatusChanged += new System.EventHandler<System.EventArgs>(this.OnAtomStatusChanged);
+			((IRunAtom)_atom).StatusChanged += new System.EventHandler(this.OnAtomStatusChanged);
 			_atom.BackgroundEnumChanged += new System.EventHandler<ValueChangedEventArgs<int>>(this.OnBackgroundEnumChanged);
 			_atom.DisplayNameChanged += this.Atom_OnDisplayNameChanged;
 			_name = atom.DisplayName;
@@ -530,7 +529,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 
             if (_atom != null)
 			{
-				((IRunAtom)_atom).StatusChanged -= new System.EventHandler<EventArgs>(this.OnAtomStatusChanged);
+				((IRunAtom)_atom).StatusChanged -= new System.EventHandler(this.OnAtomStatusChanged);
 				_atom.BackgroundEnumChanged -= new System.EventHandler<ValueChangedEventArgs<int>>(this.OnBackgroundEnumChanged);
 				_atom.DisplayCell.Left.ValueChanged -= new System.EventHandler(this.OnPropertyDataValueChanged);
 				_atom.DisplayCell.Top.ValueChanged -= new System.EventHandler(this.OnPropertyDataValueChanged);

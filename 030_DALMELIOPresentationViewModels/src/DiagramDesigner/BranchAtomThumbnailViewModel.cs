@@ -46,7 +46,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 
             // Replays every existing node as an add, so the tiles are built through the same path
             // as later changes and stay in node order.
-            this.OnNodesChanged(this, new CollectionChangedArgs<IAtomBranchNode>(new List<IAtomBranchNode>(), atom.Nodes, -1));
+            this.OnNodesChanged(this, new CollectionChangedArgs<IAtomBranchNode>(new List<IAtomBranchNode>(), new List<IAtomBranchNode>(atom.Nodes), -1));
         }
 
         #endregion

@@ -7,7 +7,6 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
     using DALMELIO.Core;
     using DALMELIO.Core.Collections;
     using DALMELIO.Core.DataTypes;
-    using DALMELIO.Core.Services;
     using DALMELIO.Infrastructure.Commands;
     using DALMELIO.Infrastructure.ViewModels;
     using DALMELIO.Models.Base.Parameters;

@@ -32,7 +32,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             // Snaps the stored position before any handlers are attached, so this first correction
             // raises nothing for this view model. The true argument marks the horizontal axis.
             _note.DisplayCell.Left.Value = AttachPoint(_note.DisplayCell.Left.Value, true);
-            _note.DisplayCell.Top.Value = AttachPoint(_note.DisplayCell.Top.Value);
+            _note.DisplayCell.Top.Value = AttachPoint(_note.DisplayCell.Top.Value, false);
             _note.DisplayCell.Left.ValueChanged += this.OnPropertyDataValueChanged;
             _note.DisplayCell.Top.ValueChanged += this.OnPropertyDataValueChanged;
             _note.DisplayCell.Width.ValueChanged += this.OnPropertyDataValueChanged;
@@ -215,6 +215,25 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 
         #endregion
 
+        #region IDisplayCell
+
+        // The note's own cell stands behind the view model's IDisplayCell.
+        string IDisplayCell.Id { get => _note.DisplayCell.Id; set => _note.DisplayCell.Id = value; }
+
+        IPropertyData<double> IDisplayCell.Height => _note.DisplayCell.Height;
+
+        IPropertyData<double> IDisplayCell.Width => _note.DisplayCell.Width;
+
+        IPropertyData<double> IDisplayCell.Top => _note.DisplayCell.Top;
+
+        IPropertyData<double> IDisplayCell.Left => _note.DisplayCell.Left;
+
+        System.Xml.Linq.XElement DALMELIO.Models.Base.Specific.ISerialize.Serialize() => _note.DisplayCell.Serialize();
+
+        void DALMELIO.Models.Base.Specific.ISerialize.Deserialize(System.Xml.Linq.XElement ele) => _note.DisplayCell.Deserialize(ele);
+
+        #endregion
+
         #region 方法
 
         /// <summary>
@@ -258,7 +277,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
                 }
                 else if(property.PropertyName == "Top")
                 {
-                    this._note.DisplayCell.Top.Value = AttachPoint((double)property.Value);
+                    this._note.DisplayCell.Top.Value = AttachPoint((double)property.Value, false);
                 }
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using DALMELIO.Core.DataTypes;
-using DALMELIO.Core.Model;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;

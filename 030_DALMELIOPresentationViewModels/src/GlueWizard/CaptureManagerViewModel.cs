@@ -103,8 +103,8 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
                     {
                         // Writes the serial number even for a camera that is already connected;
                         // SetConnected writes it again.
-                        cameraOpInfo.Camera.Visitor.SetParamValue(DeviceParameterEnum.SerialNumber, cameraOpInfo.StringChoiceHeaderVM.SelectedItem);
-                        if (cameraOpInfo.Camera.Status != DeviceStatus.Connected)
+                        cameraOpInfo.Camera.Visitor.SetParamValue(DeviceParameterEnum.CurrentSN, cameraOpInfo.StringChoiceHeaderVM.SelectedItem);
+                        if (cameraOpInfo.Camera.Status != DeviceStatus.Opened)
                         {
                             cameraOpInfo.SetConnected(true);
                         }
@@ -200,11 +200,11 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             {
                 // The serial number must be set before Initialize so that the chosen device is
                 // opened.
-                _camera.Visitor.SetParamValue(DeviceParameterEnum.SerialNumber, StringChoiceHeaderVM.SelectedItem);
+                _camera.Visitor.SetParamValue(DeviceParameterEnum.CurrentSN, StringChoiceHeaderVM.SelectedItem);
                 //IRI2相机仅支持mono8像素格式
                 if (_camera.DeviceType == DeviceTypeEnum.Camera2)
                 {
-                    _camera.Visitor.SetParamValue(DeviceParameterEnum.PixelFormat, PixelFormat.Mono8);
+                    _camera.Visitor.SetParamValue(DeviceParameterEnum.CurrentFormat, PixelFormat.Mono8);
                 }
                 _camera.Initialize();
                 // After connecting, the button shows the close action, and after closing the

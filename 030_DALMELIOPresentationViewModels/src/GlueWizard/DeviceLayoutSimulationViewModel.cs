@@ -8,7 +8,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Presentation.ViewModels.DeviceManage;
 using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Presentation.ViewModels.GlueWizard

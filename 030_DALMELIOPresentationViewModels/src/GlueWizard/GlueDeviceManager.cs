@@ -27,21 +27,18 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             // the light and TCP checks and is otherwise ignored.
             _cameraTypes = new []
             {
-                DeviceTypeEnum.VPSensor_U3V,
-                DeviceTypeEnum.Dorderix_3D_U3V,
-                DeviceTypeEnum.MindVision_GigE,
-                DeviceTypeEnum.Dorderix_GigE,
-                DeviceTypeEnum.Huaray_GigE
+                DeviceTypeEnum.CameraELLEVEL,
+                DeviceTypeEnum.Camera3DDorderixRobot,
+                DeviceTypeEnum.CameraMindVision,
+                DeviceTypeEnum.CameraDorderixRobot,
+                DeviceTypeEnum.CameraTalvoDor
             };
 
             // Light controller types the wizard lists; add a new controller type here or it will
             // not appear.
             _lightTypes = new[]
             {
-                DeviceTypeEnum.P200V_Light,
-                DeviceTypeEnum.HC6PR_Light,
-                DeviceTypeEnum.P200V_V200_Light,
-                DeviceTypeEnum.V510DP_Light,
+                DeviceTypeEnum.LightELLEVEL,
             };
 
             TcpServiceList = new List<Tcp>();
@@ -85,7 +82,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
                     // device of that type, since the list does not depend on which instance asks.
                     if(!CameraTypeSNDictionary.ContainsKey(device.DeviceType))
                     {
-                        ((IDeviceVisitor)cameraDvc.Visitor).GetParamValue(DeviceParameterEnum.SupportedImageDevices, out IVPCameraInfo[] supported);
+                        ((IDeviceVisitor)cameraDvc.Visitor).GetParamValue(DeviceParameterEnum.AllCameraInfo, out IVPCameraInfo[] supported);
                         // No entry is added when the query gives nothing, so readers must check
                         // the key before indexing.
                         if (supported != null)
@@ -110,7 +107,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
 
                     LightSettings[device.DeviceType].Add(device as LightControllerBase);
                 }
-                else if (device.DeviceType == DeviceTypeEnum.TCPServer_Client)
+                else if (device.DeviceType == DeviceTypeEnum.CommunicationTcp)
                 {
                     Tcp tcp = device as Tcp;
                     // IsClient decides which list a TCP device goes to; each TCP device lands in

@@ -20,9 +20,9 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             Description = cameraType.ToString();
             _controller = lightController;
 
-            // The model list always comes from the DefaultPlc profile, whatever camera type this
+            // The model list always comes from the Ellevel profile, whatever camera type this
             // tab was built for.
-            var modelEnums = LightConfig.Instance.Profilnets[LightProfinetEnum.DefaultPlc].Items.Select(
+            var modelEnums = LightConfig.Instance.Profilnets[LightProfinetEnum.Ellevel].Items.Select(
                 x =>
                 {
                     return new KeyValuePair<Enum, string>(x.Model, x.Description);
@@ -43,7 +43,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             // through GetBaudRate.
             IntTextBoxHeaderVM = new IntTextBoxHeaderViewModel("PLC.SerialBaudRate", x =>
             {
-                _controller.Visitor.SetParamValue(DeviceParameterEnum.PLCSerialBaudRate, x);
+                _controller.Visitor.SetParamValue(DeviceParameterEnum.SerialBaudRate, x);
             },
             () =>
             {
@@ -103,7 +103,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             // A null selection is ignored, so clearing the list leaves the last port in the
             // controller's parameters.
             if (PortStringChoiceHeaderVM.SelectedItem != null)
-                _controller.Visitor.SetParamValue(DeviceParameterEnum.PLCSerialPortName, PortStringChoiceHeaderVM.SelectedItem);
+                _controller.Visitor.SetParamValue(DeviceParameterEnum.SerialPortName, PortStringChoiceHeaderVM.SelectedItem);
         }
 
         private void ChannelStringChoiceHeaderVM_SelectItemChanged(object sender, EventArgs e)
@@ -126,7 +126,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
         int GetBaudRate()
         {
             int x;
-            _controller.Visitor.GetParamValue(DeviceParameterEnum.PLCSerialBaudRate, out x);
+            _controller.Visitor.GetParamValue(DeviceParameterEnum.SerialBaudRate, out x);
             if (x == 0)
                 x = 19200;
 

@@ -206,7 +206,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
         protected override void InitializeSettingItems()
         {
             base.InitializeSettingItems();
-            _dataType = CommonReportDataType.None;
+            _dataType = CommonReportDataType.Null;
 
             _setting = this.HMITool.InputSetting as HMICommonReportTableSetting;
             if (_setting != null)
@@ -597,17 +597,17 @@ namespace DALMELIO.Presentation.ViewModels.HMI
             var dataSourceType = _setting.GetReferencedType(refItem);
             if (dataSourceType == typeof(List<FAIData>))
             {
-                this.DataType = CommonReportDataType.SFData;
+                this.DataType = CommonReportDataType.FAI;
                 DataGridFilterViewModel = new DataGridFilterViewModel(this._setting.FilterSetting);
             }
             else if (dataSourceType == typeof(IMergedConnectorData))
             {
-                this.DataType = CommonReportDataType.ConnectorData;
+                this.DataType = CommonReportDataType.Connector;
                 DataGridFilterViewModel = new DataGridConnectorFilterViewModel(this._setting.FilterSetting);
             }
             else
             {
-                this.DataType = CommonReportDataType.None;
+                this.DataType = CommonReportDataType.Null;
             }
         }
 

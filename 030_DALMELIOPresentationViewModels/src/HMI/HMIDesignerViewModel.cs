@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 using DALMELIO.Core;
 using DALMELIO.Core.DataTypes;
-using DALMELIO.Core.Helper;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.MessageService;
@@ -233,7 +232,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
             // children the new window is titled "Window3". After a removal the titles can repeat.
             HMIWindow hMIWindow = new HMIWindow { Title = "Window" + (_hmiService.HMIWindowSet.ChildWindows.Count + 1).ToString() };
             hMIWindow.HMIRuntime.FullScreen = false;
-            hMIWindow.HMIRuntime.WindowState = HMIWindowState.Normal;
+            hMIWindow.HMIRuntime.WindowState = (int)System.Windows.WindowState.Normal;
             _hmiService.HMIWindowSet.Add(hMIWindow);
             // A brand-new window is normally absent from the cache, so the else branch creates,
             // caches and makes the new view model current.

@@ -405,7 +405,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
                 MyEnableRoleSelectViewModel =
                        new RoleSelectDetailViewModel(TranslateHelper.Translate("HMI.CanEdit"),
                                                      hmiInputSetting.HMIEnableMinimumRole,
-                                                     ModeOfRoleSelectViewModel.CanEdit, HMITool.Key + "[" + HMITool.Id + "]",
+                                                     ModeOfRoleSelectViewModel.Edit, HMITool.Key + "[" + HMITool.Id + "]",
                                                      this);
 
                 MyVisibleRoleSelectViewModel =

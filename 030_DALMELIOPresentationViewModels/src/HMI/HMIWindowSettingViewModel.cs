@@ -53,7 +53,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
             this.LostFocusCommand = new Command("LostFocus", OnLostFocusCommandExecuter);
             // The type name starts out as the translated label and can be replaced through the
             // property.
-            _typeName = Translate("HMI.Button.Window");
+            _typeName = TranslateHelper.Translate("HMI.Button.Window");
         }
         /// <summary>
         /// 選擇影像指令

@@ -1,4 +1,3 @@
-using DALMELIO.Algorithm.Wrapper.Models;
 using DALMELIO.Services.Zalnovio;
 using System;
 using System.Collections.Generic;
@@ -9,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Input;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Enums;
@@ -23,17 +21,14 @@ using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Core.Configuration;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Windows.Infrastructure.Util.CommonDialog;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Models.Base.UndoMananger;
-using DALMELIO.Core.Models;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure;
-using DALMELIO.Core.Input;
+using DALMELIO.Infrastructure.Input;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Interfaces;
@@ -125,7 +120,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
 
             // Existing tools are loaded before the change event is subscribed, so they do not go
             // through the selection logic for newly added tools.
-            AddTools(hMIWindow.HMIToolList);
+            AddTools(hMIWindow.HMIToolList.ToList());
 
             hMIWindow.IHMIToolsChanged += MainWindow_IHMIToolsChanged;
 

@@ -170,7 +170,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                     SetData(MPAUpdateDataType.Exposure);
                     if (_selectedCamera != null)
                     {
-                        _selectedCamera.Visitor.SetParamValue(DeviceParameterEnum.ExposureTime, p);
+                        _selectedCamera.Visitor.SetParamValue(DeviceParameterEnum.Exposure, p);
                         DeviceModified = true;
                     }
                 },
@@ -601,7 +601,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                     if (DialogUtilities.SaveFile(ref fileName, filter))
                     {
                         Bitmap bitmap = _imageService.VPImageToBitmap(MPARecordVM.Image).Control as Bitmap;
-                        bitmap.Save(fileName, ImageFormat.Bmp);
+                        bitmap.Save(fileName, System.Drawing.Imaging.ImageFormat.Bmp);
                     }
                 }
             }
@@ -639,7 +639,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                     // Hardware values are read back into the inputs after rounding to Digits
                     // places. If a read fails, the value stays 0.
                     double value = 0;
-                    camera.Visitor.GetParamValue(DeviceParameterEnum.ExposureTime, out value);
+                    camera.Visitor.GetParamValue(DeviceParameterEnum.Exposure, out value);
                     ExposureVM.Value = Math.Round(value, DALMELIO.Presentation.ViewModels.MPA.MPAAdjustImageDataViewModel.Digits);
                     SetData(MPAUpdateDataType.Exposure);
 
@@ -744,7 +744,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
         {
             // The camera is captured once. Switching cameras does not redirect a running loop.
             var camera = _selectedCamera as CameraBase;
-            while (!_isCleaned && camera != null && camera.Status == DeviceStatus.Working && camera.Visitor.IsOpen && camera.Visitor.IsConnected && camera.Visitor.IsGrabbing)
+            while (!_isCleaned && camera != null && camera.Status == DeviceStatus.Opened && camera.Visitor.IsOpen && camera.Visitor.IsConnected && camera.Visitor.IsGrabbing)
             {
                 lock (_saveImageLocker)
                 {

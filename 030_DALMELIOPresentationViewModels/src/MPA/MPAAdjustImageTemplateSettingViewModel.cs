@@ -1,4 +1,3 @@
-using DALMELIO.Algorithm.Wrapper.MVision;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Services;
@@ -13,13 +12,10 @@ using System.Linq;
 using System.Windows.Input;
 using System.IO;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Wrapper.MVision.Class;
 using DALMELIO.Core;
 using DALMELIO.Core.UtilityService;
-using DALMELIO.Algorithm.Wrapper.UnionClass;
 using System.Collections.ObjectModel;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Infrastructure.Models;
 
 namespace DALMELIO.Presentation.ViewModels.MPA
 {

@@ -10,32 +10,15 @@ namespace DALMELIO.Presentation.ViewModels.MPA
     using DALMELIO.Core;
     using DALMELIO.Core.Enums;
     using DALMELIO.Core.Interfaces;
-    using DALMELIO.Core.Helpers;
     using DALMELIO.Core.Collections;
 
-    using VP.Users;
-    using VP.Licenses;
-    using VP.Licenses.Enums;
-    using VP.Licenses.Interfaces;
-    using VP.Licenses.Extensions;
     using DALMELIO.Infrastructure.ViewModels;
     using DALMELIO.Infrastructure.Interfaces;
-    using DALMELIO.Infrastructure.EventService;
     using DALMELIO.Infrastructure.Commands;
     using DALMELIO.Infrastructure.MessageService;
-    using DALMELIO.Models.Infrastructure;
-    using DALMELIO.Models.Infrastructure.Framework;
-    using DALMELIO.Models.Infrastructure.Shape;
-    using DALMELIO.Services.Zalnovio.Wizard;
-    using DALMELIO.Models.Base.Framework;
-    using DALMELIO.Models.Base.Shape;
     using DALMELIO.Models.Base.Specific.MPA;
     using DALMELIO.Models.Base.Specific;
-    using DALMELIO.Presentation.ViewModels.BasicSetting;
-    using DALMELIO.Services.Specialized.MPA;
-    using DALMELIO.Services.Specialized;
     using DALMELIO.Models.Base.Specific.Log;
-    using DALMELIO.Models.Infrastructure.Specific;
     using DALMELIO.Services.Zalnovio.MPA;
 
     /// <summary>

@@ -49,10 +49,10 @@ namespace DALMELIO.Presentation.ViewModels.MPA
             _tableItems = new MPADataControlViewModel();
             this.StepItems = new List<StepItemViewModel>()
             {
-                new StepItemViewModel(){ Index=1, Title=TranslateHelper.Translate("Device"),Status=ConfigStatus.Initial, HasNextStep = true},
-                new StepItemViewModel(){ Index=2, Title=TranslateHelper.Translate("MPA.View"),Status=ConfigStatus.Initial, HasNextStep = true},
-                new StepItemViewModel(){ Index=3, Title=TranslateHelper.Translate("MPA.Focus"),Status=ConfigStatus.Initial, HasNextStep = true},
-                new StepItemViewModel(){ Index=4, Title=TranslateHelper.Translate("Light.Intensity"),Status=ConfigStatus.Initial, HasNextStep = false}
+                new StepItemViewModel(){ Index=1, Title=TranslateHelper.Translate("Device"),Status=ConfigStatus.None, HasNextStep = true},
+                new StepItemViewModel(){ Index=2, Title=TranslateHelper.Translate("MPA.View"),Status=ConfigStatus.None, HasNextStep = true},
+                new StepItemViewModel(){ Index=3, Title=TranslateHelper.Translate("MPA.Focus"),Status=ConfigStatus.None, HasNextStep = true},
+                new StepItemViewModel(){ Index=4, Title=TranslateHelper.Translate("Light.Intensity"),Status=ConfigStatus.None, HasNextStep = false}
             };
 
             if (isRunningMode)

@@ -1,4 +1,3 @@
-using DALMELIO.Algorithm.Wrapper.MVision;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Services;
@@ -19,7 +18,6 @@ using System.Windows;
 using DALMELIO.Core;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.MPA.Const;
 
 namespace DALMELIO.Presentation.ViewModels.MPA
 {

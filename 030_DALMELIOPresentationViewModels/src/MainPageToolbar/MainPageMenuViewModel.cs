@@ -14,7 +14,6 @@ using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
 using DALMELIO.Services.SystemServices;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.StartPage;
-using DALMELIO.Presentation.ViewModels.ToolOptionsPage;
 
 namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
 {
@@ -133,7 +132,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
             Tools = new MenuItemViewModel()
             {
                 Description = "MainMenu.Tools",
-                Icon = DALMELIO.Infrastructure.Enums.IconEnum.Tool
+                Icon = DALMELIO.Infrastructure.Enums.IconEnum.MenuTools
             };
             Language = new MenuItemViewModel()
             {
@@ -162,7 +161,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
             Exit = new MenuItemViewModel("MainMenu.Exit", OnExitExecuted)
             {
                 KeyGestureText = "Alt+F4",
-                Icon = DALMELIO.Infrastructure.Enums.IconEnum.Exit
+                Icon = DALMELIO.Infrastructure.Enums.IconEnum.MenuExit
             };
 
             Items.Add(NewSolution);
@@ -326,7 +325,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
 
         private void OnOpenSamplesCommandExecuted(object obj)
         {
-            var projectInfo = obj as SolutionManager.ProjectInfo;
+            var projectInfo = obj as Models.Base.Specific.SolutionManager.ProjectInfo;
             if (projectInfo != null)
             {
                 // The save prompt appears only when a solution is loaded. Cancel aborts the open
@@ -346,7 +345,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
 
         private void OnRecentOpenCommandExecuted(object obj)
         {
-            var projectInfo = obj as SolutionManager.ProjectInfo;
+            var projectInfo = obj as Models.Base.Specific.SolutionManager.ProjectInfo;
             if (projectInfo != null)
             {
                 // Same rule as for samples. With no open solution, the project opens without a
@@ -444,7 +443,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
             Language.Clear();
             var parameter = _systemSettingManager.Parameters.GetItem<StringParameter>("Language");
             MenuItemViewModel checkedMenuItem = null;
-            foreach (var item in parameter.Meta.Values)
+            foreach (var item in ((Models.Base.ParamMetas.EnumMeta)parameter.Meta).Values)
             {
                 var descr = item;
                 if (_useLanguageToCultureNativeName)

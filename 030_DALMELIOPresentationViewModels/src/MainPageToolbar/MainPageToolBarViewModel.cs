@@ -331,7 +331,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
                     if (_zalnovioService.ZalnovioFilePath == filePath)
                     {
                         ISimpleMessage messageService = ServiceManager.Instance.GetService<IMessageBoxService>();
-                        messageService.ShowMessageBox("Tips", "NotSupportOpenZalnovioRepeatly", MessageBoxButtonEnum.OK, MessageBoxButtonEnum.OK);
+                        messageService.ShowMessageBox("Tips", "NotSupportOpenZalnovioRepeatly", MessageBoxButtonEnum.OK);
                         return;
                     }
 

@@ -57,7 +57,7 @@ namespace DALMELIO.Presentation.ViewModels.MergeSolution
         {
             var messagebox = ServiceManager.Instance.GetService<IMessageBoxService>();
             // Runs only when a file was chosen, still exists and the user confirms with OK.
-            if (!string.IsNullOrEmpty(this._selectedFullName) && File.Exists(this._selectedFullName) && messagebox.ShowMessageBox("Warning", "SmartMerger.MergerWarning", MessageBoxButtonEnum.OKCancel, MessageBoxButtonEnum.OK) == MessageBoxResultExtend.OK)
+            if (!string.IsNullOrEmpty(this._selectedFullName) && File.Exists(this._selectedFullName) && messagebox.ShowMessageBox("Warning", "SmartMerger.MergerWarning", MessageBoxButtonEnum.OKCancel, true, null, MessageBoxButtonEnum.OK) == MessageBoxResultExtend.OK)
             {
                 var parentDirectory = Directory.GetParent(_zalnovioService.ZalnovioFolder);
                 var zalnovioFileName = Path.GetFileNameWithoutExtension( _zalnovioService.ZalnovioFilePath);
@@ -86,7 +86,7 @@ namespace DALMELIO.Presentation.ViewModels.MergeSolution
  
                 if (_mergeSolutionModel.Merge(targeFullName, currentVarContent, currentRecipeContent, currentDeviceContent))
                 {
-                    messagebox.ShowMessageBox("Tips", "SmartMerger.MergerFinished", MessageBoxButtonEnum.OK, MessageBoxButtonEnum.OK);
+                    messagebox.ShowMessageBox("Tips", "SmartMerger.MergerFinished", MessageBoxButtonEnum.OK, true, null, MessageBoxButtonEnum.OK);
                 }
             }
         }
@@ -101,7 +101,7 @@ namespace DALMELIO.Presentation.ViewModels.MergeSolution
                 if (!string.IsNullOrEmpty(_zalnovioService.ZalnovioFolder) && _zalnovioService.ZalnovioFilePath == filename)
                 {
                     var messageboxService = ServiceManager.Instance.GetService<IMessageBoxService>();
-                    messageboxService.ShowMessageBox("Warning", "NotSupportOpenZalnovioRepeatly", MessageBoxButtonEnum.OK, MessageBoxButtonEnum.OK);
+                    messageboxService.ShowMessageBox("Warning", "NotSupportOpenZalnovioRepeatly", MessageBoxButtonEnum.OK, true, null, MessageBoxButtonEnum.OK);
                     return;
                 }
                 _selectedFullName = filename;

@@ -319,14 +319,14 @@ namespace DALMELIO.Presentation.ViewModels.Preview
 
             var selectId = this.SelectedItem?.OutputId;
 
-            if (e.ChangeMode == DataItemChangeMode.DataItemAdded)
+            if (e.ChangeMode == DataItemChangeMode.Added)
             {
                 if (e.NewValue is IDataItem outputItem && this.IsOutputItemMatch(outputItem.Type))
                 {
                     this.ItemsSource.Add(new PreviewData(sender as IAtom, outputItem.Id, outputItem.Name));
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.DataItemDeleted)
+            else if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 var outputItem = e.OldValue as IDataItem;
                 if (outputItem != null)
@@ -363,7 +363,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     this.ItemsSource.Add(new PreviewData(atom, e.Source.Id, outputName));
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.NameChanged)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 var tempItem = this.ItemsSource.FirstOrDefault(s => s.OutputId.Equals(e.Source.Id));
                 if (tempItem != null)

@@ -4,6 +4,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.Image;
 using DALMELIO.Infrastructure;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Record;

@@ -127,10 +127,10 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
         {
             var zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
             if (!filePath.Contains(":")) filePath = zalnovioService.ZalnovioFolder + "\\" + filePath;
-            var result = ((Core.Interfaces.ISimpleMessage)ServiceManager.Instance.GetService<Infrastructure.MessageService.IMessageBoxService>())
+            var result = ServiceManager.Instance.GetService<Infrastructure.MessageService.IMessageBoxService>()
                 .ShowMessageBox("Confirm",
                     $"{TranslateHelper.Translate("DoYouWantToSaveTheModule?")}\r\n{filePath}",
-                    Core.Enums.MessageBoxButtonEnum.YesNoCancel,
+                    Core.Enums.MessageBoxButtonEnum.YesNoCancel, true, null,
                     (Core.Enums.MessageBoxButtonEnum?)Core.Enums.MessageBoxButtonEnum.Yes);
             if (result == Core.Enums.MessageBoxResultExtend.Yes)
             {

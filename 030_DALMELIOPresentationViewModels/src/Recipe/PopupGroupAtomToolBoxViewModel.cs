@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.AtomToolBox;
-using DALMELIO.Presentation.ViewModels.ImageManage;
 
 namespace DALMELIO.Presentation.ViewModels.Recipe
 {

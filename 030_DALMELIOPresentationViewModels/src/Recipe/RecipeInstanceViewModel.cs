@@ -364,7 +364,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                         SelectedItem = Items[index];
                     }
                     break;
-                case DataItemChangeMode.Index:
+                case DataItemChangeMode.Moved:
                     string itemId = e.Source.Id;
                     // The event values are boxed ints. NewValue is used directly as the list
                     // position, so it must be between 0 and Count-1 after the remove.

@@ -283,9 +283,9 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                 if (result)
                 {
                     // The module file was changed in place and Value is the same object, so a
-                    // DataChanged event with equal old and new values is raised by hand to tell
+                    // ValueChanged event with equal old and new values is raised by hand to tell
                     // listeners.
-                    Task.Run(() => this.RecipeItem.NotifyDataItemChanged(this.RecipeItem, DataItemChangeMode.DataChanged, this.Value, this.Value));
+                    Task.Run(() => this.RecipeItem.NotifyDataItemChanged(this.RecipeItem, DataItemChangeMode.ValueChanged, this.Value, this.Value));
                 }
             }
         }
@@ -352,7 +352,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                 {
                     // This is reached only by null for a value type. It is logged under a
                     // different code and module than a conversion exception.
-                    RunningLog.WriteError(VPModule.CoreRecipe, this.Name, "0x00600002");
+                    RunningLog.WriteError(VPModule.CoreRecipe, this.Name, "0x00600002", null);
                     return false;
                 }
                 this.Value = valueTemp;

@@ -504,7 +504,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 			if (!(sender is IRecipeTemplate)) return;
 			switch (e.ChangeMode)
 			{
-				case DataItemChangeMode.Add:
+				case DataItemChangeMode.Added:
 					{
 						var vm = new RecipeItemViewModel(e.NewValue as IRecipeItem)
 						{
@@ -515,7 +515,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 						break;
 					}
 
-				case DataItemChangeMode.Remove:
+				case DataItemChangeMode.Removed:
 					{
 						var item = e.OldValue as IRecipeItem;
 						var vm = Items.FirstOrDefault(x => x.Id == item.Id);
@@ -537,16 +537,9 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 						break;
 					}
 
-				case DataItemChangeMode.SetEditMode:
-					break;
-
-				// Foreward is not handled here; only Backward moves the view model. Both item and
-				// instance lists rely on the template reporting reorders through Backward with the
+				// The template reports every reorder, forward or backward, as Moved with the
 				// target index in NewValue.
-				case DataItemChangeMode.Foreward:
-					break;
-
-				case DataItemChangeMode.Backward:
+				case DataItemChangeMode.Moved:
 					{
 						var vm = Items.FirstOrDefault(x => x.Id == e.Source.Id);
 						// NewValue carries the target index as a boxed int. If the row is already

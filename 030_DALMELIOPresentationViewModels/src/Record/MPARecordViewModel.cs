@@ -38,16 +38,16 @@ namespace DALMELIO.Presentation.ViewModels.Record
 
 		private IList<ROIGroupType> _viewROIGroupTypes = new List<ROIGroupType>()
 		{
-			ROIGroupType.LocationROI,
-			ROIGroupType.SimilarityROI
+			ROIGroupType.Location,
+			ROIGroupType.Similarity
 		};
 		private IList<ROIGroupType> _sharpnessROIGroupTypes = new List<ROIGroupType>()
 		{
-			ROIGroupType.SharpnessROI
+			ROIGroupType.Sharpness
 		};
 		private IList<ROIGroupType> _grayScaleROIGroupTypes = new List<ROIGroupType>()
 		{
-			ROIGroupType.GrayscaleROI
+			ROIGroupType.GrayScale
 		};
 
 		private MPAImageViewSetting _imageSetting;
@@ -72,8 +72,8 @@ namespace DALMELIO.Presentation.ViewModels.Record
 
 		public Dictionary<ROIGroupType,bool> ControlResult { get; private set; } = new Dictionary<ROIGroupType, bool>()
 		{
-			{ ROIGroupType.GrayscaleROI, true },
-			{ ROIGroupType.SharpnessROI, true },
+			{ ROIGroupType.GrayScale, true },
+			{ ROIGroupType.Sharpness, true },
 		};
 
 		public event SelectedResultGraphicChangedDelegate SelectedResultGraphicChanged;
@@ -121,8 +121,8 @@ namespace DALMELIO.Presentation.ViewModels.Record
 				{
 					// Reset before the checks below so that a failure from a previous image does
 					// not carry over to this one.
-					ControlResult[ROIGroupType.GrayscaleROI] = true;
-					ControlResult[ROIGroupType.SharpnessROI] = true;
+					ControlResult[ROIGroupType.GrayScale] = true;
+					ControlResult[ROIGroupType.Sharpness] = true;
 
 					_image = value;
 					if (_image == null)
@@ -181,9 +181,9 @@ namespace DALMELIO.Presentation.ViewModels.Record
 								// entry for its group and the value falls outside [Lower, Upper];
 								// regions with no entry are always shown green. A NaN measurement
 								// fails both comparisons and is also shown green.
-								if ((_geometryGroupType[guid] == ROIGroupType.GrayscaleROI && GrayscaleTolerance.ContainsKey(regionNo) && (measured > GrayscaleTolerance[regionNo].Upper || measured < GrayscaleTolerance[regionNo].Lower))
-									|| (_geometryGroupType[guid] == ROIGroupType.SharpnessROI && SharpnessTolerance.ContainsKey(regionNo) && (measured > SharpnessTolerance[regionNo].Upper || measured < SharpnessTolerance[regionNo].Lower))
-									|| (_geometryGroupType[guid] == ROIGroupType.SimilarityROI && SimilarityTolerance.ContainsKey(regionNo) && (measured > SimilarityTolerance[regionNo].Upper || measured < SimilarityTolerance[regionNo].Lower)))
+								if ((_geometryGroupType[guid] == ROIGroupType.GrayScale && GrayscaleTolerance.ContainsKey(regionNo) && (measured > GrayscaleTolerance[regionNo].Upper || measured < GrayscaleTolerance[regionNo].Lower))
+									|| (_geometryGroupType[guid] == ROIGroupType.Sharpness && SharpnessTolerance.ContainsKey(regionNo) && (measured > SharpnessTolerance[regionNo].Upper || measured < SharpnessTolerance[regionNo].Lower))
+									|| (_geometryGroupType[guid] == ROIGroupType.Similarity && SimilarityTolerance.ContainsKey(regionNo) && (measured > SimilarityTolerance[regionNo].Upper || measured < SimilarityTolerance[regionNo].Lower)))
 								{
 									_geometryLabelItemVMMap[guid].LabelVM.Color = "#ffff0000";
 									// ControlResult only ever turns false here; it is reset to
@@ -309,10 +309,10 @@ namespace DALMELIO.Presentation.ViewModels.Record
 			_geometryGroupType.Clear();
 			_geometryVMCache.Clear();
 			_geometryLabelItemVMMap.Clear();
-			AddLabelVM(mpaSetting.LocationROIs, ROIGroupType.LocationROI);
-			AddLabelVM(mpaSetting.GrayscaleROIs, ROIGroupType.GrayscaleROI);
-			AddLabelVM(mpaSetting.SharpnessROIs, ROIGroupType.SharpnessROI);
-			AddLabelVM(mpaSetting.SimilarityROIs, ROIGroupType.SimilarityROI);
+			AddLabelVM(mpaSetting.LocationROIs, ROIGroupType.Location);
+			AddLabelVM(mpaSetting.GrayscaleROIs, ROIGroupType.GrayScale);
+			AddLabelVM(mpaSetting.SharpnessROIs, ROIGroupType.Sharpness);
+			AddLabelVM(mpaSetting.SimilarityROIs, ROIGroupType.Similarity);
 			// Assigned last so that all label VMs exist before the setter computes their values
 			// and colours.
 			Image = mpaSetting.Image;
@@ -322,7 +322,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
 		{
 			switch (stepType)
 			{
-				case StepType.Free:
+				case StepType.None:
 					foreach (var roi in ROIVMs)
 					{
 						roi.IsShow = false;	
@@ -332,15 +332,15 @@ namespace DALMELIO.Presentation.ViewModels.Record
 						roi.IsShow = false;
 					}
 					break;
-				case StepType.Location:
+				case StepType.View:
 					SetROIDisplay(ROIVMs, _viewROIGroupTypes);
 					SetROIDisplay(ResultGraphicsVMs, _viewROIGroupTypes);
 					break;
-				case StepType.Sharpness:
+				case StepType.Focus:
 					SetROIDisplay(ROIVMs, _sharpnessROIGroupTypes);
 					SetROIDisplay(ResultGraphicsVMs, _sharpnessROIGroupTypes);
 					break;
-				case StepType.Grayscale:
+				case StepType.Brightness:
 					SetROIDisplay(ROIVMs, _grayScaleROIGroupTypes);
 					SetROIDisplay(ResultGraphicsVMs, _grayScaleROIGroupTypes);
 					break;
@@ -405,7 +405,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
 			}
 			else
 			{
-				_imageSetting.RemoveROI(vm.Geometry, ROIGroupType.LocationROI);
+				_imageSetting.RemoveROI(vm.Geometry, ROIGroupType.Location);
 			}
 		}
 
@@ -424,8 +424,8 @@ namespace DALMELIO.Presentation.ViewModels.Record
 
 					// Unlike the Image setter, only grayscale and sharpness tolerances are checked
 					// here, so a similarity label refreshed this way is always coloured green.
-					if ((_geometryGroupType[vm.Geometry.ID] == ROIGroupType.GrayscaleROI && GrayscaleTolerance.ContainsKey(regionNo) && (value > GrayscaleTolerance[regionNo].Upper || value < GrayscaleTolerance[regionNo].Lower))
-						|| (_geometryGroupType[vm.Geometry.ID] == ROIGroupType.SharpnessROI && SharpnessTolerance.ContainsKey(regionNo) && (value > SharpnessTolerance[regionNo].Upper || value < SharpnessTolerance[regionNo].Lower)))
+					if ((_geometryGroupType[vm.Geometry.ID] == ROIGroupType.GrayScale && GrayscaleTolerance.ContainsKey(regionNo) && (value > GrayscaleTolerance[regionNo].Upper || value < GrayscaleTolerance[regionNo].Lower))
+						|| (_geometryGroupType[vm.Geometry.ID] == ROIGroupType.Sharpness && SharpnessTolerance.ContainsKey(regionNo) && (value > SharpnessTolerance[regionNo].Upper || value < SharpnessTolerance[regionNo].Lower)))
 					{
 						_geometryLabelItemVMMap[vm.Geometry.ID].LabelVM.Color = "#ffff0000";
 						ControlResult[_geometryGroupType[vm.Geometry.ID]] = false;
@@ -464,10 +464,10 @@ namespace DALMELIO.Presentation.ViewModels.Record
 				_geometryGroupType.Clear();
 				_geometryVMCache.Clear();
 				_geometryLabelItemVMMap.Clear();
-				AddLabelVM(mpaSetting.LocationROIs, ROIGroupType.LocationROI);
-				AddLabelVM(mpaSetting.GrayscaleROIs, ROIGroupType.GrayscaleROI);
-				AddLabelVM(mpaSetting.SharpnessROIs, ROIGroupType.SharpnessROI);
-				AddLabelVM(mpaSetting.SimilarityROIs, ROIGroupType.SimilarityROI);
+				AddLabelVM(mpaSetting.LocationROIs, ROIGroupType.Location);
+				AddLabelVM(mpaSetting.GrayscaleROIs, ROIGroupType.GrayScale);
+				AddLabelVM(mpaSetting.SharpnessROIs, ROIGroupType.Sharpness);
+				AddLabelVM(mpaSetting.SimilarityROIs, ROIGroupType.Similarity);
 				Notify();
 			}
 		}
@@ -804,15 +804,15 @@ namespace DALMELIO.Presentation.ViewModels.Record
 			// "NaN".
 			if (image == null) return double.NaN;
 			double value = double.NaN;
-			if (groupType == ROIGroupType.GrayscaleROI)
+			if (groupType == ROIGroupType.GrayScale)
 			{
 				value = DALRENOHelper.CalculateMeanGrey(image, roi);
 			}
-			else if (groupType == ROIGroupType.SharpnessROI)
+			else if (groupType == ROIGroupType.Sharpness)
 			{
 				value = DALRENOHelper.CalculateSharpness(image, roi);
 			}
-			else if (groupType == ROIGroupType.SimilarityROI)
+			else if (groupType == ROIGroupType.Similarity)
 			{
 				var template = _imageSetting.TemplateImage;
 

@@ -15,18 +15,12 @@ using DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Reconstruct;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Windows.Infrastructure.Commands;
-using DALMELIO.Core.Common;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Presentation.ViewModels.Parameter;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.GPU;
-using DALMELIO.Presentation.ViewModels.Common.Algorithm;
 #endregion ================== Using
 
 namespace DALMELIO.Presentation.ViewModels.Record
@@ -424,7 +418,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
         /// </summary>
         private void Vm_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
-            RecordChanged?.Invoke( Record, RecordChangeMode.GraphicChange, sender, sender );
+            RecordChanged?.Invoke( Record, RecordChangeMode.PropertyChanged, sender, sender );
 
             if (e.PropertyName == "IsSelected")
             {
@@ -451,7 +445,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
             RaisePropertyChanged( "SpaceNames" );
             RaisePropertyChanged( "SupportColorMap" );
             RaisePropertyChanged( "ColorMapMode" );
-            RecordChanged?.Invoke( Record, RecordChangeMode.ImageChange, null, null );
+            RecordChanged?.Invoke( Record, RecordChangeMode.ImageSpace, null, null );
         }
 
         #region Record_RecordChanged
@@ -467,7 +461,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
         {
             switch (mode)
             {
-                case RecordChangeMode.All:
+                case RecordChangeMode.Image:
                     {
                         if (_registeredImage != null)
                         {
@@ -489,7 +483,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                         RaisePropertyChanged("ColorMapMode");
                     }
                     break;
-                case RecordChangeMode.Add:
+                case RecordChangeMode.AddROI:
                     {
                         // _isModfying is set while this class itself edits the record; skipping
                         // here stops the view model it just added from being added a second time.
@@ -515,7 +509,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                         }
                     }
                     break;
-                case RecordChangeMode.Remove:
+                case RecordChangeMode.RemoveROI:
                     {
                         if (_isModfying == false)
                         {
@@ -539,7 +533,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                         }
                     }
                     break;
-                case RecordChangeMode.ResultGraphicAdd:
+                case RecordChangeMode.AddResultGraphic:
                     {
                         if (_isModfying == false)
                         {
@@ -561,7 +555,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                         }
                     }
                     break;
-                case RecordChangeMode.ResultGraphicsRemove:
+                case RecordChangeMode.RemoveResultGraphic:
                     {
                         if (_isModfying == false)
                         {
@@ -583,7 +577,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                         }
                     }
                     break;
-                case RecordChangeMode.RecordChange:
+                case RecordChangeMode.Update:
                     break;
                 default:
                     break;
@@ -714,7 +708,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
             ROIVMs = roiVMs;
             ResultGraphicsVMs = resultVMs;
 
-            RecordChanged?.Invoke(Record, RecordChangeMode.RecordChange, temp, Record); // 레코드의 변경 알림
+            RecordChanged?.Invoke(Record, RecordChangeMode.Update, temp, Record); // 레코드의 변경 알림
 
         }
 
@@ -863,7 +857,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
 
             // The record itself is passed as both old and new value, which tells listeners to
             // reload everything.
-            RecordChanged?.Invoke(Record, RecordChangeMode.All, Record, Record); // 레코드의 변경 알림
+            RecordChanged?.Invoke(Record, RecordChangeMode.Update, Record, Record); // 레코드의 변경 알림
         }
         #region ZoomMode
 

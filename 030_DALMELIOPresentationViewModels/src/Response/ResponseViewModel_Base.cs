@@ -6,7 +6,6 @@ using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.MessageService;
-using DALMELIO.Infrastructure.Properties.Resources;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;

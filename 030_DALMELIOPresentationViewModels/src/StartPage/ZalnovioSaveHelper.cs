@@ -26,7 +26,7 @@ namespace DALMELIO.Presentation.ViewModels.StartPage
             // The title and content keys are passed untranslated here, unlike the other prompts in
             // this class, which go through TranslateHelper. Yes is the highlighted button.
             var result =
-                ServiceManager.Instance.GetService<Infrastructure.MessageService.IMessageBoxService>().ShowMessageBox("Confirm", "DoYouWantToSaveTheSolution?", MessageBoxButtonEnum.YesNoCancel, MessageBoxButtonEnum.Yes);
+                ServiceManager.Instance.GetService<Infrastructure.MessageService.IMessageBoxService>().ShowMessageBox("Confirm", "DoYouWantToSaveTheSolution?", MessageBoxButtonEnum.YesNoCancel, true, null, MessageBoxButtonEnum.Yes);
             var server = ServiceManager.Instance.GetService<Models.Base.Specific.IZalnovioService>();
             var popupService = ServiceManager.Instance.GetService<Models.Base.Specific.IWindowPopupService>();
             var mainPageService = ServiceManager.Instance.GetService<IMainPageService>();

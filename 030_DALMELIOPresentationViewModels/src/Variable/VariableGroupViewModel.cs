@@ -19,7 +19,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Formula;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Presentation.ViewModels.View;
@@ -655,7 +654,7 @@ namespace DALMELIO.Presentation.ViewModels.Variable
         {
             switch (e.ChangeMode)
             {
-                case DataItemChangeMode.Add:
+                case DataItemChangeMode.Added:
                     //添加
                     {
                         // Duplicate Add notifications for an id that already has a row are
@@ -683,7 +682,7 @@ namespace DALMELIO.Presentation.ViewModels.Variable
                         this.RaisePropertyChanged(nameof(Items));
                         break;
                     }
-                case DataItemChangeMode.Remove:
+                case DataItemChangeMode.Removed:
                     //移除
                     {
                         if (!this._totalItems.Any(x => x.Variable.Id == e.Source.Id))
@@ -719,7 +718,7 @@ namespace DALMELIO.Presentation.ViewModels.Variable
                         this.RaisePropertyChanged(nameof(Items));
                         break;
                     }
-                case DataItemChangeMode.IndexChanged:
+                case DataItemChangeMode.Moved:
                     //索引修改
                     {
                         var variableItem = this._totalItems.FirstOrDefault(x => x.Variable.Id == e.Source.Id);

@@ -12,7 +12,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Interfaces;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Variable;

@@ -1,5 +1,4 @@
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Infrastructure.Resources;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 

@@ -11,7 +11,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Domain.DiagramDesigner;
 
 namespace DALMELIO.Presentation.ViewModels.View
 {
@@ -149,7 +148,7 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             // Build results may change off the UI thread; the update is marshalled to the main
             // dispatcher at Send priority before Items is touched.
-            ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Send, new Action(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Send, new Action(() =>
             {
                 // Removals are applied before additions, so an info that is both removed and
                 // re-added in one change ends with a single item.

@@ -11,7 +11,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Presentation.ViewModels.Domain.DiagramDesigner;
 
 namespace DALMELIO.Presentation.ViewModels.View
 {

@@ -3,7 +3,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Presentation.ViewModels.Domain.DynamicDesigner;
 using DALMELIO.Infrastructure.ViewModels;
 
 namespace DALMELIO.Presentation.ViewModels.View

@@ -11,7 +11,6 @@ using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Recipe;
-using DALMELIO.Models.Base.Specific.System;
 using DALMELIO.Models.Base.Specific.Variable;
 
 namespace DALMELIO.Presentation.ViewModels.View
@@ -294,11 +293,11 @@ namespace DALMELIO.Presentation.ViewModels.View
             var monitorItem = this.Items.FirstOrDefault(i => i.MonitorItemId.Equals(v.Id));
             if (monitorItem != null)
             {
-                if (e.ChangeMode == DataItemChangeMode.ItemRemoved)
+                if (e.ChangeMode == DataItemChangeMode.Removed)
                 {
                     this.Remove(monitorItem);
                 }
-                else if (e.ChangeMode == DataItemChangeMode.ItemRenamed)
+                else if (e.ChangeMode == DataItemChangeMode.Renamed)
                 {
                     monitorItem.PropertyName = v.Name;
                 }
@@ -337,7 +336,7 @@ namespace DALMELIO.Presentation.ViewModels.View
 
                 // Common results are searched before outputs, so when an id exists in both, the
                 // common result value is shown.
-                var outputItem = (runAtom as IRunAtom).CommonResultItems.GetItemById(item.MonitorItemId)
+                var outputItem = (IDataItem)(runAtom as IRunAtom).CommonResultItems.GetItemById(item.MonitorItemId)
                               ?? (runAtom as IRunAtom).OutputItems.GetItemById(item.MonitorItemId);
                 if (outputItem != null)
                 {
@@ -348,7 +347,7 @@ namespace DALMELIO.Presentation.ViewModels.View
 
         private void OnAtomOutputItemChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.ItemRemoved)
+            if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 // If no row matches, null is passed to Remove.
                 this.Remove(Items.FirstOrDefault(item => e.Source.Id.Equals(item.MonitorItemId)));
@@ -362,7 +361,7 @@ namespace DALMELIO.Presentation.ViewModels.View
                     item.TypeName = (e.NewValue as Type).Name;
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.ItemRenamed)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 var item = Items.FirstOrDefault(it => e.Source.Id.Equals(it.MonitorItemId));
                 if (item != null)

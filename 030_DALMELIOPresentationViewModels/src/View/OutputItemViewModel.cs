@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Models.Base.Specific.System;
 
 namespace DALMELIO.Presentation.ViewModels.View
 {
@@ -167,7 +166,7 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (_atom != null)
             {
-                var dataItem = ((IRunAtom)_atom).CommonResultItems.GetItemById(item.Id)
+                var dataItem = (IDataItem)((IRunAtom)_atom).CommonResultItems.GetItemById(item.Id)
                             ?? ((IRunAtom)_atom).OutputItems.GetItemById(item.Id);
                 if (dataItem != null)
                 {

@@ -112,7 +112,7 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (this._currentAtom != null)
             {
-                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler<EventArgs>(this.OnAtomStatusChanged);
+                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
                 ((IRunAtom)this._currentAtom).DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
                 this._currentAtom.DisplayNameChanged -= new EventHandler<ValueChangedEventArgs<string>>(this.OnAtomRenamed);
 
@@ -123,8 +123,8 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (this._currentAtom != null)
             {
-                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler<EventArgs>(this.OnAtomStatusChanged);
-                ((IRunAtom)this._currentAtom).StatusChanged += new EventHandler<EventArgs>(this.OnAtomStatusChanged);
+                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
+                ((IRunAtom)this._currentAtom).StatusChanged += new EventHandler(this.OnAtomStatusChanged);
                 ((IRunAtom)this._currentAtom).DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
                 ((IRunAtom)this._currentAtom).DataItemChanged += new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
                 this._currentAtom.DisplayNameChanged -= new EventHandler<ValueChangedEventArgs<string>>(this.OnAtomRenamed);
@@ -276,7 +276,7 @@ namespace DALMELIO.Presentation.ViewModels.View
                 if (imodel != null)
                     imodel.Type = e.NewValue as Type;
             }
-            else if (e.ChangeMode == DataItemChangeMode.NameChanged)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 var item = this.Items.FirstOrDefault(it => e.Source.Id.Equals(it.Id));
                 if (item != null)

@@ -188,6 +188,16 @@ namespace DALMELIO.Core.HandEye
         IRecord CreateTranslateRecord();
 
         IRecord CreateRotateRecord();
+
+        /// <summary>
+        /// Redraws the axis intervals on a record made by CreateTranslateRecord.
+        /// </summary>
+        void UpdateTranslateIntervals(IRecord record);
+
+        /// <summary>
+        /// Redraws the axis intervals on a record made by CreateRotateRecord.
+        /// </summary>
+        void UpdateRotateIntervals(IRecord record);
     }
 
     /// <summary>

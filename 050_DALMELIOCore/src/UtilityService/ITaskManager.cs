@@ -21,6 +21,12 @@ namespace DALMELIO.Core.UtilityService
         TaskProxy StartNewTaskProxy(string name, Action action);
 
         /// <summary>
+        /// As above; completed (when not null) runs on the task thread once the work has run,
+        /// also when it threw.
+        /// </summary>
+        TaskProxy StartNewTaskProxy(string name, Action action, Action<TaskProxy> completed);
+
+        /// <summary>
         /// Cancels every task not yet started; the running one goes on to its end.
         /// </summary>
         void CancelAllTasks();

@@ -33,6 +33,17 @@ namespace DALMELIO.Core.UtilityService
             return proxy;
         }
 
+        public TaskProxy StartNewTaskProxy(string name, Action action, Action<TaskProxy> completed)
+        {
+            var proxy = new TaskProxy(name);
+            _queue.Add(new TaskProxyContext(proxy, p =>
+            {
+                try { action(); }
+                finally { completed?.Invoke(p); }
+            }));
+            return proxy;
+        }
+
         public void CancelAllTasks()
         {
             foreach (var context in _queue.ToArray())

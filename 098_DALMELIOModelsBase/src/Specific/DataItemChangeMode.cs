@@ -12,5 +12,9 @@ namespace DALMELIO.Models.Base.Specific
         IsMonitoredChanged,
         Renamed,
         Moved,
+
+        // Kinds the data item lists of the view models name; nothing raises them yet.
+        RunTimeStateChanged,
+        StructureChanged,
     }
 }

@@ -52,5 +52,9 @@ namespace DALMELIO.Models.Base.Specific
         void RemoveOutputItem(string id);
 
         void RemoveOutputItemByName(string name);
+
+        void RenameOutputItem(string id, string newName);
+
+        void ChangeOutputItemType(string id, Type newType);
     }
 }

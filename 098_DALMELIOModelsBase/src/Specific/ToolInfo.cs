@@ -17,6 +17,11 @@ namespace DALMELIO.Models.Base.Specific
 
         public string IconRef { get; set; }
 
+        /// <summary>
+        /// Key of the tool's page in the help topics.
+        /// </summary>
+        public string HelpTopic { get; set; }
+
         public bool IsEnabled { get; set; } = true;
 
         public override string ToString()

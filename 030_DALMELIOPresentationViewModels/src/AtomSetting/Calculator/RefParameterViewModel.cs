@@ -9,6 +9,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
     using DALMELIO.Infrastructure.ViewModels;
     using DALMELIO.Presentation.ViewModels.Common.Reference;
     using DALMELIO.Services.Zalnovio.Procedure.Atoms.Calculator;
+    using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 
     /// <summary>
     /// One named calculator parameter row, tied to its RefParameter and the parent view model that
@@ -53,7 +54,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
                     string oldName = this._name;
                     string newName = value.Trim();
                     NameValidResultEnum correct = CheckName(newName);
-                    if (correct == NameValidResultEnum.OK)
+                    if (correct == NameValidResultEnum.Ok)
                     {
                         this._refParameter.Name = newName;
                         this._name = newName;
@@ -120,16 +121,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
         private NameValidResultEnum CheckName(string newName)
         {
             string prifix = "@";
-            NameValidResultEnum correct = NameValidResultEnum.OK;
+            NameValidResultEnum correct = NameValidResultEnum.Ok;
             if (string.IsNullOrWhiteSpace(newName))
                 correct = NameValidResultEnum.NotEmpty;
-            if (correct == NameValidResultEnum.OK && newName.Equals(prifix))
+            if (correct == NameValidResultEnum.Ok && newName.Equals(prifix))
                 correct = NameValidResultEnum.NotOnlyPrefix;
-            if (correct == NameValidResultEnum.OK && !newName.StartsWith(prifix))
+            if (correct == NameValidResultEnum.Ok && !newName.StartsWith(prifix))
                 correct = NameValidResultEnum.NotStartWithPrefix;
-            if (correct == NameValidResultEnum.OK && this._settingVM.RefParameters.Any(p => p.ID != this.ID && p.Name.Equals(newName)))
+            if (correct == NameValidResultEnum.Ok && this._settingVM.RefParameters.Any(p => p.ID != this.ID && p.Name.Equals(newName)))
                 correct = NameValidResultEnum.NotDuplicate;
-            if (correct != NameValidResultEnum.OK)
+            if (correct != NameValidResultEnum.Ok)
             {
                 ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Tips", $"Atom.Calculator.CheckParamName.{correct}");
             }

@@ -77,8 +77,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
                 var addresses = GetAvaliableAddress();
                 _needMatchVM = new EnumChoiceHeaderViewModel(
                     description: "Atom.PLCRead.NeedMatch",
-                    defaultSelectedItem: typeof(TrueFalseEnum),
-                    defaultEnumObj: _setting.MatchBoolValue);
+                    enumType: typeof(TrueFalseEnum),
+                    defaultSelectedItem: _setting.MatchBoolValue);
 
                 _avaliableDevicesVM = new ElementChoiceHeaderViewModel(
                     description: "Atom.PLCRead.Devices",
@@ -100,8 +100,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
 
                 _timeoutVM = new IntTextBoxHeaderViewModel(
                   description: "Atom.PLCRead.Timeout",
-                  setValue: p => _setting.Timeout = p,
-                  getValue: () => _setting.Timeout);
+                  setAction: p => _setting.Timeout = p,
+                  getAction: () => _setting.Timeout);
 
                 Items.Add(_avaliableDevicesVM);
                 Items.Add(_avaliableAddressVM);

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Interface;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -322,14 +321,14 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
 
             List<Enum> intNums = new List<Enum>()
             {
-                WriteMode.Write,
-                WriteMode.WriteTrue,
-                WriteMode.WriteFalseAndThenTrue,
-                WriteMode.WriteTrueAndThenFalse
+                WriteMode.Off,
+                WriteMode.On,
+                WriteMode.LowPulse,
+                WriteMode.HighPulse
             };
-            // A saved NotSet mode is shown as Write. IOInfo.Mode itself stays NotSet until the
+            // A saved FromLink mode is shown as Off. IOInfo.Mode itself stays FromLink until the
             // choice changes or the reference mode is switched.
-            var wmode = info.Mode == WriteMode.NotSet ? WriteMode.Write : info.Mode;
+            var wmode = info.Mode == WriteMode.FromLink ? WriteMode.Off : info.Mode;
             _writeModeChoice = new EnumChoiceRefItemManualContentViewModel(intNums, wmode);
             WriteBooleanValue = new AtomRefItemControlViewModel(atom, atom.Setting, info.BooleanValue)
             {
@@ -348,12 +347,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
         private void BooleanValue_RefItemChanged(object sender, RefItemEventArgs e)
         {
             // Only a switch between reference and fixed value changes the mode. In reference mode
-            // the mode is NotSet, so the value comes from the reference.
+            // the mode is FromLink, so the value comes from the reference.
             if (e.ChangeMode == RefItemChangeMode.ChangeReferenceMode)
             {
                 if (IOInfo.BooleanValue.IsReferenceMode)
                 {
-                    IOInfo.Mode = WriteMode.NotSet;
+                    IOInfo.Mode = WriteMode.FromLink;
                 }
                 else
                 {
@@ -364,10 +363,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
                     }
                     else
                     {
-                        // There is no current choice, so Write is selected. IOInfo.Mode is then
+                        // There is no current choice, so Off is selected. IOInfo.Mode is then
                         // set through Choice_SelectedItemChanged, assuming the selection raises
                         // that event.
-                        _writeModeChoice.SetSelectedItem(WriteMode.Write);
+                        _writeModeChoice.SetSelectedItem(WriteMode.Off);
                     }
                 }
                 UpdatePulseWidthVMVisible();
@@ -405,9 +404,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
         }
         private void UpdatePulseWidthVMVisible()
         {
-            // A pulse width applies only to the two modes that switch the output twice. Write,
-            // WriteTrue and NotSet hide it.
-            PulseWidthVM.IsVisible = IOInfo.Mode== WriteMode.WriteTrueAndThenFalse || IOInfo.Mode== WriteMode.WriteFalseAndThenTrue;
+            // A pulse width applies only to the two modes that switch the output twice. Off,
+            // On and FromLink hide it.
+            PulseWidthVM.IsVisible = IOInfo.Mode== WriteMode.HighPulse || IOInfo.Mode== WriteMode.LowPulse;
         }
 
         private List<ElementStringVM> GetAvaliableIOs()

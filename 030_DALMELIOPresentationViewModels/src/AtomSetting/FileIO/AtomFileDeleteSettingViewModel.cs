@@ -171,16 +171,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.FileIO
 
             switch (deleteRule)
             {
-                case DeleteRuleEnum.DateTime:
-                    // DateTime shows retention days then delete time, so the list becomes Folder,
+                case DeleteRuleEnum.Time:
+                    // Time shows retention days then delete time, so the list becomes Folder,
                     // Filter, rule, days, time, subfolders, ignore error.
                     Items.Insert(3, RetentionTimes);
                     Items.Insert(4, DeleteTimeVM);
                     break;
-                case DeleteRuleEnum.MaxNum:
+                case DeleteRuleEnum.Num:
                     Items.Insert(3, MaxNumVM);
                     break;
-                case DeleteRuleEnum.AvailableSpace:
+                case DeleteRuleEnum.Size:
                     // Disk name comes before the available size it applies to.
                     Items.Insert(3, DiskNameVM);
                     Items.Insert(4, AvailableSizeVM);

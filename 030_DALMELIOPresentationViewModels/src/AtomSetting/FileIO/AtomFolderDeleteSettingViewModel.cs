@@ -1,4 +1,3 @@
-using DALMELIO.Models.Base.Specific.Reference;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;

@@ -6,14 +6,9 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Dialogs;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.Utilities.Result;
-using DALMELIO.Models.Base.Messages;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Dialogs;
-using DALMELIO.Presentation.ViewModels.Wizards;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 

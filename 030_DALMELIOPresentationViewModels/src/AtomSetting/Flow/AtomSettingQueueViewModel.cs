@@ -7,8 +7,6 @@ using DALMELIO.Core.Collections;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Base.Domain;
-using DALMELIO.Models.Base.Domain.Ability;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;

@@ -2,8 +2,6 @@ using System;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Domain;
-using DALMELIO.Models.Base.Domain.Ability;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
@@ -61,11 +59,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Flow
         {
             _setting.WhileType = (WhileTypeEnum)_whileTypeVM.SelectedItem.Value;
 
-            _boolVM.IsVisible = (_setting.WhileType == WhileTypeEnum.WaitBoolCondition);
+            _boolVM.IsVisible = (_setting.WhileType == WhileTypeEnum.Bool);
             // Exactly one of the two inputs is visible at any time.
             _timesVM.IsVisible = _boolVM.IsVisible == false;
 
-            if (_setting.WhileType == WhileTypeEnum.WaitBoolCondition)
+            if (_setting.WhileType == WhileTypeEnum.Bool)
             {
                 // A condition loop has no count, so the TotalTimes output is removed from the
                 // atom.
@@ -76,7 +74,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Flow
                 // Checked first so repeated switches never add a second TotalTimes output; other
                 // loop types that are not N-times add nothing.
                 if (this.Atom.OutputItems.GetItemByName("TotalTimes")  == null 
-                    && _setting.WhileType==WhileTypeEnum.ExectueNTimes)
+                    && _setting.WhileType==WhileTypeEnum.Times)
                 {
                     this.Atom.AddOutputItem("TotalTimes", true, typeof(int), "Total Times", false);
                 }

@@ -4,9 +4,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.HandEye;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Commands;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye.CalibrationModes;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye

@@ -47,6 +47,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         }
 
         public CameraMode CameraMode => CalibManager.CameraMode;
+        public delegate void CalibTargetModeChangedDelegate(CalibTargetMode newValue);
+        public delegate void NeedDistortionCorrectionChangedDelegate(bool newValue);
         public event CalibTargetModeChangedDelegate CalibTargetModeChanged;
         public event NeedDistortionCorrectionChangedDelegate NeedDistortionCorrectionChanged;
 

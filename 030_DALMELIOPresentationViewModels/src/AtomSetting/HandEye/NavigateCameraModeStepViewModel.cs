@@ -27,6 +27,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             }
         }
 
+        public delegate void CameraModeChangedDelegate(CameraMode newValue);
         public event CameraModeChangedDelegate CameraModeChanged;
 
         public string ImagePathSingle => ResourceManager.AppSettings("Path", "CalibrationImageSingleStand", "");

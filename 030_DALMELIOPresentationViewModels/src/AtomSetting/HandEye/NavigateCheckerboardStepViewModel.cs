@@ -34,7 +34,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             {
                 if (x is MainCameraStand)
                 {
-                    return new MainCameraStandViewModel(x as MainCameraStand);
+                    return (CameraStandViewModel)new MainCameraStandViewModel(x as MainCameraStand);
                 }
                 return new SubCameraStandViewModel(x);
             }));
@@ -111,7 +111,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             {
                 if (x is MainCameraStand)
                 {
-                    return new MainCameraStandViewModel(x as MainCameraStand);
+                    return (CameraStandViewModel)new MainCameraStandViewModel(x as MainCameraStand);
                 }
                 return new SubCameraStandViewModel(x);
             }));
@@ -146,13 +146,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             base.OnCameraStandChanged(e);
             // Added stands are always wrapped as sub stands, at the manager's index so both lists
             // keep the same order.
-            if (e.ChangeMode == CalibrationItemChangeMode.Add)
+            if (e.ChangeMode == CalibrationItemChangeMode.Added)
             {
                 var cameraStand = e.NewValue as CameraStand;
                 var index = CalibManager.CameraStands.IndexOf(cameraStand);
                 CameraStandVMs.Insert(index, new SubCameraStandViewModel(cameraStand));
             }
-            else if (e.ChangeMode == CalibrationItemChangeMode.Remove)
+            else if (e.ChangeMode == CalibrationItemChangeMode.Removed)
             {
                 var cameraStand = e.OldValue as CameraStand;
                 // Matched by stand Index rather than by reference; if no view model has that index

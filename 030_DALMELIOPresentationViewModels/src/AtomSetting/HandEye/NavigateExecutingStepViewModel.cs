@@ -150,7 +150,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
 
         protected override void OnCameraStandChanged(CalibrationEventArgs<ICameraStand> e)
         {
-            if (e.ChangeMode == CalibrationItemChangeMode.Add)
+            if (e.ChangeMode == CalibrationItemChangeMode.Added)
             {
                 CameraStand cameraStand = e.NewValue as CameraStand;
                 // The new view model is inserted at the stand's index in CalibManager, so both
@@ -159,7 +159,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             }
             else
             {
-                if (e.ChangeMode != CalibrationItemChangeMode.Delete)
+                if (e.ChangeMode != CalibrationItemChangeMode.Removed)
                     return;
                 CameraStand oldValue = e.OldValue as CameraStand;
                 // Matched by stand Index, not by reference; if no view model matches, nothing is

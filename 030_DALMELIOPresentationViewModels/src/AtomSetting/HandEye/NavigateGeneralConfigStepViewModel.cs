@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.HandEye;
-using DALMELIO.Core.ServiceBus;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Utilities;
@@ -195,7 +194,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             this.CameraStandVMs = new ObservableCollection<CameraStandViewModel>(CalibManager.CameraStands.Select(x =>
             {
                 if (x is MainCameraStand mainCameraStand)
-                    return new MainCameraStandViewModel(x as MainCameraStand);
+                    return (CameraStandViewModel)new MainCameraStandViewModel(x as MainCameraStand);
                 else
                     return new SubCameraStandViewModel(x);
             }));
@@ -292,13 +291,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         {
             // Inserted at the stand's own index to keep both lists aligned. A newly added stand is
             // always wrapped as a sub stand.
-            if (e.ChangeMode == CalibrationItemChangeMode.Add)
+            if (e.ChangeMode == CalibrationItemChangeMode.Added)
             {
                 var cameraStand = e.NewValue as CameraStand;
                 var index = CalibManager.CameraStands.IndexOf(cameraStand);
                 CameraStandVMs.Insert(index, new SubCameraStandViewModel(cameraStand));
             }
-            else if (e.ChangeMode == CalibrationItemChangeMode.Remove)
+            else if (e.ChangeMode == CalibrationItemChangeMode.Removed)
             {
                 var cameraStand = e.OldValue as CameraStand;
                 // Matched by CameraStand.Index rather than by reference. If nothing matches, the

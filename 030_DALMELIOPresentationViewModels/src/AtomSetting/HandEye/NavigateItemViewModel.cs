@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using DALMELIO.Core.HandEye;
-using DALMELIO.Core.ServiceBus;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.Common.Wizard;

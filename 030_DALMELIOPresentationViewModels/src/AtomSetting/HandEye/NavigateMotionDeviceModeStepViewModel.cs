@@ -1,7 +1,5 @@
 using DALMELIO.Core.HandEye;
-using DALMELIO.Core.ServiceBus;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Models.Base.Service;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 using DALMELIO.Algorithm.Wrapper;
 

@@ -89,7 +89,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
 
         protected override void OnCameraStandChanged(CalibrationEventArgs<ICameraStand> e)
         {
-            if (e.ChangeMode == CalibrationItemChangeMode.InsertOrAdd)
+            if (e.ChangeMode == CalibrationItemChangeMode.Added)
             {
                 var cameraStand = e.NewValue as CameraStand;
                 // The new view model goes in at the stand's position in the manager's list so both
@@ -97,7 +97,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 int index = CalibManager.CameraStands.IndexOf(cameraStand);
                 CameraStandVMs.Insert(index, new SubCameraStandViewModel(cameraStand));
             }
-            else if (e.ChangeMode == CalibrationItemChangeMode.Remove)
+            else if (e.ChangeMode == CalibrationItemChangeMode.Removed)
             {
                 var cameraStand = e.OldValue as CameraStand;
                 // Stands are matched by Index, not by reference. Nothing is removed when no view

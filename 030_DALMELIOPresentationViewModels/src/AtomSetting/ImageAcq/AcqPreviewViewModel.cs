@@ -65,14 +65,14 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
 
         /// <summary>
         /// Upper bound on _fileImages when files are added one at a time through
-        /// AddSnapResult(string). It is 1 in SnapSubFolder or SnapSingle mode and 8 otherwise. Past
+        /// AddSnapResult(string). It is 1 in File or Camera mode and 8 otherwise. Past
         /// this bound the oldest entries are dropped.
         /// </summary>
         public int CacheImageCount
         {
             get
             {
-                if (SnapMode == SnapMode.SnapSubFolder || SnapMode == SnapMode.SnapSingle)
+                if (SnapMode == SnapMode.File || SnapMode == SnapMode.Camera)
                 {
                     return 1;
                 }
@@ -517,7 +517,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         {
             // Read once into a local, so the colour check and the pixel read use the same image.
             var vm = CurrentImage;
-            if (vm != null && vm.Color != PictureColor.None)
+            if (vm != null && vm.Color != PictureColor.Unknown)
             {
                 int actualX, actualY;
 
@@ -527,11 +527,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 MousePos = $"X: {actualX} Y: {actualY}";
                 switch (vm.Color)
                 {
-                    case PictureColor.Mono:
+                    case PictureColor.Gray:
                         // Mono images report only the R channel, shown as the grey value.
                         PixelInfo = $" | {Translate("Grey")}: {color.R}";
                         break;
-                    case PictureColor.Color:
+                    case PictureColor.Rgb:
                         PixelInfo = $" | RGB: ({color.R},{color.G},{color.B})";
                         break;
                     default:
@@ -569,21 +569,21 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// SnapFolder and SnapSubFolder share the file list. Any other mode gives null.
+        /// Folder and File share the file list. Any other mode gives null.
         /// </summary>
         private ObservableCollection<ImageViewModelBase> GetImageCollection(SnapMode mode)
         {
             ObservableCollection<ImageViewModelBase> images = null;
             switch (mode)
             {
-                case SnapMode.SnapSingle:
+                case SnapMode.Camera:
                     images = _snapImages;
                     break;
-                case SnapMode.FromIdb:
+                case SnapMode.IDB:
                     images = _idbImages;
                     break;
-                case SnapMode.SnapFolder:
-                case SnapMode.SnapSubFolder:
+                case SnapMode.Folder:
+                case SnapMode.File:
                     images = _fileImages;
                     break;
             }

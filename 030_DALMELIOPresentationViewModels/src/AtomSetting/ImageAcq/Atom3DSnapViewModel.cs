@@ -8,7 +8,6 @@ using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Core;
-using DALMELIO.Core.Base;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common;
@@ -222,7 +221,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         {
             ((AtomHaveDeviceSetting)_settings).DeviceID = Device.SelectedItem?.GetValue() as string;
 
-            bool isSoftSnap = _settings.SnapMode == Snap3DMode.Normal;
+            bool isSoftSnap = _settings.SnapMode == Snap3DMode.Camera;
 
             var cam = _deviceService.Devices.FirstOrDefault(x => x.Id == ((AtomHaveDeviceSetting)_settings).DeviceID) as IRVCCamera;
 
@@ -242,12 +241,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Normal mode captures from a device; any other mode reads from a file, so device-only and
+        /// Camera mode captures from a device; any other mode reads from a file, so device-only and
         /// file-only items are shown in turn.
         /// </summary>
         protected override void UpdateControlStatus()
         {
-            bool isSoftSnap = _settings.SnapMode == Snap3DMode.Normal;
+            bool isSoftSnap = _settings.SnapMode == Snap3DMode.Camera;
 
             Device.IsVisible = isSoftSnap;
             FilePath.IsVisible = !isSoftSnap;

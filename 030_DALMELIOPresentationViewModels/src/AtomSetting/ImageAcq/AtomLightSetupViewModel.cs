@@ -5,8 +5,6 @@ using System.ComponentModel;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Geometrys;
-using DALMELIO.Core.Math;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
@@ -18,19 +16,9 @@ using DALMELIO.Models.Base.Specific.MPA;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Properties;
-using DALMELIO.Presentation.ViewModels.Properties.AdjustmentTab;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.RecipeSetting.Collections;
-using DALMELIO.Presentation.ViewModels.RecipeWindow;
-using DALMELIO.Services.Data;
-using DALMELIO.Services.Data.NPOI.Parsers.Atom;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Acquire;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Vision;
-using DALMELIO.Algorithm.Wrapper.Halcon;
-using DALMELIO.Algorithm.Wrapper.OpenCV;
 
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
@@ -107,7 +95,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         {
             get
             {
-                return _setting.WorkMode == LightSetupWorkMode.DirectlySetup;
+                return _setting.WorkMode == LightSetupWorkMode.AtomLightMode_DirectlySetup;
             }
         }
 
@@ -178,7 +166,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                 if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                 {
-                    var data = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                    var data = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                     _setting.SelectedMpa = data;
                 }
             }
@@ -224,13 +212,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Only ItemChange is handled. When the reference is removed, SelectedMpa is cleared. A
+        /// Only a change of the linked source (SourceId) is handled. When the reference is removed, SelectedMpa is cleared. A
         /// reference whose type is not IMPAAdjustImageData leaves the previous SelectedMpa in
         /// place.
         /// </summary>
         private void MpaVM_RefItemChanged(object sender, RefChangeMode mode, Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.ItemChange)
+            if (mode == RefChangeMode.SourceId)
             {
 
                 if (_setting.ContainsReference(_setting.MpaDisplayName))
@@ -238,7 +226,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var data = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        var data = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = data;
                     }
                 }

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Math;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
@@ -12,15 +11,9 @@ using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Properties;
-using DALMELIO.Presentation.ViewModels.Properties.AdjustmentTab;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.RecipeSetting.Collections;
-using DALMELIO.Presentation.ViewModels.RecipeWindow;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Acquire;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Vision;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
 {

@@ -180,7 +180,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             {
                 if(!(InputSetting is AtomSaveImageSetting setting))
                    return false;
-                return setting.SaveMode == SaveMode.SaveAll;
+                return setting.SaveMode == SaveMode.All;
             }
         }
 
@@ -347,10 +347,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             if (!IsRecord) return;
             var cogService = ServiceManager.Instance.GetService<ICogService>();
             var inputSetting = Atom.Setting as AtomSaveImageSetting;
-            // Custom and Close keep the range the user typed. Only the automatic modes recompute
+            // Manual and None keep the range the user typed. Only the automatic modes recompute
             // it from the newly selected record.
-            if (inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.Custom ||
-                inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.Close) return;
+            if (inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.Manual ||
+                inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.None) return;
             // Automatic adaptation needs a Cog record. IVPRecord images still count as records for
             // IsRecord, but they are not adapted here.
             if (!cogService.IsICogRecord(inputSetting.GetReferencedType(inputSetting.Image))) return;
@@ -370,13 +370,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         {
             var inputSetting = Atom.Setting as AtomSaveImageSetting;
             // 自动区域、范围模式，界面为灰色禁用
-            if (inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.Region ||
-                inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.Range)
+            if (inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.EveryTime ||
+                inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.OnlyFirst)
             {
                 this.ColorRangeMaxValueVM.IsEnabled = false;
                 this.ColorRangeMinValueVM.IsEnabled = false;
 
-                // In Region or Range the value is computed automatically, so reference mode is
+                // In EveryTime or OnlyFirst the value is computed automatically, so reference mode is
                 // turned off and the field holds a plain value instead of a link.
                 this.ColorRangeMaxValueVM.IsReferenceMode = false;
                 this.ColorRangeMinValueVM.IsReferenceMode = false;

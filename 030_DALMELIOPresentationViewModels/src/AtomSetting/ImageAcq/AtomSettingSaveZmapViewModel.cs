@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.View;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 

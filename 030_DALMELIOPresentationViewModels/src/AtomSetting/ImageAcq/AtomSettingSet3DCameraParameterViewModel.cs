@@ -551,7 +551,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             Update();
             // When the source is another step, an int-typed reference copies its current value
             // into CustomValue; any other referenced type leaves CustomValue unchanged.
-            if (mode == RefChangeMode.Atom)
+            if (mode == RefChangeMode.SourceId)
             {
                 if (_inputSetting.ContainsReference(_inputSetting.ExposureEnum))
                 {
@@ -669,6 +669,31 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             // so adding a member to the enum adds a choice here.
             _exposureEnumList = (Enum.GetValues(typeof(PhoskeyExposureEnum)).Cast<Enum>()).ToList();
             return _exposureEnumList;
+        }
+
+        /// <summary>
+        /// Fits the rows to the selected camera: a camera that picks its exposure from a list gets
+        /// the exposure choice instead of the exposure time (the setting then writes the choice),
+        /// and exposures 2 and 3 show only while the exposure count asks for them.
+        /// </summary>
+        private void Update()
+        {
+            if (_inputSetting == null || ExposureVM == null) return;
+
+            var camera = ServiceManager.Instance.GetService<IDeviceService>()[_inputSetting.CameraId] as ICamera3D;
+            IsRVCCamera = camera is IRVCCamera;
+
+            _inputSetting._isExposureEnabled = !(camera is IEnumExposureCamera);
+            ExposureVM.IsVisible = _inputSetting._isExposureEnabled;
+            ExposureEnumVM.IsVisible = !_inputSetting._isExposureEnabled;
+
+            int exposureNumber = NeedSetExposureNumber
+                ? Convert.ToInt32(_inputSetting.GetReferencedDataOrCustomValue((RefItemBase)_inputSetting.ExposureNumber))
+                : 1;
+            Exposure2VM.IsVisible = exposureNumber >= 2;
+            Exposure2VM.Content.IsEnabled = NeedSetExposure2;
+            Exposure3VM.IsVisible = exposureNumber >= 3;
+            Exposure3VM.Content.IsEnabled = NeedSetExposure3;
         }
 
         protected override void UpdateControlStatus()

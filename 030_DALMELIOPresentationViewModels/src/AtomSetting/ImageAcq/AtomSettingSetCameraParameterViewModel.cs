@@ -152,9 +152,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         // 添加光度相机programno
         public CheckBoxWithHeaderContentHeaderViewModel ProgramNoVM { get; set; }
 
-        public bool Is2DCamera => _setting.CameraType == CameraType.Camera2D;
+        public bool Is2DCamera => _setting.CameraType == CameraType.AtomCameraType_2D;
 
-        public bool IsDirectlySetupMode => _setting.CameraWorkMode == CameraWorkMode.DirectSetupMode;
+        public bool IsDirectlySetupMode => _setting.CameraWorkMode == CameraWorkMode.AtomCameraMode_DirectlySetup;
 
         private bool _selectCameraVisible = true;
 
@@ -472,7 +472,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(referenceType))
                     {
                         // 获取引用的数据
-                        IMPAAdjustImageData mpaLens = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        IMPAAdjustImageData mpaLens = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = mpaLens;
 
                     }
@@ -698,7 +698,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(referenceType))
                     {
                         // 获取引用的数据
-                        IMPAAdjustImageData mpaLens = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        IMPAAdjustImageData mpaLens = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = mpaLens;
 
                     }

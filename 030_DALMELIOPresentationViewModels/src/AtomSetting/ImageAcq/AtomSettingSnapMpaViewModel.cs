@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Models.Base.Shared;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
@@ -12,7 +11,6 @@ using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Models.Base.Specific.Acquisition;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 using DALMELIO.Models.Base;
@@ -96,7 +94,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var bitmap = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        var bitmap = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = bitmap;
                     }
                 }
@@ -135,8 +133,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
 
                 // This screen forces single-shot mode on both the preview and the setting, so the
                 // status handler takes the branch that adds the snap result.
-                AcqPreviewVM.SnapMode = SnapMode.Single;
-                _setting.SnapMode = SnapMode.Single;
+                AcqPreviewVM.SnapMode = SnapMode.Camera;
+                _setting.SnapMode = SnapMode.Camera;
 
                 var atom = Atom as AtomSnap;
                 // Atom is cast to AtomSnap without a check, so this screen needs an
@@ -152,19 +150,19 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Re-reads the referenced preset when the reference data changes; on other change modes
+        /// Re-reads the referenced preset when the linked source changes; on other change modes
         /// only the camera id and summary text are refreshed.
         /// </summary>
         private void MpaVM_RefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.DataChanged)
+            if (mode == RefChangeMode.SourceId)
             {
                 if (_setting.ContainsReference(_setting.MpaDisplayName))
                 {
                     var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var bitmap = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        var bitmap = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = bitmap;
                     }
                 }
@@ -194,7 +192,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 Atom.Status == Models.Base.Specific.Enums.AtomStatus.Idle)
             {
                 var atom = Atom as AtomSnap;
-                if (_setting.SnapMode == SnapMode.Single)
+                if (_setting.SnapMode == SnapMode.Camera)
                 {
                     // The "Image" output may be an IBitmap, an IVPImage or some other object, and
                     // each needs its own conversion before the preview can show it.

@@ -229,7 +229,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         /// <summary>
         /// Reloads the preview for the current file, folder or database source; when
         /// updateNextIndex is true the atom's next index is reset to 0 so a changed source starts
-        /// from its first image. Snap mode loads nothing here.
+        /// from its first image. Camera mode loads nothing here.
         /// </summary>
         public void TryCheckAndUpdate(bool updateNextIndex)
         {
@@ -250,7 +250,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     }
                     break;
 
-                case SnapMode.Idb: //Idb
+                case SnapMode.IDB: //Idb
                     TryCheckAndUpdateIdb();
                     if (updateNextIndex) atom.SetNextIndex(0);
                     break;
@@ -457,7 +457,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Acts only once a run has ended, whether it succeeded or failed. In Snap mode the
+        /// Acts only once a run has ended, whether it succeeded or failed. In Camera mode the
         /// captured image is added to the preview, after converting it from IBitmap, IVPImage or
         /// the Cog type. In other modes only the next and current marks move.
         /// </summary>
@@ -466,7 +466,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             if (Atom.Status == AtomStatus.Success || Atom.Status == AtomStatus.Failed)
             {
                 var atom = Atom as AtomSnap;
-                if (_setting.SnapMode == SnapMode.Snap)
+                if (_setting.SnapMode == SnapMode.Camera)
                 {
                     var outputItem = atom.OutputItems.GetItemByName("Image");
                     var value = outputItem.GetValue();
@@ -501,17 +501,17 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             atom.SetNextIndex(AcqPreviewVM.ImageCollection.IndexOf(vm));
         }
 
-        private void FilePathVM_RefItemChanged(object sender, RefChangeMode mode, CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
+        private void FilePathVM_RefItemChanged(object sender, RefChangeMode mode, Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
             TryCheckAndUpdate(true);
         }
 
-        private void FolderVM_RefItemChanged(object sender, RefChangeMode mode, CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
+        private void FolderVM_RefItemChanged(object sender, RefChangeMode mode, Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
             TryCheckAndUpdate(true);
         }
 
-        private void IDBFilePathVM_RefItemChanged(object sender, RefChangeMode mode, CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
+        private void IDBFilePathVM_RefItemChanged(object sender, RefChangeMode mode, Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
             TryCheckAndUpdate(true);
         }
@@ -530,7 +530,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 IsHardTrigger = (bool)value;
 
                 ParameterRange paramRange;
-                if (camera.Status == DeviceStatus.Idle &&
+                if (camera.Status == DeviceStatus.Opened &&
                     camera.Visitor.GetParamRange(DeviceParameterEnum.Exposure, out paramRange) == ParamResultEnum.Success)
                 {
                     ExposureVM.MinValue = paramRange.Min;
@@ -539,7 +539,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     this.RaisePropertyChanged(nameof(ExposureVM));
                 }
 
-                if (camera.Status == DeviceStatus.Idle &&
+                if (camera.Status == DeviceStatus.Opened &&
                     camera.Visitor.GetParamRange(DeviceParameterEnum.Gain, out paramRange) == ParamResultEnum.Success)
                 {
                     GainVM.MinValue = paramRange.Min;
@@ -548,7 +548,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     this.RaisePropertyChanged(nameof(GainVM));
                 }
 
-                if (camera.Status == DeviceStatus.Idle &&
+                if (camera.Status == DeviceStatus.Opened &&
                     camera.Visitor.GetParamRange(DeviceParameterEnum.Gamma, out paramRange) == ParamResultEnum.Success)
                 {
                     GammaVM.MinValue = paramRange.Min;

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Models.Base.Shared;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Models.Base.Specific.Acquisition;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 using DALMELIO.Models.Base;
@@ -58,7 +56,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var bitmap = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        var bitmap = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = bitmap;
                     }
                 }
@@ -67,18 +65,18 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Only data changes are handled; clearing the reference also clears the preset.
+        /// Only changes of the linked source are handled; clearing the reference also clears the preset.
         /// </summary>
         private void MpaVM_RefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.DataChanged)
+            if (mode == RefChangeMode.SourceId)
             {
                 if (_setting.ContainsReference(_setting.MpaDisplayName))
                 {
                     var type = _setting.GetReferencedType(_setting.MpaDisplayName);
                     if (typeof(IMPAAdjustImageData).IsAssignableFrom(type))
                     {
-                        var bitmap = _setting.GetReferencedData(_setting.MpaDisplayName) as IMPAAdjustImageData;
+                        var bitmap = _setting.GetReferencedData((RefItemBase)_setting.MpaDisplayName) as IMPAAdjustImageData;
                         _setting.SelectedMpa = bitmap;
                     }
                 }

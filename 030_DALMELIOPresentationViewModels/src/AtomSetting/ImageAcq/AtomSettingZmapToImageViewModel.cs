@@ -2,9 +2,6 @@ using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using System.Linq;
-using DALMELIO.Models.Base.IO;
-using DALMELIO.Models.Base.Shared.IO;
-using DALMELIO.Models.Base.Shared;
 using DALMELIO.Models.Base.Specific.Device;
 using System;
 using DALMELIO.Models.Base.Specific.Procedure;
@@ -121,7 +118,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
 
         private void Data_RefItemChanged(object sender, RefChangeMode mode, DALMELIO.Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.DataChanged)
+            if (mode == RefChangeMode.SourceId)
                 UpdateValue();
         }
 

@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Geometrys;
-using DALMELIO.Core.Math;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
@@ -13,19 +11,9 @@ using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Properties;
-using DALMELIO.Presentation.ViewModels.Properties.AdjustmentTab;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.RecipeSetting.Collections;
-using DALMELIO.Presentation.ViewModels.RecipeWindow;
-using DALMELIO.Services.Data;
-using DALMELIO.Services.Data.NPOI.Parsers.Atom;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Acquire;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Vision;
-using DALMELIO.Algorithm.Wrapper.Halcon;
-using DALMELIO.Algorithm.Wrapper.OpenCV;
 
 
 

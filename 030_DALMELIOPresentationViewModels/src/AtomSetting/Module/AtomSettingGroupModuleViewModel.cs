@@ -1,6 +1,5 @@
 #pragma warning disable CS8601 // 可能的 null 參考指派。
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.GroupVine;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Models.Base.Specific.Factory;
 

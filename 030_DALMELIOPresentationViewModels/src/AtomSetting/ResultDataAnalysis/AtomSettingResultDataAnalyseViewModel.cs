@@ -6,21 +6,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Threading;
 using DALMELIO.Core;
-using DALMELIO.Core.Attribute;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Core.Times;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.DatabaseModels;
-using DALMELIO.Infrastructure.Dialog;
+using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Services;
-using DALMELIO.Models.Base.Services;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.AssociateDataAnalysis;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
@@ -229,7 +225,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
         {
             switch (mode)
             {
-                case RefChangeMode.Main:
+                case RefChangeMode.SourceId:
                     _setting.ChangeListItemsToInputSource();
                     // The change can come from a non-UI thread, so the rebuild is marshalled to
                     // the main dispatcher.

@@ -9,13 +9,11 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
-using DALMELIO.Infrastructure.Media3D;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
-using DALMELIO.Windows.Infrastructure.ExtendedControls;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
 {

@@ -58,16 +58,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
             GenereateModeVM = new(
                 "Atom.ExportCSV.GenereateMode",
                 TranslateGenereateModEnum(),
-                setFunc: new System.Action<string>(SetGenereateModeAction),
-                getFunc: new System.Func<string>(GetGenereateModeAction))
+                setter: new System.Action<string>(SetGenereateModeAction),
+                getter: new System.Func<string>(GetGenereateModeAction))
             {
                 Description = "Atom.ExportCSV.GenereateMode"
             };
             SaveDataAreVM = new(
                 "Atom.ExportCSV.SaveDataArea",
                 TranslateSaveDataAreaEnum(),
-                setFunc: new System.Action<string>(SetSaveDataAreaAction),
-                getFunc: new System.Func<string>(GetSaveDataAreaAction))
+                setter: new System.Action<string>(SetSaveDataAreaAction),
+                getter: new System.Func<string>(GetSaveDataAreaAction))
             {
                 Description = "Atom.ExportCSV.SaveDataArea"
             };

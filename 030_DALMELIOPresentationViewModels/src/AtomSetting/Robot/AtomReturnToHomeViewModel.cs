@@ -1,6 +1,5 @@
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Common.Pvi;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.Robot
 {

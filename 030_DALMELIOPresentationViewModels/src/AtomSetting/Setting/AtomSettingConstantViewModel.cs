@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Infrastructure.AttributeEx;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
@@ -152,7 +151,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
                     // carries the new name.
                     MyAtom.OutputItems.GetItemByName(oldName).Rename(newName);
                 }
-                else if (mode == RefChangeMode.TargetAtomChanged)
+                else if (mode == RefChangeMode.SourceId)
                 {
 
                 }

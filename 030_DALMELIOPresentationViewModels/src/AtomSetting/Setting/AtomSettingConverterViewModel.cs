@@ -8,7 +8,6 @@ using DALMELIO.Infrastructure;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Core;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
 
 
@@ -365,7 +364,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
         /// </summary>
         private void SourceViewModel_OnRefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.Atom)
+            if (mode == RefChangeMode.SourceId)
             {
                 if (e.NewValue != null && !string.IsNullOrEmpty(e.NewValue.ToString()))
                 {

@@ -14,7 +14,6 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Infrastructure.AttributeEx;
 using DALMELIO.Infrastructure.MessageService;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting

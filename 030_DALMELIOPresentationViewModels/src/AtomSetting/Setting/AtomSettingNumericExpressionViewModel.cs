@@ -1,4 +1,3 @@
-using DALMELIO.Infrastructure.AttributeEx;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Calculator;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
 

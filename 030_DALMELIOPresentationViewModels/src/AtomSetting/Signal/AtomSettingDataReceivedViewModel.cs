@@ -230,8 +230,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
                             // Compares the selected index against the enum values, so this relies
                             // on TriggerType values matching their positions in the choice list.
                             var selecteTriggerType = _triggerTypeVm.SelectedIndex;
-                            _matchDataVm.IsVisible = selecteTriggerType == (int)TriggerType.Equal || selecteTriggerType == (int)TriggerType.NEqual;
-                            _matchSplitVm.IsVisible = _matchHeaderVm.IsVisible = (selecteTriggerType == (int)TriggerType.SplitEqual);
+                            _matchDataVm.IsVisible = selecteTriggerType == (int)TriggerType.MatchData || selecteTriggerType == (int)TriggerType.IncludeData;
+                            _matchSplitVm.IsVisible = _matchHeaderVm.IsVisible = (selecteTriggerType == (int)TriggerType.MatchHeader);
                         }
                     }
                     UpdateDeviceId(device.Id);

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using DALMELIO.Algorithm.Wrapper.Models;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Common;
 using DALMELIO.Models.Base.Specific;

@@ -201,7 +201,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
 
         /// <summary>
         /// Shows the bool or the string match field to suit the selected address's data type; both
-        /// are hidden for "None" and for the Intergral_Time trigger.
+        /// are hidden for "None" and for the Change trigger, which needs no match value.
         /// </summary>
         protected override void UpdateControlStatus()
         {
@@ -234,7 +234,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
             }
             // Checked last so that it overrides the data-type choice above: this trigger type
             // never shows a match value.
-            if (_setting.TriggerType == PLCTriggerType.Intergral_Time)
+            if (_setting.TriggerType == PLCTriggerType.Change)
             {
                 _matchBoolVM.IsVisible = false;
                 _matchStringVM.IsVisible = false;

@@ -31,10 +31,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
                 _intervalTypeVm.SelectItemChanged += _modeVm_SelectItemChanged;
                 Items.Add(_intervalTypeVm);
 
-                // The period field starts hidden unless the stored mode is Period.
+                // The period field starts hidden unless the stored mode is Day.
                 _periodVm = new IntTextBoxHeaderViewModel("Atom.Schedule.Period",
                     v => { _setting.Period = v; },
-                    () => { return _setting.Period; }) {IsVisible = _setting.IntervalType == IntervalType.Period};
+                    () => { return _setting.Period; }) {IsVisible = _setting.IntervalType == IntervalType.Day};
                 Items.Add(_periodVm);
 
                 // The time-of-day fields are clamped to clock ranges: hour 0–23, minute and second

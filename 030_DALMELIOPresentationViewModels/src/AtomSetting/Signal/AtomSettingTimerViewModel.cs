@@ -73,7 +73,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
             var max = -1;
             switch (_setting.UnitType)
             {
-                case TimerUnitType.Millisecond:
+                case TimerUnitType.MiniSecond:
                     max = int.MaxValue;
                     break;
                 case TimerUnitType.Second:

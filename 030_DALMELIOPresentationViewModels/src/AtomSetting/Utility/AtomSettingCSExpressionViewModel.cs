@@ -9,7 +9,6 @@ using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Common.Database;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
@@ -284,12 +283,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             // Carriage returns are replaced by spaces so a multi-line compiler message fits on the
             // single-line message bar.
             MessageVm.Msg = msg.Replace("\r"," "+ "  ");
-            if (CodeState == ExpressionTextState.Compiled)
+            if (CodeState == ExpressionTextState.Normal)
             {
                 MessageVm.Level = MessageLevel.Normal;
                 (Atom as AtomCSExpression).RunExpression(_setting);
             }
-            else if (CodeState == ExpressionTextState.Error)
+            else if (CodeState == ExpressionTextState.CompileError)
             {
                 MessageVm.Level = MessageLevel.Error;
             }

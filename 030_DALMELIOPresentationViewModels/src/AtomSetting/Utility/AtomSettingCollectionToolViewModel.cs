@@ -111,7 +111,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             // while the operations view sorts it by Sequence.
             OutputItemsViewContainer = displayManager.CreateCollectionView(OperationItems.Items);
             OperationItemsViewContainer = displayManager.CreateCollectionView(OperationItems.Items);
-            OperationItemsViewContainer.AddSortDescription(nameof(OperationItemViewModelBase.Sequence), ListSortDirection.Ascending);
+            OperationItemsViewContainer.AddSortDescription(nameof(CollectiveOperationItemViewModel.Sequence), ListSortDirection.Ascending);
 
             OutputItemsViewContainer.Filter += OnOutputItemsViewContainerFilter;
             // Add, copy and delete go through the setting; the view model list changes only when
@@ -363,7 +363,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                 OperationItems.SelectedItem.Sequence = preSeq;
                 pre.Sequence = curSeq;
                 OperationItemsViewContainer.ClearSortDescriptions();
-                OperationItemsViewContainer.AddSortDescription(nameof(OperationItemViewModelBase.Sequence), ListSortDirection.Ascending);
+                OperationItemsViewContainer.AddSortDescription(nameof(CollectiveOperationItemViewModel.Sequence), ListSortDirection.Ascending);
             }
             // Position has changed, so references between operations are rebuilt and the move
             // buttons are re-evaluated for the new position.
@@ -391,7 +391,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                 OperationItems.SelectedItem.Sequence = nextSeq;
                 next.Sequence = curSeq;
                 OperationItemsViewContainer.ClearSortDescriptions();
-                OperationItemsViewContainer.AddSortDescription(nameof(OperationItemViewModelBase.Sequence), ListSortDirection.Ascending);
+                OperationItemsViewContainer.AddSortDescription(nameof(CollectiveOperationItemViewModel.Sequence), ListSortDirection.Ascending);
             }
             UpdateAllRef();
             OperationItems_SelectedItemChanged(null, null);

@@ -8,7 +8,6 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
-using DALMELIO.Windows.Infrastructure.Package;
 
 public class AtomSettingDialogConfirmViewModel : AtomSettingViewModelBase
 {

@@ -5,11 +5,8 @@ using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Devices;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
-using DALMELIO.Services.Zalnovio.Procedure.Common.ZalnovioSpace;
-using DALMELIO.Windows.Infrastructure.Package;
 
 public class AtomSettingDialogOpenViewModel : AtomSettingViewModelBase
 {
@@ -84,13 +81,13 @@ public class AtomSettingDialogOpenViewModel : AtomSettingViewModelBase
 	{
 		var type = this._setting.SelectMode;
 		this.Items.Clear();
-		if (type == AtomDiglogOpenMode.OpenFile)
+		if (type == AtomDiglogOpenMode.File)
 		{
 			this.Items.Add(this.SelectModeVM);
 			this.Items.Add(this.StartPathVM);
 			this.Items.Add(this.FilterVM);
 		}
-		if (type == AtomDiglogOpenMode.OpenFolder)
+		if (type == AtomDiglogOpenMode.Directory)
 		{
 			this.Items.Add(this.SelectModeVM);
 			this.Items.Add(this.StartPathVM);

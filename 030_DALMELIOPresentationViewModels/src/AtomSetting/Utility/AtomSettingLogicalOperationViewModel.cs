@@ -7,10 +7,7 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
-using DALMELIO.Core.BinaryExpress;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Converter;
-using DALMELIO.Core.Helper;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -115,13 +112,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                         case LogicalOperationMethodEnums.NumericCompare:
                             helpTopicService.SetModuleHelpTopic("LogicalOperation_NumericCompare");
                             break;
-                        case LogicalOperationMethodEnums.AND:
+                        case LogicalOperationMethodEnums.And:
                             helpTopicService.SetModuleHelpTopic("LogicalOperation_And");
                             break;
                         case LogicalOperationMethodEnums.XOR:
                             helpTopicService.SetModuleHelpTopic("LogicalOperation_XOR");
                             break;
-                        case LogicalOperationMethodEnums.NOT:
+                        case LogicalOperationMethodEnums.Not:
                             helpTopicService.SetModuleHelpTopic("LogicalOperation_Not");
                             break;
                         case LogicalOperationMethodEnums.StringCompare:
@@ -211,7 +208,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                     // Each batch is posted to the UI dispatcher at background priority, so view
                     // models are only created on the UI thread, and the 100 ms pause between posts
                     // lets the screen keep responding while a long list loads.
-                    ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Background, new Action(() => {
+                    ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() => {
                         // Batches go through the same handler as live setting changes, with a null
                         // removed list, so loading and user edits share one path for creating view
                         // models.

@@ -138,7 +138,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             {
                 foreach (List<IStringOperationItem> part in partItems)
                 {
-                    ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.AfterRender, () =>
+                    ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Loaded, () =>
                     {
                         // Each batch is replayed as an "added" change event, so loading takes the
                         // same path as live additions from the setting.

@@ -173,7 +173,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
         /// </summary>
         private void VarItem_OnVariableChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.CoreChange)
+            if (e.ChangeMode == DataItemChangeMode.TypeChanged)
             {
                 var changeItem = e.Source as IVariableItem;
                 foreach (var item in Items)
@@ -204,7 +204,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
         /// </summary>
         private void VariableService_OnVariableChanged(object sender, Models.Base.Specific.DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.Delete)
+            if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 var oldItem = e.OldValue as IVariableItem;
                 oldItem.DataItemChanged -= VarItem_OnVariableChanged;
@@ -221,7 +221,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                     }
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.New)
+            else if (e.ChangeMode == DataItemChangeMode.Added)
             {
                 var newItem = e.NewValue as IVariableItem;
                 newItem.DataItemChanged += VarItem_OnVariableChanged;

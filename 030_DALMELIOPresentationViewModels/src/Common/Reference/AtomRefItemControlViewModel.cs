@@ -4,11 +4,8 @@ using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.Behavior;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Analysis;
-using DALMELIO.Services.Zalnovio.Procedure.Behavior;
 
 namespace DALMELIO.Presentation.ViewModels.Common.Reference
 {

@@ -1,22 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using DALMELIO.Infrastructure.Collections;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Components.Services;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Infrastructure.ViewModels.Notification;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Windows.Infrastructure.Converters;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Infrastructure.Utilities.Algorithm;
-using DALMELIO.Algorithm.Wrapper.UART.Framed;
 
 namespace DALMELIO.Presentation.ViewModels.Common.Reference
 {

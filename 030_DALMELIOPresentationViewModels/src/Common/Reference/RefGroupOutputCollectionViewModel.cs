@@ -1,15 +1,11 @@
-using Interfaces.P30005.SystemSetting.DataType.Basic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Interfaces.P30005.Security;
-using Interfaces.P30005.SystemSetting;
 using System.Collections.ObjectModel;
 using System.Windows.Input;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Infrastructure.CustomEventArgs;
 using DALMELIO.Infrastructure.Attributes;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.MessageService;
@@ -18,20 +14,8 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Presentation.ViewModels.Protection;
-using DALMELIO.Presentation.ViewModels.Procedure.Base.Notification;
-using DALMELIO.Presentation.ViewModels.Procedure.Base;
-using DALMELIO.Presentation.ViewModels.Systems.SystemSettings;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module.IO;
 using DALMELIO.Infrastructure.Enums;
-using DALMELIO.Services.Zalnovio.Security;
-using DALMELIO.Presentation.ViewModels.UI.Behaviors.Filter;
 using DALMELIO.Core.Collections;
-using DALMELIO.Presentation.ViewModels.UI.Behaviors.DragDrop;
-using DALMELIO.Models.Base.Specific.SettingValues;
-using DALMELIO.Models.Base.Exceptions;
-using Interfaces.P30005.ServiceContracts;
-using static Interfaces.P30005.SystemSetting.IAuthorityManagement;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 
 namespace DALMELIO.Presentation.ViewModels.Common.Reference

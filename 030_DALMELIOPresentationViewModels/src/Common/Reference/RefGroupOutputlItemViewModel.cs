@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Interfaces.P30005.SystemSetting;
 using System.Windows.Input;
 using DALMELIO.Core;
-using DALMELIO.Infrastructure.CustomEventArgs;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Presentation.ViewModels.Procedure.Base;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Collections;
 

@@ -10,11 +10,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using DALMELIO.Presentation.ViewModels.Algorithm;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Infrastructure.Models;
-using DALMELIO.Models.Base.Specific.Datasource;
 
 namespace DALMELIO.Presentation.ViewModels.Common.Reference
 {

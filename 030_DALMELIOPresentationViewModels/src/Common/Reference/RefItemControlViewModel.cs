@@ -1244,7 +1244,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                         }
                     }
                     break;
-                case IdType.AlgoFlowInput:
+                case IdType.AlgoFlow:
                     {
                         // This cast yields null when the page is not an IAlgoFlow, so the next
                         // line depends on algo-flow ids only appearing on such pages.
@@ -1263,7 +1263,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                         result.Add(root);
                     }
                     break;
-                case IdType.AlgoFlowVariable:
+                case IdType.AlgoFlowVar:
                     {
                         var algoFlow = this.FlowPage as IAlgoFlow;
                         var item = algoFlow.GetAlgoLocalVariables().FirstOrDefault((x) => x.Id == sourceId);
@@ -1591,7 +1591,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
 
             // Removing the linked output invalidates the link, and this view model stops listening
             // to that atom.
-            if (e.ChangeMode == DataItemChangeMode.Remove)
+            if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 if (e.OldValue is IDataItem removedItem && removedItem.Id == this.SourceId)
                 {
@@ -1608,7 +1608,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                     this.IsValid = false;
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.Rename)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 var item = e.Source;
                 if (item != null && item.Id == this.SourceId)
@@ -1630,7 +1630,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 return;
             }
 
-            if (e.ChangeMode == DataItemChangeMode.Remove)
+            if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 if (e.OldValue is IRecipeItem removedItem && removedItem.Id == this.SourceId)
                 {
@@ -1648,7 +1648,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                     this.IsValid = false;
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.Type)
+            else if (e.ChangeMode == DataItemChangeMode.TypeChanged)
             {
                 var newRefType = e.NewValue as Type;
                 if (newRefType != null && e.Source.Id == this.SourceId)
@@ -1683,7 +1683,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 return;
             }
 
-            if (e.ChangeMode == DataItemChangeMode.Remove)
+            if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 if (e.OldValue is IVariableItem removedItem && removedItem.Id == this.SourceId)
                 {
@@ -1691,7 +1691,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                     this.IsValid = false;
                 }
             }
-            else if (e.ChangeMode == DataItemChangeMode.Type)
+            else if (e.ChangeMode == DataItemChangeMode.TypeChanged)
             {
                 var newRefType = e.NewValue as Type;
                 if (newRefType != null && e.Source.Id == this.SourceId)
@@ -1748,12 +1748,12 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
 
         private void RecipeTemplate_DataItemChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.Value && e.Source.Id == this.SourceId)
+            if (e.ChangeMode == DataItemChangeMode.ValueChanged && e.Source.Id == this.SourceId)
             {
                 RaiseValue();
                 this.RefItemChanged?.Invoke(this, RefChangeMode.Value, new ExtendedValueChangedEventArgs<object>(RefItem, e.OldValue, e.NewValue));
             }
-            else if (e.ChangeMode == DataItemChangeMode.Rename && e.Source.Id == this.SourceId)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed && e.Source.Id == this.SourceId)
             {
                 this.AvailableData = GetAvailableData();
             }
@@ -1785,12 +1785,12 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
 
         private void Variable_DataItemChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.Value)
+            if (e.ChangeMode == DataItemChangeMode.ValueChanged)
             {
                 RaiseValue();
                 this.RefItemChanged?.Invoke(this, RefChangeMode.Value, new ExtendedValueChangedEventArgs<object>(RefItem, e.OldValue, e.NewValue));
             }
-            else if (e.ChangeMode == DataItemChangeMode.Rename)
+            else if (e.ChangeMode == DataItemChangeMode.Renamed)
             {
                 this.AvailableData = GetAvailableData();
             }

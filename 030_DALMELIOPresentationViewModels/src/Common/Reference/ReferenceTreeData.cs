@@ -24,7 +24,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         private object _value;
 
         public ReferenceTreeData(string id, string name, ReferenceTreeData parent, ReferenceTreeNode node,
-            IconEnum icon, System.Type type, object value)
+            IconEnum icon, System.Type type = null, object value = null)
         {
             _id = id;
             _name = name;

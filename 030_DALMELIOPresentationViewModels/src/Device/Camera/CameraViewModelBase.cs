@@ -15,6 +15,7 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels.Common;
@@ -33,7 +34,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         public ElementStringVM GrabImageInfo { get; } = new ElementStringVM() { IsVisible = false };
 
-        private DeviceStatus _lastDeviceStatus = DeviceStatus.Disconnected;
+        private DeviceStatus _lastDeviceStatus = DeviceStatus.Closed;
 
         private readonly IImageService _imageService;
         private readonly IModalActionService _modalActionService;
@@ -201,7 +202,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
             // Exposure, gain and gamma are read back from the device only when it is already Idle
             // at mount time; otherwise the stored settings stay.
-            if (Camera.Status == DeviceStatus.Idle)
+            if (Camera.Status == DeviceStatus.Opened)
             {
                 LoadParamFromDevice();
             }
@@ -230,7 +231,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
             // 使用相机实际参数
             if (Visitor.IsOpen)
             {
-                _setting.Exposure = GetParamValue<double>(DeviceParameterEnum.ExposureTime);
+                _setting.Exposure = GetParamValue<double>(DeviceParameterEnum.Exposure);
                 _setting.Gain = GetParamValue<double>(DeviceParameterEnum.Gain);
                 _setting.Gamma = GetParamValue<double>(DeviceParameterEnum.Gamma);
 
@@ -243,7 +244,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         protected void UpdateSn()
         {
             var sn = _setting.SN;
-            var cameraInfos = GetParamValue<IVPCameraInfo[]>(DeviceParameterEnum.CameraEnumerateDevices);
+            var cameraInfos = GetParamValue<IVPCameraInfo[]>(DeviceParameterEnum.AllCameraInfo);
             if (cameraInfos != null)
             {
                 // Unhooked while the list is rebuilt, so that refilling the items and restoring
@@ -297,7 +298,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
                     }
                     else
                     {
-                        var value = GetParamValue<string>(DeviceParameterEnum.PixelFormat);
+                        var value = GetParamValue<string>(DeviceParameterEnum.CurrentFormat);
                         if (!string.IsNullOrEmpty(value))
                         {
                             PixelFormat.SelectedItem = value;
@@ -334,7 +335,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
             {
                 if (!Visitor.Open(sn))
                 {
-                    Visitor.GetParamValue(DeviceParameterEnum.OpenResult, out string message);
+                    Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out string message);
                     if (!string.IsNullOrEmpty(message))
                     {
                         if (RunningLog.IsDebugEnable)
@@ -385,7 +386,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
             // Changing the pixel format can change the valid crop and other ranges, so the ranges
             // are reloaded only after the device accepts the format.
-            if (!string.IsNullOrEmpty(value) && Visitor.SetParamValue(DeviceParameterEnum.PixelFormat, value) == ParamResultEnum.Success)
+            if (!string.IsNullOrEmpty(value) && Visitor.SetParamValue(DeviceParameterEnum.CurrentFormat, value) == ParamResultEnum.Success)
             {
                 LoadParamRange();
             }
@@ -448,7 +449,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
             // the property setter also updates the command description.
             while (_isVideoing)
             {
-                if (Device.Status != DeviceStatus.Idle)
+                if (Device.Status != DeviceStatus.Opened)
                 {
                     RunningLog.WriteError(VPModule.Presentation, "ViewModel", "Camera", "0x0070003A", $"[Camera][Video]{Device.DisplayName} Status={Device.Status}");
                     break;
@@ -665,7 +666,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
             UpdatePixelFormats();
             // The stored crop is pushed to the camera only on the transition into Idle; repeated
             // Idle notifications do not rewrite it.
-            if (Device.Status == DeviceStatus.Idle && _lastDeviceStatus != DeviceStatus.Idle)
+            if (Device.Status == DeviceStatus.Opened && _lastDeviceStatus != DeviceStatus.Opened)
             {
                 SetCropToCamera();
             }
@@ -1054,7 +1055,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetExposure(double exposure)
         {
-            SetParamValue(DeviceParameterEnum.ExposureTime, exposure, x =>
+            SetParamValue(DeviceParameterEnum.Exposure, exposure, x =>
             {
                 _setting.Exposure = x;
             });
@@ -1095,11 +1096,11 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         {
             // The other three crop values are read back after the write, so that the stored region
             // matches what the device actually holds.
-            SetParamValue(DeviceParameterEnum.OffsetX, cropX, x =>
+            SetParamValue(DeviceParameterEnum.CropX, cropX, x =>
             {
-                var y = GetParamValue<int>(DeviceParameterEnum.OffsetY);
-                var w = GetParamValue<int>(DeviceParameterEnum.Width);
-                var h = GetParamValue<int>(DeviceParameterEnum.Height);
+                var y = GetParamValue<int>(DeviceParameterEnum.CropY);
+                var w = GetParamValue<int>(DeviceParameterEnum.CropWidth);
+                var h = GetParamValue<int>(DeviceParameterEnum.CropHeight);
                 UpdateCropValues(x, y, w, h);
             });
         }
@@ -1111,11 +1112,11 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetCropY(int cropY)
         {
-            SetParamValue(DeviceParameterEnum.OffsetY, cropY, x =>
+            SetParamValue(DeviceParameterEnum.CropY, cropY, x =>
             {
-                var cropX = GetParamValue<int>(DeviceParameterEnum.OffsetX);
-                var w = GetParamValue<int>(DeviceParameterEnum.Width);
-                var h = GetParamValue<int>(DeviceParameterEnum.Height);
+                var cropX = GetParamValue<int>(DeviceParameterEnum.CropX);
+                var w = GetParamValue<int>(DeviceParameterEnum.CropWidth);
+                var h = GetParamValue<int>(DeviceParameterEnum.CropHeight);
                 UpdateCropValues(cropX, x, w, h);
             });
         }
@@ -1127,11 +1128,11 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetCropWidth(int cropWidth)
         {
-            SetParamValue(DeviceParameterEnum.Width, cropWidth, x =>
+            SetParamValue(DeviceParameterEnum.CropWidth, cropWidth, x =>
             {
-                var cropX = GetParamValue<int>(DeviceParameterEnum.OffsetX);
-                var cropY = GetParamValue<int>(DeviceParameterEnum.OffsetY);
-                var h = GetParamValue<int>(DeviceParameterEnum.Height);
+                var cropX = GetParamValue<int>(DeviceParameterEnum.CropX);
+                var cropY = GetParamValue<int>(DeviceParameterEnum.CropY);
+                var h = GetParamValue<int>(DeviceParameterEnum.CropHeight);
                 UpdateCropValues(cropX, cropY, x, h);
             });
         }
@@ -1143,11 +1144,11 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetCropHeight(int cropHeight)
         {
-            SetParamValue(DeviceParameterEnum.Height, cropHeight, x =>
+            SetParamValue(DeviceParameterEnum.CropHeight, cropHeight, x =>
             {
-                var cropX = GetParamValue<int>(DeviceParameterEnum.OffsetX);
-                var cropY = GetParamValue<int>(DeviceParameterEnum.OffsetY);
-                var cropWidth = GetParamValue<int>(DeviceParameterEnum.Width);
+                var cropX = GetParamValue<int>(DeviceParameterEnum.CropX);
+                var cropY = GetParamValue<int>(DeviceParameterEnum.CropY);
+                var cropWidth = GetParamValue<int>(DeviceParameterEnum.CropWidth);
                 UpdateCropValues(cropX, cropY, cropWidth, x);
 
             });
@@ -1190,27 +1191,27 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         {
             var cropRegion = _setting.CropRegion;
 
-            SetParamValue(DeviceParameterEnum.OffsetX, cropRegion.X, _ =>
+            SetParamValue(DeviceParameterEnum.CropX, cropRegion.X, _ =>
             {
 
             });
 
-            SetParamValue(DeviceParameterEnum.OffsetY, cropRegion.Y, _ =>
+            SetParamValue(DeviceParameterEnum.CropY, cropRegion.Y, _ =>
             {
 
             });
 
-            SetParamValue(DeviceParameterEnum.Width, cropRegion.Width, _ =>
+            SetParamValue(DeviceParameterEnum.CropWidth, cropRegion.Width, _ =>
             {
 
             });
 
-            SetParamValue(DeviceParameterEnum.Height, cropRegion.Height, _ =>
+            SetParamValue(DeviceParameterEnum.CropHeight, cropRegion.Height, _ =>
             {
-                var x = GetParamValue<int>(DeviceParameterEnum.OffsetX);
-                var y = GetParamValue<int>(DeviceParameterEnum.OffsetY);
-                var w = GetParamValue<int>(DeviceParameterEnum.Width);
-                var h = GetParamValue<int>(DeviceParameterEnum.Height);
+                var x = GetParamValue<int>(DeviceParameterEnum.CropX);
+                var y = GetParamValue<int>(DeviceParameterEnum.CropY);
+                var w = GetParamValue<int>(DeviceParameterEnum.CropWidth);
+                var h = GetParamValue<int>(DeviceParameterEnum.CropHeight);
                 UpdateCropValues(x, y, w, h);
             });
 
@@ -1219,9 +1220,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetTransform(System.Enum transform)
         {
-            SetParamValue(DeviceParameterEnum.CameraTransform, (CameraTransformEnum)transform, _ =>
+            SetParamValue(DeviceParameterEnum.Transform, (CameraTransformEnum)transform, _ =>
             {
-                _setting.CropRegion.Transform = GetParamValue<CameraTransformEnum>(DeviceParameterEnum.CameraTransform);
+                _setting.CropRegion.Transform = GetParamValue<CameraTransformEnum>(DeviceParameterEnum.Transform);
             });
         }
 
@@ -1244,7 +1245,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
                 SetTriggerSource(_setting.HardTriggerSource);
             }
 
-            SetParamValue(DeviceParameterEnum.IsHardTrigger, isHardTrigger);
+            SetParamValue(DeviceParameterEnum.HardTrigger, isHardTrigger);
 
             UpdateTriggerSelector();
 
@@ -1258,9 +1259,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetHardImageNum(int hardTriggerNum)
         {
-            SetParamValue(DeviceParameterEnum.HardTriggerNum, hardTriggerNum, x =>
+            SetParamValue(DeviceParameterEnum.HardImageNum, hardTriggerNum, x =>
             {
-                _setting.HardImageNum = GetParamValue<int>(DeviceParameterEnum.HardTriggerNum);
+                _setting.HardImageNum = GetParamValue<int>(DeviceParameterEnum.HardImageNum);
             });
         }
 
@@ -1273,9 +1274,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         {
             var triggerSource = (CameraTriggerSourceEnum)triggerSourceEnum;
 
-            SetParamValue(DeviceParameterEnum.CameraTriggerSource, triggerSource, x =>
+            SetParamValue(DeviceParameterEnum.HardTriggerSource, triggerSource, x =>
             {
-                _setting.HardTriggerSource = GetParamValue<CameraTriggerSourceEnum>(DeviceParameterEnum.CameraTriggerSource);
+                _setting.HardTriggerSource = GetParamValue<CameraTriggerSourceEnum>(DeviceParameterEnum.HardTriggerSource);
             });
         }
 
@@ -1288,9 +1289,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         {
             var triggerMode = (CameraTriggerActivationEnum)triggerModeEnum;
 
-            SetParamValue(DeviceParameterEnum.CameraTriggerActivation, triggerMode, x =>
+            SetParamValue(DeviceParameterEnum.HardTriggerActivation, triggerMode, x =>
             {
-                _setting.HardTriggerActivation = GetParamValue<CameraTriggerActivationEnum>(DeviceParameterEnum.CameraTriggerActivation);
+                _setting.HardTriggerActivation = GetParamValue<CameraTriggerActivationEnum>(DeviceParameterEnum.HardTriggerActivation);
             });
         }
 
@@ -1333,9 +1334,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetIsStroboscopicPhoto(bool isStroboscopicPhoto)
         {
-            SetParamValue(DeviceParameterEnum.StroboscopicPhoto, isStroboscopicPhoto, x =>
+            SetParamValue(DeviceParameterEnum.IsStroboscopicPhoto, isStroboscopicPhoto, x =>
             {
-                _setting.IsStroboscopicPhoto = GetParamValue<bool>(DeviceParameterEnum.StroboscopicPhoto);
+                _setting.IsStroboscopicPhoto = GetParamValue<bool>(DeviceParameterEnum.IsStroboscopicPhoto);
             });
         }
         #endregion
@@ -1394,7 +1395,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         /// </summary>
         protected void UpdateTriggerSelector()
         {
-            _setting.IsHardTrigger = GetParamValue<bool>(DeviceParameterEnum.IsHardTrigger);
+            _setting.IsHardTrigger = GetParamValue<bool>(DeviceParameterEnum.HardTrigger);
             _setting.IsAcquisitionStart = GetParamValue<bool>(DeviceParameterEnum.IsAcquisitionStart);
             _setting.IsLineStart = GetParamValue<bool>(DeviceParameterEnum.IsLineStart);
 
@@ -1438,7 +1439,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetAOIWidth(int width)
         {
-            SetParamValue(DeviceParameterEnum.AOIWidth, width, x =>
+            SetParamValue(DeviceParameterEnum.AutoAOIWidth, width, x =>
             {
                 UpdateAOIValues();
             });
@@ -1446,7 +1447,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetAOIHeight(int height)
         {
-            SetParamValue(DeviceParameterEnum.AOIHeight, height, x =>
+            SetParamValue(DeviceParameterEnum.AutoAOIHeight, height, x =>
             {
                 UpdateAOIValues();
             });
@@ -1459,7 +1460,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetAOIY(int y)
         {
-            SetParamValue(DeviceParameterEnum.AOIOffsetY, y, _ =>
+            SetParamValue(DeviceParameterEnum.AutoAOIOffsetY, y, _ =>
             {
                 UpdateAOIValues();
             });
@@ -1472,7 +1473,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetAOIX(int x)
         {
-            SetParamValue(DeviceParameterEnum.AOIOffsetX, x, _ =>
+            SetParamValue(DeviceParameterEnum.AutoAOIOffsetX, x, _ =>
             {
                 UpdateAOIValues();
             });
@@ -1491,10 +1492,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
         {
             var aoiRegion = _setting.AOIRegion;
 
-            aoiRegion.X = GetParamValue<int>(DeviceParameterEnum.AOIOffsetX);
-            aoiRegion.Y = GetParamValue<int>(DeviceParameterEnum.AOIOffsetY);
-            aoiRegion.Width = GetParamValue<int>(DeviceParameterEnum.AOIWidth);
-            aoiRegion.Height = GetParamValue<int>(DeviceParameterEnum.AOIHeight);
+            aoiRegion.X = GetParamValue<int>(DeviceParameterEnum.AutoAOIOffsetX);
+            aoiRegion.Y = GetParamValue<int>(DeviceParameterEnum.AutoAOIOffsetY);
+            aoiRegion.Width = GetParamValue<int>(DeviceParameterEnum.AutoAOIWidth);
+            aoiRegion.Height = GetParamValue<int>(DeviceParameterEnum.AutoAOIHeight);
 
             AOIX.RaiseValue();
             AOIY.RaiseValue();
@@ -1551,10 +1552,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
 
         protected virtual void SetReConnectTimes(int times)
         {
-            SetParamValue(DeviceParameterEnum.ReConnectTimes, times,
+            SetParamValue(DeviceParameterEnum.ReConnecTimes, times,
                 _ =>
                 {
-                    _setting.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnectTimes);
+                    _setting.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnecTimes);
                 });
         }
 
@@ -1574,9 +1575,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera
                 return;
             }
 
-            SetParamValue(DeviceParameterEnum.StroboscopicOutput, output, _ =>
+            SetParamValue(DeviceParameterEnum.StroboscopicOutputLine, output, _ =>
                 {
-                    _setting.StroboscopicOutput = GetParamValue<string>(DeviceParameterEnum.StroboscopicOutput);
+                    _setting.StroboscopicOutput = GetParamValue<string>(DeviceParameterEnum.StroboscopicOutputLine);
                 });
         }
 

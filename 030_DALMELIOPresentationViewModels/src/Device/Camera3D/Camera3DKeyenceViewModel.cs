@@ -77,7 +77,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetDeviceId(int deviceId)
         {
-            this.SetParamValue(DeviceParameterEnum.DeviceId_DINT32, deviceId, x => { _setting.DeviceId = x; });
+            this.SetParamValue(DeviceParameterEnum.Camera3DDeviceId, deviceId, x => { _setting.DeviceId = x; });
         }
 
         private int OnGetHighSpeedPort()
@@ -89,9 +89,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         {
             // The stored value is read back from the device rather than taken from the input, so
             // the setting keeps whatever the camera actually accepted.
-            this.SetParamValue(DeviceParameterEnum.HighSpeedPort_DINT32, port, x =>
+            this.SetParamValue(DeviceParameterEnum.CameraKeyence3DHighSpeedPort, port, x =>
             {
-                _setting.HighSpeedPort = this.GetParamValue<int>(DeviceParameterEnum.HighSpeedPort_DINT32);
+                _setting.HighSpeedPort = this.GetParamValue<int>(DeviceParameterEnum.CameraKeyence3DHighSpeedPort);
             });
         }
 
@@ -102,9 +102,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetPort(int port)
         {
-            this.SetParamValue(DeviceParameterEnum.DeviceTCPPort_DINT32, port, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DPort, port, x =>
             {
-                _setting.NetSettings.Port = this.GetParamValue<int>(DeviceParameterEnum.DeviceTCPPort_DINT32);
+                _setting.NetSettings.Port = this.GetParamValue<int>(DeviceParameterEnum.Camera3DPort);
             });
         }
 
@@ -118,9 +118,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             int num = SampleCycle.SelectedIndex;
             if (num >= 0)
             {
-                this.SetParamValue(DeviceParameterEnum.SamplingCycle_DINT32, num, x =>
+                this.SetParamValue(DeviceParameterEnum.Camera3DSamplingCycle, num, x =>
                 {
-                    _setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.SamplingCycle_DINT32);
+                    _setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
                     // Changing the sampling cycle can change other camera values, so the whole set
                     // is reloaded under the loading lock to keep these handlers from writing back.
                     using (LockOnLoadingParam())
@@ -137,9 +137,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             int num = Exposure.SelectedIndex;
             if (num >= 0)
             {
-                this.SetParamValue(DeviceParameterEnum.Exposure_DINT32, num, x =>
+                this.SetParamValue(DeviceParameterEnum.Camera3DExposure, num, x =>
                 {
-                    _setting.Exposure = this.GetParamValue<double>(DeviceParameterEnum.Exposure_DINT32);
+                    _setting.Exposure = this.GetParamValue<double>(DeviceParameterEnum.Camera3DExposure);
                 });
             }
         }
@@ -168,9 +168,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
                         {
                             try
                             {
-                                this.SetParamValue(DeviceParameterEnum.ProgramNo_DINT32, no, x =>
+                                this.SetParamValue(DeviceParameterEnum.Camera3DProgramNo, no, x =>
                                 {
-                                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.ProgramNo_DINT32);
+                                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.Camera3DProgramNo);
                                     using (LockOnLoadingParam())
                                     {
                                         LoadParamFromDevice(true);
@@ -188,14 +188,14 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
                                 wizard.Close();
                             }
                         });
-                    }, double.NaN, WizardButtonEnum.Continue);
+                    }, double.NaN, WizardButtonEnum.Continue, true);
                 });
             }
             else
             {
-                this.SetParamValue(DeviceParameterEnum.ProgramNo_DINT32, no, x =>
+                this.SetParamValue(DeviceParameterEnum.Camera3DProgramNo, no, x =>
                 {
-                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.ProgramNo_DINT32);
+                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.Camera3DProgramNo);
                     using (LockOnLoadingParam())
                     {
                         LoadParamFromDevice(true);
@@ -214,7 +214,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             // Selecting the item during a reload would otherwise send the same trigger mode back
             // to the camera.
             if (IsLoadingParam) return;
-            this.SetParamValue(DeviceParameterEnum.IOTriggerMode_DINT32, enumValue, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DTriggerMode, enumValue, x =>
             {
                 _setting.KTriggerMode = (KeyenceTriggerModeEnum)enumValue;
             });
@@ -222,7 +222,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         public override void UpdateControlState()
         {
-            var isIdle = this.Device.Status == DeviceStatus.Idle;
+            var isIdle = this.Device.Status == DeviceStatus.Opened;
             bool runtime = this.IsRuntime;
 
             IOTriggerMode.IsEnabled = isIdle;
@@ -248,7 +248,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         protected override void OnDeviceStatusChanged()
         {
             base.OnDeviceStatusChanged();
-            if (this.Device.Status == DeviceStatus.Idle)
+            if (this.Device.Status == DeviceStatus.Opened)
             {
                 // Choice lists are refreshed before values are loaded so the selected indexes
                 // point into the camera's current lists.
@@ -263,7 +263,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void UpdateExposure()
         {
-            var arrExposure = this.GetParamValue<string[]>(DeviceParameterEnum.Exposure_String_Array);
+            var arrExposure = this.GetParamValue<string[]>(DeviceParameterEnum.Camera3DExposureList);
             if (arrExposure != null)
             {
                 // Items are rebuilt only when the camera's list differs, which avoids resetting
@@ -284,7 +284,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void UpdateSampleCycle()
         {
-            var arrSampleCycle = this.GetParamValue<string[]>(DeviceParameterEnum.SamplingCycle_String_Array);
+            var arrSampleCycle = this.GetParamValue<string[]>(DeviceParameterEnum.Camera3DSamplingCycleList);
             if (arrSampleCycle != null)
             {
                 if (SampleCycle.Items == null || !SampleCycle.Items.SequenceEqual(arrSampleCycle))
@@ -302,16 +302,16 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             int programNo;
             // Values are pulled only when the program number was read and either changed or force
             // is set; if the read fails the stored values are shown unchanged.
-            if (Visitor.GetParamValue(DeviceParameterEnum.ProgramNo_DINT32, out programNo) == ParamResultEnum.Success
+            if (Visitor.GetParamValue(DeviceParameterEnum.Camera3DProgramNo, out programNo) == ParamResultEnum.Success
                 && (programNo != _setting.ProgramNo || force))
             {
                 _setting.ProgramNo = programNo;
-                _setting.KTriggerMode = this.GetParamValue<KeyenceTriggerModeEnum>(DeviceParameterEnum.IOTriggerMode_DINT32);
-                _setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.BatchPoint_DINT32);
-                _setting.SamplingCycle = (int)this.GetParamValue<double>(DeviceParameterEnum.SamplingCycle_DINT32);
+                _setting.KTriggerMode = this.GetParamValue<KeyenceTriggerModeEnum>(DeviceParameterEnum.Camera3DTriggerMode);
+                _setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.Camera3DBatchPoint);
+                _setting.SamplingCycle = (int)this.GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
                 // Exposure is read as a double here but written as DINT32 elsewhere; the value is
                 // truncated to an index.
-                _setting.Exposure = (int)this.GetParamValue<double>(DeviceParameterEnum.Exposure_DOUBLE);
+                _setting.Exposure = (int)this.GetParamValue<double>(DeviceParameterEnum.Camera3DExposure);
             }
             // The controls are refreshed even when nothing was read, so they always reflect the
             // stored setting.

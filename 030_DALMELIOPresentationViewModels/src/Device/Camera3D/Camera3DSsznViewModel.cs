@@ -78,9 +78,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         {
             // A new program can change other camera values, so they are reloaded right after the
             // switch; unlike the Keyence panel there is no loading lock here.
-            this.SetParamValue(DeviceParameterEnum.ProgramNo_DINT32, no, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DProgramNo, no, x =>
                 {
-                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.ProgramNo_DINT32);
+                    _setting.ProgramNo = this.GetParamValue<int>(DeviceParameterEnum.Camera3DProgramNo);
                     LoadParamFromDevice(true);
                 });
         }
@@ -92,7 +92,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetExposure(Enum enumValue)
         {
-            this.SetParamValue(DeviceParameterEnum.Exposure_DINT32, enumValue, x =>
+            this.SetParamValue(DeviceParameterEnum.CameraSszn3DExposure, enumValue, x =>
                 {
                     _setting.SsznExposure = (SsznExposureEnum)x;
                 });
@@ -105,7 +105,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetIOTriggerMode(Enum enumValue)
         {
-            this.SetParamValue(DeviceParameterEnum.TriggerMode_DINT32, enumValue, x =>
+            this.SetParamValue(DeviceParameterEnum.CameraSszn3DTriggerMode, enumValue, x =>
             {
                 // The stored trigger mode comes from the handler argument rather than from the
                 // callback value.
@@ -120,7 +120,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetImageType(Enum enumValue)
         {
-            this.SetParamValue(DeviceParameterEnum.ImageType_DINT32, enumValue, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DImageType, enumValue, x =>
             {
                 _setting.SsznImageType = (SsznImageTypeEnum)x;
             });
@@ -133,9 +133,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetMaxHeight(double maxHeight)
         {
-            this.SetParamValue(DeviceParameterEnum.MaxHeight_DOUBLE, maxHeight, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DMaxHeight, maxHeight, x =>
             {
-                _setting.MaxHeight = this.GetParamValue<double>(DeviceParameterEnum.MaxHeight_DOUBLE);
+                _setting.MaxHeight = this.GetParamValue<double>(DeviceParameterEnum.Camera3DMaxHeight);
             });
         }
 
@@ -146,15 +146,15 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         private void OnSetMinHeight(double minHeight)
         {
-            this.SetParamValue(DeviceParameterEnum.MinHeight_DOUBLE, minHeight, x =>
+            this.SetParamValue(DeviceParameterEnum.Camera3DMinHeight, minHeight, x =>
             {
-                _setting.MinHeight = this.GetParamValue<double>(DeviceParameterEnum.MinHeight_DOUBLE);
+                _setting.MinHeight = this.GetParamValue<double>(DeviceParameterEnum.Camera3DMinHeight);
             });
         }
 
         public override void UpdateControlState()
         {
-            var isIdle = this.Device.Status == DeviceStatus.Idle;
+            var isIdle = this.Device.Status == DeviceStatus.Opened;
 
             bool runtime = this.IsRuntime;
 
@@ -174,7 +174,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         {
             base.OnDeviceStatusChanged();
 
-            if (this.Device.Status == DeviceStatus.Idle)
+            if (this.Device.Status == DeviceStatus.Opened)
             {
                 LoadParamFromDevice(true);
             }
@@ -185,15 +185,15 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             int programNo;
             // Values are pulled only when the program number was read and either changed or force
             // is set; otherwise the current settings are redisplayed.
-            if (Visitor.GetParamValue(DeviceParameterEnum.ProgramNo_DINT32, out programNo) == ParamResultEnum.Success
+            if (Visitor.GetParamValue(DeviceParameterEnum.Camera3DProgramNo, out programNo) == ParamResultEnum.Success
                 && (programNo != _setting.ProgramNo || force))
             {
                 _setting.ProgramNo = programNo;
-                _setting.SsznTriggerMode = this.GetParamValue<SsznTriggerModeEnum>(DeviceParameterEnum.TriggerMode_DINT32);
-                _setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.BatchPoint_DINT32);
-                _setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.SamplingCycle_DINT32);
-                _setting.SsznExposure = this.GetParamValue<SsznExposureEnum>(DeviceParameterEnum.Exposure_DINT32);
-                _setting.SsznImageType = this.GetParamValue<SsznImageTypeEnum>(DeviceParameterEnum.ImageType_DINT32);
+                _setting.SsznTriggerMode = this.GetParamValue<SsznTriggerModeEnum>(DeviceParameterEnum.CameraSszn3DTriggerMode);
+                _setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.Camera3DBatchPoint);
+                _setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
+                _setting.SsznExposure = this.GetParamValue<SsznExposureEnum>(DeviceParameterEnum.CameraSszn3DExposure);
+                _setting.SsznImageType = this.GetParamValue<SsznImageTypeEnum>(DeviceParameterEnum.Camera3DImageType);
             }
             // Every control is refreshed afterwards, even when the device read failed.
             ProgramNo.RaiseValue();

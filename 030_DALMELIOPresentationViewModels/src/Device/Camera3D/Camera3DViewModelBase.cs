@@ -236,9 +236,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         protected virtual void SetReConnectTimes(int times)
         {
-            SetParamValue(DeviceParameterEnum.ReConnectTimes, times, x =>
+            SetParamValue(DeviceParameterEnum.ReConnecTimes, times, x =>
             {
-                _setting.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnectTimes);
+                _setting.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnecTimes);
             });
         }
 
@@ -255,7 +255,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.SamplingCycle, cycle, x =>
+            SetParamValue(DeviceParameterEnum.Camera3DSamplingCycle, cycle, x =>
             {
                 _setting.SamplingCycle = x;
             });
@@ -272,7 +272,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.BatchPoint, batchPoint, x =>
+            SetParamValue(DeviceParameterEnum.Camera3DBatchPoint, batchPoint, x =>
             {
                 _setting.BatchPoint = x;
             });
@@ -344,7 +344,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
                 AcqDataLength = 0;
                 _wizardManager.Startup("Loading", "Camera3D.StartDataAcqing".Translate(),
                     InnerStartDataAcq,
-                    double.NaN, WizardButtonEnum.Close);
+                    double.NaN, WizardButtonEnum.Close, true);
             });
         }
 
@@ -453,13 +453,13 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         }
 
         /// <summary>
-        /// Here "state" means the device is offline: address selection is allowed only while it is
-        /// offline, while capture, save, clear and the display tools need the device online,
+        /// Here "state" means the device is open: address selection is allowed only while it is
+        /// not open, while capture, save, clear and the display tools need the device open,
         /// outside runtime and not already acquiring.
         /// </summary>
         public override void UpdateControlState()
         {
-            var state = Device.Status == DeviceStatus.Offline;
+            var state = Device.Status == DeviceStatus.Opened;
             IP.IsEnabled = !state;
             var runtime = IsRuntime;
             StartDataAcq.IsEnabled = state
@@ -526,7 +526,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             ModalActionService.DoModalAction(() => WizardService.Startup("Loading",
                 "Camera.LoadingEnumerateDevices".Translate(),
                 InnerRefreshIP,
-                double.NaN, WizardButtonEnum.Close));
+                double.NaN, WizardButtonEnum.Close, true));
         }
 
         private void InnerRefreshIP()

@@ -13,7 +13,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.TestItem.Block;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Device.Communication;
 
@@ -515,7 +514,7 @@ public class GeneralCommunicationViewModelBase : CommunicationViewModelBase
             sb.Append("  ");
         }
         sb.Append("Send]");
-        sb.AppendLine(msg.ToHexString());
+        sb.AppendLine(StringExtension.ToHexString(msg));
         UpdateDataMessage(sb.ToString());
     }
 

@@ -6,9 +6,7 @@ using System.Windows.Threading;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Interfaces;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.ViewModel;
 using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.Communication;
 

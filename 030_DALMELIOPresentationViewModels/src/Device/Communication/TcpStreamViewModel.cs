@@ -7,7 +7,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Utilities;
 using DALMELIO.Infrastructure.Enums;
-using DALMELIO.Infrastructure.ServiceLocation.Utilities;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Device;
@@ -71,14 +70,14 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 
             // The initial radio selection is taken from the stored settings; the change handler is
             // attached only at the end of the constructor, so this does not write the mode back.
-            this.Mode = new EnumRadiosHeaderViewModel("TCP.Mode", typeof(TcpModeEnum), _setttings.IsClient ? TcpModeEnum.TCPClient : TcpModeEnum.TCPServer) { };
-            this.Ip = new IpTextBoxHeaderViewModel("TCP.IP", x => SetParamValue(DeviceParameterEnum.TcpServerIP, x, y => _setttings.IP = y), () => _setttings.IP);
-            this.Port = new IntTextBoxHeaderViewModel("TCP.Port", x => SetParamValue(DeviceParameterEnum.TcpServerPort, x, y => _setttings.Port = y), () => _setttings.Port);
+            this.Mode = new EnumRadiosHeaderViewModel("TCP.Mode", typeof(TcpModeEnum), _setttings.IsClient ? TcpModeEnum.Client : TcpModeEnum.Server) { };
+            this.Ip = new IpTextBoxHeaderViewModel("TCP.IP", x => SetParamValue(DeviceParameterEnum.TcpIp, x, y => _setttings.IP = y), () => _setttings.IP);
+            this.Port = new IntTextBoxHeaderViewModel("TCP.Port", x => SetParamValue(DeviceParameterEnum.TcpPort, x, y => _setttings.Port = y), () => _setttings.Port);
             // Toggling the local IP changes which fields are enabled and which tip applies, so
             // both are refreshed inside the setter.
-            this.EnLocalIp = new CheckBoxHeaderViewModel("TCP.EnLocalIP", x => SetParamValue(DeviceParameterEnum.TcpServerEnableLocalIp, x, y => { _setttings.EnLocal = y; UpdateControlState(); UpdateTips(); }), () => _setttings.EnLocal);
-            this.LocalIp = new IpTextBoxHeaderViewModel("TCP.LocalIP", x => SetParamValue(DeviceParameterEnum.TcpServerLocalIp, x, y => _setttings.LocalIP = y), () => _setttings.LocalIP);
-            this.LocalPort = new IntTextBoxHeaderViewModel("TCP.LocalPort", x => SetParamValue(DeviceParameterEnum.TcpServerLocalPort, x, y => _setttings.LocalPort = y), () => _setttings.LocalPort);
+            this.EnLocalIp = new CheckBoxHeaderViewModel("TCP.EnLocalIP", x => SetParamValue(DeviceParameterEnum.TcpEnLocal, x, y => { _setttings.EnLocal = y; UpdateControlState(); UpdateTips(); }), () => _setttings.EnLocal);
+            this.LocalIp = new IpTextBoxHeaderViewModel("TCP.LocalIP", x => SetParamValue(DeviceParameterEnum.TcpLocalIP, x, y => _setttings.LocalIP = y), () => _setttings.LocalIP);
+            this.LocalPort = new IntTextBoxHeaderViewModel("TCP.LocalPort", x => SetParamValue(DeviceParameterEnum.TcpLocalPort, x, y => _setttings.LocalPort = y), () => _setttings.LocalPort);
 
             this.Tips = new HeaderTipsViewModel() { Icon = IconEnum.Tips };
 
@@ -126,7 +125,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 
         protected virtual void SetReConnectTimes(int times)
         {
-            SetParamValue(DeviceParameterEnum.ReConnectTimes, times, x => _setttings.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnectTimes));
+            SetParamValue(DeviceParameterEnum.ReConnecTimes, times, x => _setttings.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnecTimes));
         }
 
 
@@ -136,8 +135,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
         /// </summary>
         private void Mode_SelectItemChanged(object sender, EventArgs e)
         {
-            var isClient = (TcpModeEnum)Mode.SelectedItem.Value == TcpModeEnum.TCPClient;
-            SetParamValue(DeviceParameterEnum.TcpClientMode, isClient, y => _setttings.IsClient = y);
+            var isClient = (TcpModeEnum)Mode.SelectedItem.Value == TcpModeEnum.Client;
+            SetParamValue(DeviceParameterEnum.IsTcpClient, isClient, y => _setttings.IsClient = y);
 
             UpdateTips();
             UpdateControlState();
@@ -192,7 +191,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
             // The selection is captured before Clear, which may reset the bound selection.
             var info = SelectedClient;
             ClientsInfos.Clear();
-            var client = GetParamValue<ClientsInfo[]>(DeviceParameterEnum.TcpServerClients);
+            var client = GetParamValue<ClientsInfo[]>(DeviceParameterEnum.TcpClients);
             if (client != null)
             {
                 _clientsInfos.AddRange(client);
@@ -302,7 +301,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
         /// </summary>
         public override void UpdateControlState()
         {
-            var isMounted = _communication.Status == DeviceStatus.Mounted;
+            var isMounted = _communication.Status == DeviceStatus.Opened;
             var enableLocalIp = _setttings.EnLocal;
             var isClient = _setttings.IsClient;
             Mode.IsEnabled = !isMounted;
@@ -331,7 +330,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 
             // After a parameter reset the radio is moved to match the reloaded settings, which
             // fires the mode change handler again.
-            Mode.SetSelectedItem(_setttings.IsClient ? TcpModeEnum.TCPClient : TcpModeEnum.TCPServer);
+            Mode.SetSelectedItem(_setttings.IsClient ? TcpModeEnum.Client : TcpModeEnum.Server);
         }
     }
 }

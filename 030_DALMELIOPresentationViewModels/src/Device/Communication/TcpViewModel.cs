@@ -83,24 +83,24 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 			Mode = new EnumRadiosHeaderViewModel("TCP.Mode", typeof(TcpModeEnum),
 				_setttings.IsClient ? TcpModeEnum.Client : TcpModeEnum.Server);
 			Ip = new IpTextBoxHeaderViewModel("TCP.IP",
-				x => SetParamValue(DeviceParameterEnum.IP, x, y => _setttings.IP = y),
+				x => SetParamValue(DeviceParameterEnum.TcpIp, x, y => _setttings.IP = y),
 				() => _setttings.IP);
 			Port = new IntTextBoxHeaderViewModel("TCP.Port",
-				x => SetParamValue(DeviceParameterEnum.PORT, x, y => _setttings.Port = y),
+				x => SetParamValue(DeviceParameterEnum.TcpPort, x, y => _setttings.Port = y),
 				() => _setttings.Port);
 			EnLocalIp = new CheckBoxHeaderViewModel("TCP.EnLocalIP",
 				x =>
 				{
 					// Local IP changes which fields are enabled and which tip shows, so both are
 					// refreshed after the value is stored.
-					SetParamValue(DeviceParameterEnum.ENLOCAL, x, y => { _setttings.EnLocal = y; UpdateControlState(); UpdateTips(); });
+					SetParamValue(DeviceParameterEnum.TcpEnLocal, x, y => { _setttings.EnLocal = y; UpdateControlState(); UpdateTips(); });
 				},
 				() => _setttings.EnLocal);
 			LocalIp = new IpTextBoxHeaderViewModel("TCP.LocalIP",
-				x => SetParamValue(DeviceParameterEnum.LOCALIP, x, y => _setttings.LocalIP = y),
+				x => SetParamValue(DeviceParameterEnum.TcpLocalIP, x, y => _setttings.LocalIP = y),
 				() => _setttings.LocalIP);
 			LocalPort = new IntTextBoxHeaderViewModel("TCP.LocalPort",
-				x => SetParamValue(DeviceParameterEnum.LOCALPORT, x, y => _setttings.LocalPort = y),
+				x => SetParamValue(DeviceParameterEnum.TcpLocalPort, x, y => _setttings.LocalPort = y),
 				() => _setttings.LocalPort);
 			Tips = new HeaderTipsViewModel { Icon = IconEnum.Info };
 			ReConnectTimes = new IntTextBoxHeaderViewModel("Device.ReConnectTimes", SetReConnectTimes, GetReConnectTimes)
@@ -144,7 +144,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 		{
 			// The stored value is read back from the parameter store rather than taken from the
 			// typed input, so settings hold what the store accepted.
-			SetParamValue(DeviceParameterEnum.RECONNECT_INTERVAL, interval, x => _setttings.ReConnectInterval = GetParamValue<int>(DeviceParameterEnum.RECONNECT_INTERVAL));
+			SetParamValue(DeviceParameterEnum.ReConnectInterval, interval, x => _setttings.ReConnectInterval = GetParamValue<int>(DeviceParameterEnum.ReConnectInterval));
 		}
 
 		protected virtual int GetReConnectTimes()
@@ -154,7 +154,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 
 		protected virtual void SetReConnectTimes(int times)
 		{
-			SetParamValue(DeviceParameterEnum.RECONNECT_TIMES, times, x => _setttings.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.RECONNECT_TIMES));
+			SetParamValue(DeviceParameterEnum.ReConnecTimes, times, x => _setttings.ReConnecTimes = GetParamValue<int>(DeviceParameterEnum.ReConnecTimes));
 		}
 		#endregion
 
@@ -166,7 +166,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 			bool isClient = (TcpModeEnum)Mode.SelectedItem.Value == TcpModeEnum.Client;
 			// Mode is written first because the tips, control state and IsClient getter all read
 			// it from the settings.
-			SetParamValue(DeviceParameterEnum.IS_CLIENT, isClient, x => _setttings.IsClient = x);
+			SetParamValue(DeviceParameterEnum.IsTcpClient, isClient, x => _setttings.IsClient = x);
 			UpdateTips();
 			UpdateControlState();
 			RaisePropertyChanged(nameof(IsClient));
@@ -204,7 +204,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 			{
 				// Posted asynchronously, so the calling thread does not wait for the UI.
 				ServiceManager.MainDispatcher.BeginInvoke(
-					System.Windows.Threading.VDispatcherPriority.Normal,
+					VDispatcherPriority.Normal,
 					new Action<DeviceDataMessage>(OnDeviceVistorDataCallback),
 					e);
 			}
@@ -218,7 +218,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 		{
 			var client = SelectedClient;
 			ClientsInfos.Clear();
-			var clientsInfos = GetParamValue<ClientsInfo[]>(DeviceParameterEnum.CLIENTS_INFOS);
+			var clientsInfos = GetParamValue<ClientsInfo[]>(DeviceParameterEnum.TcpClients);
 			if (clientsInfos != null)
 				_clientsInfos.AddRange(clientsInfos);
 			// Matching is by Tag, not reference, because the list holds fresh objects after every
@@ -328,7 +328,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Communication
 		{
 			// Connection fields are locked while the device is Ready. Local IP and port also need
 			// local IP turned on.
-			var isReady = _communication.Status == DeviceStatus.Ready;
+			var isReady = _communication.Status == DeviceStatus.Opened;
 			var enLocal = _setttings.EnLocal;
 			var isClient = _setttings.IsClient;
 			Mode.IsEnabled = !isReady;

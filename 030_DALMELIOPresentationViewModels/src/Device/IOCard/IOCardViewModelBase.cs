@@ -8,7 +8,6 @@ using DALMELIO.Core.Threads;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.MessageService;
-using DALMELIO.Infrastructure.Resources;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels.Property;
@@ -78,7 +77,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
             Items.Add(Model);
             ioDevice.BitValueChanged += IoCard_BitValueChanged;
             Model.SelectItemChanged += Model_SelectItemChanged;
-            UpdateToolTips(ScanInterval);
+            UpdateToolTips(ScanInterval, true);
             DebugVm = new IOCardDebugViewModelBase(this);
         }
 
@@ -203,7 +202,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
                     // thrown.
                     RunningLog.WriteError(VPModule.Device, "IOCard", "IOCardViewModel", "0x0070003B", $"Ex:{ex.Message}");
                     var deviceMgrVM = GetDeviceManagerWindow();
-                    _messageBoxService.ShowMessageBox("Tips", "0x0070003B" + ex.Message, rootWindow: deviceMgrVM);
+                    _messageBoxService.ShowMessageBox("Tips", "0x0070003B" + ex.Message, ownerWindow: deviceMgrVM);
                 }
             }
         }

@@ -56,7 +56,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
         {
             var setting = _io.Setting as IOCardSettingBase;
             _bitValue = val;
-            var isDeviceOpen = _io.Status == DeviceStatus.NORMAL;
+            var isDeviceOpen = _io.Status == DeviceStatus.Opened;
             if (isDeviceOpen && callback == false)
             {
                 if (setting.IsOffline)

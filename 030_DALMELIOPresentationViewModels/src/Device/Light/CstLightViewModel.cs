@@ -8,7 +8,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
         /// <summary>
         /// Light view model bound to the Cst profile.
         /// </summary>
-        public CstLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.Cst)
+        public CstLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.CST)
         {
         }
     }

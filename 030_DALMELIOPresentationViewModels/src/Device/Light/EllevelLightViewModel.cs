@@ -2,7 +2,6 @@ using DALMELIO.Services.Zalnovio.Device.LightController;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Models.Base.Utilities;
-using DALMELIO.Services.Zalnovio.Device.ImageCapturer;
 using DALMELIO.Models.Base.Specific;
 
 namespace DALMELIO.Presentation.ViewModels.Device.Light
@@ -27,12 +26,12 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
             _setting.SpMode = value;
             // The local setting is written first so the value survives even if the parameter push
             // to the device does not take effect.
-            SetParamValue(DeviceParameterEnum.LIGHT_SPMODE, value);
+            SetParamValue(DeviceParameterEnum.LightSpMode, value);
         }
 
         public override void UpdateControlState()
         {
-            var isIdle = Device.Status == DeviceStatus.Idle;
+            var isIdle = Device.Status == DeviceStatus.Opened;
             var isValid = this.Model.Items.Count > 0 && this.Model.SelectedIndex >= 0;
             // Controls are enabled only when the device is not Idle, matching the rule in the base
             // class.

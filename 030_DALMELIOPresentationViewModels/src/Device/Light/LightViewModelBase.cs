@@ -187,7 +187,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
 
         protected void UpdateChannels()
         {
-            var isIdle = Device.Status == DeviceStatus.Idle;
+            var isIdle = Device.Status == DeviceStatus.Opened;
             var channelInfos = Device.Channels;
             // While Idle with a matching channel count the existing view models are kept,
             // preserving their state; otherwise they are rebuilt.
@@ -268,7 +268,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
             base.DoMount();
             // When Idle the stored model is applied directly; otherwise an empty selection
             // defaults to the first model, which fires the change handler itself.
-            if (Device.Status == DeviceStatus.Idle)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 Models_SelectItemChanged(default, default);
             }
@@ -288,7 +288,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
         public override void UpdateControlState()
         {
             var isSerialPort = LightHelper.IsSerialPortProtocol(_setting.Protocol);
-            var isIdle = Device.Status == DeviceStatus.Idle;
+            var isIdle = Device.Status == DeviceStatus.Opened;
             var isValid = Model.Items.Count > 0 && Model.SelectedIndex >= 0;
             // Editing is enabled only when the device is not Idle, while the channel sliders and
             // all-on toggle need Idle.

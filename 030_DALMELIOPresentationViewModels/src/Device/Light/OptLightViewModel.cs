@@ -10,7 +10,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
     /// </summary>
     public class OptLightViewModel : LightViewModelBase
     {
-        public OptLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.Opt)
+        public OptLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.OPT)
         {
         }
     }

@@ -8,7 +8,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
         /// <summary>
         /// Light view model bound to the Ve profile.
         /// </summary>
-        public VisionLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.Ve)
+        public VisionLightViewModel(IDevice deviceEntity) : base(deviceEntity, LightProfinetEnum.VisionLight)
         {
         }
     }

@@ -209,7 +209,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         /// </summary>
         public void UpdateDataTypes(string dataArea)
         {
-            if (Setting.Model == PLCModelEnums.NONE || dataArea == "None")
+            if (Setting.Model == PLCModelEnums.None || dataArea == "None")
             {
                 return;
             }
@@ -283,15 +283,15 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
             var value = DataHelper.FormatToString(e.Value, ",");
             switch (e.Mode)
             {
-                case PlcCallbackValueEventArgs.CallbackModeEnum.READ:
+                case PlcCallbackValueEventArgs.CallbackModeEnum.Read:
                     Message = e.IsSuccess ? "PLC.ReadSuccess" : "PLC.ReadFailed";
                     ReadValueString = value;
                     break;
-                case PlcCallbackValueEventArgs.CallbackModeEnum.WRITE:
+                case PlcCallbackValueEventArgs.CallbackModeEnum.Write:
                     Message = e.IsSuccess ? "PLC.WriteSuccess" : "PLC.WriteFailed";
                     WriteValueString = value;
                     break;
-                case PlcCallbackValueEventArgs.CallbackModeEnum.SUBSCRIBE:
+                case PlcCallbackValueEventArgs.CallbackModeEnum.Subscribe:
                     Message = e.IsSuccess ? "Opc.SubscribeReceivedSuccess" : "Opc.SubscribeReceivedFailed";
                     ReadValueString = value;
                     break;
@@ -354,7 +354,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         /// </summary>
         public void UpdateDataArea()
         {
-            if (Setting.Model == PLCModelEnums.NONE)
+            if (Setting.Model == PLCModelEnums.None)
             {
                 return;
             }

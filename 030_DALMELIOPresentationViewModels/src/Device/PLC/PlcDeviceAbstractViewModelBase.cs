@@ -7,7 +7,6 @@ using System.Text;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -469,8 +468,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                 }
                 // "Tag" addresses are symbolic names, so they skip the address validator. Every
                 // other area must pass validation for the current Plc before it is read.
-                var ret = vm.PlcInfo.DataArea == "Tag" ? PlcAddressValidateResultEnum.Valid : PlcAddressValidatorManager.Validate(Plc, vm.PlcInfo.Address);
-                if (ret != PlcAddressValidateResultEnum.Valid)
+                var ret = vm.PlcInfo.DataArea == "Tag" ? PlcAddressValidateResultEnum.Success : PlcAddressValidatorManager.Validate(Plc, vm.PlcInfo.Address);
+                if (ret != PlcAddressValidateResultEnum.Success)
                 {
                     _messageBoxService.ShowMessageBox(
                         "Tips", ret.GetTranslaterDescription(), MessageBoxButtonEnum.OK,
@@ -522,8 +521,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                 }
                 // Uses the same validation rules as the read path. Here the message is also stored
                 // on the row.
-                var ret = vm.PlcInfo.DataArea == "Tag" ? PlcAddressValidateResultEnum.Valid : PlcAddressValidatorManager.Validate(Plc, plcInfo.Address);
-                if (ret != PlcAddressValidateResultEnum.Valid)
+                var ret = vm.PlcInfo.DataArea == "Tag" ? PlcAddressValidateResultEnum.Success : PlcAddressValidatorManager.Validate(Plc, plcInfo.Address);
+                if (ret != PlcAddressValidateResultEnum.Success)
                 {
                     var message = ret.GetTranslaterDescription();
                     _messageBoxService.ShowMessageBox(
@@ -536,7 +535,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                 // The text is parsed against the row's data type, its length and the selected
                 // encoder. A value that does not fit is rejected before anything is sent.
                 var parseRet = PLCInputSettingBase.ParseWriteValue(text, plcInfo.DataType, plcInfo.Length, _setting.Code, out var plcValue);
-                if (parseRet != PlcWriteValueParseResultEnum.Valid)
+                if (parseRet != PlcWriteValueParseResultEnum.Success)
                 {
                     var message = parseRet.GetTranslaterDescription();
                     _messageBoxService.ShowMessageBox(
@@ -790,7 +789,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         {
             var modelItemOk = Model.Items.Count > 0 && Model.SelectedIndex >= 0;
             var isConnected = Plc.Status
-                == DeviceStatus.Connected;
+                == DeviceStatus.Opened;
             var isRuntime = this.IsRuntime;
             ReadCommand.IsEnabled = isConnected;
             WriteCommand.IsEnabled = isConnected;

@@ -448,7 +448,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         /// </summary>
         public void UpdateMaxLength()
         {
-            if (Setting.Model == PLCModelEnums.EmptyModel)
+            if (Setting.Model == PLCModelEnums.None)
             {
                 MaxLength = 400;
                 return;

@@ -9,14 +9,8 @@ using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Data.Device.PLCData;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.OutputData;
-using DALMELIO.Models.Display.OutputData;
-using DALMELIO.Models.Display.PLCData;
-using DALMELIO.Models.Display.PLCData.Model;
-using DALMELIO.Presentation.ViewModels.OutputDataConnection;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Device.PLC;
 using DALMELIO.Services.Zalnovio.Device;
@@ -169,10 +163,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                 // single item.
                 var plcAddressValidateResult =
                     PlcAddressValidatorManager.Validate(PlcVm.Plc, PlcStructDataInfoVm.PlcInfo.Address);
-                if (plcAddressValidateResult != PlcAddressValidateResultEnum.OK)
+                if (plcAddressValidateResult != PlcAddressValidateResultEnum.Success)
                 {
                     var descStr =
-                        EnumDescriptionHelper.GetTranslaterDescription<PlcAddressValidateResultEnum>(
+                        EnumDescriptionHelper.GetTranslaterDescription(
                             plcAddressValidateResult);
                     _messageBoxService.ShowMessageBox("Tips", descStr, MessageBoxButtonEnum.OK, true, rootWindow);
                     vm.Message = descStr;
@@ -203,9 +197,9 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                 }
                 var result = PLCInputSettingBase.ParseWriteValue(sourceString, plcInfo.DataType, plcInfo.Length,
                     PlcSetting.Code, out object value);
-                if (result != PlcWriteValueParseResultEnum.OK)
+                if (result != PlcWriteValueParseResultEnum.Success)
                 {
-                    var resultStr = EnumDescriptionHelper.GetTranslaterDescription<PlcWriteValueParseResultEnum>(result);
+                    var resultStr = EnumDescriptionHelper.GetTranslaterDescription(result);
                     _messageBoxService.ShowMessageBox("Tips", resultStr, MessageBoxButtonEnum.OK, true, rootWindow);
                     vm.Message = resultStr;
                     return;
@@ -247,10 +241,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
 
                 var plcAddressValidateResult =
                     PlcAddressValidatorManager.Validate(PlcVm.Plc, PlcStructDataInfoVm.PlcInfo.Address);
-                if (plcAddressValidateResult != PlcAddressValidateResultEnum.OK)
+                if (plcAddressValidateResult != PlcAddressValidateResultEnum.Success)
                 {
                     _messageBoxService.ShowMessageBox("Tips",
-                        EnumDescriptionHelper.GetTranslaterDescription<PlcAddressValidateResultEnum>(
+                        EnumDescriptionHelper.GetTranslaterDescription(
                             plcAddressValidateResult),
                         MessageBoxButtonEnum.OK, true, rootWindow);
                     return;
@@ -399,8 +393,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         /// </summary>
         public virtual void UpdateControlState()
         {
-            var isValid = PlcSetting.Model != PLCModelEnum.None;
-            var plcConnected = (PlcVm.Plc as IDevice).Status == DeviceStatus.Connected;
+            var isValid = PlcSetting.Model != PLCModelEnums.None;
+            var plcConnected = (PlcVm.Plc as IDevice).Status == DeviceStatus.Opened;
             bool isScaning = PlcSetting.IsScanning;
             bool isRuning = PlcVm.IsRuntime;
             IsEnabled = isValid;

@@ -5,11 +5,11 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Infrastructure;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Presentation.Controls;
 using DALMELIO.Presentation.ViewModels.Device.Communication;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Device.PLC;
-using DALMELIO.Services.Zalnovio.Device.PLCScanner;
 
 namespace DALMELIO.Presentation.ViewModels.Device.PLC
 {
@@ -245,18 +245,18 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
             var isConnected = Model.Items.Count > 0 && Model.SelectedIndex >= 0;
             var protocol = _setting.CommunicationProtocol;
             var isSerialPortProtocol = protocol.IsSerialPortProtocol();
-            var isStop = Plc.Status == DeviceStatus.ProcessStop;
+            var isStop = Plc.Status == DeviceStatus.Opened;
             var isRuntime = IsRuntime;
             var isOpcUaProtocol = protocol.IsOpcUaProtocol();
 
 
-            // Manual read and write are only allowed while the device is stopped.
+            // Manual read and write are only allowed while the device is open.
             ReadCommand.IsEnabled = isStop;
             WriteCommand.IsEnabled = isStop;
 
 
             // Connection fields can be edited only with a model selected and the device not
-            // stopped.
+            // open.
             var isEnableValue = isConnected && !isStop;
             SerialSetting.PortName.IsEnabled = isEnableValue;
             SerialSetting.PortName.IsEnabled = isEnableValue;
@@ -274,7 +274,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
             IsWriteOnlyStructEnabled.IsEnabled = isConnected;
             ReadOnlyStructScanInterval.IsEnabled = isConnected;
             WriteOnlyStructScanInterval.IsEnabled = isConnected;
-            // Scanning can be toggled only while stopped and when at least one enabled struct has
+            // Scanning can be toggled only while open and when at least one enabled struct has
             // a non-blank address.
             IsScanning.IsEnabled = isStop && ((_setting.IsWriteOnlyStructEnabled && !string.IsNullOrWhiteSpace(_setting.WriteOnlyStructDataInfo.Address)) || (_setting.IsReadOnlyStructEnabled && !string.IsNullOrWhiteSpace(_setting.ReadOnlyStructDataInfo.Address)));
 
@@ -336,7 +336,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         {
             _setting.ReConnectInterval = interval;
             // Each reconnect setter updates both the stored setting and the live device parameter.
-            SetParamValue(DeviceParameterEnum.PLC_ReConnectInterval, interval);
+            SetParamValue(DeviceParameterEnum.ReConnectInterval, interval);
         }
         protected virtual int GetReConnectTimes()
         {
@@ -346,7 +346,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         protected virtual void SetReConnectTimes(int times)
         {
             _setting.ReConnecTimes = times;
-            SetParamValue(DeviceParameterEnum.PLC_ReConnectTimes, times);
+            SetParamValue(DeviceParameterEnum.ReConnecTimes, times);
         }
     }
 

@@ -7,7 +7,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Helpers;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;

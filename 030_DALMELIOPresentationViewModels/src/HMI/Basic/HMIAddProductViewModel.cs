@@ -3,7 +3,6 @@ using System.Windows.Input;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.MessageService;
-using DALMELIO.Infrastructure.Models;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;

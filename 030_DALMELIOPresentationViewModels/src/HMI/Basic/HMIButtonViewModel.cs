@@ -92,7 +92,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             // of the last accepted click, not from when its action finished.
             LastTime = DateTime.Now;
 
-            if (_setting.Hander == Handler.CallWindow)
+            if (_setting.Hander == Handler.ShowWindow)
             {
                 if (_windowVM.SelectedItem is not null)
                 {
@@ -104,7 +104,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                     ServiceManager.Instance.GetService<IWindowPopupService>().ShowWindow(WindowType.Add_Button);
                 }
             }
-            else if (_setting.Hander == Handler.Signal)
+            else if (_setting.Hander == Handler.TriggerSignal)
             {
                 if (_signalVM.SelectedItem is not null)
                 {
@@ -137,7 +137,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             {
                 ServiceManager.Instance.GetService<IWindowPopupService>().ShowWindow(WindowType.PLC);
             }
-            else if (_setting.Hander == Handler.SaveSolution)
+            else if (_setting.Hander == Handler.SaveZalnovio)
             {
                 // Saving is allowed only while the solution is stopped; otherwise a warning is
                 // shown and nothing is saved. The success message appears only when the save
@@ -145,7 +145,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                 if (ServiceManager.Instance.GetService<IZalnovioService>().Status is RunningStatus.Stop)
                 {
                     //Save
-                    if (ZalnovioSaveHelper.Save() == MessageBoxResultEnum.OK)
+                    if (ZalnovioSaveHelper.Save() == SaveResultEnum.Yes)
                     {
                         ServiceManager.Instance.GetService<IMessageBoxService>()
                             .ShowMessageBox("Tips", "Evrinex.SavingSuccess");
@@ -429,12 +429,12 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             _modalVM.IsVisible = false;
             _signalVM.IsVisible = false;
 
-            if ((Handler)_handlerVM.SelectedItem.Value == Handler.CallWindow)
+            if ((Handler)_handlerVM.SelectedItem.Value == Handler.ShowWindow)
             {
                 _windowVM.IsVisible = true;
                 _modalVM.IsVisible = true;
             }
-            else if ((Handler)_handlerVM.SelectedItem.Value == Handler.Signal)
+            else if ((Handler)_handlerVM.SelectedItem.Value == Handler.TriggerSignal)
             {
                 _signalVM.IsVisible = true;
             }

@@ -13,7 +13,6 @@ using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Parameter;
 
 namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 {
@@ -210,13 +209,13 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             {
                 // Layout flags start as IsLayoutCombine = true, so restoring LayoutCombine is a
                 // no-op here.
-                case DisplayMode.LayoutCombine:
+                case DisplayMode.Combine:
                     IsLayoutCombine = true;
                     break;
-                case DisplayMode.HorizontalList:
+                case DisplayMode.Horizontal:
                     IsHorizontalList = true;
                     break;
-                case DisplayMode.VerticalList:
+                case DisplayMode.Vertical:
                     IsVerticalList = true;
                     break;
                 default:
@@ -234,15 +233,15 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             // keeping one flag true, the order only matters if several are set.
             if (IsVerticalList == true)
             {
-                DisplayMode = DisplayMode.VerticalList;
+                DisplayMode = DisplayMode.Vertical;
             }
             else if (IsHorizontalList == true)
             {
-                DisplayMode = DisplayMode.HorizontalList;
+                DisplayMode = DisplayMode.Horizontal;
             }
             else if (IsLayoutCombine == true)
             {
-                DisplayMode = DisplayMode.LayoutCombine;
+                DisplayMode = DisplayMode.Combine;
             }
             // Called even if the mode did not change so CanDisplay matches the current layout.
             UpdateDeviceStatus();
@@ -260,7 +259,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                 {
                     DeviceItems[i].CanDisplay = false;
                 }
-                var firstDevice = DeviceItems.FirstOrDefault(p => p.IsChecked == true && p.Device.Status != DeviceStatus.Stopped);
+                var firstDevice = DeviceItems.FirstOrDefault(p => p.IsChecked == true && p.Device.Status != DeviceStatus.Closed);
                 if (firstDevice != null)
                 {
                     firstDevice.CanDisplay = true;

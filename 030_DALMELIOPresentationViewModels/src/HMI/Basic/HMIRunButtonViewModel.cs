@@ -4,7 +4,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
-using static DALMELIO.Infrastructure.Enums.Common;
 namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 {
     /// <summary>

@@ -81,7 +81,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             {
                 // Logs the full exception text under the module code, then rethrows so
                 // initialisation still fails.
-                Log.RunningLog.WriteError(Core.Enums.VPModule.INIT, "HMIStaticImage", "0x00820000", ex.ToString());
+                Models.Base.Specific.Log.RunningLog.WriteError(Core.Enums.VPModule.INIT, "HMIStaticImage", "0x00820000", ex.ToString());
                 throw ex;
             }
 

@@ -118,12 +118,12 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
         }
 
         /// <summary>
-        /// Only direct and value changes refresh the shown value. Other change modes leave it as it
+        /// Only source and value changes refresh the shown value. Other change modes leave it as it
         /// is.
         /// </summary>
         private void SourceVarViewModel_OnRefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.Direct || mode == RefChangeMode.Value)
+            if (mode == RefChangeMode.SourceId || mode == RefChangeMode.Value)
             {
                 SelectedVariableValue = _setting.GetReferencedData<bool>(_setting.SourceVar);
             }

@@ -15,6 +15,7 @@ using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
+using InputMode = DALMELIO.Services.Zalnovio.HMI.Tools.Basic.InputMode;
 
 namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 {

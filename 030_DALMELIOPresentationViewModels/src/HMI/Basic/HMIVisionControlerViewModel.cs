@@ -357,11 +357,11 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 
         /// <summary>
         /// Runs on the capture thread. The loop ends as soon as video is switched off or the camera
-        /// stops being normal, open, connected or grabbing. It returns 0 when it ends.
+        /// stops being opened, open, connected or grabbing. It returns 0 when it ends.
         /// </summary>
         private uint Snap(object state)
         {
-            while (_isVideoing && _currentCamera.Status == DeviceStatus.Normal && _currentCamera.Visitor.IsOpen && _currentCamera.Visitor.IsConnected && _currentCamera.Visitor.IsGrabbing)
+            while (_isVideoing && _currentCamera.Status == DeviceStatus.Opened && _currentCamera.Visitor.IsOpen && _currentCamera.Visitor.IsConnected && _currentCamera.Visitor.IsGrabbing)
             {
                 try
                 {
@@ -534,8 +534,8 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             var targetItem = item as IVariableItem;
             if (targetItem != null)
             {
-                if (e.ChangeMode == DataItemChangeMode.AfterValueChange || e.ChangeMode == DataItemChangeMode.AfterNameChange
-                    || e.ChangeMode == DataItemChangeMode.Delete || e.ChangeMode == DataItemChangeMode.TypeChanged)
+                if (e.ChangeMode == DataItemChangeMode.ValueChanged || e.ChangeMode == DataItemChangeMode.Renamed
+                    || e.ChangeMode == DataItemChangeMode.Removed || e.ChangeMode == DataItemChangeMode.TypeChanged)
                 {
 
                     // Entries are matched by variable ID through the string form of their value.
@@ -543,18 +543,18 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                         i.GetValue().ToString().Equals(targetItem.Id));
                     if (ele != null)
                     {
-                        if (e.ChangeMode == DataItemChangeMode.AfterValueChange
-                            || e.ChangeMode == DataItemChangeMode.AfterValueChangeFromWrite)
+                        if (e.ChangeMode == DataItemChangeMode.ValueChanged
+                            || e.ChangeMode == DataItemChangeMode.ValueChanged)
                         {
                             return;
                         }
-                        if (e.ChangeMode == DataItemChangeMode.AfterNameChange)
+                        if (e.ChangeMode == DataItemChangeMode.Renamed)
                         {
                             ele.Description = targetItem.Name;
                             return;
                         }
 
-                        if (e.ChangeMode == DataItemChangeMode.Delete)
+                        if (e.ChangeMode == DataItemChangeMode.Removed)
                         {
                             vm.RemoveItem(ele);
                             return;
@@ -574,7 +574,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                         return;
                     }
                 }
-                else if (e.ChangeMode == DataItemChangeMode.Create && targetItem.Type == type)
+                else if (e.ChangeMode == DataItemChangeMode.Added && targetItem.Type == type)
                 {
                     vm.AddItem(new ElementStringVM() { Description = targetItem.Name, Value = targetItem.Id });
                 }

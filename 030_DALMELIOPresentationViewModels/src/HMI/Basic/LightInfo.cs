@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using static DALMELIO.Infrastructure.Enums.Common;
 namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 {
     /// <summary>
@@ -26,9 +25,9 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             if (lightController != null)
             {
                 base.AddRange(lightController.Channels.ToList());
-                // The initial brightness is read from the controller's LightIntensity parameter,
+                // The initial brightness is read from the controller's intensity parameter,
                 // so the slider starts at the device value rather than at zero.
-                lightController.Visitor.GetParamValue((Models.Base.Specific.Device.DeviceParameterEnum.LightIntensity), out _brightness);
+                lightController.Visitor.GetParamValue((Models.Base.Specific.Device.DeviceParameterEnum.LightChannelSetIntensity), out _brightness);
             }
             else
             {

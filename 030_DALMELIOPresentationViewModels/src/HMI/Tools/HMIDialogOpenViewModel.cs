@@ -67,9 +67,9 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Tools
 
         private void PathVM_RefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            // Only reference changes (Update) carry a new variable id; value changes must not
+            // Only reference changes (SourceId) carry a new variable id; value changes must not
             // overwrite it.
-            if (mode == RefChangeMode.Update)
+            if (mode == RefChangeMode.SourceId)
             {
                 this._selectedVariable = e.NewValue as string;
             }

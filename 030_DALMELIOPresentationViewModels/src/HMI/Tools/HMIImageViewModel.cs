@@ -309,7 +309,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Tools
                         if (atom != null)
                         {
                             // Output items are searched first, then common result items.
-                            var dataItem = atom.OutputItems.GetItemById(sourceId);
+                            IDataItem dataItem = atom.OutputItems.GetItemById(sourceId);
                             if (dataItem == null)
                             {
                                 dataItem = atom.CommonResultItems.GetItemById(sourceId);

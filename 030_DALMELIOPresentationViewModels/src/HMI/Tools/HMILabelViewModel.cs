@@ -197,7 +197,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Tools
         {
             // A changed reference may change the type, so validity is recomputed; the text waits
             // for the next value.
-            if (mode == RefChangeMode.Update)
+            if (mode == RefChangeMode.SourceId)
             {
                 this.UpdateDecimalDigitValid();
             }

@@ -19,7 +19,6 @@ using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Windows.Infrastructure.Behaviors;
 using System.Threading.Tasks;
 using DALMELIO.Core.Enums;
-using DALMELIO.Services.Zalnovio.Algorithm.Tools.RectOKNGBlob_v2;
 
 namespace DALMELIO.Presentation.ViewModels.HMI.Tools
 {
@@ -162,7 +161,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Tools
         /// </summary>
         private void VariableService_VariableChanged(object sender, DataItemEventArgs e)
         {
-            if (e.ChangeMode == DataItemChangeMode.Value)
+            if (e.ChangeMode == DataItemChangeMode.ValueChanged)
             {
                 if (_variableItem is not null && _variableItem.Id == e.Source.Id)
                 {

@@ -1,8 +1,6 @@
 using System.Collections.Concurrent;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Data;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.Procedure.JobItem;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 
 namespace DALMELIO.Presentation.ViewModels.HMI.Tools

@@ -108,6 +108,11 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// </summary>
         CameraOPT,
 
+        /// <summary>
+        /// IRI2相机（点胶向导），仅支持Mono8像素格式。
+        /// </summary>
+        Camera2,
+
         #endregion
 
         #region 三维相机

@@ -123,5 +123,6 @@ namespace DALMELIO.Models.Base.Specific.Enums
         MPARange,
         WindowMPATemplateCustomize,
         WindowMpaManager,
+        FlowChart,
     }
 }

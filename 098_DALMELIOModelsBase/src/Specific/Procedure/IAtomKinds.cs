@@ -242,6 +242,13 @@ namespace DALMELIO.Models.Base.Specific.Procedure
     }
 
     /// <summary>
+    /// A step whose output items change while it is set up, so views follow its DataItemChanged.
+    /// </summary>
+    public interface IDynamicOutputAtom
+    {
+    }
+
+    /// <summary>
     /// Something whose run time is measured.
     /// </summary>
     public interface ITimeConsuming

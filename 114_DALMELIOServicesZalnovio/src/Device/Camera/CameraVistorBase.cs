@@ -121,6 +121,8 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 
 	public virtual bool IsConnected => _device?.IsConnected ?? false;
 
+	public bool IsReconnecting => _isCameraReConnecting;
+
 	public HardTriggerImageManager HardTriggerImageManager { get; }
 
 	public bool IsHardTrigger => _isFrameStart || _isAcquisitionStart || _isLineStart;

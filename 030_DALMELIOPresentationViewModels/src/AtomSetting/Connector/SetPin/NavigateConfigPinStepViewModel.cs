@@ -161,7 +161,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                     else
                     {
                         DALMELIO.Core.ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Atom.DLSetPin.ConfigPinStep.NotSupportNormalTitle", "Atom.DLSetPin.ConfigPinStep.NotSupportNormal", DALMELIO.Core.Enums.MessageBoxButtonEnum.Ok, true);
-                        _setting.SearchMode = SearchPinMode.Deep;
+                        _setting.SearchMode = SearchPinMode.DeepLearning;
                     }
                     // The ROI is deselected whenever Normal is requested, including when the
                     // request falls back to Deep.
@@ -170,7 +170,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                 else
                 {
                     var oldMode = _setting.SearchMode;
-                    _setting.SearchMode = SearchPinMode.Deep;
+                    _setting.SearchMode = SearchPinMode.DeepLearning;
 
                     // The model is reloaded only when leaving Normal, and only if the resolved
                     // model file exists. Deep to Deep does not reload it.
@@ -285,7 +285,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
             {
                 // Deep mode refreshes the search result first, then the ROI and record. Normal
                 // mode gives the result to the executor.
-                if (_setting.SearchMode == SearchPinMode.Deep)
+                if (_setting.SearchMode == SearchPinMode.DeepLearning)
                 {
                     //Update Search Image and Result
                     SearchRecordVM.UpdateRecord(_atom.CreateSearchResultRecord());

@@ -116,12 +116,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                 //Check NativeImage
                 if (referencedType == typeof(Core.IVPImage))
                 {
-                    _atom.ChangeDLSetPinService(DLSetPinServiceMode.Native);
+                    _atom.ChangeDLSetPinService(DLSetPinServiceMode.DALMELIO);
                     InputImage = referencedValue as Core.IVPImage;
                 }
                 else if (_cogService.IsICogImage(referencedType))
                 {
-                    _atom.ChangeDLSetPinService(DLSetPinServiceMode.Cognex);
+                    _atom.ChangeDLSetPinService(DLSetPinServiceMode.Cog);
                     // If the Cognex image cannot be converted, InputImage becomes null and the
                     // record is cleared.
                     InputImage = _cogService.ObjectToICogImage(referencedValue)?.ToVPImage();

@@ -276,6 +276,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
         /// Resize and rotate drags only raise events; the owning row applies the geometry so linked
         /// pins can follow.
         /// </summary>
+        public delegate void ResizeRectDelegate(PinRectViewModel sender, ResizeDirection direction, double deltaX, double deltaY);
         public event ResizeRectDelegate Resized;
 
         public void ResizeDragDelta(ResizeDirection direction, double deltaX, double deltaY)
@@ -283,8 +284,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
             Resized?.Invoke(this, direction, deltaX, deltaY);
         }
 
+        public delegate void TranslateDelegate(PinRectViewModel sender, double deltaX, double deltaY);
         public event TranslateDelegate Translated;
 
+        public delegate void RotateDelegate(PinRectViewModel sender, double deltaRotation);
         public event RotateDelegate Rotated;
 
         public void RotateDragDelta(double deltaRotation)

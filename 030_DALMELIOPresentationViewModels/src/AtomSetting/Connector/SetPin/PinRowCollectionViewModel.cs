@@ -10,9 +10,7 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 using DALMELIO.Models.Base.Specific.DLSetPin;
-using DALMELIO.Models.Zalnovio.Vision.Region;
 using DALMELIO.Infrastructure.MessageService;
-using DALMELIO.Infrastructure.Windows;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Utilities;
@@ -449,7 +447,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
         {
             switch (mode)
             {
-                case PinRowChangeMode.Add:
+                case PinRowChangeMode.Added:
                     {
                         // New rows take the current transform and join the end of the list,
                         // matching how the setting appends.
@@ -464,7 +462,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         RaisePropertyChanged(nameof(EditPinVMs));
                         break;
                     }
-                case PinRowChangeMode.Remove:
+                case PinRowChangeMode.Removed:
                     {
                         var rowVM = RowVMs.FirstOrDefault(x => x.Name == row.Name);
                         if (rowVM != null)
@@ -482,7 +480,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         RaisePropertyChanged(nameof(EditPinVMs));
                         break;
                     }
-                case PinRowChangeMode.Copy:
+                case PinRowChangeMode.Renamed:
                     {
                         // This case creates no row view model. It only refreshes bindings.
                         RaisePropertyChanged(nameof(RowVMs));
@@ -490,7 +488,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         RaisePropertyChanged(nameof(EditPinVMs));
                         break;
                     }
-                case PinRowChangeMode.Update:
+                case PinRowChangeMode.PinChanged:
                     {
                         var rowVM = RowVMs.FirstOrDefault(x => x.Name == row.Name);
                         // The index is taken before removal so the rebuilt row goes back into the
@@ -512,7 +510,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         RaisePropertyChanged(nameof(RowNames));
                         break;
                     }
-                case PinRowChangeMode.Selected:
+                case PinRowChangeMode.SelectionChanged:
                     {
                         UpdateSelection();
                         RaisePropertyChanged(nameof(RowNames));

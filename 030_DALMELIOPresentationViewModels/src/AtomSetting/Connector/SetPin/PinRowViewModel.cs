@@ -146,6 +146,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
 
         public PinParameterRow Row { get; }
 
+        public delegate void PinSelectionChangedDelegate(PinRectViewModel oldSelection, PinRectViewModel newSelection);
+        public delegate void RowSelectionChangedDelegate(PinRowViewModel sender, bool selected);
         public event PinSelectionChangedDelegate PinSelectionChanged;
         public event RowSelectionChangedDelegate RowSelectionChanged;
 

@@ -15,8 +15,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Guide.GuideCalculation
         {
             _setting = setting;
 
-            // Free switching lets the user jump to any page, not just move step by step.
-            StepSwitchMode = StepSwitchMode.Free;
+            // Direct switching lets the user jump to any page, not just move step by step.
+            StepSwitchMode = StepSwitchMode.Direct;
         }
 
         /// <summary>

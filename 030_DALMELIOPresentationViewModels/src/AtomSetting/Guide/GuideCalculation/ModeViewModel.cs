@@ -187,10 +187,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Guide.GuideCalculation
                 {
                     _isGantryXChecked = value;
                     RaisePropertyChanged("IsGantryXChecked");
-                    // Checking X stores GantryMode.A and checking Y stores GantryMode.B.
+                    // Checking X stores GantryMode.X and checking Y stores GantryMode.Y.
                     if (value)
                     {
-                        _setting.GantryMode = GantryMode.A;
+                        _setting.GantryMode = GantryMode.X;
                     }
                 }
             }
@@ -211,7 +211,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Guide.GuideCalculation
                     RaisePropertyChanged("IsGantryYChecked");
                     if (value)
                     {
-                        _setting.GantryMode = GantryMode.B;
+                        _setting.GantryMode = GantryMode.Y;
                     }
                 }
             }
@@ -339,8 +339,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Guide.GuideCalculation
             _isCorrectChecked = _setting.GuidMode == GuideMode.Correct;
             _isMoveGrabChecked = _setting.GuidMode == GuideMode.MoveGrab;
             _isMachineryChecked = _setting.ShaftMode == ShaftMode.Machinery;
-            _isGantryXChecked = _setting.GantryMode == GantryMode.A;
-            _isGantryYChecked = _setting.GantryMode == GantryMode.B;
+            _isGantryXChecked = _setting.GantryMode == GantryMode.X;
+            _isGantryYChecked = _setting.GantryMode == GantryMode.Y;
             // The four mode flags and the two shaft flags each come from one stored value, so
             // exactly one button per group starts checked.
             _isGantryChecked = _setting.ShaftMode == ShaftMode.Gantry;

@@ -501,9 +501,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting.MultiConverter
 
         private void SourceViewModel_OnRefItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            // Only input changes matter here. An empty or null new value leaves the source type as
+            // Only changes of the linked source matter here. An empty or null new value leaves the source type as
             // it is, and only refreshes whether it can be edited.
-            if (mode == RefChangeMode.InputChanged)
+            if (mode == RefChangeMode.SourceId)
             {
                 if(e.NewValue != null && !string.IsNullOrEmpty(e.NewValue.ToString()))
                 {

@@ -43,16 +43,21 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
                     return IconEnum.collection_tool_add_to_end;
                 case CollectiveOperationMethodEnums.AscendingOrder:
                     return IconEnum.collection_tool_ascending_order;
+#if false // the engine's CollectiveOperationMethodEnums has no such method
                 case CollectiveOperationMethodEnums.Average:
                     return IconEnum.collection_tool_average;
+#endif
                 case CollectiveOperationMethodEnums.Clear:
                     return IconEnum.collection_tool_clear;
                 case CollectiveOperationMethodEnums.DescendingOrder:
                     return IconEnum.collection_tool_descending_order;
+#if false // the engine's CollectiveOperationMethodEnums has no such method
                 case CollectiveOperationMethodEnums.EvenNumber:
                     return IconEnum.collection_tool_even_number;
+#endif
                 case CollectiveOperationMethodEnums.GetIndex:
                     return IconEnum.collection_tool_get_index;
+#if false // the engine's CollectiveOperationMethodEnums has no such method
                 case CollectiveOperationMethodEnums.Max:
                     return IconEnum.collection_tool_max;
                 case CollectiveOperationMethodEnums.Maximum:
@@ -63,6 +68,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
                     return IconEnum.collection_tool_minimum;
                 case CollectiveOperationMethodEnums.OddNumber:
                     return IconEnum.collection_tool_odd_number;
+#endif
                 default:
                     return IconEnum.none;
             }

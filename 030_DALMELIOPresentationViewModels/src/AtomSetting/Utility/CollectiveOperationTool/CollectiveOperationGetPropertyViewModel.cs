@@ -45,7 +45,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		{
 			// Only a changed input with a non-null value rebuilds the list; clearing the input
 			// keeps the previous choices.
-			if (mode == RefChangeMode.InputChanged && e.NewValue != null)
+			if (mode == RefChangeMode.SourceId && e.NewValue != null)
 			{
 				var control = sender as RefItemControlViewModel;
 

@@ -64,7 +64,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 				{
 					string oldName = CollectiveOperationItem.Name;
 					var result = Parent.AtomCollectionToolSetting.CheckOperationItemNameValid(value);
-					if (result != NameValidResultEnum.Valid)
+					if (result != NameValidResultEnum.Ok)
 					{
 						Core.ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Tips", EnumDescriptionHelper.GetTranslaterDescription(result), Core.Enums.MessageBoxButtonEnum.OK, true, null);
 					}

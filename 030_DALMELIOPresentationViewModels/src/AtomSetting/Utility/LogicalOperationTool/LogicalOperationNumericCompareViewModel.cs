@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Calculator;
-using DALMELIO.Presentation.ViewModels.AtomSetting.SettingEditors;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
 
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationTool

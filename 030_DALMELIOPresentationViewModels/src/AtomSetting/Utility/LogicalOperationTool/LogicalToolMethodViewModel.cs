@@ -38,13 +38,15 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
         {
             switch (method)
             {
-                case LogicalOperationMethodEnums.NumCompare:
+                case LogicalOperationMethodEnums.NumericCompare:
                     return IconEnum.LogicalNumCompare;
                 case LogicalOperationMethodEnums.StringCompare:
                     return IconEnum.LogicalStringCompare;
+#if false // the engine's LogicalOperationMethodEnums has no ParameterCheck method
                 case LogicalOperationMethodEnums.ParameterCheck:
                     return IconEnum.LogicalParameterCheck;
-                case LogicalOperationMethodEnums.Or:
+#endif
+                case LogicalOperationMethodEnums.OR:
                     return IconEnum.LogicalOr;
                 case LogicalOperationMethodEnums.XOR:
                     return IconEnum.LogicalXOR;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.ResourceString;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 

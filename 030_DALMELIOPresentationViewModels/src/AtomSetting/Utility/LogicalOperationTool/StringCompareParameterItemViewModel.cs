@@ -13,7 +13,6 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Recipe.RecipeItems;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
 using DALMELIO.Models.Base.Specific.Recipe;

@@ -16,7 +16,6 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Recipe.RecipeItems;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
 using DALMELIO.Models.Base.Specific.Recipe;
@@ -74,7 +73,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
         {
             // Only renames matter: a parameter whose value equals the old name is moved to the new
             // name so the summary keeps pointing at the same item.
-            if (e.ChangeMode == Models.Base.Specific.DataItemChangeMode.Update)
+            if (e.ChangeMode == Models.Base.Specific.DataItemChangeMode.Renamed)
             {
                 //判断是否ref
                 foreach (var item in ((EditParameterBase)OperationItem.OperationParameter).Parameters)
@@ -271,8 +270,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
                                     }
                                 }
                                 break;
-                            case IdType.AlgoDefinition:
-                            case IdType.AlgoInst:
+                            case IdType.AlgoFlow:
+                            case IdType.AlgoFlowVar:
                                 var algoService = ServiceManager.Instance.GetService<IAlgoCntrFlowService>();
                                 var algoFlow = algoService.GetOwnerFlow(Parent.AtomLogicalOperation);
                                 if (algoFlow != null)
@@ -280,7 +279,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
                                     return $"{algoService.GetFlowDisplayName(algoFlow)}.{sourceName}";
                                 }
                                 break;
-                            case IdType.Module:
+                            case IdType.GroupInput:
                                 if (flowPage is GroupFlowPage)
                                 {
                                     var atomGroupModule = ((GroupFlowPage)flowPage).AtomGroupBelongto;
@@ -301,7 +300,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
                                     return $"{TranslateHelper.Translate("Module.ModuleIdoc")}_LossId_{TranslateHelper.Translate("Atom.GroupModule.InputSettingWindow.Title")}.{sourceName}";
                                 }
                                 break;
-                            case IdType.System:
+                            case IdType.SystemVariable:
                                 return $"{TranslateHelper.Translate("RefItemControl.SystemVariables")}.{sourceName}";
                         }
                     }

@@ -6,11 +6,9 @@ using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.AtomSetting.Common;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Common;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using ServiceManager = DALMELIO.Core.ServiceManager;
 

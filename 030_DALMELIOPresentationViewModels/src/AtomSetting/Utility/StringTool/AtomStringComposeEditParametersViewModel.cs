@@ -6,7 +6,6 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Common;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using ServiceManager = DALMELIO.Core.ServiceManager;
 

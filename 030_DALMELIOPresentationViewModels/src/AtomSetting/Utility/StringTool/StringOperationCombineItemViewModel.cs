@@ -15,7 +15,6 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Common.Trends;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
@@ -219,7 +218,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                                     return variable.Name ?? "";
                                 }
                                 break;
-                            case IdType.RecipeItem:
+                            case IdType.Recipe:
                                 if (IDHelper.ExtractParentId(sourceId, out string recipeRoutineId))
                                 {
                                     var recipe = ServiceManager.Instance.GetService<IRecipeService>().Templates.FirstOrDefault(x => x.Id == recipeRoutineId);
@@ -233,8 +232,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                                     }
                                 }
                                 break;
-                            case IdType.AlgoParameter:
-                            case IdType.AlgoFeature:
+                            case IdType.AlgoFlow:
+                            case IdType.AlgoFlowVar:
                                 IAlgoCntrFlowService algOCntrFlowService = ServiceManager.Instance.GetService<IAlgoCntrFlowService>();
                                 IAlgoFlow flow = algOCntrFlowService.GetOwnerFlow(Parent.StringToolAtom);
                                 if (flow != null)
@@ -242,7 +241,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                                     return algOCntrFlowService.GetFlowDisplayName(flow) + "." + itemName;
                                 }
                                 break;
-                            case IdType.AtomModuleItem:
+                            case IdType.GroupInput:
                                 // Inside a group page the label uses the group atom's name;
                                 // otherwise the module id comes from the second id part, or
                                 // "_LossId" when the id has two parts or fewer.
@@ -267,7 +266,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                                     }
                                 }        
                                 break;
-                            case IdType.RecipeManager:
+                            case IdType.SystemVariable:
                                 return "RefItemControl.SystemVariables".Translate() + "." + itemName;
                             default:
                                 break;

@@ -8,7 +8,7 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
 {
     /// <summary>
-    /// Find operation: a search pattern plus a choice between plain string and regex matching.
+    /// Find operation: a search pattern plus a choice between its first and its last occurrence.
     /// </summary>
     public class StringOperationFindItemViewModel : StringOperationInputViewModel
     {
@@ -39,13 +39,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
         {
             ElementViewModelBase[] choices = new ElementViewModelBase[]
             {
-                new FindItemViewModel(StringFindEnums.String),
-                new FindItemViewModel(StringFindEnums.Regex),
+                new FindItemViewModel(StringFindEnums.First),
+                new FindItemViewModel(StringFindEnums.Last),
             };
 
             FindVm.Choices.AddRange(choices);
             // Selects the choice whose description key contains the stored enum name, falling back
-            // to the first choice (String) if none matches.
+            // to the first choice (First) if none matches.
             string paramDescription = FindVm.ParameterItem.Value.ToString();
             FindVm.Choices.SelectedItem = choices.FirstOrDefault(x => x.Description.Contains(paramDescription)) ?? choices.FirstOrDefault();
         }

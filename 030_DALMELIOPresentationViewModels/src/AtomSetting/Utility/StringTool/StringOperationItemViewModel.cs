@@ -51,7 +51,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                 {
                     string oldName = StringOperationItem.Name;
                     NameValidResultEnum nameValidResult = this.Parent.StringToolAtomSetting.CheckOperationItemNameValid(value);
-                    if (nameValidResult != NameValidResultEnum.Valid)
+                    if (nameValidResult != NameValidResultEnum.Ok)
                     {
                         ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Tips", nameValidResult.GetTranslaterDescription());
                     }
@@ -91,13 +91,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
         }
 
         /// <summary>
-        /// Any result other than Success counts as an error.
+        /// Any result other than OK counts as an error.
         /// </summary>
         public bool IsError
         {
             get
             {
-                return StringOperationItem.Result != RunResultEnums.Success;
+                return StringOperationItem.Result != StringOperationResultEnum.OK;
             }
         }
         public string ErrorTips

@@ -108,7 +108,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry
             foreach (RefItemControlViewModel itemVM in Items)
             {
                 itemVM.DataSourceFilter = AllowReference ? 
-                    RefItemControlViewModel.GetDataSourceFilterExcept() : DataSource.ComputingValue;
+                    RefItemControlViewModel.GetDataSourceFilterExcept() : DataSource.Manual;
 
                 // Turning links off strips each stored link but stashes it first, so the user's
                 // links are not lost.

@@ -171,7 +171,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic.AddProduct
                 var zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
                 IMessageBoxService messageText = ServiceManager.Instance.GetService<IMessageBoxService>();
                 if (messageText.ShowMessageBox("Confirm", "DoYouWantToCloseAddProductWindow?".Translate(), Core.Enums.MessageBoxButtonEnum.YesNo,
-                    Core.Enums.MessageBoxButtonEnum.No) == Core.Enums.MessageBoxResultExtend.Yes)
+                    true, null, Core.Enums.MessageBoxButtonEnum.No) == Core.Enums.MessageBoxResultExtend.Yes)
                 {
                     return true;
                 }

@@ -18,6 +18,11 @@ namespace DALMELIO.Models.Base.Specific.Device.Visitors
         bool IsGrabbing { get; }
 
         /// <summary>
+        /// True while a reconnect after a lost connection is running.
+        /// </summary>
+        bool IsReconnecting { get; }
+
+        /// <summary>
         /// Opens the camera with the given serial number; false when it can't be opened.
         /// </summary>
         bool Open(string sn);

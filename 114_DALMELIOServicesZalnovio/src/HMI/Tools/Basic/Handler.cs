@@ -54,6 +54,21 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
         /// MPA
         /// </summary>
         [TranslaterDescription("HMI.Button.Handler.ShowMPA")]
-        ShowMPA
+        ShowMPA,
+
+        [TranslaterDescription("HMI.Button.Handler.OpenMockDevice")]
+        OpenMockDevice,
+
+        [TranslaterDescription("HMI.Button.Handler.OpenIO")]
+        OpenIO,
+
+        [TranslaterDescription("HMI.Button.Handler.OpenPLC")]
+        OpenPLC,
+
+        [TranslaterDescription("HMI.Button.Handler.CloseSolution")]
+        CloseSolution,
+
+        [TranslaterDescription("HMI.Button.Handler.OpenPCIEWindow")]
+        OpenPCIEWindow
     }
 }

@@ -1,0 +1,10 @@
+namespace DALMELIO.Presentation.ViewModels.AccountAuthority
+{
+    /// <summary>
+    /// Where an account bar is shown.
+    /// </summary>
+    public enum AccountBarMode
+    {
+        RunwindowTitleBar,
+    }
+}

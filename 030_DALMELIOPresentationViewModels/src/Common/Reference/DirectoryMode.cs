@@ -1,0 +1,16 @@
+namespace DALMELIO.Presentation.ViewModels.Common.Reference
+{
+    /// <summary>
+    /// How a string reference item is edited by hand: as plain text or through a file or folder
+    /// dialog.
+    /// </summary>
+    public enum DirectoryMode
+    {
+        Unconfine,
+        SelectFolder,
+        OpenFile,
+        SaveFile,
+
+        None = Unconfine
+    }
+}

@@ -1,0 +1,11 @@
+namespace DALMELIO.Presentation.ViewModels
+{
+    /// <summary>
+    /// How an image display sizes its image: fitted to the view, or at its original size.
+    /// </summary>
+    public enum ZoomMode
+    {
+        Fill,
+        Original
+    }
+}

@@ -1,0 +1,48 @@
+using System.Linq;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Calculator;
+using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
+using Xunit;
+
+namespace DALMELIO.Presentation.ViewModels.Tests
+{
+    /// <summary>
+    /// AtomSetting (image acquisition preview, calculator keypad): what the user sees while setting
+    /// up a snap or building an expression.
+    /// </summary>
+    public class AtomSettingTests
+    {
+        [Fact]
+        public void SnapPreview_FileModeShowsOnlyTheLatestFile_FolderModeKeepsEight()
+        {
+            var preview = new AcqPreviewViewModel { SnapMode = SnapMode.File };
+            preview.AddSnapResult("a.bmp");
+            var latest = preview.AddSnapResult("b.bmp");
+            Assert.Equal(new[] { "b.bmp" }, preview.ImageCollection.Cast<FileImageViewModel>().Select(x => x.FilePath));
+            Assert.Same(latest, preview.CurrentImage);
+            Assert.True(latest.IsCurrent);
+
+            preview.SnapMode = SnapMode.Folder;
+            for (int i = 0; i < 10; i++) preview.AddSnapResult($"{i}.bmp");
+            Assert.Equal(8, preview.ImageCollection.Count);
+            Assert.Equal("2.bmp", ((FileImageViewModel)preview.ImageCollection[0]).FilePath);
+
+            // Stepping back from the first image wraps round to the last.
+            preview.SelectImageIndex = 0;
+            preview.OnPreviousCommandExecuted(null);
+            Assert.Equal(7, preview.SelectImageIndex);
+        }
+
+        [Fact]
+        public void Calculator_KeysInsertTheirText_KeypadAndPopupDoNotOverlap()
+        {
+            var board = FunctionFactory.InitBoardFunctions();
+            var popup = FunctionFactory.InitPopupFunctions();
+
+            Assert.Empty(board.Select(x => x.MathFunction).Intersect(popup.Select(x => x.MathFunction)));
+            Assert.Contains(board, x => x.MathFunction == MathFunction.Delete);
+            Assert.Equal("Sin()", board.Single(x => x.MathFunction == MathFunction.Sin).Completion);
+            Assert.Equal("Round(,)", popup.Single(x => x.MathFunction == MathFunction.Round).Completion);
+        }
+    }
+}

@@ -1,0 +1,59 @@
+using System.Collections.Generic;
+using DALMELIO.Presentation.ViewModels.Common;
+using DALMELIO.Presentation.ViewModels.Common.Reference;
+using DALMELIO.Presentation.ViewModels.Property;
+using Xunit;
+
+namespace DALMELIO.Presentation.ViewModels.Tests
+{
+    /// <summary>
+    /// Common view models: sliders, the reference source filter and numeric input fields.
+    /// </summary>
+    public class CommonTests
+    {
+        [Fact]
+        public void Slider_ClampsTheValueAndSendsItOnlyWhenTheDragEnds()
+        {
+            var vm = new Int32RangeViewModel { MinValue = 0, MaxValue = 255, IsDelayUploadValue = true };
+            var sent = 0;
+            vm.ValueChanged += (s, e) => sent++;
+
+            vm.Value = 300;
+            Assert.Equal(255, vm.Value);
+            Assert.Equal(1, sent);
+
+            vm.DragStartCommand.Execute(null);
+            vm.Value = -5;
+            Assert.Equal(0, vm.Value);
+            Assert.Equal(1, sent);
+            vm.DragCompleteCommand.Execute(null);
+            Assert.Equal(2, sent);
+        }
+
+        [Fact]
+        public void ReferenceFilter_AllowsEverySourceButTheExcludedOnes()
+        {
+            var all = RefItemControlViewModel.GetDataSourceFilterExcept();
+            var noManual = RefItemControlViewModel.GetDataSourceFilterExcept(new List<DataSource> { DataSource.Manual });
+
+            Assert.True(all.HasFlag(DataSource.Manual | DataSource.SystemVariable | DataSource.AlgoCntrFlowVariable));
+            Assert.False(noManual.HasFlag(DataSource.Manual));
+            Assert.Equal(all, noManual | DataSource.Manual);
+        }
+
+        [Fact]
+        public void NumericField_TakesDeviceRangesAsDoubleAndStoresThemInItsOwnType()
+        {
+            var stored = 0;
+            INumbericInputTextBoxViewModel vm = new IntTextBoxHeaderViewModel("Camera.CropX", x => stored = x, () => stored);
+
+            vm.MinValue = 16;
+            vm.MaxValue = 4096.4;
+            vm.Value = 2.5;
+
+            Assert.Equal(4096, ((IntTextBoxHeaderViewModel)vm).MaxValue);
+            Assert.Equal(2, stored);
+            Assert.Equal(2d, vm.Value);
+        }
+    }
+}
