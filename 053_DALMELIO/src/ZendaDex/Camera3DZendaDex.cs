@@ -27,11 +27,11 @@ namespace DALMELIO.ZendaDex
 			ZendaDex3DSetting setting = Setting as ZendaDex3DSetting;
 			// Download and upload walk the same five parameters in the same order; add a new one
 			// to both lists so a read-modify-write cycle keeps it.
-			TryGetParamValueFromVisitor<string>(DeviceParameterEnum.Profile, (x) => setting.Profile = (string)x, "DownloadParam Profile");
-			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.BatchPoint, (x) => setting.BatchPoint = x, "DownloadParam BatchPoint");
-			TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Exposure, (x) => setting.Exposure = x, "DownloadParam Exposure");
-			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.TriggerMode, (x) => setting.TriggerMode = (int)x, "DownloadParam TriggerMode");
-			TryGetParamValueFromVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.ImageType, (x) => setting.ImageType = (ZendaDexImageTypeEnum)x, "DownloadParam ImageType");
+			TryGetParamValueFromVisitor<string>(DeviceParameterEnum.Camera3DProfile, (x) => setting.Profile = (string)x, "DownloadParam Profile");
+			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DBatchPoint, (x) => setting.BatchPoint = x, "DownloadParam BatchPoint");
+			TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Camera3DExposure, (x) => setting.Exposure = x, "DownloadParam Exposure");
+			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DTriggerMode, (x) => setting.TriggerMode = (int)x, "DownloadParam TriggerMode");
+			TryGetParamValueFromVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.Camera3DImageType, (x) => setting.ImageType = (ZendaDexImageTypeEnum)x, "DownloadParam ImageType");
 		}
 
 		protected override void UploadParamValueToDevice()
@@ -39,11 +39,11 @@ namespace DALMELIO.ZendaDex
 			ZendaDex3DSetting setting = Setting as ZendaDex3DSetting;
 			// Each Try call carries its own log tag, so one rejected parameter does not stop the
 			// rest from being sent.
-			TrySetParamValueToVisitor<string>(DeviceParameterEnum.Profile, setting.Profile, "UploadParam Profile");
-			TrySetParamValueToVisitor<int>(DeviceParameterEnum.BatchPoint, setting.BatchPoint, "UploadParam BatchPoint");
-			TrySetParamValueToVisitor<double>(DeviceParameterEnum.Exposure, setting.Exposure, "UploadParam Exposure");
-			TrySetParamValueToVisitor<int>(DeviceParameterEnum.TriggerMode, setting.TriggerMode, "UploadParam TriggerMode");
-			TrySetParamValueToVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.ImageType, setting.ImageType, "UploadParam ImageType");
+			TrySetParamValueToVisitor<string>(DeviceParameterEnum.Camera3DProfile, setting.Profile, "UploadParam Profile");
+			TrySetParamValueToVisitor<int>(DeviceParameterEnum.Camera3DBatchPoint, setting.BatchPoint, "UploadParam BatchPoint");
+			TrySetParamValueToVisitor<double>(DeviceParameterEnum.Camera3DExposure, setting.Exposure, "UploadParam Exposure");
+			TrySetParamValueToVisitor<int>(DeviceParameterEnum.Camera3DTriggerMode, setting.TriggerMode, "UploadParam TriggerMode");
+			TrySetParamValueToVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.Camera3DImageType, setting.ImageType, "UploadParam ImageType");
 		}
 		/// <summary>
 		/// The panel reads these flags to decide which shared controls apply; only batch points are

@@ -250,7 +250,7 @@ namespace DALMELIO.ZendaDex
                         // 采集类型设置
                         Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, Zendadex.Api.ImageAcquisitionType.ZMapIntensityLaserLineThickness);
                         // 采集方式 连续采集
-                        Zendadex.Api.SetAcquisitionMode(_sensor._sensorObject, Zendadex.Api.AcquisitionMode.ContinuousRecording);
+                        Zendadex.Api.SetAcquisitionMode(_sensor._sensorObject, Zendadex.Api.AcquisitionMode.RepeatSnapshot);
 
                         // Completion events release _snapImageWaitEvent, which ReadZMap waits on.
                         _sensor.AcqusitionCompletedEvent += OnCompletedAcqEvent;
@@ -302,7 +302,7 @@ namespace DALMELIO.ZendaDex
                 if (BatchPoint > 0)
                 {
                     sensor.ConfigureImageAquisition(
-                        Zendadex.Api.ImageAcquisitionType.IntensityImage,
+                        Zendadex.Api.ImageAcquisitionType.ZMap,
                         (uint)BatchPoint);
                 }
 
@@ -663,24 +663,24 @@ namespace DALMELIO.ZendaDex
 
                     // 获取触发模式
                     Zendadex.Api.DataTriggerMode triggerMode = Zendadex.Api.DataTriggerMode.FreeRunning;
-                    Zendadex.Api.GetDataTriggerMode(_sensor._sensorObject, ref triggerMode);
+                    Zendadex.Api.GetDataTriggerMode(_sensor._sensorObject, out triggerMode);
                     _triggerMode = (int)triggerMode;
 
                     // 获取图像类型
                     Zendadex.Api.ImageAcquisitionType imageType = 0;
-                    Zendadex.Api.GetImageAcquisitionType(_sensor._sensorObject, ref imageType);
+                    Zendadex.Api.GetImageAcquisitionType(_sensor._sensorObject, out imageType);
                     // Only these two types are kept. Any other type is replaced on the sensor by
                     // the cached _imageType after acquisition stops.
                     if (imageType == Zendadex.Api.ImageAcquisitionType.ZMapIntensityLaserLineThickness ||
-                        imageType == Zendadex.Api.ImageAcquisitionType.IntensityImage)
+                        imageType == Zendadex.Api.ImageAcquisitionType.ZMap)
                     {
-                        _imageType = imageType;
+                        _imageType = (ZendaDexImageTypeEnum)imageType;
                     }
                     else
                     {
                         _sensor.StopAcquisition();
                         RunningLog.WriteWarning(VPModule.PhosKey, "ZendaDex3D", "Image type not supported, reset to default (ZMapIntensityLaserLineThickness).");
-                        Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, _imageType);
+                        Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, (Zendadex.Api.ImageAcquisitionType)_imageType);
                     }
                 }
             }
@@ -735,7 +735,7 @@ namespace DALMELIO.ZendaDex
                     int batchPoint = value;
 
                     // The image type is reapplied before the count is written.
-                    Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, _imageType);
+                    Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, (Zendadex.Api.ImageAcquisitionType)_imageType);
 
                     // 图像高度有最大最小值限制，最小10，最大10000
                     if (batchPoint < 10)
@@ -828,7 +828,7 @@ namespace DALMELIO.ZendaDex
             get
             {
                 Zendadex.Api.DataTriggerMode triggerMode = default;
-                int ret = Zendadex.Api.GetDataTriggerMode(_sensor._sensorObject, ref triggerMode);
+                int ret = Zendadex.Api.GetDataTriggerMode(_sensor._sensorObject, out triggerMode);
                 if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.PhosKey, "ZendaDex", $"Get TriggerMode {triggerMode}, ret={ret}.");
@@ -899,7 +899,7 @@ namespace DALMELIO.ZendaDex
             get
             {
                 Zendadex.Api.ImageAcquisitionType imageType = default;
-                int ret = Zendadex.Api.GetImageAcquisitionType(_sensor._sensorObject, ref imageType);
+                int ret = Zendadex.Api.GetImageAcquisitionType(_sensor._sensorObject, out imageType);
 
                 if (InstanceLogBase.IsDebugEnable)
                 {
@@ -911,14 +911,14 @@ namespace DALMELIO.ZendaDex
                     // Unsupported types on the sensor are replaced by the cached type. The getter
                     // then returns the cached type, not the one read.
                     if (imageType != Zendadex.Api.ImageAcquisitionType.ZMapIntensityLaserLineThickness &&
-                        imageType != Zendadex.Api.ImageAcquisitionType.IntensityImage)
+                        imageType != Zendadex.Api.ImageAcquisitionType.ZMap)
                     {
                         _sensor.StopAcquisition();
-                        Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, _imageType);
+                        Zendadex.Api.SetImageAcquisitionType(_sensor._sensorObject, (Zendadex.Api.ImageAcquisitionType)_imageType);
                     }
                     else
                     {
-                        _imageType = imageType;
+                        _imageType = (ZendaDexImageTypeEnum)imageType;
                     }
                 }
 

@@ -2,7 +2,7 @@ using DALMELIO.Core;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Presentation.ViewModels.Entities;
+using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Services.Zalnovio.Device;
 
 namespace DALMELIO.ZendaDex

@@ -1,5 +1,5 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Log.Interface;
+using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
@@ -41,13 +41,14 @@ namespace DALMELIO.ZendaDex
                 case DeviceParameterEnum.Camera3DExposure:
                     if (IsConnected && _3DDevice != null)
                     {
-                        // The casts unbox, so paramValue must already be exactly the target type
+                        // Exposure comes as a double from the setting and the panel. The other
+                        // casts unbox, so their paramValue must already be exactly the target type
                         // or an InvalidCastException is thrown.
-                        _3DDevice.Exposure = (int)paramValue;
+                        _3DDevice.Exposure = System.Convert.ToDouble(paramValue);
                     }
                     else
                     {
-                        result = (ParamResultEnum)ErrorCodeEnum.ConnectedFailed;
+                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 case DeviceParameterEnum.Camera3DTriggerMode:
@@ -57,10 +58,10 @@ namespace DALMELIO.ZendaDex
                     }
                     else
                     {
-                        result = (ParamResultEnum)ErrorCodeEnum.ConnectedFailed;
+                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.Camera3DIp:
+                case DeviceParameterEnum.Camera3DIP:
                     _ip = (string)paramValue;
                     // Refreshes the camera list first, then pushes the new IP to an existing
                     // device.
@@ -74,24 +75,24 @@ namespace DALMELIO.ZendaDex
                         _3DDevice.Port = _port;
                     }
                     break;
-                case DeviceParameterEnum.ZendaDexImageType:
+                case DeviceParameterEnum.Camera3DImageType:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.ImageType = (ZendaDexImageTypeEnum)paramValue;
                     }
                     else
                     {
-                        result = (ParamResultEnum)ErrorCodeEnum.ConnectedFailed;
+                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
-                case DeviceParameterEnum.ZendaDexProfile:
+                case DeviceParameterEnum.Camera3DProfile:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.Profile = (string)paramValue;
                     }
                     else
                     {
-                        result = (ParamResultEnum)ErrorCodeEnum.ConnectedFailed;
+                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 default:
@@ -140,13 +141,13 @@ namespace DALMELIO.ZendaDex
                         paramValue = _3DDevice.Port;
                     }
                     break;
-                case DeviceParameterEnum.ZendaDexImageType:
+                case DeviceParameterEnum.Camera3DImageType:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ImageType;
                     }
                     break;
-                case DeviceParameterEnum.ZendaDexProfile:
+                case DeviceParameterEnum.Camera3DProfile:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Profile;

@@ -74,7 +74,7 @@ namespace DALMELIO.Presentation.ViewModels
 
         private void LoadDeviceParam()
         {
-			if (Device.Status == DeviceStatus.OPEN)
+			if (Device.Status == DeviceStatus.Opened)
 			{
 				using (LockOnLoadingParam())
 				{
@@ -92,7 +92,7 @@ namespace DALMELIO.Presentation.ViewModels
 				}
 				// The index is set outside the loading lock and before the handler is attached, so
 				// this write does not send the trigger mode straight back to the device.
-				TriggerMode.SelectedIndex = GetParamValue<int>(DeviceParameterEnum.TriggerMode);
+				TriggerMode.SelectedIndex = GetParamValue<int>(DeviceParameterEnum.Camera3DTriggerMode);
 				// Removing before adding keeps exactly one subscription, since this runs on every
 				// status change.
 				TriggerMode.SelectItemChanged -= TriggerMode_SelectItemChanged;
@@ -106,7 +106,7 @@ namespace DALMELIO.Presentation.ViewModels
             // An index of -1 means no selection, which must never be written to the device.
             if (select > -1)
             {
-				SetParamValue(DeviceParameterEnum.TriggerMode, select, (x) => 
+				SetParamValue(DeviceParameterEnum.Camera3DTriggerMode, select, (x) => 
 				{
 					// The index is reapplied and control state refreshed only in the success
 					// callback, so the panel follows what the device accepted.
@@ -119,7 +119,7 @@ namespace DALMELIO.Presentation.ViewModels
         private void UpdateSamplingCycle()
 		{
 			ParameterRange parameterRange;
-			var result = Visitor.GetParamRange(DeviceParameterEnum.SamplingCycle, out parameterRange);
+			var result = Visitor.GetParamRange(DeviceParameterEnum.Camera3DSamplingCycle, out parameterRange);
 			// When the range query fails, the previous limits stay, but the value is still raised
 			// so the field redraws.
 			if (result == ParamResultEnum.Success && parameterRange != null)
@@ -154,7 +154,7 @@ namespace DALMELIO.Presentation.ViewModels
 		protected override void OnSetIP(string ip)
 		{
 			_setting.NetSettings.IP = ip;
-			this.SetParamValue(DeviceParameterEnum.IPAddress, ip, (x) => { });
+			this.SetParamValue(DeviceParameterEnum.Camera3DIP, ip, (x) => { });
 			base.OnSetIP(ip);
 		}
 
@@ -163,7 +163,7 @@ namespace DALMELIO.Presentation.ViewModels
 			var isGrab = ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running;
 			// The device counts as stopped whenever it is open, so parameter controls are editable
 			// only while open, and the port only while closed.
-			var isStopState = Device.Status == DeviceStatus.OPEN;
+			var isStopState = Device.Status == DeviceStatus.Opened;
 			Exposure.IsEnabled = isStopState;
 			BatchPoint.IsEnabled = isStopState;
 			TriggerMode.IsEnabled = isStopState;
@@ -192,7 +192,7 @@ namespace DALMELIO.Presentation.ViewModels
 		protected void OnSetPort(int port)
 		{
 			_setting.NetSettings.Port = port;
-			this.SetParamValue(DeviceParameterEnum.PortNumber, port, (x) => { });
+			this.SetParamValue(DeviceParameterEnum.Camera3DPort, port, (x) => { });
 		}
 
 		/// <summary>
@@ -215,7 +215,7 @@ namespace DALMELIO.Presentation.ViewModels
 			if (IsLoadingParam) return;
 			// The setting is updated only in the callback, so a rejected exposure leaves the
 			// stored value unchanged.
-			this.SetParamValue(DeviceParameterEnum.Exposure, exposure, (x) => { _setting.Exposure = x; });
+			this.SetParamValue(DeviceParameterEnum.Camera3DExposure, exposure, (x) => { _setting.Exposure = x; });
 			// The sampling cycle range is reloaded after each exposure change, since the device
 			// may report a different range.
 			UpdateSamplingCycle();
@@ -227,7 +227,7 @@ namespace DALMELIO.Presentation.ViewModels
 		/// <param name="enumValue"></param>
 		private void OnSetImageType(System.Enum enumValue)
 		{
-			this.SetParamValue(DeviceParameterEnum.ImageType, enumValue, (x) => { _setting.ImageType = (ZendaDexImageTypeEnum)x; });
+			this.SetParamValue(DeviceParameterEnum.Camera3DImageType, enumValue, (x) => { _setting.ImageType = (ZendaDexImageTypeEnum)x; });
 		}
 
 		/// <summary>
@@ -254,7 +254,7 @@ namespace DALMELIO.Presentation.ViewModels
 			{
 				// The chosen full path is sent to the device and stored only once the device
 				// accepts it.
-				SetParamValue(DeviceParameterEnum.Profile, fileName, (x) => { _setting.Profile = fileName; });
+				SetParamValue(DeviceParameterEnum.Camera3DProfile, fileName, (x) => { _setting.Profile = fileName; });
 				// The text box reads from the setting, so it must be raised after the callback has
 				// updated it.
 				Profile.RaiseValue();
