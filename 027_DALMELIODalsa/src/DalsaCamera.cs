@@ -13,7 +13,7 @@ namespace DALMELIO.Dalsa
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.DalsaCamera;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraDALSA;
         
         protected override CameraSettingBase CreateCameraSetting()
         {

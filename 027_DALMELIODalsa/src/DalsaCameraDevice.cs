@@ -7,7 +7,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using DALSA.SaperaLT.SapClassBasic;
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
@@ -1144,7 +1144,7 @@ namespace DALMELIO.Dalsa
 
         private IImageData BitmapToImageData(Bitmap dalsabmp)
         {
-            ImageDataImpl result = new ImageDataImpl(dalsabmp, dalsabmp.Width, dalsabmp.Height);
+            ImageDataImpl result = new ImageDataImpl(dalsabmp, dalsabmp.Width, dalsabmp.Height, ImageType.Bitmap);
             return result;
         }
       

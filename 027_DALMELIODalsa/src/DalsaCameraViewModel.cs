@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DALMELIO.Models.Base.Auxiliary;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Device;
@@ -138,11 +137,11 @@ namespace DALMELIO.Dalsa
             {
                 // The callbacks are empty, so nothing is read back into the settings during
                 // construction.
-                SetParamValue(DeviceParameterEnum.CameraTriggerSelector, DalsaEnumTriggerSelector.LineStart, x =>
+                SetParamValue(DeviceParameterEnum.TriggerSelector, DalsaEnumTriggerSelector.LineStart, x =>
                 {
 
                 });
-                SetParamValue(DeviceParameterEnum.CameraTriggerMode, _setting.DalsaLineStartTriggerMode, x =>
+                SetParamValue(DeviceParameterEnum.TriggerMode, _setting.DalsaLineStartTriggerMode, x =>
                 {
 
                 });
@@ -154,31 +153,31 @@ namespace DALMELIO.Dalsa
             // matters: reordering these calls would write a mode onto the wrong selector.
             if (_setting.DalsaTriggerSelector != DalsaEnumTriggerSelector.FrameStart)
             {
-                SetParamValue(DeviceParameterEnum.CameraTriggerSelector, DalsaEnumTriggerSelector.FrameStart, x =>
+                SetParamValue(DeviceParameterEnum.TriggerSelector, DalsaEnumTriggerSelector.FrameStart, x =>
                 {
 
                 });
-                SetParamValue(DeviceParameterEnum.CameraTriggerMode, _setting.DalsaFrameStartTriggerMode, x =>
+                SetParamValue(DeviceParameterEnum.TriggerMode, _setting.DalsaFrameStartTriggerMode, x =>
                 {
 
                 });
             }
             if (_setting.DalsaTriggerSelector != DalsaEnumTriggerSelector.FrameBurstStart)
             {
-                SetParamValue(DeviceParameterEnum.CameraTriggerSelector, DalsaEnumTriggerSelector.FrameBurstStart, x =>
+                SetParamValue(DeviceParameterEnum.TriggerSelector, DalsaEnumTriggerSelector.FrameBurstStart, x =>
                 {
 
                 });
-                SetParamValue(DeviceParameterEnum.CameraTriggerMode, _setting.DalsaFrameBurstStartTriggerMode, x =>
+                SetParamValue(DeviceParameterEnum.TriggerMode, _setting.DalsaFrameBurstStartTriggerMode, x =>
                 {
 
                 });
             }
-            SetParamValue(DeviceParameterEnum.CameraTriggerSelector, _setting.DalsaTriggerSelector, x =>
+            SetParamValue(DeviceParameterEnum.TriggerSelector, _setting.DalsaTriggerSelector, x =>
             {
 
             });
-            SetParamValue(DeviceParameterEnum.CameraTriggerMode, _setting.DalsaTriggerMode, x =>
+            SetParamValue(DeviceParameterEnum.TriggerMode, _setting.DalsaTriggerMode, x =>
             {
 
             });
@@ -196,17 +195,17 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaTriggerSelector(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraTriggerSelector, (DalsaEnumTriggerSelector)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.TriggerSelector, (DalsaEnumTriggerSelector)enumValue, x =>
             {
                 // The selector is read back from the camera, and the settings are updated only
                 // when the camera actually changed selector. The mode of the newly active selector
                 // is then read and mirrored into both the general mode and that selector's own
                 // slot.
-                var retVal = GetParamValue<DalsaEnumTriggerSelector>(DeviceParameterEnum.CameraTriggerSelector);
+                var retVal = GetParamValue<DalsaEnumTriggerSelector>(DeviceParameterEnum.TriggerSelector);
                 if (retVal != _setting.DalsaTriggerSelector)
                 {
                     _setting.DalsaTriggerSelector = retVal;//触发器选择器
-                    var value = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.CameraTriggerMode);
+                    var value = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.TriggerMode);
                     DalsaTriggerMode.SetSelectedItem(value); //触发器模式
                     _setting.DalsaTriggerMode = value;
                     switch (_setting.DalsaTriggerSelector)
@@ -238,7 +237,7 @@ namespace DALMELIO.Dalsa
                             DalsaTriggerSource.UpdateItems(_lineStartList); //更新 DalsaLineSource, camera.Setting是不能应用的
                             if (value == DalsaEnumTriggerMode.On)
                             {
-                                DalsaTriggerSource.SetSelectedItem(GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource));
+                                DalsaTriggerSource.SetSelectedItem(GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource));
                             }
 
                             break;
@@ -247,7 +246,7 @@ namespace DALMELIO.Dalsa
                             DalsaTriggerSource.UpdateItems(_frameStartList); //更新DalsaLineSource, camera.Setting是不能应用的
                             if (value == DalsaEnumTriggerMode.On)
                             {
-                                DalsaTriggerSource.SetSelectedItem(GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource));
+                                DalsaTriggerSource.SetSelectedItem(GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource));
                             }
                             break;
                         default:
@@ -261,9 +260,9 @@ namespace DALMELIO.Dalsa
 
         private void OnSetDalsaTriggerMode(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraTriggerMode, (DalsaEnumTriggerMode)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.TriggerMode, (DalsaEnumTriggerMode)enumValue, x =>
             {
-                var value = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.CameraTriggerMode);
+                var value = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.TriggerMode);
                 // When the mode read back from the camera is unchanged, the settings are left as
                 // they are, but the control states are still refreshed.
                 if (value != _setting.DalsaTriggerMode)
@@ -292,13 +291,13 @@ namespace DALMELIO.Dalsa
                     {
                         if (_setting.DalsaTriggerSelector == DalsaEnumTriggerSelector.FrameStart)
                         {
-                            var source = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource);
+                            var source = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource);
                             _setting.DalsaTriggerSource = source;
                             DalsaTriggerSource.SetSelectedItem(source);
                         }
                         else
                         {
-                            var source = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource);
+                            var source = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource);
                             _setting.DalsaTriggerSource = source;
                             DalsaTriggerSource.SetSelectedItem(source);
                         }
@@ -315,9 +314,9 @@ namespace DALMELIO.Dalsa
         /// <param name="value"></param>
         private void OnSetDalsaFrameCount(int value)
         {
-            SetParamValue(DeviceParameterEnum.CameraFrameCount, value, x =>
+            SetParamValue(DeviceParameterEnum.FrameCount, value, x =>
             {
-                _setting.DalsaFrameCount = GetParamValue<int>(DeviceParameterEnum.CameraFrameCount);
+                _setting.DalsaFrameCount = GetParamValue<int>(DeviceParameterEnum.FrameCount);
                 UpdateControlState();//刷新各个控件状态 
             });
         }
@@ -328,9 +327,9 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaTriggerSource(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraTriggerSource, (DalsaEnumTriggerSource)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.TriggerSource, (DalsaEnumTriggerSource)enumValue, x =>
             {
-                _setting.DalsaTriggerSource = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource);
+                _setting.DalsaTriggerSource = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource);
                 UpdateControlState();//刷新各个控件状态 
             });
         }
@@ -342,9 +341,9 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaEncoderInputA(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraEncoderInputA, (DalsaEnumEncoderInputA)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.EncoderInputA, (DalsaEnumEncoderInputA)enumValue, x =>
             {
-                _setting.DalsaEncoderInputA = GetParamValue<DalsaEnumEncoderInputA>(DeviceParameterEnum.CameraEncoderInputA);
+                _setting.DalsaEncoderInputA = GetParamValue<DalsaEnumEncoderInputA>(DeviceParameterEnum.EncoderInputA);
                 UpdateControlState();//刷新各个控件状态
             });
         }
@@ -355,9 +354,9 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaEncoderInputB(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraEncoderInputB, (DalsaEnumEncoderInputB)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.EncoderInputB, (DalsaEnumEncoderInputB)enumValue, x =>
             {
-                _setting.DalsaEncoderInputB = GetParamValue<DalsaEnumEncoderInputB>(DeviceParameterEnum.CameraEncoderInputB);
+                _setting.DalsaEncoderInputB = GetParamValue<DalsaEnumEncoderInputB>(DeviceParameterEnum.EncoderInputB);
                 UpdateControlState();//刷新各个控件状态
             });
         }
@@ -368,9 +367,9 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaEncoderSourceActivation(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.CameraEncoderSourceActivation, (DalsaEnumEncoderSourceActivation)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.EncoderSourceActivation, (DalsaEnumEncoderSourceActivation)enumValue, x =>
             {
-                _setting.DalsaEncoderSourceActivation = GetParamValue<DalsaEnumEncoderSourceActivation>(DeviceParameterEnum.CameraEncoderSourceActivation);
+                _setting.DalsaEncoderSourceActivation = GetParamValue<DalsaEnumEncoderSourceActivation>(DeviceParameterEnum.EncoderSourceActivation);
                 UpdateControlState();//刷新各个控件状态
             });
         }
@@ -383,9 +382,9 @@ namespace DALMELIO.Dalsa
         {
             // Casts to the encoder-activation enum by way of object before sending the
             // line-selector value; the read-back below uses the line-selector enum type.
-            SetParamValue(DeviceParameterEnum.CameraLineSelector, (DalsaEnumEncoderSourceActivation)(object)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.LineSelector, (DalsaEnumEncoderSourceActivation)(object)enumValue, x =>
             {
-                _setting.DalsaLineSelector = GetParamValue<DalsaEnumLineSelector>(DeviceParameterEnum.CameraLineSelector);
+                _setting.DalsaLineSelector = GetParamValue<DalsaEnumLineSelector>(DeviceParameterEnum.LineSelector);
                 UpdateControlState();//刷新各个控件的状态
             });
         }
@@ -396,9 +395,9 @@ namespace DALMELIO.Dalsa
         /// <param name="value"></param>
         private void OnSetDalsaLineDebouncingPeriod(int value)
         {
-            SetParamValue(DeviceParameterEnum.CameraLineDebouncingPeriod, value, x =>
+            SetParamValue(DeviceParameterEnum.LineDebouncingPeriod, value, x =>
             {
-                _setting.DalsaLineDebouncingPeriod = GetParamValue<int>(DeviceParameterEnum.CameraLineDebouncingPeriod);
+                _setting.DalsaLineDebouncingPeriod = GetParamValue<int>(DeviceParameterEnum.LineDebouncingPeriod);
                 UpdateControlState();//刷新各个控件状态 
             });
         }
@@ -410,9 +409,9 @@ namespace DALMELIO.Dalsa
         private void OnSetDalsaImageTimeout(double value)
         {
             // Unlike the other setters, this one does not refresh control states afterwards.
-            SetParamValue(DeviceParameterEnum.CameraImageTimeout, value, x =>
+            SetParamValue(DeviceParameterEnum.ImageTimeout, value, x =>
             {
-                _setting.DalsaImageTimeout = GetParamValue<double>(DeviceParameterEnum.CameraImageTimeout);
+                _setting.DalsaImageTimeout = GetParamValue<double>(DeviceParameterEnum.ImageTimeout);
             });
         }
 
@@ -519,11 +518,11 @@ namespace DALMELIO.Dalsa
             }
             // In the callback, x is the width as read back, passed together with the offsets and
             // height currently on the camera.
-            SetParamValue(DeviceParameterEnum.CameraCropWidth, cropWidth, x =>
+            SetParamValue(DeviceParameterEnum.CropWidth, cropWidth, x =>
              {
-                 var cropX = GetParamValue<int>(DeviceParameterEnum.CameraCropX);
-                 var cropY = GetParamValue<int>(DeviceParameterEnum.CameraCropY);
-                 var cropHeight = GetParamValue<int>(DeviceParameterEnum.CameraCropHeight);
+                 var cropX = GetParamValue<int>(DeviceParameterEnum.CropX);
+                 var cropY = GetParamValue<int>(DeviceParameterEnum.CropY);
+                 var cropHeight = GetParamValue<int>(DeviceParameterEnum.CropHeight);
                  UpdateCropValues(cropX, cropY, x, cropHeight);
              });
         }
@@ -533,8 +532,8 @@ namespace DALMELIO.Dalsa
         /// </summary>
         public override void UpdateControlState()
         {
-            // Controls that talk to the camera are enabled only when the device status is INITED.
-            var isAlive = Device.Status == DeviceStatus.INITED;
+            // Controls that talk to the camera are enabled only when the device status is Opened.
+            var isAlive = Device.Status == DeviceStatus.Opened;
             Exposure.IsEnabled = isAlive;
             Gain.IsEnabled = isAlive;
             GrabberInterval.IsEnabled = isAlive;
@@ -589,21 +588,21 @@ namespace DALMELIO.Dalsa
         {
             base.OnDeviceStatusChanged();
             // Each status change reloads the parameters from the camera, but only once it reaches
-            // INITED. Frame count, line selector, debounce and timeout are not reloaded here.
+            // Opened. Frame count, line selector, debounce and timeout are not reloaded here.
             LoadDeviceParam();
         }
 
         private void LoadDeviceParam()
         {
-            if (Device.Status == DeviceStatus.INITED)
+            if (Device.Status == DeviceStatus.Opened)
             {
 
-                _setting.DalsaTriggerSelector = GetParamValue<DalsaEnumTriggerSelector>(DeviceParameterEnum.CameraTriggerSelector);
-                _setting.DalsaTriggerMode = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.CameraTriggerMode);
-                _setting.DalsaTriggerSource = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.CameraTriggerSource);
-                _setting.DalsaEncoderInputA = GetParamValue<DalsaEnumEncoderInputA>(DeviceParameterEnum.CameraEncoderInputA);
-                _setting.DalsaEncoderInputB = GetParamValue<DalsaEnumEncoderInputB>(DeviceParameterEnum.CameraEncoderInputB);
-                _setting.DalsaEncoderSourceActivation = GetParamValue<DalsaEnumEncoderSourceActivation>(DeviceParameterEnum.CameraEncoderSourceActivation);
+                _setting.DalsaTriggerSelector = GetParamValue<DalsaEnumTriggerSelector>(DeviceParameterEnum.TriggerSelector);
+                _setting.DalsaTriggerMode = GetParamValue<DalsaEnumTriggerMode>(DeviceParameterEnum.TriggerMode);
+                _setting.DalsaTriggerSource = GetParamValue<DalsaEnumTriggerSource>(DeviceParameterEnum.TriggerSource);
+                _setting.DalsaEncoderInputA = GetParamValue<DalsaEnumEncoderInputA>(DeviceParameterEnum.EncoderInputA);
+                _setting.DalsaEncoderInputB = GetParamValue<DalsaEnumEncoderInputB>(DeviceParameterEnum.EncoderInputB);
+                _setting.DalsaEncoderSourceActivation = GetParamValue<DalsaEnumEncoderSourceActivation>(DeviceParameterEnum.EncoderSourceActivation);
 
                 // Enum values are used directly as list indices, which assumes each enum's values
                 // run from 0 in the same order as the items shown. The trigger-source list is

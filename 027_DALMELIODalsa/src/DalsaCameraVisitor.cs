@@ -376,7 +376,7 @@ namespace DALMELIO.Dalsa
 
                 // Unlike selector and mode, the settings below are not stored for reconnect; an
                 // offline write is dropped and only reported.
-                case (int)DeviceParameterEnum.DalsaTriggerSource:
+                case (int)DeviceParameterEnum.TriggerSource:
                     if (IsConnected && device != null)
                     {
                         device.DalsaTriggerSource = (DalsaEnum.DalsaEnumTriggerSource)paramValue;
@@ -457,7 +457,7 @@ namespace DALMELIO.Dalsa
                     }
 
                     break;
-                case (int)DeviceParameterEnum.ImageTimeOut:
+                case (int)DeviceParameterEnum.ImageTimeout:
                     if (IsConnected && device != null)
                     {
                         // The value must be a boxed double; an int fails at the unboxing cast.
@@ -529,7 +529,7 @@ namespace DALMELIO.Dalsa
 
                     break;
 
-                case (int)DeviceParameterEnum.DalsaTriggerSource:
+                case (int)DeviceParameterEnum.TriggerSource:
                     if (IsConnected && device != null)
                     {
                         paramValue = device.DalsaTriggerSource;
@@ -577,7 +577,7 @@ namespace DALMELIO.Dalsa
 
                     break;
 
-                case (int)DeviceParameterEnum.IsTriggered:
+                case (int)DeviceParameterEnum.HardTrigger:
                     if (IsConnected && device != null)
                     {
                         // Taken from cached flags, not read from the camera, so it reflects the
@@ -623,7 +623,7 @@ namespace DALMELIO.Dalsa
                     }
 
                     break;
-                case (int)DeviceParameterEnum.ImageTimeOut:
+                case (int)DeviceParameterEnum.ImageTimeout:
                     if (IsConnected && device != null)
                     {
                         paramValue = device.DalsaImageTimeout;

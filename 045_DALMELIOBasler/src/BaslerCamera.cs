@@ -19,7 +19,7 @@ namespace DALMELIO.Basler
         /// <summary>
         /// 设备类型
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera_Basler;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraBasler;
 
         /// <summary>
         /// Supplies the settings object; the Basler one adds nothing to the base settings.

@@ -594,21 +594,21 @@ namespace DALMELIO.Basler
 						// The cache is cleared on every failure, so a waiting snap sees null and
 						// does not return the previous frame.
 						_snapBitmap = null;
-						DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler", code: "0x00700012",
+						DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler", "0x00700012",
 							$"SN='{Info.SN}' StreamGrabber_ImageGrabbed ImageToBitmap Is Null");
 					}
 				}
 				else
 				{
 					_snapBitmap = null;
-					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler", code: "0x00700012",
+					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler", "0x00700012",
 						$"SN='{Info.SN}' StreamGrabber_ImageGrabbed GrabResult Failed. GrabResult IsValid:{e.GrabResult.IsValid},GrabSucceeded:{e.GrabResult.GrabSucceeded}" +
 						string.Format("ErrorCode: {0},ErrorDescription: {1},ImageNum:{2}", e.GrabResult.ErrorCode, e.GrabResult.ErrorDescription, e.GrabResult.ImageNumber));
 				}
 			}
 			catch (System.Exception ex)
 			{
-				DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler", code: "0x00700012",
+				DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler", "0x00700012",
 					$"SN='{Info.SN}' StreamGrabber_ImageGrabbed Exception.Error:{ex}");
 			}
 			finally
@@ -619,7 +619,7 @@ namespace DALMELIO.Basler
 				if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
 				{
 					var endTime = System.DateTime.Now;
-					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteDebug(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler",
+					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteDebug(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler",
 						$"SN='{Info.SN}' StreamGrabber_ImageGrabbed done,timeused={(endTime - beginTime).TotalMilliseconds}.");
 				}
 				// This is set in finally so a waiting snap always wakes, whether the frame
@@ -1339,7 +1339,7 @@ namespace DALMELIO.Basler
 
 		private void Camera_ConnectionLost(object sender, System.EventArgs e)
 		{
-			DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler", code: "0x00700030",
+			DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler", "0x00700030",
 				$"Sn={Info.SN} ConnectionLost");
 			// Setting this flag makes IsOpen and IsConnected false, so all parameter reads and
 			// writes fail early afterwards.
@@ -1525,7 +1525,7 @@ namespace DALMELIO.Basler
 				{
 					var e = grabResult.ErrorDescription;
 					var msg = $"Grab Image Failed Sn=({Info.SN}).Ex:{e}.ErrorCode:{grabResult.ErrorCode}";
-					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, device: "Camera", type: "Basler", code: "0x00700030",
+					DALMELIO.Models.Base.Specific.Log.RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.ALG, "Camera", "Basler", "0x00700030",
 						"Sn=" + Info.SN + " " + msg);
 					return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl(msg);
 				}

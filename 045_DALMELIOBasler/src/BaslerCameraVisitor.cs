@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.Features.Camera;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 

@@ -35,7 +35,7 @@ namespace DALMELIO.Basler
             deviceFactoryManager.RegisterCreator("Camera.Basler", (x) => new BaslerCamera());
             deviceVMCreatotFactory.RegisterViewModelCreator(typeof(BaslerCamera), device=> new BaslerCameraViewModel((BaslerCamera)device));
             //驱动检查
-            deviceDriverManager.Register(DeviceTypeEnum.Camera_Basler, d => BaslerCameraHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.CameraBasler, d => BaslerCameraHelper.HasDriver);
             IsInitialized= true;
         }
 
