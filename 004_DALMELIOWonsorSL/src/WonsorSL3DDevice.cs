@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.Device3D;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
 

@@ -7,7 +7,6 @@ using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.Device.CameraViewModels;
 using DALMELIO.Services.Zalnovio.Device;
 
 #endregion
@@ -39,9 +38,9 @@ namespace DALMELIO.WonsorSL
             vm.RegisterCreator("3D.WonsorSL", name => new WonsorSLCamera3D());
             vmCreatorFactory.RegisterViewModelCreator(typeof (WonsorSLCamera3D),
                 device => new WonsorSLCamera3DViewModel((ICamera3D) device));
-            DeviceHelper.BuildMap(DeviceTypeEnum.Camera3D, "3D.WonsorSL");
+            DeviceHelper.BuildMap(DeviceTypeEnum.Camera3DWonsorSL, "3D.WonsorSL");
             // The driver predicate accepts every device without checking HasDriver.
-            driverManager.Register(DeviceTypeEnum.Camera3D, d => true);
+            driverManager.Register(DeviceTypeEnum.Camera3DWonsorSL, d => true);
             IsInitialized = true;
         }
 

@@ -90,18 +90,18 @@ namespace DALMELIO.WonsorSL
             Exposure3D_1st = XmlHelper.GetAttributeValue(ele, SegExposure3D_1st, 5000);
             Exposure3D_2nd = XmlHelper.GetAttributeValue(ele, SegExposure3D_2nd, 5000);
             Exposure3D_3rd = XmlHelper.GetAttributeValue(ele, SegExposure3D_3rd, 5000);
-            // The literal 20 is an int default, while the property is a double.
-            Gain3D = XmlHelper.GetAttributeValue(ele, SegGain3D, 20);
+            // Each default is typed as its property, so a saved fraction is read back whole.
+            Gain3D = XmlHelper.GetAttributeValue(ele, SegGain3D, 20d);
             MaxGrayThre = XmlHelper.GetAttributeValue(ele, SegMaxGrayThre, 255);
             MinGrayThre = XmlHelper.GetAttributeValue(ele, SegMinGrayThre, 0);
             NoiseRadius = XmlHelper.GetAttributeValue(ele, SegNoiseRadius, 2);
-            DeNoisePixel = XmlHelper.GetAttributeValue(ele, SegDeNoisePixel, 2);
+            DeNoisePixel = XmlHelper.GetAttributeValue(ele, SegDeNoisePixel, 2f);
             DeNoiseAverage = XmlHelper.GetAttributeValue(ele, SegDeNoiseAverage, 0.3f);
             DeNoiseVariance = XmlHelper.GetAttributeValue(ele, SegDeNoiseVariance, 3.0f);
             MaxHeight_MaxValue = XmlHelper.GetAttributeValue(ele, SegMaxHeight_MaxValue, 15);
             MinHeight_MinValue = XmlHelper.GetAttributeValue(ele, SegMinHeight_MinValue, -15);
-            MaxHeight = XmlHelper.GetAttributeValue(ele, SegMaxHeight, 8);
-            MinHeight = XmlHelper.GetAttributeValue(ele, SegMinHeight, -8);
+            MaxHeight = XmlHelper.GetAttributeValue(ele, SegMaxHeight, 8f);
+            MinHeight = XmlHelper.GetAttributeValue(ele, SegMinHeight, -8f);
             SmoothParam = XmlHelper.GetAttributeValue(ele, SegSmoothParam, 0);
             needFillHole = XmlHelper.GetAttributeValue(ele, SegneedFillHole, false);
             // The base class reads its own attributes after this class has read its fields.

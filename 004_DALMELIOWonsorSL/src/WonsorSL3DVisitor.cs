@@ -4,14 +4,10 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Utilities;
-using DALMELIO.Models.Base.Devices;
-using DALMELIO.Models.Base.Logic;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Presentation.ViewModels.Devices;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
-using DALMELIO.Services.Zalnovio.Device.DeviceVisitor;
 
 namespace DALMELIO.WonsorSL
 {
@@ -120,9 +116,9 @@ namespace DALMELIO.WonsorSL
             bool bIsExecuted = false;
             switch (paramName)
             {
-                case DeviceParameterEnum.Exposure3D_1st:
-                case DeviceParameterEnum.Exposure3D_2nd:
-                case DeviceParameterEnum.Exposure3D_3rd:
+                case DeviceParameterEnum.Camera3DExposure3D1:
+                case DeviceParameterEnum.Camera3DExposure3D2:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The lower exposure bound is fixed at 100, while the upper bound comes
@@ -135,8 +131,8 @@ namespace DALMELIO.WonsorSL
                     }
 
                     break;
-                case DeviceParameterEnum.MaxHeigth:
-                case DeviceParameterEnum.MinHeigth:
+                case DeviceParameterEnum.Camera3DMaxHeight:
+                case DeviceParameterEnum.Camera3DMinHeight:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Max and min height share a single range, from the device's lowest
@@ -176,7 +172,7 @@ namespace DALMELIO.WonsorSL
             ParamResultEnum paramResult = 0;
             switch (paramName)
             {
-                case DeviceParameterEnum.Gain3D:
+                case DeviceParameterEnum.Camera3DGain3D3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Gain3D;
@@ -188,7 +184,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.ExposureNum:
+                case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The raw device count is cast straight to the enum, so the value shown is
@@ -202,7 +198,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_1st:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Exposure3D_1st;
@@ -214,7 +210,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_2nd:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Exposure3D_2nd;
@@ -226,7 +222,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_3rd:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Exposure3D_3rd;
@@ -238,7 +234,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.NoiseRadius:
+                case DeviceParameterEnum.Camera3DNoiseRadius:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.NoiseRadius;
@@ -250,7 +246,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoisePixel:
+                case DeviceParameterEnum.Camera3DDenoisePixel:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.DenoisePixel;
@@ -262,7 +258,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoiseAverage:
+                case DeviceParameterEnum.Camera3DDenoiseAverage:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.DenoiseAverage;
@@ -274,7 +270,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoiseVariance:
+                case DeviceParameterEnum.Camera3DDenoiseVariance:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.DenoiseVariance;
@@ -286,7 +282,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.SmoothParam:
+                case DeviceParameterEnum.Camera3DSmoothParam:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.SmoothParam;
@@ -299,7 +295,7 @@ namespace DALMELIO.WonsorSL
                     break;
 
 
-                case DeviceParameterEnum.MaxHeigth:
+                case DeviceParameterEnum.Camera3DMaxHeight:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.MaxHeight;
@@ -311,7 +307,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MinHeigth:
+                case DeviceParameterEnum.Camera3DMinHeight:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.MinHeight;
@@ -323,7 +319,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MinGrayThre:
+                case DeviceParameterEnum.Camera3DMinGrayThre:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.MinGrayThre;
@@ -335,7 +331,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MaxGrayThre:
+                case DeviceParameterEnum.Camera3DMaxGrayThre:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.MaxGrayThre;
@@ -369,7 +365,7 @@ namespace DALMELIO.WonsorSL
             ParamResultEnum paramResult = 0;
             switch (paramName)
             {
-                case DeviceParameterEnum.Gain3D:
+                case DeviceParameterEnum.Camera3DGain3D3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         // This unbox needs a boxed double. A boxed int or float throws.
@@ -382,7 +378,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.ExposureNum:
+                case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The enum index is zero based, while the device expects a segment count,
@@ -397,7 +393,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_1st:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Exposure accepts either a boxed int or a boxed double, because callers
@@ -428,7 +424,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_2nd:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                     if (IsConnected && _3DDevice != null)
                     {
                         if (paramValue is int val2)
@@ -453,7 +449,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.Exposure3D_3rd:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                     if (IsConnected && _3DDevice != null)
                     {
                         if (paramValue is int val3)
@@ -478,7 +474,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.NoiseRadius:
+                case DeviceParameterEnum.Camera3DNoiseRadius:
                     if (IsConnected && _3DDevice != null)
                     {
                         // A direct unbox, so paramValue must be a boxed int.
@@ -491,7 +487,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoisePixel:
+                case DeviceParameterEnum.Camera3DDenoisePixel:
                     if (IsConnected && _3DDevice != null)
                     {
                         // A direct unbox, so paramValue must be a boxed float. A boxed double
@@ -505,7 +501,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoiseAverage:
+                case DeviceParameterEnum.Camera3DDenoiseAverage:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.DenoiseAverage = (float)paramValue;
@@ -517,7 +513,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.DenoiseVariance:
+                case DeviceParameterEnum.Camera3DDenoiseVariance:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.DenoiseVariance = (float)paramValue;
@@ -529,7 +525,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.SmoothParam:
+                case DeviceParameterEnum.Camera3DSmoothParam:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.SmoothParam = (int)paramValue;
@@ -541,7 +537,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MaxHeigth:
+                case DeviceParameterEnum.Camera3DMaxHeight:
                     if (IsConnected && _3DDevice != null)
                     {
                         // A boxed float is required. The value is written without checking it
@@ -555,7 +551,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MinHeigth:
+                case DeviceParameterEnum.Camera3DMinHeight:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.MinHeight = (float)paramValue;
@@ -567,7 +563,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MinGrayThre:
+                case DeviceParameterEnum.Camera3DMinGrayThre:
                     if (IsConnected && _3DDevice != null)
                     {
                         // A boxed int is required, and it is not checked against MaxGrayThre.
@@ -580,7 +576,7 @@ namespace DALMELIO.WonsorSL
 
                     break;
 
-                case DeviceParameterEnum.MaxGrayThre:
+                case DeviceParameterEnum.Camera3DMaxGrayThre:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.MaxGrayThre = (int)paramValue;

@@ -28,7 +28,7 @@ namespace DALMELIO.WonsorSL
         /// <summary>
         /// <inheritdoc />
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.WonsorSL3D;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DWonsorSL;
 
         /// <summary>
         /// 是否支持采样周期
@@ -79,7 +79,7 @@ namespace DALMELIO.WonsorSL
         {
             // Parameters are pushed only when the device is past the not-ready state; a not-ready
             // camera skips straight to the base initialization with nothing sent.
-            if (Status != DeviceStatus.DeviceNotReady)
+            if (Status != DeviceStatus.None)
             {
                 // The cast uses "as", so a setting of another type yields null and the next line
                 // throws rather than failing quietly; CreateCamera3DSetting is what keeps this a
@@ -102,33 +102,33 @@ namespace DALMELIO.WonsorSL
                     // exposure times, gray thresholds, noise filters, height range, then
                     // smoothing. The exposure count is sent before the per-exposure times, and
                     // each gray and height pair sends its maximum before its minimum.
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DGain, setting.Gain3D,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DGain3D3D1, setting.Gain3D,
                         "Initialize Set 3D Gain");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DExposureNumber, setting.ExposureNumber,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposureNumber, setting.ExposureNumber,
                         "Initialize Set 3D Exposure number");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure1st, setting.Exposure3D_1st,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D1, setting.Exposure3D_1st,
                         "Initialize Set 3D Exposure3D_1st");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure2nd, setting.Exposure3D_2nd,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D2, setting.Exposure3D_2nd,
                         "Initialize Set 3D Exposure3D_2nd");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure3rd, setting.Exposure3D_3rd,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D3, setting.Exposure3D_3rd,
                         "Initialize Set 3D Exposure3D_3rd");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DMaxGrayThre, setting.MaxGrayThre,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMaxGrayThre, setting.MaxGrayThre,
                         "Initialize Set 3D MaxGrayThre");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DMinGrayThre, setting.MinGrayThre,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMinGrayThre, setting.MinGrayThre,
                         "Initialize Set 3D MinGrayThre");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DNoiseRadius, setting.NoiseRadius,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DNoiseRadius, setting.NoiseRadius,
                         "Initialize Set 3D NoiseRadius");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoisePixel, setting.DeNoisePixel,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoisePixel, setting.DeNoisePixel,
                         "Initialize Set 3D DeNoisePixel");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoiseAverage, setting.DeNoiseAverage,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoiseAverage, setting.DeNoiseAverage,
                         "Initialize Set 3D DeNoiseAverage");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoiseVariance, setting.DeNoiseVariance,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoiseVariance, setting.DeNoiseVariance,
                         "Initialize Set 3D DeNoiseVariance");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DMaxHeight, setting.MaxHeight,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMaxHeight, setting.MaxHeight,
                         "Initialize Set 3D MaxHeight");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DMinHeight, setting.MinHeight,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMinHeight, setting.MinHeight,
                         "Initialize Set 3D MinHeight");
-                    TrySetParamValueToVisitor(DeviceParameterEnum._3DSmoothParam, setting.SmoothParam,
+                    TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DSmoothParam, setting.SmoothParam,
                         "Initialize Set 3D SmoothParam");
                 }
                 // The saved values are written before the base initialization runs, so the device
@@ -150,38 +150,38 @@ namespace DALMELIO.WonsorSL
             base.DownloadParamValueFromDevice();
 
             WonsorSL3DSetting setting = Setting as WonsorSL3DSetting;
-            TryGetParamValueFromVisitor<double>(DeviceParameterEnum._3DGain, x => setting.Gain3D = x,
+            TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Camera3DGain3D3D1, x => setting.Gain3D = x,
                "Initialize DownloadParam 3D Gain");
             // The exposure count is read as the WonsorSL3DExposureNumber type, matching the type
             // written by UploadParamValueToDevice and OnInitialize.
-            TryGetParamValueFromVisitor<WonsorSL3DExposureNumber>(DeviceParameterEnum._3DExposureNumber, x => setting.ExposureNumber = x,
+            TryGetParamValueFromVisitor<WonsorSL3DExposureNumber>(DeviceParameterEnum.Camera3DExposureNumber, x => setting.ExposureNumber = x,
                "Initialize DownloadParam 3D Exposure number");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DExposure1st, x => setting.Exposure3D_1st = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DExposure3D1, x => setting.Exposure3D_1st = x,
                "Initialize DownloadParam 3D Exposure3D_1st");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DExposure2nd, x => setting.Exposure3D_2nd = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DExposure3D2, x => setting.Exposure3D_2nd = x,
                "Initialize DownloadParam 3D Exposure3D_2nd");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DExposure3rd, x => setting.Exposure3D_3rd = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DExposure3D3, x => setting.Exposure3D_3rd = x,
                "Initialize DownloadParam 3D Exposure3D_3rd");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DMaxGrayThre, x => setting.MaxGrayThre = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DMaxGrayThre, x => setting.MaxGrayThre = x,
                "Initialize DownloadParam 3D MaxGrayThre");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DMinGrayThre, x => setting.MinGrayThre = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DMinGrayThre, x => setting.MinGrayThre = x,
                "Initialize DownloadParam 3D MinGrayThre");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DNoiseRadius, x => setting.NoiseRadius = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DNoiseRadius, x => setting.NoiseRadius = x,
                "Initialize DownloadParam 3D NoiseRadius");
             // The noise filters and height range are read as float, while gain is read as double
             // and the thresholds, radius and smoothing as int; each generic type must match how
             // the visitor returns that parameter.
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum._3DDeNoisePixel, x => setting.DeNoisePixel = x,
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DDenoisePixel, x => setting.DeNoisePixel = x,
                "Initialize DownloadParam 3D DeNoisePixel");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum._3DDeNoiseAverage, x => setting.DeNoiseAverage = x,
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DDenoiseAverage, x => setting.DeNoiseAverage = x,
                "Initialize DownloadParam 3D DeNoiseAverage");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum._3DDeNoiseVariance, x => setting.DeNoiseVariance = x,
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DDenoiseVariance, x => setting.DeNoiseVariance = x,
                "Initialize DownloadParam 3D DeNoiseVariance");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum._3DMaxHeight, x => setting.MaxHeight = x,
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DMaxHeight, x => setting.MaxHeight = x,
                "Initialize DownloadParam 3D MaxHeight");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum._3DMinHeight, x => setting.MinHeight = x,
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DMinHeight, x => setting.MinHeight = x,
                  "Initialize DownloadParam 3D MinHeight");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum._3DSmoothParam, x => setting.SmoothParam = x,
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DSmoothParam, x => setting.SmoothParam = x,
                "Initialize DownloadParam 3D SmoothParam");
         }
         /// <summary>
@@ -192,33 +192,33 @@ namespace DALMELIO.WonsorSL
         {
             WonsorSL3DSetting setting = Setting as WonsorSL3DSetting;
 
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DGain, setting.Gain3D,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DGain3D3D1, setting.Gain3D,
                         "Initialize Set 3D Gain");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DExposureNumber, setting.ExposureNumber,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposureNumber, setting.ExposureNumber,
                 "Initialize Set 3D Exposure number");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure1st, setting.Exposure3D_1st,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D1, setting.Exposure3D_1st,
                 "Initialize Set 3D Exposure3D_1st");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure2nd, setting.Exposure3D_2nd,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D2, setting.Exposure3D_2nd,
                 "Initialize Set 3D Exposure3D_2nd");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DExposure3rd, setting.Exposure3D_3rd,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D3, setting.Exposure3D_3rd,
                 "Initialize Set 3D Exposure3D_3rd");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DMaxGrayThre, setting.MaxGrayThre,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMaxGrayThre, setting.MaxGrayThre,
                 "Initialize Set 3D MaxGrayThre");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DMinGrayThre, setting.MinGrayThre,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMinGrayThre, setting.MinGrayThre,
                 "Initialize Set 3D MinGrayThre");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DNoiseRadius, setting.NoiseRadius,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DNoiseRadius, setting.NoiseRadius,
                 "Initialize Set 3D NoiseRadius");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoisePixel, setting.DeNoisePixel,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoisePixel, setting.DeNoisePixel,
                 "Initialize Set 3D DeNoisePixel");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoiseAverage, setting.DeNoiseAverage,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoiseAverage, setting.DeNoiseAverage,
                 "Initialize Set 3D DeNoiseAverage");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DDeNoiseVariance, setting.DeNoiseVariance,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DDenoiseVariance, setting.DeNoiseVariance,
                 "Initialize Set 3D DeNoiseVariance");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DMaxHeight, setting.MaxHeight,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMaxHeight, setting.MaxHeight,
                 "Initialize Set 3D MaxHeight");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DMinHeight, setting.MinHeight,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DMinHeight, setting.MinHeight,
                 "Initialize Set 3D MinHeight");
-            TrySetParamValueToVisitor(DeviceParameterEnum._3DSmoothParam, setting.SmoothParam,
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DSmoothParam, setting.SmoothParam,
                 "Initialize Set 3D SmoothParam");
 
             // Unlike DownloadParamValueFromDevice, which calls the base first, this sends the

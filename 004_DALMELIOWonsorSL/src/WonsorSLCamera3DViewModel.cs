@@ -1,17 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
-using DALMELIO.Infrastructure.Resources.Languages;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.Common;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Device;
-using DALMELIO.Presentation.ViewModels.Device.CameraInspSheet;
 using DALMELIO.Presentation.ViewModels.Device.Camera3D;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.Vision;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.WonsorSL
@@ -191,7 +187,7 @@ namespace DALMELIO.WonsorSL
 
         private double OnGetGain3D()
         {
-            return GetParamValue<double>(DeviceParameterEnum.Gain3D);
+            return GetParamValue<double>(DeviceParameterEnum.Camera3DGain3D3D1);
         }
 
         private void OnSetGain3D(double value)
@@ -199,7 +195,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<double>(DeviceParameterEnum.Gain3D, value, x => { _setting.Gain3D = x; });
+            SetParamValue<double>(DeviceParameterEnum.Camera3DGain3D3D1, value, x => { _setting.Gain3D = x; });
             SaveParam();
         }
 
@@ -215,9 +211,9 @@ namespace DALMELIO.WonsorSL
                 return;
             // The callback ignores its argument and reads the value back from the device. The
             // stored setting therefore reflects what the device accepted.
-            SetParamValue(DeviceParameterEnum.ExposureNumber, (WonsorSL3DExposureNumber)@enum, (x) =>
+            SetParamValue(DeviceParameterEnum.Camera3DExposureNumber, (WonsorSL3DExposureNumber)@enum, (x) =>
             {
-                _setting.ExposureNumber = GetParamValue<WonsorSL3DExposureNumber>(DeviceParameterEnum.ExposureNumber);
+                _setting.ExposureNumber = GetParamValue<WonsorSL3DExposureNumber>(DeviceParameterEnum.Camera3DExposureNumber);
             });
 
             // This refreshes the index, the exposure values and which extra exposure fields are
@@ -233,7 +229,7 @@ namespace DALMELIO.WonsorSL
         /// </summary>
         private int OnGetExposure3D_1st()
         {
-            _setting.Exposure3D_1st = GetParamValue<int>(DeviceParameterEnum.Exposure3D_1st);
+            _setting.Exposure3D_1st = GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D1);
             return _setting.Exposure3D_1st;
         }
 
@@ -242,7 +238,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.Exposure3D_1st, value, x =>
+            SetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D1, value, x =>
             {
                 _setting.Exposure3D_1st = x;
             });
@@ -251,7 +247,7 @@ namespace DALMELIO.WonsorSL
 
         private int OnGetExposure3D_2nd()
         {
-            _setting.Exposure3D_2nd = GetParamValue<int>(DeviceParameterEnum.Exposure3D_2nd);
+            _setting.Exposure3D_2nd = GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D2);
             return _setting.Exposure3D_2nd;
         }
         private void OnSetExposure3D_2nd(int value)
@@ -259,7 +255,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.Exposure3D_2nd, value, x =>
+            SetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D2, value, x =>
             {
                 _setting.Exposure3D_2nd = x;
             });
@@ -268,7 +264,7 @@ namespace DALMELIO.WonsorSL
 
         private int OnGetExposure3D_3rd()
         {
-            _setting.Exposure3D_3rd = GetParamValue<int>(DeviceParameterEnum.Exposure3D_3rd);
+            _setting.Exposure3D_3rd = GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D3);
             return _setting.Exposure3D_3rd;
         }
         private void OnSetExposure3D_3rd(int value)
@@ -276,7 +272,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.Exposure3D_3rd, value, x =>
+            SetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D3, value, x =>
             {
                 _setting.Exposure3D_3rd = x;
             });
@@ -287,7 +283,7 @@ namespace DALMELIO.WonsorSL
 
         private int OnGetNoiseRadius()
         {
-            _setting.NoiseRadius = GetParamValue<int>(DeviceParameterEnum.NoiseRadius);
+            _setting.NoiseRadius = GetParamValue<int>(DeviceParameterEnum.Camera3DNoiseRadius);
             return _setting.NoiseRadius;
         }
         private void OnSetNoiseRadius(int value)
@@ -297,9 +293,9 @@ namespace DALMELIO.WonsorSL
 
             // The setting is re-read from the device instead of taking the value written, so it
             // holds whatever value the device actually kept.
-            SetParamValue<int>(DeviceParameterEnum.NoiseRadius, value, x =>
+            SetParamValue<int>(DeviceParameterEnum.Camera3DNoiseRadius, value, x =>
             {
-                _setting.NoiseRadius = GetParamValue<int>(DeviceParameterEnum.NoiseRadius);
+                _setting.NoiseRadius = GetParamValue<int>(DeviceParameterEnum.Camera3DNoiseRadius);
             });
 
             SaveParam();
@@ -307,7 +303,7 @@ namespace DALMELIO.WonsorSL
 
         private float OnGetDenoisePixel()
         {
-            _setting.DeNoisePixel = GetParamValue<float>(DeviceParameterEnum.DeNoisePixel);
+            _setting.DeNoisePixel = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoisePixel);
             return _setting.DeNoisePixel;
         }
         private void OnSetDenoisePixel(float value)
@@ -315,16 +311,16 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<float>(DeviceParameterEnum.DeNoisePixel, value, x =>
+            SetParamValue<float>(DeviceParameterEnum.Camera3DDenoisePixel, value, x =>
             {
-                _setting.DeNoisePixel = GetParamValue<float>(DeviceParameterEnum.DeNoisePixel);
+                _setting.DeNoisePixel = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoisePixel);
             });
             SaveParam();
         }
 
         private float OnGetDenoiseAverage()
         {
-            _setting.DeNoiseAverage = GetParamValue<float>(DeviceParameterEnum.DeNoiseAverage);
+            _setting.DeNoiseAverage = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseAverage);
             return _setting.DeNoiseAverage;
         }
 
@@ -333,15 +329,15 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<float>(DeviceParameterEnum.DeNoiseAverage, value, x =>
+            SetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseAverage, value, x =>
             {
-                _setting.DeNoiseAverage = GetParamValue<float>(DeviceParameterEnum.DeNoiseAverage);
+                _setting.DeNoiseAverage = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseAverage);
             });
             SaveParam();
         }
         private float OnGetDenoiseVariance()
         {
-            _setting.DeNoiseVariance = GetParamValue<float>(DeviceParameterEnum.DeNoiseVariance);
+            _setting.DeNoiseVariance = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseVariance);
             return _setting.DeNoiseVariance;
         }
         private void OnSetDenoiseVariance(float value)
@@ -349,16 +345,16 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<float>(DeviceParameterEnum.DeNoiseVariance, value, x =>
+            SetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseVariance, value, x =>
             {
-                _setting.DeNoiseVariance = GetParamValue<float>(DeviceParameterEnum.DeNoiseVariance);
+                _setting.DeNoiseVariance = GetParamValue<float>(DeviceParameterEnum.Camera3DDenoiseVariance);
             });
             SaveParam();
         }
 
         private int OnGetSmoothParam()
         {
-            _setting.SmoothParam = GetParamValue<int>(DeviceParameterEnum.SmoothParam);
+            _setting.SmoothParam = GetParamValue<int>(DeviceParameterEnum.Camera3DSmoothParam);
             return _setting.SmoothParam;
         }
         private void OnSetSmoothParam(int value)
@@ -366,16 +362,16 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.SmoothParam, value, x =>
+            SetParamValue<int>(DeviceParameterEnum.Camera3DSmoothParam, value, x =>
             {
-                _setting.SmoothParam = GetParamValue<int>(DeviceParameterEnum.SmoothParam);
+                _setting.SmoothParam = GetParamValue<int>(DeviceParameterEnum.Camera3DSmoothParam);
             });
             SaveParam();
         }
 
         private float OnGetMaxHeight()
         {
-            _setting.MaxHeight = GetParamValue<float>(DeviceParameterEnum.MaxHeight);
+            _setting.MaxHeight = GetParamValue<float>(DeviceParameterEnum.Camera3DMaxHeight);
             return _setting.MaxHeight;
         }
         private void OnSetMaxHeight(float value)
@@ -383,7 +379,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<float>(DeviceParameterEnum.MaxHeight, value, x => { _setting.MaxHeight = x; });
+            SetParamValue<float>(DeviceParameterEnum.Camera3DMaxHeight, value, x => { _setting.MaxHeight = x; });
 
             // This shares the same first-update flag as OnSetMinHeight. Editing MaxHeight first
             // therefore never re-clamps the ranges until MinHeight has been set once.
@@ -398,7 +394,7 @@ namespace DALMELIO.WonsorSL
 
         private float OnGetMinHeight()
         {
-            _setting.MinHeight = GetParamValue<float>(DeviceParameterEnum.MinHeight);
+            _setting.MinHeight = GetParamValue<float>(DeviceParameterEnum.Camera3DMinHeight);
             return _setting.MinHeight;
         }
         private void OnSetMinHeight(float value)
@@ -406,7 +402,7 @@ namespace DALMELIO.WonsorSL
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<float>(DeviceParameterEnum.MinHeight, value, x => { _setting.MinHeight = x; });
+            SetParamValue<float>(DeviceParameterEnum.Camera3DMinHeight, value, x => { _setting.MinHeight = x; });
 
             // The height ranges are not re-clamped on the first MinHeight change after
             // construction, because _isFirstUpdated is still true then. Every later change
@@ -428,27 +424,27 @@ namespace DALMELIO.WonsorSL
         /// </summary>
         private int OnGetMinGrayThre()
         {
-            return GetParamValue<int>(DeviceParameterEnum.MinGrayThre);
+            return GetParamValue<int>(DeviceParameterEnum.Camera3DMinGrayThre);
         }
         private void OnSetMinGrayThre(int value)
         {
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.MinGrayThre, value, x => { _setting.MinGrayThre = x; });
+            SetParamValue<int>(DeviceParameterEnum.Camera3DMinGrayThre, value, x => { _setting.MinGrayThre = x; });
             SaveParam();
         }
 
         private int OnGetMaxGrayThre()
         {
-            return GetParamValue<int>(DeviceParameterEnum.MaxGrayThre);
+            return GetParamValue<int>(DeviceParameterEnum.Camera3DMaxGrayThre);
         }
         private void OnSetMaxGrayThre(int value)
         {
             if (IsLoadingParam)
                 return;
 
-            SetParamValue<int>(DeviceParameterEnum.MaxGrayThre, value, x => { _setting.MaxGrayThre = x; });
+            SetParamValue<int>(DeviceParameterEnum.Camera3DMaxGrayThre, value, x => { _setting.MaxGrayThre = x; });
             SaveParam();
         }
 
@@ -462,7 +458,7 @@ namespace DALMELIO.WonsorSL
         {
             // Parameters are reloaded only while the device is Offline, which matches
             // UpdateControlState enabling the editors only in that state.
-            if (Device.Status == DeviceStatus.Offline)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 // While this lock is held, IsLoadingParam makes every setter return early. Raising
                 // the control values therefore does not write back to the device or save the
@@ -516,7 +512,7 @@ namespace DALMELIO.WonsorSL
 
         public override void UpdateControlState()
         {
-            var isOffline = Device.Status == DeviceStatus.Offline;
+            var isOffline = Device.Status == DeviceStatus.Opened;
             // The IP field follows the opposite rule and is editable only while the device is not
             // Offline.
             IP.IsEnabled = !isOffline;
@@ -546,7 +542,7 @@ namespace DALMELIO.WonsorSL
             // clamp against the device limits rather than the constructor default of 100.
             UpdataExposureValueRange();
 
-            _setting.ExposureNumber = GetParamValue<WonsorSL3DExposureNumber>(DeviceParameterEnum.ExposureNumber);
+            _setting.ExposureNumber = GetParamValue<WonsorSL3DExposureNumber>(DeviceParameterEnum.Camera3DExposureNumber);
 
             // The control index is set from the enum's underlying value. Index 0 means one
             // exposure, 1 means two and 2 means three, which is what the > 0 and > 1 checks below
@@ -585,7 +581,7 @@ namespace DALMELIO.WonsorSL
             ParameterRange range;
             // If the range query fails or returns null, the previous bounds and the stored setting
             // are left unchanged.
-            if (Visitor.GetParamRange(DeviceParameterEnum.MaxHeight, out range) == ParamResultEnum.Success && range != null)
+            if (Visitor.GetParamRange(DeviceParameterEnum.Camera3DMaxHeight, out range) == ParamResultEnum.Success && range != null)
             {
                 MaxHeight.MaxValue = (float)range.Max;
                 // The floor is the larger of the device minimum and MinHeight + 0.01. For example,
@@ -609,7 +605,7 @@ namespace DALMELIO.WonsorSL
         public void UpdataMinHeight()
         {
             ParameterRange range;
-            if (Visitor.GetParamRange(DeviceParameterEnum.MinHeight, out range) == ParamResultEnum.Success && range != null)
+            if (Visitor.GetParamRange(DeviceParameterEnum.Camera3DMinHeight, out range) == ParamResultEnum.Success && range != null)
             {
                 // The ceiling is the smaller of the device maximum and MaxHeight - 0.01. For
                 // example, a device max of 15 with MaxHeight 4 gives 3.99.
@@ -632,7 +628,7 @@ namespace DALMELIO.WonsorSL
         {
             ParameterRange range;
             // The range reported for the first exposure is applied to all three exposure fields.
-            if (Visitor.GetParamRange(DeviceParameterEnum.Exposure3D_1st, out range) == ParamResultEnum.Success && range != null)
+            if (Visitor.GetParamRange(DeviceParameterEnum.Camera3DExposure3D1, out range) == ParamResultEnum.Success && range != null)
             {
                 Exposure3D_1st.MinValue = (int)range.Min;
                 Exposure3D_1st.MaxValue = (int)range.Max;

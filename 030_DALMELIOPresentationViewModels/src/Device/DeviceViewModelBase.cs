@@ -695,6 +695,14 @@ namespace DALMELIO.Presentation.ViewModels.Device
 
         }
         #region Operation
+        /// <summary>
+        /// Shows the range tooltip of the box.
+        /// </summary>
+        protected void UpdateToolTips(INumbericInputTextBoxViewModel vm)
+        {
+            UpdateToolTips(vm, true);
+        }
+
         protected void UpdateToolTips(INumbericInputTextBoxViewModel vm,bool showToolTip)
         {
             var toolTipViewModel=vm as IToolTipViewModel;

@@ -1,4 +1,3 @@
-using ICSharpCode.CodeCompletion;
 using System.Collections.Generic;
 using System.IO;
 using DALMELIO.CSharpScript.Models.Atoms;

@@ -11,11 +11,11 @@ namespace DALMELIO.Wonsor
 
         }
         /// <summary>
-        /// Reports the GoQ3D device type for this camera.
+        /// Reports the Wonsor 3D device type for this camera.
         /// </summary>
         public override DeviceTypeEnum DeviceType
         {
-            get { return DeviceTypeEnum.GoQ3D; }
+            get { return DeviceTypeEnum.Camera3DWonsor; }
         }
         protected override ICamera3DVisitor CreateCamera3DVisitor()
         {

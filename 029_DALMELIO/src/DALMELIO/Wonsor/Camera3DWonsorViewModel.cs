@@ -49,7 +49,7 @@ namespace DALMELIO.Wonsor
 
         private void LoadDeviceParam()
         {
-            if (Device.Status == DeviceStatus.Open)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 // Suppresses setter callbacks such as OnSetExposure, so refreshing ranges and
                 // values does not write back to the device.
@@ -62,7 +62,7 @@ namespace DALMELIO.Wonsor
 
                 // Read outside the loading lock, so this device value always replaces the stored
                 // trigger mode.
-                _setting.TriggerMode = GetParamValue<int>(DeviceParameterEnum.ExternalExposureCondition);
+                _setting.TriggerMode = GetParamValue<int>(DeviceParameterEnum.Camera3DTriggerMode);
 
                 // Unsubscribe before subscribing so repeated status changes never attach the
                 // handler more than once.
@@ -84,7 +84,7 @@ namespace DALMELIO.Wonsor
                 _setting.Wonsor3DTriggerSource = (Wonsor3DTriggerSource)selectItem.Value;
                 // Control states are refreshed only in the completion callback, since StartDataAcq
                 // depends on the new trigger source.
-                this.SetParamValue(DeviceParameterEnum.ExternalExposureCondition, _setting.Wonsor3DTriggerSource,
+                this.SetParamValue(DeviceParameterEnum.Camera3DTriggerMode, _setting.Wonsor3DTriggerSource,
                                    (x) =>
                                    {
                                        UpdateControlState();
@@ -95,7 +95,7 @@ namespace DALMELIO.Wonsor
         public override void UpdateControlState()
         {
             bool isZalnovioStatus = ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Automatic;
-            bool isDeviceStatus = Device.Status == DeviceStatus.Open;
+            bool isDeviceStatus = Device.Status == DeviceStatus.Opened;
 
             BatchPoint.IsEnabled = isDeviceStatus;
 
@@ -137,7 +137,7 @@ namespace DALMELIO.Wonsor
         private void UpdateSamplelingCycle()
         {
             // On failure or a null range the previous limits stay and only the value is re-raised.
-            if (Visitor.GetParamRange(DeviceParameterEnum.SamplingCycle, out var paramRange) == ParamResultEnum.OK)
+            if (Visitor.GetParamRange(DeviceParameterEnum.Camera3DSamplingCycle, out var paramRange) == ParamResultEnum.OK)
             {
                 if (paramRange != null)
                 {
@@ -172,7 +172,7 @@ namespace DALMELIO.Wonsor
                 return;
             }
             
-            SetParamValue(DeviceParameterEnum.Exposure,exposure,(x)=>
+            SetParamValue(DeviceParameterEnum.Camera3DExposure,exposure,(x)=>
                           {
                               _setting.Exposure = x;
                           });

@@ -2,7 +2,6 @@ using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Models.Base.Specific.Service;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Presentation.ViewModels.Device.Camera3D;
 using DALMELIO.Presentation.ViewModels.Property;
@@ -47,11 +46,11 @@ namespace DALMELIO.Wonsor
                         return new Camera3DWonsorViewModel((ICamera3D)device);
                     }, null);
                     
-            DeviceHelper.BuildMap(DeviceTypeEnum.ThreeDWonsor, $"3D.{PluginName}");
+            DeviceHelper.BuildMap(DeviceTypeEnum.Camera3DWonsor, $"3D.{PluginName}");
 
             // The driver check is read on each query rather than captured once, so it reflects the
             // helper's current state.
-            deviceDriverManager.Register(DeviceTypeEnum.ThreeDWonsor, (_) => Wonsor3DHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.Camera3DWonsor, (_) => Wonsor3DHelper.HasDriver);
             
             // Set only after every registration has completed; an exception partway leaves it
             // false.

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Log.Simple;
-using DALMELIO.Models.Base.Infrastructure.Exceptions;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
@@ -30,7 +28,7 @@ namespace DALMELIO.Wonsor
             parameterRange = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.SamplingCycle:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange()

@@ -17,7 +17,7 @@ namespace DALMELIO.Wonsor3DLaser
 
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DWonsor3D;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DWonsor;
 
  
         protected override Camera3DSettingBase CreateCamera3DSetting()

@@ -14,6 +14,7 @@ using DALMELIO.Services.Zalnovio.Device.Camera3D;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using Wonsor;
+using PixelFormat = System.Drawing.Imaging.PixelFormat;
 namespace DALMELIO.Wonsor3DLaser
 {
     /// <summary>

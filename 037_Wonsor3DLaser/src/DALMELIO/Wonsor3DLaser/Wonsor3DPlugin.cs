@@ -27,10 +27,9 @@ namespace DALMELIO.Wonsor3DLaser
 
             factoryManager.RegisterCreator("3D.Wonsor3DLaser", x => new Camera3DWonsor());
             vmFactory.RegisterViewModelCreator(typeof(Camera3DWonsor), device => new Camera3DWonsorViewModel(device as ICamera3D));
-            // The type mapped here is Camera3DWonsor3DLaser, while Camera3DWonsor reports
-            // Camera3DWonsor3D.
-            DeviceHelper.BuildMap(DeviceTypeEnum.Camera3DWonsor3DLaser, "3D.Wonsor3DLaser");
-            driverManager.Register(DeviceTypeEnum.Camera3DWonsor3DLaser, d => Wonsor3DHelper.HasDriver);
+            // The type mapped here is the one Camera3DWonsor reports.
+            DeviceHelper.BuildMap(DeviceTypeEnum.Camera3DWonsor, "3D.Wonsor3DLaser");
+            driverManager.Register(DeviceTypeEnum.Camera3DWonsor, d => Wonsor3DHelper.HasDriver);
 
             IsInitialized = true;
         }

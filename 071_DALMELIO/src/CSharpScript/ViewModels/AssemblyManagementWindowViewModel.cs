@@ -163,7 +163,7 @@ namespace DALMELIO.CSharpScript.ViewModels
             // assembly lists exist.
             _selectedSearchFilter = SearchFilter[0];
             CloseSearchAssembliesCommand = new ButtonCommand("CloseSearchAssemblies", CloseSearchAssemblies) { Icon = IconEnum.Close };
-            AddReferenceAssemblyFromFileCommand = new ButtonCommand("AddReferenceAssembly", AddReferenceAssemblyFromFile, title: "Add ReferenceAssembly") { IsShowText = false };
+            AddReferenceAssemblyFromFileCommand = new ButtonCommand("AddReferenceAssembly", AddReferenceAssemblyFromFile, description: "Add ReferenceAssembly") { IsShowText = false };
             // Framework list first, then file list; both read _settingReferenceAssemblyItems, so
             // it must be non-null here.
             GetFrameworkAssemblies();

@@ -435,7 +435,7 @@ namespace DALMELIO.CSharpScript.ViewModels
                 var atomRefInputItemCollectionControlViewModel = new AtomRefInputItemCollectionControlViewModel(Atom,
                     _setting.CSharpScriptParameterItems,
                     null,
-                    DataSource.AtomParameter) {
+                    DataSource.Manual | DataSource.Atom | DataSource.Variable | DataSource.Recipe | DataSource.GroupInput | DataSource.SystemVariable | DataSource.AlgoCntrFlowInput | DataSource.AlgoCntrFlowVariable) {
                     Movable = true,
                     DefaultName = "arg",
                     DefaultType = typeof(object)
@@ -483,7 +483,7 @@ namespace DALMELIO.CSharpScript.ViewModels
 
         private void ParametersViewModel_RefInputItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.Name)
+            if (mode == RefChangeMode.Renamed)
             {
                 // The edited item already carries the new name, so a count above one means another
                 // parameter had it. The old name is then put back.

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.CSharpScript.Views.Atoms;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
@@ -12,9 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Shell.Common.ViewModels;
-using DALMELIO.Presentation.ViewModels.EditItemUsrCtrls;
-using DALMELIO.Services.Base;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 
