@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
-using DALMELIO.ExternalPlugin.Models.Base;
+// A data set holds the engine's data items (such as other atoms' outputs), as atom outputs are.
+using DataSetItem = DALMELIO.Services.Zalnovio.DataItem;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.InputReference;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.AtomDataUnpack

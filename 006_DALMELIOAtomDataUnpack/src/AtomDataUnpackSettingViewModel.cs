@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.ExternalPlugin.Models.Base;
+using DataSetItem = DALMELIO.Services.Zalnovio.DataItem;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;

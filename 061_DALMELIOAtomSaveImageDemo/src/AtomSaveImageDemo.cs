@@ -5,14 +5,10 @@ namespace DALMELIO.AtomSaveImageDemo
     using System.Threading;
     using DALMELIO.Core;
     using DALMELIO.Infrastructure.Utilities;
-    using DALMELIO.Models.Base.Admin.Security;
-    using DALMELIO.Models.Base.Factory.IO;
     using DALMELIO.Models.Base.Specific;
     using DALMELIO.Models.Base.Specific.Enums;
     using DALMELIO.Models.Base.Specific.IO;
     using DALMELIO.Models.Base.Specific.Procedure;
-    using DALMELIO.Presentation.ViewModels.Interaction;
-    using DALMELIO.Presentation.ViewModels.Operations;
     using DALMELIO.Services.Zalnovio;
     using DALMELIO.Services.Zalnovio.Procedure;
     using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;
@@ -408,7 +404,7 @@ namespace DALMELIO.AtomSaveImageDemo
             var setting = Setting as AtomSaveImageDemoSetting;
             string path = string.Empty;
 
-            // The configured name is used in Custom mode. Date mode replaces it.
+            // The configured name is used in Manual mode. Date mode replaces it.
             string fileName = setting.GetReferencedData<string>(setting.FileName);
             if (setting.FileNameMode == FileNameMode.Date)
             {
@@ -423,9 +419,9 @@ namespace DALMELIO.AtomSaveImageDemo
                 fileName = DateTime.Now.ToString(dateFormat);
             }
 
-            if (setting.SaveMode == SaveImageMode.AllFolder)
+            if (setting.SaveMode == SaveMode.All)
             {
-                // AllFolder ignores the OK/NG result and always uses one folder.
+                // Save-all mode ignores the OK/NG result and always uses one folder.
                 path = setting.GetReferencedData<string>(setting.AllFolder) ?? string.Empty;
             }
             else
@@ -485,8 +481,8 @@ namespace DALMELIO.AtomSaveImageDemo
                 success = false;
             }
 
-            // A file name is needed only in Custom mode. Date mode builds its own.
-            if (typedSetting.FileNameMode == FileNameMode.Custom && !typedSetting.ValidateRefItem(typedSetting.FileName))
+            // A file name is needed only in Manual mode. Date mode builds its own.
+            if (typedSetting.FileNameMode == FileNameMode.Manual && !typedSetting.ValidateRefItem(typedSetting.FileName))
             {
                 string errorMsg = Translate("FileNameNotConfig");
                 AppendBuildMessage("0003", errorMsg, InfoType.Error);

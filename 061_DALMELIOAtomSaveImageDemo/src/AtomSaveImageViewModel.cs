@@ -7,7 +7,6 @@ using DALMELIO.Core.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
-using DALMELIO.Models.Base.ViewModels.Interfaces;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
@@ -272,17 +271,17 @@ namespace DALMELIO.AtomSaveImageDemo
                 };
                 AllFolderVM = new AtomRefItemControlViewModel(Atom,Atom.Setting, setting.AllFolder)
                 {
-                    DirectoryMode = DirectoryMode.FileNameOrDirectory,
+                    DirectoryMode = DirectoryMode.SelectFolder,
                     Description = "Atom.SaveImage.AllFolder"
                 };
                 OKFolderVM = new AtomRefItemControlViewModel(Atom, Atom.Setting, setting.OKFolder)
                 {
-                    DirectoryMode = DirectoryMode.FileNameOrDirectory,
+                    DirectoryMode = DirectoryMode.SelectFolder,
                     Description = "Atom.SaveImage.OKFolder"
                 };
                 NGFolderVM = new AtomRefItemControlViewModel(Atom, Atom.Setting, setting.NGFolder)
                 {
-                    DirectoryMode = DirectoryMode.FileNameOrDirectory,
+                    DirectoryMode = DirectoryMode.SelectFolder,
                     Description = "Atom.SaveImage.NGFolder"
                 };
 
@@ -429,7 +428,7 @@ namespace DALMELIO.AtomSaveImageDemo
                 // then the range is left unchanged.
                 if (obj != null)
                 {
-                    (this.Atom as AtomSaveImage).AutomaticadaptationRnage(cogSvc.ObjectToICogRecord(obj!));//图像变化的时候计算最大最小色阶值
+                    (this.Atom as AtomSaveImageDemo).AutomaticadaptationRnage(cogSvc.ObjectToICogRecord(obj!));//图像变化的时候计算最大最小色阶值
                     this.ColorRangeMaxValueVM!.CustomValue = setting.ColorRangeMaxValue.CustomValue;
                     this.ColorRangeMinValueVM!.CustomValue = setting.ColorRangeMinValue.CustomValue;
                 }
