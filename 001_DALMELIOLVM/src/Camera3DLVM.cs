@@ -12,7 +12,7 @@ namespace DALMELIO.LVM
         public Camera3DLVM() : base("LVM")
         {
         }
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CAM3D_LVM;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DLVM;
 
         protected override Camera3DSettingBase CreateCamera3DSetting() { return new LVM3DSetting(); }
         protected override ICamera3DVisitor CreateCamera3DVisitor() { return new LVM3DVisitor(this); }

@@ -48,9 +48,9 @@ namespace DALMELIO.LVM
 
         void LoadDeviceParam()
         {
-            // Parameters are loaded only when the device is Ready; in any other state the controls
+            // Parameters are loaded only when the device is Opened; in any other state the controls
             // keep their last values.
-            if (this.Device.Status == DeviceStatus.Ready)
+            if (this.Device.Status == DeviceStatus.Opened)
             {
                 // Setters return early while the loading lock is held, so refreshing ranges does
                 // not write values back to the camera.
@@ -61,7 +61,7 @@ namespace DALMELIO.LVM
                     this.UpdateSamplingCycle();
                 }
 
-                this._setting.TriggerMode = this.GetParamValue<int>(DeviceParameterEnum.CAM3D_LVMTriggerSourceMode);
+                this._setting.TriggerMode = this.GetParamValue<int>(DeviceParameterEnum.Camera3DTriggerMode);
                 // The handler is removed before it is added, so repeated status changes never
                 // attach it twice.
                 this.LvmTriggerSource.SelectItemChanged -= LvmTriggerSource_SelectItemChanged;
@@ -70,7 +70,7 @@ namespace DALMELIO.LVM
                 // value back to the device.
                 this.LvmTriggerSource.SelectedIndex = this._setting.TriggerMode;
 
-                this._setting.LVMControlMode = this.GetParamValue<int>(DeviceParameterEnum.CAM3D_LVMControlMode);
+                this._setting.LVMControlMode = this.GetParamValue<int>(DeviceParameterEnum.Camera3DCaptureMode);
                 this.LvmControlMode.SelectItemChanged -= LvmControlMode_SelectItemChanged;
                 this.LvmControlMode.SelectItemChanged += LvmControlMode_SelectItemChanged;
                 this.LvmControlMode.SelectedIndex = this._setting.LVMControlMode;
@@ -84,7 +84,7 @@ namespace DALMELIO.LVM
             {
                 var newState = (LVM3DControlMode)selectedItem.Value;
                 this.SetParamValue<LVM3DControlMode>(
-                    DeviceParameterEnum.CAM3D_LVMControlMode,
+                    DeviceParameterEnum.Camera3DCaptureMode,
                     newState,
                     new Action<LVM3DControlMode>(d => { this.UpdateControlState(); }));
             }
@@ -97,7 +97,7 @@ namespace DALMELIO.LVM
             {
                 var newState = (LVM3DTriggerSource)selectedItem.Value;
                 this.SetParamValue<LVM3DTriggerSource>(
-                    DeviceParameterEnum.CAM3D_LVMTriggerSourceMode,
+                    DeviceParameterEnum.Camera3DTriggerMode,
                     newState,
                     new Action<LVM3DTriggerSource>(d => { this.UpdateControlState(); }));
             }
@@ -105,7 +105,7 @@ namespace DALMELIO.LVM
 
         public override void UpdateControlState()
         {
-            bool d = this.Device.Status == DeviceStatus.Ready;
+            bool d = this.Device.Status == DeviceStatus.Opened;
 
             this.LvmTriggerSource.IsEnabled = d;
             this.LvmControlMode.IsEnabled = d;
@@ -123,7 +123,7 @@ namespace DALMELIO.LVM
             this.BatchPoint.MaxValue = 50000;
             this.BatchPoint.MinValue = 5;
 
-            this.UpdateToolTips(this.BatchPoint, isLimitValueInRange: true);
+            this.UpdateToolTips(this.BatchPoint, true);
             this.BatchPoint.RaiseValue();
         }
 
@@ -132,7 +132,7 @@ namespace DALMELIO.LVM
             this.Exposure.MinValue = 10;
             this.Exposure.MaxValue = 1000;
 
-            this.UpdateToolTips(this.Exposure, isLimitValueInRange: true);
+            this.UpdateToolTips(this.Exposure, true);
             this.Exposure.RaiseValue();
         }
 
@@ -141,7 +141,7 @@ namespace DALMELIO.LVM
         {
             ParamResultEnum r;
             if ((r = this.Visitor.GetParamRange(
-                DeviceParameterEnum.CAM3D_SamplingCycle,
+                DeviceParameterEnum.Camera3DSamplingCycle,
                 out var range)) == ParamResultEnum.OK && range != null)
             {
                 this.SamplingCycle.MaxValue = range.Max;
@@ -153,7 +153,7 @@ namespace DALMELIO.LVM
                     this.SamplingCycle.Value = this.SamplingCycle.MaxValue;
                 }
 
-                this.UpdateToolTips(this.SamplingCycle, isLimitValueInRange: true);
+                this.UpdateToolTips(this.SamplingCycle, true);
             }
 
             this.SamplingCycle.RaiseValue();
@@ -169,7 +169,7 @@ namespace DALMELIO.LVM
             if (this.IsLoadingParam)
                 return;
             this.SetParamValue(
-                                DeviceParameterEnum.CAM3D_Exposure,
+                                DeviceParameterEnum.Camera3DExposure,
                                 value,
                                 (x) => { this._setting.Exposure = x; this.UpdateSamplingCycle(); });
         }

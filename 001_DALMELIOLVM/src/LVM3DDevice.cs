@@ -78,7 +78,7 @@ namespace DALMELIO.LVM
                 DevTypeEnum devType = 0;
                 devType--;
                 this.quatanoSensor.CreateDevice(this._info.IP, (DevTypeEnum)devType);
-                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.ERROR_CODE_SUCCESS)
+                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.CORRECT)
                 {
                     RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700018", $"Create Failed ErrorCode:{this.quatanoSensor.ErrorCode},Error Msg:{this.quatanoSensor.ErrorMsg}");
                     return;
@@ -86,7 +86,7 @@ namespace DALMELIO.LVM
 
                 this.quatanoSensor.ConnectDevice();
 
-                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.ERROR_CODE_SUCCESS)
+                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.CORRECT)
                 {
                     RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700018", $"Connect Failed ErrorCode:{this.quatanoSensor.ErrorCode},Error Msg:{this.quatanoSensor.ErrorMsg}");
                     return;
@@ -139,14 +139,14 @@ namespace DALMELIO.LVM
             if (this.IsConnected)
             {
                 this.quatanoSensor.DisconnectDevice();
-                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.ERROR_CODE_SUCCESS)
+                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.CORRECT)
                 {
                     RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700040", $"Disconnect camera Failed ErrorCode:{this.quatanoSensor.ErrorCode},Error Msg:{this.quatanoSensor.ErrorMsg}");
                     return;
                 }
 
                 this.quatanoSensor.DestroyDevice();
-                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.ERROR_CODE_SUCCESS)
+                if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.CORRECT)
                 {
                     RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700041", $"Destory camera Failed ErrorCode:{this.quatanoSensor.ErrorCode},Error Msg:{this.quatanoSensor.ErrorMsg}");
                     return;
@@ -222,7 +222,7 @@ namespace DALMELIO.LVM
 
             // An allocation error is only logged; the buffer is still bound and capture goes on.
             ptrBufferNew = this.quatanoSensor.AllocDepthMapBuffer(3, height, 2);
-            if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.ERROR_CODE_SUCCESS)
+            if (this.quatanoSensor.ErrorCode != ErrorCodeEnum.CORRECT)
             {
                 RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700017", $"AllocDepthMapBuffer Failed. ErrorCode={this.quatanoSensor.ErrorCode}");
             }
@@ -326,7 +326,7 @@ namespace DALMELIO.LVM
             return 0;
         }
 
-        public float MaxFrameRate { get => this.quatanoSensor.GetDevMaxFrameRate(GrabModeEnum.EXTERNAL_SINGLE_MODE); }
+        public float MaxFrameRate { get => this.quatanoSensor.GetDevMaxFrameRate(GrabModeEnum.DEPTH_MAP); }
 
         public int BatchPoint
         {
@@ -399,17 +399,17 @@ namespace DALMELIO.LVM
                 // EXT1 2, EXT2 3. Unknown values fall back to 0.
                 switch (triggerSrcType)
                 {
-                    case TriggerTypeEnum.TRIGGER_TIME:
+                    case TriggerTypeEnum.LVM_TRIGGER_TIME_TRIGGER:
                         eltSrc = 0;
                         break;
-                    case TriggerTypeEnum.TRIGGER_ENCODER:
+                    case TriggerTypeEnum.LVM_TRIGGER_ECODER_A:
                         eltSrc = 1;
                         break;
-                    case TriggerTypeEnum.TRIGGER_EXT1:
+                    case TriggerTypeEnum.LVM_TRIGGER_DIO1:
                         eltSrc = 2;
                         break;
 
-                    case TriggerTypeEnum.TRIGGER_EXT2:
+                    case TriggerTypeEnum.LVM_TRIGGER_DIO2:
                         eltSrc = 3;
                         break;
 
@@ -429,19 +429,19 @@ namespace DALMELIO.LVM
                 switch (valueStr)
                 {
                     case nameof(LVM3DTriggerSource.TimeTrigger):
-                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.TRIGGER_TIME);
+                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.LVM_TRIGGER_TIME_TRIGGER);
                         break;
                     case nameof(LVM3DTriggerSource.EncoderTrigger):
-                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.TRIGGER_ENCODER);
+                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.LVM_TRIGGER_ECODER_A);
                         break;
                     case "D01Trigger":
-                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.TRIGGER_EXT1);
+                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.LVM_TRIGGER_DIO1);
                         break;
                     case "D02Trigger":
-                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.TRIGGER_EXT2);
+                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.LVM_TRIGGER_DIO2);
                         break;
                     default:
-                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.TRIGGER_TIME);
+                        quatanoSensor.SetTriggerSource(TriggerTypeEnum.LVM_TRIGGER_TIME_TRIGGER);
                         break;
 
                 }
@@ -462,13 +462,13 @@ namespace DALMELIO.LVM
                 // Software 0, external trigger 1, encoder 2; unknown values read as 0.
                 switch (ctrlType)
                 {
-                    case CtrlTypeEnum.CONTROL_SOFTWARE:
+                    case CtrlTypeEnum.SOFTWARE_CTRL:
                         eltSrc = 0;
                         break;
-                    case CtrlTypeEnum.CONTROL_EXTTRIGGER:
+                    case CtrlTypeEnum.HARDWARE_CTRL:
                         eltSrc = 1;
                         break;
-                    case CtrlTypeEnum.CONTROL_ENCODER:
+                    case CtrlTypeEnum.ENCODER_CTRL:
                         eltSrc = 2;
                         break;
                     default:
@@ -486,13 +486,13 @@ namespace DALMELIO.LVM
                 switch (valueStr)
                 {
                     case nameof(LVM3DControlMode.SoftwareControl):
-                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.CONTROL_SOFTWARE);
+                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.SOFTWARE_CTRL);
                         break;
                     case nameof(LVM3DControlMode.ExternalControl):
-                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.CONTROL_EXTTRIGGER);
+                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.HARDWARE_CTRL);
                         break;
                     case nameof(LVM3DControlMode.EncoderControl):
-                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.CONTROL_ENCODER);
+                        quatanoSensor.SetCaptureControlMode((int)CtrlTypeEnum.ENCODER_CTRL);
                         break;
 
                 }

@@ -7,7 +7,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Driver;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels.Common;

@@ -59,7 +59,7 @@ namespace DALMELIO.LVM
 
             // The driver check shares the cached HasDriver value, so it reflects only the first
             // check.
-            driverManager.Register(DeviceTypeEnum.LVM3D,
+            driverManager.Register(DeviceTypeEnum.Camera3DLVM,
                 (x) =>
                 {
                     return LVM3DHelper.HasDriver;

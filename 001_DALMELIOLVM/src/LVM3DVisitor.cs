@@ -6,7 +6,6 @@ using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Setting;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
 
@@ -47,17 +46,15 @@ namespace DALMELIO.LVM
         protected override ParamResultEnum OnGetParamRange(DeviceParameterEnum paramName,
             out ParameterRange parameterRange)
         {
-            // Stays NotHandled when a local case succeeds, so a successful frame-rate or
-            // control-mode request still returns NotHandled and the caller sees no explicit
-            // success value.
-            ParamResultEnum paramResult = ParamResultEnum.NotHandled;
+            // Stays OK when a local case succeeds; only a disconnected device changes it.
+            ParamResultEnum paramResult = ParamResultEnum.OK;
             bool isPassOn = false;
             parameterRange = null;
             switch (paramName)
             {
                 // The range is only available while connected; the upper bound comes from the
                 // device, so it can change between connections.
-                case DeviceParameterEnum.FrameRate:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (base.IsConnected && _3DDevice != null)
                     {
                         // The lower bound is fixed at 10 no matter what the device reports; if
@@ -110,10 +107,10 @@ namespace DALMELIO.LVM
             object paramValue)
         {
             bool isPassOn = false;
-            ParamResultEnum paramResult = ParamResultEnum.NotHandled;
+            ParamResultEnum paramResult = ParamResultEnum.OK;
             switch (paramName)
             {
-                case DeviceParameterEnum.ControlMode:
+                case DeviceParameterEnum.Camera3DCaptureMode:
                     if (base.IsConnected && _3DDevice != null)
                     {
                         // The cast throws if paramValue is null or not an LVM3DControlMode; the
@@ -163,10 +160,10 @@ namespace DALMELIO.LVM
             // IllegalCondition path.
             paramValue = null;
             bool isPassOn = false;
-            ParamResultEnum paramResult = ParamResultEnum.NotHandled;
+            ParamResultEnum paramResult = ParamResultEnum.OK;
             switch (paramName)
             {
-                case DeviceParameterEnum.ControlMode:
+                case DeviceParameterEnum.Camera3DCaptureMode:
                     if (base.IsConnected && _3DDevice != null)
                     {
                         // The value is returned boxed as LVM3DControlMode, so readers must cast

@@ -24,7 +24,7 @@ namespace DALMELIO.EllevelLight
         /// <summary>
         /// Device Type description.
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightEllevelLight;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LightELLEVEL;
 
         /// <summary>
         /// Overrides this method to create the light setting.
@@ -34,7 +34,7 @@ namespace DALMELIO.EllevelLight
         {
             // ELLEVEL4 is the default model until stored settings are loaded; the connector maps it
             // to 4 channels.
-            return new EllevelLightSetting() { Model = LightModelEnum.ELLEVEL4 };
+            return new EllevelLightSetting() { Model = LightModelEnum.Ellevel };
         }
         /// <summary>
         /// Overrides this method to create the visitor for this light controller.
@@ -52,7 +52,7 @@ namespace DALMELIO.EllevelLight
         {
             // When the device is stopped there is nothing to push to hardware, so only the base
             // initialization runs.
-            if (Status != DeviceStatus.Stoped)
+            if (Status != DeviceStatus.Closed)
             {
                 EllevelLightSetting setting = Setting as EllevelLightSetting;
                 DeviceResultEnum result = base.OnInitialize();

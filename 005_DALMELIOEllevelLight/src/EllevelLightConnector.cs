@@ -32,17 +32,17 @@ namespace DALMELIO.EllevelLight
         {
             switch (model)
             {
-                case LightModelEnum.ELLEVEL4:
+                case LightModelEnum.Ellevel:
                     return 4;
-                case LightModelEnum.ELLEVEL2:
+                case LightModelEnum.Ellevel_2:
                     return 2;
-                case LightModelEnum.ELLEVEL6:
+                case LightModelEnum.Ellevel_6:
                     return 6;
-                case LightModelEnum.ELLEVEL8:
+                case LightModelEnum.Ellevel_8:
                     return 8;
-                case LightModelEnum.ELLEVEL12:
+                case LightModelEnum.Ellevel_12:
                     return 12;
-                case LightModelEnum.ELLEVEL16:
+                case LightModelEnum.Ellevel_16:
                     return 16;
                 default: 
                     return 4;
@@ -51,8 +51,9 @@ namespace DALMELIO.EllevelLight
 
         protected override ILightRunResult SetChannelsIntensity(LightChannelIndexEnum[] channels, byte[] channelIntensitys)
         {
-            // This cast only holds for the serial pipe; with the TCP pipe it throws an
-            // InvalidCastException.
+            // The serial pipe sends all channels in one write; the TCP pipe sets them one by one.
+            if (ReadWrite is EllevelTcpPipe tcpPipe)
+                return tcpPipe.MultiSetLight(channels, channelIntensitys);
             return ((EllevelPipe)ReadWrite).MultiSetLight(channels, channelIntensitys);
         }
 

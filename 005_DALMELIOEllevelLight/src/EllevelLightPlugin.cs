@@ -53,7 +53,7 @@ namespace DALMELIO.EllevelLight
             //This method creates a VM for device from specific type
             factory.RegisterViewModelCreator(typeof(EllevelLight), (device) => { return new EllevelLightViewModel(device); });
             //Here register this driver support this DeviceType.
-            driverFactory.Register(DeviceTypeEnum.LightEllevelLight, d => true);
+            driverFactory.Register(DeviceTypeEnum.LightELLEVEL, d => true);
             //set flag to indicate this plugin has been initialized
             IsInitialized = true;
         }

@@ -43,8 +43,8 @@ namespace DALMELIO.EllevelLight
         private void SetDefaultSettings()
         {
             // Defaults are a ELLEVEL4 on the Dcty protocol, 19200 baud 8N1 serial, and TCP port 5000.
-            Model = LightModelEnum.ELLEVEL4;
-            Protocol = LightCommunicationProtocolEnum.Dcty;
+            Model = LightModelEnum.Ellevel;
+            Protocol = LightCommunicationProtocolEnum.SerialPort;
             SerialSettings.BaudRate = 19200;
             SerialSettings.StopBits = System.IO.Ports.StopBits.One;
             SerialSettings.DataBits = 8;

@@ -14,7 +14,7 @@ namespace DALMELIO.EllevelLight
         /// <summary>
         /// The base view model is given the DCTY light type.
         /// </summary>
-        public EllevelLightViewModel(IDevice deviceEntity):base(deviceEntity, LightProfinetEnum.DCTYLight)
+        public EllevelLightViewModel(IDevice deviceEntity):base(deviceEntity, LightProfinetEnum.Ellevel)
         {
             _setting = deviceEntity.Setting as EllevelLightSetting;
             // The checkbox reads from the stored setting, so it shows the saved value even before
@@ -34,7 +34,7 @@ namespace DALMELIO.EllevelLight
 
         public override void UpdateControlState()
         {
-            bool isStop = Device.Status == DeviceStatus.Stoped;
+            bool isStop = Device.Status == DeviceStatus.Closed;
             bool hasModels = Model.Items.Count > 0 && Model.SelectedIndex >= 0;
 
             bool isDevOn = !isStop;

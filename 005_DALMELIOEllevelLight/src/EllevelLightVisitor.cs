@@ -25,7 +25,7 @@ namespace DALMELIO.EllevelLight
                 {
                     // The command result is ignored; Success is returned even when sending fails
                     // or the device is offline.
-                    var result = SendCmd(new LightCommandInfo(LightCommandEnum.ChangeSpMode, _spMode));
+                    var result = SendCmd(new LightCommandInfo(LightCommandEnum.SetSpMode, _spMode));
                 }
                 return ParamResultEnum.Success;
             }

@@ -10,7 +10,7 @@ namespace DALMELIO.EllevelLight
     public class EllevelPipe : CstPipe
     {
         int _channelNum = 4;
-        LightModelEnum _model = LightModelEnum.ELLEVEL4;
+        LightModelEnum _model = LightModelEnum.Ellevel;
         //查询指令不同
         bool _useDigitalChannel = false;
 
@@ -21,7 +21,7 @@ namespace DALMELIO.EllevelLight
 
             // ELLEVEL8 and ELLEVEL12 address channels by two-digit number instead of the base channel
             // text, so query and set commands differ.
-            _useDigitalChannel = (_model == LightModelEnum.ELLEVEL12) || (_model == LightModelEnum.ELLEVEL8);
+            _useDigitalChannel = (_model == LightModelEnum.Ellevel_12) || (_model == LightModelEnum.Ellevel_8);
 
         }
 
@@ -89,7 +89,7 @@ namespace DALMELIO.EllevelLight
                 string receiveText = _spMode ? "P" + channelText : _useDigitalChannel ? ((int)channel).ToString() : channelText;
                 // ELLEVEL8 always echoes "_" plus the two-digit channel in 3 bytes, whatever the
                 // reply mode.
-                if (_model == LightModelEnum.ELLEVEL8)
+                if (_model == LightModelEnum.Ellevel_8)
                 {
                     receiveLen = 3;
                     receiveText = "_" + channelText;
@@ -124,7 +124,7 @@ namespace DALMELIO.EllevelLight
                     string cmd = CmdPrefix + channelText + valueText + "#";
 
                     string receiveText = _spMode ? "P" + channelText : _useDigitalChannel ? ((int)channel).ToString() : channelText;
-                    if (_model == LightModelEnum.ELLEVEL8)
+                    if (_model == LightModelEnum.Ellevel_8)
                     {
                         receiveText = "_" + channelText;
                     }
@@ -137,7 +137,7 @@ namespace DALMELIO.EllevelLight
                 // The reply length is the per-channel echo length times the channel count, e.g. 3
                 // channels in reply mode expect 6 bytes, and ELLEVEL8 expects 3 times that.
                 int receiveLen = (_spMode ? 2 : 1) * channels.Length;
-                if (_model == LightModelEnum.ELLEVEL8)
+                if (_model == LightModelEnum.Ellevel_8)
                 {
                     receiveLen = receiveLen * 3;
                 }
@@ -166,18 +166,18 @@ namespace DALMELIO.EllevelLight
 
             LightRunResult runResult = new LightRunResult()
             {
-                Result = _model == LightModelEnum.ELLEVEL12 ? "" : toString,
+                Result = _model == LightModelEnum.Ellevel_12 ? "" : toString,
                 ErrorMsg = toString
             };
 
 
             // IsSuccess stays unset unless the read succeeds and no "NG" appears in the reply.
-            if (result.Item1 == SpResult.OK)
+            if (result.Item1 == SpResult.Success)
             {
                 if (!ackData.Contains("NG"))
                 {
                     //12路协议回包有问题 没办法检查数据正确性
-                    var isSuceess = _model == LightModelEnum.ELLEVEL12 ? true : func(result.Item2);
+                    var isSuceess = _model == LightModelEnum.Ellevel_12 ? true : func(result.Item2);
                     runResult.IsSuccess = isSuceess;
                     // On a mismatch one more reply is read, since a packet may have arrived late
                     // or split, and only that second reply is checked.

@@ -36,7 +36,7 @@ namespace DALMELIO.EllevelLight
         {
             // This hides the base Read and returns no data, so TCP replies are never read or
             // checked.
-            return (SpResult.OK, Array.Empty<byte>());
+            return (SpResult.Success, Array.Empty<byte>());
         }
 
         public virtual ILightRunResult ReadLight(LightChannelIndexEnum channel, out byte lightValue)

@@ -28,7 +28,7 @@ namespace DALMELIO.DorderixRobot
         //
         // Summary:
         //The device type of the dorderixCamera.
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.DorderixCamera;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraDorderixRobot;
 
         //
         // Summary:

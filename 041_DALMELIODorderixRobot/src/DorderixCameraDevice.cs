@@ -1,4 +1,4 @@
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using MvCamCtrl.NET;
 using MvCamCtrl.NET.CameraParams;
 using System;

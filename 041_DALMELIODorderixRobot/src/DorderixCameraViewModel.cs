@@ -50,8 +50,8 @@ namespace DALMELIO.DorderixRobot
             DorderixCameraTriggerSourceEnum dorderixCameraTriggerSource = (DorderixCameraTriggerSourceEnum)(object)triggerSourceEnum;
             // The callback reads the value back from the device before storing it in the setting,
             // so the saved value matches what the camera holds.
-            SetParamValue(DeviceParameterEnum.CameraTriggerSource, dorderixCameraTriggerSource, delegate {
-                (_setting as DorderixCameraSetting).DorderixTriggerSource = GetParamValue<DorderixCameraTriggerSourceEnum>(DeviceParameterEnum.CameraTriggerSource);
+            SetParamValue(DeviceParameterEnum.TriggerSource, dorderixCameraTriggerSource, delegate {
+                (_setting as DorderixCameraSetting).DorderixTriggerSource = GetParamValue<DorderixCameraTriggerSourceEnum>(DeviceParameterEnum.TriggerSource);
             });
         }
 

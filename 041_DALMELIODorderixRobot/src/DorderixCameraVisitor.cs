@@ -126,7 +126,7 @@ namespace DALMELIO.DorderixRobot
             bool flag = false;
             ParamResultEnum result = ParamResultEnum.VP_PARAM_OK;
             paramValue = null;
-            if (paramName == DeviceParameterEnum.CameraTriggerSource)
+            if (paramName == DeviceParameterEnum.TriggerSource)
             {
                 DorderixCameraDevice dorderixCameraDevice = _device as DorderixCameraDevice;
                 // This reads the device's cached trigger source, not the setting. It assumes
@@ -164,7 +164,7 @@ namespace DALMELIO.DorderixRobot
             bool flag = false;
             try
             {
-                if (paramName == DeviceParameterEnum.CameraTriggerSource)
+                if (paramName == DeviceParameterEnum.TriggerSource)
                 {
                     // The order of checks sets which error is reported: not open is checked before
                     // not supported.

@@ -44,17 +44,17 @@ namespace DALMELIO.DorderixRobot
             deviceFactoryManager.RegisterCreator("Camera.DorderixRobot", (string x) => new DorderixCamera());
             // This cast assumes the factory only passes DorderixCamera instances for this type key.
             devicevmCreatorFactory.RegisterViewModelCreator(typeof(DorderixCamera), (IDevice device) => new DorderixCameraViewModel((DorderixCamera)device), null);
-            deviceDriverManager.Register(DeviceTypeEnum.DorderixCamera, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.CameraDorderixRobot, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
 
             //Ellevel Camera
             deviceFactoryManager.RegisterCreator("Camera.ELLEVEL", (string x) => new EllevelCamera());
             devicevmCreatorFactory.RegisterViewModelCreator(typeof(EllevelCamera), (IDevice device) => new EllevelCameraViewModel((EllevelCamera)device), null);
-            deviceDriverManager.Register(DeviceTypeEnum.DorderixEllevelCamera, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.CameraELLEVEL, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
 
             // Link Camera
             deviceFactoryManager.RegisterCreator("Camera.LinkHou", (string x) => new LinkHouCamera());
             devicevmCreatorFactory.RegisterViewModelCreator(typeof(LinkHouCamera), (IDevice device) => new LinkHouCameraViewModel((LinkHouCamera)device), null);
-            deviceDriverManager.Register(DeviceTypeEnum.DorderixLinkHouCamera, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.CameraLinkHou, (DeviceTypeEnum d) => DorderixRobotCameraHelper.HasDriver);
 
             // This flag is set only after every registration has succeeded. If any call throws,
             // the plugin stays uninitialized.

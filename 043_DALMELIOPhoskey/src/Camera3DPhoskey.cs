@@ -1,5 +1,4 @@
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Presentation.ViewModels.Factories;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
 
 namespace DALMELIO.Phoskey
@@ -15,7 +14,7 @@ namespace DALMELIO.Phoskey
         public Camera3DPhoskey() : base("Phoskey3D")
         {
         }
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Phoskey;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DPhoskey;
         /// <summary>
         /// Supplies the model-specific settings type, which the view model casts back to.
         /// </summary>

@@ -36,7 +36,7 @@ namespace DALMELIO.Phoskey
         public override void UpdateControlState()
         {
             // The enum choices can be edited only while the device status is Disconnected.
-            bool flag = this.Device.Status == DeviceStatus.Disconnected;
+            bool flag = this.Device.Status == DeviceStatus.Closed;
             this.ExposureEnum.IsEnabled = flag;
             TriggerMode.IsEnabled = flag;
             ImageType.IsEnabled = flag;
@@ -51,7 +51,7 @@ namespace DALMELIO.Phoskey
         {
             // Parameters are loaded only when the status is Disconnected. Under any other status
             // the controls keep their previous values.
-            if (this.Device.Status == DeviceStatus.Disconnected)
+            if (this.Device.Status == DeviceStatus.Closed)
             {
                 using (this.LockOnLoadingParam())
                 {
@@ -68,7 +68,7 @@ namespace DALMELIO.Phoskey
                 // Runs outside the loading lock, so this assignment can raise change events. The
                 // handler is attached only afterwards, so loading the device value does not write
                 // it back to the device.
-                ExposureEnum.SelectedIndex = GetParamValue<int>(DeviceParameterEnum.Exposure/*6033*/);
+                ExposureEnum.SelectedIndex = GetParamValue<int>(DeviceParameterEnum.Camera3DExposureEnum/*6033*/);
                 // Detaching before attaching keeps exactly one handler, even though this method
                 // runs on every status change.
                 ExposureEnum.SelectItemChanged -= Exposure_SelectItemChanged;
@@ -77,7 +77,7 @@ namespace DALMELIO.Phoskey
                 // A device trigger value of 2 maps to the second list entry, and any other value
                 // maps to the first. The change handler, though, writes the selected index back
                 // unchanged.
-                if (GetParamValue<int>(DeviceParameterEnum.Trigger/*6006*/) == 2)
+                if (GetParamValue<int>(DeviceParameterEnum.Camera3DTriggerMode/*6006*/) == 2)
                 {
                     TriggerMode.SelectedIndex = 1;
                 }
@@ -98,7 +98,7 @@ namespace DALMELIO.Phoskey
             {
                 // The callback runs only after the device accepts the value. The setting is saved
                 // there, so a rejected write leaves the saved setting as it was.
-                SetParamValue(DeviceParameterEnum.Trigger/*6006*/, select, x =>
+                SetParamValue(DeviceParameterEnum.Camera3DTriggerMode/*6006*/, select, x =>
                 {
                     TriggerMode.SelectedIndex = select;
                     this.UpdateControlState();
@@ -112,7 +112,7 @@ namespace DALMELIO.Phoskey
             var select = ExposureEnum.SelectedIndex;
             if (select > -1)
             {
-                SetParamValue(DeviceParameterEnum.Exposure/*6033*/, select, x =>
+                SetParamValue(DeviceParameterEnum.Camera3DExposureEnum/*6033*/, select, x =>
                 {
                     ExposureEnum.SelectedIndex = select;
                     // Changing the exposure can change the frame interval, so the sampling cycle
@@ -125,9 +125,9 @@ namespace DALMELIO.Phoskey
         }
         private void UpdateSamplingCycle()
         {
-            if (this.Device.Status == DeviceStatus.Disconnected)
+            if (this.Device.Status == DeviceStatus.Closed)
             {
-                SamplingCycle.Value = (double)GetParamValue<int>(DeviceParameterEnum.FrameInterval/*6009*/);
+                SamplingCycle.Value = (double)GetParamValue<int>(DeviceParameterEnum.Camera3DSamplingCycle/*6009*/);
             }
         }
 
@@ -153,7 +153,7 @@ namespace DALMELIO.Phoskey
             // The IP is stored in the settings before the device call, so it is kept even if the
             // device write fails.
             _setting.NetSettings.IP = ip;
-            SetParamValue(DeviceParameterEnum.IPAddress/*6032*/, ip, x =>
+            SetParamValue(DeviceParameterEnum.Camera3DIP/*6032*/, ip, x =>
             {
             });
             base.OnSetIP(ip);
@@ -165,7 +165,7 @@ namespace DALMELIO.Phoskey
 
         private void OnSetImageType(Enum enumValue)
         {
-            SetParamValue(DeviceParameterEnum.ImgType/*6012*/, enumValue, x =>
+            SetParamValue(DeviceParameterEnum.Camera3DImageType/*6012*/, enumValue, x =>
             {
                 // x is the value passed to the device, cast back to the image type enum.
                 _setting.PhoskeyImageType = (PhoskeyImageTypeEnum)x;

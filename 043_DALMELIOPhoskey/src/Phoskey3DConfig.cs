@@ -218,6 +218,11 @@ namespace DALMELIO.Phoskey
         public int startEncoder;
         public int HeadNumber;
         public int returnStatus;
+        /// <summary>
+        /// Output direction the callback reports (0 across, 1 along); read by the device's batch
+        /// callback. Placed last, after the fields whose order is known.
+        /// </summary>
+        public int OutputDirection;
     }
 
     /// <summary>

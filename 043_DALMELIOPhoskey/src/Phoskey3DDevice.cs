@@ -31,7 +31,7 @@ namespace DALMELIO.Phoskey
 		private double m_xInterval;
 
 		// 添加CallBack
-		GLX8_2_BatchOneTimeCallBack batchOneTimeCallBack;
+		phoskey_ss.GLX8_2_BatchOneTimeCallBack batchOneTimeCallBack;
 
 		//单次回调等待信号需要初始化ManualResetEvent（保证触发后通过WaitOne等待数据返回）
 		protected ManualResetEvent _snapImageWaitEvent = new ManualResetEvent(false);
@@ -135,9 +135,9 @@ namespace DALMELIO.Phoskey
 
 			// These values are read once at connect. The callback overwrites width and height with
 			// each batch's actual sizes.
-			m_xInterval = phoskey_ss.GLX8_2_ProfileData_XPitch(this._deviceId, 0);//Profile X轴间距
-			m_Width = phoskey_ss.GLX8_2_ProfileDataWidth(this._deviceId, 0); //Profile单轮廓数据点数
-			m_Height = phoskey_ss.GLX8_2_ProfilePointSetCount(_deviceId, 0); //返回BatchPoint填写的批处理轮廓的数量
+			m_xInterval = phoskey_ss.GLX8_2_ProfileData_XPitch(this._deviceId, IntPtr.Zero);//Profile X轴间距
+			m_Width = phoskey_ss.GLX8_2_ProfileDataWidth(this._deviceId, IntPtr.Zero); //Profile单轮廓数据点数
+			m_Height = phoskey_ss.GLX8_2_ProfilePointSetCount(_deviceId, IntPtr.Zero); //返回BatchPoint填写的批处理轮廓的数量
 
 
 			// The delegate is kept in a field so the garbage collector cannot free it while native

@@ -37,7 +37,7 @@ namespace DALMELIO.Phoskey
 
 
 			//驱动加载情况
-			deviceDriverManager.Register(DeviceTypeEnum.Phoskey3d, (DeviceTypeEnum d) => Phoskey3DHelper.HasDriver);
+			deviceDriverManager.Register(DeviceTypeEnum.Camera3DPhoskey, (DeviceTypeEnum d) => Phoskey3DHelper.HasDriver);
 
 
 			this.IsInitialized = true;

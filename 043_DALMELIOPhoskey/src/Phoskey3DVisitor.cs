@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Log.InstanceLogBase;
+using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
@@ -70,7 +70,7 @@ namespace DALMELIO.Phoskey
 
             switch (paramName)
             {
-                case DeviceParameterEnum.Cam3DTriggerMode:
+                case DeviceParameterEnum.Camera3DTriggerMode:
                     // Reads the cached property on the device object; no connection means no value
                     // rather than an error.
                     if (IsConnected && _3DDevice != null)
@@ -78,7 +78,7 @@ namespace DALMELIO.Phoskey
                         paramValue = _3DDevice.TriggerMode;
                     }
                     break;
-                case DeviceParameterEnum.Camera3DExposureTime:
+                case DeviceParameterEnum.Camera3DExposureEnum:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Exposure is held as PhoskeyExposureEnum and handed out as its integer
@@ -117,7 +117,7 @@ namespace DALMELIO.Phoskey
 
             switch (paramName)
             {
-                case DeviceParameterEnum.Cam3DTriggerMode:
+                case DeviceParameterEnum.Camera3DTriggerMode:
                     // Unlike reads, a write while disconnected reports Exception so the caller
                     // knows the setting was not applied.
                     if (IsConnected && _3DDevice != null)
@@ -131,7 +131,7 @@ namespace DALMELIO.Phoskey
                         ret = ParamResultEnum.Exception;
                     }
                     break;
-                case DeviceParameterEnum.Camera3DImageMode:
+                case DeviceParameterEnum.Camera3DImageType:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The boxed value must be PhoskeyImageTypeEnum or a boxed int; other types
@@ -143,7 +143,7 @@ namespace DALMELIO.Phoskey
                         ret = ParamResultEnum.Exception;
                     }
                     break;
-                case DeviceParameterEnum.Camera3DExposureTime:
+                case DeviceParameterEnum.Camera3DExposureEnum:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Same unboxing rule as above, with PhoskeyExposureEnum or a boxed int.

@@ -33,7 +33,7 @@ namespace DALMELIO.DorderixRobotPCIe
         /// <summary>
         /// 设备类型
         /// </summary>
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.DorderixCameraPCIe;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraDorderixRobotPCIe;
 
         #endregion
 

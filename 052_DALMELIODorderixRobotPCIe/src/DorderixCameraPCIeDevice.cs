@@ -16,11 +16,12 @@ using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 
 using MvFGCtrlC.NET;
 
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
+using Log = DALMELIO.Core.Log;
 
 namespace DALMELIO.DorderixRobotPCIe
 {
@@ -480,7 +481,7 @@ namespace DALMELIO.DorderixRobotPCIe
             }
 
             //打开相机
-            nRet = _cInterface.OpenDeviceByID(h_info.CameraID, ref _device);
+            nRet = _cInterface.OpenDeviceByID(h_info.CameraID, out _device);
             if (!IsOK(nRet))
             {
                 // warning here

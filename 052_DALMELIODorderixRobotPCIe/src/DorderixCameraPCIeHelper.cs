@@ -370,11 +370,11 @@ namespace DALMELIO.DorderixRobotPCIe
         {
             switch (format)
             {
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG8:
                     return true;
                 default:
                     return false;
@@ -385,12 +385,12 @@ namespace DALMELIO.DorderixRobotPCIe
         {
             switch (enPixelType)
             {
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono10:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono10_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono12:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono12_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_Mono16:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono10:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono10_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono12:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono12_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_Mono16:
                     return true;
                 default:
                     return false;
@@ -405,34 +405,34 @@ namespace DALMELIO.DorderixRobotPCIe
         {
             switch (enPixelType)
             {
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG8:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR10:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG10:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB10:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG10:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR12:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG12:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB12:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG12:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR10_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG10_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB10_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG10_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR12_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG12_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB12_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG12_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGR16:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerRG16:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerGB16:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BayerBG16:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_YUV422_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_YUV422_YUYV_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_RGBA8_Packed:
-                case MV_FG_PIXEL_TYPE.PixelType_Gvsp_BGRA8_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG8:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR10:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG10:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB10:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG10:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR12:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG12:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB12:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG12:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR10_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG10_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB10_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG10_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR12_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG12_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB12_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG12_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGR16:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerRG16:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerGB16:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BayerBG16:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_YUV422_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_YUV422_YUYV_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_RGBA8_Packed:
+                case MV_FG_PIXEL_TYPE.MV_FG_PIXEL_TYPE_BGRA8_Packed:
                     return true;
                 default:
                     return false;

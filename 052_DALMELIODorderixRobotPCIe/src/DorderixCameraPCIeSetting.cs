@@ -1,8 +1,6 @@
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Specific.Device.ChannelMapping;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 using System.Xml.Linq;
-using LightSourceType = DALMELIO.Models.Base.Specific.Device.LightControl.LightSourceType;
 
 
 namespace DALMELIO.DorderixRobotPCIe

@@ -1,5 +1,4 @@
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Device.LightControl;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Presentation.ViewModels.Device.Camera;
 using DALMELIO.Presentation.ViewModels.Property;
@@ -42,9 +41,9 @@ namespace DALMELIO.DorderixRobotPCIe
             DorderixCameraPCIePreampGainEnum dorderixGain = (DorderixCameraPCIePreampGainEnum)gain;
             // After the device accepts the value, the callback reads it back from the device and
             // stores that value in the setting, not the one that was requested.
-            SetParamValue(DeviceParameterEnum.DorderixCameraPCIePreampGain, dorderixGain, (x) =>
+            SetParamValue(DeviceParameterEnum.PreampGain, dorderixGain, (x) =>
             {  
-                ((DorderixCameraPCIeSetting)_setting).DorderixCameraPCIePreampGain = GetParamValue<DorderixCameraPCIePreampGainEnum>(DeviceParameterEnum.DorderixCameraPCIePreampGain);
+                ((DorderixCameraPCIeSetting)_setting).DorderixCameraPCIePreampGain = GetParamValue<DorderixCameraPCIePreampGainEnum>(DeviceParameterEnum.PreampGain);
             });
 
         }
@@ -57,9 +56,9 @@ namespace DALMELIO.DorderixRobotPCIe
         {
             DorderixCameraPCIeTriggerSourceEnum dorderixTriggerSource = (DorderixCameraPCIeTriggerSourceEnum)triggerSourceEnum;
 
-            SetParamValue(DeviceParameterEnum.DorderixCameraPCIeTriggerSource, dorderixTriggerSource, (x) =>
+            SetParamValue(DeviceParameterEnum.TriggerSource, dorderixTriggerSource, (x) =>
             {
-                ((DorderixCameraPCIeSetting)_setting).DorderixCameraPCIeTriggerSource = GetParamValue<DorderixCameraPCIeTriggerSourceEnum>(DeviceParameterEnum.DorderixCameraPCIeTriggerSource);
+                ((DorderixCameraPCIeSetting)_setting).DorderixCameraPCIeTriggerSource = GetParamValue<DorderixCameraPCIeTriggerSourceEnum>(DeviceParameterEnum.TriggerSource);
             });
         }
 

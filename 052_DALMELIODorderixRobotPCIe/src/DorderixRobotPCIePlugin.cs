@@ -38,7 +38,7 @@ namespace DALMELIO.DorderixRobotPCIe
             }, null);
 
             //注册设备的驱动
-            deviceDriverFactory.Register(DeviceTypeEnum.DorderixRobotPCIeCamera, (d) =>
+            deviceDriverFactory.Register(DeviceTypeEnum.CameraDorderixRobotPCIe, (d) =>
             {
                 return DorderixCameraPCIeHelper.HasDriver;
             });

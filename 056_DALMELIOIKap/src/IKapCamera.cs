@@ -5,7 +5,7 @@ using DALMELIO.Services.Zalnovio.Device.Camera;
 namespace DALMELIO.IKap
 {
     /// <summary>
-    /// Reports itself as DeviceTypeEnum.IKAP and supplies IKapSetting and IKapCameraVisitor through
+    /// Reports itself as DeviceTypeEnum.CameraIKap and supplies IKapSetting and IKapCameraVisitor through
     /// the factory overrides.
     /// </summary>
     public class IKapCamera : CameraBase,  IParameterSpecialCamera
@@ -17,7 +17,7 @@ namespace DALMELIO.IKap
 
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IKAP;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraIKap;
         public bool IsGammaEnabled { get; set; }
 
         protected override CameraSettingBase CreateCameraSetting()

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Ikap.Camera;
-using DALMELIO.Ikap.Camera.IKapEnum;
+using static DALMELIO.Ikap.Camera.IKapEnum;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
@@ -214,7 +214,7 @@ namespace DALMELIO.IKap
 
         private void OnSetIKapLineSelector(Enum enumValue) 
         {
-            var val = (IKapEnumEncoderSourceActivation)enumValue;
+            var val = (IKapEnumLineSelector)enumValue;
 
             this.SetParamValue(DeviceParameterEnum.LineSelector, val, x => {
                 _setting.IKapLineSelector = this.GetParamValue<IKapEnumLineSelector>(DeviceParameterEnum.LineSelector);
@@ -255,7 +255,7 @@ namespace DALMELIO.IKap
 
         public override void UpdateControlState()
         {
-            bool isDeviceConnected = Device.Status == DeviceStatus.Connected;
+            bool isDeviceConnected = Device.Status == DeviceStatus.Opened;
             Exposure.IsEnabled = isDeviceConnected;
             Gain.IsEnabled = isDeviceConnected;
             GrabberInterval.IsEnabled = isDeviceConnected;
@@ -320,7 +320,7 @@ namespace DALMELIO.IKap
 
         private void LoadDeviceParam()
         {
-            if (Device.Status == DeviceStatus.Connected)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 // The scan type is read once on connect. Area-scan cameras hide the selector, mode
                 // and source lists and use the string source list. Line-scan cameras load the enum

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DALMELIO.Infrastructure._enum;
-using DALMELIO.Ikap.Camera.IKapEnum;
+using static DALMELIO.Ikap.Camera.IKapEnum;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
@@ -55,7 +54,7 @@ namespace DALMELIO.IKap
 
             // Area-scan cameras use the generic trigger mode, and only frame-start applies to
             // them. Line-scan cameras use the per-selector modes.
-            if (device.CameraScanType == VPCameraScanTypeEnum.Area)
+            if (device.CameraScanType == CameraScanTypeEnum.Area)
             {
                 if (device.TriggerMode == CameraTriggerModeEnum.On)
                 {
@@ -129,7 +128,7 @@ namespace DALMELIO.IKap
 
             switch (paramName)
             {
-                case DeviceParameterEnum.IKapTriggerSelector:
+                case DeviceParameterEnum.TriggerSelector:
                     if(IsConnected && device != null)
                     {
                         device.IKapTriggerSelector = (IKapEnumTriggerSelector)paramValue;
@@ -159,10 +158,10 @@ namespace DALMELIO.IKap
                     // a reopen restores the last requested selector.
                     _IKapTriggerSelectorForInit= (IKapEnumTriggerSelector)paramValue;
                     break;
-                case DeviceParameterEnum.IKapTriggerMode:
+                case DeviceParameterEnum.TriggerMode:
                     if (IsConnected && device != null)
                     {
-                        if (device.CameraScanType == VPCameraScanTypeEnum.Area)
+                        if (device.CameraScanType == CameraScanTypeEnum.Area)
                         {
                             device.TriggerMode = (CameraTriggerModeEnum)paramValue;
                             _isFrameStart = device.TriggerMode == CameraTriggerModeEnum.On;
@@ -180,7 +179,7 @@ namespace DALMELIO.IKap
                     {
                         if(device != null)
                         {
-                            if(device.CameraScanType == VPCameraScanTypeEnum.Area)
+                            if(device.CameraScanType == CameraScanTypeEnum.Area)
                             {
                                 device.TriggerMode = (CameraTriggerModeEnum)paramValue;
 
@@ -215,10 +214,10 @@ namespace DALMELIO.IKap
                     }
 
                     break;
-                case DeviceParameterEnum.IKapTriggerSource:
+                case DeviceParameterEnum.TriggerSource:
                     if (IsConnected && device != null)
                     {
-                        if (device.CameraScanType == VPCameraScanTypeEnum.Area)
+                        if (device.CameraScanType == CameraScanTypeEnum.Area)
                         {
                             // For area-scan cameras, paramValue is an index into
                             // AreaScanTriggerSourceList, not an enum. An index outside the list
@@ -283,7 +282,7 @@ namespace DALMELIO.IKap
             var status = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.IKapTriggerSelector:
+                case DeviceParameterEnum.TriggerSelector:
                     if(IsConnected && device != null)
                     {
                         paramValue = device.IKapTriggerSelector;
@@ -293,7 +292,7 @@ namespace DALMELIO.IKap
                         status = ParamResultEnum.ErrorCameraNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.IKapTriggerMode:
+                case DeviceParameterEnum.TriggerMode:
                     if (IsConnected && device != null)
                     {
                         paramValue = device.IKapTriggerMode;
@@ -304,12 +303,12 @@ namespace DALMELIO.IKap
                         status = ParamResultEnum.ErrorCameraNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.IKapTriggerSource:
+                case DeviceParameterEnum.TriggerSource:
                     if (IsConnected && device != null)
                     {
                         // Area-scan reads return the source entry, while line-scan reads return
                         // the enum. Callers must handle both types.
-                        paramValue = device.CameraScanType == VPCameraScanTypeEnum.Area ? (Object)device.IKapAreaScanTriggerSource : device.IKapTriggerSource;
+                        paramValue = device.CameraScanType == CameraScanTypeEnum.Area ? (Object)device.IKapAreaScanTriggerSource : device.IKapTriggerSource;
                             
                     }
                     else
@@ -317,7 +316,7 @@ namespace DALMELIO.IKap
                         status = ParamResultEnum.ErrorCameraNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.TriggerEnable:
+                case DeviceParameterEnum.HardTrigger:
                     if (IsConnected && device != null)
                     {
                         // Trigger counts as enabled if either frame-start or line-start triggering
@@ -354,7 +353,7 @@ namespace DALMELIO.IKap
                         status = ParamResultEnum.ErrorCameraNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.CameraType:
+                case DeviceParameterEnum.IKapCameraScanType:
                     if (IsConnected && device != null)
                     {
                         paramValue = device.CameraScanType;
@@ -364,7 +363,7 @@ namespace DALMELIO.IKap
                         status = ParamResultEnum.ErrorCameraNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.AreaScanTriggerSourceList:
+                case DeviceParameterEnum.IKapAreaScanTriggerSourceList:
                     // The list is static, so it can be read without a connected camera.
                     paramValue = IKapParams.AreaScanTriggerSourceList;
                     break;
@@ -395,7 +394,7 @@ namespace DALMELIO.IKap
                 // Pending trigger settings are replayed only for line-scan cameras. Area-scan
                 // trigger mode is written straight to the device and never goes through the
                 // selector.
-                if (_isNeedResetParam && device.CameraScanType != VPCameraScanTypeEnum.Area)
+                if (_isNeedResetParam && device.CameraScanType != CameraScanTypeEnum.Area)
                 {
                     // Each selector has its own pending mode, and setting a mode only touches the
                     // selector active at that moment. So the selector is switched first and its
@@ -474,7 +473,7 @@ namespace DALMELIO.IKap
             var setting = CameraSetting as IKapSetting;
             // Area-scan devices take trigger on or off from IsHardTrigger. Line-scan devices take
             // the mode, selector and source from the settings.
-            if (camera.CameraScanType == VPCameraScanTypeEnum.Area)
+            if (camera.CameraScanType == CameraScanTypeEnum.Area)
             {
                 // The cast assumes CameraSetting is an IKapSetting. A different type yields null
                 // here.

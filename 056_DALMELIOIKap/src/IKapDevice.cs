@@ -1,4 +1,4 @@
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using SydaRia;
 using IKapCDotNet;
 using System;
@@ -13,7 +13,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Times;
-using DALMELIO.Ikap.Camera.IKapEnum;
+using static DALMELIO.Ikap.Camera.IKapEnum;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
@@ -1416,7 +1416,7 @@ namespace DALMELIO.IKap
             {
                 IKAPERRORINFO ErrorInfo = new IKAPERRORINFO();          // ErrorInfo structure.
                 string ErrorMessage = "";
-                _ = IKapBoard.IKapGetLastError(ErrorInfo, true);    //  Get error message from IKap API.
+                IKapBoard.IKapGetLastError(ErrorInfo, true);    //  Get error message from IKap API.
                 ErrorMessage =
                     "Error" + ErrorMessage
                     + "Board Type\t = 0x" + ErrorInfo.uBoardType.ToString("X4") + "\n"
@@ -2150,7 +2150,7 @@ namespace DALMELIO.IKap
                     _IKapAreaScanTriggerSource = value;
             }
         }
-        public int CameraScanType => _bIsAreaType ? 0 : 1;
+        public CameraScanTypeEnum CameraScanType => _bIsAreaType ? CameraScanTypeEnum.Area : CameraScanTypeEnum.Line;
 
         public string Format
         {

@@ -55,7 +55,7 @@ namespace DALMELIO.IKap
 
             // Reports driver presence through IkapCameraHelper.HasDriver regardless of the
             // argument passed in.
-            drivers.Register(DeviceTypeEnum.IkapCamera, d => IkapCameraHelper.HasDriver);
+            drivers.Register(DeviceTypeEnum.CameraIKap, d => IkapCameraHelper.HasDriver);
 
 
 

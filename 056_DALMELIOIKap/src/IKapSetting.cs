@@ -1,6 +1,6 @@
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Ikap.Camera.IKapEnum;
+using static DALMELIO.Ikap.Camera.IKapEnum;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 

@@ -13,7 +13,7 @@ namespace DALMELIO.TalvoDorCamera
     {
         public TalvoDorCamera() : base(nameof(TalvoDorCamera)) { }
 
-        public override DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum DeviceType { get { return DeviceTypeEnum.TalvoDorCamera; } }
+        public override DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum DeviceType { get { return DeviceTypeEnum.CameraTalvoDorCamera; } }
 
         protected override CameraSettingBase CreateCameraSetting() { return new TalvoDorCameraSetting(); }
 

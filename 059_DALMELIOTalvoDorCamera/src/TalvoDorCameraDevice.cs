@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using System.Threading;
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using System.Runtime.InteropServices;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Core;
@@ -14,9 +14,10 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
-using LogLevel = DALMELIO.Core.Log.LogLevel;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using ThridLibray;
+using IDevice = ThridLibray.IDevice;
+using Log = DALMELIO.Core.Log;
 
 namespace DALMELIO.TalvoDorCamera
 {
@@ -325,7 +326,7 @@ namespace DALMELIO.TalvoDorCamera
             // _triggerMode keeps its value from before the reopen, because Open runs
             // LoadParamFromCamera first. Writing it back re-arms hardware triggering after a
             // reconnect.
-            if (_triggerMode == CameraTriggerModeEnum.Hardware)
+            if (_triggerMode == CameraTriggerModeEnum.On)
             {
                 TriggerMode = _triggerMode;
             }
@@ -1056,17 +1057,17 @@ namespace DALMELIO.TalvoDorCamera
                 {
                     _device?.TriggerSet.Close();
                 }
-                // Hardware trigger needs continuous acquisition, the callback, the trigger open on
+                // Trigger mode On needs continuous acquisition, the callback, the trigger open on
                 // the current TriggerSource and a stream running its own loop. Any other mode
                 // falls back to single-frame acquisition.
-                if (_triggerMode == CameraTriggerModeEnum.Hardware)
+                if (_triggerMode == CameraTriggerModeEnum.On)
                 {
                     AcquisitionMode = CameraAcquisitionModeEnum.Continuous;
                     RegisterImageCallback();
                     // Uses _device without a null check. Unlike the calls above, it throws if the
                     // camera is not open.
                     _device.TriggerSet.Open(CameraHelper.ConvertTriggerSourceToString(TriggerSource));
-                    _device.StreamGrabber.Start(GrabStrategyEnum.OneByOne, GrabLoop.ProvidedByStream);
+                    _device.StreamGrabber.Start(GrabStrategyEnum.grabStrartegySequential, GrabLoop.ProvidedByStreamGrabber);
                 }
                 else
                 {
@@ -1287,7 +1288,7 @@ namespace DALMELIO.TalvoDorCamera
                 // In this mode the loop is provided by the user, and frames are fetched through
                 // RetrieveImage instead of the image callback. That is why the callback is removed
                 // next.
-                _device.StreamGrabber.Start(GrabStrategyEnum.OneByOne, GrabLoop.ProvidedByUser);
+                _device.StreamGrabber.Start(GrabStrategyEnum.grabStrartegySequential, GrabLoop.ProvidedByUser);
                 UnregisterImageCallback();
                 // Takes the device's real grabbing state instead of assuming the start succeeded.
                 IsGrabbing = _device.IsGrabbing;
@@ -1475,7 +1476,7 @@ namespace DALMELIO.TalvoDorCamera
                 RunningLog.WriteDebug(VPModule.APPLICATION, "TalvoDorCamera", "SN=" + Info.SN + " RetrieveImage start.");
             // Blocks up to timeout ms for one frame. A false result or null data gives a timeout
             // image.
-            if (_device.WaitForFrameTriggerReady(out var ioData, timeout) && ioData != null)
+            if (_device.WaitForFrameTriggerReady(out IGrabbedRawData ioData, timeout) && ioData != null)
             {
                 var bmp = ioData.ToBitmap(IsColor);
                 bool transformDone = false;
@@ -1666,8 +1667,7 @@ namespace DALMELIO.TalvoDorCamera
         private double _acquisitionFrequency;
         private CameraExposureAutoEnum _exposureAuto;
         /// <summary>
-        /// Starts as Software, so Open re-arms hardware triggering only after the mode was set to
-        /// Hardware.
+        /// Starts as Software, so Open re-arms triggering only after the mode was set to On.
         /// </summary>
         private CameraTriggerModeEnum _triggerMode = CameraTriggerModeEnum.Software;
         private CameraTriggerActivationEnum _triggerActivation;

@@ -1,15 +1,11 @@
 using Microsoft.Win32;
-using DALMELIO.Core.Tasker;
-using DALMELIO.Models.Base.Specific.Config;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Recipe;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Presentation.ViewModels.Device.Camera;
-using DALMELIO.Presentation.ViewModels.Message;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Device.Camera;
-using pvc = DALMELIO.Presentation.ViewModels.Config;
 
 namespace DALMELIO.TalvoDorCamera
 {

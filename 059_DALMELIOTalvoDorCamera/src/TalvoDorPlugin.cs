@@ -34,10 +34,10 @@ namespace DALMELIO.TalvoDorCamera
 
             // The key string must match the one passed to RegisterCreator above, or the type map
             // points at no creator.
-            DeviceHelper.BuildMap(DeviceTypeEnum.TalvoDorCamera, "Camera.TalvoDorCamera");
+            DeviceHelper.BuildMap(DeviceTypeEnum.CameraTalvoDorCamera, "Camera.TalvoDorCamera");
 
             // Register driver
-            deviceDriverManager.Register(DeviceTypeEnum.TalvoDorCamera, d => TalvoDorCameraHelper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.CameraTalvoDorCamera, d => TalvoDorCameraHelper.HasDriver);
 
             // Set only after every registration has run; an exception above leaves it false.
             IsInitialized = true;

@@ -59,7 +59,7 @@ namespace DALMELIO.LMI
             vmFactory.RegisterViewModelCreator(typeof(Camera3DLMI), device => new Camera3DLMIViewModel((ICamera3D)device));
 
             // device driver
-            driverFactory.Register(DeviceTypeEnum.Cama3DLMI, d => LMIHelper.HasDriver);
+            driverFactory.Register(DeviceTypeEnum.Camera3DLMI, d => LMIHelper.HasDriver);
 
             // Set only after all registrations succeed; an exception above leaves the plugin
             // reported as uninitialized.

@@ -14,7 +14,7 @@ namespace DALMELIO.Do3Think
             base("Do3Think")
         { }        
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera_do3Think;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraDo3Think;
 
         protected override CameraSettingBase CreateCameraSetting() => new Do3ThinkSetting();
 

@@ -6,7 +6,7 @@ using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using DVPCameraType;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Core;
@@ -1038,7 +1038,7 @@ namespace DALMELIO.Do3Think
                 // height by width. Example: a 2448x2048 frame becomes a 2048x2448 bitmap.
                 bool flag = _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate90Degree || _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate270Degree;
                 int num2 = 0;
-                if (refFrame.format == dvpImageFormat.IMAGE_GENERAL)
+                if (refFrame.format == dvpImageFormat.FORMAT_MONO)
                 {
                     if (flag)
                     {
@@ -1174,7 +1174,7 @@ namespace DALMELIO.Do3Think
         {
             _status = DVPCamera.dvpGetFrame(handle, ref refFrame, ref pBuffer, 4000u);
             Bitmap bitmap;
-            if (refFrame.format == dvpImageFormat.IMAGE_GENERAL)
+            if (refFrame.format == dvpImageFormat.FORMAT_MONO)
             {
                 bitmap = GetBitmap(refFrame.iWidth, refFrame.iHeight, PixelFormat.Format8bppIndexed);
                 ColorPalette palette = bitmap.Palette;
@@ -1261,7 +1261,7 @@ namespace DALMELIO.Do3Think
 
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl(bmp, bmp.Width, bmp.Height);
+            return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl(bmp, bmp.Width, bmp.Height, DALMELIO.Models.Base.Specific.Device.ImageType.Bitmap);
         }
 
         protected virtual void OnImageArrived(IImageData image)

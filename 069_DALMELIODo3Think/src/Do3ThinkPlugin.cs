@@ -15,8 +15,8 @@ namespace DALMELIO.Do3Think
         }
 
         /// <summary>
-        /// Registers the device creator, its view model and the driver check under the same key,
-        /// "Camera.Do3Think". The creator and driver keys must match for the device to be found.
+        /// Registers the device creator under the key "Camera.Do3Think", its view model, and the driver
+        /// check under CameraDo3Think, the device type that DeviceHelper maps that key to.
         /// </summary>
         public void Initialize()
         {
@@ -30,7 +30,7 @@ namespace DALMELIO.Do3Think
             });
 
             vmfacorty.RegisterViewModelCreator(typeof(Do3ThinkCamera), (device) => { return new Do3ThinkCameraViewModel((Do3ThinkCamera)device); });
-            driverManager.Register("Camera." + PluginName, (d) => Do3ThinkHelper.HasDriver);
+            driverManager.Register(DeviceTypeEnum.CameraDo3Think, (d) => Do3ThinkHelper.HasDriver);
             // Set last, so it only becomes true after every registration has run without throwing.
             IsInitialized = true;
         }

@@ -1,5 +1,4 @@
 using System;
-using Mv3dLp.Net.Structure;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
@@ -25,7 +24,7 @@ namespace DALMELIO.DorderixRobot3D
         public Camera3DDorderixRobotViewModel(ICamera3D deviceEntity) : base(deviceEntity)
         {
             _setting = deviceEntity.Setting as Dorderix3DSetting;
-            PhotosenSitivity = new EnumSettableChoiceHeaderViewModel("Camera3D.DorderixRobot3D.PhotosenSitivity", typeof(Mv3dLp.Net.Structure.Mv3dLpPhotosenSitivity), (option) => OnSetPhotosenSitivity(option), () => _setting.PhotosenSitivity);
+            PhotosenSitivity = new EnumSettableChoiceHeaderViewModel("Camera3D.DorderixRobot3D.PhotosenSitivity", typeof(Mv3dLpPhotosenSitivity), (option) => OnSetPhotosenSitivity(option), () => _setting.PhotosenSitivity);
             TriggerMode = new EnumSettableChoiceHeaderViewModel("Camera3D.IOTriggerMode", typeof(Dorderix3DTriggerModeEnum), (option) => OnSetTriggerMode(option), () => _setting.Dorderix3DTriggerMode);
             Exposure = new DoubleTextBoxHeaderViewModel("Camera3D.Exposure", (v) => OnSetExposure(v), () => OnGetExposure());
             AcquisitionFrameRateEnable = new CheckBoxHeaderViewModel("Camera3D.DorderixRobot3D.AcquisitionFrameRateEnable", (v) => OnAcquisitionFrameRateEnable(v), () => OnGetAcquisitionFrameRateEnable());
@@ -53,14 +52,14 @@ namespace DALMELIO.DorderixRobot3D
             if (IsLoadingParam) return;
             // The callback re-reads the flag from the device instead of trusting the requested
             // value, so the setting mirrors what the camera accepted.
-            SetParamValue(DeviceParameterEnum.AcquisitionFrameRateEnable, value, x => { _setting.AcquisitionFrameRateEnable = GetParamValue<bool>(DeviceParameterEnum.AcquisitionFrameRateEnable); });
+            SetParamValue(DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable, value, x => { _setting.AcquisitionFrameRateEnable = GetParamValue<bool>(DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable); });
             if (_setting.AcquisitionFrameRateEnable)
             {
                 // Suppress the setters while refreshing the frame-rate range so the refresh does
                 // not write back to the device.
                 using (LockOnLoadingParam())
                 {
-                    _setting.SamplingCycle = GetParamValue<double>(DeviceParameterEnum.SamplingCycle);
+                    _setting.SamplingCycle = GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
                     UpdateSamplingCycle();
                 }
             }
@@ -70,7 +69,7 @@ namespace DALMELIO.DorderixRobot3D
         private void OnSetExposure(double value)
         {
             if (IsLoadingParam) return;
-            SetParamValue(DeviceParameterEnum.Exposure, value, x => { _setting.Exposure = x; });
+            SetParamValue(DeviceParameterEnum.Camera3DExposure, value, x => { _setting.Exposure = x; });
         }
 
         private double OnGetExposure()
@@ -81,14 +80,14 @@ namespace DALMELIO.DorderixRobot3D
         private void OnSetPhotosenSitivity(Enum enumValue)
         {
             if (IsLoadingParam) return;
-            SetParamValue(DeviceParameterEnum.PhotosenSitivity, (Mv3dLpPhotosenSitivity)enumValue, x => { _setting.PhotosenSitivity = GetParamValue<Mv3dLpPhotosenSitivity>(DeviceParameterEnum.PhotosenSitivity); });
+            SetParamValue(DeviceParameterEnum.CameraDorderix3DPhotosenSitivity, (Mv3dLpPhotosenSitivity)enumValue, x => { _setting.PhotosenSitivity = GetParamValue<Mv3dLpPhotosenSitivity>(DeviceParameterEnum.CameraDorderix3DPhotosenSitivity); });
             // Exposure is only user-editable in custom sensitivity mode, so its range is refreshed
             // only when that mode becomes active.
             if (_setting.PhotosenSitivity == Mv3dLpPhotosenSitivity.CustomMode)
             {
                 using (LockOnLoadingParam())
                 {
-                    _setting.Exposure = GetParamValue<double>(DeviceParameterEnum.Exposure);
+                    _setting.Exposure = GetParamValue<double>(DeviceParameterEnum.Camera3DExposure);
                     UpdateExposure();
                 }
             }
@@ -98,12 +97,12 @@ namespace DALMELIO.DorderixRobot3D
         private void OnSetTriggerMode(Enum enumValue)
         {
             if (IsLoadingParam) return;
-            SetParamValue(DeviceParameterEnum.TriggerMode, (Dorderix3DTriggerModeEnum)enumValue, x => { _setting.Dorderix3DTriggerMode = GetParamValue<Dorderix3DTriggerModeEnum>(DeviceParameterEnum.TriggerMode); });
+            SetParamValue(DeviceParameterEnum.CameraDorderix3DTriggerMode, (Dorderix3DTriggerModeEnum)enumValue, x => { _setting.Dorderix3DTriggerMode = GetParamValue<Dorderix3DTriggerModeEnum>(DeviceParameterEnum.CameraDorderix3DTriggerMode); });
         }
 
         public override void UpdateControlState()
         {
-            var isEditable = Device.Status == DeviceStatus.OPEN;
+            var isEditable = Device.Status == DeviceStatus.Opened;
             PhotosenSitivity.IsEnabled = isEditable;
             TriggerMode.IsEnabled = isEditable;
             Exposure.IsEnabled = isEditable;
@@ -124,7 +123,7 @@ namespace DALMELIO.DorderixRobot3D
             base.OnDeviceStatusChanged();  //调用基类设备状态更改
             // Ranges and values are loaded from the device only once it is open; the lock keeps
             // the refresh from triggering setters.
-            if (Device.Status == DeviceStatus.OPEN)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 using (LockOnLoadingParam())
                 {
@@ -140,7 +139,7 @@ namespace DALMELIO.DorderixRobot3D
         {
             // Ranges are applied only when the query succeeds and custom mode is active; the value
             // is raised in every case so the display stays current.
-            if (Visitor.GetParamRange(DeviceParameterEnum.Exposure, out var range) == ParamResultEnum.OK)
+            if (Visitor.GetParamRange(DeviceParameterEnum.Camera3DExposure, out var range) == ParamResultEnum.OK)
             {
                 if (_setting.PhotosenSitivity == Mv3dLpPhotosenSitivity.CustomMode && range != null)
                 {
@@ -156,7 +155,7 @@ namespace DALMELIO.DorderixRobot3D
         private void UpdateSamplingCycle()
         {
             // The result code is ignored here; a null range leaves the previous limits in place.
-            Visitor.GetParamRange(DeviceParameterEnum.SamplingCycle, out var range);
+            Visitor.GetParamRange(DeviceParameterEnum.Camera3DSamplingCycle, out var range);
             if (range != null)
             {
                 SamplingCycle.MaxValue = range.Max;
@@ -169,7 +168,7 @@ namespace DALMELIO.DorderixRobot3D
 
         private void UpdateBatchPoint()
         {
-            Visitor.GetParamRange(DeviceParameterEnum.BatchPoint, out var range);
+            Visitor.GetParamRange(DeviceParameterEnum.Camera3DBatchPoint, out var range);
             if (range != null)
             {
                 // Batch point limits are truncated to int, so a fractional increment such as 0.5

@@ -1,4 +1,3 @@
-using Mv3dLp.Net.Structure;
 using DALMELIO.Core.Enums;
 using DALMELIO.DorderixRobot3D;
 using DALMELIO.Models.Base.Specific.Device;
@@ -18,7 +17,7 @@ namespace DALMELIO.DorderixRobot3D
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CAMERA_3D_HIKROBOT;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DDorderixRobot;
 
         protected override Camera3DSettingBase CreateCamera3DSetting()
         {
@@ -35,17 +34,17 @@ namespace DALMELIO.DorderixRobot3D
             // Base parameters are read first, then the specific ones.
             base.DownloadParamValueFromDevice();
             var setting = Setting as Dorderix3DSetting;
-            TryGetParamValueFromVisitor<Mv3dLpPhotosenSitivity>(DeviceParameterEnum.PhotosenSitivity, x => setting.PhotosenSitivity = x, "DownloadParam PhotosenSitivity");
-            TryGetParamValueFromVisitor<bool>(DeviceParameterEnum.AcquisitionFrameRateEnable, x => setting.AcquisitionFrameRateEnable = x, "DownloadParam AcquisitionFrameRateEnable");
-            TryGetParamValueFromVisitor<Dorderix3DTriggerModeEnum>(DeviceParameterEnum.TriggerMode, x => setting.Dorderix3DTriggerMode = x, "DownloadParam Dorderix3DTriggerMode");
+            TryGetParamValueFromVisitor<Mv3dLpPhotosenSitivity>(DeviceParameterEnum.CameraDorderix3DPhotosenSitivity, x => setting.PhotosenSitivity = x, "DownloadParam PhotosenSitivity");
+            TryGetParamValueFromVisitor<bool>(DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable, x => setting.AcquisitionFrameRateEnable = x, "DownloadParam AcquisitionFrameRateEnable");
+            TryGetParamValueFromVisitor<Dorderix3DTriggerModeEnum>(DeviceParameterEnum.CameraDorderix3DTriggerMode, x => setting.Dorderix3DTriggerMode = x, "DownloadParam Dorderix3DTriggerMode");
         }
 
         protected override void UploadParamValueToDevice()
         {
             var setting = Setting as Dorderix3DSetting;
-            TrySetParamValueToVisitor(DeviceParameterEnum.PhotosenSitivity, setting.PhotosenSitivity, "UploadParam PhotosenSitivity");
-            TrySetParamValueToVisitor(DeviceParameterEnum.AcquisitionFrameRateEnable, setting.AcquisitionFrameRateEnable, "UploadParam AcquisitionFrameRateEnable");
-            TrySetParamValueToVisitor(DeviceParameterEnum.TriggerMode, setting.Dorderix3DTriggerMode, "UploadParam Dorderix3DTriggerMode");
+            TrySetParamValueToVisitor(DeviceParameterEnum.CameraDorderix3DPhotosenSitivity, setting.PhotosenSitivity, "UploadParam PhotosenSitivity");
+            TrySetParamValueToVisitor(DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable, setting.AcquisitionFrameRateEnable, "UploadParam AcquisitionFrameRateEnable");
+            TrySetParamValueToVisitor(DeviceParameterEnum.CameraDorderix3DTriggerMode, setting.Dorderix3DTriggerMode, "UploadParam Dorderix3DTriggerMode");
             base.UploadParamValueToDevice();
         }
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Times;
-using DALMELIO.DorderixRobot3D.AGlobal;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
@@ -57,7 +56,7 @@ namespace DALMELIO.DorderixRobot3D
             }
             // Every exception notice is logged, including view-change and unknown types that
             // otherwise take no action.
-            RunningLog.WriteError(VPModule.VP.Server, "Camera3D", "DorderixRobot3D", "0x00700034", $"ExceptionCallBack,ExceptionType:{info.enExceptionType},ExceptionDesc:{info.chExceptionDesc}");
+            RunningLog.WriteError(VPModule.VP, "Camera3D", "DorderixRobot3D", "0x00700034", $"ExceptionCallBack,ExceptionType:{info.enExceptionType},ExceptionDesc:{info.chExceptionDesc}");
         }
         private void OnImageDataCallBack(MV3D_LP_IMAGE_DATA dATA)
         {
@@ -69,19 +68,19 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsConnected)
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Connect camera {_info} start.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Connect camera {_info} start.");
                 // On failure, IsConnected stays false and the method returns quietly, so callers
                 // must check IsConnected afterwards.
                 int nRet = MvCamCtrl.NET.Mv3dLpSDK.MV3D_LP_OpenDeviceByIP(ref _devHandle, _info.IP);
 
                 if (!IsOK(nRet))
                 {
-                    RunningLog.WriteError(VPModule.VP.Server, "Camera3D", "DorderixRobot3D", "0x00700018", GetErrorMsg($"MV3D_LP_OpenDeviceByIP '{_info}'", nRet) ?? "");
+                    RunningLog.WriteError(VPModule.VP, "Camera3D", "DorderixRobot3D", "0x00700018", GetErrorMsg($"MV3D_LP_OpenDeviceByIP '{_info}'", nRet) ?? "");
                     return;
                 }
 
                 if (InstanceLogBase.IsInfoEnable)
-                    RunningLog.WriteInfo(VPModule.VP.Server, "DorderixRobotCamera3D", $"Info={_info} Opened");
+                    RunningLog.WriteInfo(VPModule.VP, "DorderixRobotCamera3D", $"Info={_info} Opened");
 
                 // Must be set before LoadParam because GetParam refuses every read while
                 // IsConnected is false. Otherwise every feature would be marked unsupported.
@@ -98,7 +97,7 @@ namespace DALMELIO.DorderixRobot3D
         public void DisConnect()
         {
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Disonnect camera {_info} start.");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Disonnect camera {_info} start.");
             // Only the first call on a live connection touches the SDK. IsConnected is cleared
             // first, so parameter calls made meanwhile are refused. The handle is zeroed after
             // closing so later SDK calls never receive a closed handle.
@@ -121,7 +120,7 @@ namespace DALMELIO.DorderixRobot3D
         {
             DateTime time1 = DateTime.Now;
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"ReadZMap ({height}) of camera {_info} start.");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"ReadZMap ({height}) of camera {_info} start.");
 
             // 判断传入参数
             double ts = CpuClock.Current;
@@ -163,12 +162,12 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsOK(nRet))
             {
                 string err = GetErrorMsg("MV3D_LP_StartMeasure Failed", nRet);
-                RunningLog.WriteError(VPModule.VP.Server, "Camera3D", "DorderixRobot3D", "0x00700017", "IP=" + _info.IP + " " + err);
+                RunningLog.WriteError(VPModule.VP, "Camera3D", "DorderixRobot3D", "0x00700017", "IP=" + _info.IP + " " + err);
                 Mv3dLpSDK.MV3D_LP_StopMeasure(this._devHandle);
                 return new OperationResult<IZMapData>(err);
             }
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} Start Laser TimeUsed={(CpuClock.Current - ts) * 1000}"+" ms");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} Start Laser TimeUsed={(CpuClock.Current - ts) * 1000}"+" ms");
             OnLaserStatusChanged(Camera3DLaserStatusEnum.Open);
             MV3D_LP_IMAGE_DATA hInputData = new MV3D_LP_IMAGE_DATA();
 
@@ -176,13 +175,13 @@ namespace DALMELIO.DorderixRobot3D
             ts = CpuClock.Current;
             nRet = MvCamCtrl.NET.Mv3dLpSDK.MV3D_LP_GetImage(_devHandle, hInputData, (uint)timeout);
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} MV3D_LP_GetImage TimeUsed={(CpuClock.Current - ts) * 1000}"+" ms");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} MV3D_LP_GetImage TimeUsed={(CpuClock.Current - ts) * 1000}"+" ms");
             // On failure, measurement is stopped so the next call starts from a stopped camera,
             // and an error result is returned instead of throwing.
             if (!IsOK(nRet))
             {
                 string err = GetErrorMsg("MV3D_LP_StartMeasure Failed", nRet);
-                RunningLog.WriteError(VPModule.VP.Server, "Camera3D", "DorderixRobot3D", "0x00700017", "IP=" + _info.IP + " " + err);
+                RunningLog.WriteError(VPModule.VP, "Camera3D", "DorderixRobot3D", "0x00700017", "IP=" + _info.IP + " " + err);
                 MvCamCtrl.NET.Mv3dLpSDK.MV3D_LP_StopMeasure(_devHandle);
                 return new OperationResult<IZMapData>(err);
             }
@@ -209,7 +208,7 @@ namespace DALMELIO.DorderixRobot3D
 
             d1.Data = data;
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} HeightData To ZMapData TimeUsed={(CpuClock.Current - ts) * 1000} ms");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} HeightData To ZMapData TimeUsed={(CpuClock.Current - ts) * 1000} ms");
 
             // 强度图
             if (hInputData.pIntensityData != IntPtr.Zero
@@ -230,7 +229,7 @@ namespace DALMELIO.DorderixRobot3D
 
                 d1.Intensity = data1;
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} IntensityData To ZMapData TimeUsed={(CpuClock.Current - ts) * 1000} ms");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} IntensityData To ZMapData TimeUsed={(CpuClock.Current - ts) * 1000} ms");
             }
 
             // 停止取像
@@ -242,7 +241,7 @@ namespace DALMELIO.DorderixRobot3D
             if(InstanceLogBase.IsDebugEnable)
             {
                 DateTime time2 = DateTime.Now;
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"ReadZMap ({height}) of camera {_info} done, timeused={(time2 - time1).TotalMilliseconds}..");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"ReadZMap ({height}) of camera {_info} done, timeused={(time2 - time1).TotalMilliseconds}..");
             }
 
             return new OperationResult<IZMapData>() { Result = d1, IsSuccess = true };
@@ -282,7 +281,7 @@ namespace DALMELIO.DorderixRobot3D
         private void LoadParam()
         {
             if (InstanceLogBase.IsDebugEnable)
-                RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Load parameters of camera {_info} done.");
+                RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Load parameters of camera {_info} done.");
             TryGetEnumValue("Photosensitivity", out int lpPhotosenSitivity);
             _photosensensitivity = (Mv3dLpPhotosenSitivity)lpPhotosenSitivity;
 
@@ -415,7 +414,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set batchPoint value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set batchPoint value={value}.");
 
                 RangeImageHeight = value;
             }
@@ -430,7 +429,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set SamplingCycle value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set SamplingCycle value={value}.");
 
                 AcquisitionFrameRate = (float)value;
             }
@@ -445,7 +444,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set TriggerMode value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set TriggerMode value={value}.");
 
                 this.Dorderix3DTriggerMode = (Dorderix3DTriggerModeEnum)value;
             }
@@ -462,7 +461,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Width value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Width value={value}.");
                 TrySetIntValue(ref _width, "Height", value);
             }
         }
@@ -475,7 +474,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Height value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Height value={value}.");
                 TrySetIntValue(ref _height, "Height", value);
             }
         }
@@ -488,7 +487,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set RangeImageHeight value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set RangeImageHeight value={value}.");
                 TrySetIntValue(ref _rangeImageHeight, "LSLRangeImgHeight", value);
             }
         }
@@ -501,7 +500,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Exposure value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Exposure value={value}.");
 
                 Exposure = (float)value;
             }
@@ -512,7 +511,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Exposure value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Exposure value={value}.");
                 // Outside custom mode the value is dropped without a camera write and the cached
                 // exposure does not change.
                 if (this.PhotosenSitivity == Mv3dLpPhotosenSitivity.CustomMode)
@@ -530,7 +529,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Gain value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Gain value={value}.");
                 // As with exposure, gain is written only in custom photosensitivity mode.
                 if (this.PhotosenSitivity == Mv3dLpPhotosenSitivity.CustomMode)
                 {
@@ -547,7 +546,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set AcquisitionFrameRate value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set AcquisitionFrameRate value={value}.");
                 TrySetFloatValue(ref _acquisitionFrameRate, "AcquisitionFrameRate", value);
             }
         }
@@ -557,7 +556,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set AcquisitionFrameRateEnable value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set AcquisitionFrameRateEnable value={value}.");
                 TrySetBoolValue(ref _acquisitionFrameRateEnable, "AcquisitionFrameRateEnable", value);
                 // Enabling the frame rate reloads its value and range from the camera, since they
                 // may differ once the rate is enabled.
@@ -582,7 +581,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set PhotosenSitivity value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set PhotosenSitivity value={value}.");
                 TrySetEnumValue(ref _photosensensitivity, "Photosensitivity", value, (x) => (int)x, (x) => (Mv3dLpPhotosenSitivity)x);
                 // Entering custom mode reloads exposure and gain, because the cached values may be
                 // stale from before the switch.
@@ -598,7 +597,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set LpTriggerMode value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set LpTriggerMode value={value}.");
                 TrySetEnumValue(ref _lpTriggerMode, "TriggerMode", value, (x) => (int)x, (x) => (Mv3dLpTriggerMode)x);
             }
         }
@@ -608,7 +607,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set LpTriggerSelector value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set LpTriggerSelector value={value}.");
                 TrySetEnumValue(ref _lpTriggerSelector, "TriggerSelector", value, (x) => (int)x, (x) => (Mv3dLpTriggerSelector)x);
             }
         }
@@ -618,7 +617,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set ImageMode value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set ImageMode value={value}.");
                 TrySetEnumValue(ref _imageMode, "ImageMode", value, (x) => (int)x, (x) => (Mv3dLpImageMode)x);
             }
         }
@@ -631,7 +630,7 @@ namespace DALMELIO.DorderixRobot3D
             set
             {
                 if (InstanceLogBase.IsDebugEnable)
-                    RunningLog.WriteDebug(VPModule.VP.Server, "DorderixRobotCamera3D", $"Set Dorderix3DTriggerMode value={value}.");
+                    RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Dorderix3DTriggerMode value={value}.");
                 // Only a change against the cached mode reaches the camera. If the camera was
                 // changed elsewhere, setting the same mode again sends nothing.
                 if (this._dorderix3DTriggerMode != value)
@@ -884,7 +883,7 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsConnected)
             {
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} GetParam name='{name}' ParamType={paramType} Failed. Since device is not connected");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} GetParam name='{name}' ParamType={paramType} Failed. Since device is not connected");
                 return false;
             }
             using MV3D_LP_PARAM Param = new MV3D_LP_PARAM();
@@ -894,7 +893,7 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsOK(nRet))
             {
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} {GetErrorMsg($"GetParam name='{name}' ParamType={paramType} Failed.", nRet) }");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} {GetErrorMsg($"GetParam name='{name}' ParamType={paramType} Failed.", nRet) }");
 
                 return false;
             }
@@ -918,7 +917,7 @@ namespace DALMELIO.DorderixRobot3D
                     break;
                 default:
                     if (InstanceLogBase.IsWarningEnable)
-                        RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} GetParam Param = '{name}' Failed. ParamType={paramType} not Spoort");
+                        RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} GetParam Param = '{name}' Failed. ParamType={paramType} not Spoort");
                     return false;
             }
             t = (T)obj;
@@ -934,7 +933,7 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsConnected)
             {
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} SetParam name='{name}' Value={value} ParamType={paramType} Failed. Since device is not connected");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} SetParam name='{name}' Value={value} ParamType={paramType} Failed. Since device is not connected");
                 return false;
             }
             using MV3D_LP_PARAM Param = new MV3D_LP_PARAM();
@@ -981,7 +980,7 @@ namespace DALMELIO.DorderixRobot3D
                     break;
                 default:
                     if (InstanceLogBase.IsWarningEnable)
-                        RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"IP={_info.IP} SetParam name='{name}' Value={value} ParamType={paramType} not support");
+                        RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"IP={_info.IP} SetParam name='{name}' Value={value} ParamType={paramType} not support");
                     return false;
             }
             int nRet = Mv3dLpSDK.MV3D_LP_SetParam(this._devHandle, name, Param);
@@ -992,7 +991,7 @@ namespace DALMELIO.DorderixRobot3D
             if (!IsOK(nRet))
             {
                 string err = GetErrorMsg($"SetParam name='{name}' Value={value} ParamType={paramType} Failed", nRet);
-                RunningLog.WriteError(VPModule.VP.Server, "Camera3D", "DorderixRobot3D", "0x00700035", "IP=" + _info.IP + " " + err);
+                RunningLog.WriteError(VPModule.VP, "Camera3D", "DorderixRobot3D", "0x00700035", "IP=" + _info.IP + " " + err);
                 return false;
             }
             return true;
@@ -1035,7 +1034,7 @@ namespace DALMELIO.DorderixRobot3D
             if (value < min || value > max)
             {
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"TrySetFloatValue name='{name}' value='{value}' min={min} max={max}, since value is OutofRange");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"TrySetFloatValue name='{name}' value='{value}' min={min} max={max}, since value is OutofRange");
 
                 value = Math.Min(value, max);
                 value = Math.Max(value, min);
@@ -1079,7 +1078,7 @@ namespace DALMELIO.DorderixRobot3D
             if (value < min || value > max)
             {
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"TrySetIntValue name='{name}' value='{value}' min={min} max={max} increment={inc}, since value is OutofRange");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"TrySetIntValue name='{name}' value='{value}' min={min} max={max} increment={inc}, since value is OutofRange");
 
                 value = (int)Math.Min(value, max);
                 value = (int)Math.Max(value, min);
@@ -1091,7 +1090,7 @@ namespace DALMELIO.DorderixRobot3D
             {
                 value = (int)(min + ((value - min) / inc * inc));
                 if (InstanceLogBase.IsWarningEnable)
-                    RunningLog.WriteWarning(VPModule.VP.Server, "DorderixRobotCamera3D", $"TrySetIntValue value is adjust name='{name}' value='{value}' oriValue={oriValue} min={min} max={max}");
+                    RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera3D", $"TrySetIntValue value is adjust name='{name}' value='{value}' oriValue={oriValue} min={min} max={max}");
             }
             intParam.Dispose();
             return SetParam(name, MV3D_LP_PARAM_TYPE.MV3D_LP_PARAM_TYPE_INT, value);

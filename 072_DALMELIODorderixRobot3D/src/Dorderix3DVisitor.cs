@@ -32,7 +32,7 @@ namespace DALMELIO.DorderixRobot3D
             switch (paramName)
             {
                 // Light brightness is mapped onto the exposure feature's range.
-                case DeviceParameterEnum.LightBright:
+                case DeviceParameterEnum.Camera3DExposure:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -46,7 +46,7 @@ namespace DALMELIO.DorderixRobot3D
                         ret = ParamResultEnum.IsNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.FrameRate:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -61,7 +61,7 @@ namespace DALMELIO.DorderixRobot3D
                     }
                     break;
                 // The AOI line count limit comes from the range image height feature.
-                case DeviceParameterEnum.AOILineMaxCount:
+                case DeviceParameterEnum.Camera3DBatchPoint:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -101,7 +101,7 @@ namespace DALMELIO.DorderixRobot3D
             ParamResultEnum ret = ParamResultEnum.Null;
             switch (paramName)
             {
-                case DeviceParameterEnum.Dorderix3DTriggerMode:
+                case DeviceParameterEnum.CameraDorderix3DTriggerMode:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Needs a Dorderix3DTriggerModeEnum or its boxed int equivalent; another boxed
@@ -113,7 +113,7 @@ namespace DALMELIO.DorderixRobot3D
                         ret = ParamResultEnum.IsNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Dorderix3DAcquisitionFrameRateEnable:
+                case DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.AcquisitionFrameRateEnable = (bool)paramValue;
@@ -123,7 +123,7 @@ namespace DALMELIO.DorderixRobot3D
                         ret = ParamResultEnum.IsNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Dorderix3DPhotosenSitivity:
+                case DeviceParameterEnum.CameraDorderix3DPhotosenSitivity:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.PhotosenSitivity = (Mv3dLpPhotosenSitivity)paramValue;
@@ -158,7 +158,7 @@ namespace DALMELIO.DorderixRobot3D
             ParamResultEnum ret = ParamResultEnum.Null;
             switch (paramName)
             {
-                case DeviceParameterEnum.Dorderix3DTriggerMode:
+                case DeviceParameterEnum.CameraDorderix3DTriggerMode:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.Dorderix3DTriggerMode;
@@ -168,7 +168,7 @@ namespace DALMELIO.DorderixRobot3D
                         ret = ParamResultEnum.IsNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Dorderix3DPhotosenSitivity:
+                case DeviceParameterEnum.CameraDorderix3DPhotosenSitivity:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.PhotosenSitivity;
@@ -178,7 +178,7 @@ namespace DALMELIO.DorderixRobot3D
                         ret = ParamResultEnum.IsNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Dorderix3DAcquisitionFrameRateEnable:
+                case DeviceParameterEnum.CameraDorderix3DAcquisitionFrameRateEnable:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.AcquisitionFrameRateEnable;

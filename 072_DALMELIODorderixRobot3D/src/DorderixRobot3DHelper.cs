@@ -1,4 +1,4 @@
-using Mv3dLp.Net.Structure;
+using MvCamCtrl.NET;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,5 @@
 using System;
+using MvCamCtrl.NET;
 
 namespace DALMELIO.DorderixRobot3D
 {

@@ -14,7 +14,7 @@ namespace DALMELIO.Advantech
     /// </summary>
     public class AdvantechIOCard : IOCardBase
     {
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.AdvantechIOCard;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IOCardAdvantechIO;
 
         public AdvantechIOCard() : base("Advantech")
         {
@@ -39,29 +39,29 @@ namespace DALMELIO.Advantech
         /// </summary>
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Normal)
+            if (Status != DeviceStatus.Opened)
             {
                 var setting = Setting as AdvantechIOCardSetting;
                 // Advantech1 uses a module index enum and supports profile and inversion flags;
                 // Advantech2 uses an integer module index and access modes.
-                if (setting.Protocol == IOCardModelEnum.Advantech1)
+                if (setting.Protocol == IOCardProtocolEnum.Advantech1)
                 {
                     var advantech1Setting = setting.Advantech1Setting;
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IO_DeviceDescription, advantech1Setting.DeviceDescription, "Initialize Set DeviceDescription");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_ModuleIndexEnum, advantech1Setting.ModuleIndex, "Initialize Set ModuleIndexEnum");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardDeviceDescription, advantech1Setting.DeviceDescription, "Initialize Set DeviceDescription");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardModuleIndexEnum, advantech1Setting.ModuleIndex, "Initialize Set ModuleIndexEnum");
 
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_IsInputReverse, advantech1Setting.IsInputReverse, "Initialize Set IsInputReverse");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_IsOutputReverse, advantech1Setting.IsOutputReverse, "Initialize Set IsOutputReverse");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_IsUseProfile, advantech1Setting.IsUseProfile, "Initialize Set IsUseProfile");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_Profile, advantech1Setting.Profile, "Initialize Set Profile");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardIsInputReverse, advantech1Setting.IsInputReverse, "Initialize Set IsInputReverse");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardIsOutputReverse, advantech1Setting.IsOutputReverse, "Initialize Set IsOutputReverse");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardIsUseProfile, advantech1Setting.IsUseProfile, "Initialize Set IsUseProfile");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardProfile, advantech1Setting.Profile, "Initialize Set Profile");
                 }
-                else if (setting.Protocol == IOCardModelEnum.Advantech2)
+                else if (setting.Protocol == IOCardProtocolEnum.Advantech2)
                 {
                     var advantech2Setting = setting.Advantech2Setting;
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IO_DeviceDescription, advantech2Setting.DeviceDescription, "Initialize Set DeviceDescription");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_ModuleIndex, advantech2Setting.ModuleIndex, "Initialize Set ModuleIndex");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_InputMode, advantech2Setting.InputMode, "Initialize Set DeviceDescription");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardAdv_OutputMode, advantech2Setting.OutputMode, "Initialize Set DeviceDescription");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardDeviceDescription, advantech2Setting.DeviceDescription, "Initialize Set DeviceDescription");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardModuleIndex, advantech2Setting.ModuleIndex, "Initialize Set ModuleIndex");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardInputMode, advantech2Setting.InputMode, "Initialize Set DeviceDescription");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.AdvantechIOCardOutputMode, advantech2Setting.OutputMode, "Initialize Set DeviceDescription");
                 }
                 return base.OnInitialize();
             }
@@ -84,10 +84,10 @@ namespace DALMELIO.Advantech
            
 
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Normal)
+            if (Status == DeviceStatus.Opened)
             {
                 var result = TryGetParamValueFromVisitor(
-                    DeviceParameterEnum.IO_ReadIO,
+                    DeviceParameterEnum.ReadData,
                     io,
                     out bool isGroup,
                     nameof(ReadIO)
@@ -95,7 +95,7 @@ namespace DALMELIO.Advantech
 
                 // Inversion is applied only when the read succeeded and only for Advantech1, so a
                 // failed read still returns the raw value.
-                if (result && advS.Protocol == IOCardModelEnum.Advantech1)
+                if (result && advS.Protocol == IOCardProtocolEnum.Advantech1)
                 {
                     if (advS.Advantech1Setting.IsInputReverse)
                     {
@@ -121,12 +121,12 @@ namespace DALMELIO.Advantech
             }
 
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Normal)
+            if (Status == DeviceStatus.Opened)
             {
                 // Listeners get the logical value before any inversion, and the event is raised
                 // before the write, even if the write then fails.
                 RaiseBitValueChanged(io.BitIndex, value, true);
-                if (advS.Protocol == IOCardModelEnum.Advantech1)
+                if (advS.Protocol == IOCardProtocolEnum.Advantech1)
                 {
                     // Output inversion happens after the event, so only the hardware sees the
                     // flipped bit.
@@ -136,7 +136,7 @@ namespace DALMELIO.Advantech
                     }
                 }
                 var result = TrySetParamValueToVisitor(
-                   DeviceParameterEnum.IO_WriteIO,
+                   DeviceParameterEnum.WriteData,
                    value,
                    io,
                    "Write IO"
@@ -162,10 +162,10 @@ namespace DALMELIO.Advantech
 
             EnsureDeviceConnected();
             values = null;
-            if (Status == DeviceStatus.Normal)
+            if (Status == DeviceStatus.Opened)
             {
                 var result = TryGetParamValueFromVisitor(
-                    DeviceParameterEnum.IO_ReadIO,
+                    DeviceParameterEnum.ReadData,
                     groupInfo,
                     out values,
                     nameof(ReadIOGroup)

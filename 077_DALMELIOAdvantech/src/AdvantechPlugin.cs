@@ -36,7 +36,7 @@ namespace DALMELIO.Advantech
             viewModelCreatorFactory.RegisterViewModelCreator(typeof(AdvantechIOCard), device => new IOCard.AdvantechIOCardViewModel(device), dataTemplateKeyCreator);
             // Driver availability for this device type is decided by Helper.HasDriver, regardless
             // of the argument passed in.
-            driverManager.Register(DeviceTypeEnum.AdvantechIOCard, x => IOCard.Helper.HasDriver);
+            driverManager.Register(DeviceTypeEnum.IOCardAdvantechIO, x => IOCard.Helper.HasDriver);
             IsInitialized = true;
         }
 

@@ -8,7 +8,7 @@ namespace DALMELIO.LeadShine.IOCard
 {
     class LeadShineIOCard : IOCardBase
     {
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IOCARD_LeadShine;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IOCardLeadShineIO;
 
         /// <summary>
         /// 创建实例.
@@ -33,15 +33,15 @@ namespace DALMELIO.LeadShine.IOCard
         /// </summary>
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.VP_DEVICE_STATUS_OK)
+            if (Status != DeviceStatus.Opened)
             {
                 var leadSetting = Setting as LeadShineIOCardSetting;
-                if (leadSetting.Protocol == IOCardModelEnum.LeadShine)
+                if (leadSetting.Protocol == IOCardProtocolEnum.LeadShine)
                 {
                     var setting = leadSetting.leadShineSetting;
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IS_READ_REVERSE, setting.IsInputReverse, "Initialize Set IsInputReverse");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IS_WRITE_REVERSE, setting.IsOutputReverse, "Initialize Set IsOutputReverse");
-                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCARD_CARD_NO, leadSetting.CardNo, "Initialize CardNo");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.LeadShineIOCardIsInputReverse, setting.IsInputReverse, "Initialize Set IsInputReverse");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.LeadShineIOCardIsOutputReverse, setting.IsOutputReverse, "Initialize Set IsOutputReverse");
+                    TrySetParamValueToVisitor(DeviceParameterEnum.IOCardNo, leadSetting.CardNo, "Initialize CardNo");
                 }
             }
             return base.OnInitialize();
@@ -60,12 +60,12 @@ namespace DALMELIO.LeadShine.IOCard
                 return _simulator.WriteIO(io, value);
             }
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.VP_DEVICE_STATUS_OK)
+            if (Status == DeviceStatus.Opened)
             {
                 // The change event is raised before the write is attempted, so listeners see the
                 // new value even if the write then fails.
                 RaiseBitValueChanged(io.BitIndex, value, true);
-                return TrySetParamValueToVisitor(DeviceParameterEnum.IO_OUTPUT, value, io, "WriteIO");
+                return TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, value, io, "WriteIO");
             }
             return false;
         }
@@ -79,13 +79,13 @@ namespace DALMELIO.LeadShine.IOCard
                 _simulator.ReadIO(io, out var value);
                 return value;
             }
-            if (Status == DeviceStatus.VP_DEVICE_STATUS_OK)
+            if (Status == DeviceStatus.Opened)
             {
                 // Inversion is applied only when the read succeeds; on failure the default false
                 // is returned without inversion.
-                if (TryGetParamValueFromVisitor(DeviceParameterEnum.IO_INPUT, io, out bool value, "ReadIO"))
+                if (TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, io, out bool value, "ReadIO"))
                 {
-                    if (leadSetting.Protocol == IOCardModelEnum.LeadShine &&
+                    if (leadSetting.Protocol == IOCardProtocolEnum.LeadShine &&
                         leadSetting.leadShineSetting.IsInputReverse)
                     {
                         value = !value;
@@ -107,8 +107,8 @@ namespace DALMELIO.LeadShine.IOCard
             EnsureDeviceConnected();
             // values is reset so that a non-OK status returns false with a null array.
             values = null;
-            return Status == DeviceStatus.VP_DEVICE_STATUS_OK &&
-                TryGetParamValueFromVisitor(DeviceParameterEnum.IO_INPUT, groupInfo, out values, "ReadIOGroup");
+            return Status == DeviceStatus.Opened &&
+                TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, groupInfo, out values, "ReadIOGroup");
         }
     }
 }

@@ -74,7 +74,7 @@ namespace DALMELIO.LeadShine.IOCard
                     for (int k = 0; k < count; k++)
                     {
                         bool value = _ioOutputCacheStates[k];
-                        if (leadSetting.Protocol == IOCardModelEnum.LeadShine &&
+                        if (leadSetting.Protocol == IOCardProtocolEnum.LeadShine &&
                             leadSetting.leadShineSetting.IsOutputReverse)
                         {
                             value = !value;
@@ -106,7 +106,7 @@ namespace DALMELIO.LeadShine.IOCard
                 for (int i = 0; i < size; i++)
                 {
                     bool isActive = _ioCacheStates[i];
-                    if (leadSetting.Protocol == IOCardModelEnum.LeadShine &&
+                    if (leadSetting.Protocol == IOCardProtocolEnum.LeadShine &&
                         leadSetting.leadShineSetting.IsInputReverse)
                     {
                         isActive = !isActive;

@@ -16,7 +16,7 @@ namespace DALMELIO.LeadShine.IOCard
         public LeadShineSetting leadShineSetting { get; }
         public LeadShineIOCardSetting()
         {
-            Model = IOCardModelEnum.LeadShine;
+            Model = IOCardModelEnum.LeadShineIOC0640;
             leadShineSetting = new LeadShineSetting();
             CardNo = 0;
         }
@@ -42,7 +42,7 @@ namespace DALMELIO.LeadShine.IOCard
         protected override void OnReset()
         {
             base.OnReset();
-            Model = IOCardModelEnum.LeadShine;
+            Model = IOCardModelEnum.LeadShineIOC0640;
             // Null-conditional because base constructors may call OnReset before leadShineSetting
             // is assigned.
             leadShineSetting?.Reset();

@@ -4,7 +4,6 @@ using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.Device.IOCard;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
-using DALMELIO.Services.Zalnovio.Dialogs;
 
 namespace DALMELIO.LeadShine.IOCard
 {
@@ -52,7 +51,7 @@ namespace DALMELIO.LeadShine.IOCard
         {
             // Settings are editable only while the device is not connected, so card number and
             // detail items lock during a connection.
-            var isEnable = Device.Status != DeviceStatus.Connected;
+            var isEnable = Device.Status != DeviceStatus.Opened;
             CardNo.IsEnabled = isEnable;
             // LeadShine 사용시
             if (Protocol == IOCardProtocolEnum.LeadShine)

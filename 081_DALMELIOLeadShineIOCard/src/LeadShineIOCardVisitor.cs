@@ -60,32 +60,32 @@ namespace DALMELIO.LeadShine.IOCard
             bool isBreak = false;
             switch (paramName)
             {
-                case DeviceParameterEnum.Description:
+                case DeviceParameterEnum.LeadShineIOCardDeviceDescription:
                     // Throws if paramValue is null; the other cases also throw on null or on a
                     // value of the wrong type because of the casts.
                     _description = paramValue.ToString();
                     break;
 
-                case DeviceParameterEnum.InputMode:
+                case DeviceParameterEnum.LeadShineIOCardInputMode:
                     _inputMode = (AccessModeEnum)paramValue;
                     break;
 
-                case DeviceParameterEnum.OutputMode:
+                case DeviceParameterEnum.LeadShineIOCardOutputMode:
                     _outputMode = (AccessModeEnum)paramValue;
                     break;
 
-                case DeviceParameterEnum.IsInputReverse:
+                case DeviceParameterEnum.LeadShineIOCardIsInputReverse:
                     _isInputReverse = (bool)paramValue;
                     break;
 
-                case DeviceParameterEnum.IsOutputReverse:
+                case DeviceParameterEnum.LeadShineIOCardIsOutputReverse:
                     _isOutputReverse = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.ModuleIndex:
+                case DeviceParameterEnum.LeadShineIOCardModuleIndex:
                     _moduleIndex = (int)paramValue;
                     break;
 
-                case DeviceParameterEnum.CardNo:
+                case DeviceParameterEnum.IOCardNo:
                     _cardNo = (int)paramValue;
                     break;
 
@@ -113,32 +113,32 @@ namespace DALMELIO.LeadShine.IOCard
             paramValue = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.InputMode:
+                case DeviceParameterEnum.LeadShineIOCardInputMode:
                     paramValue = _inputMode;
                     break;
 
-                case DeviceParameterEnum.OutputMode:
+                case DeviceParameterEnum.LeadShineIOCardOutputMode:
                     paramValue = _outputMode;
                     break;
 
-                case DeviceParameterEnum.IsInputReverse:
+                case DeviceParameterEnum.LeadShineIOCardIsInputReverse:
                     paramValue = _isInputReverse;
                     break;
 
-                case DeviceParameterEnum.IsOutputReverse:
+                case DeviceParameterEnum.LeadShineIOCardIsOutputReverse:
                     paramValue = _isOutputReverse;
                     break;
 
-                case DeviceParameterEnum.Description:
+                case DeviceParameterEnum.LeadShineIOCardDeviceDescription:
                     paramValue = _description;
                     break;
 
-                case DeviceParameterEnum.ModuleIndex:
+                case DeviceParameterEnum.LeadShineIOCardModuleIndex:
                     paramValue = _moduleIndex;
                     break;
                 // 디바이스에서 IOInfo로 부터 IO값을 읽어온다
-                case DeviceParameterEnum.RawValue:
-                    // RawValue needs a live connection; otherwise paramValue stays null and
+                case DeviceParameterEnum.ReadData:
+                    // Reading needs a live connection; otherwise paramValue stays null and
                     // DeviceNotConnected is returned.
                     if (IsConnected == false)
                     {
@@ -166,7 +166,7 @@ namespace DALMELIO.LeadShine.IOCard
                     break;
 
                 // LeadShine 보드내 지원가능 모델 정보
-                case DeviceParameterEnum.SupportedDevices:
+                case DeviceParameterEnum.LeadShineIOCardDeviceDescriptionList:
                     // The supported lists are filled lazily on first request; the Count check here
                     // is repeated under a lock inside the update methods.
                     if (_supportedDevices.Count == 0)
@@ -174,13 +174,13 @@ namespace DALMELIO.LeadShine.IOCard
                         UpdateSupportedDevices();
                     }
 
-                    // SupportedDevices returns only the descriptions, while Nodes returns the node
+                    // The description list returns only the descriptions, the node list returns the node
                     // objects themselves.
                     paramValue = _supportedDevices.Select(x => x.Description).ToArray();
                     break;
 
                 // 지원가능 입력 모드 enum값
-                case DeviceParameterEnum.SupportedInputModes:
+                case DeviceParameterEnum.LeadShineIOCardInputModeList:
                     if (_supportedInputModes.Count == 0)
                     {
                         UpdateInputModes();
@@ -190,7 +190,7 @@ namespace DALMELIO.LeadShine.IOCard
                     break;
 
                 // 지원가능 출력 모드 enum값
-                case DeviceParameterEnum.SupportedOutputModes:
+                case DeviceParameterEnum.LeadShineIOCardOutputModeList:
                     if (_supportedOutputModes.Count == 0)
                     {
                         UpdateOutputModes();
@@ -200,7 +200,7 @@ namespace DALMELIO.LeadShine.IOCard
                     break;
 
                 // LeadShine 보드내 Node정보 값
-                case DeviceParameterEnum.Nodes:
+                case DeviceParameterEnum.LeadShineIOCardDeviceNodeList:
                     if (_supportedDevices.Count == 0)
                     {
                         UpdateSupportedDevices();

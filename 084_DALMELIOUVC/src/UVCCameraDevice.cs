@@ -14,6 +14,7 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
+using CaptureProperty = OpenCvSharp.VideoCaptureProperties;
 
 namespace DALMELIO.UVC
 {

@@ -79,7 +79,7 @@ namespace DALMELIO.UVC
         protected override void OnDeviceStatusChanged()
         {
             base.OnDeviceStatusChanged();
-            if (Device.Status == DeviceStatus.Connected)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 // The saved resolution is pushed to the camera first. It is then selected in the
                 // list only if the camera reports it, so an unsupported saved value leaves the

@@ -1,4 +1,5 @@
 using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 
 namespace DALMELIO.UVC
@@ -28,12 +29,12 @@ namespace DALMELIO.UVC
             var vmCreatorFactory = factory.DeviceVMCreatorFactory;
             var driverManager = factory.DeviceDriverManager;
 
-            // "Camera.UVC" must match the key given to the driver manager below.
+            // "Camera.UVC" is the key that DeviceHelper maps to CameraUVC, the type given to the driver manager below.
             factory.RegisterCreator("Camera.UVC", (name) => new UVCCamera(PluginName));
             vmCreatorFactory.RegisterViewModelCreator(typeof(UVCCamera), device => new UVCCameraViewModel((UVCCamera)device), null);
 
             // The driver check always succeeds, consistent with UVCCameraVistor.HasDriver.
-            driverManager.Register("Camera.UVC", _ => { return true; });
+            driverManager.Register(DeviceTypeEnum.CameraUVC, _ => { return true; });
             IsInitialized = true;
         }
 

@@ -17,7 +17,7 @@ namespace DALMELIO.MindVision
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera_MindVision;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraMindVision;
 
         protected override CameraSettingBase CreateCameraSetting()
         {

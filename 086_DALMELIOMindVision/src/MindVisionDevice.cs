@@ -1,4 +1,4 @@
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using MVSDK;
 using System;
 using System.Collections.Generic;
@@ -1663,8 +1663,8 @@ namespace DALMELIO.MindVision
                         // true = Continuous acquisition
                         AcquisitionMode = CameraAcquisitionModeEnum.Cycle;
                         break;
-                    case MindVisionEnum.MVTriggerModeEnum.Soft:
-                    case MindVisionEnum.MVTriggerModeEnum.Hard:
+                    case MindVisionEnum.MVTriggerModeEnum.Software:
+                    case MindVisionEnum.MVTriggerModeEnum.FrameStart:
                         // false = Trigger acquisition
                         AcquisitionMode = CameraAcquisitionModeEnum.Trigger;
                         break;

@@ -38,15 +38,15 @@ namespace DALMELIO.MindVision
             var creatorVMFactory = factory.DeviceVMCreatorFactory;
             var driverManager = factory.DeviceDriverManager;
 
-            // This key must match the one given to the driver manager below, or the camera type is
-            // offered without the driver check.
+            // This key must be the one DeviceHelper maps to the type given to the driver manager
+            // below, or the camera type is offered without the driver check.
             factory.RegisterCreator("Camera.MindVision", x => new MindVisionCamera());
 
             // 视图模型的创建
             creatorVMFactory.RegisterViewModelCreator(typeof(MindVisionCamera), device => new MindVisionCameraViewModel((MindVisionCamera)device));
 
             // 安装驱动后启用本插件的检查方法
-            driverManager.Register("Camera.MindVision", d => MindVisionHelper.HasDriver);
+            driverManager.Register(DeviceTypeEnum.CameraMindVision, d => MindVisionHelper.HasDriver);
             // 已经初始化完毕了
             IsInitialized = true;
         }

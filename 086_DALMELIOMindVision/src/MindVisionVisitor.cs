@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Enums;
+using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
@@ -240,7 +241,7 @@ namespace DALMELIO.MindVision
             bool isBase = false;
             switch (paramName)
             {
-                case DeviceParameterEnum.PixelFormat:
+                case DeviceParameterEnum.CurrentFormat:
                     paramValue = _currentPixelFormat;
                     break;
                 case DeviceParameterEnum.PixelFormats:
@@ -252,7 +253,7 @@ namespace DALMELIO.MindVision
                 case DeviceParameterEnum.TriggerMode:
                     paramValue = _triggerMode;
                     break;
-                case DeviceParameterEnum.UseHardTrigger:
+                case DeviceParameterEnum.HardTrigger:
                     // Hard triggering is reported as true only for FrameStart mode.
                     paramValue = _triggerMode == MVTriggerModeEnum.FrameStart;
                     break;                
@@ -291,7 +292,7 @@ namespace DALMELIO.MindVision
             {
                 switch (paramName)
                 {               
-                    case DeviceParameterEnum.PixelFormat:
+                    case DeviceParameterEnum.CurrentFormat:
                         // Pixel format may be set when either connected or open, while the trigger
                         // settings below need a connection.
                         if (IsConnected || IsOpen)
@@ -412,16 +413,16 @@ namespace DALMELIO.MindVision
             var features = CameraFeatures;
             switch (paramName)
             {
-                case DeviceParameterEnum.X:
+                case DeviceParameterEnum.CropX:
                     _device.X = paramValue;
                     break;
-                case DeviceParameterEnum.Y:
+                case DeviceParameterEnum.CropY:
                     _device.Y = paramValue;
                     break;
-                case DeviceParameterEnum.Width:
+                case DeviceParameterEnum.CropWidth:
                     _device.Width = paramValue;
                     break;
-                case DeviceParameterEnum.Height:
+                case DeviceParameterEnum.CropHeight:
                     _device.Height = paramValue;
                     break;
             }

@@ -9,7 +9,7 @@ namespace DALMELIO.OPT
         /// The name passed to the base identifies this camera type in the device framework.
         /// </summary>
         public OPTCamera() : base("OPTCamera") { }
-        public override DeviceTypeEnum DeviceType { get { return DeviceTypeEnum.OPTCamera; } }
+        public override DeviceTypeEnum DeviceType { get { return DeviceTypeEnum.CameraOPT; } }
 
 
         protected override CameraSettingBase CreateCameraSetting()

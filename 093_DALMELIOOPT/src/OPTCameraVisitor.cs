@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Dto;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 
@@ -160,7 +159,7 @@ namespace DALMELIO.OPT
                         ret = ParamResultEnum.NonSupported;
                     }
                     break;
-                case DeviceParameterEnum.CameraAcquisition:
+                case DeviceParameterEnum.HardTrigger:
                     if (IsConnected && device != null)
                     {
                         // Acquisition counts as on when either frame-start or line-start
@@ -256,7 +255,7 @@ namespace DALMELIO.OPT
                         ret = ParamResultEnum.NonSupported;
                     }
                     break;
-                case DeviceParameterEnum.CameraAcquisition:
+                case DeviceParameterEnum.HardTrigger:
                     // Trigger source is changed even when hard triggering is unsupported and
                     // ParameterNotWritable is returned.
                     if (IsConnected && device != null)

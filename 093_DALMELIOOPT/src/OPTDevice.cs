@@ -1,4 +1,4 @@
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using SciCamera.Net;
 using System;
 using System.Collections.Generic;
@@ -530,7 +530,7 @@ namespace DALMELIO.OPT
                 uint __subNetmask =
                    BitConverter.ToUInt32(IPAddress.Parse(subNetmaskText).GetAddressBytes().ToArray(), 0);
                 uint __defaultGateway =
-                   BitConverter.ToUInt32(IPAddress.Parse(defaultGatewayText).GetAddressBytes().Reverse().ToArray(), 0);
+                   BitConverter.ToUInt32(Enumerable.Reverse(IPAddress.Parse(defaultGatewayText).GetAddressBytes()).ToArray(), 0);
                 // Writes the camera's current IP back together with the fixed mask and gateway.
                 // Any non-zero result aborts the connect.
                 if (SciCam.Gige_ModifyCamIp(serialNumber, device.ip, __subNetmask, __defaultGateway) != 0)
@@ -1021,7 +1021,7 @@ namespace DALMELIO.OPT
 
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            return new ImageDataImpl(bmp, (int)bmp.Width, (int)bmp.Height);
+            return new ImageDataImpl(bmp, (int)bmp.Width, (int)bmp.Height, ImageType.Bitmap);
         }
         /// <summary>
         /// Turns one payload into a Bitmap, converting mono formats to Mono8 and everything else to

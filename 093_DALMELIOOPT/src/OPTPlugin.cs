@@ -42,7 +42,7 @@ namespace DALMELIO.OPT
 
             // The driver check ignores the device and only reports whether the helper found a
             // driver.
-            driverManager.Register(DeviceTypeEnum.OPTCamera, ((d)=> {
+            driverManager.Register(DeviceTypeEnum.CameraOPT, ((d)=> {
 
                 return OPTCameraHelper.HasDriver;
             }));

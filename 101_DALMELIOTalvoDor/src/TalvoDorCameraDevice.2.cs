@@ -1,4 +1,5 @@
 using ThridLibray;
+using IDevice = ThridLibray.IDevice;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -69,7 +70,7 @@ namespace DALMELIO.TalvoDor
         /// </summary>
         private void LoadIOInfos()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), "Load IO infos.");
             _ioInfos.Clear();
             var ioInfos = _ioInfos;
@@ -106,7 +107,7 @@ namespace DALMELIO.TalvoDor
                     var mode = lineModeEnumParam.GetValue();
                     if (Enum.TryParse<CameraLineModeEnum>(mode, out var lineMode) == false)
                     {
-                        if (RunningLog.InstanceLogBase.IsWarningEnable)
+                        if (RunningLog.IsWarningEnable)
                             RunningLog.WriteWarning(VPModule.VC, "TalvoDorCamera", $"LoadIOInfos Cannot parse line mode of {mode}");
                         continue;
                     }
@@ -156,7 +157,7 @@ namespace DALMELIO.TalvoDor
         /// </summary>
         public bool EnableStroboscopic(string line)
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Enable stroboscopic line={line}.");
             DisableStroboscopic();
 
@@ -194,7 +195,7 @@ namespace DALMELIO.TalvoDor
 
         public void DisableStroboscopic()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Disable stroboscopic of all line.");
             foreach (var info in IOInfos.Values)
             {
@@ -261,7 +262,7 @@ namespace DALMELIO.TalvoDor
             get { return _pixelFormat; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Format {value}.");
                 // Trigger mode is held Off while the format changes, and the parameters whose
                 // ranges depend on the format are reread inside that same scope.
@@ -278,7 +279,7 @@ namespace DALMELIO.TalvoDor
             get { return _exposure; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Exposure {value}.");
                 TrySetFloatValue(ref _exposure, ParametrizeNameSet.ExposureTime, value);
             }
@@ -289,7 +290,7 @@ namespace DALMELIO.TalvoDor
             get { return _gain; }
             set 
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Gain {value}.");
                 TrySetFloatValue(ref _gain, ParametrizeNameSet.GainRaw, value);
             }
@@ -300,7 +301,7 @@ namespace DALMELIO.TalvoDor
             get { return _gamma; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Gamma {value}.");
                 TrySetFloatValue(ref _gamma, ParametrizeNameSet.Gamma, value); 
             }
@@ -317,7 +318,7 @@ namespace DALMELIO.TalvoDor
             get { return _lineDebouncerTime; }
             set 
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set LineDebouncerTime {value}.");
                 TrySetFloatValue(ref _lineDebouncerTime, ParametrizeNameSet.IOLineDebouncerTimeAbs, value); 
             }
@@ -327,7 +328,7 @@ namespace DALMELIO.TalvoDor
             get { return _x; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set X {value}.");
                 TrySetIntValue(ref _x, ParametrizeNameSet.ImageOffsetX, value);
 
@@ -343,7 +344,7 @@ namespace DALMELIO.TalvoDor
             get { return _y; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Y {value}.");
                 TrySetIntValue(ref _y, ParametrizeNameSet.ImageOffsetY, value);
 
@@ -357,7 +358,7 @@ namespace DALMELIO.TalvoDor
             get { return _width; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Width {value}.");
                 TrySetIntValue(ref _width, ParametrizeNameSet.ImageWidth, value);
 
@@ -371,7 +372,7 @@ namespace DALMELIO.TalvoDor
             get { return _height; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set Height {value}.");
                 TrySetIntValue(ref _height, ParametrizeNameSet.ImageHeight, value);
 
@@ -393,7 +394,7 @@ namespace DALMELIO.TalvoDor
             get { return _exposureAuto; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set AutoExposureType {value}.");
                 TrySetEnumValue(
                         ref _exposureAuto, 
@@ -412,7 +413,7 @@ namespace DALMELIO.TalvoDor
             get { return _triggerSource; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set TriggerSource {value}.");
                 TrySetEnumValue(
                         ref _triggerSource, 
@@ -431,7 +432,7 @@ namespace DALMELIO.TalvoDor
             get { return _triggerActivation; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set TriggerActivation {value}.");
                 TrySetEnumValue(
                         ref _triggerActivation,
@@ -450,7 +451,7 @@ namespace DALMELIO.TalvoDor
             get { return _triggerSelector; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set TriggerSelector {value}.");
                 TrySetEnumValue(
                         ref _triggerSelector,
@@ -473,7 +474,7 @@ namespace DALMELIO.TalvoDor
                 // the stream.
                 if (value != _triggerMode)
                 {
-                    if (RunningLog.InstanceLogBase.IsDebugEnable)
+                    if (RunningLog.IsDebugEnable)
                         RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set TriggerMode {value}.");
                     TrySetEnumValue(ref _triggerMode,
                             ParametrizeNameSet.TriggerMode,
@@ -499,7 +500,7 @@ namespace DALMELIO.TalvoDor
                         RegisterImageCallback();
                         _device.TriggerSet.Open(CameraHelper.ConvertTriggerSourceToString(TriggerSource));
                         // In trigger mode the stream delivers frames through ImageCallbackFunc.
-                        _device.StreamGrabber.Start(GrabStrategyEnum.OneByOne, GrabLoop.ProvidedByStream);
+                        _device.StreamGrabber.Start(GrabStrategyEnum.grabStrartegySequential, GrabLoop.ProvidedByStreamGrabber);
                     }
                     else
                     {
@@ -523,7 +524,7 @@ namespace DALMELIO.TalvoDor
             get { return _triggerDelay; }
             set 
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set TriggerDelay {value}.");
                 TrySetFloatValue(ref _triggerDelay, ParametrizeNameSet.TriggerDelay, value); 
             }
@@ -537,7 +538,7 @@ namespace DALMELIO.TalvoDor
             get { return _acquisitionFrequency; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set AcquisitionFrequency {value}.");
                 TrySetFloatValue(ref _acquisitionFrequency, ParametrizeNameSet.AcquisitionLineRate, value);
             }
@@ -547,7 +548,7 @@ namespace DALMELIO.TalvoDor
             get { return _acquisitionMode; }
             set
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Set AcquisitionMode {value}.");
                 TrySetEnumValue(
                         ref _acquisitionMode,

@@ -9,16 +9,16 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Device.Camera;
 using ThridLibray;
+using IDevice = ThridLibray.IDevice;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Log;
 using MVSDK_Net;
-using DALMELIO.Algorithm.Wrapper.CameraAndLighting;
 using System.Runtime.InteropServices;
 using DALMELIO.Core.Enums;
 using System.Linq;
 using DALMELIO.Core.Times;
 using DALMELIO.Algorithm.Wrapper.Tool;
-using WelmeFen.BasicFunctions;
+using static WelmeFen.BasicFunctions;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 
 namespace DALMELIO.TalvoDor
@@ -108,7 +108,7 @@ namespace DALMELIO.TalvoDor
         /// </summary>
         void OnClose()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
 				RunningLog.WriteDebug(VPModule.VC, "TalvoDor", $"Disconnect camera {Info.DeviceInfo.Key}.");
             if (_device != null)
                 _device.ConnectionLost -= Camera_ConnectionLost;
@@ -132,7 +132,7 @@ namespace DALMELIO.TalvoDor
 
         public void Open()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Open camera {Info.DeviceInfo.Key} start.");
             // When the key is not found, the device list is refreshed once and the lookup retried,
             // which covers a camera attached after the last enumeration.
@@ -190,7 +190,7 @@ namespace DALMELIO.TalvoDor
             // The callback is registered last, once the device and its parameters are ready.
             RegisterImageCallback();
 
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Open camera {Info.DeviceInfo.Key} done.");
         }
 
@@ -212,7 +212,7 @@ namespace DALMELIO.TalvoDor
         {
             if (IsOpen)
             {
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Load parameters from camera {Info.DeviceInfo.Key} when format changed.");
                 var device = _device;
                 var features = this.Features;
@@ -232,7 +232,7 @@ namespace DALMELIO.TalvoDor
         /// <param name="device"></param>
         private void LoadParamFromCamera(IDevice device)
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"Load parameters from camera {Info.DeviceInfo.Key}.");
             var features = this.Features;
             LoadEnumFeature(device, "DeviceScanType", features.DeviceScanType, out var scanType);
@@ -389,14 +389,14 @@ namespace DALMELIO.TalvoDor
             value = null;
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetEnumValue name='{name.Name}' Failed. Since device is not opened");
                 return false;
             }
             var parameter = _device.ParameterCollection[name];
             if (parameter == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetEnumValue name='{name.Name}' Failed. since parameter is not found");
                 return false;
             }
@@ -468,21 +468,21 @@ namespace DALMELIO.TalvoDor
         {
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetEnumValue name='{name.Name}' value='{value}' Failed. Since device is not opened");
                 return false;
             }
             var param = _device.ParameterCollection[name];
             if (param == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetEnumValue name='{name.Name}' value='{value}' Failed. since parameter is not found");
                 return false;
             }
             // The value is checked against the camera's allowed entries before it is written.
             if (param.CanSetValue(value) == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetEnumValue name='{name.Name}' value='{value}' Failed. since value is not valid");
                 return false;
             }
@@ -496,7 +496,7 @@ namespace DALMELIO.TalvoDor
 
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetFloatValue name='{name.Name}' Failed. Since device is not opened");
                 return false;
             }
@@ -505,7 +505,7 @@ namespace DALMELIO.TalvoDor
 
             if (parameter == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetFloatValue name='{name.Name}' Failed. Since parameter is not found");
                 return false;
             }
@@ -519,7 +519,7 @@ namespace DALMELIO.TalvoDor
         {
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetFloatValue name='{name.Name}' value='{value}' Failed. Since device is not opened");
                 return false;
             }
@@ -528,7 +528,7 @@ namespace DALMELIO.TalvoDor
 
             if (param == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetFloatValue name='{name.Name}' value='{value}' Failed. since parameter is not found");
                 return false;
             }
@@ -539,7 +539,7 @@ namespace DALMELIO.TalvoDor
             // true. For example, with a range of 10 to 1000, a request of 5000 writes 1000.
             if (value < min || value > max)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetFloatValue name='{name.Name}' value='{value}' min={min} max={max} Failed. since parameter is out of range");
                 // oldValue in the ref overload still receives the requested value and not the
                 // clamped one.
@@ -558,7 +558,7 @@ namespace DALMELIO.TalvoDor
 
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetIntValue name='{name.Name}' Failed. Since device is not opened");
                 return false;
             }
@@ -567,7 +567,7 @@ namespace DALMELIO.TalvoDor
 
             if (parameter == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetIntValue name='{name.Name}' Failed. Since parameter is not found");
                 return false;
             }
@@ -581,7 +581,7 @@ namespace DALMELIO.TalvoDor
         {
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetIntValue name='{name.Name}' value='{value}' Failed. Since device is not opened");
                 return false;
             }
@@ -590,7 +590,7 @@ namespace DALMELIO.TalvoDor
 
             if (param == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetIntValue name='{name.Name}' value='{value}' Failed. since parameter is not found");
                 return false;
             }
@@ -600,7 +600,7 @@ namespace DALMELIO.TalvoDor
             var step = (int)param.GetIncrement();
             if (value < min || value > max)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
 					RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetFloatValue name='{name.Name}' value='{value}' min={min} max={max} increment={step} Failed. since parameter is out of range");
                 // Comparing through long avoids overflow when the limits do not fit in an int.
                 value = (int)Math.Min((long)value, max);
@@ -624,7 +624,7 @@ namespace DALMELIO.TalvoDor
 
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                     RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetBoolValue name='{name.Name}' Failed. Since device is not opened");
                 return false;
             }
@@ -633,7 +633,7 @@ namespace DALMELIO.TalvoDor
 
             if (parameter == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                     RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TryGetBoolValue name='{name.Name}' Failed. Since parameter is not found");
 
                 return false;
@@ -648,7 +648,7 @@ namespace DALMELIO.TalvoDor
         {
             if (IsOpen == false)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                     RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetBoolValue name='{name.Name}' value='{value}' Failed. Since device is not opened");
                 return false;
             }
@@ -657,7 +657,7 @@ namespace DALMELIO.TalvoDor
 
             if (param == null)
             {
-                if (RunningLog.InstanceLogBase.IsWarningEnable)
+                if (RunningLog.IsWarningEnable)
                     RunningLog.WriteWarning(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} TrySetBoolValue name='{name.Name}' value='{value}' Failed. since parameter is not found");
                 return false;
             }
@@ -677,7 +677,7 @@ namespace DALMELIO.TalvoDor
         /// </summary>
         public void StartGrabbing()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"StartGrabbing camera {Info.DeviceInfo.Key}.");
             lock (_snaplock)
             {
@@ -704,7 +704,7 @@ namespace DALMELIO.TalvoDor
                     _device.StreamGrabber.Stop();
                     _device.TriggerSet.Close();
                     AcquisitionMode = CameraAcquisitionModeEnum.Continous;
-                    _device.StreamGrabber.Start(GrabStrategyEnum.OneByOne,GrabLoop.ProvidedByUser);
+                    _device.StreamGrabber.Start(GrabStrategyEnum.grabStrartegySequential,GrabLoop.ProvidedByUser);
                     // In continuous mode the callback is removed, so frames are taken only through
                     // RetrieveImage while IsGrabbing is true.
                     UnregisterImageCallback();
@@ -717,7 +717,7 @@ namespace DALMELIO.TalvoDor
 
         public void StopGrabbing()
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"StopGrabbing camera {Info.DeviceInfo.Key}.");
             StopGrabber(_device);
             IsGrabbing = false;
@@ -757,7 +757,7 @@ namespace DALMELIO.TalvoDor
         {
             var frame = e.GrabResult;
             DateTime nowTime = DateTime.Now;
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} ImageCallbackFunc start BlockID={frame.BlockID} TimeStamp={frame.TimeStamp} " +
                     $"PixelFmt={frame.PixelFmt} ImageSize={frame.ImageSize}");
 
@@ -847,7 +847,7 @@ namespace DALMELIO.TalvoDor
             finally
             {
                 _snapImageWaitEvent.Set();
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                 {
                     DateTime now = DateTime.Now;
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} ImageCallbackFunc done BlockID={frame.BlockID} TimeStamp={frame.TimeStamp} PixelFmt={frame.PixelFmt} ImageSize={frame.ImageSize}, timeused={(now - nowTime).TotalMilliseconds}.");
@@ -864,7 +864,7 @@ namespace DALMELIO.TalvoDor
 
         private IImageData OnGrabImage(int timeout)
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} OnGrabImage start.");
 
             lock (_bufferlock)
@@ -895,7 +895,7 @@ namespace DALMELIO.TalvoDor
                     RunningLog.WriteError(VPModule.VC, "Camera", "Rayple", "0x00700011", $"SN={Info.SN} Grab image failed.");
                     return new ImageDataImpl("SnapImageFailed");
                 }
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} OnGrabImage done.");
                 return BitmapToImageData(snapBitmap);
             }
@@ -908,10 +908,10 @@ namespace DALMELIO.TalvoDor
         /// <returns></returns>
         private unsafe IImageData RetrieveImage(int timeout)
         {
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} RetrieveImage start.");
             // RetrieveImage pulls frames directly and does not go through ImageCallbackFunc.
-            if (_device.WaitForFrameTriggerReady(out var frame, timeout))
+            if (_device.WaitForFrameTriggerReady(out IGrabbedRawData frame, timeout))
             {
                 if (frame != null)
                 {
@@ -965,7 +965,7 @@ namespace DALMELIO.TalvoDor
                         else
                             bitmapCopy = bitmap;
                     }
-                    if (RunningLog.InstanceLogBase.IsDebugEnable)
+                    if (RunningLog.IsDebugEnable)
                         RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDorCamera), $"SN={Info.SN} RetrieveImage done.");
                     return BitmapToImageData(bitmapCopy);
                 }
@@ -986,8 +986,8 @@ namespace DALMELIO.TalvoDor
 
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            // Always tagged Mono8, even for a 24-bit colour bitmap.
-            var imageData = new ImageDataImpl(bmp, bmp.Width, bmp.Height, ImageType.Mono8, tag: null);
+            // Always tagged Gray, even for a 24-bit colour bitmap.
+            var imageData = new ImageDataImpl(bmp, bmp.Width, bmp.Height, ImageType.Gray);
 
             return imageData;
         }
@@ -1039,7 +1039,7 @@ namespace DALMELIO.TalvoDor
 
             source.UnlockBits(srcData);
             source.Dispose(); source = null;
-            if (RunningLog.InstanceLogBase.IsDebugEnable)
+            if (RunningLog.IsDebugEnable)
                 RunningLog.WriteInfo(VPModule.VC, "Rayple", $"Sn={Info.SN} DoTransform TimeUsed={(CpuClock.Current - timeStamp) * 1000} ms.");
 
             return destination;
@@ -1088,7 +1088,7 @@ namespace DALMELIO.TalvoDor
                 destination.UnlockBits(dstData);
                 source.UnlockBits(srcData);
                 source.Dispose(); source = null;
-                if (RunningLog.InstanceLogBase.IsDebugEnable)
+                if (RunningLog.IsDebugEnable)
                     RunningLog.WriteInfo(VPModule.VC, "Rayple", $"Sn={Info.SN} CopyBitmap TimeUsed={(CpuClock.Current - timeStamp) * 1000} ms.");
             }
         }
@@ -1157,7 +1157,7 @@ namespace DALMELIO.TalvoDor
             _stPixelConvertParam.nSrcDataLen = (uint)frame.ImageSize;
             _stPixelConvertParam.nPaddingX = frame.ImagePaddingX;
             _stPixelConvertParam.nPaddingY = frame.ImagePaddingY;
-            _stPixelConvertParam.eBayerDemosaic = _demosaic;
+            _stPixelConvertParam.eBayerDemosaic = (IMVDefine.IMV_EBayerDemosaic)_demosaic;
             // BGR8 matches the byte order of Format24bppRgb in System.Drawing, so rows can be
             // copied straight across.
             _stPixelConvertParam.eDstPixelFormat = IsColor ? IMVDefine.IMV_EPixelType.gvspPixelBGR8 : IMVDefine.IMV_EPixelType.gvspPixelMono8;

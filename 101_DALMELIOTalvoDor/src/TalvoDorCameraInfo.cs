@@ -1,4 +1,3 @@
-using DALMELIO.Core.Device;
 using DALMELIO.Models.Base.Specific.Device;
 using ThridLibray;
 namespace DALMELIO.TalvoDor

@@ -87,7 +87,7 @@ namespace DALMELIO.TalvoDor
                 WhiteBalanceRatioR.IsEnabled = false;
                 WhiteBalanceRatioG.IsEnabled = false;
                 WhiteBalanceRatioB.IsEnabled = false;
-                SetParamValue(DeviceParameterEnum.AutoWhiteBalance, ENUM.AutoWhiteBalanceEnum.Once, x =>
+                SetParamValue(DeviceParameterEnum.AutoWhiteBanlance, ENUM.AutoWhiteBalanceEnum.Once, x =>
                 {
                     // The saved setting stays Off, because Once only runs one pass and leaves the
                     // ratios manual afterwards.

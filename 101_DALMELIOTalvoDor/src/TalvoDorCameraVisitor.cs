@@ -60,7 +60,7 @@ namespace DALMELIO.TalvoDor
             var flag = false;
             switch (paramName)
             {
-                case D.AutoWhiteBalance:
+                case D.AutoWhiteBanlance:
                     if (_device != null)
                     {
                         paramValue = _autoWhiteBalance = ((TalvoDorCameraDevice)_device).AutoWhiteBalance;
@@ -135,7 +135,7 @@ namespace DALMELIO.TalvoDor
                 {
                     // The cache is set from the device's read-back value, so it holds what the
                     // camera accepted.
-                    case D.AutoWhiteBalance:
+                    case D.AutoWhiteBanlance:
                         if (IsConnected)
                         {
                             // A connected device of another type is skipped and SUCCESS is still

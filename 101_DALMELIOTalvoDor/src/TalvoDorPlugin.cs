@@ -27,7 +27,7 @@ namespace DALMELIO.TalvoDor
             deviceManager.RegisterCreator("Camera.Huaray", x => new TalvoDorCamera());
             vmCreatorFactory.RegisterViewModelCreator(typeof(TalvoDorCamera), (IDevice device) => new TalvoDorCameraViewModel((TalvoDorCamera)device));
             // The driver check is re-read on each query rather than stored once.
-            driverManager.Register(DeviceTypeEnum.TalvoDor, (DeviceTypeEnum d) => TalvoDorCameraHelper.HasDriver);
+            driverManager.Register(DeviceTypeEnum.CameraTalvoDor, (DeviceTypeEnum d) => TalvoDorCameraHelper.HasDriver);
             IsInitialized = true;
         }
 

@@ -17,7 +17,7 @@ namespace DALMELIO.SybeLor
     {
         public override DeviceTypeEnum DeviceType
         {
-            get { return DeviceTypeEnum.蹈太SQLIO卡; }
+            get { return DeviceTypeEnum.IOCardSybeLor; }
         }
 
         public SybeLorCard()
@@ -42,7 +42,7 @@ namespace DALMELIO.SybeLor
         /// </summary>
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Online)
+            if (Status != DeviceStatus.Opened)
             {
                 // The "as" cast gives null for any other setting type, and the next line would
                 // then throw.
@@ -52,21 +52,21 @@ namespace DALMELIO.SybeLor
                 {
                     SybeLor1Setting SybeLor1Setting = SybeLorCardSetting.SybeLor1Setting;
 
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡设备描述, SybeLor1Setting.DeviceDescription, "Initialize Set DeviceDescription");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.或泰SQLIO卡模块索引枚举, SybeLor1Setting.ModuleIndex, "Initialize Set ModuleIndexEnum");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡输入反向, SybeLor1Setting.IsInputReverse, "Initialize Set IsInputReverse");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡输出反向, SybeLor1Setting.IsOutputReverse, "Initialize Set IsOutputReverse");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡是否使用配置文件, SybeLor1Setting.IsUseProfile, "Initialize Set IsUseProfile");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡配置文件名, SybeLor1Setting.Profile, "Initialize Set Profile");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardDeviceDescription, SybeLor1Setting.DeviceDescription, "Initialize Set DeviceDescription");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardModuleIndexEnum, SybeLor1Setting.ModuleIndex, "Initialize Set ModuleIndexEnum");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardIsInputReverse, SybeLor1Setting.IsInputReverse, "Initialize Set IsInputReverse");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardIsOutputReverse, SybeLor1Setting.IsOutputReverse, "Initialize Set IsOutputReverse");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardIsUseProfile, SybeLor1Setting.IsUseProfile, "Initialize Set IsUseProfile");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardProfile, SybeLor1Setting.Profile, "Initialize Set Profile");
                 }
                 else if (SybeLorCardSetting.Protocol == IOCardProtocolEnum.SybeLor2)
                 {
                     SybeLor2Setting SybeLor2Setting = SybeLorCardSetting.SybeLor2Setting;
 
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.蹈太SQLIO卡设备描述, SybeLor2Setting.DeviceDescription, "Initialize Set DeviceDescription");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.或泰SQLIO卡模块索引, SybeLor2Setting.ModuleIndex, "Initialize Set ModuleIndex");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.或泰SQLIO卡输入模式枚举, SybeLor2Setting.InputMode, "Initialize Set DeviceDescription");
-                    this.TrySetParamValueToVisitor(DeviceParameterEnum.或泰SQLIO卡输出模式枚举, SybeLor2Setting.OutputMode, "Initialize Set DeviceDescription");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardDeviceDescription, SybeLor2Setting.DeviceDescription, "Initialize Set DeviceDescription");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardModuleIndex, SybeLor2Setting.ModuleIndex, "Initialize Set ModuleIndex");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardInputMode, SybeLor2Setting.InputMode, "Initialize Set DeviceDescription");
+                    this.TrySetParamValueToVisitor(DeviceParameterEnum.SybeLorIOCardOutputMode, SybeLor2Setting.OutputMode, "Initialize Set DeviceDescription");
                 }
                 return base.OnInitialize();
             }
@@ -90,9 +90,9 @@ namespace DALMELIO.SybeLor
             else
             {
                 EnsureDeviceConnected();
-                if (Status == DeviceStatus.Online)
+                if (Status == DeviceStatus.Opened)
                 {
-                    if (TryGetParamValueFromVisitor<bool>(DeviceParameterEnum.ReadIO, io, out bool value, "ReadIO"))
+                    if (TryGetParamValueFromVisitor<bool>(DeviceParameterEnum.ReadData, io, out bool value, "ReadIO"))
                     {
                         if (setting.Protocol == IOCardProtocolEnum.SybeLor1)
                         {
@@ -128,7 +128,7 @@ namespace DALMELIO.SybeLor
             else
             {
                 EnsureDeviceConnected();
-                if (Status == DeviceStatus.Online)
+                if (Status == DeviceStatus.Opened)
                 {
                     // The change is raised before the write and regardless of its result. It
                     // carries the requested value, not the inverted one.
@@ -140,7 +140,7 @@ namespace DALMELIO.SybeLor
                             value = !value;
                         }
                     }
-                    return this.TrySetParamValueToVisitor(DeviceParameterEnum.WriteIO, value, io, "Write IO");
+                    return this.TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, value, io, "Write IO");
                 }
                 return false;
             }
@@ -161,7 +161,7 @@ namespace DALMELIO.SybeLor
             {
                 EnsureDeviceConnected();
                 values = null;
-                return Status == DeviceStatus.Online && TryGetParamValueFromVisitor(DeviceParameterEnum.ReadIO, groupInfo, out values, "ReadIOGroup");
+                return Status == DeviceStatus.Opened && TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, groupInfo, out values, "ReadIOGroup");
             }
         }
     }

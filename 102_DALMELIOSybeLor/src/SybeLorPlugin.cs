@@ -27,10 +27,10 @@ namespace DALMELIO.SybeLor
             // both places must use the same string.
             factoryManager.RegisterCreator("IOCard.SybeLor", x => new SybeLorCard());
             deviceCreatorManager.RegisterViewModelCreator(typeof(SybeLorCard), (device) => new SybeLorCardViewModel((SybeLorCard)device), null);
-            DeviceHelper.BuildMap(DeviceTypeEnum.蹈太SQLIO卡, "IOCard.SybeLor");
+            DeviceHelper.BuildMap(DeviceTypeEnum.IOCardSybeLor, "IOCard.SybeLor");
             // The driver check is a lambda, so Helper.HasDriver is read each time the manager
             // asks, not once at registration.
-            deviceDriverManager.Register(DeviceTypeEnum.蹈太SQLIO卡, x => Helper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.IOCardSybeLor, x => Helper.HasDriver);
 
             // This is set last, so an exception in any registration above leaves the plugin
             // uninitialized.

@@ -1,7 +1,6 @@
 using DALMELIO.MivoLia.IOCard;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Log.Extensions;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
@@ -11,7 +10,7 @@ namespace DALMELIO.MivoLia
 {
     public class MivoLiaIOCard : IOCardBase
     {
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IOCard_MivoLia;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.IOCardMivoLia;
 
         public MivoLiaIOCard() : base("MivoLia")
         {
@@ -30,16 +29,16 @@ namespace DALMELIO.MivoLia
 
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status == DeviceStatus.Inited)
+            if (Status == DeviceStatus.Opened)
                 return base.OnInitialize();
 
             // Reverse flags are pushed to the visitor only when the protocol is MivoLia and the
             // card is not already initialized.
-            if (Setting is MivoLiaIOCardSetting ioCardSetting && ioCardSetting.Protocol == IOCardModelEnum.MivoLia)
+            if (Setting is MivoLiaIOCardSetting ioCardSetting && ioCardSetting.Protocol == IOCardProtocolEnum.MivoLia)
             {
                 MivoLiaSetting cardSetting = ioCardSetting.MivoLiaSetting;
-                TrySetParamValueToVisitor(DeviceParameterEnum.IsInputReverse, cardSetting.IsInputReverse, "Initialize Set IsInputReverse");
-                TrySetParamValueToVisitor(DeviceParameterEnum.IsOutputReverse, cardSetting.IsOutputReverse, "Initialize Set IsOutputReverse");
+                TrySetParamValueToVisitor(DeviceParameterEnum.MivoLiaIOCardIsInputReverse, cardSetting.IsInputReverse, "Initialize Set IsInputReverse");
+                TrySetParamValueToVisitor(DeviceParameterEnum.MivoLiaIOCardIsOutputReverse, cardSetting.IsOutputReverse, "Initialize Set IsOutputReverse");
             }
             return base.OnInitialize();
         }
@@ -56,12 +55,12 @@ namespace DALMELIO.MivoLia
                 return value;
             }
             EnsureDeviceConnected();
-            if (Status != DeviceStatus.Inited) return false;
+            if (Status != DeviceStatus.Opened) return false;
 
             // Input inversion is applied only when the visitor read succeeded; on failure the
             // default value is returned unchanged.
-            if (TryGetParamValueFromVisitor(DeviceParameterEnum.ReadBitValue, io, out bool ioValue, "ReadIO")
-                && ioCardSetting.Protocol == IOCardModelEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsInputReverse)
+            if (TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, io, out bool ioValue, "ReadIO")
+                && ioCardSetting.Protocol == IOCardProtocolEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsInputReverse)
             {
                 ioValue = !ioValue;
             }
@@ -80,18 +79,18 @@ namespace DALMELIO.MivoLia
                 return _simulator.WriteIO(io, value);
             }
             EnsureDeviceConnected();
-            if (Status != DeviceStatus.Inited) return false;
+            if (Status != DeviceStatus.Opened) return false;
 
             // The change event carries the logical value before output inversion, so listeners see
             // what the caller asked for, not the raw hardware level.
-            RaiseBitValueChanged(io.BitIndex, value, fromOutside: true);
-            if (ioCardSetting.Protocol == IOCardModelEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsOutputReverse)
+            RaiseBitValueChanged(io.BitIndex, value, isOutput: true);
+            if (ioCardSetting.Protocol == IOCardProtocolEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsOutputReverse)
             {
                 value = !value;
             }
             // Returns false when the visitor write fails even though the change event has already
             // been raised.
-            return TrySetParamValueToVisitor(DeviceParameterEnum.WriteBitValue, value, io, "Write IO");
+            return TrySetParamValueToVisitor(DeviceParameterEnum.WriteData, value, io, "Write IO");
         }
 
         /// <summary>
@@ -109,9 +108,9 @@ namespace DALMELIO.MivoLia
             }
             EnsureDeviceConnected();
             values = null;
-            if (Status != DeviceStatus.Inited) return false;
+            if (Status != DeviceStatus.Opened) return false;
 
-            return TryGetParamValueFromVisitor(DeviceParameterEnum.ReadBitValue, groupInfo, out values, "ReadIOGroup");
+            return TryGetParamValueFromVisitor(DeviceParameterEnum.ReadData, groupInfo, out values, "ReadIOGroup");
         }
     }
 }

@@ -1,12 +1,10 @@
 using DALMELIO.MivoLia.IOCard;
 using DALMELIO.Core;
-using DALMELIO.Core.Bootstrap;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
-using DALMELIO.Presentation.ViewModels.Device.Draw2D;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.MivoLia
@@ -34,10 +32,10 @@ namespace DALMELIO.MivoLia
             // for settings to resolve to this card.
             DeviceFactory.RegisterCreator("IOCard.MivoLia", (s) => new MivoLiaIOCard());
             vmCreatorManager.RegisterViewModelCreator(typeof(MivoLiaIOCard),
-                 device => new MivoLiaIOCardViewModel(device), device => "Device.IOCard.CommonOperaction.DataTemplate", null);
+                 device => new MivoLiaIOCardViewModel(device), device => "Device.IOCard.CommonOperaction.DataTemplate");
             // Driver availability is reported by Helper.HasDriver regardless of the argument
             // passed in.
-            deviceDriverMgr.Register(DeviceTypeEnum.IOCard_MivoLia, x => Helper.HasDriver);
+            deviceDriverMgr.Register(DeviceTypeEnum.IOCardMivoLia, x => Helper.HasDriver);
 
             IsInitialized = true;
         }

@@ -50,7 +50,7 @@ namespace DALMELIO.LMI.ViewModels
             if (this.IsLoadingParam)
                 return;
 
-            this.SetParamValue(DeviceParameterEnum.Exposure, exposure, x => this._setting.Exposure = x );
+            this.SetParamValue(DeviceParameterEnum.Camera3DExposure, exposure, x => this._setting.Exposure = x );
         }
 
         private double OnGetExposure()
@@ -72,31 +72,31 @@ namespace DALMELIO.LMI.ViewModels
         private void LoadDeviceParam()
         {
             // 检查设备状态状态
-            if (this.Device.Status == DeviceStatus.Idle)
+            if (this.Device.Status == DeviceStatus.Opened)
             {
                 // Read outside the loading lock on purpose; the trigger list is updated separately
                 // below and the selection set after it.
-                this._setting.LMITriggerSource = this.GetParamValue<LMITriggerSource>(DeviceParameterEnum.Trigger_Source);
+                this._setting.LMITriggerSource = this.GetParamValue<LMITriggerSource>(DeviceParameterEnum.CameraLmi3DTriggerSource);
 
                 // While the lock is held, the Exposure setter returns early, so refreshing
                 // controls does not write back to the sensor.
                 using (this.LockOnLoadingParam())
                 {
-                    this._setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.Trigger_SamplingCycle);
+                    this._setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
                     this.SamplingCycle.RaiseValue();
 
-                    this._setting.Exposure = this.GetParamValue<double>(DeviceParameterEnum.Exposure);
+                    this._setting.Exposure = this.GetParamValue<double>(DeviceParameterEnum.Camera3DExposure);
                     this.Exposure.RaiseValue();
 
                     ParameterRange exposureParamRange;
-                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Exposure, out exposureParamRange) == ParamResultEnum.Success && exposureParamRange != null)
+                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Camera3DExposure, out exposureParamRange) == ParamResultEnum.Success && exposureParamRange != null)
                     {
                         this.Exposure.MaxValue = exposureParamRange.Max;
                         this.Exposure.MinValue = exposureParamRange.Min;
                     }
 
                     ParameterRange samplingCycleParamRange;
-                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Trigger_SamplingCycle, out samplingCycleParamRange) == ParamResultEnum.Success && samplingCycleParamRange != null)
+                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Camera3DSamplingCycle, out samplingCycleParamRange) == ParamResultEnum.Success && samplingCycleParamRange != null)
                     {
                         this.SamplingCycle.MinValue = samplingCycleParamRange.Min;
                         this.SamplingCycle.MaxValue = samplingCycleParamRange.Max;
@@ -109,7 +109,7 @@ namespace DALMELIO.LMI.ViewModels
                 }
 
                 LMITriggerSource[] lmiTriggerSource;
-                if (this.Visitor.GetParamValue<LMITriggerSource[]>((DeviceParameterEnum.Trigger_Source_Items), out lmiTriggerSource) == ParamResultEnum.Success
+                if (this.Visitor.GetParamValue<LMITriggerSource[]>((DeviceParameterEnum.Camera3DSupportTriggerModes), out lmiTriggerSource) == ParamResultEnum.Success
                        && lmiTriggerSource != null)
                 {
                     // Unhooked while the items are replaced, so rebuilding the list does not fire
@@ -139,11 +139,11 @@ namespace DALMELIO.LMI.ViewModels
                 // batch point.
                 if (this._setting.LMITriggerSource == LMITriggerSource.Encoder || this._setting.LMITriggerSource == 0)
                 {
-                    this._setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.Trigger_Encoder_BatchPoint);
+                    this._setting.BatchPoint = this.GetParamValue<int>(DeviceParameterEnum.Camera3DBatchPoint);
                     this.BatchPoint.RaiseValue();
 
                     ParameterRange BatchPointParamRange;
-                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Trigger_Encoder_BatchPoint, out BatchPointParamRange) == ParamResultEnum.Success && BatchPointParamRange != null)
+                    if (this.Visitor.GetParamRange(DeviceParameterEnum.Camera3DBatchPoint, out BatchPointParamRange) == ParamResultEnum.Success && BatchPointParamRange != null)
                     {
                         // The reported range is cast to int; fractional bounds are truncated.
                         this.BatchPoint.MinValue = (int)BatchPointParamRange.Min;
@@ -163,10 +163,10 @@ namespace DALMELIO.LMI.ViewModels
                 return;
 
             var sel = (LMITriggerSource)selectItem.Value;
-            this.SetParamValue(DeviceParameterEnum.Trigger_Source, sel, x =>
+            this.SetParamValue(DeviceParameterEnum.CameraLmi3DTriggerSource, sel, x =>
             {
                 // 设置成功
-                this._setting.LMITriggerSource = this.GetParamValue<LMITriggerSource>(DeviceParameterEnum.Trigger_Source);
+                this._setting.LMITriggerSource = this.GetParamValue<LMITriggerSource>(DeviceParameterEnum.CameraLmi3DTriggerSource);
                 this.LoadBatchPoint();
                 this.UpdateControlState();
             });
@@ -174,7 +174,7 @@ namespace DALMELIO.LMI.ViewModels
 
         public override void UpdateControlState()
         {
-            bool isIdle = this.Device.Status == DeviceStatus.Idle;
+            bool isIdle = this.Device.Status == DeviceStatus.Opened;
 
             this.LmiTriggerSource.IsEnabled = isIdle;
             this.Exposure.IsEnabled = isIdle;

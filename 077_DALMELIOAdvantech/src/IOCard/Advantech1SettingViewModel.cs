@@ -2,7 +2,6 @@ using System;
 
 using Microsoft.Win32;
 
-using DALMELIO.Advantech.Properties;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Presentation.ViewModels;

@@ -82,7 +82,7 @@ namespace DALMELIO.Advantech.IOCard
         /// </summary>
         private void UpdateInputMode()
         {
-            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.InputModeArray, out AccessModeEnum[] array);
+            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.AdvantechIOCardInputModeList, out AccessModeEnum[] array);
             if (result == ParamResultEnum.OK)
             {
                 var list = new List<Enum>();
@@ -112,7 +112,7 @@ namespace DALMELIO.Advantech.IOCard
         /// </summary>
         private void UpdateOutputMode()
         {
-            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.OutputModeArray, out AccessModeEnum[] array);
+            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.AdvantechIOCardOutputModeList, out AccessModeEnum[] array);
             if (result == ParamResultEnum.OK)
             {
                 var list = new List<Enum>();
@@ -138,7 +138,7 @@ namespace DALMELIO.Advantech.IOCard
         /// </summary>
         private void UpdateDeviceDescription()
         {
-            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.DeviceDescriptionArray, out string[] array);
+            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.AdvantechIOCardDeviceDescriptionList, out string[] array);
             if (result == ParamResultEnum.OK)
             {
                 // Captured before UpdateItems for the same reason as the modes: the change handler
@@ -163,7 +163,7 @@ namespace DALMELIO.Advantech.IOCard
         /// </summary>
         private void UpdateModuleIndex()
         {
-            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.DeviceNodeArray, out AdvantechDeviceNode[] nodes);
+            var result = _advantechIOCard.Visitor.GetParamValue(DeviceParameterEnum.AdvantechIOCardDeviceNodeList, out AdvantechDeviceNode[] nodes);
             if (result == ParamResultEnum.OK)
             {
                 // Matches the node by the description just stored, so this must run after

@@ -82,7 +82,7 @@ namespace DALMELIO.Advantech.IOCard
                     for (int i = 0; i < outputsCount; i++)
                     {
                         var value = _ioOutputCacheStates[i];
-                        if (advSetting.Protocol == IOCardModelEnum.Advantech1)
+                        if (advSetting.Protocol == IOCardProtocolEnum.Advantech1)
                         {
                             if (advSetting.Advantech1Setting.IsOutputReverse)
                             {
@@ -128,7 +128,7 @@ namespace DALMELIO.Advantech.IOCard
                 for (int i = 0; i < inputsCount; i++)
                 {
                     var value = _ioCacheStates[i];
-                    if (advSetting.Protocol == IOCardModelEnum.Advantech1)
+                    if (advSetting.Protocol == IOCardProtocolEnum.Advantech1)
                     {
                         if (advSetting.Advantech1Setting.IsInputReverse)
                         {

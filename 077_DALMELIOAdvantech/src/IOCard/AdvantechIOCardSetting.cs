@@ -18,7 +18,7 @@ namespace DALMELIO.Advantech.IOCard
         #region ctor
         public AdvantechIOCardSetting()
         {
-            Model = IOCardModelEnum.Advantech1;
+            Model = IOCardModelEnum.AdvantechPci1750;
             Advantech1Setting = new Advantech1Setting();
             Advantech2Setting = new Advantech2Setting();
         }
@@ -48,7 +48,7 @@ namespace DALMELIO.Advantech.IOCard
         protected override void OnReset()
         {
             base.OnReset();
-            Model = IOCardModelEnum.Advantech1;
+            Model = IOCardModelEnum.AdvantechPci1750;
             // Sub-settings are reset in place, because the properties are get-only and cannot be
             // replaced.
             Advantech1Setting?.Reset();

@@ -1,4 +1,3 @@
-using DALMELIO.Advantech.Properties;
 using DALMELIO.Core.Collections;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -67,10 +66,10 @@ namespace DALMELIO.Advantech.IOCard
         {
             // Controls stay visible while offline but are disabled, so the user can still see the
             // settings.
-            var isOffline = Device.Status == DeviceStatus.Offline;
+            var isOffline = Device.Status == DeviceStatus.Closed;
             var isEnabled = !isOffline;
 
-            if(Protocol == IOCardProtocol.Advantech1)
+            if(Protocol == IOCardProtocolEnum.Advantech1)
             {
                 var modelSetup = _setting.Advantech1Setting;
 
@@ -98,7 +97,7 @@ namespace DALMELIO.Advantech.IOCard
                     item.IsEnabled = isEnabled;
                 }
             }
-            else if(Protocol == IOCardProtocol.Advantech2)
+            else if(Protocol == IOCardProtocolEnum.Advantech2)
             {
                 foreach (var item in Advantech1SettingViewModel.Items)
                 {

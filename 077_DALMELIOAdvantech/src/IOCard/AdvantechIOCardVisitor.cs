@@ -4,7 +4,6 @@ using System.Linq;
 
 using Automation.BDaq;
 
-using DALMELIO.Advantech.Properties;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
@@ -65,31 +64,31 @@ namespace DALMELIO.Advantech.IOCard
 
             switch (paramName)
             {
-                case DeviceParameterEnum.AdvantechModuleIndexEnum:
+                case DeviceParameterEnum.AdvantechIOCardModuleIndexEnum:
                     _moduleIndexEnum = (ModuleIndexEnum)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechInputReverse:
+                case DeviceParameterEnum.AdvantechIOCardIsInputReverse:
                     _inputReverse = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechOutputReverse:
+                case DeviceParameterEnum.AdvantechIOCardIsOutputReverse:
                     _outputReverse = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechIsUseProfile:
+                case DeviceParameterEnum.AdvantechIOCardIsUseProfile:
                     _isUseProfile = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechProfile:
+                case DeviceParameterEnum.AdvantechIOCardProfile:
                     _profileName = (string)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechDeviceDescription:
+                case DeviceParameterEnum.AdvantechIOCardDeviceDescription:
                     _deviceDescription = (string)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechModuleIndex:
+                case DeviceParameterEnum.AdvantechIOCardModuleIndex:
                     _moduleIndex = (int)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechInputMode:
+                case DeviceParameterEnum.AdvantechIOCardInputMode:
                     _inputMode = (AccessModeEnum)paramValue;
                     break;
-                case DeviceParameterEnum.AdvantechOutputMode:
+                case DeviceParameterEnum.AdvantechIOCardOutputMode:
                     _outputMode = (AccessModeEnum)paramValue;
                     break;
                 default:
@@ -126,34 +125,34 @@ namespace DALMELIO.Advantech.IOCard
 
             switch (paramName)
             {
-                case DeviceParameterEnum.AdvantechModuleIndexEnum:
+                case DeviceParameterEnum.AdvantechIOCardModuleIndexEnum:
                     paramValue = _moduleIndexEnum;
                     break;
-                case DeviceParameterEnum.AdvantechInputReverse:
+                case DeviceParameterEnum.AdvantechIOCardIsInputReverse:
                     paramValue = _inputReverse;
                     break;
-                case DeviceParameterEnum.AdvantechOutputReverse:
+                case DeviceParameterEnum.AdvantechIOCardIsOutputReverse:
                     paramValue = _outputReverse;
                     break;
-                case DeviceParameterEnum.AdvantechIsUseProfile:
+                case DeviceParameterEnum.AdvantechIOCardIsUseProfile:
                     paramValue = _isUseProfile;
                     break;
-                case DeviceParameterEnum.AdvantechProfile:
+                case DeviceParameterEnum.AdvantechIOCardProfile:
                     paramValue = _profileName;
                     break;
-                case DeviceParameterEnum.AdvantechDeviceDescription:
+                case DeviceParameterEnum.AdvantechIOCardDeviceDescription:
                     paramValue = _deviceDescription;
                     break;
-                case DeviceParameterEnum.AdvantechModuleIndex:
+                case DeviceParameterEnum.AdvantechIOCardModuleIndex:
                     paramValue = _moduleIndex;
                     break;
-                case DeviceParameterEnum.AdvantechInputMode:
+                case DeviceParameterEnum.AdvantechIOCardInputMode:
                     paramValue = _inputMode;
                     break;
-                case DeviceParameterEnum.AdvantechOutputMode:
+                case DeviceParameterEnum.AdvantechIOCardOutputMode:
                     paramValue = _outputMode;
                     break;
-                case DeviceParameterEnum.DeviceIO:
+                case DeviceParameterEnum.ReadData:
                     // A read is only attempted with a live connector; otherwise NotConnected is
                     // returned and nothing is read.
                     if (IsConnected)
@@ -179,7 +178,7 @@ namespace DALMELIO.Advantech.IOCard
                         result = ParamResultEnum.NotConnected;
                     }
                     break;
-                case DeviceParameterEnum.AdvantechDevices:
+                case DeviceParameterEnum.AdvantechIOCardDeviceDescriptionList:
                     // Filled once on first request; an empty list, such as with no driver, is
                     // queried again on the next request.
                     if (_supportDevices.Count == 0)
@@ -190,7 +189,7 @@ namespace DALMELIO.Advantech.IOCard
                     // nodes from the same cached list.
                     paramValue = _supportDevices.Select(x => x.Description).ToArray();
                     break;
-                case DeviceParameterEnum.AdvantechInputModeTypes:
+                case DeviceParameterEnum.AdvantechIOCardInputModeList:
                     if (_supportInputModes.Count == 0)
                     {
                         UpdateInputModes();
@@ -198,14 +197,14 @@ namespace DALMELIO.Advantech.IOCard
                     // A copy is returned so callers cannot change the cached list.
                     paramValue = _supportInputModes.ToArray();
                     break;
-                case DeviceParameterEnum.AdvantechOutputModeTypes:
+                case DeviceParameterEnum.AdvantechIOCardOutputModeList:
                     if (_supportOutputModes.Count == 0)
                     {
                         UpdateOutputModes();
                     }
                     paramValue = _supportOutputModes.ToArray();
                     break;
-                case DeviceParameterEnum.AdvantechDeviceNodes:
+                case DeviceParameterEnum.AdvantechIOCardDeviceNodeList:
                     if (_supportDevices.Count == 0)
                     {
                         UpdateSupportDevices();
@@ -244,7 +243,7 @@ namespace DALMELIO.Advantech.IOCard
             // be read.
             EnsureInstantCtrl();
             AdvantechIOCardConnector connector = new AdvantechIOCardConnector();
-            if (_protocol == IOCardProtocol.Advantech1)
+            if (_protocol == IOCardProtocolEnum.Advantech1)
             {
                 string deviceDescription = _deviceDescription;
                 // With a concrete module index the typed description is ignored and one is built
@@ -255,7 +254,7 @@ namespace DALMELIO.Advantech.IOCard
                 }
                 connector.Init(deviceDescription, _profileName, _isUseProfile);
             }
-            else if (_protocol == IOCardProtocol.Advantech2)
+            else if (_protocol == IOCardProtocolEnum.Advantech2)
             {
                 // The second mode passes the typed description and index as entered, with no
                 // lookup.
@@ -278,7 +277,7 @@ namespace DALMELIO.Advantech.IOCard
             {
                 // For example model PCI1750 with index 2 gives "PCI-1750,BID#2"; any other model
                 // returns an empty description.
-                case IOCardModelEnum.PCI1750: return "PCI-1750,BID#" + moduleIndex;
+                case IOCardModelEnum.AdvantechPci1750: return "PCI-1750,BID#" + moduleIndex;
             }
             return string.Empty;
         }

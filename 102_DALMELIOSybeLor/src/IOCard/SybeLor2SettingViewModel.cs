@@ -60,7 +60,7 @@ public class SybeLor2SettingViewModel : SybeLorSettingViewModel
 
     void UpdateInputMode()
     {
-        if (_sybeLorCard.Visitor.GetParamValue(SybeLorDeviceParameterEnum.InputDescriptionEnumRead, out AccessModeEnum[] list) == ParamResultEnum.Ok)
+        if (_sybeLorCard.Visitor.GetParamValue(DeviceParameterEnum.SybeLorIOCardInputModeList, out AccessModeEnum[] list) == ParamResultEnum.Ok)
         {
             List<Enum> items = new();
 
@@ -79,7 +79,7 @@ public class SybeLor2SettingViewModel : SybeLorSettingViewModel
 
     void UpdateOutputMode()
     {
-        if (_sybeLorCard.Visitor.GetParamValue(SybeLorDeviceParameterEnum.OutputDescriptionEnumRead, out AccessModeEnum[] list) == ParamResultEnum.Ok)
+        if (_sybeLorCard.Visitor.GetParamValue(DeviceParameterEnum.SybeLorIOCardOutputModeList, out AccessModeEnum[] list) == ParamResultEnum.Ok)
         {
             List<Enum> items = new();
 
@@ -100,7 +100,7 @@ public class SybeLor2SettingViewModel : SybeLorSettingViewModel
 
     void UpdateDeviceDescription()
     {
-        if (_sybeLorCard.Visitor.GetParamValue(SybeLorDeviceParameterEnum.DeviceDescriptionListRead, out string[] list) == ParamResultEnum.Ok)
+        if (_sybeLorCard.Visitor.GetParamValue(DeviceParameterEnum.SybeLorIOCardDeviceDescriptionList, out string[] list) == ParamResultEnum.Ok)
         {
             string currentItem = SybeLor2Setting.DeviceDescription;
 
@@ -123,7 +123,7 @@ public class SybeLor2SettingViewModel : SybeLorSettingViewModel
     /// </summary>
     void UpdateModuleIndex()
     {
-        if (_sybeLorCard.Visitor.GetParamValue(SybeLorDeviceParameterEnum.SybeLorInformationListRead, out SybeLorDeviceNode[] nodes) == ParamResultEnum.Ok)
+        if (_sybeLorCard.Visitor.GetParamValue(DeviceParameterEnum.SybeLorIOCardDeviceNodeList, out SybeLorDeviceNode[] nodes) == ParamResultEnum.Ok)
         {
             // Matching is by exact description text, so a renamed device finds no node.
             SybeLorDeviceNode activeNode = nodes.FirstOrDefault(x => x.Description == SybeLor2Setting.DeviceDescription);

@@ -31,7 +31,7 @@ namespace DALMELIO.SybeLor.IOCard
         {
             // A new card starts as the first model, so only the first sub-setting is shown until
             // the model changes.
-            Model = IOCardModelEnum.SybeLor1;
+            Model = IOCardModelEnum.SybeLor32M01;
             SybeLor1Setting = new SybeLor1Setting();
             SybeLor2Setting = new SybeLor2Setting();
             CardNo = 0;
@@ -62,7 +62,7 @@ namespace DALMELIO.SybeLor.IOCard
         protected override void OnReset()
         {
             base.OnReset();
-            Model = IOCardModelEnum.SybeLor1;
+            Model = IOCardModelEnum.SybeLor32M01;
             // The null checks cover a reset triggered from the base constructor, before the
             // sub-settings are created.
             SybeLor1Setting?.Reset();

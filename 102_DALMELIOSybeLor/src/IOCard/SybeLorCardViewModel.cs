@@ -31,7 +31,7 @@ namespace DALMELIO.SybeLor.IOCard
 
         private readonly SybeLorCardSetting _setting;
 
-        public SybeLorCardViewModel(IDevice deviceEntity) : base(deviceEntity, IOCardVendorEnum.Renvator)
+        public SybeLorCardViewModel(IDevice deviceEntity) : base(deviceEntity, IOCardVendorEnum.SybeLor)
         {
             _setting = deviceEntity.Setting as SybeLorCardSetting;
             SybeLor1SettingViewModel = new SybeLor1SettingViewModel(this, _setting.SybeLor1Setting);
@@ -54,9 +54,9 @@ namespace DALMELIO.SybeLor.IOCard
         {
             // All editors are locked while the device is connected, so settings cannot change
             // under a live connection.
-            var isEnable = !(Device.Status == DeviceStatus.Connected);
+            var isEnable = !(Device.Status == DeviceStatus.Opened);
             CardNo.IsEnabled = isEnable;
-            if (Protocol == IOCardModelEnum.SybeLor1)
+            if (Protocol == IOCardProtocolEnum.SybeLor1)
             {
                 SybeLor1Setting renvator1Setting = _setting.SybeLor1Setting;
                 foreach (var item in SybeLor1SettingViewModel.Items)
@@ -73,7 +73,7 @@ namespace DALMELIO.SybeLor.IOCard
                     ((ViewModel)item).IsEnabled = isEnable;
                 }
             }
-            else if (Protocol == IOCardModelEnum.SybeLor2)
+            else if (Protocol == IOCardProtocolEnum.SybeLor2)
             {
                 foreach (var item in SybeLor1SettingViewModel.Items)
                 {

@@ -6,8 +6,6 @@ namespace DALMELIO.SybeLor.IOCard
     using DALMELIO.Models.Base.Specific;
     using DALMELIO.Models.Base.Specific.Device;
     using DALMELIO.Services.Zalnovio.Device.IOCard;
-    using DALMELIO.Services.Zalnovio.Resources;
-    using DALMELIO.Services.Zalnovio.Services;
 
 
     /// <summary>
@@ -83,47 +81,47 @@ namespace DALMELIO.SybeLor.IOCard
             var retValue = ParamResultEnum.Success;
             switch (paramName)
             {
-                case SybeLorParam.ModuleIndexEnum:
+                case DeviceParameterEnum.SybeLorIOCardModuleIndexEnum:
                     {
                         _moduleIndexEnum = (ModuleIndexEnum)paramValue;
                         break;
                     }
-                case SybeLorParam.IsInputReverse:
+                case DeviceParameterEnum.SybeLorIOCardIsInputReverse:
                     {
                         _inputReverse = (bool)paramValue;
                         break;
                     }
-                case SybeLorParam.IsOutputReverse:
+                case DeviceParameterEnum.SybeLorIOCardIsOutputReverse:
                     {
                         _outputReverse = (bool)paramValue;
                         break;
                     }
-                case SybeLorParam.IsUseProfile:
+                case DeviceParameterEnum.SybeLorIOCardIsUseProfile:
                     {
                         _isUseProfile = (bool)paramValue;
                         break;
                     }
-                case SybeLorParam.ProfileName:
+                case DeviceParameterEnum.SybeLorIOCardProfile:
                     {
                         _profileName = (string)paramValue;
                         break;
                     }
-                case SybeLorParam.DeviceDescription:
+                case DeviceParameterEnum.SybeLorIOCardDeviceDescription:
                     {
                         _deviceDescription = (string)paramValue;
                         break;
                     }
-                case SybeLorParam.ModuleIndex:
+                case DeviceParameterEnum.SybeLorIOCardModuleIndex:
                     {
                         _moduleIndex = (int)paramValue;
                         break;
                     }
-                case SybeLorParam.InputMode:
+                case DeviceParameterEnum.SybeLorIOCardInputMode:
                     {
                         _inputMode = (AccessModeEnum)paramValue;
                         break;
                     }
-                case SybeLorParam.OutputMode:
+                case DeviceParameterEnum.SybeLorIOCardOutputMode:
                     {
                         _outputMode = (AccessModeEnum)paramValue;
                         break;
@@ -146,54 +144,54 @@ namespace DALMELIO.SybeLor.IOCard
             paramValue = null;
             switch (paramName)
             {
-                case SybeLorParam.ModuleIndexEnum:
+                case DeviceParameterEnum.SybeLorIOCardModuleIndexEnum:
                     {
                         paramValue = _moduleIndexEnum;
                         break;
                     }
-                case SybeLorParam.IsInputReverse:
+                case DeviceParameterEnum.SybeLorIOCardIsInputReverse:
                     {
                         paramValue = _inputReverse;
                         break;
                     }
-                case SybeLorParam.IsOutputReverse:
+                case DeviceParameterEnum.SybeLorIOCardIsOutputReverse:
                     {
                         paramValue = _outputReverse;
                         break;
                     }
-                case SybeLorParam.IsUseProfile:
+                case DeviceParameterEnum.SybeLorIOCardIsUseProfile:
                     {
                         paramValue = _isUseProfile;
                         break;
                     }
-                case SybeLorParam.ProfileName:
+                case DeviceParameterEnum.SybeLorIOCardProfile:
                     {
                         paramValue = _profileName;
                         break;
                     }
-                case SybeLorParam.DeviceDescription:
+                case DeviceParameterEnum.SybeLorIOCardDeviceDescription:
                     {
                         paramValue = _deviceDescription;
                         break;
                     }
-                case SybeLorParam.ModuleIndex:
+                case DeviceParameterEnum.SybeLorIOCardModuleIndex:
                     {
                         paramValue = _moduleIndex;
                         break;
                     }
-                case SybeLorParam.InputMode:
+                case DeviceParameterEnum.SybeLorIOCardInputMode:
                     {
                         paramValue = _inputMode;
                         break;
                     }
-                case SybeLorParam.OutputMode:
+                case DeviceParameterEnum.SybeLorIOCardOutputMode:
                     {
                         paramValue = _outputMode;
                         break;
                     }
                 // Reading I/O needs a live connection and an IOInfo; otherwise a status code is
                 // returned and paramValue stays null.
-                case ParamEnum.GlobeReadIO:
+                case DeviceParameterEnum.ReadData:
                     {
                         if (IsConnected)
                         {
@@ -217,7 +215,7 @@ namespace DALMELIO.SybeLor.IOCard
                         }
                         break;
                     }
-                case SybeLorParam.SupportDeviceDefinitions:
+                case DeviceParameterEnum.SybeLorIOCardDeviceDescriptionList:
                     {
                         // The list is filled lazily on first request; an empty list means it has
                         // not been filled yet.
@@ -230,7 +228,7 @@ namespace DALMELIO.SybeLor.IOCard
                         paramValue = _supportDevices.Select(x => x.Description).ToArray();
                         break;
                     }
-                case SybeLorParam.SupportInputModes:
+                case DeviceParameterEnum.SybeLorIOCardInputModeList:
                     {
                         if (_supportInputModes.Count == 0)
                         {
@@ -239,7 +237,7 @@ namespace DALMELIO.SybeLor.IOCard
                         paramValue = _supportInputModes.ToArray();
                         break;
                     }
-                case SybeLorParam.SupportOutputModes:
+                case DeviceParameterEnum.SybeLorIOCardOutputModeList:
                     {
                         if (_supportOutputModes.Count == 0)
                         {
@@ -248,7 +246,7 @@ namespace DALMELIO.SybeLor.IOCard
                         paramValue = _supportOutputModes.ToArray();
                         break;
                     }
-                case SybeLorParam.SupportDeviceDefinitionsEx:
+                case DeviceParameterEnum.SybeLorIOCardDeviceNodeList:
                     {
                         if (_supportDevices.Count == 0)
                         {
@@ -274,7 +272,7 @@ namespace DALMELIO.SybeLor.IOCard
                 return null;
             }
             var connector = new SybeLorCardConnector(_cardNo);
-            if (_protocol == IOCardModelEnum.SybeLor1)
+            if (_protocol == IOCardProtocolEnum.SybeLor1)
             {
                 var desc = _deviceDescription;
                 // For any module index except Asterisk, the typed description is ignored and built
@@ -285,7 +283,7 @@ namespace DALMELIO.SybeLor.IOCard
                 }
                 connector.Init(desc, _profileName, _isUseProfile);
             }
-            else if (_protocol == IOCardModelEnum.SybeLor2)
+            else if (_protocol == IOCardProtocolEnum.SybeLor2)
             {
                 // The second model gets description, access modes and module index, and never uses
                 // the profile fields.
@@ -296,7 +294,7 @@ namespace DALMELIO.SybeLor.IOCard
 
         private string GetDeviceDescription(IOCardModelEnum model, int moduleIndex)
         {
-            if (model == IOCardModelEnum.SybeLor1)
+            if (model == IOCardModelEnum.SybeLor32M01)
             {
                 return string.Format("Usb001,BID#{0}", moduleIndex);
             }

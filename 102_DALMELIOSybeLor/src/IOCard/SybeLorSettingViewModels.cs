@@ -106,7 +106,7 @@ namespace DALMELIO.SybeLor.IOCard
             var defaultPath = Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory);
             if (DialogUtilities.OpenFile($"SybeLor Profile(*{filter})|*{filter}", defaultPath, out var value))
             {
-                DeviceDescription.Value = (value);
+                Profile.Value = (value);
             }
         }
 

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Core.Log.Extensions;
-using DALMELIO.Models.Base.Specific.Device.EventArgs;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 
 namespace DALMELIO.MivoLia.IOCard
@@ -77,7 +75,7 @@ namespace DALMELIO.MivoLia.IOCard
                         bool ioValue = _ioOutputCacheStates[i];
                         // Output inversion is applied here so stored states match the logical
                         // values WriteIO reports.
-                        if (ioCardSetting.Protocol == IOCardModelEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsOutputReverse)
+                        if (ioCardSetting.Protocol == IOCardProtocolEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsOutputReverse)
                         {
                             ioValue = !ioValue;
                         }
@@ -114,7 +112,7 @@ namespace DALMELIO.MivoLia.IOCard
                 for (int i = 0; i < n; i++)
                 {
                     bool ioValue = _ioCacheStates[i];
-                    if (ioCardSetting.Protocol == IOCardModelEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsInputReverse)
+                    if (ioCardSetting.Protocol == IOCardProtocolEnum.MivoLia && ioCardSetting.MivoLiaSetting.IsInputReverse)
                     {
                         ioValue = !ioValue;
                     }
@@ -122,7 +120,7 @@ namespace DALMELIO.MivoLia.IOCard
                     {
                         _ioStates[i] = ioValue;
                         //raise bit value event
-                        ioCard.RaiseBitValueChanged(i, _ioStates[i], fromOutside: false);
+                        ioCard.RaiseBitValueChanged(i, _ioStates[i], isOutput: false);
                     }
                 }
             }

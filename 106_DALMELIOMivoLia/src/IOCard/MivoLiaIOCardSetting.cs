@@ -1,5 +1,4 @@
 using System.Xml.Linq;
-using DALMELIO.Core.Log.Extensions;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
@@ -26,7 +25,7 @@ namespace DALMELIO.MivoLia.IOCard
 
         public MivoLiaIOCardSetting()
         {
-            Model = IOCardModelEnum.MivoLia;
+            Model = IOCardModelEnum.MivoLiaPCIe_N1616;
             MivoLiaSetting = new MivoLiaSetting();
             CardNo = 0;
         }
@@ -51,7 +50,7 @@ namespace DALMELIO.MivoLia.IOCard
         protected override void OnReset()
         {
             base.OnReset();
-            Model = IOCardModelEnum.MivoLia;
+            Model = IOCardModelEnum.MivoLiaPCIe_N1616;
             // Null-conditional because base construction may call reset before MivoLiaSetting is
             // assigned.
             MivoLiaSetting?.Reset();

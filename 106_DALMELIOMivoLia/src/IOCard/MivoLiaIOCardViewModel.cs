@@ -32,13 +32,13 @@ namespace DALMELIO.MivoLia.IOCard
 
         public override void UpdateControlState()
         {
-            bool isInited = Device.Status == DeviceStatus.Inited;
+            bool isInited = Device.Status == DeviceStatus.Opened;
 
             //enable
             CardNo.IsEnabled = !isInited;
 
             //visible
-            if (Protocol == IOCardModelEnum.MivoLia)
+            if (Protocol == IOCardProtocolEnum.MivoLia)
             {
                 foreach (var item in MivoLiaSettingViewModel.Items)
                 {

@@ -1,7 +1,6 @@
 using System.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
-using DALMELIO.Models.Base.Specific.Exception;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 
 namespace DALMELIO.MivoLia.IOCard
@@ -54,30 +53,30 @@ namespace DALMELIO.MivoLia.IOCard
             switch (paramName)
             {
                 // 配置属性
-                case DeviceParameterEnum.IOCardInputReverse: // 输入反转
+                case DeviceParameterEnum.MivoLiaIOCardIsInputReverse: // 输入反转
                     // The casts are unchecked, so a value of the wrong boxed type throws
                     // InvalidCastException rather than returning an error result.
                     _inputReverse = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardOutputReverse: // 输出反转
+                case DeviceParameterEnum.MivoLiaIOCardIsOutputReverse: // 输出反转
                     _outputReverse = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardIsUseProfile: // 否使用card文件
+                case DeviceParameterEnum.MivoLiaIOCardIsUseProfile: // 否使用card文件
                     _isUseProfile = (bool)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardProfileName: // card文件名称
+                case DeviceParameterEnum.MivoLiaIOCardProfile: // card文件名称
                     _profileName = (string)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardDeviceDescription: // 设备描述
+                case DeviceParameterEnum.MivoLiaIOCardDeviceDescription: // 设备描述
                     _deviceDescription = (string)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardModuleIndex: // 模块index
+                case DeviceParameterEnum.MivoLiaIOCardModuleIndex: // 模块index
                     _moduleIndex = (int)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardInputMode: // 输入访问Mode
+                case DeviceParameterEnum.MivoLiaIOCardInputMode: // 输入访问Mode
                     _inputMode = (AccessModeEnum)paramValue;
                     break;
-                case DeviceParameterEnum.IOCardOutputMode: // 输出访问Mode
+                case DeviceParameterEnum.MivoLiaIOCardOutputMode: // 输出访问Mode
                     _outputMode = (AccessModeEnum)paramValue;
                     break;
                 default:
@@ -99,33 +98,33 @@ namespace DALMELIO.MivoLia.IOCard
             switch (paramName)
             {
                 // 配置属性
-                case DeviceParameterEnum.IOCardInputReverse: // 输入反转
+                case DeviceParameterEnum.MivoLiaIOCardIsInputReverse: // 输入反转
                     paramValue = _inputReverse;
                     break;
-                case DeviceParameterEnum.IOCardOutputReverse: // 输出反转
+                case DeviceParameterEnum.MivoLiaIOCardIsOutputReverse: // 输出反转
                     paramValue = _outputReverse;
                     break;
-                case DeviceParameterEnum.IOCardIsUseProfile: // 否使用card文件
+                case DeviceParameterEnum.MivoLiaIOCardIsUseProfile: // 否使用card文件
                     paramValue = _isUseProfile;
                     break;
-                case DeviceParameterEnum.IOCardProfileName: // card文件名称
+                case DeviceParameterEnum.MivoLiaIOCardProfile: // card文件名称
                     paramValue = _profileName;
                     break;
-                case DeviceParameterEnum.IOCardDeviceDescription: // 设备描述
+                case DeviceParameterEnum.MivoLiaIOCardDeviceDescription: // 设备描述
                     paramValue = _deviceDescription;
                     break;
-                case DeviceParameterEnum.IOCardModuleIndex: // 模块index
+                case DeviceParameterEnum.MivoLiaIOCardModuleIndex: // 模块index
                     paramValue = _moduleIndex;
                     break;
-                case DeviceParameterEnum.IOCardInputMode: // 输入访问Mode
+                case DeviceParameterEnum.MivoLiaIOCardInputMode: // 输入访问Mode
                     paramValue = _inputMode;
                     break;
-                case DeviceParameterEnum.IOCardOutputMode: // 输出访问Mode
+                case DeviceParameterEnum.MivoLiaIOCardOutputMode: // 输出访问Mode
                     paramValue = _outputMode;
                     break;
-                case DeviceParameterEnum.IOSwitch: // IO开关
+                case DeviceParameterEnum.ReadData: // IO开关
                     // The connection, cast and read checks are ordered so each failure gets its
-                    // own result code, and the base class never sees an IOSwitch request.
+                    // own result code, and the base class never sees a ReadData request.
                     if (IsConnected)
                     {
                         if (param is IOInfo ioInfo)
@@ -152,7 +151,7 @@ namespace DALMELIO.MivoLia.IOCard
                     }
                     break;
                 // 其它属性
-                case DeviceParameterEnum.IOCardSupportDeviceNames:
+                case DeviceParameterEnum.MivoLiaIOCardDeviceDescriptionList:
                     // The count is checked once here without a lock and again inside
                     // UpdateSupportDevices under the lock, so concurrent first calls add the entry
                     // only once.
@@ -162,10 +161,10 @@ namespace DALMELIO.MivoLia.IOCard
                     }
 
                     // Returns the descriptions only, in the same order as the nodes returned for
-                    // IOCardSupportDevices.
+                    // MivoLiaIOCardDeviceNodeList.
                     paramValue = _supportDevices.Select(x => x.Description).ToArray();
                     break;
-                case DeviceParameterEnum.IOCardInputModes:
+                case DeviceParameterEnum.MivoLiaIOCardInputModeList:
                     if (_supportInputModes.Count == 0)
                     {
                         UpdateInputModes();
@@ -175,7 +174,7 @@ namespace DALMELIO.MivoLia.IOCard
                     // affect the stored list.
                     paramValue = _supportInputModes.ToArray();
                     break;
-                case DeviceParameterEnum.IOCardOutputModes:
+                case DeviceParameterEnum.MivoLiaIOCardOutputModeList:
                     if (_supportOutputModes.Count == 0)
                     {
                         UpdateOutputModes();
@@ -183,7 +182,7 @@ namespace DALMELIO.MivoLia.IOCard
 
                     paramValue = _supportOutputModes.ToArray();
                     break;
-                case DeviceParameterEnum.IOCardSupportDevices:
+                case DeviceParameterEnum.MivoLiaIOCardDeviceNodeList:
                     if (_supportDevices.Count == 0)
                     {
                         UpdateSupportDevices();
@@ -208,11 +207,11 @@ namespace DALMELIO.MivoLia.IOCard
                 return null;
             }
 
-            // The connector is built even when the protocol is not MivoLiaIO, but only the
-            // MivoLiaIO branch calls Init on it.
+            // The connector is built even when the protocol is not MivoLia, but only the
+            // MivoLia branch calls Init on it.
             var connector = new MivoLiaIOCardConnector(_cardNo);
 
-            if (_protocol != CommProtocolEnum.MivoLiaIO)
+            if (_protocol != IOCardProtocolEnum.MivoLia)
             {
                 return connector;
             }

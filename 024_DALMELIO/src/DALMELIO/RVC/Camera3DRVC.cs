@@ -15,7 +15,7 @@ namespace DALMELIO.RVC
         public Camera3DRVC() : base("RVC")
         {
         }
-        public override DeviceTypeEnum DeviceType { get => DeviceTypeEnum.RVC; }
+        public override DeviceTypeEnum DeviceType { get => DeviceTypeEnum.Camera3DRVC; }
         public bool IsSamplingCycleEnabled => false;
         public bool IsBatchPointEnabled => false;
         public bool IsPixelFormatEnabled => true;

@@ -21,44 +21,44 @@ namespace DALMELIO.RVC
             // would then throw.
             _setting = deviceEntity.Setting as RVC3DSetting;
             CaptureMode = new EnumSettableChoiceHeaderViewModel(
-               resourceTag: "Camera3D.RVC.CaptureMode",
+               description: "Camera3D.RVC.CaptureMode",
                enumType: typeof(RVC3DCaptureMode),
-               set: OnSetCaptureMode,
-               get: OnGetCaptureMode);
+               setAction: OnSetCaptureMode,
+               getAction: OnGetCaptureMode);
             LaserColor = new EnumSettableChoiceHeaderViewModel(
-                resourceTag: "Camera3D.RVC.LaserColor",
+                description: "Camera3D.RVC.LaserColor",
                 enumType: typeof(RVC3DLaserColor),
-                set: OnSetLaserColor,
-                get: OnGetLaserColor);
+                setAction: OnSetLaserColor,
+                getAction: OnGetLaserColor);
             ExposureNumber = new EnumSettableChoiceHeaderViewModel(
-                resourceTag: "Camera3D.RVC.ExposureNumber",
+                description: "Camera3D.RVC.ExposureNumber",
                 enumType: typeof(RVC3DExposureNumber),
-                set: OnSetExposureNumber,
-                get: OnGetExposureNumber);
+                setAction: OnSetExposureNumber,
+                getAction: OnGetExposureNumber);
             // Exposure fields accept whole values from 3 to 100 in steps of 1.
             Exposure3D_1st = new IntTextBoxHeaderViewModel(
-              resourceTag: "Camera3D.RVC.Exposure3D_1st",
+              description: "Camera3D.RVC.Exposure3D_1st",
 
-              set: OnSetExposure3D_1st,
-              get: OnGetExposure3D_1st)
+              setAction: OnSetExposure3D_1st,
+              getAction: OnGetExposure3D_1st)
             {
                 MinValue = 3,
                 MaxValue = 100,
                 Increasement = 1,
             };
             Exposure3D_2nd = new IntTextBoxHeaderViewModel(
-               resourceTag: "Camera3D.RVC.Exposure3D_2nd",
-               set: OnSetExposure3D_2nd,
-               get: OnGetExposure3D_2nd)
+               description: "Camera3D.RVC.Exposure3D_2nd",
+               setAction: OnSetExposure3D_2nd,
+               getAction: OnGetExposure3D_2nd)
             {
                 MinValue = 3,
                 MaxValue = 100,
                 Increasement = 1,
             };
             Exposure3D_3rd = new IntTextBoxHeaderViewModel(
-               resourceTag: "Camera3D.RVC.Exposure3D_3rd",
-               set: OnSetExposure3D_3rd,
-               get: OnGetExposure3D_3rd)
+               description: "Camera3D.RVC.Exposure3D_3rd",
+               setAction: OnSetExposure3D_3rd,
+               getAction: OnGetExposure3D_3rd)
             {
                 MinValue = 3,
                 MaxValue = 100,
@@ -66,9 +66,9 @@ namespace DALMELIO.RVC
             };
             // Gain fields accept 0.000 to 16.981 in steps of 0.001, shown with three decimals.
             Gain3D_1st = new FloatTextBoxHeaderViewModel(
-              resourceTag: "Camera3D.RVC.Gain3D_1st",
-              set: OnSetGain3D_1st,
-              get: OnGetGain3D_1st)
+              description: "Camera3D.RVC.Gain3D_1st",
+              setAction: OnSetGain3D_1st,
+              getAction: OnGetGain3D_1st)
             {
                 MinValue = 0.0f,
                 MaxValue = 16.981f,
@@ -76,9 +76,9 @@ namespace DALMELIO.RVC
                 NumberOfDigits = 3
             };
             Gain3D_2nd = new FloatTextBoxHeaderViewModel(
-             resourceTag: "Camera3D.RVC.Gain3D_2nd",
-             set: OnSetGain3D_2nd,
-             get: OnGetGain3D_2nd)
+             description: "Camera3D.RVC.Gain3D_2nd",
+             setAction: OnSetGain3D_2nd,
+             getAction: OnGetGain3D_2nd)
             {
                 MinValue = 0.0f,
                 MaxValue = 16.981f,
@@ -86,9 +86,9 @@ namespace DALMELIO.RVC
                 NumberOfDigits = 3
             };
             Gain3D_3rd = new FloatTextBoxHeaderViewModel(
-            resourceTag: "Camera3D.RVC.Gain3D_3rd",
-            set: OnSetGain3D_3rd,
-            get: OnGetGain3D_3rd)
+            description: "Camera3D.RVC.Gain3D_3rd",
+            setAction: OnSetGain3D_3rd,
+            getAction: OnGetGain3D_3rd)
             {
                 MinValue = 0.0f,
                 MaxValue = 16.981f,
@@ -131,7 +131,7 @@ namespace DALMELIO.RVC
         public HeaderTipsViewModel NotesVM { get; set; }
         private float OnGetGain3D_3rd()
         {
-            return GetParamValue<float>(DeviceParameterEnum.Gain3D_3rd);
+            return GetParamValue<float>(DeviceParameterEnum.Camera3DGain3D3);
         }
         /// <summary>
         /// Every setter returns early while LoadDeviceParam holds the loading lock. Otherwise
@@ -143,11 +143,11 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Gain3D_3rd, value, x => _setting.Gain3D_3rd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DGain3D3, value, x => _setting.Gain3D_3rd = x);
         }
         private float OnGetGain3D_2nd()
         {
-            return GetParamValue<float>(DeviceParameterEnum.Gain3D_2nd);
+            return GetParamValue<float>(DeviceParameterEnum.Camera3DGain3D3D2);
         }
         private void OnSetGain3D_2nd(float value)
         {
@@ -155,11 +155,11 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Gain3D_2nd, value, x => _setting.Gain3D_2nd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DGain3D3D2, value, x => _setting.Gain3D_2nd = x);
         }
         private float OnGetGain3D_1st()
         {
-            return GetParamValue<float>(DeviceParameterEnum.Gain3D_1st);
+            return GetParamValue<float>(DeviceParameterEnum.Camera3DGain3D3D1);
         }
         private void OnSetGain3D_1st(float value)
         {
@@ -167,7 +167,7 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Gain3D_1st, value, x => _setting.Gain3D_1st = x);
+            SetParamValue(DeviceParameterEnum.Camera3DGain3D3D1, value, x => _setting.Gain3D_1st = x);
         }
 
         /// <summary>
@@ -186,7 +186,7 @@ namespace DALMELIO.RVC
             }
             // The UI enum value is cast to the SDK type. This relies on the two enums sharing
             // underlying values.
-            SetParamValue(DeviceParameterEnum.CaptureMode, (RVC_CSharp.CaptureMode)@enum, x => _setting.CaptureMode = x);
+            SetParamValue(DeviceParameterEnum.Camera3DCaptureMode, (RVC_CSharp.CaptureMode)@enum, x => _setting.CaptureMode = x);
         }
 
         private Enum OnGetLaserColor()
@@ -199,7 +199,7 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.LaserColor, (ProjectorColor)@enum, x => _setting.LaserColor = x);
+            SetParamValue(DeviceParameterEnum.Camera3DLaserColor, (ProjectorColor)@enum, x => _setting.LaserColor = x);
         }
 
         private Enum OnGetExposureNumber()
@@ -214,13 +214,13 @@ namespace DALMELIO.RVC
             }
             // The cached count is re-read from the device after the write instead of taking the
             // lambda argument. The cache therefore holds what the device reports.
-            SetParamValue(DeviceParameterEnum.ExposureNum3D, (RVC3DExposureNumber)@enum, x => _setting.ExposureNumber = GetParamValue<RVC3DExposureNumber>(DeviceParameterEnum.ExposureNum3D));
+            SetParamValue(DeviceParameterEnum.Camera3DExposureNumber, (RVC3DExposureNumber)@enum, x => _setting.ExposureNumber = GetParamValue<RVC3DExposureNumber>(DeviceParameterEnum.Camera3DExposureNumber));
             // Refreshes which 2nd and 3rd exposure and gain fields are enabled for the new count.
             UpdataExposureNumber();
         }
         private int OnGetExposure3D_1st()
         {
-            return GetParamValue<int>(DeviceParameterEnum.Exposure3D_1st);
+            return GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D1);
         }
         private void OnSetExposure3D_1st(int value)
         {
@@ -228,11 +228,11 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Exposure3D_1st, value, x => _setting.Exposure3D_1st = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D1, value, x => _setting.Exposure3D_1st = x);
         }
         private int OnGetExposure3D_2nd()
         {
-            return GetParamValue<int>(DeviceParameterEnum.Exposure3D_2nd);
+            return GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D2);
         }
         private void OnSetExposure3D_2nd(int value)
         {
@@ -240,11 +240,11 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Exposure3D_2nd, value, x => _setting.Exposure3D_2nd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D2, value, x => _setting.Exposure3D_2nd = x);
         }
         private int OnGetExposure3D_3rd()
         {
-            return GetParamValue<int>(DeviceParameterEnum.Exposure3D_3rd);
+            return GetParamValue<int>(DeviceParameterEnum.Camera3DExposure3D3);
         }
         private void OnSetExposure3D_3rd(int value)
         {
@@ -252,7 +252,7 @@ namespace DALMELIO.RVC
             {
                 return;
             }
-            SetParamValue(DeviceParameterEnum.Exposure3D_3rd, value, x => _setting.Exposure3D_3rd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D3, value, x => _setting.Exposure3D_3rd = x);
         }
         /// <summary>
         /// Every status change reloads from the device. LoadDeviceParam does nothing unless the
@@ -265,7 +265,7 @@ namespace DALMELIO.RVC
         }
         public void LoadDeviceParam()
         {
-            if (Device.Status == DeviceStatus.Connected)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 // Holds IsLoadingParam true for the whole block so that the RaiseValue calls do
                 // not trigger writes.
@@ -301,7 +301,7 @@ namespace DALMELIO.RVC
         public override void UpdateControlState()
         {
             base.UpdateControlState();
-            bool IsConnected = Device.Status == DeviceStatus.Connected;
+            bool IsConnected = Device.Status == DeviceStatus.Opened;
             IP.IsEnabled = !IsConnected && !IsRuntime;
             CaptureMode.IsEnabled = IsConnected && !IsRuntime;
             LaserColor.IsEnabled = IsConnected && !IsRuntime;
@@ -322,7 +322,7 @@ namespace DALMELIO.RVC
         /// </summary>
         private void UpdataCaptureMode()
         {
-            _setting.CaptureMode = GetParamValue<RVC_CSharp.CaptureMode>(DeviceParameterEnum.CaptureMode);
+            _setting.CaptureMode = GetParamValue<RVC_CSharp.CaptureMode>(DeviceParameterEnum.Camera3DCaptureMode);
             switch (_setting.CaptureMode)
             {
                 case RVC_CSharp.CaptureMode.LaserLeft:
@@ -344,7 +344,7 @@ namespace DALMELIO.RVC
         /// </summary>
         private void UpdateLaserColor()
         {
-            _setting.LaserColor = GetParamValue<ProjectorColor>(DeviceParameterEnum.LaserColor);
+            _setting.LaserColor = GetParamValue<ProjectorColor>(DeviceParameterEnum.Camera3DLaserColor);
             switch (_setting.LaserColor)
             {
                 case ProjectorColor.Blue:
@@ -370,7 +370,7 @@ namespace DALMELIO.RVC
         /// </summary>
         private void UpdataExposureNumber()
         {
-            _setting.ExposureNumber = GetParamValue<RVC3DExposureNumber>(DeviceParameterEnum.ExposureNum3D);
+            _setting.ExposureNumber = GetParamValue<RVC3DExposureNumber>(DeviceParameterEnum.Camera3DExposureNumber);
             ExposureNumber.SelectedIndex = (int)_setting.ExposureNumber;
 
             // These set enabled flags without the connected and runtime checks. UpdateControlState

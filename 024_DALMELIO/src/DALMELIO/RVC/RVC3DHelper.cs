@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using RVC_CSharp;
 using DALMELIO.Core;
+using Enums = DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 

@@ -68,9 +68,9 @@ namespace DALMELIO.RVC
             Exposure3D_1st = XmlHelper.GetAttributeValue(ele, SegExposure3D_1st, 100);
             Exposure3D_2nd = XmlHelper.GetAttributeValue(ele, SegExposure3D_2nd, 100);
             Exposure3D_3rd = XmlHelper.GetAttributeValue(ele, SegExposure3D_3rd, 100);
-            Gain3D_1st = XmlHelper.GetAttributeValue(ele, SegGain3D_1st, 10);
-            Gain3D_2nd = XmlHelper.GetAttributeValue(ele, SegGain3D_2nd, 10);
-            Gain3D_3rd = XmlHelper.GetAttributeValue(ele, SegGain3D_3rd, 10);
+            Gain3D_1st = XmlHelper.GetAttributeValue(ele, SegGain3D_1st, 10f);
+            Gain3D_2nd = XmlHelper.GetAttributeValue(ele, SegGain3D_2nd, 10f);
+            Gain3D_3rd = XmlHelper.GetAttributeValue(ele, SegGain3D_3rd, 10f);
 
             // Own attributes are read before the base class, while DoSerialize writes the base
             // node first and then adds these attributes.

@@ -5,7 +5,6 @@ using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
 using DALMELIO.Core.Utilities;
-using DALMELIO.Services.Zalnovio.Device.Laser.Hk;
 
 namespace DALMELIO.RVC
 {
@@ -100,7 +99,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_1st:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -127,7 +126,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_2nd:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -150,7 +149,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_3rd:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -173,7 +172,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_1st:
+                case DeviceParameterEnum.Camera3DGain3D3D1:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -187,7 +186,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_2nd:
+                case DeviceParameterEnum.Camera3DGain3D3D2:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -199,7 +198,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_3rd:
+                case DeviceParameterEnum.Camera3DGain3D3:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -288,7 +287,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_1st:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -302,7 +301,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_2nd:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -314,7 +313,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DExposure_3rd:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -326,7 +325,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_1st:
+                case DeviceParameterEnum.Camera3DGain3D3D1:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -338,7 +337,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_2nd:
+                case DeviceParameterEnum.Camera3DGain3D3D2:
                 {
                     if (IsConnected && _3DDevice != null)
                     {
@@ -350,7 +349,7 @@ namespace DALMELIO.RVC
                     }
                     break;
                 }
-                case DeviceParameterEnum.Camera3DGain_3rd:
+                case DeviceParameterEnum.Camera3DGain3D3:
                 {
                     if (IsConnected && _3DDevice != null)
                     {

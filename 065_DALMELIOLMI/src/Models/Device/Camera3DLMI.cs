@@ -15,7 +15,7 @@ namespace DALMELIO.LMI.Models.Device
         {
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.LMICamera3D;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.Camera3DLMI;
 
         protected override Camera3DSettingBase CreateCamera3DSetting()
         {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 
+using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Device.Visitors;
@@ -31,7 +32,7 @@ namespace DALMELIO.LMI.Models.Device
             parameterRange = null;
             switch (paramName)
             {
-                case DeviceParameterEnum.LMICamera3DExposure:
+                case DeviceParameterEnum.Camera3DExposure:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -45,7 +46,7 @@ namespace DALMELIO.LMI.Models.Device
                         ret = ParamResultEnum.LMIDeviceNotReady;
                     }
                     break;
-                case DeviceParameterEnum.LMICamera3DSamplingCycle:
+                case DeviceParameterEnum.Camera3DSamplingCycle:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -59,7 +60,7 @@ namespace DALMELIO.LMI.Models.Device
                         ret = ParamResultEnum.LMIDeviceNotReady;
                     }
                     break;
-                case DeviceParameterEnum.LMICamera3DBatchPoint:
+                case DeviceParameterEnum.Camera3DBatchPoint:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The batch point range is in lines and is derived from the current
@@ -98,7 +99,7 @@ namespace DALMELIO.LMI.Models.Device
             var ret = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.LMICamera3DTriggerSource:
+                case DeviceParameterEnum.CameraLmi3DTriggerSource:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The cast throws if paramValue is not an LMITriggerSource. While the
@@ -135,7 +136,7 @@ namespace DALMELIO.LMI.Models.Device
             var ret = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.LMICamera3DSupportTriggerSources:
+                case DeviceParameterEnum.Camera3DSupportTriggerModes:
                     if (IsConnected && _3DDevice != null)
                     {
                         // An array copy is returned, so callers cannot change the device's list.
@@ -146,7 +147,7 @@ namespace DALMELIO.LMI.Models.Device
                         ret = ParamResultEnum.LMIDeviceNotReady;
                     }
                     break;
-                case DeviceParameterEnum.LMICamera3DTriggerSource:
+                case DeviceParameterEnum.CameraLmi3DTriggerSource:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.TriggerSource;

@@ -35,7 +35,7 @@ namespace DALMELIO.DorderixRobot
             vmFactory.RegisterViewModelCreator(typeof(CameraDorderixRobot3D), (device) => new Camera3DDorderixRobotViewModel((ICamera3D)device));
 
             //相机驱动注入
-            driverManager.Register(DeviceTypeEnum.CAMERA_3D_HIKROBOT, (d) => DorderixRobot3DHelper.HasDriver);
+            driverManager.Register(DeviceTypeEnum.Camera3DDorderixRobot, (d) => DorderixRobot3DHelper.HasDriver);
             IsInitialized = true;
         }
 

@@ -32,10 +32,10 @@ namespace DALMELIO.LeadShine
             deviceVMFactory.RegisterViewModelCreator(typeof(LeadShineIOCard), device => new LeadShineIOCardViewModel((LeadShineIOCard)device));
             // Maps the device type enum to the same creator key registered above; the two strings
             // must stay identical or the type cannot be created.
-            DeviceHelper.BuildMap(Models.Base.Specific.Device.DeviceTypeEnum.IOCARD_LeadShine, "IOCard.LeadShine");
+            DeviceHelper.BuildMap(Models.Base.Specific.Device.DeviceTypeEnum.IOCardLeadShineIO, "IOCard.LeadShine");
             // Driver availability is reported through Helper.HasDriver, which queries WMI only
             // once per process.
-            deviceDriverMgr.Register(Models.Base.Specific.Device.DeviceTypeEnum.IOCARD_LeadShine, p => Helper.HasDriver);
+            deviceDriverMgr.Register(Models.Base.Specific.Device.DeviceTypeEnum.IOCardLeadShineIO, p => Helper.HasDriver);
 
             IsInitialized = true;
         }

@@ -434,6 +434,26 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// </summary>
         CamInfo,
 
+        /// <summary>
+        /// IKap camera scan type, as CameraScanTypeEnum (read only).
+        /// </summary>
+        IKapCameraScanType,
+
+        /// <summary>
+        /// Trigger sources an IKap area-scan camera offers (read only).
+        /// </summary>
+        IKapAreaScanTriggerSourceList,
+
+        /// <summary>
+        /// Trigger delay written straight to the camera, beside TriggerActivation.
+        /// </summary>
+        TriggerDelay,
+
+        /// <summary>
+        /// Bayer demosaic algorithm of a TalvoDor camera, as TalvoDorEnum.DemosaicEnum.
+        /// </summary>
+        DemosaicEnum,
+
         #endregion
 
         #region 通讯

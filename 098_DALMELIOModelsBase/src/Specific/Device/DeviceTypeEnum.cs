@@ -113,6 +113,11 @@ namespace DALMELIO.Models.Base.Specific.Device
         /// </summary>
         Camera2,
 
+        /// <summary>
+        /// TalvoDor camera of the TalvoDorCamera plugin, registered under its own key.
+        /// </summary>
+        CameraTalvoDorCamera,
+
         #endregion
 
         #region 三维相机

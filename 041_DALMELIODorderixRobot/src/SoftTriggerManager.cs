@@ -1,0 +1,78 @@
+using System.Threading;
+using DALMELIO.Models.Base.Specific.Device;
+
+namespace DALMELIO.DorderixRobot
+{
+    /// <summary>
+    /// Switches a camera to software triggering on the first shot and puts its trigger settings
+    /// back on Reset; without software triggering the frame comes from the camera's own trigger.
+    /// </summary>
+    internal class SoftTriggerManager : IVpCameraSoftTriggerManager
+    {
+        private bool _isFirstSnap = true;
+        private bool _isSoftTrigger;
+        private CameraTiggerSelectorEnum? _firstSnapTriggerSelector;
+        private DorderixCameraTriggerSourceEnum? _firstSnapTriggerSource;
+
+        public void Enable()
+        {
+            _isSoftTrigger = true;
+        }
+
+        public void Disable()
+        {
+            _isSoftTrigger = false;
+        }
+
+        public void SoftTrigger(DorderixCameraDevice camera)
+        {
+            if (!_isSoftTrigger)
+            {
+                return;
+            }
+
+            if (_isFirstSnap)
+            {
+                // Saved once per cycle so Reset can put them back.
+                _firstSnapTriggerSelector = camera.TriggerSelector;
+                _firstSnapTriggerSource = camera.DorderixTriggerSource;
+                if (camera.TriggerSelector != CameraTiggerSelectorEnum.FrameStart)
+                {
+                    camera.TriggerSelector = CameraTiggerSelectorEnum.FrameStart;
+                }
+
+                camera.DorderixTriggerSource = DorderixCameraTriggerSourceEnum.Software;
+                // Trigger mode on registers the image callback and starts grabbing.
+                camera.TriggerMode = CameraTriggerModeEnum.On;
+                _isFirstSnap = false;
+                Thread.Sleep(30);
+            }
+
+            camera.ExecuteSoftwareTrigger();
+        }
+
+        public void Reset(DorderixCameraDevice camera)
+        {
+            if (_isSoftTrigger && camera != null)
+            {
+                camera.TriggerMode = CameraTriggerModeEnum.Off;
+                if (_firstSnapTriggerSelector.HasValue && _firstSnapTriggerSelector.Value != camera.TriggerSelector)
+                {
+                    camera.TriggerSelector = _firstSnapTriggerSelector.Value;
+                }
+
+                if (_firstSnapTriggerSource.HasValue)
+                {
+                    camera.DorderixTriggerSource = _firstSnapTriggerSource.Value;
+                }
+            }
+
+            _isFirstSnap = true;
+        }
+
+        public void Reset(IVPCameraDevice cameraDevice)
+        {
+            Reset(cameraDevice as DorderixCameraDevice);
+        }
+    }
+}
