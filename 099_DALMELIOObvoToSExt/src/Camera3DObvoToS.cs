@@ -100,7 +100,7 @@ namespace DALMELIO.ObvoToSExt
         {
             get
             {
-                return DeviceTypeEnum.Camera3D_ObvoToS;
+                return DeviceTypeEnum.Camera3DObvoToS;
             }
         }
 
@@ -121,13 +121,13 @@ namespace DALMELIO.ObvoToSExt
         protected override void DownloadParamValueFromDevice()
         {
             var arg = Setting as Camera3DObvoToSSetting;
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.ExposureIntensity2D, x => arg.ExposureIntensity2D = x, "DownloadParam ExposureIntensity2D");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.ExposureIntensity3D_1st, x => arg.ExposureIntensity3D_1st = x, "DownloadParam ExposureIntensity3D_1st");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.ExposureIntensity3D_2nd, x => arg.ExposureIntensity3D_2nd = x, "DownloadParam ExposureIntensity3D_2nd");
-            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.ExposureIntensity3D_3rd, x => arg.ExposureIntensity3D_3rd = x, "DownloadParam ExposureIntensity3D_3rd");
-            TryGetParamValueFromVisitor<MPExposureModeType>(DeviceParameterEnum.ExposureMode, x => arg.ExposureMode = x, "DownloadParam ExposureMode");
-            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.ExposureNumber, x => arg.ExposureNumber = x, "DownloadParam ExposureNumber");
-            TryGetParamValueFromVisitor<ObvoToSTriggerSource>(DeviceParameterEnum.TriggerSource, x => arg.MPTriggerSource = x, "DownloadParam MPTriggerSource");
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DExposure2D, x => arg.ExposureIntensity2D = x, "DownloadParam ExposureIntensity2D");
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DExposure3D1, x => arg.ExposureIntensity3D_1st = x, "DownloadParam ExposureIntensity3D_1st");
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DExposure3D2, x => arg.ExposureIntensity3D_2nd = x, "DownloadParam ExposureIntensity3D_2nd");
+            TryGetParamValueFromVisitor<float>(DeviceParameterEnum.Camera3DExposure3D3, x => arg.ExposureIntensity3D_3rd = x, "DownloadParam ExposureIntensity3D_3rd");
+            TryGetParamValueFromVisitor<MPExposureModeType>(DeviceParameterEnum.Camera3DObvoToExposureMode, x => arg.ExposureMode = x, "DownloadParam ExposureMode");
+            TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DExposureNumber, x => arg.ExposureNumber = x, "DownloadParam ExposureNumber");
+            TryGetParamValueFromVisitor<ObvoToSTriggerSource>(DeviceParameterEnum.Camera3DObvoToTriggerSource, x => arg.MPTriggerSource = x, "DownloadParam MPTriggerSource");
         }
 
         /// <summary>
@@ -137,13 +137,13 @@ namespace DALMELIO.ObvoToSExt
         protected override void UploadParamValueToDevice()
         {
             var vs = this.Setting as Camera3DObvoToSSetting;
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureMode, vs.ExposureMode, "UploadParam ExposureMode");
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureNumber, (int)vs.ExposureNumber, "UploadParam ExposureNumber");
-            TrySetParamValueToVisitor(DeviceParameterEnum.TriggerSource, vs.MPTriggerSource, "UploadParam MPTriggerSource");
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureIntensity2D, vs.ExposureIntensity2D, "UploadParam ExposureIntensity2D");
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureIntensity3D_1st, vs.ExposureIntensity3D_1st, "UploadParam ExposureIntensity3D_1st");
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureIntensity3D_2nd, vs.ExposureIntensity3D_2nd, "UploadParam ExposureIntensity3D_2nd");
-            TrySetParamValueToVisitor(DeviceParameterEnum.ExposureIntensity3D_3rd, vs.ExposureIntensity3D_3rd, "UploadParam ExposureIntensity3D_3rd");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DObvoToExposureMode, vs.ExposureMode, "UploadParam ExposureMode");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposureNumber, (int)vs.ExposureNumber, "UploadParam ExposureNumber");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DObvoToTriggerSource, vs.MPTriggerSource, "UploadParam MPTriggerSource");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure2D, vs.ExposureIntensity2D, "UploadParam ExposureIntensity2D");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D1, vs.ExposureIntensity3D_1st, "UploadParam ExposureIntensity3D_1st");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D2, vs.ExposureIntensity3D_2nd, "UploadParam ExposureIntensity3D_2nd");
+            TrySetParamValueToVisitor(DeviceParameterEnum.Camera3DExposure3D3, vs.ExposureIntensity3D_3rd, "UploadParam ExposureIntensity3D_3rd");
         }
 
         protected override string GetIP()

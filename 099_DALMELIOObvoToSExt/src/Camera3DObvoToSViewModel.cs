@@ -71,7 +71,7 @@ namespace DALMELIO.ObvoToSExt
             if (IsLoadingParam)
                 return;
 
-            SetParamValue(DeviceParameterEnum.ExposureIntensity3D_3rd, value, x => _setting.ExposureIntensity3D_3rd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D3, value, x => _setting.ExposureIntensity3D_3rd = x);
         }
 
         private float OnGetExposureIntensity3D_1st()
@@ -84,7 +84,7 @@ namespace DALMELIO.ObvoToSExt
             if (IsLoadingParam)
                 return;
 
-            SetParamValue(DeviceParameterEnum.ExposureIntensity3D_1st, value, x => _setting.ExposureIntensity3D_1st = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D1, value, x => _setting.ExposureIntensity3D_1st = x);
         }
 
         private float OnGetExposureIntensity3D_2nd()
@@ -97,7 +97,7 @@ namespace DALMELIO.ObvoToSExt
             if (IsLoadingParam)
                 return;
 
-            SetParamValue(DeviceParameterEnum.ExposureIntensity3D_2nd, value, x => _setting.ExposureIntensity3D_2nd = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure3D2, value, x => _setting.ExposureIntensity3D_2nd = x);
         }
 
         private float OnGetExposureIntensity2D()
@@ -110,7 +110,7 @@ namespace DALMELIO.ObvoToSExt
             if (IsLoadingParam)
                 return;
 
-            SetParamValue(DeviceParameterEnum.ExposureIntensity2D, value, x => _setting.ExposureIntensity2D = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposure2D, value, x => _setting.ExposureIntensity2D = x);
         }
 
         // Exposure Number
@@ -119,7 +119,7 @@ namespace DALMELIO.ObvoToSExt
             if (IsLoadingParam)
                 return;
 
-            SetParamValue(DeviceParameterEnum.ExposureNumber, value, x => _setting.ExposureNumber = x);
+            SetParamValue(DeviceParameterEnum.Camera3DExposureNumber, value, x => _setting.ExposureNumber = x);
         }
 
         private int OnGetExposureNumber()
@@ -135,7 +135,7 @@ namespace DALMELIO.ObvoToSExt
             // The choice control was built on typeof(MPExposureModeType), so the value is always
             // of that enum and the cast holds.
             var newValue = (MPExposureModeType)value;
-            SetParamValue(DeviceParameterEnum.ExposureMode, newValue, x => _setting.ExposureMode = x);
+            SetParamValue(DeviceParameterEnum.Camera3DObvoToExposureMode, newValue, x => _setting.ExposureMode = x);
         }
 
         private Enum OnGetExposureMode()
@@ -156,7 +156,7 @@ namespace DALMELIO.ObvoToSExt
             // The choice control was built on typeof(ObvoToSTriggerSource), so the cast
             // matches the values it offers.
             var newValue = (ObvoToSTriggerSource)value;
-            SetParamValue(DeviceParameterEnum.TriggerSource, newValue, (x) => _setting.MPTriggerSource = x);
+            SetParamValue(DeviceParameterEnum.Camera3DObvoToTriggerSource, newValue, (x) => _setting.MPTriggerSource = x);
         }
 
         protected override string GetCurrentIp()
@@ -186,7 +186,7 @@ namespace DALMELIO.ObvoToSExt
         /// </summary>
         public override void UpdateControlState()
         {
-            bool isUnconn = Device.Status == DeviceStatus.Unconnected;
+            bool isUnconn = Device.Status == DeviceStatus.Closed;
             IP.IsEnabled = !isUnconn;
             bool isRun = IsRuntime;
             TriggerSource.IsEnabled = isUnconn;

@@ -40,11 +40,11 @@ namespace DALMELIO.ObvoToSExt
             {
                 // All five intensity parameters share one range of 0.1 to 100. The range is only
                 // reported while connected, even though it is a fixed constant.
-                case DeviceParameterEnum.Exposure3DIntensity:
-                case DeviceParameterEnum.Exposure3D_1stIntensity:
-                case DeviceParameterEnum.Exposure3D_2ndIntensity:
-                case DeviceParameterEnum.Exposure3D_3rdIntensity:
-                case DeviceParameterEnum.Exposure2DIntensity:
+                case DeviceParameterEnum.Camera3DExposure:
+                case DeviceParameterEnum.Camera3DExposure3D1:
+                case DeviceParameterEnum.Camera3DExposure3D2:
+                case DeviceParameterEnum.Camera3DExposure3D3:
+                case DeviceParameterEnum.Camera3DExposure2D:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -61,7 +61,7 @@ namespace DALMELIO.ObvoToSExt
                     break;
                 // Exposure count runs from 1 to 3, matching the three per-exposure intensity
                 // parameters below.
-                case DeviceParameterEnum.Exposure3DNumber:
+                case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
                         parameterRange = new ParameterRange
@@ -100,7 +100,7 @@ namespace DALMELIO.ObvoToSExt
             var result = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.Exposure2DIntensity:
+                case DeviceParameterEnum.Camera3DExposure2D:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Only a boxed float is accepted here; a boxed double throws. The three 3D
@@ -112,7 +112,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_1stIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         // Accepts a boxed double, float or int. A double is narrowed to float, for
@@ -130,7 +130,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_2ndIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                     if (IsConnected && _3DDevice != null)
                     {
                         if (paramValue is double)
@@ -145,7 +145,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_3rdIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                     if (IsConnected && _3DDevice != null)
                     {
                         if (paramValue is double)
@@ -160,7 +160,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3DMode:
+                case DeviceParameterEnum.Camera3DObvoToExposureMode:
                     if (IsConnected && _3DDevice != null)
                     {
                         // paramValue must be a boxed MPExposureModeType. A boxed int of the
@@ -172,7 +172,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3DNumber:
+                case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
                         // The value is written without checking the 1 to 3 range reported by
@@ -184,7 +184,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.IO_TriggerSource:
+                case DeviceParameterEnum.Camera3DObvoToTriggerSource:
                     if (IsConnected && _3DDevice != null)
                     {
                         _3DDevice.MPTriggerSource = (ObvoToSTriggerSource)paramValue;
@@ -214,7 +214,7 @@ namespace DALMELIO.ObvoToSExt
             var result = ParamResultEnum.Success;
             switch (paramName)
             {
-                case DeviceParameterEnum.Exposure2DIntensity:
+                case DeviceParameterEnum.Camera3DExposure2D:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureIntensity2D;
@@ -224,7 +224,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_1stIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D1:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureIntensity3D_1st;
@@ -234,7 +234,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_2ndIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D2:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureIntensity3D_2nd;
@@ -244,7 +244,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3D_3rdIntensity:
+                case DeviceParameterEnum.Camera3DExposure3D3:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureIntensity3D_3rd;
@@ -254,7 +254,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3DMode:
+                case DeviceParameterEnum.Camera3DObvoToExposureMode:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureMode;
@@ -264,7 +264,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.Exposure3DNumber:
+                case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.ExposureNumber;
@@ -274,7 +274,7 @@ namespace DALMELIO.ObvoToSExt
                         result = ParamResultEnum.DeviceNotConnected;
                     }
                     break;
-                case DeviceParameterEnum.IO_TriggerSource:
+                case DeviceParameterEnum.Camera3DObvoToTriggerSource:
                     if (IsConnected && _3DDevice != null)
                     {
                         paramValue = _3DDevice.MPTriggerSource;
@@ -286,7 +286,7 @@ namespace DALMELIO.ObvoToSExt
                     break;
                 // Readable without a connection, so the driver-conflict text set in
                 // OnDeviceConnected can still be fetched after connecting fails.
-                case DeviceParameterEnum.LastError:
+                case DeviceParameterEnum.LastErrorMessgae:
                     paramValue = _lastErrorMessage;
                     break;
                 default:

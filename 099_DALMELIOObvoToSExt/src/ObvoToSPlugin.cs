@@ -34,7 +34,7 @@ namespace DALMELIO.ObvoToSExt
                 Camera3DObvoToSViewModel((ICamera3D)device), null);
             // The driver check is run on demand each time through Helper.HasDriver, not cached at
             // registration.
-            deviceDriverManager.Register(DeviceTypeEnum.ObvoToS, _ => Helper.HasDriver);
+            deviceDriverManager.Register(DeviceTypeEnum.Camera3DObvoToS, _ => Helper.HasDriver);
             this.IsInitialized = true;
         }
 

@@ -110,11 +110,11 @@ namespace DALMELIO.ObvoToSExt
                 {
                     case MPLogTypeType.Info:
                     case MPLogTypeType.Success:
-                        if (!Log.InstanceLogBase.IsInfoEnable)
+                        if (!InstanceLogBase.IsInfoEnable)
                             return;
                         break;
                     case MPLogTypeType.Notic:
-                        if (!Log.InstanceLogBase.IsWarningEnable)
+                        if (!InstanceLogBase.IsWarningEnable)
                             return;
                         break;
                     case MPLogTypeType.Failure:
@@ -174,12 +174,12 @@ namespace DALMELIO.ObvoToSExt
         {
             // 80 °C is the warning threshold for both the core sensor and Temp0. Nothing else is
             // done about the temperature.
-            if (HeadPack.DebugInfo.TempCore.TempValueC >= 80 && Log.InstanceLogBase.IsWarningEnable)//温度大于80度
+            if (HeadPack.DebugInfo.TempCore.TempValueC >= 80 && InstanceLogBase.IsWarningEnable)//温度大于80度
             {
                 RunningLog.WriteWarning(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} TempCore 温度过高:{HeadPack.DebugInfo.TempCore.TempValueC}");
             }
 
-            if (HeadPack.DebugInfo.Temp0.TempValueC >= 80 && Log.InstanceLogBase.IsWarningEnable)//温度大于80度
+            if (HeadPack.DebugInfo.Temp0.TempValueC >= 80 && InstanceLogBase.IsWarningEnable)//温度大于80度
             {
                 RunningLog.WriteWarning(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} Temp0 温度过高:{HeadPack.DebugInfo.Temp0.TempValueC}");
             }
@@ -187,7 +187,7 @@ namespace DALMELIO.ObvoToSExt
 
         private void OnDataHandler(DataFormatType dataFormat, UnmanagedDataFrameUndefinedStruct dataFrame)
         {
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} OnDataHandler DataFormat={dataFormat}");
             }
@@ -269,7 +269,7 @@ namespace DALMELIO.ObvoToSExt
         /// </summary>
         public void DisConnect()
         {
-            if (Log.InstanceLogBase.IsInfoEnable)
+            if (InstanceLogBase.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.RUNNING, "ObvoToSCamera3D", "Disconnect camera " + _info.Info.DeviceName);
             }
@@ -293,7 +293,7 @@ namespace DALMELIO.ObvoToSExt
         public IOperationResult<IZMapData> ReadZMap(int height, int timeout = 20000)
         {
             var start = DateTime.Now;
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"ReadZMap height={height} start,camera {_info.Info.DeviceName}");
             }
@@ -307,7 +307,7 @@ namespace DALMELIO.ObvoToSExt
             double time;
             time = CpuClock.Current;
             _sensor.FireSoftwareTrigger();
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} FireSoftwareTrigger TimeUsed={(CpuClock.Current - time) * 1000} ms");
             }
@@ -322,7 +322,7 @@ namespace DALMELIO.ObvoToSExt
             // data.
             if (_waitData.WaitOne(timeout))
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} Wait Data TimeUsed={(CpuClock.Current - time) * 1000} ms");
                 }
@@ -337,7 +337,7 @@ namespace DALMELIO.ObvoToSExt
                     {
                         if (postProcess.Type == SoftwarePostProcessType.RemoveBurrs)//去飞点
                         {
-                            if (Log.InstanceLogBase.IsDebugEnable)
+                            if (InstanceLogBase.IsDebugEnable)
                             {
                                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D"
                                     , $"SN={_info.SN} 设置RemoveBurrs 去飞点:Param[0]={postProcess.Param[0]}" +
@@ -360,7 +360,7 @@ namespace DALMELIO.ObvoToSExt
                         }
                         else if (postProcess.Type == SoftwarePostProcessType.Mend)//修补
                         {
-                            if (Log.InstanceLogBase.IsDebugEnable)
+                            if (InstanceLogBase.IsDebugEnable)
                             {
                                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} 设置Mend 修补  :Param[0]={postProcess.Param[0]}" +
                                     $",postProcess.Param[1]={postProcess.Param[1]},Param[2]={postProcess.Param[3]},Param[4]={postProcess.Param[4]},Param[5]={postProcess.Param[5]}");
@@ -375,7 +375,7 @@ namespace DALMELIO.ObvoToSExt
                         }
                         else if (postProcess.Type == SoftwarePostProcessType.Filtrate)//平滑
                         {
-                            if (Log.InstanceLogBase.IsDebugEnable)
+                            if (InstanceLogBase.IsDebugEnable)
                             {
                                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} 设置 Filtrate 平滑  :Param[0]={postProcess.Param[0]},postProcess.Param[1]={postProcess.Param[1]}" +
                                     $",Param[2]={postProcess.Param[3]},Param[4]={postProcess.Param[4]},Param[5]={postProcess.Param[5]},Param[6]={postProcess.Param[6]}");
@@ -398,7 +398,7 @@ namespace DALMELIO.ObvoToSExt
                 // gives the "Not Support" error.
                 if (GetData(_lastDataFrame, out var zData, out var greyData))
                 {
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} Data Convert TimeUsed={(CpuClock.Current - time) * 1000} ms");
                     }
@@ -424,7 +424,7 @@ namespace DALMELIO.ObvoToSExt
                 RunningLog.WriteError(VPModule.RUNNING, "Camera3D", "ObvoToS", "0x00700017", $"ReadZMap height={height} failed timeout,camera {_info.Info.DeviceName}.");
             }
             OnLaserStatusChanged(Camera3DLaserStatusEnum.Closed);
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (InstanceLogBase.IsDebugEnable)
             {
                 DateTime end = DateTime.Now;
                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"ReadZMap height={height} done,camera {_info.Info.DeviceName}, timeused={(end - start).TotalMilliseconds}.");
@@ -449,15 +449,15 @@ namespace DALMELIO.ObvoToSExt
             heightData = new ushort[0];
             greyData = new ushort[0];
             DataFormatType dataFormat = data.FrameInfo.DataInfo.DataFormat;
-            if (dataFormat == DataFormatType.PointCloudFloat || dataFormat == DataFormatType.PointCloudFix
-                || dataFormat == DataFormatType.PointCloudZMap || dataFormat == DataFormatType.PointCloudZMapSimple)
+            if (dataFormat == DataFormatType.FloatPointCloud || dataFormat == DataFormatType.FixPointCloud
+                || dataFormat == DataFormatType.FixZMap || dataFormat == DataFormatType.FixZMapSimple)
             {
                 //New PointCloud Data
                 ushort[] heightData2 = new ushort[num];
                 ushort[] greyData2 = new ushort[num];
                 switch (dataFormat)
                 {
-                    case DataFormatType.PointCloudFloat:
+                    case DataFormatType.FloatPointCloud:
                         {
                             DataPointFloat3DStruct* srcData = (DataPointFloat3DStruct*)(void*)data.Data;
                             float z0Pos2 = data.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
@@ -497,7 +497,7 @@ namespace DALMELIO.ObvoToSExt
                             greyData = greyData2;
                             break;
                         }
-                    case DataFormatType.PointCloudFix:
+                    case DataFormatType.FixPointCloud:
                         {
                             DataPointFix3DStruct* srcData = (DataPointFix3DStruct*)(void*)data.Data;
                             Parallel.For(0, num, delegate (int idx)
@@ -512,7 +512,7 @@ namespace DALMELIO.ObvoToSExt
                             greyData = greyData2;
                             break;
                         }
-                    case DataFormatType.PointCloudZMap:
+                    case DataFormatType.FixZMap:
                         {
                             DataPointFixZMapStruct* srcData = (DataPointFixZMapStruct*)(void*)data.Data;
                             Parallel.For(0, num, delegate (int idx)
@@ -525,7 +525,7 @@ namespace DALMELIO.ObvoToSExt
                             greyData = greyData2;
                             break;
                         }
-                    case DataFormatType.PointCloudZMapSimple:
+                    case DataFormatType.FixZMapSimple:
                         {
                             ushort* srcData = (ushort*)(void*)data.Data;
                             fixed (ushort* heightData5 = heightData2)
@@ -592,7 +592,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 var value = (int)_sensor.TriggerSource;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.LVM, "LVM", $"Get MPTriggerSource {value}");
                 }
@@ -600,11 +600,11 @@ namespace DALMELIO.ObvoToSExt
             }
             set
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.LVM, "LVM", $"Set MPTriggerSource {value}");
                 }
-                _sensor.TriggerSource = value;
+                _sensor.TriggerSource = (TriggerSourceType)value;
             }
         }
         public MPExposureModeType ExposureMode
@@ -612,7 +612,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 var value = (int)_sensor.ExposureBasicSetting.ExposureMode;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.LVM, "LVM", $"Get ExposureMode {value}");
                 }
@@ -623,9 +623,9 @@ namespace DALMELIO.ObvoToSExt
                 // Read the whole setting, change one field and write it back, so the sensor
                 // receives the change and the other fields keep their values.
                 var setting = _sensor.ExposureBasicSetting;
-                setting.ExposureMode = value;
+                setting.ExposureMode = (ExposureModeType)value;
                 _sensor.ExposureBasicSetting = setting;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.LVM, "LVM", $"Set ExposureMode {value}");
                 }
@@ -635,7 +635,7 @@ namespace DALMELIO.ObvoToSExt
         {
             get
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Get ExposureNumber {_sensor.ExposureBasicSetting.ExposureNumber}");
                 }
@@ -647,7 +647,7 @@ namespace DALMELIO.ObvoToSExt
                 // The cast to byte keeps only the low 8 bits, so 256 becomes 0 and 300 becomes 44.
                 setting.ExposureNumber = (byte)value;
                 _sensor.ExposureBasicSetting = setting;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Set ExposureNumber {value}");
                 }
@@ -661,7 +661,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 float value = _sensor.ExposureIntensity2D;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Get ExposureIntensity2D {value}.");
                 }
@@ -673,7 +673,7 @@ namespace DALMELIO.ObvoToSExt
                 // 0.1. The log shows both the requested and the sent value.
                 var newValue = Math.Min(100, Math.Max(0.1f, value));
                 _sensor.ExposureIntensity2D = newValue;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Set ExposureIntensity2D {value}, actual={newValue}.");
                 }
@@ -684,7 +684,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 float value = _sensor.ExposureIntensity3D_1st;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Get ExposureIntensity3D_1st {value}.");
                 }
@@ -694,7 +694,7 @@ namespace DALMELIO.ObvoToSExt
             {
                 var newValue = Math.Min(100, Math.Max(0.1f, value));
                 _sensor.ExposureIntensity3D_1st = newValue;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Set ExposureIntensity2D {value}, actual={newValue}。");
                 }
@@ -705,7 +705,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 float value = _sensor.ExposureIntensity3D_2nd;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Get ExposureIntensity3D_2nd {value}.");
                 }
@@ -715,7 +715,7 @@ namespace DALMELIO.ObvoToSExt
             {
                 var newValue = Math.Min(100, Math.Max(0.1f, value));
                 _sensor.ExposureIntensity3D_2nd = newValue;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Set ExposureIntensity3D_2nd {value}, actual={newValue}。");
                 }
@@ -726,7 +726,7 @@ namespace DALMELIO.ObvoToSExt
             get
             {
                 float value = _sensor.ExposureIntensity3D_3rd;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Get ExposureIntensity3D_3rd {value}.");
                 }
@@ -736,7 +736,7 @@ namespace DALMELIO.ObvoToSExt
             {
                 var newValue = Math.Min(100, Math.Max(0.1f, value));
                 _sensor.ExposureIntensity3D_3rd = newValue;
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.RUNNING, "LVM", $"Set ExposureIntensity3D_3rd {value}, actual={newValue}。");
                 }
