@@ -1,5 +1,4 @@
 using DALMELIO.Core;
-using DALMELIO.Infrastructure.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
@@ -32,7 +31,7 @@ namespace DALMELIO.OPC
 
             // The driver check for PLC_Opc always returns true, so this device type never fails
             // that check.
-            devDriverCreator.Register(DeviceTypeEnum.PLC_Opc, (DeviceTypeEnum d) => { return true; });
+            devDriverCreator.Register(DeviceTypeEnum.OpcUA, (DeviceTypeEnum d) => { return true; });
             
             PlcAddressValidatorManager.Register(PLCProfinetEnum.Opc_UA, new OpcAddressValidator());
 

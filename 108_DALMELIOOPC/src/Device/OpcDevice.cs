@@ -3,6 +3,7 @@ using System.Linq;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.PLC;
@@ -33,7 +34,7 @@ namespace DALMELIO.OPC.Device
             return new OpcScanner(this);
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.OPC;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.OpcUA;
         public override PLCProfinetEnum Profinet => PLCProfinetEnum.OpcUA;
 
         /// <summary>
@@ -46,7 +47,7 @@ namespace DALMELIO.OPC.Device
             // Connection is attempted before reading; any status other than Success returns null
             // instead of throwing.
             EnsureDeviceConnected();
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 return null;
             }
@@ -100,7 +101,7 @@ namespace DALMELIO.OPC.Device
         public bool Write(IPlcDataInfo[] infos, object[] values)
         {
             EnsureDeviceConnected();
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 return false;
             }
@@ -118,13 +119,13 @@ namespace DALMELIO.OPC.Device
                     StartScan();
                 }
                 (Scanner as OpcScanner).PushWrite(infos.OfType<PLCInfo>().ToArray(), values);
-                RaiseIPlcDataInfosCallback(infos, values, true, PlcCallbackValueEventArgs.CallbackModeEnum.Batch_Write);
+                RaiseIPlcDataInfosCallback(infos, values, true, PlcCallbackValueEventArgs.CallbackModeEnum.Write);
 
                 return true;
             }
             var ok = InternalMultipleWriteDirectly(infos.OfType<PLCInfo>().ToArray(), values);
             // Callbacks report success even when the direct write returned false.
-            RaiseIPlcDataInfosCallback(infos, values, true, PlcCallbackValueEventArgs.CallbackModeEnum.Batch_Write);
+            RaiseIPlcDataInfosCallback(infos, values, true, PlcCallbackValueEventArgs.CallbackModeEnum.Write);
             return ok;
         }
 
@@ -165,7 +166,7 @@ namespace DALMELIO.OPC.Device
         {
             // Already-connected devices skip re-initialization, so changed settings take effect
             // only after the status leaves Success.
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 return DeviceResultEnum.Success;
             }
@@ -173,17 +174,17 @@ namespace DALMELIO.OPC.Device
 
             // Settings are pushed to the visitor before base initialization, which is expected to
             // connect using them.
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_ServerUri, setting.ServerUri, "Initialize Set ServerUri");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_IdentityMode, setting.IdentityMode, "Initialize Set IdentityMode");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_UserName, setting.UserName, "Initialize Set UserName");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_UserPassword, setting.UserPassword, "Initialize Set UserPassword");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_CertificateFilePath, setting.CertificateFilePath, "Initialize Set CertificateFilePath");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_CertificatePassword, setting.CertificatePassword, "Initialize Set CertificatePassword");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_CertScanInterval, setting.ScanReadInterval, "Initialize Set ScanInterval");
-            TrySetParamValueToVisitor(DeviceParameterEnum.OPC_IsCacheRead, setting.IsCacheRead, "Initialize Set CacheRead");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcServerUri, setting.ServerUri, "Initialize Set ServerUri");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcIdentityMode, setting.IdentityMode, "Initialize Set IdentityMode");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcUserName, setting.UserName, "Initialize Set UserName");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcUserPassword, setting.UserPassword, "Initialize Set UserPassword");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcCertificateFilePath, setting.CertificateFilePath, "Initialize Set CertificateFilePath");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcCertificatePassword, setting.CertificatePassword, "Initialize Set CertificatePassword");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcScanInterval, setting.ScanReadInterval, "Initialize Set ScanInterval");
+            TrySetParamValueToVisitor(DeviceParameterEnum.OpcIsCacheRead, setting.IsCacheRead, "Initialize Set CacheRead");
 
             DeviceResultEnum result = base.OnInitialize();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 if (InstanceLogBase.IsDebugEnable)
                 {
@@ -204,7 +205,7 @@ namespace DALMELIO.OPC.Device
         {
             var setting = Setting as OpcSetting;
             // Scanning is also allowed when either cache mode is on and the device is connected.
-            return base.OnCanStartScan() || ((setting.IsCacheRead || setting.IsCacheWrite) && Status == DeviceStatus.Success);
+            return base.OnCanStartScan() || ((setting.IsCacheRead || setting.IsCacheWrite) && Status == DeviceStatus.Opened);
         }
 
         /// <summary>
@@ -214,7 +215,7 @@ namespace DALMELIO.OPC.Device
         public void AddSubscription(IOpcDataInfo dataInfo)
         {
             // Requests made while not connected are dropped, and IsSubscribed stays unchanged.
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 InnerAddSubscription(dataInfo);
             }
@@ -226,7 +227,7 @@ namespace DALMELIO.OPC.Device
         /// <param name="dataInfo"></param>
         public void RemoveSubscription(IOpcDataInfo dataInfo)
         {
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 (Visitor as OpcVisitor).RemoveSubscription(dataInfo);
                 dataInfo.IsSubscribed = false;
@@ -252,7 +253,7 @@ namespace DALMELIO.OPC.Device
             var info = AddressInfos.FirstOrDefault(x => x.ID == id) as IOpcDataInfo;
             if (info != null)
             {
-                RaiseIPlcDataInfoCallback(info, true, value, PlcCallbackValueEventArgs.CallbackModeEnum.DataSubscription);
+                RaiseIPlcDataInfoCallback(info, true, value, PlcCallbackValueEventArgs.CallbackModeEnum.Subscribe);
                 OnDataInfoMonitorCallback(new SubscriptionPushedEventArgs(info, value));
             }
         }

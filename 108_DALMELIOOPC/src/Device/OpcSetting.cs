@@ -46,8 +46,8 @@ namespace DALMELIO.OPC.Device
         public bool IsCacheWrite { get; set; } = false;
         public OpcSetting()
         {
-            Model = PLCModelEnums.OPC_UA_OPCFoundation_Client;
-            CommunicationProtocol = PLCCommunicationProtocolEnum.OPC_UA;
+            Model = PLCModelEnums.OpcUa;
+            CommunicationProtocol = PLCCommunicationProtocolEnum.OPCUA;
         }
         /// <summary>
         /// A missing attribute falls back to the same defaults that OnReset sets, so older files
@@ -114,8 +114,8 @@ namespace DALMELIO.OPC.Device
         protected override void OnReset()
         {
             base.OnReset();
-            Model = PLCModelEnums.OPC_UA_OPCFoundation_Client;
-            CommunicationProtocol = PLCCommunicationProtocolEnum.OPC_UA;
+            Model = PLCModelEnums.OpcUa;
+            CommunicationProtocol = PLCCommunicationProtocolEnum.OPCUA;
             ServerUri = string.Empty;
             IdentityMode = OpcIdentityModeEnum.Anonymous;
             UserName = string.Empty;

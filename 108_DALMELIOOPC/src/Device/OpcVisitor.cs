@@ -4,7 +4,6 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device;
-using DALMELIO.Services.Zalnovio.Device.Config;
 using DALMELIO.Services.Zalnovio.Device.PLC;
 
 namespace DALMELIO.OPC.Device
@@ -95,35 +94,35 @@ namespace DALMELIO.OPC.Device
 
 			switch (paramName)
 			{
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.ServerUri:
+				case DeviceParameterEnum.OpcServerUri:
 					paramValue = _serverUri;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.IdentityMode:
+				case DeviceParameterEnum.OpcIdentityMode:
 					paramValue = _mode;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.UserName:
+				case DeviceParameterEnum.OpcUserName:
 					paramValue = _userName;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.UserPassword:
+				case DeviceParameterEnum.OpcUserPassword:
 					paramValue = _userPassword;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CertificateFilePath:
+				case DeviceParameterEnum.OpcCertificateFilePath:
 					paramValue = _certificateFilePath;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CertificatePassword:
+				case DeviceParameterEnum.OpcCertificatePassword:
 					paramValue = _certificatePassword;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.ScanInterval:
+				case DeviceParameterEnum.OpcScanInterval:
 					paramValue = _scanInterval;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CacheRead:
+				case DeviceParameterEnum.OpcIsCacheRead:
 					paramValue = _isCacheRead;
 					break;
 
@@ -163,38 +162,38 @@ namespace DALMELIO.OPC.Device
 
 			switch (paramName)
 			{
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.ServerUri:
+				case DeviceParameterEnum.OpcServerUri:
 					_serverUri = (string)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.IdentityMode:
+				case DeviceParameterEnum.OpcIdentityMode:
 					// Unboxing casts throw if paramValue is null or of a different type, for
 					// example an int where a bool is expected.
 					_mode = (OpcIdentityModeEnum)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.UserName:
+				case DeviceParameterEnum.OpcUserName:
 					_userName = (string)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.UserPassword:
+				case DeviceParameterEnum.OpcUserPassword:
 					_userPassword = (string)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CertificateFilePath:
+				case DeviceParameterEnum.OpcCertificateFilePath:
 					_certificateFilePath = (string)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CertificatePassword:
+				case DeviceParameterEnum.OpcCertificatePassword:
 					_certificatePassword = (string)paramValue;
 					break;
 
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.ScanInterval:
+				case DeviceParameterEnum.OpcScanInterval:
 					// No range check is made here; the stored interval is passed unchanged to the
 					// connector.
 					_scanInterval = (int)paramValue;
 					break;
-				case (DeviceParameterEnum)Opc.DeviceParameterEnum.CacheRead:
+				case DeviceParameterEnum.OpcIsCacheRead:
 					_isCacheRead = (bool)paramValue;
 					break;
 				default:

@@ -141,7 +141,7 @@ namespace DALMELIO.OPC.ViewModels
 
                 // Checked before the data type and address so that nothing reaches the device
                 // while it is not open.
-                if (_opcDevice.Status != DeviceStatus.Open)
+                if (_opcDevice.Status != DeviceStatus.Opened)
                 {
                     var resString = "Device.NotConnected";
                     _messageBoxService.ShowMessageBox("Tips", resString, MessageBoxButtonEnum.Ok, true, ownerWindow);
@@ -208,7 +208,7 @@ namespace DALMELIO.OPC.ViewModels
         {
             // True while the device is open, so every connection setting below is locked while
             // connected and subscribing is only possible while connected.
-            bool isDisConnected = Plc.Status == DeviceStatus.Open;
+            bool isDisConnected = Plc.Status == DeviceStatus.Opened;
             bool isRuntime = IsRuntime;
 
             // The certificate fields are hidden in every identity mode; only the user name and
@@ -282,9 +282,9 @@ namespace DALMELIO.OPC.ViewModels
         protected virtual void SetReConnectTimes(int times)
         {
             // Same read-back pattern as the reconnect interval.
-            this.SetParamValue(DeviceParameterEnum.ReConnectTimes, times, (x) =>
+            this.SetParamValue(DeviceParameterEnum.ReConnecTimes, times, (x) =>
             {
-                _setting.ReConnecTimes = this.GetParamValue<int>(DeviceParameterEnum.ReConnectTimes);
+                _setting.ReConnecTimes = this.GetParamValue<int>(DeviceParameterEnum.ReConnecTimes);
             });
         }
         #endregion

@@ -1,0 +1,114 @@
+using System.Collections.Generic;
+using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.OPC.Device;
+using DALMELIO.Services.Zalnovio.Device;
+using DALMELIO.Services.Zalnovio.Device.PLC;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.OPC.Tests
+{
+    public class OpcTests
+    {
+        private const string ClosedServer = "opc.tcp://127.0.0.1:1";
+
+        static OpcTests()
+        {
+            // The engine's run state, which every PLC device's scanner follows; the host hands it in.
+            if (ServiceManager.Instance.GetService<IZalnovioService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+        }
+
+        /// <summary>
+        /// The device as the plugin's creator makes it, pointed at a server that is not there:
+        /// starting fails with the client's reason, and the connector answers reads and writes
+        /// with its own "Device Not Connected".
+        /// </summary>
+        [Fact]
+        public void Start_WithNoServer_FailsAndReadsAndWritesAnswerNotConnected()
+        {
+            var visitor = new OpcDevice().Visitor;
+            visitor.SetParamValue(DeviceParameterEnum.OpcServerUri, ClosedServer);
+            visitor.SetParamValue(DeviceParameterEnum.PLCCommunicationType, PLCCommunicationProtocolEnum.OPCUA);
+            visitor.SetParamValue(DeviceParameterEnum.PLCModel, PLCModelEnums.OpcUa);
+
+            Assert.Equal(ParamResultEnum.Failure, visitor.SetParamValue(DeviceParameterEnum.PLCStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.PLCStart, out bool started);
+            Assert.False(started);
+            visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out string error);
+            Assert.Contains(ClosedServer, error);
+            var info = new OpcDataInfo { ID = "1", Address = "ns=4;s=Addr_0", DataType = PLCDataTypeEnum.Int16, Length = 1 };
+            Assert.Equal(ParamResultEnum.GetParamWhenDisconnected, visitor.GetParamValue(DeviceParameterEnum.ReadData, info, out object _));
+
+            // The connector the visitor creates, on its own.
+            var connector = new OpcConnetor(PLCModelEnums.OpcUa, PLCCommunicationProtocolEnum.OPCUA, null) { ServerUri = ClosedServer };
+            Assert.ThrowsAny<System.Exception>(() => connector.Connect());
+            var read = connector.Read(PLCDataTypeEnum.Int16, "UA", "ns=4;s=Addr_0", 1);
+            Assert.False(read.IsSuccess);
+            Assert.Equal("Device Not Connected", read.ErrorMsg);
+            Assert.Equal("Device Not Connected", connector.Write(PLCDataTypeEnum.Int16, "UA", "ns=4;s=Addr_0", 1, (short)5).ErrorMsg);
+            Assert.Equal("Device Not Connected", connector.Read(new PLCInfo[] { info }).ErrorMsg);
+        }
+
+        [Fact]
+        public void Setting_SavedAndLoadedBack_KeepsServerIdentityCacheAndSubscriptions()
+        {
+            var setting = (OpcSetting)new OpcDevice().Setting;
+            setting.ServerUri = ClosedServer;
+            setting.IdentityMode = OpcIdentityModeEnum.UserNamePassword;
+            setting.UserName = "operator";
+            setting.ScanReadInterval = 20;
+            setting.IsCacheWrite = true;
+            setting.AddressInfos.Add(new OpcDataInfo { ID = "1", Name = "Run", Address = "ns=4;s=Addr_0", DataType = PLCDataTypeEnum.BOOL, Length = 1, IsSubscribed = true });
+
+            var loaded = (OpcSetting)new OpcDevice().Setting;
+            loaded.Deserialize(setting.Serialize());
+            Assert.Equal(PLCModelEnums.OpcUa, loaded.Model);
+            Assert.Equal(ClosedServer, loaded.ServerUri);
+            Assert.Equal(OpcIdentityModeEnum.UserNamePassword, loaded.IdentityMode);
+            Assert.Equal("operator", loaded.UserName);
+            Assert.Equal(20, loaded.ScanReadInterval);
+            Assert.True(loaded.IsCacheWrite);
+            Assert.False(loaded.IsCacheRead);
+            var info = Assert.IsType<OpcDataInfo>(Assert.Single(loaded.AddressInfos));
+            Assert.True(info.IsSubscribed);
+            Assert.Equal("ns=4;s=Addr_0", info.Address);
+        }
+
+        /// <summary>
+        /// Addresses are node ids; the scanner reads only those that pass.
+        /// </summary>
+        [Fact]
+        public void AddressValidator_AcceptsNodeIds_RejectsOtherForms()
+        {
+            var validator = new OpcAddressValidator();
+            foreach (var nodeId in new[] { "ns=4;s=Addr_0", "i=2258", "ns=2;g=09087e75-8e5e-499b-954f-f2a9603db28a", "ns=3;b=M/RbKBsRVkePCePcx24oRA==" })
+                Assert.Equal(PlcAddressValidateResultEnum.Success, validator.Validate(nodeId));
+            Assert.Equal(PlcAddressValidateResultEnum.CannotBeEmpty, validator.Validate(" "));
+            foreach (var address in new[] { "D100", "ns=x;s=A", "ns=4;i=12a", "ns=4;s=" })
+                Assert.Equal(PlcAddressValidateResultEnum.IllegalFormat, validator.Validate(address));
+        }
+
+        /// <summary>
+        /// A monitored value pushed for a known address reaches the device's subscribers; one for
+        /// an id the device does not hold is dropped.
+        /// </summary>
+        [Fact]
+        public void MonitoredValue_ReachesSubscribersOnlyForKnownAddresses()
+        {
+            var device = new OpcDevice();
+            var info = new OpcDataInfo { ID = "7", Name = "Done", Address = "ns=4;s=Addr_1", DataType = PLCDataTypeEnum.BOOL, Length = 1, IsSubscribed = true };
+            ((OpcSetting)device.Setting).AddressInfos.Add(info);
+            var pushed = new List<SubscriptionPushedEventArgs>();
+            device.SubscriptionPushed += (s, e) => pushed.Add(e);
+
+            device.OnMonitorCallBack("8", true);
+            device.OnMonitorCallBack("7", true);
+            var push = Assert.Single(pushed);
+            Assert.Same(info, push.PlcInfo);
+            Assert.Equal(true, push.Value);
+        }
+    }
+}
