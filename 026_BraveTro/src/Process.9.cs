@@ -341,10 +341,9 @@ namespace BraveTro
             matrix.Invert();//进行矩阵求逆获得反变换矩阵
             float[] invTransformMatrix = matrix.Elements;
             float invTransformMatrixM11 = invTransformMatrix[0];
-            // Elements are in the order M11, M12, M21, M22, Dx, Dy. The swapped indices here match
-            // the swapped order passed to the Matrix constructor above.
-            float invTransformMatrixM12 = invTransformMatrix[2];
-            float invTransformMatrixM21 = invTransformMatrix[1];
+            // Elements are in the order M11, M12, M21, M22, Dx, Dy.
+            float invTransformMatrixM12 = invTransformMatrix[1];
+            float invTransformMatrixM21 = invTransformMatrix[2];
             float invTransformMatrixM22 = invTransformMatrix[3];
             float invTransformMatrixDx = invTransformMatrix[4];
             float invTransformMatrixDy = invTransformMatrix[5];

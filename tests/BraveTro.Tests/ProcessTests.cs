@@ -69,6 +69,22 @@ namespace BraveTro.Tests
         }
 
         [Fact]
+        public void TransformOnTheCpuMovesEachPixelWhereTheMatrixSays()
+        {
+            // x = -y_ + 15, y = x_: a quarter turn plus a shift that maps the image onto itself.
+            var frame = ZMap((x, y) => (ushort)(1 + x + W * y));
+            try
+            {
+                Assert.True(Process.PostProcessTransformImage(frame, new float[] { 0, -1, 1, 0, W - 1, 0 }));
+                Assert.Equal(1 + 2 + W * 13, frame.Z[2 + 2 * W]);
+                for (int y = 0; y < H; y++)
+                    for (int x = 0; x < W; x++)
+                        Assert.Equal(1 + y + W * (W - 1 - x), frame.Z[x + y * W]);
+            }
+            finally { Marshal.FreeHGlobal((IntPtr)frame.Data); }
+        }
+
+        [Fact]
         public void AskingForTheGpuWithoutOneLeavesTheFrameAsItWas()
         {
             var frame = ZMap((x, y) => (ushort)(x == 8 && y == 8 ? 3000 : 1000));
