@@ -223,7 +223,7 @@ namespace ImitateImage
         /// </summary>
         private IList<string> _imageExtension;
 
-        private ObservableCollection<CommandViewModel> _customParameters;
+        private ObservableCollection<CommandViewModel> _customParameters = new ObservableCollection<CommandViewModel>();
 
         public ObservableCollection<CommandViewModel> CustomParameters
         {

@@ -77,6 +77,14 @@ public class ConfigHelperTests : IDisposable
     }
 
     [Fact]
+    public void AFirstStartSavesItsSettings()
+    {
+        // What the settings window's Save writes; its closing message box is WPF's, which does not run here.
+        ConfigHelper.Save(new SettingViewModel());
+        Assert.True(File.Exists("Config.xml"));
+    }
+
+    [Fact]
     public void AttributeValuesConvertFromText()
     {
         var e = XElement.Parse("<Item On=\"1\" Off=\"0\" Empty=\"\" Bad=\"x\" Type=\"folder\" />");
