@@ -200,10 +200,12 @@ namespace DALMELIO.DevelopmentAPI
         /// <returns></returns>
         public object GetVariable(string name)
         {
+            _variableData = null;
+            _readEvent.Reset();
             Communication.ClientWriteToVP(new CommunicationData(CommunicationDataType.GetVariable, name));
 
-            // The wait is limited to 5000 ms. On timeout the method returns whatever _variableData
-            // already holds, either an earlier reply or null.
+            // The wait is limited to 5000 ms. The platform sends no reply for a variable it does
+            // not hold, so the answer is then null.
             _readEvent.WaitOne(5000);
 
             return _variableData;

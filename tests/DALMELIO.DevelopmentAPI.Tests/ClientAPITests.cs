@@ -49,20 +49,28 @@ namespace DALMELIO.DevelopmentAPI.Tests
         }
 
         [Fact]
-        public void GetVariable_returns_the_value_the_VP_program_answers()
+        public void GetVariable_returns_the_value_the_VP_program_answers_and_null_for_a_missing_one()
         {
             Task answer = Task.Run(() =>
             {
-                CommunicationData request;
-                while ((request = VP.ReadClient()) == null)
+                for (int i = 0; i < 2; i++)
                 {
-                    VP.WaitForClientCommandEvent();
+                    CommunicationData request;
+                    while ((request = VP.ReadClient()) == null)
+                    {
+                        VP.WaitForClientCommandEvent();
+                    }
+                    Assert.Equal(CommunicationDataType.VariableRead, request.DataType);
+                    // The VP program answers only for a variable it holds.
+                    if ((string)request.Data == "Speed")
+                    {
+                        VP.VPWriteToClient(new CommunicationData(CommunicationDataType.VariableRead, 42.5));
+                    }
                 }
-                Assert.Equal(CommunicationDataType.VariableRead, request.DataType);
-                VP.VPWriteToClient(new CommunicationData(CommunicationDataType.VariableRead, (string)request.Data == "Speed" ? 42.5 : 0.0));
             });
 
             Assert.Equal(42.5, Client.GetVariable("Speed"));
+            Assert.Null(Client.GetVariable("Missing"));
             answer.Wait();
         }
 
