@@ -10,7 +10,7 @@ namespace ELLEVEL
 {
     [Serializable]
     [CogDefaultToolInputTerminalAttribute(0, "InputImage", "InputImage")]
-    [CogDefaultToolInputTerminalAttribute(1, "Circle.Results", "Circle.Results")]
+    [CogDefaultToolInputTerminalAttribute(1, "Circle.Results", "CircleResult")]
     [CogDefaultToolOutputTerminalAttribute(0, "MinX", "Result.MinX")]
     [CogDefaultToolOutputTerminalAttribute(1, "MinY", "Result.MinY")]
     [CogDefaultToolOutputTerminalAttribute(2, "MaxX", "Result.MaxX")]

@@ -19,7 +19,7 @@ namespace ELLEVEL
     [DesignerCategory("")]
     [CogDefaultToolInputTerminalAttribute(0, "InputImage", "InputImage")]
     [CogDefaultToolInputTerminalAttribute(1, "Region", "Region")]
-    [CogDefaultToolOutputTerminalAttribute(0, "Result", "Result.DetResult")]
+    [CogDefaultToolOutputTerminalAttribute(0, "Result", "Result.DetLabels")]
     [System.ComponentModel.Editor(typeof(detectiontoolV2), typeof(Control))]
     public class DetectionCPUTool : CogToolBase
     {

@@ -18,7 +18,7 @@ using System.Threading.Tasks;
 
 namespace ELLEVEL
 {
-	[Editor(typeof(ocrtoolgpuV2), typeof(Control)), CogDefaultToolInputTerminal(0, "InputImage", "InputImage"), CogDefaultToolInputTerminal(1, "Region", "Region"), CogDefaultToolOutputTerminal(1, "Result", "Result.OCRBoxs"), CogDefaultToolOutputTerminal(0, "Result", "Result.OCRResult"), DesignerCategory("")]
+	[Editor(typeof(ocrtoolgpuV2), typeof(Control)), CogDefaultToolInputTerminal(0, "InputImage", "InputImage"), CogDefaultToolInputTerminal(1, "Region", "Region"), CogDefaultToolOutputTerminal(1, "Result", "Result.OCRBoxs"), CogDefaultToolOutputTerminal(0, "Result", "Result.OCRLabels"), DesignerCategory("")]
 	[Serializable]
 	public class OCRGPUTool : CogToolBase
 	{

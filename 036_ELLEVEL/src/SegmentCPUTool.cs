@@ -11,7 +11,7 @@ namespace ELLEVEL
     [Serializable()]
     [CogDefaultToolInputTerminalAttribute(0, "InputImage", "InputImage")]
     [CogDefaultToolInputTerminalAttribute(1, "Region", "Region")]
-    [CogDefaultToolOutputTerminalAttribute(0, "Result", "Result.DetResult")]
+    [CogDefaultToolOutputTerminalAttribute(0, "Result", "Result.SegmentResult")]
     [System.ComponentModel.DesignerCategory("")]
     [System.ComponentModel.Editor(typeof(segmenttoolV2), typeof(System.Windows.Forms.Control))]
     public class SegmentCPUTool : CogToolBase

@@ -25,8 +25,8 @@ namespace ELLEVEL
     [DesignerCategory("")]
     
     [CogDefaultToolInputTerminalAttribute(0, "InputImage", "InputImage")]
-    [CogDefaultToolInputTerminalAttribute(1, "Line.Results", "Line.Results")]
-    [CogDefaultToolInputTerminalAttribute(2, "Line.RunParams", "Line.RunParams")]
+    [CogDefaultToolInputTerminalAttribute(1, "Line.Results", "LineResults")]
+    [CogDefaultToolInputTerminalAttribute(2, "Line.RunParams", "LineRunParams")]
 
     [CogDefaultToolOutputTerminalAttribute(0, "MinimumX", "Result.MinimumX")]
     [CogDefaultToolOutputTerminalAttribute(1, "MinimumY", "Result.MinimumY")]

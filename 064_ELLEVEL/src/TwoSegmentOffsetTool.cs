@@ -20,8 +20,8 @@ namespace ELLEVEL
     [CogDefaultToolInputTerminal(2, "SegmentB", "SegmentB")]
     [CogDefaultToolInputTerminal(3, "OffsetX1", "OffsetX1")]
     [CogDefaultToolInputTerminal(4, "OffsetY1", "OffsetY1")]
-    [CogDefaultToolInputTerminal(5, "OffsetX2", "OffsetX1")]
-    [CogDefaultToolInputTerminal(6, "OffsetY2", "OffsetY1")]
+    [CogDefaultToolInputTerminal(5, "OffsetX2", "OffsetX2")]
+    [CogDefaultToolInputTerminal(6, "OffsetY2", "OffsetY2")]
 
     [CogDefaultToolOutputTerminal(0, "IntersectionX", "Result.IntersectionX")]
     [CogDefaultToolOutputTerminal(1, "IntersectionY", "Result.IntersectionY")]

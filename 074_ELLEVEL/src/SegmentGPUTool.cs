@@ -29,7 +29,7 @@ namespace ELLEVEL
     /// <summary>
     /// Default tool output terminal 
     /// </summary>
-    [CogDefaultToolOutputTerminal(0, "Result", "Result.DetResult")]
+    [CogDefaultToolOutputTerminal(0, "Result", "Result.SegmentResult")]
     [Serializable]
     [DesignerCategory("")]
     [Editor(typeof(segmenttoolgpuV2), typeof(Control))]

@@ -19,10 +19,10 @@ namespace ELLEVEL
 
     [CogDefaultToolOutputTerminal(0,"CenterX", "Result.CenterX")]
     [CogDefaultToolOutputTerminal(1,"CenterY", "Result.CenterY")]
-    [CogDefaultToolOutputTerminal(2,"Angle_TopLeft", "Result.Angle_TopLeft")]
-    [CogDefaultToolOutputTerminal(3,"Angle_TopRight", "Result.Angle_TopRight")]
-    [CogDefaultToolOutputTerminal(4,"Angle_BottomRight", "Result.Angle_BottomRight")]
-    [CogDefaultToolOutputTerminal(5,"Angle_BottomLeft", "Result.Angle_BottomLeft")]
+    [CogDefaultToolOutputTerminal(2,"Angle_TopLeft", "Result.Angle_TopLeftCorner")]
+    [CogDefaultToolOutputTerminal(3,"Angle_TopRight", "Result.Angle_TopRightCorner")]
+    [CogDefaultToolOutputTerminal(4,"Angle_BottomRight", "Result.Angle_BottomRightCorner")]
+    [CogDefaultToolOutputTerminal(5,"Angle_BottomLeft", "Result.Angle_BottomLeftCorner")]
     [CogDefaultToolOutputTerminal(6,"Angle_TopLine", "Result.Angle_TopLine")]
     [DesignerCategory("")]
     public class FourLineCenterTool : CogToolBase

@@ -14,7 +14,7 @@ namespace ELLEVEL
     [Serializable()]
     [
     CogDefaultToolInputTerminal(0, "InputImage", "InputImage"),
-    CogDefaultToolInputTerminal(1,"Line.Results","Line.Results"),
+    CogDefaultToolInputTerminal(1,"Line.Results","LineResult"),
     CogDefaultToolOutputTerminal(0, "MinX", "Result.MinX"),
     CogDefaultToolOutputTerminal(1, "MinY", "Result.MinY"),
     CogDefaultToolOutputTerminal(2, "MaxX", "Result.MaxX"),

@@ -18,12 +18,12 @@ namespace ELLEVEL
 {
   [Editor (typeof (FitLineToolEditV2), typeof (Control))]
   [DesignerCategory ("")]
-  [CogDefaultToolOutputTerminal (0, "OutputFitLine", "Result.OutputFitLine")]
+  [CogDefaultToolOutputTerminal (0, "OutputFitLine", "Result.FitLine")]
   [CogDefaultToolInputTerminal (0, "InputImage", "InputImage")]
-  [CogDefaultToolInputTerminal (1, "LineA.Results", "LineA.Results")]
-  [CogDefaultToolInputTerminal (2, "LineB.Results", "LineB.Results")]
-  [CogDefaultToolInputTerminal (3, "LineC.Results", "LineC.Results")]
-  [CogDefaultToolInputTerminal (4, "LineD.Results", "LineD.Results")]
+  [CogDefaultToolInputTerminal (1, "LineA.Results", "LineAResult")]
+  [CogDefaultToolInputTerminal (2, "LineB.Results", "LineBResult")]
+  [CogDefaultToolInputTerminal (3, "LineC.Results", "LineCResult")]
+  [CogDefaultToolInputTerminal (4, "LineD.Results", "LineDResult")]
   [Serializable]
   public partial class FitLineTool : CogToolBase
   {

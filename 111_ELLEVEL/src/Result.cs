@@ -15,9 +15,9 @@ namespace ELLEVEL
     /// </summary>
     [Serializable]
     [CogDefaultToolInputTerminal(0, "PMAlignResults", "PMAlignResults")]
-    [CogDefaultToolInputTerminal(1, "BlobResults", "BlobResults")]
+    [CogDefaultToolInputTerminal(1, "BlobResults", "BolbResults")]
     [CogDefaultToolInputTerminal(2, "PowerPatResults", "PowerPatResults")]
-    [CogDefaultToolOutputTerminal(0, "OutputPoints", "Result.OutputPoints")]
+    [CogDefaultToolOutputTerminal(0, "OutputPoints", "Result.Points")]
     [Editor(typeof(ResultSortToolEditV2), typeof(Control))]
     [DesignerCategory("")]
      public class ResultSortTool : CogToolBase

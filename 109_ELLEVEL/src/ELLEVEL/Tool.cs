@@ -14,7 +14,7 @@ namespace ELLEVEL
     [CogDefaultToolOutputTerminal(0, "Plane", "Result.Plane")]
     [CogDefaultToolInputTerminal(0, "InputImage", "InputImage")]
     [CogDefaultToolOutputTerminal(1, "Tilt", "Result.Tilt")]
-    [CogDefaultToolOutputTerminal(2, "Rotaion", "Result.Rotaion")]
+    [CogDefaultToolOutputTerminal(2, "Rotaion", "Result.Roation")]
     [System.ComponentModel.DesignerCategory("")]
     [System.ComponentModel.Editor(typeof(PlaneEstimatorEditV2),
         typeof(System.Windows.Forms.Control))]
