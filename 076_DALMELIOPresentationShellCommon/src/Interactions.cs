@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Microsoft.Xaml.Behaviors;
-using Telerik.Windows.Controls.Primitives;
-using Microsoft.Xaml.Behaviors.Core;
 
 namespace DALMELIO.Presentation.Shell.Common
 {

@@ -1,5 +1,4 @@
 using System.Windows;
-using DALMELIO.Core.Abstractions;
 using System.Windows.Controls;
 using DALMELIO.Presentation.ViewModels.Common;
 

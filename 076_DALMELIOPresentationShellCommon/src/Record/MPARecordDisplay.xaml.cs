@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media.Animation;
 using System.Windows.Shapes;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.Image.SDK;
 using DALMELIO.Models.Base;
 using DALMELIO.Presentation.Controls;
 using DALMELIO.Presentation.ViewModels;

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Presentation.Controls.Defines;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Record;
 

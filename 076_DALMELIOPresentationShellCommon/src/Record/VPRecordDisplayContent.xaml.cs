@@ -11,14 +11,11 @@ using DALMELIO.Core.Render;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Presentation.Controls.Drawing;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Common.Reference.Line;
 using DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Record.Algorithm;
 
 namespace DALMELIO.Presentation.Shell.Common.Record
 {

@@ -5,8 +5,6 @@ using System.Windows.Input;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Models.Base;
 using DALMELIO.Core;
-using DALMELIO.Windows.Infrastructure.Specific.ComboBox;
-using DALMELIO.Infrastructure.Extended;
 
 
 

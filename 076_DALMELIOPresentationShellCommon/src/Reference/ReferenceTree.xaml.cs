@@ -9,7 +9,6 @@ namespace DALMELIO.Presentation.Shell.Common.Reference
     using System.Windows.Media;
     using DALMELIO.Core.CustomEventArgs;
     using DALMELIO.Presentation.ViewModels.Common.Reference;
-    using DALMELIO.Presentation.ViewModels.Reference;
 
     /// <summary>
     /// Interaction logic for ReferenceTree.xaml

@@ -1,4 +1,3 @@
-using Microsoft.Xaml.Behaviors.Core;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Shapes;
 using DALMELIO.Presentation.Shell.Common.Graphic.ControlBases;
-using DALMELIO.Presentation.Shell.Common.Graphic.Core;
 using DALMELIO.Presentation.Shell.Common.Graphic.Helpers;
 using DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.Adorners;
 using DALMELIO.Presentation.Shell.Common.Graphic.CustomGeometries;

@@ -8,7 +8,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Documents;
 using System.Windows.Shapes;
-using Telerik.Windows.Controls;
 
 namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs;
 

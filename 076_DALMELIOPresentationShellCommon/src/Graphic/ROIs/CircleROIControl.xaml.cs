@@ -4,7 +4,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
-using DALMELIO.Presentation.ViewModels.ROI;
 
 namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
 {

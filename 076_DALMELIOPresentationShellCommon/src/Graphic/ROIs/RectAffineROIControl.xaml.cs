@@ -9,7 +9,6 @@ using DALMELIO.Core;
 using System.Windows.Controls.Primitives;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.Adorners;
 
 namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs

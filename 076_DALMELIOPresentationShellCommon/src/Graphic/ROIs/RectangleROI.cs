@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Shapes;
 using DALMELIO.Algorithm.Wrapper;
-using DALMELIO.Core.Extensions;
-using DALMELIO.Models.Base.MethodModels;
 using DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.Adorners;
 using DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.ROI;
 using DALMELIO.Presentation.Shell.Common.Graphic.CustomGeometries;

@@ -10,7 +10,6 @@ using DALMELIO.Presentation.ViewModels.Record;
 using System.Windows.Controls;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Presentation.Shell.Common.Graphic.DrawingResult;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using DALMELIO.Algorithm.Wrapper.Record;
