@@ -158,7 +158,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
             {
                 // A copy of the palette is passed so the bitmap never shares the cached palette
                 // instance. isRangeChanged tells the service the palette changed.
-                bool ret = ServiceManager.Instance.GetService<IImageService>().FillWriteableBitmap(control._imageSource, image, control.CopyPalette(control._palette), isRangeChanged, out _);
+                ServiceManager.Instance.GetService<IImageService>().FillWriteableBitmap(control._imageSource, image, control.CopyPalette(control._palette), isRangeChanged, out _);
                 control.Source = control._imageSource.Control as ImageSource;
                 // The control is sized to the bitmap's pixel size, and the checks avoid setting an
                 // unchanged value, which would cause another layout pass.

@@ -45,7 +45,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
                 "ZoomMode",
                 typeof(ZoomMode),
                 typeof(MPARecordDisplay),
-                new PropertyMetadata(ZoomMode.Fit)
+                new PropertyMetadata(ZoomMode.Fill)
             );
 
         /// <summary>

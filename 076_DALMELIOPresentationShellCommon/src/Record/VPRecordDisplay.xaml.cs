@@ -42,7 +42,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
         public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(
             nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplay),
-            new PropertyMetadata(ZoomMode.ZoomToFit));
+            new PropertyMetadata(ZoomMode.Fill));
 
         /// <summary>
         /// Unlike the GL content, there is no change callback here, so an empty name is passed on

@@ -63,7 +63,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
         /// <summary>
         /// 缩放模式属性
         /// </summary>
-        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplayContent), new FrameworkPropertyMetadata(ZoomMode.Fit));
+        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplayContent), new FrameworkPropertyMetadata(ZoomMode.Fill));
 
         /// <summary>
         /// 获取或设置缩放模式
@@ -317,7 +317,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
                 // The 2D location uses the unrounded mouse position, so it can show fractions of a
                 // pixel, while the pixel value uses the truncated column and row.
-                ShapeTransform pixelToSelectedSpaceTransform = vPImage.GetTransform("Pixel", SelectedSpaceName);
+                VPTransform pixelToSelectedSpaceTransform = vPImage.GetTransform("Pixel", SelectedSpaceName);
                 pixelToSelectedSpaceTransform.Transform(mousePos.X, mousePos.Y, out double imagePointX, out double imagePointY);
 
                 tbMouseLocation.Text = $"X: {imagePointX:F3}, Y: {imagePointY:F3}";

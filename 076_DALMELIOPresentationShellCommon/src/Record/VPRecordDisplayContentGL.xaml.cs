@@ -44,7 +44,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
         public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(
             nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplayContentGL),
-            new PropertyMetadata(ZoomMode.ZoomToFit));
+            new PropertyMetadata(ZoomMode.Fill));
 
         /// <summary>
         /// Defaults to "Root". A null or blank value is reset to "Root" by

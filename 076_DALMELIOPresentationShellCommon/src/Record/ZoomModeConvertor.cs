@@ -24,9 +24,8 @@ namespace DALMELIO.Presentation.Shell.Common.Record
             {
                 switch ((ZoomMode)value)
                 {
-                    case ZoomMode.NORMAL: return ZoomControlModes.Normal;
-                    case ZoomMode.BEST_FIT: return ZoomControlModes.Fit;
-                    case ZoomMode.BEST_FILL: return ZoomControlModes.Fill;
+                    case ZoomMode.Original: return ZoomControlModes.Normal;
+                    case ZoomMode.Fill: return ZoomControlModes.Fit;
                     // Any ZoomMode without a case here falls back to Normal rather than failing
                     // the binding.
                     default: return ZoomControlModes.Normal;
@@ -45,12 +44,12 @@ namespace DALMELIO.Presentation.Shell.Common.Record
             {
                 switch ((ZoomControlModes)value)
                 {
-                    case ZoomControlModes.Normal: return ZoomMode.NORMAL;
-                    case ZoomControlModes.Fit: return ZoomMode.BEST_FIT;
-                    case ZoomControlModes.Fill: return ZoomMode.BEST_FILL;
-                    // Any control mode without a case here falls back to NORMAL, so the view model
-                    // always gets a defined value.
-                    default: return ZoomMode.NORMAL;
+                    case ZoomControlModes.Normal: return ZoomMode.Original;
+                    case ZoomControlModes.Fit: return ZoomMode.Fill;
+                    case ZoomControlModes.Fill: return ZoomMode.Fill;
+                    // Any control mode without a case here falls back to Original, so the view
+                    // model always gets a defined value.
+                    default: return ZoomMode.Original;
                 }
             }
 

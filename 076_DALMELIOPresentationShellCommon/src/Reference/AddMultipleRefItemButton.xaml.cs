@@ -117,9 +117,9 @@ namespace DALMELIO.Presentation.Shell.Common.Reference
 
             if(InputAtomsEX == null)
                 InputAtomsEX = new List<IAtom>();
-            // The view model fills the selection list through the out parameter. That list is what
+            // The view model fills the selection list passed by reference. That list is what
             // gets passed to AddItemsCommandEX.
-            var selectableReferenceTreeViewModel = new SelectableReferenceTreeViewModel(InputAtomsEX, out selection, InputTypeFilterEX, DataContextAtomEX);
+            var selectableReferenceTreeViewModel = new SelectableReferenceTreeViewModel(InputAtomsEX, ref selection, InputTypeFilterEX, DataContextAtomEX);
             var result = ServiceManager.Instance.GetService<IWindowPopupService>().ShowDialogWindow(WindowType.MultipleSelectionWindow, selectableReferenceTreeViewModel);
 
             // Cancel, close or a null result all skip the command, so nothing is added.

@@ -83,7 +83,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
             // with the ellipse as it appears on screen.
             DoSomethingForAllResizeThumbs(t =>
             {
-                (t.RenderTransform as RotateTransform).Angle =mROIBase.RotateAngle + GeometryHelper.GetAngleFromMatrix(mROIBase.DomainTransform.Matrix);
+                (t.RenderTransform as RotateTransform).Angle =RotateROIBase.RotateAngle + GeometryHelper.GetAngleFromMatrix(mROIBase.DomainTransform.Matrix);
             });
         }
 

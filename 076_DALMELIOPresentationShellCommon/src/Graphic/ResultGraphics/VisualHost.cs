@@ -127,9 +127,9 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
         /// </summary>
         private void RecordVM_RecordChanged(VPRecord record, RecordChangeMode mode, object oldValue, object newValue)
         {
-            if (mode == RecordChangeMode.ResultGraphicChange)
+            if (mode == RecordChangeMode.AddResultGraphic || mode == RecordChangeMode.RemoveResultGraphic)
             {
-                ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Render, new Action(() =>
+                ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Render, new Action(() =>
                 {
                     Update();
                 }));
