@@ -19,8 +19,9 @@ namespace DALMELIO.Presentation.Controls
 
     /// <summary>
     /// Shows its content scaled by Zoom and moved by TranslateX/TranslateY: the mouse wheel zooms
-    /// about the cursor, dragging with the right or middle button pans. Any zoom or pan by the
-    /// user turns Mode back to Normal.
+    /// about the cursor, dragging with the middle button pans (the left button is left to the
+    /// content, the right one to context menus). Any zoom or pan by the user turns Mode back to
+    /// Normal.
     /// </summary>
     public class ZoomControl : ContentControl
     {
@@ -113,7 +114,7 @@ namespace DALMELIO.Presentation.Controls
         protected override void OnPreviewMouseDown(MouseButtonEventArgs e)
         {
             base.OnPreviewMouseDown(e);
-            if (e.ChangedButton == MouseButton.Right || e.ChangedButton == MouseButton.Middle)
+            if (e.ChangedButton == MouseButton.Middle)
             {
                 mPanStart = e.GetPosition(this);
             }
@@ -122,7 +123,7 @@ namespace DALMELIO.Presentation.Controls
         protected override void OnPreviewMouseMove(MouseEventArgs e)
         {
             base.OnPreviewMouseMove(e);
-            if (mPanStart is Point start && (e.RightButton == MouseButtonState.Pressed || e.MiddleButton == MouseButtonState.Pressed))
+            if (mPanStart is Point start && e.MiddleButton == MouseButtonState.Pressed)
             {
                 var p = e.GetPosition(this);
                 Mode = ZoomControlModes.Normal;
