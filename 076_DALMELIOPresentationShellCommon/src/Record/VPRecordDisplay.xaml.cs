@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Presentation.Controls.Defines;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Record;
 
@@ -43,7 +42,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
         public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(
             nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplay),
-            new PropertyMetadata(ZoomMode.ZoomToFit));
+            new PropertyMetadata(ZoomMode.Fill));
 
         /// <summary>
         /// Unlike the GL content, there is no change callback here, so an empty name is passed on

@@ -11,14 +11,11 @@ using DALMELIO.Core.Render;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Presentation.Controls.Drawing;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Common.Reference.Line;
 using DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Record.Algorithm;
 
 namespace DALMELIO.Presentation.Shell.Common.Record
 {
@@ -66,7 +63,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
         /// <summary>
         /// 缩放模式属性
         /// </summary>
-        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplayContent), new FrameworkPropertyMetadata(ZoomMode.Fit));
+        public static readonly DependencyProperty ZoomModeProperty = DependencyProperty.Register(nameof(ZoomMode), typeof(ZoomMode), typeof(VPRecordDisplayContent), new FrameworkPropertyMetadata(ZoomMode.Fill));
 
         /// <summary>
         /// 获取或设置缩放模式
@@ -320,7 +317,7 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
                 // The 2D location uses the unrounded mouse position, so it can show fractions of a
                 // pixel, while the pixel value uses the truncated column and row.
-                ShapeTransform pixelToSelectedSpaceTransform = vPImage.GetTransform("Pixel", SelectedSpaceName);
+                VPTransform pixelToSelectedSpaceTransform = vPImage.GetTransform("Pixel", SelectedSpaceName);
                 pixelToSelectedSpaceTransform.Transform(mousePos.X, mousePos.Y, out double imagePointX, out double imagePointY);
 
                 tbMouseLocation.Text = $"X: {imagePointX:F3}, Y: {imagePointY:F3}";
