@@ -5,7 +5,7 @@ using DALMELIO.Infrastructure;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.TelerikExt.Models.HMI;
 using DALMELIO.TelerikExt.ViewModels.HMI;
-using DALMELIO.TelerikExt.Views.HMI;
+using DALMELIO.TelerikExt.UserControls.HMI;
 
 namespace DALMELIO.TelerikExt
 {

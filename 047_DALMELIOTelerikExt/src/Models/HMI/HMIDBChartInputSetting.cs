@@ -108,7 +108,7 @@ namespace DALMELIO.TelerikExt.Models.HMI
         /// </summary>
         protected override XElement DoSerialize()
         {
-            var ele = new XElement(nameof(Setting));
+            var ele = new XElement(SegSetting);
 
             var self = new XElement(SegChartSeries);
             ele.Add(self);

@@ -112,7 +112,7 @@ namespace DALMELIO.TelerikExt.Models.HMI
 
         protected override XElement DoSerialize()
         {
-            var ele = new XElement(nameof(Setting));
+            var ele = new XElement(SegSetting);
 
             // A null DisplayItemId is written as an empty attribute, so the attribute is always
             // present.

@@ -3,22 +3,12 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DALMELIO.Core;
 using DALMELIO.Core.Utilities;
-using DALMELIO.Models.Base.Specific.Alarm;
-using DALMELIO.Models.Data.Enums;
 using DALMELIO.Presentation.Controls.Primitives;
-using DALMELIO.Presentation.Infrastructure.Utilities;
 using DALMELIO.TelerikExt.ViewModels.Alert;
-using DALMELIO.Models.Data.Specific;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Recovery;
 using DALMELIO.Models.Base.Specific.Recipe;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Constants;
-using DALMELIO.Models.Base.Specific.Tools;
-using DALMELIO.Models.Base.Specific.Ports;
-using DALMELIO.Models.Base.Specific.System;
-using DALMELIO.Models.Base.Specific.Schedule;
 
 namespace DALMELIO.TelerikExt.UserControls.Alert
 {

@@ -1,5 +1,4 @@
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Models.Base.Specific.HMI;
@@ -10,8 +9,6 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using Telerik.Windows.Controls;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.TelerikExt.ViewModels.Crosslink;
-using DALMELIO.TelerikExt.Models.Crosslink;
 
 namespace DALMELIO.TelerikExt.ViewModels.HMI
 {

@@ -188,7 +188,7 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
                 {
                     if (item != null)
                     {
-                        if (mode == RefChangeMode.ReferenceTo)
+                        if (mode == RefChangeMode.SourceId)
                         {
                             // A newly referenced source only replaces the picture when the panel
                             // shows "All", nothing, or this same item; otherwise the current image
@@ -202,11 +202,11 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
                                 });
                             }
                         }
-                        else if (mode == RefChangeMode.ReferenceItemNameChanged || mode == RefChangeMode.ReferenceItemDescChanged)
+                        else if (mode == RefChangeMode.Renamed)
                         {
                             item.UpdateName();
                         }
-                        else if (mode == RefChangeMode.ReferenceType)//基于RefItem无法追踪到的外部变化进行列表刷新
+                        else if (mode == RefChangeMode.Type)//基于RefItem无法追踪到的外部变化进行列表刷新
                         {
                             UpdateDisplayItems(SelectedDisplayItem?.Id);
                         }
@@ -242,7 +242,7 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
             // A missing bitmap or control clears the image instead of showing stale pixels.
             if (bitmap != null && bitmap.Control != null)
             {
-                _imageService.FillWriteableBitmap(_tempImageSource, bitmap.Control);
+                _imageService.FillWriteableBitmap(_tempImageSource, bitmap.Control as IDisposable);
                 ImageSource = _tempImageSource;
             }
             else
@@ -422,7 +422,7 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
             var type = IDHelper.GetIdType(sourceId);
             switch (type)
             {
-                case IdType.Atoms:
+                case IdType.Atom:
                     if (IDHelper.ExtractParentId(sourceId, out string stepId))
                     {
                         var step = flowPageService.FlowPageSet.GetAtom(stepId);
@@ -440,7 +440,7 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
                         }
                     }
                     break;
-                case IdType.Variables:
+                case IdType.Variable:
                     var service = ServiceManager.Instance.GetService<IVariableService>();
                     var variableGroup = service.Groups.FirstOrDefault(x => x.ContainsById(sourceId));
                     var variableItem = variableGroup?.GetItemById(sourceId);

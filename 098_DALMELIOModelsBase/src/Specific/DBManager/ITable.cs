@@ -72,5 +72,8 @@ namespace DALMELIO.Models.Base.Specific.DBManager
 
         /// <summary>Adds the rows to the statistics of their columns.</summary>
         void InsertRowData(List<RowData> rows);
+
+        /// <summary>The rows written from startTime up to, not including, endTime.</summary>
+        List<StatisticRowData> Query(DateTime startTime, DateTime endTime);
     }
 }
