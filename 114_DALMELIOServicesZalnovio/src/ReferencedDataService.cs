@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using DALMELIO.Core.Interfaces;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Recipe;
@@ -11,7 +12,7 @@ namespace DALMELIO.Services.Zalnovio
     /// Holds every data item a setting can reference (step outputs and common results, variables,
     /// recipe items, system variables) by id, and resolves the reference items of the settings.
     /// </summary>
-    public class ReferencedDataService : IReferencedDataService
+    public class ReferencedDataService : IReferencedDataService, IResetService
     {
         private readonly Dictionary<string, IDataItem> _items = new Dictionary<string, IDataItem>();
         private readonly object _lock = new object();
@@ -66,6 +67,21 @@ namespace DALMELIO.Services.Zalnovio
         public void RemoveItem(IDataItem item)
         {
             RemoveItem(item?.Id);
+        }
+
+        /// <summary>
+        /// Drops every item, as the engine does before it opens a solution.
+        /// </summary>
+        public void Reset()
+        {
+            lock (_lock)
+            {
+                foreach (var item in _items.Values)
+                {
+                    item.DataItemChanged -= Item_DataItemChanged;
+                }
+                _items.Clear();
+            }
         }
 
         public void AddAtom(IAtom atom)

@@ -15,6 +15,8 @@ using LicenseClient;
 using Algorithm.LicenseProviders;
 using App.Configuration;
 using CodeMeterLicensing;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Enums;
 
 namespace Algorithm.License
 {
@@ -23,7 +25,7 @@ namespace Algorithm.License
     /// recheck it. Construction blocks until a first pass has run, then keeps checking on a
     /// background thread.
     /// </summary>
-    public sealed class LicenseService : IDisposable
+    public sealed class LicenseService : IDisposable, ILicenseService
     {
         #region ctor
         private bool bIsPause = false;
@@ -108,6 +110,50 @@ namespace Algorithm.License
                     return DateTime.MinValue;
                 }
             }
+        }
+
+        /// <summary>
+        /// Unknown with no session; Trial for a trial licence (feature 0 reads 0); DA_EDIT when the
+        /// licence allows editing DA projects; unknown otherwise.
+        /// </summary>
+        public LicenseRole CurrentLicenseRole
+        {
+            get
+            {
+                if (m_lsLicenseSession == null)
+                {
+                    return LicenseRole.UnKnownable;
+                }
+                if (IsHavingTempLic())
+                {
+                    return LicenseRole.Trial;
+                }
+                return DAEditValid ? LicenseRole.DA_EDIT : LicenseRole.UnKnownable;
+            }
+        }
+
+        /// <summary>
+        /// Temporary for a trial licence, which is also what no licence reads as; Dev for a
+        /// development licence, which marks DA projects; Official otherwise.
+        /// </summary>
+        public LicenseType CurrentLicenseType
+        {
+            get
+            {
+                if (IsHavingTempLic())
+                {
+                    return LicenseType.Temporary;
+                }
+                return IsDAProject ? LicenseType.Dev : LicenseType.Official;
+            }
+        }
+
+        /// <summary>
+        /// The solution-file version the licence allows: the licensed software edition.
+        /// </summary>
+        public int ZALNOVIOVersion
+        {
+            get { return CurrentVersion; }
         }
 
         /// <summary>
@@ -314,6 +360,14 @@ namespace Algorithm.License
         public int GetFeatureData (int featureIndex)        
         {
             return GetFeatureData(featureIndex, 0);
+        }
+
+        /// <summary>
+        /// A feature code is the index of its feature in the licence data.
+        /// </summary>
+        public int GetFeatureData(FeatureCodeType featureCodeType)
+        {
+            return GetFeatureData((int)featureCodeType);
         }
 
         /// <summary>

@@ -29,6 +29,8 @@ namespace DALMELIO.Models.Base.Specific.Factory
         /// is given the key.
         /// </summary>
         void RegisterCreator(string key, Func<string, IAtom> creator);
+
+        bool IsRegistered(string key);
     }
 
     /// <summary>
