@@ -33,6 +33,8 @@ namespace DALMELIO.Services.Zalnovio.Tests
             if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
                 ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
             RefData = ServiceManager.Instance.GetService<IReferencedDataService>();
+            if (ServiceManager.Instance.GetService<ICalcExpressionService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(ICalcExpressionService), new CalcExpressionService());
         }
 
         /// <summary>
@@ -140,6 +142,29 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal(new[] { 0, 7 }, matches.Keys.OrderBy(k => k).ToArray());
             Assert.Equal("@arg10", matches[0]);
             Assert.Equal("@arg1", matches[7]);
+        }
+
+        [Fact]
+        public void NumericExpression_ComputesFromItsReference_AndReportsAnExpressionThatDoesNotParse()
+        {
+            var source = new OutputItem("ATOM_901_Output_1", "Value", true, typeof(int), 4);
+            RefData.AddItem(source);
+            var atom = new AtomNumericExpression();
+            atom.InitAtom(null, 0);
+            var calc = atom.CalculatorSetting;
+            calc.AddRefParameter();
+            var arg = calc.RefParameters[0].RefSource;
+            atom.Setting.SetReference(arg, source.Id, "Value");
+            arg.IsReferenceMode = true;
+
+            calc.CalcExpression = "@arg1*2";
+            Assert.True(atom.Run(false));
+            Assert.Equal(8.0, atom.OutputItems.GetValueByName("Value"));
+
+            calc.CalcExpression = "@arg1*(2";
+            Assert.False(atom.Run(false));
+            Assert.Equal(AtomStatus.Failed, atom.Status);
+            Assert.Equal(TranslateHelper.GetTranslation("Atom.Calculator.ExpressionError"), atom.CommonResultItems.GetValueByName(AtomBase.SegErrorMessage));
         }
     }
 }
