@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Windows.Threading;
 using System.Xml.Linq;
 using DALMELIO.Core;
+using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
@@ -117,6 +119,29 @@ namespace DALMELIO.AtomDataUnpack.Tests
             var unset = new AtomDataUnpack();
             unset.InitAtom(null, 0);
             Assert.False(unset.Validate());
+        }
+
+        [Fact]
+        public void Plugin_RegistersItsAtom_WhichTheAtomFactoryCreatesFromItsToolInfo()
+        {
+            var factory = new AtomFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IAtomFactoryManager), factory);
+            ServiceManager.Instance.RegisterService(typeof(IThemeManager), new Mock<IThemeManager>().Object);
+            // The WPF application registers the pack: scheme that the plugin's resource URIs use.
+            _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
+            var plugin = new AtomDataUnpackPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var tool = new ToolInfo { GroupName = "ExternalPlugin", Name = "AtomDataUnpack" };
+            var atom = factory.Create(tool, 10, 20, "ATOM_77", 77);
+            Assert.IsType<AtomDataUnpack>(atom);
+            Assert.Equal("ATOM_77", atom.Id);
+            Assert.Same(tool, atom.Tool);
+            Assert.Equal(20, atom.DisplayCell.Left.Value);
+            Assert.NotNull(atom.OutputItems);
+            Assert.Equal("Atom.Setting.DataUnpackView.DataTemplate", factory.AtomSettingVMCreatorFactory.SelectTemplate(atom));
+            Assert.Null(factory.Create(new ToolInfo { GroupName = "ExternalPlugin", Name = "Missing" }));
         }
     }
 }

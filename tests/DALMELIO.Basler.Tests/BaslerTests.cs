@@ -1,5 +1,9 @@
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.Basler.Tests
@@ -20,6 +24,31 @@ namespace DALMELIO.Basler.Tests
             Assert.False(visitor.IsOpen);
             visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
             Assert.Contains("Sn:24101234", (string)message);
+        }
+
+        // The plugin registers its camera, its view model (with no template selector) and its
+        // driver check; the device factory then creates the camera from its key.
+        [Fact]
+        public void Plugin_RegistersItsCamera_WhichTheDeviceFactoryCreatesFromItsKey()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new BaslerPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var tool = new ToolInfo { GroupName = "Camera", Name = "Basler" };
+            Assert.True(factory.IsRegistered(tool.Key));
+            var camera = factory.Create(tool);
+            Assert.IsType<BaslerCamera>(camera);
+            Assert.Same(tool, camera.ToolInfo);
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            Assert.Null(factory.DeviceVMCreatorFactory.SelectTemplate(camera));
+            // No pylon installed here, so the registered check finds no driver; an unregistered
+            // device type has none either.
+            Assert.False(factory.DeviceDriverManager.IsDriverInstalled(tool.Key));
+            Assert.False(factory.DeviceDriverManager.IsDriverInstalled("Camera.Flir"));
         }
     }
 }
