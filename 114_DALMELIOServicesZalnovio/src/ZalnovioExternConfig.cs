@@ -11,7 +11,7 @@ namespace DALMELIO.Services.Zalnovio
     /// Holds station settings that round-trip through one XML element; properties not written in
     /// Serialize are not persisted.
     /// </summary>
-    public class ZalnovioExternConfig : IZalnovioExternConfig
+    public class ZalnovioExternConfig : IZalnovioExternConfig, ISerialize
     {
         public const string SegZalnovioExternConfig = "ZalnovioExternConfig";
         private bool _authorityManagementEnable;
