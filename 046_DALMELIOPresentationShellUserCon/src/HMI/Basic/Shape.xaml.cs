@@ -41,19 +41,19 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Basic
                 // shows nothing.
                 switch ((ShapeEnum)vm.Value)
                 {
-                    case ShapeEnum.矩形:
+                    case ShapeEnum.Square:
                         template = Square;
                         break;
-                    case ShapeEnum.RST三角:
+                    case ShapeEnum.Triangle:
                         template = Triangle;
                         break;
-                    case ShapeEnum.Trig三角:
+                    case ShapeEnum.Triangle2:
                         template = Triangle2;
                         break;
-                    case ShapeEnum.圆形:
+                    case ShapeEnum.Circle:
                         template = Circle;
                         break;
-                    case ShapeEnum.梯形:
+                    case ShapeEnum.Trapezoid:
                         template = Trapezoid;
                         break;
                 }
