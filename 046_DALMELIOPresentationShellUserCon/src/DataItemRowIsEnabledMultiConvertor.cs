@@ -35,7 +35,7 @@ namespace DALMELIO.Presentation.Shell.UserControls
 
                 // Read-only rows stay editable only when the edit mode is ChangeWithPermission.
                 // Rows that are not read-only are always enabled.
-                if (isReadOnly == true && editMode != DataItemEditMode.ChangeWithPermission)
+                if (isReadOnly == true && editMode != DataItemEditMode.Write)
                     return false;
                 return true;
             }

@@ -36,7 +36,7 @@ namespace DALMELIO.Presentation.Shell.UserControls
                 bool isEnable = (bool)values[2];
 
                 // The read-only rule comes first. Otherwise the row follows the enable flag.
-                if (isReadOnly == true && editMode != DataItemEditMode.ChangeWithPermission)
+                if (isReadOnly == true && editMode != DataItemEditMode.Write)
                     return false;
 
                 return isEnable & true;

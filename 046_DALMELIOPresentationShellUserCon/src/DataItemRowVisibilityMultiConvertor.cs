@@ -35,7 +35,7 @@ namespace DALMELIO.Presentation.Shell.UserControls
 
                 // Rows are hidden only when they are read-only and the edit mode is
                 // NotAllowToChange.
-                if (isReadOnly == true && editMode == DataItemEditMode.NotAllowToChange)
+                if (isReadOnly == true && editMode == DataItemEditMode.None)
                     return Visibility.Collapsed;
                 return Visibility.Visible;
             }

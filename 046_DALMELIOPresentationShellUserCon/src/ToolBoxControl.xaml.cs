@@ -358,21 +358,20 @@ namespace DALMELIO.Presentation.Shell.UserControls
                 // Posted at ContextIdle so the help topic changes only after the press has been
                 // handled and the selection has settled.
                 ServiceManager.MainDispatcher.BeginInvoke(
-                    System.Windows.Threading.VDispatcherPriority.ContextIdle, new Action(
+                    VDispatcherPriority.ContextIdle, new Action(
                         () =>
                         {
                             var helpTopicService = ServiceManager.Instance.GetService<IHelpTopicService>();
-                            // Local and IDOCPrime both update the main help topic, and Offline
-                            // updates the toolbox one. Any other HelpTopicType leaves the help
+                            // MainPage updates the main help topic, and ToolBox updates the
+                            // toolbox one. Any other HelpTopicType leaves the help
                             // unchanged.
                             switch (HelpTopicType)
                             {
-                                case HelpTopicType.Local:
-                                case HelpTopicType.IDOCPrime:
+                                case HelpTopicType.MainPage:
                                     helpTopicService.SetMainHelpTopic(item.Info.HelpTopic);
                                     break;
 
-                                case HelpTopicType.Offline:
+                                case HelpTopicType.ToolBox:
                                     helpTopicService.SetToolBoxHelpTopic(item.Info.HelpTopic);
                                     break;
                             }

@@ -14,7 +14,6 @@ using System.Windows.Threading;
 using DALMELIO.Core;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Core.WindowsAPI;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -24,13 +23,10 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.Controls.CustomControls;
 using DALMELIO.Presentation.Shell.Common;
-using DALMELIO.Presentation.ViewModels.AtomSetting.FindResult;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Module;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
-using DALMELIO.Presentation.ViewModels.RealTimeInterop;
 using DALMELIO.Presentation.ViewModels.StartPage;
-using DALMELIO.Presentation.ViewModels.ZalnovioEditor;
 using DALMELIO.Services.SystemServices;
 using DALMELIO.Windows.Infrastructure.Utilities;
 
@@ -299,7 +295,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
         {
             if (_canvas == null)
             {
-                _canvas = Windows.Infrastructure.Utilities.Utility.FindVisualChild<Canvas>(this, "canvasHost");
+                _canvas = DALMELIO.Windows.Infrastructure.Utilities.Utility.FindVisualChild<Canvas>(this, "canvasHost");
             }
 
             return _canvas;
@@ -309,7 +305,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
         {
             if (_scrollViewer == null)
             {
-                _scrollViewer = Windows.Infrastructure.Utilities.Utility.FindVisualChild<ScrollViewer>(this, "svHost");
+                _scrollViewer = DALMELIO.Windows.Infrastructure.Utilities.Utility.FindVisualChild<ScrollViewer>(this, "svHost");
             }
 
             return _scrollViewer;

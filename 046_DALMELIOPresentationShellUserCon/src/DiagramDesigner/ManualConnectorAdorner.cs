@@ -118,7 +118,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
                                         // The connector is added to the page that owns the source
                                         // step; if no page owns it, nothing happens.
                                         var currentPage = flowPageService.FlowPageSet.GetOwnerPage(sourceAtom);
-                                        currentPage?.AddConnector(sourceAtom, atomThumbnailViewModel.Atom);
+                                        currentPage?.AddConnector(sourceAtom, atomThumbnailViewModel.Atom, DALMELIO.Models.Base.Specific.Procedure.SignalTypeEnum.None);
                                     }
                                 }
                             }

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DALMELIO.Core.Language;
 
 namespace DALMELIO.Presentation.Shell.UserControls.MPA
 {

@@ -3,9 +3,7 @@ using System.Windows.Controls;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Infrastructure.Interfaces;
-using DALMELIO.Presentation.ViewModels.Data;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.ViewModels.RecordsManager;
 using DALMELIO.Infrastructure.MessageService;
 
 namespace DALMELIO.Presentation.Shell.UserControls.Preview

@@ -3,21 +3,12 @@ using System.Windows.Controls;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Infrastructure.Interfaces;
-using DALMELIO.Presentation.ViewModels.Data;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.ViewModels.RecordsManager;
 using DALMELIO.Infrastructure.MessageService;
 using System;
 using DALMELIO.Presentation.Controls;
-using DALMELIO.Presentation.Controls.Core;
-using DALMELIO.Infrastructure.Dialogue;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Models.Base.Specific.Snap;
-using DALMELIO.Services.Zalnovio.ModuleCompositeData;
-using DALMELIO.Presentation.ViewModels.Configuration;
-using DALMELIO.Presentation.Controls.Common;
-using DALMELIO.Presentation.ViewModels.ZalnovioSz;
 
 namespace DALMELIO.Presentation.Shell.UserControls.Preview
 {

@@ -6,8 +6,8 @@ using DALMELIO.Presentation.ViewModels;
 namespace DALMELIO.Presentation.Shell.UserControls.Preview
 {
     /// <summary>
-    /// Maps the view model ZoomMode to the control's ZoomControlModes and back, where FitToParent
-    /// pairs with FitToSize.
+    /// Maps the view model ZoomMode to the control's ZoomControlModes and back, where Fill (fitted
+    /// to the view) pairs with Fit.
     /// </summary>
     public class ZoomModeToZoomControlModesConverter : IValueConverter
     {
@@ -23,15 +23,13 @@ namespace DALMELIO.Presentation.Shell.UserControls.Preview
 
             switch((ZoomMode)value)
             {
-                case ZoomMode.FillAll:
-                    return ZoomControlModes.FillAll;
-                case ZoomMode.OriginalSize:
-                    return ZoomControlModes.OriginalSize;
-                case ZoomMode.FitToParent:
-                    return ZoomControlModes.FitToSize;
-                // Any unlisted mode falls back to FitToSize, the same result as FitToParent.
+                case ZoomMode.Original:
+                    return ZoomControlModes.Normal;
+                case ZoomMode.Fill:
+                    return ZoomControlModes.Fit;
+                // Any unlisted mode falls back to Fit, the same result as Fill.
                 default:
-                    return ZoomControlModes.FitToSize;
+                    return ZoomControlModes.Fit;
             }
         }
 
@@ -44,16 +42,14 @@ namespace DALMELIO.Presentation.Shell.UserControls.Preview
 
             switch ((ZoomControlModes)value)
             {
-                case ZoomControlModes.FillAll:
-                    return ZoomMode.FillAll;
-                case ZoomControlModes.OriginalSize:
-                    return ZoomMode.OriginalSize;
-                case ZoomControlModes.FitToSize:
-                    return ZoomMode.FitToParent;
-                // Any unlisted control mode comes back as FitToParent, so a round trip never
-                // yields an unknown zoom mode.
+                case ZoomControlModes.Normal:
+                    return ZoomMode.Original;
+                case ZoomControlModes.Fit:
+                    return ZoomMode.Fill;
+                // Filling the view also comes back as Fill, so a round trip never yields an
+                // unknown zoom mode.
                 default:
-                    return ZoomMode.FitToParent;
+                    return ZoomMode.Fill;
             }
         }
     }

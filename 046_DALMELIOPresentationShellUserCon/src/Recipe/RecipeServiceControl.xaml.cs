@@ -53,7 +53,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
         /// </summary>
         private void IconButton_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            TreeViewItem treeViewItem = Controls.Helpers.VisualTree.FindAscendant<TreeViewItem>(e.OriginalSource as DependencyObject);
+            TreeViewItem treeViewItem = DALMELIO.Windows.Infrastructure.Utilities.Utility.FindVisualParent<TreeViewItem>(e.OriginalSource as DependencyObject);
             if (treeViewItem != null)
             {
                 treeViewItem.IsSelected = true;

@@ -7,7 +7,6 @@ using DALMELIO.Models.Base.Specific.Variable;
 using DALMELIO.Presentation.Controls.CustomControls;
 using DALMELIO.Presentation.ViewModels.StartPage;
 using DALMELIO.Presentation.ViewModels.Variable;
-using DataGrid=DALMELIO.Presentation.Controls.CustomControls.DataGrid;
 using TextBox = System.Windows.Controls.TextBox;
 
 namespace DALMELIO.Presentation.Shell.UserControls.Variable

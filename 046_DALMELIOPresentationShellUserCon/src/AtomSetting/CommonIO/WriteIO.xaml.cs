@@ -1,7 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Presentation.ViewModels.AtomSetting.Common.Parameter;
-using DALMELIO.Presentation.ViewModels.Common.Domain;
 
 namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.CommonIO
 {

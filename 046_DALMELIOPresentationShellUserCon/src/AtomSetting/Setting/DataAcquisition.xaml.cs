@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DALMELIO.Infrastructure.UiLayout;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Setting;
 using DALMELIO.Infrastructure;
 

@@ -47,7 +47,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.IOCard
             if (iView != null)
             {
                 var headerKey = (bool)e.NewValue ? "IOCard.InputBitIndex" : "IOCard.OutputBitIndex";
-                iView.columIndex.Header = TranslateHelper.Translate(headerKey, enableCache: true);
+                iView.columIndex.Header = TranslateHelper.Translate(headerKey);
             }
         }
 

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Models.Entity;
 using DALMELIO.Presentation.ViewModels.Device.Light;
 using static System.Collections.Specialized.BitVector32;
 

@@ -5,7 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.Device.PLC;
-using DALMELIO.Presentation.Windows;
 using DALMELIO.Windows.Infrastructure.Utilities;
 
 namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC

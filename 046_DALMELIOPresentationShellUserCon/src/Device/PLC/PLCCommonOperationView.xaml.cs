@@ -6,7 +6,6 @@ using System.Windows.Input;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.Controls.CustomControls;
 using DALMELIO.Presentation.ViewModels.Device.PLC;
-using DALMELIO.Presentation.Windows;
 using DALMELIO.Windows.Infrastructure.Utilities;
 
 namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC

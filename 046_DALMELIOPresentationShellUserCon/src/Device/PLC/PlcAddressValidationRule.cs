@@ -28,7 +28,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC
             string content = value as string;
             if (string.IsNullOrEmpty(content))
             {
-                return new ValidationResult(false, EnumDescriptionHelper.GetTranslaterDescription(PlcAddressValidateResultEnum.Empty));
+                return new ValidationResult(false, EnumDescriptionHelper.GetTranslaterDescription(PlcAddressValidateResultEnum.CannotBeEmpty));
             }
             // Without a row view model only the empty check applies and any non-empty text passes.
             if (_plcInfoViewModel is not null)

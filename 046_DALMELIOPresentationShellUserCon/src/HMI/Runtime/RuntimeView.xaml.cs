@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using DALMELIO.Core;
-using DALMELIO.Core.Language;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.Controls.CustomControls;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Common;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Common;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 
 namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPin
@@ -45,7 +43,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
                         // cast without a null check, so the atom's Setting is expected to be an
                         // AtomDLSetPinSetting.
                         if ((atom.Setting as AtomDLSetPinSetting).ServiceMode ==
-                            DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin.DLSetPinServiceMode.VP)
+                            DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin.DLSetPinServiceMode.DALMELIO)
                         {
                             return frameworkElement.TryFindResource("AtomDLSetPin.VPCalibrationStep.Interaction.DataTemplate") as DataTemplate;
                         }
@@ -69,7 +67,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
                         // Same VP/Cog split as the calibration step, using the alignment
                         // templates.
                         if ((atom.Setting as AtomDLSetPinSetting).ServiceMode ==
-                            DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin.DLSetPinServiceMode.VP)
+                            DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin.DLSetPinServiceMode.DALMELIO)
                         {
                             return frameworkElement.TryFindResource("AtomDLSetPin.VPPMAlignStep.Interaction.DataTemplate") as DataTemplate;
                         }

@@ -29,7 +29,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
                     // carry an atom whose Setting is an AtomDLSetPinSetting.
                     var atom = obj.Atom;
 
-                    if ((atom.Setting as AtomDLSetPinSetting).ServiceMode == DLSetPinServiceMode.VP)
+                    if ((atom.Setting as AtomDLSetPinSetting).ServiceMode == DLSetPinServiceMode.DALMELIO)
                     {
                         return frameworkElement.TryFindResource("AtomDLSetPin.VPCalibrationStep.Setting.DataTemplate") as DataTemplate;
                     }

@@ -87,9 +87,9 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
             // checked next takes over.
             if (checkStatus)
             {
-                if (paraStr == PinLabelMode.Pin.ToString().ToLower()) return PinLabelMode.Pin;
-                else if (paraStr == PinLabelMode.Group.ToString().ToLower()) return PinLabelMode.Group;
-                else if (paraStr == PinLabelMode.Bit.ToString().ToLower()) return PinLabelMode.Bit;
+                if (paraStr == PinLabelMode.None.ToString().ToLower()) return PinLabelMode.None;
+                else if (paraStr == PinLabelMode.HeadTail.ToString().ToLower()) return PinLabelMode.HeadTail;
+                else if (paraStr == PinLabelMode.All.ToString().ToLower()) return PinLabelMode.All;
 
             }
             // A parameter naming no known mode also leaves the source unchanged.

@@ -26,7 +26,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
 
             // Assumes the step's Atom.Setting is an AtomDLSetPinSetting. Any other type makes the
             // cast yield null and this line throws.
-            if ((pmAlignStep.Atom.Setting as AtomDLSetPinSetting).ServiceMode == DLSetPinServiceMode.VP)
+            if ((pmAlignStep.Atom.Setting as AtomDLSetPinSetting).ServiceMode == DLSetPinServiceMode.DALMELIO)
             {
                 // TryFindResource returns null when the key is missing, and then no template is
                 // applied.

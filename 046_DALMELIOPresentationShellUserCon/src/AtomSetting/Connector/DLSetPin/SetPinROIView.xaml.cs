@@ -10,9 +10,7 @@ using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 using DALMELIO.Core.Image;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Primitives;
 using DALMELIO.Presentation.Controls.CustomControls;
-using DALMELIO.Presentation.Controls.CustomControls.Geometry;
 
 namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPin
 {

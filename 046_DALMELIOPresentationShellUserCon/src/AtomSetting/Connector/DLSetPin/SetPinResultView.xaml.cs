@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Controls.Primitives;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 
@@ -30,7 +29,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
             {
                 // Items that match none of the cases below fall back to the VPConfigPinStep
                 // layout.
-                DLSetPinServiceMode serviceMode = DLSetPinServiceMode.VPConfigPinStep;
+                DLSetPinServiceMode serviceMode = DLSetPinServiceMode.DALMELIO;
                 if (item is DLSetPinNavigateManagerViewModel vm)
                 {
                     // Only this branch casts Atom without a type check; an atom of another type
@@ -50,7 +49,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
 
                 }
 
-                if (serviceMode == DLSetPinServiceMode.VPConfigPinStep)
+                if (serviceMode == DLSetPinServiceMode.DALMELIO)
                 {
                     return element.TryFindResource("AtomDLSetPin.VPConfigPinStep.PinResult.Interaction.DataTemplate") as DataTemplate;
                 }

@@ -23,7 +23,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
         /// declared here.
         /// </summary>
         public static readonly DependencyProperty ZoomModeProperty
-           = DependencyProperty.Register("ZoomMode", typeof(ZoomMode), typeof(MPARecordDisplay), new PropertyMetadata(ZoomMode.FitWindow));
+           = DependencyProperty.Register("ZoomMode", typeof(ZoomMode), typeof(MPARecordDisplay), new PropertyMetadata(ZoomMode.Fill));
 
         public ZoomMode ZoomMode
         {

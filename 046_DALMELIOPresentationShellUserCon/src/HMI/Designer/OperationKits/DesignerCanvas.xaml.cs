@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Presentation.ViewModels.HMI;
-using DALMELIO.Presentation.ViewModels.HMI.Toolbox.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
@@ -18,7 +17,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.Shell.UserControls.HMI.Designer.KeyboardController.Keyboard;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
 using DALMELIO.Services.Zalnovio;
 
@@ -331,7 +329,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer.OperationKits
                         this._adornerLayer = AdornerLayer.GetAdornerLayer(currentCanvas);
                         if (this._adornerLayer != null)
                         {
-                            hMIWindowViewModel.HMIToolResizeVm.ResizeType = ResizeType.MultiToolResize;
+                            hMIWindowViewModel.HMIToolResizeVm.ResizeType = ResizeType.Combine;
 
                             foreach (var item in selectedThiumbnails)
                             {
@@ -393,7 +391,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer.OperationKits
 
             if (hMIWindowViewModel != null)
             {
-                hMIWindowViewModel.HMIToolResizeVm.ResizeType = ResizeType.Normal;
+                hMIWindowViewModel.HMIToolResizeVm.ResizeType = ResizeType.Resize;
                 
                 foreach (var item in hMIWindowViewModel.Items.Where(it => it.IsResizeCombined))
                 {

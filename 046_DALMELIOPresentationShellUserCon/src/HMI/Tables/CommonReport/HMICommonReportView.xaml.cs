@@ -218,7 +218,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Tables.CommonReport
                 {
                     switch ((CommonReportDataType)item)
                     {
-                        case CommonReportDataType.Measurement:
+                        case CommonReportDataType.FAI:
                             selectedTemplate = TelerikFAIDataTemplate;
                             break;
 
@@ -247,7 +247,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Tables.CommonReport
                 {
                     switch ((CommonReportDataType)item)
                     {
-                        case CommonReportDataType.Measurement:
+                        case CommonReportDataType.FAI:
                         case CommonReportDataType.Connector:
                             {
                                 selectedTemplate = FAIButtonTemplate;
