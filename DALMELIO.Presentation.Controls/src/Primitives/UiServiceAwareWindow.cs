@@ -16,5 +16,8 @@ namespace DALMELIO.Presentation.Controls.Primitives
         {
             Title = title;
         }
+
+        /// <summary>Whether the UI service filters the window's input (on unless the window turns it off).</summary>
+        public bool NeedFilterInput { get; set; } = true;
     }
 }

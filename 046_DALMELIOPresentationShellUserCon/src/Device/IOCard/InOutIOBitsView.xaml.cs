@@ -181,7 +181,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.IOCard
             {
                 return;
             }
-            var scrollViewer = dataGrid.GetDescendantContexts<ScrollViewer>().FirstOrDefault() as ScrollViewer;
+            var scrollViewer = DALMELIO.Windows.Infrastructure.Utilities.Utility.GetDescendantContexts<ScrollViewer>(dataGrid).FirstOrDefault() as ScrollViewer;
             if (scrollViewer == null)
             {
                 return;
