@@ -39,7 +39,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
                     var atom = (item as NavigateCalibrationStepViewModel).Atom as AtomDLSetPin;
                     if (atom != null)
                     {
-                        // Any service mode other than VP gets the Cog template. The setting is
+                        // Any service mode other than DALMELIO gets the Cog template. The setting is
                         // cast without a null check, so the atom's Setting is expected to be an
                         // AtomDLSetPinSetting.
                         if ((atom.Setting as AtomDLSetPinSetting).ServiceMode ==
