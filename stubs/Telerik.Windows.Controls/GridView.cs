@@ -16,10 +16,33 @@ using System.Windows.Input;
 using Telerik.Windows.Controls.GridView;
 using Telerik.Windows.Data;
 
+[assembly: System.Windows.Markup.XmlnsDefinition("http://schemas.telerik.com/2008/xaml/presentation/gridview", "Telerik.Windows.Controls")]
+
 namespace Telerik.Windows.Controls
 {
     public class RadGridView : GridViewDataControl
     {
+        private AutoSizeColumnsMode mAutoSizeColumnsMode;
+
+        /// <summary>Fill shares the grid's width among its columns.</summary>
+        public AutoSizeColumnsMode AutoSizeColumnsMode
+        {
+            get { return mAutoSizeColumnsMode; }
+            set
+            {
+                mAutoSizeColumnsMode = value;
+                ColumnWidth = value == AutoSizeColumnsMode.Fill ? new DataGridLength(1, DataGridLengthUnitType.Star) : DataGridLength.Auto;
+            }
+        }
+
+        /// <summary>Whether the panel to group the rows by a column shows; this grid groups nothing.</summary>
+        public bool ShowGroupPanel { get; set; }
+    }
+
+    public enum AutoSizeColumnsMode
+    {
+        None,
+        Fill,
     }
 
     public static class RadGridViewCommands
@@ -73,6 +96,12 @@ namespace Telerik.Windows.Controls
         }
 
         public IColumnFilterDescriptor ColumnFilterDescriptor { get; }
+
+        public bool IsReadOnly
+        {
+            get { return DataGridColumn.IsReadOnly; }
+            set { DataGridColumn.IsReadOnly = value; }
+        }
 
         public GridViewDataControl DataControl { get; internal set; }
 

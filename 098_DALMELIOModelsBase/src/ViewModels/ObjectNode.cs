@@ -16,14 +16,15 @@ namespace DALMELIO.Models.Base.ViewModels
         public ObjectNode(string name, object value)
         {
             Name = name;
-            Value = value;
+            BindingValue = value;
         }
 
         public string Name { get; }
 
-        public object Value { get; }
+        /// <summary>The member's value, as the object viewer's value column binds it.</summary>
+        public object BindingValue { get; }
 
-        public List<ObjectNode> Children => _children ?? (_children = IsLeaf(Value) ? new List<ObjectNode>() : DecodeObject(Value));
+        public List<ObjectNode> Children => _children ?? (_children = IsLeaf(BindingValue) ? new List<ObjectNode>() : DecodeObject(BindingValue));
 
         /// <summary>
         /// Lists the items of a collection as [index] nodes, or else the readable public

@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Input;
+using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Infrastructure.ViewModels;
@@ -62,6 +65,15 @@ namespace DALMELIO.TelerikExt.ViewModels.ObjectViewer
                 }
             }
         }
+
+        /// <summary>Copies the value of the selected node as text.</summary>
+        public ICommand CopyValueCommand => new Command("CopyValue", obj =>
+        {
+            if (SelectedNode?.BindingValue != null)
+            {
+                Clipboard.SetText(SelectedNode.BindingValue.ToString());
+            }
+        });
 
         public void Referesh()
         {
