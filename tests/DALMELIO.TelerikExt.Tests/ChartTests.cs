@@ -47,15 +47,15 @@ namespace DALMELIO.TelerikExt.Tests
         }
 
         /// <summary>
-        /// A statistic table of the source "Line1", shaped as its rows are read, with rows written
+        /// A statistic table of the source "Line1", with the columns the engine names after the statistic types, with rows written
         /// at the given minutes past the hour: (minute, Amount, Production, CT, OK, Online).
         /// </summary>
         private ITable StatisticTableWithRows(params (int Minute, int Amount, int Production, double CT, int OK, bool Online)[] rows)
         {
             var columns = new List<ColumnInfo>
             {
-                new ColumnInfo { Name = "Amount", DataType = typeof(int) },
-                new ColumnInfo { Name = "Production", DataType = typeof(int) },
+                new ColumnInfo { Name = "ACQCount", DataType = typeof(int) },
+                new ColumnInfo { Name = "ProductionCount", DataType = typeof(int) },
                 new ColumnInfo { Name = "CT", DataType = typeof(double) },
                 new ColumnInfo { Name = "OK", DataType = typeof(int) },
             };
@@ -73,7 +73,7 @@ namespace DALMELIO.TelerikExt.Tests
         private void WriteRow(ITable table, DateTime time, int amount, int production, double ct, int ok, bool online)
         {
             Assert.True(SQLiteDBService.Insert(_dbManager.DBPath,
-                $"INSERT INTO {table.Name} (Amount,Production,CT,OK,Online,CreateTime) VALUES (@a,@p,@ct,@ok,@on,@t)",
+                $"INSERT INTO {table.Name} (ACQCount,ProductionCount,CT,OK,Online,CreateTime) VALUES (@a,@p,@ct,@ok,@on,@t)",
                 new SQLiteParameterWrapper("@a", amount), new SQLiteParameterWrapper("@p", production),
                 new SQLiteParameterWrapper("@ct", ct), new SQLiteParameterWrapper("@ok", ok),
                 new SQLiteParameterWrapper("@on", online ? 1 : 0),

@@ -218,8 +218,8 @@ namespace DALMELIO.Services.Zalnovio.DBManager
                 {
                     var row = new StatisticRowData(this.Id);
                     row.Id = int.Parse(item["Id"].ToString());
-                    row.Amount = Convert.IsDBNull(item["Amount"]) ? default(int?) : int.Parse(item["Amount"].ToString());
-                    row.Production = Convert.IsDBNull(item["Production"]) ? default(int?) : int.Parse(item["Production"].ToString());
+                    row.Amount = Convert.IsDBNull(item["ACQCount"]) ? default(int?) : int.Parse(item["ACQCount"].ToString());
+                    row.Production = Convert.IsDBNull(item["ProductionCount"]) ? default(int?) : int.Parse(item["ProductionCount"].ToString());
                     row.CT = Convert.IsDBNull(item["CT"]) ? default(double?) : double.Parse(item["CT"].ToString());
                     row.OK = Convert.IsDBNull(item["OK"]) ? default(int?) : int.Parse(item["OK"].ToString());
                     row.NG = Convert.IsDBNull(item["NG"]) ? default(int?) : int.Parse(item["NG"].ToString());
