@@ -6,6 +6,12 @@ namespace DALMELIO.Presentation.ViewModels
     public enum ZoomMode
     {
         Fill,
-        Original
+        Original,
+
+        // Names the algorithm views use for the same modes.
+        FitScreen = Fill,
+        Fit = Fill,
+        Fixed = Original,
+        Manual = Original,
     }
 }

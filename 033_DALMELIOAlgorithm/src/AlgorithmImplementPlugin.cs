@@ -10,7 +10,6 @@ using System.IO;
 using System.Windows;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Blob;
-using DALMELIO.Algorithm.Models.BlobEx;
 using DALMELIO.Algorithm.Models.Calibration;
 using DALMELIO.Algorithm.Models.Caliper;
 using DALMELIO.Algorithm.Models.ELClassify;
@@ -20,9 +19,6 @@ using DALMELIO.Algorithm.Models.Decoder;
 using DALMELIO.Algorithm.Models.FindFit;
 using DALMELIO.Algorithm.Models.Fixture;
 using DALMELIO.Algorithm.Models.Geometry;
-using DALMELIO.Algorithm.Models.Geometry.Distance;
-using DALMELIO.Algorithm.Models.Geometry.GuideLine;
-using DALMELIO.Algorithm.Models.Geometry.Intersection;
 using DALMELIO.Algorithm.Models.HMI.Record;
 using DALMELIO.Algorithm.Models.Histogram;
 using DALMELIO.Algorithm.Models.ImageCropping;
@@ -86,7 +82,6 @@ using DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator;
 using DALMELIO.Algorithm.ViewModels.Tools3D.PyramidCalibration;
 using DALMELIO.Algorithm.ViewModels.Tools3D.UsePyramidCalibration;
 using DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator;
-using DALMELIO.Algorithm.ViewModels.Utility;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.HandEye;
@@ -96,10 +91,10 @@ using DALMELIO.Infrastructure.Services;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Controls.MessageBoxExt;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Windows.Infrastructure;
+using DALMELIO.Algorithm.Models.BlobEx;
 
 namespace DALMELIO.Algorithm
 {

@@ -56,7 +56,7 @@ namespace DALMELIO.Algorithm
             }
             // The Mat wraps the image's own pixel buffer and stride without copying, so the image
             // must stay alive until ImWrite returns. Disposing the Mat releases only the header.
-            using (Mat dst = new Mat(image.Height, image.Width, type, image.DataPtr, image.Stride))
+            using (Mat dst = Mat.FromPixelData(image.Height, image.Width, type, image.DataPtr, image.Stride))
             {
                 // The extension comparison is lowercased, so ".JPG" also takes the quality
                 // setting. Every other format is written with OpenCV defaults and compressionRatio
@@ -255,7 +255,7 @@ namespace DALMELIO.Algorithm
             {
                 // The image is cloned with its pixel space so that changing the returned record's
                 // image does not touch the referenced source data.
-                customRecord.SetImage(customRecord.Image.Clone(false, VPImageSpaceTreeCloneMode.ClonePixelSpace));
+                customRecord.SetImage(customRecord.Image.Clone(false, VPImageSpaceTreeCloneMode.Reset));
             }
             return customRecord;
         }
@@ -267,7 +267,7 @@ namespace DALMELIO.Algorithm
             {
                 Content = new CheckerboardAdvancedControl(),
                 DataContext = new CheckerboardAdvancedControlViewModel((calibManager as CalibManager).Atom, cameraStand.Checkerboard as CheckerboardData),
-                Owner = System.Windows.Application.Current.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive),
+                Owner = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(x => x.IsActive),
                 Title = TranslateHelper.Translate("Atom.Calibration.CheckerboardAdvanced") + "_" + cameraStand.Name
             };
             window.ShowDialog();
@@ -354,7 +354,7 @@ namespace DALMELIO.Algorithm
                 DataContext = new CalibrationResultAdvancedControlViewModel(
                 (calibManager as CalibManager).Atom,
                 cameraStand.CalibrationData as CalibData),
-                Owner = System.Windows.Application.Current.Windows.OfType<Window>().FirstOrDefault(x => x.IsActive),
+                Owner = System.Windows.Application.Current.Windows.OfType<System.Windows.Window>().FirstOrDefault(x => x.IsActive),
                 Title = TranslateHelper.Translate("Atom.Calibration.Advanced") + "_" + cameraStand.Name
             };
             window.ShowDialog();

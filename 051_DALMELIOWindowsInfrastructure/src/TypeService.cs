@@ -374,4 +374,16 @@ namespace DALMELIO.Windows.Infrastructure
         }
         
     }
+
+    /// <summary>
+    /// The C#-style type names of TypeService as an extension of Type, the form the plugins use
+    /// when they register their types.
+    /// </summary>
+    public static class TypeStringExtensions
+    {
+        public static string TypeToString(this Type type)
+        {
+            return TypeService.TypeToString(type);
+        }
+    }
 }

@@ -13,5 +13,7 @@ namespace DALMELIO.Services.Zalnovio
         ContentRemoved,
         Selected,
         XYChanged,
+        /// <summary>The first content item changed, which resizes the label's text area.</summary>
+        FirstContentChanged,
     }
 }

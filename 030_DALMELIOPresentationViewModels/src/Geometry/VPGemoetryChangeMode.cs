@@ -11,7 +11,11 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
         Tip,
         Editable,
         IsShow,
-        SpaceName
+        SpaceName,
+
+        // Names the algorithm views use for the same changes.
+        Selected = Selection,
+        PropertyChanged = Pose
     }
 
     public delegate void GeometryViewModelChangedDelegate(VPGeometryViewModel sender, VPGemoetryChangeMode mode);

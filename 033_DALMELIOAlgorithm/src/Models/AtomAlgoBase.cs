@@ -1,9 +1,7 @@
 using System;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Algorithm.Wrapper.Result;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Core;
-using DALMELIO.Core.Patterns;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
@@ -90,7 +88,7 @@ namespace DALMELIO.Algorithm.Models
         {
             // Names the record after the EndTime ticks. This throws if the EndTime result item is
             // missing.
-            var time = CommonResultItems.GetItemByName("EndTime").Value.Ticks.ToString();
+            var time = ((DateTime)CommonResultItems.GetItemByName("EndTime").Value).Ticks.ToString();
 
             LastRunRecordFroPreview = null;
             LastRunRecordFroPreview = CreateResultRecord();

@@ -1,12 +1,10 @@
 using System.Xml.Linq;
 using DALMELIO.Core;
-using DALMELIO.Core.Patterns;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Services.Image;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 

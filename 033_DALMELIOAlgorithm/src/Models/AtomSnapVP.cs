@@ -1,11 +1,8 @@
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.SysGeneralDebug;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.AlgorithmProcessor;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
-using DALMELIO.Models.Base.Implementation.Processor.Enums;
-using DALMELIO.Models.Base.Infrastructure.DataModel;
+using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models
 {
@@ -25,8 +22,8 @@ namespace DALMELIO.Algorithm.Models
 
         protected override void CreateSetting()
         {
-            _setting = new AtomSnapVPSetting();
-            this.Setting = _setting;
+            uv = new AtomSnapVPSetting();
+            this.Setting = uv;
         }
 
         protected override void SetDefaultOutputItems()
@@ -49,7 +46,7 @@ namespace DALMELIO.Algorithm.Models
             int currentValue = 0;
             double snapTime = 0;
             string errorCode;
-            if (_setting.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.Camera)
+            if (uv.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.Camera)
             {
                 bmp = null;
                 // The bitmap stays null in camera mode so the later bitmap conversion does not
@@ -63,27 +60,27 @@ namespace DALMELIO.Algorithm.Models
                    IImageService imageService = ServiceManager.Instance.GetService<IImageService>();
                 _vpImage= imageService.ImageDataToVPImage(imageData);
             }
-            else if (_setting.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.SingleFromFile)
+            else if (uv.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.File)
             {
                 // filePath is passed by ref, so the loader reads the current path and can replace
                 // it with the file it actually opened.
-                bmp = LoadFromFile(ref filePath, out errorCode, out info, out currentValue, out snapTime);
+                bmp = LoadFromFile(out filePath, out errorCode, out info, out currentValue, out snapTime);
                 if (!string.IsNullOrWhiteSpace(errorCode))
                 {
                     this.SetErrorInfo("0x0041010A", errorCode);
                     return AtomStatus.FAIL;
                 }
             }
-            else if (_setting.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.SequenceFromFolder)
+            else if (uv.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.Folder)
             {
-                bmp = LoadFromFolder(ref filePath, out errorCode, out info, out currentValue, out snapTime);
+                bmp = LoadFromFolder(out filePath, out errorCode, out info, out currentValue, out snapTime);
                 if (!string.IsNullOrWhiteSpace(errorCode))
                 {
                     this.SetErrorInfo("0x0041010B", errorCode);
                     return AtomStatus.FAIL;
                 }
             }
-            else if (_setting.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.IDBSnap)
+            else if (uv.SnapMode == Services.Zalnovio.Procedure.Atoms.ImageAcq.SnapMode.IDB)
             {
                 var cogService = ServiceManager.Instance.GetService<ICogService>();
                 var image = LoadFromIDB(out errorCode, out info, out comment, out currentValue, out snapTime);
@@ -113,7 +110,7 @@ namespace DALMELIO.Algorithm.Models
             _outputItems.SetValueByName(name: "IDBComment", comment);
             _outputItems.SetValueByName("CounterCurrentValue", currentValue);
             _outputItems.SetValueByName("SnapImageTime", snapTime);
-            _outputItems.SetValueByName("SnapMode", this._setting.SnapMode.ToString());
+            _outputItems.SetValueByName("SnapMode", this.uv.SnapMode.ToString());
             // Null-conditional, so an unset image publishes null sizes instead of throwing.
             _outputItems.SetValueByName("ImageWidth", _vpImage?.Width);
             _outputItems.SetValueByName("ImageHeight", _vpImage?.Height);

@@ -1,5 +1,4 @@
 using System;
-using DALMELIO.Algorithm.Wrapper.Image;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;

@@ -57,7 +57,7 @@ public class AlgoOperatorRunResuItConfigItemViewModel : ViewModel
 
         MeasuredValueViewModel = new AtomRefItemControlViewModel(_atom, _setting, DataItem.MeasuredValue, null)
         {
-            DataSourceFilter = DataSource.Specific
+            DataSourceFilter = DataSource.Manual
         };
 
         // Upper may go no lower than the current lower tolerance; e.g. lower 0.5 gives an upper

@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.Reference.ConstGeometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;

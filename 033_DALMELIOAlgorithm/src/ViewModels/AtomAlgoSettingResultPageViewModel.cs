@@ -1,5 +1,4 @@
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Images;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;

@@ -46,6 +46,11 @@ namespace DALMELIO.Models.Base.Specific
         bool IsICogRecord(Type type);
 
         bool IsICogRange(Type type);
+
+        /// <summary>
+        /// The vision library's 16-bit range image type, as an output type of the 3D atoms.
+        /// </summary>
+        Type GetCogImage16RangeType();
         /// <summary>
         /// Shallow copies may share pixel or record data with the source.
         /// </summary>

@@ -24,6 +24,12 @@ namespace DALMELIO.Models.Base.Specific
 
         int ProjectNumber { get; }
 
+        /// <summary>
+        /// Whether the algorithm library runs licensed or in evaluation mode, which stops its
+        /// atoms some hours after start-up.
+        /// </summary>
+        VPAlgorithmMode VPAlgorithmMode { get; }
+
         DateTime EffectiveTime { get; }
 
         /// <summary>

@@ -372,6 +372,21 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             return InsertOutputItem(_outputItems.Items.Count, name, isFixed, type, displayName, isOtherItem);
         }
 
+        /// <summary>
+        /// Adds an output whose id ends in the given part instead of the next number, so an output
+        /// that is removed and added again (as a geometry atom switches its kind) keeps the id that
+        /// references to it use.
+        /// </summary>
+        public IOutputItem AddOutputItemWithId(string name, bool isFixed, Type type, string idPart, string displayName = null, bool isOtherItem = false)
+        {
+            var item = _outputItems.Insert(_outputItems.Items.Count, $"{Id}_{SegOutputIdPart}_{idPart}", name, isFixed, type, null, isOtherItem);
+            if (displayName != null)
+            {
+                item.DisplayName = displayName;
+            }
+            return item;
+        }
+
         public IOutputItem InsertOutputItem(int index, string name, bool isFixed, Type type)
         {
             return InsertOutputItem(index, name, isFixed, type, null, false);

@@ -64,7 +64,11 @@ namespace BelreTra.Common.Params
         BRADADEX_SYS_TYPE_PARALLEL = 0x00002,
         BRADADEX_SYS_TYPE_RADIAN = 0x00004,
         BRADADEX_SYS_TYPE_MEMORYPOOL = 0x00008,
-        BRADADEX_SYS_TYPE_LOGS = 0x00010
+        BRADADEX_SYS_TYPE_LOGS = 0x00010,
+        // The settings the algorithm plugin makes when it starts; the library's codes for them
+        // are not in the repository, so they continue the bits above.
+        SystemLicense = 0x00020,
+        IncreaseSpeed = 0x00040
 
     };
 
@@ -79,7 +83,11 @@ namespace BelreTra.Common.Params
         /// </summary>
         BRADADEX_SYS_DEfAULT = 0,
         BRADADEX_SYS_TRUE = 1,
-        BRADADEX_SYS_FALSE = 2
+        BRADADEX_SYS_FALSE = 2,
+        // Values of the plugin's start settings (SystemLicense, IncreaseSpeed); as with those,
+        // the library's codes are not in the repository.
+        LicenceCommercial = 3,
+        Level2 = 4
     };
 
     /**

@@ -13,6 +13,9 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         GroupInput = 16,
         SystemVariable = 32,
         AlgoCntrFlowInput = 64,
-        AlgoCntrFlowVariable = 128
+        AlgoCntrFlowVariable = 128,
+        // Sources the algorithm views leave out of their filters.
+        Reference = 256,
+        SelectFlowPage = 512
     }
 }

@@ -11,6 +11,10 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         OpenFile,
         SaveFile,
 
-        None = Unconfine
+        None = Unconfine,
+
+        // Names the algorithm views use for picking a file.
+        File = OpenFile,
+        WorkingAtomSetting = OpenFile,
     }
 }

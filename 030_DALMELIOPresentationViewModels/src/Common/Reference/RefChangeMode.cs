@@ -35,7 +35,17 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         RemoveItem = Removed,
         Rename = Renamed,
         Retype = Type,
-        TypeChanged = Type
+        TypeChanged = Type,
+        Referenced = SourceId,
+        SetRef = SourceId,
+        UnbindReference = SourceId,
+        RefSource = SourceId,
+        AssignValue = Value,
+        UpdateAssignValue = Value,
+        Update = Value,
+        UpStreamParam = Value,
+        RemoveAndUpdate = Removed,
+        GeometrySpace = LocationChanged
     }
 
     public delegate void RefChangedEventHandler(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e);

@@ -16,7 +16,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Services.Zalnovio.AtomSetting;
 using DALMELIO.Services.Zalnovio.Procedure;
 using ErrorInfoEnum = BelreTra.Common.ErrorInfoEnum;
 
@@ -107,7 +106,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             // The current config is read back first so that only the five fields below change and
             // every other decoder setting keeps its value.
             ErrorInfoEnum getRes = _barcodeTool.bradadexBcGetConfig(ref param);
-            if (getRes != ErrorInfoEnum.BradadexOk)
+            if (getRes != ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 SetErrorInfo("0x00450019", string.Empty);
                 return AtomStatus.Error;
@@ -121,7 +120,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             param.signPolarity = _setting.PolarType;
 
             ErrorInfoEnum setRes = _barcodeTool.bradadexBcSetConfig(ref param);
-            if (setRes != ErrorInfoEnum.BradadexOk)
+            if (setRes != ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 SetErrorInfo("0x00450019", string.Empty);
                 return AtomStatus.Error;
@@ -179,7 +178,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             // Only the decoder call is timed; the elapsed time is recorded even when that call
             // fails.
             CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - timeNow).TotalMilliseconds);
-            if (ret != ErrorInfoEnum.BradadexOk)
+            if (ret != ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 SetErrorInfo("0x0045001B", string.Empty);
                 return AtomStatus.Error;

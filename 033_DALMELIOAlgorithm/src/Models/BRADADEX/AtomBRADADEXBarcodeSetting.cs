@@ -4,7 +4,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.AtomSetting;
 
 namespace DALMELIO.Algorithm.Models.BRADADEX
 {
@@ -22,7 +21,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
         /// Used as both the total code limit and the 1D code limit.
         /// </summary>
         public int Num { get; set; } = 1;
-        public EBcPolarType PolarType { get; set; } = EBcPolarType.BlackSignOnWhite;
+        public EBcPolarType PolarType { get; set; } = EBcPolarType.BRADADEX_BC_POLAR_DARK_ON_LIGHT;
 
         public bool ShowCodeRect { get; set; } = true;
 
@@ -65,7 +64,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             // fall back to defaults when their attribute is missing.
             this.ROISetting.Deserialize(roiSettingEle);
             CodeType = XmlHelper.GetAttributeValue(ele, nameof(CodeType), 1);
-            PolarType = XmlHelper.GetAttributeValue(ele, "Polarity", EBcPolarType.BlackSignOnWhite);
+            PolarType = XmlHelper.GetAttributeValue(ele, "Polarity", EBcPolarType.BRADADEX_BC_POLAR_DARK_ON_LIGHT);
             SortType = XmlHelper.GetAttributeValue(ele, nameof(SortType), default(EBcSortType));
             Num = XmlHelper.GetAttributeValue(ele, nameof(Num), 1);
             ShowCodeRect = XmlHelper.GetAttributeValue(ele, nameof(ShowCodeRect), true);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using DALMELIO.Algorithm.Utils;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core;
@@ -115,7 +114,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
                 // Reads the tool's current configuration first, so fields not set below keep the
                 // tool's own values rather than struct defaults.
                 var ret = _dcTool.bradadexDcGetConfig(ref param);
-                if (ret != ErrorInfoEnum.BRADADEX_ERROR_INFO_SUCCESS)
+                if (ret != ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     SetErrorInfo("0x00450019", string.Empty);
                     return AtomStatus.Fail;
@@ -138,7 +137,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
 
                 ret = _dcTool.bradadexDcSetConfig(ref param);
 
-                if (ret != ErrorInfoEnum.BRADADEX_ERROR_INFO_SUCCESS)
+                if (ret != ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     SetErrorInfo("0x0045001A", string.Empty);
                     return AtomStatus.Fail;
@@ -184,7 +183,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
                 // reported even when decoding fails.
                 DateTime t0 = DateTime.Now;
                 var decoderRet = _dcTool.bradadexDcProcess(ref bradadexDcProcessParam, ref dcResult);
-                if (decoderRet != ErrorInfoEnum.BRADADEX_ERROR_INFO_SUCCESS)
+                if (decoderRet != ErrorInfoEnum.BRADADEX_SYS_OK)
                 {
                     CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t0).TotalMilliseconds);
                     SetErrorInfo("0x0045001B", string.Empty);

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Xml.Linq;
 
-using DALMELIO.Algorithm.Utils;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core.Geometry;
 

@@ -73,42 +73,42 @@ namespace DALMELIO.Algorithm.Models.Blob
         protected override void SetDefaultOutputItems()
         {
             AddOutputItem(SegBlobs,
-                        visible: true,
-                        itemType: typeof(List<BlobSingleResult>),
+                        true,
+                        type: typeof(List<BlobSingleResult>),
                         displayName: SegBlobsDisplayName);
 
             AddOutputItem(SegCount,
-                        visible: true,
+                        true,
                         typeof(Int32),
                         displayName: SegCountDisplayName);
 
             AddOutputItem(SegFirstBlobCenterOfMassX,
-                               visible: true,
+                               true,
                                typeof(Double),
                                displayName: SegFirstBlobCenterOfMassXDisplayName);
 
             AddOutputItem(SegFirstBlobCenterOfMassY,
-                               visible: true,
+                               true,
                                typeof(Double),
                                displayName: SegFirstBlobCenterOfMassYDisplayName);
 
             AddOutputItem(SegFirstBlobCenterOfMass,
-                       visible: true,
+                       true,
                        typeof(VPPoint),
                        displayName: SegFirstBlobCenterOfMassDisplayName);
 
             AddOutputItem(SegFirstBlobArea,
-                        visible: true,
+                        true,
                         typeof(double),
                         displayName: SegFirstBlobAreaDisplayName);
 
             AddOutputItem(SegFirstBlobPerimeter,
-                        visible: true,
+                        true,
                         typeof(Int32),
                         displayName: SegFirstBlobPerimeterDisplayName);
 
             AddOutputItem(SegBinaryImage,
-                        visible: true,
+                        true,
                         typeof(IVPImage),
                         displayName: SegBinaryImageDisplayName);
 
@@ -383,7 +383,7 @@ namespace DALMELIO.Algorithm.Models.Blob
             gs.Add(pathX);
 
             // The arrow shares the axis ID so it is treated together with its line segment.
-            var pathXArrow = new VPArrow(wid, hei)
+            var pathXArrow = new VPArrow(wid, hei, 0)
             {
                 ID = pathX.ID
             };
@@ -405,7 +405,7 @@ namespace DALMELIO.Algorithm.Models.Blob
             gs.Add(pathYArrow);
 
             // 绘制阈值线
-            if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.DalreNo_Enum_BlobTool_ImageBinaryMethod_Hard_FixedThres)
+            if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixed)
             {
                 gs.Add(new VPLineSegment(_setting.Parameter.BinaryParam.HardFixedParam.Threshold * xx, 0, _setting.Parameter.BinaryParam.HardFixedParam.Threshold * xx, hei)
                 {
@@ -413,7 +413,7 @@ namespace DALMELIO.Algorithm.Models.Blob
                     Tip = _setting.Parameter.BinaryParam.HardFixedParam.Threshold.ToString()
                 });
             }
-            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.DalreNo_Enum_BlobTool_ImageBinaryMethod_Hard_RelateThres)
+            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.HardRelative)
             {
                 // Relative modes derive low and high from tail percentages of the current
                 // histogram, so the drawn lines follow the image content.
@@ -438,7 +438,7 @@ namespace DALMELIO.Algorithm.Models.Blob
                     Tip = th.ToString()
                 });
             }
-            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.DalreNo_Enum_BlobTool_ImageBinaryMethod_Hard_Dynamic)
+            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.HardDynamic)
             {
                 byte low = PercentageToByte(_histomData, _setting.Parameter.BinaryParam.HardDynamicParam.LowTailPercent, true);
                 byte high = PercentageToByte(_histomData, _setting.Parameter.BinaryParam.HardDynamicParam.HighTailPercent, false);
@@ -453,7 +453,7 @@ namespace DALMELIO.Algorithm.Models.Blob
                     Tip = high.ToString()
                 });
             }
-            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.DalreNo_Enum_BlobTool_ImageBinaryMethod_Soft_FixedThres)
+            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.SoftFixed)
             {
                 gs.Add(new VPLineSegment(_setting.Parameter.BinaryParam.SoftFixedParam.LowThreshold * xx, 0, _setting.Parameter.BinaryParam.SoftFixedParam.LowThreshold * xx, hei)
                 {
@@ -466,7 +466,7 @@ namespace DALMELIO.Algorithm.Models.Blob
                     Tip = _setting.Parameter.BinaryParam.SoftFixedParam.HighThreshold.ToString()
                 });
             }
-            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.DalreNo_Enum_BlobTool_ImageBinaryMethod_Soft_RelateThres)
+            else if (_setting.Parameter.BinaryParam.BinaryType == DalreNo_Enum_BlobTool_ImageBinaryMethod.SoftRelative)
             {
                 byte low = PercentageToByte(_histomData, _setting.Parameter.BinaryParam.SoftRelateParam.LowTailPercent, true);
                 byte high = PercentageToByte(_histomData, _setting.Parameter.BinaryParam.SoftRelateParam.HighTailPercent, false);
@@ -649,7 +649,7 @@ namespace DALMELIO.Algorithm.Models.Blob
 
             // The Mat wraps the image's own buffer and stride, so SetTo writes zeros directly into
             // BackgroundImage.
-            var mat = new Mat(BackgroundImage.Height, BackgroundImage.Width, MatType.CV_8UC1,
+            var mat = Mat.FromPixelData(BackgroundImage.Height, BackgroundImage.Width, MatType.CV_8UC1,
                 BackgroundImage.DataPtr, BackgroundImage.Stride);
 
             mat.SetTo(new Scalar(0));

@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
-using DALMELIO.Algorithm.Wrapper.ViewModels.Tools.Calibration;
-using DALMELIO.Algorithm.Wrapper.Views.Tools.Calibration;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Settings.Tab;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Windows.Infrastructure.Menu;
+using DALMELIO.Models.Base.Specific;
 namespace DALMELIO.Algorithm.Models.Calibration
 {
 

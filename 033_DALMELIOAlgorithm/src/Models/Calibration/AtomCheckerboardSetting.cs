@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Settings.Tab;
 
 namespace DALMELIO.Algorithm.Models.Calibration
 { public class AtomCheckerboardSetting : AtomAlgoSettingBase

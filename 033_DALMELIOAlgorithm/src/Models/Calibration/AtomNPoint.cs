@@ -5,8 +5,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Models.Base.Interface.VPImage;
-using DALMELIO.Models.Base.BaseType;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Algorithm.Wrapper.Tool.NPoint;

@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
-using DALMELIO.Models.Base.Specific.Image;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 using wpf = System.Windows;
-using DALMELIO.Models.Base.BaseType.TypeConverter;
-using DALMELIO.Models.Base.Interface.VPImage;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core;
 
@@ -15,6 +12,10 @@ namespace DALMELIO.Algorithm.Models.Calibration
 {
     public partial class AtomNPointSetting : AtomAlgoSettingBase
     {
+        public AtomNPointSetting(IAtom atom) : base(atom)
+        {
+        }
+
         /// <summary>
         /// Element and attribute names used in the saved XML. Changing them breaks loading of
         /// existing settings.

@@ -5,7 +5,6 @@ using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Attributes;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Core.Image;
@@ -86,10 +85,10 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
             if (_setting.CalibrationResult != null)
             {
-                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckBoard)
+                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckerBoard)
                 {
                     CheckerBoardResult result = _setting.CalibrationResult.Result as CheckerBoardResult;
-                    if (result.MapType == CheckerBoardMapType.Picture)
+                    if (result.MapType == CheckerBoardMapType.Affine)
                     {
                         _result = new UseCalibrationResult()
                         {
@@ -138,7 +137,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
                 OutputItems.SetValueByName(SegCorrectedImage, _result.CorrectedImage);
 
-                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckBoard
+                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckerBoard
                     && (_setting.CalibrationResult.Result as CheckerBoardResult).MapType == CheckerBoardMapType.Perspective)
                 {
                     // Set only after a full success, so a failed perspective run keeps IsFirstRun
@@ -160,7 +159,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
         /// </summary>
         private UseCalibrationParameter GetUseCalibrationParameter()
         {
-            if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckBoard)
+            if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckerBoard)
             {
                 return new CheckerBoardUseCalibrationParameter()
                 {
@@ -190,7 +189,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
             // image's current space instead.
             string parentName = "Root";
             VPTransform transform = new VPTransform();
-            if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckBoard)
+            if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckerBoard)
             {
                 transform = (_setting.CalibrationResult.Result as CheckerBoardResult).Transform_Img2Calibed.Clone();
                 transform.Invert();
@@ -290,7 +289,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
             if (_setting.CalibrationResult != null)
             {
-                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckBoard)
+                if (_setting.CalibrationResult.CalibrationType == CalibrationType.CheckerBoard)
                 {
                     CheckerBoardResult result = _setting.CalibrationResult.Result as CheckerBoardResult;
                     if (result != null)

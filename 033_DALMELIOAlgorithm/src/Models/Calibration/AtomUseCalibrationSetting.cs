@@ -3,11 +3,8 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Attributes;
-using DALMELIO.Models.Base.Specific.Exceptions;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
 

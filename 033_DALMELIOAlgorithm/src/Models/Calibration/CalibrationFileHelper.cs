@@ -3,7 +3,6 @@ using System.IO;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
-using DALMELIO.Algorithm.Wrapper.Tool.Checkerboard;
 using DALMELIO.Algorithm.Wrapper.Tool.NPoint;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
@@ -148,11 +147,11 @@ namespace DALMELIO.Algorithm.Models.Calibration
                         cResult.Result = handResult;
                         cResult.CalibrationType = CalibrationType.HandEye;
                         break;
-                    case CalibrationType.PyramidCalibration:
+                    case CalibrationType.Pyramid:
                         PyramidCalibrationResult jinZITaresult = new PyramidCalibrationResult();
                         jinZITaresult.Deserialize(resultEle.Element("VPResult"));
                         cResult.Result = jinZITaresult;
-                        cResult.CalibrationType = CalibrationType.PyramidCalibration;
+                        cResult.CalibrationType = CalibrationType.Pyramid;
                         break;
                 }
 
@@ -218,7 +217,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
         private static void SavePyramidFile(string filePath, AtomAlgoBase atom)
         {
             XElement calEle = new XElement(SegCalibration);
-            calEle.SetAttributeValue(SegCalibrationType, CalibrationType.PyramidCalibration);
+            calEle.SetAttributeValue(SegCalibrationType, CalibrationType.Pyramid);
             calEle.Add(atom.Result.Serialize());
             calEle.Save(filePath);
         }

@@ -7,11 +7,11 @@ using DALMELIO.Algorithm.Wrapper.Tool.Caliper;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Communication.Data;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Models.Base.Specific;
 
 namespace DALMELIO.Algorithm.Models.Caliper
 {

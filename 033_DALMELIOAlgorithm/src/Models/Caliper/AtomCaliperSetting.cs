@@ -2,7 +2,6 @@ using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.Caliper;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Communication.Data;
 
 namespace DALMELIO.Algorithm.Models.Caliper
 {

@@ -10,14 +10,11 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.IO;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.HMISetting;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Utils;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Color
@@ -294,7 +291,7 @@ namespace DALMELIO.Algorithm.Models.Color
                 var index = _regionParasInALTool.FindIndex(predicate => predicate.Name == paraName);
                 if (index >= 0)
                 {
-                    ALTool.RemoveRegionParameter(index, ref errorMessage);
+                    ALTool.RemoveRegionParameter(index, out errorMessage);
                 }
             }
 
@@ -302,7 +299,7 @@ namespace DALMELIO.Algorithm.Models.Color
             {
                 // Short-circuits: a failure at add, set or re-read stops the chain, and the last
                 // errorMessage is logged.
-                if (ALTool.AddRegionParameter(item.Name, ref errorMessage) && ALTool.SetRegionParameter(item, out errorMessage, false) && ALTool.GetAllRegionParams(out allParams, out errorMessage))
+                if (ALTool.AddRegionParameter(item.Name, out errorMessage) && ALTool.SetRegionParameter(item, out errorMessage, false) && ALTool.GetAllRegionParams(out allParams, out errorMessage))
                 {
                     allParams.Foreach(p =>
                     {
@@ -359,7 +356,7 @@ namespace DALMELIO.Algorithm.Models.Color
             {
                 if (allParams[i].Name == regionName)
                 {
-                    return ALTool.RemoveRegionParameter(i, ref errorInfo);
+                    return ALTool.RemoveRegionParameter(i, out errorInfo);
                 }
             }
 

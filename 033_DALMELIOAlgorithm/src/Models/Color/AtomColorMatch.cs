@@ -155,7 +155,7 @@ namespace DALMELIO.Algorithm.Models.Color
             }
             // Weights are pushed again on every run, so weight changes made in the setting take
             // effect without calling Load.
-            ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, ref _errMsg);
+            ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, out _errMsg);
             // Circle and All are handled explicitly; any other MatchRegion uses an affine
             // rectangle. A null roi means the whole image.
             VPGeometry? roi;
@@ -304,7 +304,7 @@ namespace DALMELIO.Algorithm.Models.Color
             {
                 if (allParams[i].Name == regionName)
                 {
-                    return ALTool.RemoveRegionParameter(i, ref err);
+                    return ALTool.RemoveRegionParameter(i, out err);
                 }
             }
             return false;
@@ -335,10 +335,10 @@ namespace DALMELIO.Algorithm.Models.Color
             // cleared here.
             if (_setting.Parameters.Any())
             {
-                ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, ref _errMsg);
+                ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, out _errMsg);
                 // Regions are passed in Parameters order, so tool indices follow that order when
                 // loaded this way.
-                if (!ALTool.InitializeExtractRegions(_setting.Parameters.Select(p => p.RegionParameter).ToList(), ref _errMsg))
+                if (!ALTool.InitializeExtractRegions(_setting.Parameters.Select(p => p.RegionParameter).ToList(), out _errMsg))
                 {
                     RunningLog.WriteError(VPModule.Algorithm, Name, DisplayName, "0x00450008", _errMsg);
                 }
@@ -424,7 +424,7 @@ namespace DALMELIO.Algorithm.Models.Color
             }
             // A weight failure is logged but training still goes on with whatever weights the tool
             // had.
-            if (!ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, ref _errMsg))
+            if (!ALTool.SetDistanceWeight(_setting.ColorMode, (Single)_setting.R, (Single)_setting.G, (Single)_setting.B, (Single)_setting.H, (Single)_setting.S, (Single)_setting.I, out _errMsg))
             {
                 RunningLog.WriteError(VPModule.Algorithm, Name, DisplayName, "0x00450009", errorMessage);
             }
@@ -451,7 +451,7 @@ namespace DALMELIO.Algorithm.Models.Color
                 int al_indx = _regionParasInALTool.FindIndex(predicate => predicate.Name == paraName);
                 if (al_indx >= 0)
                 {
-                    ALTool.RemoveRegionParameter(al_indx, ref errorMessage);
+                    ALTool.RemoveRegionParameter(al_indx, out errorMessage);
                 }
             }
             //获取结果

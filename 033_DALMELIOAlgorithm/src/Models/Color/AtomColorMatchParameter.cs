@@ -5,7 +5,6 @@ using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.Color;
 using DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Communication.Data;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Color
@@ -22,7 +21,7 @@ namespace DALMELIO.Algorithm.Models.Color
         private const string SegRegionParameter = "RegionParameter";
         public string ID { get; private set; }
 
-        public ColorMode ColorMode { get; set; } = ColorMode.HSV;
+        public ColorMode ColorMode { get; set; } = ColorMode.HSI;
 
         public ColorMatchRegionParameter RegionParameter { get; set; }
 
@@ -47,7 +46,7 @@ namespace DALMELIO.Algorithm.Models.Color
             // rectangle region parameter takes its geometry from it.
             ROISetting.ChangeMatchRegion(MatchRegion.Rect,false);
 
-            RegionParameter.RegionType = DalreNo_Enum_RegionType.RegionType_RECT;
+            RegionParameter.RegionType = DalreNo_Enum_RegionType.Rectangle;
             // If the ROI geometry is not a VPRectAffine, RectROI ends up null.
             RegionParameter.RectROI = ROISetting.ROI.ToGeometry() as Core.Geometry.VPRectAffine;
         }
@@ -70,7 +69,7 @@ namespace DALMELIO.Algorithm.Models.Color
             // generated value.
             this.ID = element.GetAttributeValue<string>(SegID, null);
             // A missing ColorMode is read back as Gray, while new instances start as HSV.
-            ColorMode = element.GetAttributeValue<ColorMode>(SegColorMode,ColorMode.Gray);
+            ColorMode = element.GetAttributeValue<ColorMode>(SegColorMode,ColorMode.RGB);
             // The serialized ROI sits one level inside a wrapper of the same name. A missing
             // element makes this call throw.
             ROISetting.Deserialize(element.Element(SegROISetting).Element(SegROISetting));

@@ -66,7 +66,7 @@ namespace DALMELIO.Algorithm.Models.Color
         /// <summary>
         /// 获取或设置颜色模式
         /// </summary>
-        public ColorMode ColorMode { get; set; } = ColorMode.SumError;
+        public ColorMode ColorMode { get; set; } = ColorMode.RGB;
 
         /// <summary>
         /// 获取或设置r

@@ -36,7 +36,7 @@ namespace DALMELIO.Algorithm.Models.Color
             };
             ROISetting = new AlgoROISetting(atom);
             ROISetting.ChangeMatchRegion(MatchRegion.Rect);
-            RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.DalreNo_Enum_RegionType_Rect;
+            RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.Rectangle;
             RegionParameter.RectROI = ROISetting.ROI.ToGeometry() as DALMELIO.Core.Geometry.VPRectAffine;
 
             _atom = atom;

@@ -327,11 +327,11 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
                 //HandEye Calibration
                 else if (_calibrationResult.CalibrationType == CalibrationType.HandEye)
                 {
-                    HandEye.CalibData calResult = _calibrationResult.Result as HandEye.CalibData;
+                    Calibration.HandEye.CalibData calResult = _calibrationResult.Result as Calibration.HandEye.CalibData;
                     if (calResult != null)
                     {
                         // The hand-eye preview reuses the N-point stage of its calibration data.
-                        var npointResult = (calResult.NPoint as HandEye.NPointData).Result;
+                        var npointResult = (calResult.NPoint as Calibration.HandEye.NPointData).Result;
                         result.SetImage(npointResult.Image);
                         List<VPGeometry> graphicList = new List<VPGeometry>();
                         graphicList.Add(new VPCoordinate(0, 0, 0, 0, 1, 1) { SpaceName = npointResult.Image.CurrentSpaceName, Color = "#ffff00ff" });
@@ -428,16 +428,16 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
             }
             if (_calibrationResult.CalibrationType == CalibrationType.HandEye)
             {
-                HandEye.CalibData calData = _calibrationResult.Result as HandEye.CalibData;
+                Calibration.HandEye.CalibData calData = _calibrationResult.Result as Calibration.HandEye.CalibData;
                 // For hand-eye, the checkerboard inverse is applied first when it is used, and
                 // then the N-point inverse is appended. Without a checkerboard, the chain starts
                 // from the identity.
                 if (calData.UseCheckerboard)
                 {
-                    trans = (calData.Checkerboard as HandEye.CheckerboardData).Result.Transform_Img2Calibed.Clone();
+                    trans = (calData.Checkerboard as Calibration.HandEye.CheckerboardData).Result.Transform_Img2Calibed.Clone();
                     trans.Invert();
                 }
-                VPTransform nPointTrans = (calData.NPoint as HandEye.NPointData).Result.Transform.Clone();
+                VPTransform nPointTrans = (calData.NPoint as Calibration.HandEye.NPointData).Result.Transform.Clone();
                 nPointTrans.Invert();
 
                 trans.Append(nPointTrans);

@@ -79,7 +79,7 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
             {
 
                 _innerPMAlign.InnerModeInputImage = inputImage;
-                if (_innerPMAlign.Run() && _innerPMAlign.Result != null)
+                if (_innerPMAlign.Run(false) && _innerPMAlign.Result != null)
                 {
                     var fdResult = _innerPMAlign.Result as EdgePatternResult;
                     VPTransform matrix_RtoC = VPTransform.Identity;

@@ -86,7 +86,7 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
 
             // PM_Align mode produces no detection here, so the caller gets a result with no Data
             // and no Records.
-            if (_setting.SearchMode == SearchPinMode.PM_Align)
+            if (_setting.SearchMode == SearchPinMode.Normal)
             {
                 return result;
             }
@@ -339,7 +339,7 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
         /// </summary>
         public void Deserialize(XElement xml)
         {
-            if (_setting.SearchMode == SearchPinMode.DL_Search)
+            if (_setting.SearchMode == SearchPinMode.DeepLearning)
             {
                 LoadModel();
             }

@@ -5,16 +5,11 @@ using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.Utility;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.MES;
-using DALMELIO.Models.Base.Specific.RefGeometry;
-using DALMELIO.Models.Base.Utility;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Utility;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core;
 namespace DALMELIO.Algorithm.Models.DeepLearning

@@ -1,14 +1,11 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Attribute;
-using DALMELIO.Algorithm.Wrapper.Algorithm;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using System.ComponentModel.Design.Serialization;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Models.Base.Specific.Calibration;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Core.Serialization;
@@ -17,7 +14,6 @@ using DALMELIO.Core.Image;
 using System.IO;
 using System.Collections.Generic;
 using System;
-using static DALMELIO.Algorithm.Wrapper.Algorithm.SylanexAlgorithms.AlignmentByConnerRec;
 
 namespace DALMELIO.Algorithm.Models.DeepLearning
 {

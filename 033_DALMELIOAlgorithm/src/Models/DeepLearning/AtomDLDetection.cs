@@ -1,14 +1,11 @@
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Attribute;
-using DALMELIO.Algorithm.Wrapper.Algorithm;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using System.ComponentModel.Design.Serialization;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Models.Base.Specific.Calibration;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Core.Serialization;
@@ -16,8 +13,6 @@ using System.Xml.Linq;
 using DALMELIO.Core.Image;
 using System;
 using System.Collections.Generic;
-using DALMELIO.Services.Zalnovio.Resource;
-using static DALMELIO.Algorithm.Wrapper.Algorithm.SylanexAlgorithms.AlignmentByConnerRec;
 using DALMELIO.Algorithm.Models.Geometry;
 using System.IO;
 
@@ -43,6 +38,17 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
         public DetectionResult DetectionResult;
         public List<DetBlock> ResultDetBlocks_CurrentSpaceName;
 
+        /// <summary>
+        /// Creates the tool of the work mode, as the other deep-learning atoms do; when the atom
+        /// cannot initialise, tool stays null.
+        /// </summary>
+        public AtomDLDetection(DLAtomWorkMode dLAtomWorkMode) : base(dLAtomWorkMode)
+        {
+            if (!AtomCanInit) return;
+            if (dLAtomWorkMode == DLAtomWorkMode.CPU)
+                tool = new DeepLearning_DetectionTool_CPU(this);
+            else tool = new DeepLearning_DetectionTool_GPU(this);
+        }
 
 
         /// <summary>

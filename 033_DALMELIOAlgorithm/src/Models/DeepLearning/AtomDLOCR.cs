@@ -313,11 +313,11 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
 
                 // Boxes are drawn only in the Det and DetRec modes and only after a successful
                 // run.
-                if (_setting.MyOcrWorkMode == OcrWorkMode.OcrWorkMode_Det && OCRResult != null)
+                if (_setting.MyOcrWorkMode == OcrWorkMode.LocateAndRecognize && OCRResult != null)
                 {
                     record.AddResultGraphic(GenResultBoxs(srcImage));
                 }
-                else if (_setting.MyOcrWorkMode == OcrWorkMode.OcrWorkMode_DetRec && OCRResult != null)
+                else if (_setting.MyOcrWorkMode == OcrWorkMode.LocateAndRecognize && OCRResult != null)
                 {
                     record.AddResultGraphic(GenResultBoxs(srcImage));
                 }
@@ -409,7 +409,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
             set;
         }
 
-        private OcrWorkMode myOcrWorkMode = OcrWorkMode.OcrWorkMode_Det;
+        private OcrWorkMode myOcrWorkMode = OcrWorkMode.LocateAndRecognize;
         /// <summary>
         /// Each setter marks the owning atom so its models are reloaded before the next run.
         /// </summary>
@@ -496,7 +496,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
 
             // Assigning through the setters raises ParamsChanged, so a freshly loaded setting
             // always reloads models on its first run.
-            MyOcrWorkMode = XmlHelper.GetAttributeValue<OcrWorkMode>(ele, nameof(MyOcrWorkMode), OcrWorkMode.OcrWorkMode_Det);
+            MyOcrWorkMode = XmlHelper.GetAttributeValue<OcrWorkMode>(ele, nameof(MyOcrWorkMode), OcrWorkMode.LocateAndRecognize);
             DetThreshold = XmlHelper.GetAttributeValue<float>(ele, nameof(DetThreshold), (float)0.3);
             DetBoxThreshold = XmlHelper.GetAttributeValue<float>(ele, nameof(DetBoxThreshold), (float)0.6);
             DetUnclipRatio = XmlHelper.GetAttributeValue<float>(ele, nameof(DetUnclipRatio), (float)1.6);

@@ -5,7 +5,6 @@ using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Algoroithm.Cognex;
 
 namespace DALMELIO.Algorithm.Models.DeepLearning
 {

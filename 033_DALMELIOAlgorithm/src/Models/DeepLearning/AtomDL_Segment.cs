@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
-using VP.Common;
 using DALMELIO.Core;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Geometry;
@@ -11,7 +10,6 @@ using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.InputSetting;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Algorithm.Wrapper.Record;
 
@@ -141,7 +139,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                     RotatedRectangle box = new RotatedRectangle(clonedRoi.CenterX, clonedRoi.CenterY, clonedRoi.Width, clonedRoi.Height, clonedRoi.Rotation);
                     // The full image as a rectangle centered at half its size, e.g. 1000x800 gives
                     // center (500, 400).
-                    VPRectAffine _global = new VPRectAffine(image.Width / 2, image.Height / 2, image.Width, image.Height);
+                    VPRectAffine _global = new VPRectAffine(image.Width / 2, image.Height / 2, image.Width, image.Height, 0);
                     RotatedRectangle global = new RotatedRectangle(_global.CenterX, _global.CenterY, _global.Width, _global.Height, _global.Rotation);
                     // A search region wholly outside the image fails the run here instead of being
                     // passed to the model.

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Media;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Utilities;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.ELClassify;
 using DALMELIO.Core;
@@ -20,6 +19,9 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Algorithm.Wrapper.Record;
+using DALMELIO.Core.Enums;
+using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Algorithm.Models.ELClassify
 {
@@ -824,11 +826,11 @@ namespace DALMELIO.Algorithm.Models.ELClassify
             switch (Path.GetExtension(modelFileName))
             {
                 case ".Qmod":
-                    return DalreNo_Enum_ELToolModelType_Advanced.Q_ModelType;
+                    return DalreNo_Enum_ELToolModelType_Advanced.FAST_1;
                 case ".Smod":
-                    return DalreNo_Enum_ELToolModelType_Advanced.S_ModelType;
+                    return DalreNo_Enum_ELToolModelType_Advanced.COMMON_0;
                 default:
-                    return DalreNo_Enum_ELToolModelType_Advanced.S_ModelType;
+                    return DalreNo_Enum_ELToolModelType_Advanced.COMMON_0;
             }
         }
 

@@ -5,7 +5,6 @@ using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.ELClassify;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.Models.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.ELClassify
@@ -43,7 +42,7 @@ namespace DALMELIO.Algorithm.Models.ELClassify
             CategoryMap = new Dictionary<int, string>();
             CategoryOrders = new List<int>();
             TrainingSetting = new ELClassifyTrainingSetting(atom as AtomELClassify);
-            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.DalreNo_Enum_ELToolModelType_Advanced_NORMAL;
+            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.COMMON_0;
         }
 
         #endregion Ctor
@@ -234,7 +233,7 @@ namespace DALMELIO.Algorithm.Models.ELClassify
             // The default model name comes from the clock to the second, for example
             // "Mod240105093012.Smod". Two settings made in the same second get the same name.
             ModelFileName = "Mod" + DateTime.Now.ToString("yyMMddHHmmss") + ".Smod";
-            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.DalreNo_Enum_ELToolModelType_Advanced_NORMAL;
+            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.COMMON_0;
             CategoryItems = new List<ModelCategoryItem>();
         }
 
@@ -273,7 +272,7 @@ namespace DALMELIO.Algorithm.Models.ELClassify
             // A missing ModelFileName becomes empty here, while the constructor's timestamp
             // default is not used.
             ModelFileName = XmlHelper.GetAttributeValue(ele, SegModelFileName, string.Empty);
-            ModelType = XmlHelper.GetAttributeValue(ele, SegModelType, PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.DalreNo_Enum_ELToolModelType_Advanced_NORMAL);
+            ModelType = XmlHelper.GetAttributeValue(ele, SegModelType, PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.COMMON_0);
         }
 
         public void AddTrainintItem(TrainItem item)
@@ -340,7 +339,7 @@ namespace DALMELIO.Algorithm.Models.ELClassify
         public void ResetToEmpty()
         {
             ModelFileName = "Mod" + DateTime.Now.ToString("yyMMddHHmmss") + ".Smod";
-            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.DalreNo_Enum_ELToolModelType_Advanced_NORMAL;
+            ModelType = PelnoLio.DalreNo_Enum_ELToolModelType_Advanced.COMMON_0;
 
             // Listeners receive a snapshot of the old categories. The training items are cleared
             // only after the event, so handlers can still read them.

@@ -9,7 +9,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Presentation.Views.Shell.Common;
 
 namespace DALMELIO.Algorithm.Models.FindFit
 {
@@ -123,7 +122,7 @@ namespace DALMELIO.Algorithm.Models.FindFit
             OutputItems.SetValueByName(SegCircle, _result.Circle);
             // Only points rated Good count as used; filtered-out points stay in Points but are
             // left out here.
-            OutputItems.SetValueByName(SegPointUsed, _result.Points.Where(x => x.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.Good).Select(x => x.Clone() as VPPoint).ToList());
+            OutputItems.SetValueByName(SegPointUsed, _result.Points.Where(x => x.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.InLine).Select(x => x.Clone() as VPPoint).ToList());
 
             return AtomStatus.SUCCESSFUL;
         }
@@ -188,11 +187,11 @@ namespace DALMELIO.Algorithm.Models.FindFit
                 // cannot both match. Points of any other quality are never drawn.
                 foreach (var point in _result.Points)
                 {
-                    if (_setting.ShowInLinePoint && point.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.Good)
+                    if (_setting.ShowInLinePoint && point.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.InLine)
                     {
                         graphs.Add(point);
                     }
-                    if (_setting.ShowOutLinePoint && point.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.FilterOutFailed)
+                    if (_setting.ShowOutLinePoint && point.Quality == Algorithm.Wrapper.Tool.FindFit.ResultPointQuality.OutLine)
                     {
                         graphs.Add(point);
                     }

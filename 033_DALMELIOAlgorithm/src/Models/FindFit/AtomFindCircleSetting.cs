@@ -1,7 +1,6 @@
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Presentation.Views.Shell.Common;
 
 namespace DALMELIO.Algorithm.Models.FindFit
 {

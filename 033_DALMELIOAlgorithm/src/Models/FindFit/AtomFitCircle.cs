@@ -13,6 +13,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Models.Base.Specific;
 
 namespace DALMELIO.Algorithm.Models.FindFit
 {

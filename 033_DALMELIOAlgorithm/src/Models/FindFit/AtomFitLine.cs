@@ -11,9 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Serialization;
-using DALMELIO.Windows.Infrastructure.Subscribe;
-using DALMELIO.Windows.Infrastructure.Subscribe.SubscribeItems;
 
 namespace DALMELIO.Algorithm.Models.FindFit
 {
@@ -154,7 +151,7 @@ namespace DALMELIO.Algorithm.Models.FindFit
 
             // 准备测量点
             var measurePoints = new List<VPPoint>();
-            if (_setting.InputPointMode == PointInputType.Manu)
+            if (_setting.InputPointMode == InputPointMode.Manual)
             {
                 // Manual points are read in the image's current space.
                 measurePoints.AddRange(_setting.ManuPoints.Select(p => p.GetPoint(image.CurrentSpaceName)));
@@ -251,7 +248,7 @@ namespace DALMELIO.Algorithm.Models.FindFit
             var record = new VPRecord { Name = CURRENT_RECORD_NAME };
             record.SetImage(image);
 
-            if (image != null && _setting.InputPointMode == PointInputType.Manu)
+            if (image != null && _setting.InputPointMode == InputPointMode.Manual)
             {
                 var geoList = new List<VPGeometry>();
                 foreach (var item in _setting.ManuPoints)
@@ -295,12 +292,12 @@ namespace DALMELIO.Algorithm.Models.FindFit
                 // Points that are neither accepted nor rejected are never drawn.
                 foreach (var point in _result.Points)
                 {
-                    if (_setting.ShowInLinePoints && point.Quality == Wrapper.Tool.FindFit.ResultPointQuality.Accept)
+                    if (_setting.ShowInLinePoints && point.Quality == Wrapper.Tool.FindFit.ResultPointQuality.InLine)
                     {
                         resultLines.Add(point);
                     }
 
-                    if (_setting.ShowOutLinePoints && point.Quality == Wrapper.Tool.FindFit.ResultPointQuality.Reject)
+                    if (_setting.ShowOutLinePoints && point.Quality == Wrapper.Tool.FindFit.ResultPointQuality.OutLine)
                     {
                         resultLines.Add(point);
                     }
@@ -333,14 +330,14 @@ namespace DALMELIO.Algorithm.Models.FindFit
         {
             var ret = base.Validate();
 
-            if (_setting.InputPointMode == PointInputType.Manu)
+            if (_setting.InputPointMode == InputPointMode.Manual)
             {
                 // At least two manual points are needed, since a line is undefined with fewer. The
                 // fit tool may still reject degenerate input at runtime.
                 if (_setting.ManuPoints.Count < 2)
                 {
                     ret = false;
-                    AppendBuildMessage("0x0045002E", string.Empty, InfoType: InfoType.Error);
+                    AppendBuildMessage("0x0045002E", string.Empty, type: InfoType.Error);
                 }
             }
             else
@@ -350,12 +347,12 @@ namespace DALMELIO.Algorithm.Models.FindFit
                 if (_setting.RefPoints.Count < 1)
                 {
                     ret = false;
-                    AppendBuildMessage("0x0045002E", string.Empty, InfoType: InfoType.Error);
+                    AppendBuildMessage("0x0045002E", string.Empty, type: InfoType.Error);
                 }
                 else if (_setting.RefPoints.Any(p => !_setting.ValidateRefItem(p.Item)))
                 {
                     ret = false;
-                    AppendBuildMessage("0x0045002F", string.Empty, InfoType: InfoType.Error);
+                    AppendBuildMessage("0x0045002F", string.Empty, type: InfoType.Error);
                 }
             }
             return ret;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Spec;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;

@@ -5,15 +5,12 @@ using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.ExceptionServer;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Serialization;
-using DALMELIO.Windows.Infrastructure.Subscribe.SubscribeItems;
 
 namespace DALMELIO.Algorithm.Models.Fixture
 {
@@ -195,7 +192,7 @@ namespace DALMELIO.Algorithm.Models.Fixture
             if (!_setting.FixtureROISetting.IsValid())
             {
                 TranslateHelper.Translate("ROINotConfig");
-                AppendBuildMessage("0x00460010", InfoType: InfoType.Error);
+                AppendBuildMessage("0x00460010", type: InfoType.Error);
                 ret = false;
             }
 

@@ -6,8 +6,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.RecordDisplay;
-using DALMELIO.RegionNames;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Core.Image;
 

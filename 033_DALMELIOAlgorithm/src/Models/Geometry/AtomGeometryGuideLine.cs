@@ -1,24 +1,19 @@
 using System.Collections.Generic;
-using System.ComponentModel.DataAnnotations;
 using System.Windows;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.IoC;
-using DALMELIO.Core.BRADADEXDictionary.Providers;
-using DALMELIO.Core.Primitives;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.RoutedData;
 using System;
-using DALMELIO.Models.Base.Specific.ItemConfigs;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Core.Serialization;
+using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {

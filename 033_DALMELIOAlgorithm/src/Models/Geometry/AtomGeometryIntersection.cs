@@ -5,16 +5,14 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.IoC;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.RoutedData;
-using DALMELIO.Models.Base.Specific.ItemConfigs;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Services.Zalnovio;
+using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {

@@ -1,22 +1,14 @@
 using OpenCvSharp;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Wrapper.Geom;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes.PropertyGridAttributes;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.BRADADEXDictionary.Providers;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.TypeExtensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.OpenCvAdapter;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.RoutedData;
-using static DALMELIO.Presentation.Controls.Annotation.CircleAdorner;
-using static DALMELIO.Services.Zalnovio.OpenCvAdapter.OpenCvHelper;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {

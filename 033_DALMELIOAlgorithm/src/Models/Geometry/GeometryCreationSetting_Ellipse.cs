@@ -6,7 +6,6 @@ using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.IOItem;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 

@@ -187,7 +187,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // Point_forShow_1 lies on inputCircle and Point_forShow_2 on inputCircle2; the outputs
             // below map them in that order.
             mTool.MeasureDistance(image,
-                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Distance_CircleToCircle,
+                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Circle2Circle,
                 inputCircle,
                 inputCircle2,
                 out result,

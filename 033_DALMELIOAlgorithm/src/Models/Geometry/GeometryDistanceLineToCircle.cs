@@ -12,7 +12,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Windows.Infrastructure;
-using DALMELIO.Windows.Infrastructure.Thread;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {
@@ -169,7 +168,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // Point_forShow_1 lies on the line and Point_forShow_2 on the circle; the output names
             // below depend on this order.
             mTool.MeasureDistance(image,
-                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Distance_LineToCircle,
+                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Line2Circle,
                 inputLine,
                 inputCircle,
                 out result,

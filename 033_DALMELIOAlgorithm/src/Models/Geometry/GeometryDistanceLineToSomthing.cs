@@ -3,26 +3,17 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Helper;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Algorithm.Wrapper.Setting;
 using DALMELIO.Core;
-using DALMELIO.Core.Compute;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.IO;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Specific;
-using DALMELIO.Presentation.ViewModels.Specific.ManualTool;
-using DALMELIO.Services.Messages;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.Extensions;
-using DALMELIO.Windows.Infrastructure.Dialogs;
 
 
 namespace DALMELIO.Algorithm.Models.Geometry
@@ -236,7 +227,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
             // The line is passed first and the ellipse second. Point_forShow_1 is on the line side
             // and Point_forShow_2 on the ellipse side.
-            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.DALRENO_FEATURE_DISTANCE_LINE_TO_ELLIPSE,
+            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.Line2Ellipse,
     inputLine, inputEllipse, out string methodPassResult, out double mDistance, out Point_forShow_1, out Point_forShow_2);    // Point_forShow_1是EO输出给的
 
             DistanceLine_forShow = new VPLineSegment(Point_forShow_1.X, Point_forShow_1.Y, Point_forShow_2.X, Point_forShow_2.Y)

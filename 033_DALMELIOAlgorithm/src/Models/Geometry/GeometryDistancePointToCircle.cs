@@ -6,7 +6,6 @@ using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Interface;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Algorithm.Wrapper.Record;
@@ -149,7 +148,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // For point-to-circle, Point_forShow_1 receives the point-side end and Point_forShow_2
             // receives the point on the circle; the outputs below depend on that order.
             mTool.MeasureDistance(image,
-                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.FeatureDistance_Point_Circle,
+                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Point2Circle,
                 this.inputPoint, this.inputCircle,
                 out string distanceResult, out double distance,
                 out this.Point_forShow_1, out this.Point_forShow_2);

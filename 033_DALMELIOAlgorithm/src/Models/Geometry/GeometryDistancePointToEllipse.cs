@@ -5,13 +5,11 @@ using WelmeFen;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.ParameterAssist;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using static WelmeFen.DalreNo_Enum_CoordinateSpace;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {
@@ -103,7 +101,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             double distance;
             // Uses the tool's PointToEllipseOutbound mode. The second returned point is the point
             // on the ellipse that is published and drawn as the result.
-            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.DalreNo_Enum_FeatureDistance_PointToEllipseOutbound, inputPoint, inputEllipse, out result, out distance, out Point_forShow_1, out Point_forShow_2);
+            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.Point2Ellipse, inputPoint, inputEllipse, out result, out distance, out Point_forShow_1, out Point_forShow_2);
             DistanceLine_forShow = new VPLineSegment(Point_forShow_1.X, Point_forShow_1.Y, Point_forShow_2.X, Point_forShow_2.Y) { SpaceName = image.CurrentSpaceName };
             DistanceNumber = distance;
             // Equals is used because NaN compared with == is never equal. A NaN distance stops the

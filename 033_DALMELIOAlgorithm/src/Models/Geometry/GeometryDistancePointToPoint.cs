@@ -7,9 +7,7 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using static WelmeFen.DalreNo_Enum_CoordinateSpace;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Core.ParameterAssist;
 using WelmeFen;
 using DALMELIO.Algorithm.Wrapper.Record;
 using System.Windows;
@@ -117,7 +115,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // The tool returns the text result, the distance and two end points. For point to
             // point these are the two input points. They are stored in the shared fields that the
             // drawing and result text use later.
-            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.DalreNo_Enum_FeatureDistance_PointToPoint, inputPoint, inputPointB, out result, out distance, out Point_forShow_1, out Point_forShow_2);
+            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.Point2Point, inputPoint, inputPointB, out result, out distance, out Point_forShow_1, out Point_forShow_2);
             DistanceLine_forShow = new VPLineSegment(Point_forShow_1.X, Point_forShow_1.Y, Point_forShow_2.X, Point_forShow_2.Y) { SpaceName = image.CurrentSpaceName };
             // The angle is the rotation of the line from the first end point to the second, so
             // swapping A and B changes it by a half turn.

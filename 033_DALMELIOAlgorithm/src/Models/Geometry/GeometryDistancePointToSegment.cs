@@ -5,13 +5,11 @@ using WelmeFen;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Core.ParameterAssist;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using static WelmeFen.DalreNo_Enum_CoordinateSpace;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {
@@ -104,7 +102,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             double distance;
             // Uses the PointToSegment mode. The second returned point lies on the segment and is
             // published as the result point.
-            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.DalreNo_Enum_FeatureDistance_PointToSegment, inputPoint, inputSegment, out result, out distance, out Point_forShow_1, out Point_forShow_2);
+            mTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.Point2Segment, inputPoint, inputSegment, out result, out distance, out Point_forShow_1, out Point_forShow_2);
             DistanceLine_forShow = new VPLineSegment(Point_forShow_1.X, Point_forShow_1.Y, Point_forShow_2.X, Point_forShow_2.Y) { SpaceName = image.CurrentSpaceName };
             DistanceNumber = distance;
             // NaN has to be caught with Equals, since == with NaN is always false. On failure the

@@ -6,7 +6,6 @@ using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Interface;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Algorithm.Wrapper.Record;
@@ -234,7 +233,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             this.inputSegment = GeometryHelper.TransGeometrySpaceName(this.inputSegment, image) as VPLineSegment;
             this.inputSegmentB = GeometryHelper.TransGeometrySpaceName(this.inputSegmentB, image) as VPLineSegment;
             mTool.MeasureDistance(image,
-                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.FeatureDistance_Segment_Segment,
+                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Segment2Segment,
                 this.inputSegment, this.inputSegmentB,
                 out string distanceResult, out double distance,
                 out this.Point_forShow_1, out this.Point_forShow_2);
@@ -437,7 +436,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             this.inputSegment = GeometryHelper.TransGeometrySpaceName(this.inputSegment, image) as VPLineSegment;
             this.inputLine = GeometryHelper.TransGeometrySpaceName(this.inputLine, image) as VPLine;
             mTool.MeasureDistance(image,
-                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.FeatureDistance_Segment_Line,
+                WelmeFen.DalreNo_Enum_FeatureDistanceTool_Type.Segment2Line,
                 this.inputSegment, this.inputLine,
                 out string distanceResult, out double distance,
                 out this.Point_forShow_1, out this.Point_forShow_2);

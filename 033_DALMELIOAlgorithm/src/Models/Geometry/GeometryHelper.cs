@@ -4,20 +4,12 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Core.Serialization;
 using System.Xml.Linq;
 using DALMELIO.Core;
-using DALMELIO.Core.IoC;
-using DALMELIO.Core.BRADADEXDictionary.Providers;
-using DALMELIO.Core.Primitives;
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Services.Zalnovio.Asb;
-using DALMELIO.Services.Zalnovio.Procedure.RoutedData;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Services.Zalnovio.OpenCvAdapter;
 using System.Diagnostics.CodeAnalysis;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Presentation.ViewModels.Annotation.Interactive;
-using DALMELIO.Presentation.Controls.Annotation;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.Algorithm.Models.Geometry

@@ -2,18 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Models.Enum;
-using DALMELIO.Algorithm.Models.Measurement;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Infrastructure.Extension;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Presentation.Wizard.Common;
-using DALMELIO.Presentation.Controls.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Geometry
@@ -85,7 +80,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
             string msg;
             VPPoint[] resultPoints;
-            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.CircleAndCircle,
+            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.CircleCircle,
                 circle1, circle2,  out msg, out resultPoints);
             ResultPoints?.Clear();
             // Nulls are dropped, so index 0 and index 1 are only read when Count proves they

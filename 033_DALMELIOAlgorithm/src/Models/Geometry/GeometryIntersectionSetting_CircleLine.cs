@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Wrapper.Interface;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Algorithm.Wrapper.Record.Info;
-using DALMELIO.Algorithm.Wrapper.Record.Info.StbBase;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -88,7 +85,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // The line is passed before the circle; the native call takes the pair in this order
             // for the CircleLine type. Its error string is not read here, so a failed call shows
             // up only through the returned points.
-            mTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.CircleLine, line, circle1, out string strErr2, out VPPoint[] points2);
+            mTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.LineCircle, line, circle1, out string strErr2, out VPPoint[] points2);
             ResultPoints?.Clear();
             // Null entries in the returned array are dropped, so the published count holds only
             // real points. A tangent line gives one point and a missed circle gives zero.

@@ -1,15 +1,10 @@
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Models.Enum;
-using DALMELIO.Algorithm.Models.Measurement;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Infrastructure.Extension;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Presentation.Wizard.Common;
-using DALMELIO.Presentation.Controls.Geometry;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
 

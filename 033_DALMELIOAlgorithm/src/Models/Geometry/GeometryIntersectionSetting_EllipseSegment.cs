@@ -6,14 +6,11 @@ using WelmeFen;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Algorithm.Wrapper.Interface;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Algorithm.Wrapper.Record;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Wrapper.Record.Info.StbBase;
-using DALMELIO.Algorithm.Wrapper.Record.Info;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {

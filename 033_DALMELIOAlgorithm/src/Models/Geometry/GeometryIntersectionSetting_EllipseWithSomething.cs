@@ -1,9 +1,6 @@
 using System.Xml.Linq;
 using WelmeFen;
-using DALMELIO.Algorithm.Wrapper.Interface;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Algorithm.Wrapper.Record.Info;
-using DALMELIO.Algorithm.Wrapper.Record.Info.StbBase;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;

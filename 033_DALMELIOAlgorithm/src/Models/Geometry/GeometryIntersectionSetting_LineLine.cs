@@ -10,7 +10,6 @@ using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Event;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.Algorithm.Models.Geometry
@@ -109,7 +108,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             line1 = GeometryHelper.TransGeometrySpaceName(line1, image) as VPLine;
             line2 = GeometryHelper.TransGeometrySpaceName(line2, image) as VPLine;
 
-            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.DalreNo_Enum_FeatureIntersection_Type_Two_Lines, line1, line2, out string _, out VPPoint[] _intersection);
+            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.LineLine, line1, line2, out string _, out VPPoint[] _intersection);
 
             ResultPoints?.Clear();
             // Null points from the tool are dropped, so the count output below counts real points

@@ -2,20 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Models.Measurement;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Infrastructure.Extension;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Presentation.Wizard.Common;
-using DALMELIO.Presentation.Controls.Geometry;
-using DALMELIO.Models.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure;
-using static Algorithm.Common.Utilities.CommonAlgorithm.AtomAlgoResultRecord;
 
 namespace DALMELIO.Algorithm.Models.Geometry
 {
@@ -109,7 +103,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
             string msg;
             VPPoint[] resultPoints;
-            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.LineSegmentAndLine,
+            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.SegmentLine,
                  segment, line,  out msg, out resultPoints);
 
             ResultPoints?.Clear();

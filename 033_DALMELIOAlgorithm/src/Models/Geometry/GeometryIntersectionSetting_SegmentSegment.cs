@@ -2,18 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using DALMELIO.Algorithm.Models.Enum;
-using DALMELIO.Algorithm.Models.Measurement;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
-using DALMELIO.Infrastructure.Extension;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Presentation.Wizard.Common;
-using DALMELIO.Presentation.Controls.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 
@@ -106,7 +101,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
 			string peakData;
             // Segment B is passed before segment A here. The angle below still uses A minus B.
-            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.LineSegmentAndLineSegment,
+            mTool.Intersection(image, WelmeFen.DalreNo_Enum_FeatureIntersection_Type.SegmentSegment,
                 segment2, segment1, out peakData, out VPPoint[] resultPoints);
 
 			ResultPoints?.Clear();

@@ -130,11 +130,11 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
         private VPLine DoLLAAL(VPImage image, VPLine line1, VPLine line2)
         {
-            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.DalreNo_Enum_ToolLine_LineType_LineLineAngleAvgLine, line1, line2, out string s, out VPLine tLine);
+            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.AngleBisectorLine, line1, line2, out string s, out VPLine tLine);
             if (tLine == null)
                 throw new Exception($"{TranslateHelper.Translate("Atom.Algorithm2D.GeometryGuideLine.ResultLineError", true, false)} : inputline1 = {line1}, inputline2 = {line2}" + "\n" + TranslateHelper.Translate(s, true, false));
             //同时计算交点，以便于旋转卡尺 获取垂直距离
-            intersectionTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.DalreNo_Enum_FeatureIntersection_Type_LineLine, line1, line2, out string err, out VPPoint[] vPoint);
+            intersectionTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.LineLine, line1, line2, out string err, out VPPoint[] vPoint);
             // When the lines give no usable intersection, such as when they are parallel, the
             // result line's own position stands in, so IntersectionPoint is always set after a
             // successful run.

@@ -116,7 +116,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
         }
         private VPLine DoPParL(VPImage image, VPPoint point, VPLine line)
         {
-            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.DalreNo_Enum_ToolLine_LineType_PointParalleLine, point, line, out string s, out VPLine tLine);
+            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.ParallelLine, point, line, out string s, out VPLine tLine);
             if (tLine == null)
                 throw new Exception($"{TranslateHelper.Translate("Atom.Algorithm2D.GeometryGuideLine.ResultLineError", true, false)} : inputpoint = {point}, inputline = {line}" + "\n" + TranslateHelper.Translate(s, true, false));
             // Angle is also set in GetLine from the same line, so both assignments agree.

@@ -10,7 +10,6 @@ using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.User;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.Algorithm.Models.Geometry
@@ -126,18 +125,18 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // tool receives them labelled with the image's current space.
             point.SpaceName = image.CurrentSpaceName;
             line.SpaceName = image.CurrentSpaceName;
-            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.DalreNo_Enum_ToolLine_LineType_PointPerpendicularLine, point, line, out string s, out VPLine tLine);
+            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.PerpendicularLine, point, line, out string s, out VPLine tLine);
             if (tLine == null)
                 throw new Exception($"{TranslateHelper.Translate("Atom.Algorithm2D.GeometryGuideLine.ResultLineError", true, false)} : inputpoint = {point}, inputline = {line}" + "\n" + TranslateHelper.Translate(s, true, false));
             // Angle is set here and again in GetLine from the same line.
             Angle = tLine.Rotation;
             //垂足距离
-            distanceTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.DalreNo_Enum_FeatureDistanceTool_Type_PointLine, point, line, out string str, out double distance, out _, out _);
+            distanceTool.MeasureDistance(image, DalreNo_Enum_FeatureDistanceTool_Type.Point2Line, point, line, out string str, out double distance, out _, out _);
             // The distance output is written on every successful run, before the foot point is
             // computed.
             _atomAlgo.OutputItems.SetValueByName(segDistance, distance);
             //垂足交点
-            intersectionTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.DalreNo_Enum_FeatureIntersection_Type_LineLine, line, tLine, out string err, out VPPoint[] vPoint);
+            intersectionTool.Intersection(image, DalreNo_Enum_FeatureIntersection_Type.LineLine, line, tLine, out string err, out VPPoint[] vPoint);
             // When no intersection comes back, IntersectionPoint keeps its previous value.
             if (vPoint.Count() > 0)
             {

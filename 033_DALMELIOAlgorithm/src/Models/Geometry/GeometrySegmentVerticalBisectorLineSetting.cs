@@ -103,7 +103,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // The segment is tagged in place with the image's space name before the tool call.
             segment.SpaceName = image.CurrentSpaceName;
             // This line type needs only one input, so the second argument is null.
-            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.DalreNo_Enum_ToolLine_LineType_SegmentVerticalBisector, segment, null, out string s, out VPLine tLine);
+            mTool.GetGuideLine(image, DalreNo_Enum_ToolLine_LineType.VerticalBisectorLine, segment, null, out string s, out VPLine tLine);
             if (tLine == null)
                 throw new Exception($"{TranslateHelper.Translate("Atom.Algorithm2D.GeometryGuideLine.ResultLineError", true, false)} : inputsegment = {segment}" + "\n" + TranslateHelper.Translate(s, true, false));
             Angle = tLine.Rotation;

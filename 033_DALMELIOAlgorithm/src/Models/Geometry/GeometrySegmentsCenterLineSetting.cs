@@ -107,7 +107,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // in one space.
             segmentA.SpaceName = image.CurrentSpaceName;
             segmentB.SpaceName = image.CurrentSpaceName;
-            mTool.GetGuideLine(image, WelmeFen.DalreNo_Enum_ToolLine_LineType.CenterLine, segmentA, segmentB, out _, out VPLine mLine);
+            mTool.GetGuideLine(image, WelmeFen.DalreNo_Enum_ToolLine_LineType.SegmentSegmentAverage, segmentA, segmentB, out _, out VPLine mLine);
             return mLine;
         }
         public override VPRecord CreateResultRecord(VPImage image)

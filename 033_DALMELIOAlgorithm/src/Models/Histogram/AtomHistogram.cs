@@ -61,7 +61,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
             BackgroundImage = new VPImage8Gray(800, 800);
             // The Mat wraps the image's own buffer through DataPtr and Stride, so SetTo writes
             // straight into BackgroundImage.
-            Mat backgroundMat = new Mat(BackgroundImage.Height, BackgroundImage.Width, MatType.CV_8UC1, BackgroundImage.DataPtr, BackgroundImage.Stride);
+            Mat backgroundMat = Mat.FromPixelData(BackgroundImage.Height, BackgroundImage.Width, MatType.CV_8UC1, BackgroundImage.DataPtr, BackgroundImage.Stride);
             backgroundMat.SetTo(new Scalar(0));
         }
 

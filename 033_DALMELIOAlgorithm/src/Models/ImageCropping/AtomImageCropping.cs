@@ -8,15 +8,12 @@ using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.Media.Imaging;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Services.Zalnovio.Algorithm;
 using DALMELIO.Services.Zalnovio.Procedure;
-using static WelmeFen.DalreNo_Enum;
 
 namespace DALMELIO.Algorithm.Models.ImageCropping
 {

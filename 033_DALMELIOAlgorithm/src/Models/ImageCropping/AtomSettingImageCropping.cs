@@ -19,7 +19,6 @@ namespace DALMELIO.Algorithm.Models.ImageCropping
             this.ROISetting = new AlgoROISetting(atom);
             this.FilterSetting = new ImageFilterSetting(1)
             {
-                FilterMode=WelmeFen.DalreNo_Enum_ImageFilterTool_FilterType.nova_preprocess_getRoi,
                 MulConstantScale = 1
             };
         }

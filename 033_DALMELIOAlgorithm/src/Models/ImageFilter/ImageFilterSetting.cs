@@ -333,7 +333,7 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
         /// </summary>
         public ImageFilterSetting(int nameIndex)
         {
-            BinaryType = DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixedParam;
+            BinaryType = DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixed;
             WhiteObject = ImagePolarity.WhiteBackground;
             // 128 sits in the middle of the byte range 0 to 255 used by this threshold.
             HardFixedParam_Threshold = 128;
@@ -361,13 +361,13 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
             GaussFilterSigmaX = 1;
             GaussFilterSigmaY = 1;
             MulConstantScale = 1;
-            MulConstantOverflowMode = DalreNo_Enum_ImageFilterTool_OverflowMode.Cut;
+            MulConstantOverflowMode = DalreNo_Enum_ImageFilterTool_OverflowMode.Maximum;
             UpsampleScaleX = 2;
             UpsampleScaleY = 2;
             SubsampleScaleX = 2;
             SubsampleScaleY = 2;
-            FlipAndRotateMethod = DalreNo_Enum_ImageFilter_FlipAndRotateMethod.Flip_X;
-            QuantizationLevel = DalreNo_Enum_ImageFilter_QuantizationLevel.Two;
+            FlipAndRotateMethod = DalreNo_Enum_ImageFilter_FlipAndRotateMethod.Flip;
+            QuantizationLevel = DalreNo_Enum_ImageFilter_QuantizationLevel.Q2;
             FilterName = $"Filter_{nameIndex}";
         }
         /// <summary>
@@ -382,9 +382,9 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
             FilterName = XmlHelper.GetAttributeValue(ele, SegFilterName, FilterName);
             // A missing attribute loads as enabled, matching the property initializer.
             EnableParamSetting = XmlHelper.GetAttributeValue(ele, SegEnableParamSetting, true);
-            FilterMode = XmlHelper.GetAttributeValue(ele, SegFilterMode, DalreNo_Enum_ImageFilterTool_FilterType.MiddleFilter);
+            FilterMode = XmlHelper.GetAttributeValue(ele, SegFilterMode, DalreNo_Enum_ImageFilterTool_FilterType.Middle);
             Morphology = XmlHelper.GetAttributeValue(ele, SegMorphology, DalreNo_Enum_ImageFilterTool_MorphologyType.Dilate);
-            MorphologyKernelShape = XmlHelper.GetAttributeValue(ele, SegMorphologyKernelShape, DalreNo_Enum_ImageFilterTool_MorphologyKernelShape.Square);
+            MorphologyKernelShape = XmlHelper.GetAttributeValue(ele, SegMorphologyKernelShape, DalreNo_Enum_ImageFilterTool_MorphologyKernelShape.Rectangle);
             // This reads the literal key that Serialize also writes for the morphology width, so
             // both sides must keep using the same constant.
             MorphologyKernelWidth = XmlHelper.GetAttributeValue(ele, SegMorphologyAdjustmentKernelWidth, 0);
@@ -395,17 +395,17 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
             GaussFilterSigmaX = XmlHelper.GetAttributeValue(ele, SegGaussFilterSigmaX, 0.0);
             GaussFilterSigmaY = XmlHelper.GetAttributeValue(ele, SegGaussFilterSigmaY, 0.0);
             AddConstantOffset = XmlHelper.GetAttributeValue(ele, SegAddConstantOffset, 0);
-            AddConstantOverflowMode = XmlHelper.GetAttributeValue(ele, SegAddConstantOverflowMode, DalreNo_Enum_ImageFilterTool_OverflowMode.Cut);
+            AddConstantOverflowMode = XmlHelper.GetAttributeValue(ele, SegAddConstantOverflowMode, DalreNo_Enum_ImageFilterTool_OverflowMode.Maximum);
             MulConstantScale = XmlHelper.GetAttributeValue(ele, SegMulConstantScale, 0.0);
-            MulConstantOverflowMode = XmlHelper.GetAttributeValue(ele, SegMulConstantOverflowMode, DalreNo_Enum_ImageFilterTool_OverflowMode.Cut);
+            MulConstantOverflowMode = XmlHelper.GetAttributeValue(ele, SegMulConstantOverflowMode, DalreNo_Enum_ImageFilterTool_OverflowMode.Maximum);
             UpsampleScaleX = XmlHelper.GetAttributeValue(ele, SegUpsampleScaleX, 0);
             UpsampleScaleY = XmlHelper.GetAttributeValue(ele, SegUpsampleScaleY, 0);
             SubsampleScaleX = XmlHelper.GetAttributeValue(ele, SegSubsampleScaleX, 0);
             SubsampleScaleY = XmlHelper.GetAttributeValue(ele, SegSubsampleScaleY, 0);
             SubsampleIsAveraged = XmlHelper.GetAttributeValue(ele, SegSubsampleIsAveraged, 0);
-            FlipAndRotateMethod = XmlHelper.GetAttributeValue(ele, SegFlipAndRotateMethod, DalreNo_Enum_ImageFilter_FlipAndRotateMethod.Flip_X);
-            QuantizationLevel = XmlHelper.GetAttributeValue(ele, SegQuantizationLevel, DalreNo_Enum_ImageFilter_QuantizationLevel.Two);
-            BinaryType = XmlHelper.GetAttributeValue(ele, SegBinaryType, DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixedParam);
+            FlipAndRotateMethod = XmlHelper.GetAttributeValue(ele, SegFlipAndRotateMethod, DalreNo_Enum_ImageFilter_FlipAndRotateMethod.Flip);
+            QuantizationLevel = XmlHelper.GetAttributeValue(ele, SegQuantizationLevel, DalreNo_Enum_ImageFilter_QuantizationLevel.Q2);
+            BinaryType = XmlHelper.GetAttributeValue(ele, SegBinaryType, DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixed);
             // The value is read as an ImagePolarity and then passes through the WhiteObject
             // setter, which stores 0 or 1 in Parameter.
             WhiteObject = XmlHelper.GetAttributeValue(ele, SegWhiteObject, ImagePolarity.WhiteBackground);

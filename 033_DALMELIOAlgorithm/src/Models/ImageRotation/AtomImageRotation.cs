@@ -11,6 +11,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Models.Base.Specific;
 
 namespace DALMELIO.Algorithm.Models.ImageRotation
 {

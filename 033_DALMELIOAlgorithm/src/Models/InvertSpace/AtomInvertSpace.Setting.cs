@@ -1,12 +1,8 @@
 using System.Xml.Linq;
 using DALMELIO.Core;
-using DALMELIO.Core.IOs;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.ExecutionTracing;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Tools;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Services.Zalnovio.IOs;
 
 namespace DALMELIO.Algorithm.Models.InvertSpace
 {

@@ -1,17 +1,11 @@
 using System;
 using System.Collections.Generic;
 using DALMELIO.Algorithm.Wrapper.Record;
-using DALMELIO.Algorithm.Wrapper.Tool.InvertSpace;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.IOs;
-using DALMELIO.Infrastructure.Log;
-using DALMELIO.Infrastructure.ServiceLocator;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Tools;
-using DALMELIO.Services.Tools.Algorithm;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 

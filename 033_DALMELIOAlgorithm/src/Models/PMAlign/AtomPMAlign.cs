@@ -389,7 +389,7 @@ namespace DALMELIO.Algorithm.Models.PMAlign
                         gs.Add(new VPPoint(item.X, item.Y)
                         { SpaceName = image.CurrentSpaceName, ID = item.ID, Tip = item.Tip });
                     if (_setting.ShowAxis)
-                        gs.Add(new VPCoordinate(item.X, item.Y, item.Rotation, 0)
+                        gs.Add(new VPCoordinate(item.X, item.Y, item.Rotation, 0, 1, 1)
                         { SpaceName = image.CurrentSpaceName, ID = item.ID, Tip = item.Tip });
 
                     if (_setting.ShowPattern)

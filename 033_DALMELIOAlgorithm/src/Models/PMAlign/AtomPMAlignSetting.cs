@@ -10,9 +10,6 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Windows.Infrastructure.Collections;
-using DALMELIO.Windows.Infrastructure.Extensions;
-using static DALMELIO.Models.Base.Specific.Constants;
 
 namespace DALMELIO.Algorithm.Models.PMAlign
 {

@@ -11,13 +11,8 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Presentation.Shell.Common.ViewModels;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.AtomSetting.PMAlignConfirm;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Windows.Infrastructure.Collections;
-using DALMELIO.Windows.Infrastructure.Extensions;
-using static DALMELIO.Models.Base.Specific.Constants;
 
 namespace DALMELIO.Algorithm.Models.PMAlignConfirm
 {

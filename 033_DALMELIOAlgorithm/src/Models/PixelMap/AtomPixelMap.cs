@@ -97,9 +97,9 @@ namespace DALMELIO.Algorithm.Models.PixelMap {
             if (image is VPImage8Gray image8) {
                 // The count passed is always Benchmarks.Count, so the tool receives the whole
                 // calibration list.
-                ret = _pixelMapTool.DoPixelMap(image8, _setting.Benchmarks.Count, _setting.Benchmarks, region, ref mappedImage, ref message);
+                ret = _pixelMapTool.DoPixelMap(image8, _setting.Benchmarks.Count, _setting.Benchmarks, region, out mappedImage, out message);
             } else if (image is VPImage16Range image16) {
-                ret = _pixelMapTool.DoPixelMap(image16, _setting.Benchmarks.Count, _setting.Benchmarks, region, ref mappedImage, ref message);
+                ret = _pixelMapTool.DoPixelMap(image16, _setting.Benchmarks.Count, _setting.Benchmarks, region, out mappedImage, out message);
             } else {
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - d0).TotalMilliseconds);
                 SetErrorInfo("0x00460008");
@@ -166,6 +166,32 @@ namespace DALMELIO.Algorithm.Models.PixelMap {
                 if (_pixelMapTool.GetLinearPoints(image8, region, _setting.LinearPointNumber, out var benchmarks, out string message)) {
                     // Benchmarks is replaced only when the tool reports success, so a failure
                     // keeps the previous points.
+                    _setting.Benchmarks.Clear();
+                    _setting.Benchmarks.AddRange(benchmarks);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Replaces the benchmarks with LinearPointNumber quantization steps over the input image,
+        /// as InitLinearPoints does for linear ones.
+        /// </summary>
+        public void InitQuantizationPoints()
+        {
+            var image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
+            if (image == null)
+            {
+                throw new Exception(TranslateHelper.Translate("Atom.Algorithm2D.InputImageIsNull"));
+            }
+            if (image is VPImage8Gray image8)
+            {
+                VPRectAffine region = null;
+                if (_setting.ROISetting.MatchRegion == MatchRegion.Rect)
+                {
+                    region = (_setting.ROISetting.ROI as RefRectAffine).ToGeometry() as VPRectAffine;
+                }
+                if (_pixelMapTool.GetQuantizationPoints(image8, region, _setting.LinearPointNumber, out var benchmarks, out string message))
+                {
                     _setting.Benchmarks.Clear();
                     _setting.Benchmarks.AddRange(benchmarks);
                 }

@@ -1,7 +1,6 @@
 using System.Numerics;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Shapes;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;

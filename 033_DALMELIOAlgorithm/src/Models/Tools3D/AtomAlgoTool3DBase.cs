@@ -1,9 +1,5 @@
 using DALMELIO.Core;
-using DALMELIO.Core.Exceptions;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Procedure.Atoms.Algorithms;
-using DALMELIO.Models.Infra.Convertors;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Algorithms;
 
 namespace DALMELIO.Algorithm.Models.Tools3D
 {

@@ -1,6 +1,4 @@
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Infra.Convertors;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Algorithms;
 
 namespace DALMELIO.Algorithm.Models.Tools3D
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Algorithm.ViewModels.ELClassify;
-using DALMELIO.Presentation.Controls.Primitives;
 
 namespace DALMELIO.Algorithm.UserControls.ELClassify
 {

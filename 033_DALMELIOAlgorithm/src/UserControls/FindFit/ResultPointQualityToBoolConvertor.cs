@@ -24,8 +24,8 @@ namespace DALMELIO.Algorithm.UserControls.FindFit
 
             string selectStr = parameter as string;
             ResultPointQuality resultPoint = (ResultPointQuality)value;
-            return (selectStr.ToLower() == "valid") && (resultPoint != ResultPointQuality.OutOfRange) || 
-                    (selectStr.ToLower() == "inline") && (resultPoint == ResultPointQuality.Valid);
+            return (selectStr.ToLower() == "valid") && (resultPoint != ResultPointQuality.Invalid) || 
+                    (selectStr.ToLower() == "inline") && (resultPoint == ResultPointQuality.InLine);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -9,24 +9,14 @@ using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Param.Operate;
-using DALMELIO.Models.Base.Specific.Resource;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
-using DALMELIO.Presentation.ViewModels.Param.Operate.EditResult;
-using DALMELIO.Presentation.ViewModels.Param.Operate.EditResult.ResultItem;
-using DALMELIO.Presentation.Controls.TreeView;
-using DALMELIO.Models.Base.Algorithm;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.Preview.Color;
-using DALMELIO.Core.ImageFormat;
-using DALMELIO.Common.ColorSpaceTrans;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Presentation.Controls.DiagramDesigner;
 
 
 namespace DALMELIO.Algorithm.ViewModels.AlgoToolsPreview
@@ -57,7 +47,7 @@ namespace DALMELIO.Algorithm.ViewModels.AlgoToolsPreview
 
         #region Constructor
         public AlgoToolsPreviewViewModel()
-        : base(PreviewType.ColorMap)
+        : base(DALMELIO.Infrastructure.PreviewType.ColorMap)
         {
             Description = "AlgoTools";
         }

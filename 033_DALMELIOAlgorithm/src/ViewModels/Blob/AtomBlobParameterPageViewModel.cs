@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
 using DALMELIO.Algorithm.Wrapper.Tool.Blob;
-using DALMELIO.AtomExtensibleFramework.ViewModels.AlgorithmTool;
 using DALMELIO.Core.Utilities;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
@@ -751,7 +750,7 @@ namespace DALMELIO.Algorithm.ViewModels.Blob
         {
             switch (binaryType)
             {
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Fixed:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixed:
                     {
                         _hardFixedThresholdVM.IsVisible = true;
                         _hardRelativeLowTailPercentVM.IsVisible = false;
@@ -769,7 +768,7 @@ namespace DALMELIO.Algorithm.ViewModels.Blob
                         _softRelativeStepsVM.IsVisible = false;
                         break;
                     }
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Relate:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardRelative:
                     {
                         _hardFixedThresholdVM.IsVisible = false;
                         _hardRelativeLowTailPercentVM.IsVisible = true;
@@ -787,7 +786,7 @@ namespace DALMELIO.Algorithm.ViewModels.Blob
                         _softRelativeStepsVM.IsVisible = false;
                         break;
                     }
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Dynamic:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardDynamic:
                     {
                         _hardFixedThresholdVM.IsVisible = false;
                         _hardRelativeLowTailPercentVM.IsVisible = false;

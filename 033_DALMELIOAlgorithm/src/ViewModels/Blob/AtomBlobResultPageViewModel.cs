@@ -7,7 +7,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Base.Abstractions.Datas.Blob;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;

@@ -1,8 +1,6 @@
 using DALMELIO.Algorithm.Models.Blob;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.GeometryModel;
-using DALMELIO.Models.Base.Abstractions.Datas;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;

@@ -118,7 +118,7 @@ public abstract class BlobResultFilterViewModel : ViewModel
 
                 switch (filter.FilterType)
                 {
-                    case BlobResultFilterType.Length:
+                    case BlobResultFilterType.Perimeter:
                         // Lengths and child counts are non-negative, so only the lower limits are
                         // raised.
                         i.MinMinThreshold = 0;

@@ -9,14 +9,12 @@ using System.Windows.Input;
 using System.Windows.Markup;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Models;
-using DALMELIO.Algorithm.Models.BlobEx;
 using DALMELIO.Algorithm.UserControls;
 using DALMELIO.Algorithm.ViewModels.AlgoToolsPreview;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.ImageFormat;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
@@ -26,19 +24,13 @@ using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Models.Base.Specific.MachineStyle;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.RefIndicator;
-using DALMELIO.Models.Base.Specific.Procedure.RefMetric;
-using DALMELIO.Models.Base.Specific.Resource;
-using DALMELIO.Presentation.Controls.TreeView;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.Common.Icons;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry;
-using DALMELIO.Presentation.ViewModels.Param.Operate;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Presentation.ViewModels.Record;
+using DALMELIO.Algorithm.Models.BlobEx;
 
 namespace DALMELIO.Algorithm.ViewModels.BlobEx
 {

@@ -1,4 +1,3 @@
-using DALMELIO.Algorithm.Models.BlobEx;
 using DALMELIO.Algorithm.UserControls.BlobEx;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
@@ -7,6 +6,7 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Algorithm.Models.BlobEx;
 
 namespace DALMELIO.Algorithm.ViewModels.BlobEx;
 

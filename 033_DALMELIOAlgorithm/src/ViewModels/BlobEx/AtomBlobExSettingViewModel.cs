@@ -1,6 +1,5 @@
 using DALMELIO.Algorithm.Models.Blob;
 using DALMELIO.Algorithm.ViewModels.Blob;
-using DALMELIO.Models.Base.Abstractions.Datas;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 
 namespace DALMELIO.Algorithm.ViewModels.BlobEx;

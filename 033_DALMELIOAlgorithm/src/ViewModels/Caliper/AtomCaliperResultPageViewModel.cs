@@ -1,10 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using DALMELIO.Algorithm.Infrastructure;
 using DALMELIO.Algorithm.Models;
-using DALMELIO.Algorithm.Presentation;
-using DALMELIO.Algorithm.Presentation.Infrastructure;
-using DALMELIO.Algorithm.Presentation.Infrastructure.Enums;
 using DALMELIO.Algorithm.Wrapper.Tool.Caliper;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;

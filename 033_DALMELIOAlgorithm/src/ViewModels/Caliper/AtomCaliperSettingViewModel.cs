@@ -5,12 +5,10 @@ using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Caliper;
 using DALMELIO.Algorithm.Wrapper.Tool.Caliper;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Models.Base.Procedure.Context;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Presentation.ViewModels.Atom;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 
 namespace DALMELIO.Algorithm.ViewModels.Caliper

@@ -1,12 +1,10 @@
 using System;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Common.Document;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Algorithm.Models.Decoder;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Algorithm.Wrapper.Tool.General;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;

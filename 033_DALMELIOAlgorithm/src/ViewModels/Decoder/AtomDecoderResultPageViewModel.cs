@@ -3,14 +3,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Decoder;
-using DALMELIO.Algorithm.UserControls.Common;
 using DALMELIO.Algorithm.ViewModels;
-using DALMELIO.Algorithm.ViewModels.Properties;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Get.SDK.Core.Server.LinkRobot;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
@@ -18,7 +15,6 @@ using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Space;
 
 namespace DALMELIO.Algorithm.ViewModels.Decoder
 {
@@ -89,7 +85,7 @@ namespace DALMELIO.Algorithm.ViewModels.Decoder
             if (_atom.DecoderResults != null)
             {
                 //控件线程刷新
-                ServiceManager.MainDispatcher.BeginInvoke(new Action(() => 
+                ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Normal, new Action(() => 
                 {
                     // Clearing before refilling keeps the list from holding results of earlier
                     // runs.

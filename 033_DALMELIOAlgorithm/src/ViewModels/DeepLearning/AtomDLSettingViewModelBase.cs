@@ -1,11 +1,8 @@
 using System.Collections.Generic;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.DeepLearning;
-using DALMELIO.Algorithm.ViewModels.Common.Reference.ROI;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
-using DALMELIO.Presentation.ViewModels.Common.Geometry.ROI;
 using DALMELIO.Presentation.ViewModels.Common.Reference.RefGeometry;
-using DALMELIO.Presentation.ViewModels.Common.Roi;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;
 

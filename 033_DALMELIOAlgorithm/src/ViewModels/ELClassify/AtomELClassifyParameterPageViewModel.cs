@@ -17,6 +17,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Property;
+using DALMELIO.Infrastructure.Commands;
 
 namespace DALMELIO.Algorithm.ViewModels.ELClassify
 {

@@ -27,6 +27,7 @@ using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Windows.Infrastructure.Behaviors;
 using PelnoLio;
+using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Algorithm.ViewModels.ELClassify
 {
@@ -591,7 +592,7 @@ namespace DALMELIO.Algorithm.ViewModels.ELClassify
             // one.
             if (string.IsNullOrEmpty(Path.GetFileNameWithoutExtension(_trainSetting.ModelFileName)))
             {
-                Log.RunningLog.ShowError("0x00450016");
+                RunningLog.ShowError("0x00450016");
                 return;
             }
 
@@ -635,7 +636,7 @@ namespace DALMELIO.Algorithm.ViewModels.ELClassify
             // as pending.
             if (!_atom.TrainModel(trainingItems, CreateNewModel, true, out var error))
             {
-                Log.RunningLog.ShowError(error, Atom.DisplayName);
+                RunningLog.ShowError(error, Atom.DisplayName);
                 return;
             }
 
@@ -836,9 +837,9 @@ namespace DALMELIO.Algorithm.ViewModels.ELClassify
             // Types other than IG fall back to the ".Smod" extension.
             switch (_trainSetting.ModelType)
             {
-                case DalreNo_Enum_ELToolModelType_Advanced.DalreNo_ELTMT_Simlility:
+                case DalreNo_Enum_ELToolModelType_Advanced.COMMON_0:
                     return ".Smod";
-                case DalreNo_Enum_ELToolModelType_Advanced.DalreNo_ELTMT_IG:
+                case DalreNo_Enum_ELToolModelType_Advanced.FAST_1:
                     return ".Qmod";
                 default:
                     return ".Smod";

@@ -250,12 +250,12 @@ public class ManuPointViewModel : ViewModel
         XVM = new AtomRefItemControlViewModel(atom, atom.Setting, manuPoint.X)
         {
             IsReferenceMode = false,
-            DataSourceFilter = DataSource.InputSetting
+            DataSourceFilter = DataSource.Manual
         };
         YVM = new AtomRefItemControlViewModel(atom, atom.Setting, manuPoint.Y)
         {
             IsReferenceMode = false,
-            DataSourceFilter = DataSource.InputSetting
+            DataSourceFilter = DataSource.Manual
         };
     }
 

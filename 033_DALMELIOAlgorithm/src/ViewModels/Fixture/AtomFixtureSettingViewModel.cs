@@ -1,12 +1,10 @@
 using DALMELIO.Algorithm.Models.Fixture;
 using DALMELIO.Core;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Mapping.Graphic;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio;
 
@@ -31,7 +29,7 @@ namespace DALMELIO.Algorithm.ViewModels.Fixture
             _fixturedSpaneNameVM = new AtomRefItemControlViewModel(parent.Atom, Setting, Setting.FixturedSpaceName)
             {
                 Description = "Atom.Fixture.FixturedSpaceName",
-                DataSourceFilter = DataSource.Input
+                DataSourceFilter = DataSource.Manual
             };
             Items.Add(_fixturedSpaneNameVM);
         }

@@ -4,8 +4,6 @@ using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Geometry2D;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;

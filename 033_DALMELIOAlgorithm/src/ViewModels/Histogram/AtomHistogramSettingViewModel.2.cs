@@ -1,9 +1,7 @@
 using DALMELIO.Algorithm.Models.Histogram;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
-using DALMELIO.Presentation.ViewModels.Mapping.Graphic;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Services.Zalnovio;

@@ -5,7 +5,6 @@ using DALMELIO.Infrastructure.Utilities;
 using System.Collections.Generic;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Algorithm.ViewModels.Edge;
 
 namespace DALMELIO.Algorithm.ViewModels.ImageCropping
 {

@@ -4,7 +4,6 @@ using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Algorithm.Models;
-using DALMELIO.Algorithm.ViewModels.ConditionJudgment;
 using DALMELIO.Infrastructure.ViewModels;
 
 namespace DALMELIO.Algorithm.ViewModels.ImageFilter

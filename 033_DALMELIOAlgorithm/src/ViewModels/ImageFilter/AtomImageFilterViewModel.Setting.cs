@@ -525,19 +525,19 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
             // switch methods; only the fields for the current method follow them.
             switch (this._setting.BinaryType)
             {
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Threshold_Fixed_Thr:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardFixed:
                     this._BinaryVMs.AddRange(this._fixedHardThresholdVMs);
                     break;
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Threshold_Relative_Thr:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardRelative:
                     this._BinaryVMs.AddRange(this._relativeHardThresholdVMs);
                     break;
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Threshold_Dynamic_Thr:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.HardDynamic:
                     this._BinaryVMs.AddRange(this._dynamicHardThresholdVMs);
                     break;
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Soft_Threshold_Fixed_Thr:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.SoftFixed:
                     this._BinaryVMs.AddRange(this._fixedSoftThresholdVMs);
                     break;
-                case DalreNo_Enum_BlobTool_ImageBinaryMethod.Soft_Threshold_Relative_Thr:
+                case DalreNo_Enum_BlobTool_ImageBinaryMethod.SoftRelative:
                     this._BinaryVMs.AddRange(this._relativeSoftThresholdVMs);
                     break;
             }
@@ -555,23 +555,23 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
                 case DalreNo_Enum_ImageFilterTool_FilterType.Morphology:
                     base.Items.AddRange(_MorphologyVMs);
                     break;
-                case DalreNo_Enum_ImageFilterTool_FilterType.Median:
+                case DalreNo_Enum_ImageFilterTool_FilterType.Middle:
                     base.Items.AddRange(_MiddleVMs);
                     break;
-                case DalreNo_Enum_ImageFilterTool_FilterType.Gauss_Filter:
+                case DalreNo_Enum_ImageFilterTool_FilterType.Gauss:
                     base.Items.AddRange(_GaussVMs);
                     break;
-                case DalreNo_Enum_ImageFilterTool_FilterType.Add_Constant:
+                case DalreNo_Enum_ImageFilterTool_FilterType.AddConstant:
                     base.Items.AddRange(_AddConstantVMs);
                     break;
-                case DalreNo_Enum_ImageFilterTool_FilterType.Mult_Constant:
+                case DalreNo_Enum_ImageFilterTool_FilterType.MulConstant:
                     base.Items.AddRange(_MulConstantVMs);
                     break;
                 case DalreNo_Enum_ImageFilterTool_FilterType.Conv:
                     base.Items.AddRange(_ConvVMs);
                     break;
                 // _HistEquVMs is never filled, so histogram equalisation shows an empty panel.
-                case DalreNo_Enum_ImageFilterTool_FilterType.Hist_Equ:
+                case DalreNo_Enum_ImageFilterTool_FilterType.HistEqu:
                     base.Items.AddRange(_HistEquVMs);
                     break;
                 case DalreNo_Enum_ImageFilterTool_FilterType.Upsample:
@@ -580,7 +580,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
                 case DalreNo_Enum_ImageFilterTool_FilterType.Subsample:
                     base.Items.AddRange(_SubsampleVMs);
                     break;
-                case DalreNo_Enum_ImageFilterTool_FilterType.Flip_And_Rotate:
+                case DalreNo_Enum_ImageFilterTool_FilterType.FlipAndRotate:
                     base.Items.AddRange(_FlipAndRotateVMs);
                     break;
                 case DalreNo_Enum_ImageFilterTool_FilterType.Quantization:
@@ -588,7 +588,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
                     break;
                 // The threshold type shows _BinaryVMs, which OnBinaryTypeChanged has already
                 // filled for the current method.
-                case DalreNo_Enum_ImageFilterTool_FilterType.Threshold:
+                case DalreNo_Enum_ImageFilterTool_FilterType.Binary:
                     base.Items.AddRange(_BinaryVMs);
                     break;
                 // Any other filter type shows no fields.

@@ -1,6 +1,5 @@
 using WelmeFen;
 using DALMELIO.Algorithm.Models.ImageRotation;
-using DALMELIO.Algorithm.ViewModels.ShapeMatch;
 using DALMELIO.Core;
 using DALMELIO.Core.Image;
 using DALMELIO.Presentation.ViewModels.Property;
@@ -108,7 +107,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageRotation
             Items.Add(ScaleVM);
             Items.Add(CropModeVM);
 
-            if(rotateMode == DalreNo_Enum_ImageRotation_cropMode.enlarged)
+            if(rotateMode == DalreNo_Enum_ImageRotation_cropMode.FillConstant)
             {
                 if(image is VPImage8Gray)
                 {

@@ -3,7 +3,6 @@ using DALMELIO.Algorithm.Models.ImageRotation;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
-using DALMELIO.Presentation.ViewModels.Common.List;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 
 

@@ -1,8 +1,6 @@
 using DALMELIO.Algorithm.Models.InvertSpace;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Presentation.ViewModels.Common.Path;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.Widget;
 using DALMELIO.Presentation.ViewModels.Property;
 
 namespace DALMELIO.Algorithm.ViewModels.InvertSpace
@@ -29,7 +27,7 @@ namespace DALMELIO.Algorithm.ViewModels.InvertSpace
             var inversedSpaceNameVM = new AtomRefItemControlViewModel(parent.Atom, setting, setting.InversedSpaceName)
             {
                 Description= "Atom.InvertSpace.InversedSpaceName",
-                DataSourceFilter= DataSource.Input,
+                DataSourceFilter= DataSource.Manual,
             };
             // Exposed for the data template named by DataTemplateKey; replacing it after
             // construction raises no change notification.

@@ -3,22 +3,15 @@ using DALMELIO.Algorithm.Models.PMAlign;
 using DALMELIO.Algorithm.UserControls.PMAlign;
 using DALMELIO.Algorithm.Wrapper.Tool.EdgePattern;
 using DALMELIO.Core;
-using DALMELIO.Core.Exceptions;
-using DALMELIO.Core.General;
 using DALMELIO.Core.Geometry;
-using DALMELIO.External.OpenCV.OpenCvSharpExtern;
-using DALMELIO.External.OpenCV.OpenCvSharpExtern.Base;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Data.PMAlign;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Math;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.ROI;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.Algorithm.ViewModels.PMAlign

@@ -21,6 +21,7 @@ using DALMELIO.Services.Zalnovio;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.ViewModels.PixelMap;
 using DALMELIO.Core.Enums;
+using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.Algorithm.ViewModels.PMAlign
 {
@@ -49,19 +50,19 @@ namespace DALMELIO.Algorithm.ViewModels.PMAlign
         {
             this.SelectImageCommand = new ButtonCommand("SelectImage", OnSelectImage);
             this.SelectImageCommand.Description = "Atom.Algorithm2D.PMAlign.TrainSetting.SelectImage";
-            this.SelectImageCommand.Icon = Infrastructure.Enums.IconEnum.ChangeImage;
+            this.SelectImageCommand.Icon = Infrastructure.Enums.IconEnum.Image;
 
             this.ResetCommand = new ButtonCommand("GrabTrainImage", OnReset);
             this.ResetCommand.Description = "Atom.Algorithm2D.PMAlign.TrainSetting.GrabTrainImage";
-            this.ResetCommand.Icon = Infrastructure.Enums.IconEnum.ReloadImage;
+            this.ResetCommand.Icon = Infrastructure.Enums.IconEnum.GrabTrainImage;
 
             this.AddRectMaskCommand = new ButtonCommand("RectMask", OnAddRectMask);
             this.AddRectMaskCommand.Description = "Atom.Algorithm2D.TrainRegion.Rectangle";
-            this.AddRectMaskCommand.Icon = Infrastructure.Enums.IconEnum.Rectangle;
+            this.AddRectMaskCommand.Icon = Infrastructure.Enums.IconEnum.RectMask;
 
             this.AddCircleMaskCommand = new ButtonCommand("CircleMask", OnAddCircleMask);
             this.AddCircleMaskCommand.Description = "Atom.Algorithm2D.TrainRegion.Circle";
-            this.AddCircleMaskCommand.Icon = Infrastructure.Enums.IconEnum.Circle;
+            this.AddCircleMaskCommand.Icon = Infrastructure.Enums.IconEnum.CircleMask;
 
             this.ClearMaskCommand = new ButtonCommand("ClearMask", OnClearMask);
             this.ClearMaskCommand.Description = "Atom.Algorithm2D.PMAlign.TrainSetting.ClearMask";
@@ -177,7 +178,7 @@ namespace DALMELIO.Algorithm.ViewModels.PMAlign
             // On failure the record and editors are left untouched and only the error is logged.
             if (!this.Atom.Train(out string error))
             {
-                Log.RunningLog.ShowError(error, this.Atom?.Name);
+                RunningLog.ShowError(error, this.Atom?.Name);
                 return;
             }
 

@@ -1,6 +1,5 @@
 using DALMELIO.Algorithm.Models.Blob;
 using DALMELIO.Algorithm.Models.PMAlign;
-using DALMELIO.Algorithm.Wrapper.Tool.ColorBlob;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.ViewModels;
@@ -8,19 +7,12 @@ using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels;
 using System.Runtime;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.External.OpenCV.OpenCvSharpExtern.Base;
-using DALMELIO.Core.General;
-using DALMELIO.Presentation.ViewModels.ROI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Data.PMAlign;
-using DALMELIO.Models.Base.Specific.Math;
-using DALMELIO.Models.Base.Specific.Data.Blob;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using OpenCvSharp;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Core.Enums;
-using DALMELIO.External.OpenCV.ExternComponents;
 using BelreTra;
 
 namespace DALMELIO.Algorithm.ViewModels.PMAlign

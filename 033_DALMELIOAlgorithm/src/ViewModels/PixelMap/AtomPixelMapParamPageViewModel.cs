@@ -268,6 +268,13 @@ namespace DALMELIO.Algorithm.ViewModels.PixelMap
             InitBenchmarkDatas();
         }
 
+        private void GenerateBenchmark_Quantization(object obj)
+        {
+            var _atom = (AtomPixelMap)Parent.Atom;
+            _atom.InitQuantizationPoints();
+            InitBenchmarkDatas();
+        }
+
         /// <summary>
         /// 初始化基础标靶
         /// </summary>

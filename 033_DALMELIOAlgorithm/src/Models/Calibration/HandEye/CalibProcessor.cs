@@ -1,18 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DALMELIO.Algorithm.Wrapper.BasicRecipe;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
-using DALMELIO.Algorithm.Wrapper.Tool.Calibration.CalibPy;
-using DALMELIO.Algorithm.Wrapper.Tool.Calibration.NPoint;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitCircle;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Diagnostics.Loggers;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.HandEye;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
+using DALMELIO.Core;
 
 namespace DALMELIO.Algorithm.Models.Calibration.HandEye
 {

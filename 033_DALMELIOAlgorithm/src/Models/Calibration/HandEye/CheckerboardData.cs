@@ -55,7 +55,7 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
             if (result.Success)
             {
                 this.Result = result;
-                Result.MapType = CheckerBoardMapType.Calibrate;
+                Result.MapType = CheckerBoardMapType.Perspective;
                 errorMessage = string.Empty;
                 Calibrated = true;
                 return true;

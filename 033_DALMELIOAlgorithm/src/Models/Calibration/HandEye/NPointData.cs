@@ -32,8 +32,8 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
         public double RMS => Result.RMS;
         public string ID { get; private set; } = Guid.NewGuid().ToString();
 
-        public List<(double x, double y)> SourcePoints => Result.SrcPoints.Select(x => (x.X, x.Y)).ToList();
-        public List<(double x, double y)> TargetPoints => Result.DstPoints.Select(x => (x.X, x.Y)).ToList();
+        public List<(double X, double Y)> SourcePoints => Result.SrcPoints.Select(x => (x.X, x.Y)).ToList();
+        public List<(double X, double Y)> TargetPoints => Result.DstPoints.Select(x => (x.X, x.Y)).ToList();
 
         private NPointTool _tool = new NPointTool();
 
@@ -104,7 +104,7 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
         {
             // Only the current space of the image is cloned, and all graphics are drawn in that
             // space.
-            var image = Result?.Image?.Clone(true, VPImageSpaceTreeCloneMode.CurrentSpace);
+            var image = Result?.Image?.Clone(true, VPImageSpaceTreeCloneMode.Clone);
             VPRecord record = new VPRecord();
             record.Name = NPointSpaceName;
             record.SetImage(image);
@@ -151,9 +151,9 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
             // must hold at least as many entries as SourcePoints.
             for (int i = 0; i < SourcePoints.Count; i++)
             {
-                t.Transform(SourcePoints[i].x, SourcePoints[i].y, out double x, out double y);
+                t.Transform(SourcePoints[i].X, SourcePoints[i].Y, out double x, out double y);
                 imagePoints.Add((x, y));
-                robotPoints.Add((TargetPoints[i].x, TargetPoints[i].y));
+                robotPoints.Add((TargetPoints[i].X, TargetPoints[i].Y));
             }
         }
 

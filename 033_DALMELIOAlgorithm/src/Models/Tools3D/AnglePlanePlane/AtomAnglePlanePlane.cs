@@ -117,7 +117,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.AnglePlanePlane
                 var t1 = DateTime.Now;
                 PellaZa.PlanePlaneIntersection_Result res = new PellaZa.PlanePlaneIntersection_Result();
                 string errorInfo = null;
-                ppAngleTool.DoAnglePlanePlane(inputImage as VPImage, plane1, plane2, ref res, ref errorInfo);
+                ppAngleTool.DoAnglePlanePlane(inputImage as VPImage, plane1, plane2, out res, out errorInfo);
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t1).TotalMilliseconds);
 
                 // A tool error is recorded, yet the run still stores the result and returns

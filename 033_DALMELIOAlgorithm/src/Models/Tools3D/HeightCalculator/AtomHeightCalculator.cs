@@ -13,10 +13,8 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.JumpParam;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Algorithm.Models.Base.PointMatchTool;
 using static DALMELIO.Infrastructure.Utilities.TranslateHelper;
 
 namespace DALMELIO.Algorithm.Models.Tools3D.HeightCalculator
@@ -190,8 +188,8 @@ namespace DALMELIO.Algorithm.Models.Tools3D.HeightCalculator
                 heightTool.CalculateHeight(inputImage as VPImage, plane, roi,
                     (float)_setting.LowTailPercent, (float)_setting.HighTailPercent,
                     _setting.EnableHeightFilter ? (byte)1 : (byte)0, (float)_setting.HeightMin, (float)_setting.HeightMax,
-                    ref res,
-                    ref errorInfo);
+                    out res,
+                    out errorInfo);
                 // Elapsed time is recorded even when the tool reports an error.
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t1).TotalMilliseconds);
                 // Only an empty string counts as success here; LastResult keeps the released

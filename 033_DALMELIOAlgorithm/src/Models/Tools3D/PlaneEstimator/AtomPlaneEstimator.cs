@@ -64,7 +64,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
             var r = base.Validate();
             // Only the ImageRoi data source needs a configured ROI; point-based fitting passes
             // without one.
-            if (_setting.DataSource == EstimatorDataSource.ImageRoi && !_setting.ROISetting.IsValid())
+            if (_setting.DataSource == EstimatorDataSource.FromROI && !_setting.ROISetting.IsValid())
             {
                 string msg = TranslateHelper.Translate("ROINotConfig") ?? "";
                 AppendBuildMessage("0x00430083", msg, InfoType.Error);
@@ -129,7 +129,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
                 // For the RefPoints source the points are gathered first, and the run fails early
                 // on any gathering error or on fewer than 3 points, since a plane needs at least
                 // 3.
-                if (_setting.DataSource == EstimatorDataSource.RefPoints)
+                if (_setting.DataSource == EstimatorDataSource.FromPoints)
                 {
                     pointRegions = GetVpPointRegions(out string errMsg);
                     if (errMsg != string.Empty)
@@ -148,7 +148,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
                 string errInfo = default;
                 // Fills resultPlane and errInfo by reference; a non-empty errInfo means the fit
                 // failed and no output is changed.
-                tool.FitPlaneImage_Compute(img,roiRegion,_setting.DataSource, pointRegions, _setting.PixelRadius , _setting.RmsThreshold, _setting.OutlierRatio, _setting.FromPointParam , _setting.AlgorithmMethoud, ref resultPlane, ref errInfo);
+                tool.FitPlaneImage_Compute(img,roiRegion,_setting.DataSource, pointRegions, (float)_setting.PixelRadius , (float)_setting.RmsThreshold, (float)_setting.OutlierRatio, _setting.FromPointParam , _setting.AlgorithmMethoud, out resultPlane, out errInfo);
                 // Timing is recorded before the error check so failed fits are timed too.
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - stopWatch).TotalMilliseconds);
                 // 错误码
@@ -181,7 +181,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
         public override VPRecord CreateCurrentRecord()
         {
             var inputImage = _setting.GetReferencedData<IVPImage>(_setting.InputImage);
-            var record = new VPRecord() { Name = DALMELIO.Models.Base.Specific.Constants.AtomConstants.CURRENT_RECORD_NAME };
+            var record = new VPRecord() { Name = CURRENT_RECORD_NAME };
             record.SetImage(inputImage);
             record.AddROI(new List<RefGeometryBase> { _setting.ROISetting.ROI });
             return record;
@@ -190,7 +190,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
 
         public override VPRecord CreateResultRecord()
         {
-            var record = new VPRecord() { Name = DALMELIO.Models.Base.Specific.Constants.AtomConstants.RESULT_RECORD_NAME };
+            var record = new VPRecord() { Name = RESULT_RECORD_NAME };
             // Uses the currently referenced image rather than LastInputImage, so this can differ
             // from the image used in the last run.
             var inputImage = _setting.GetReferencedData<IVPImage>(_setting.InputImage);
@@ -200,7 +200,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
                 record.SetImage(img);
                 if (_setting.DispInputROIParam ) 
                 {
-                    if(_setting.DataSource == EstimatorDataSource.ImageRoi)
+                    if(_setting.DataSource == EstimatorDataSource.FromROI)
                     {
                         VPGeometry roi = null;
                         if(_setting.ROISetting.MatchRegion == MatchRegion.Rect)
@@ -241,7 +241,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
         {
             errMsg = string.Empty;
             List<VPPointRegion> pointRegions = new();
-            if (_setting.InputMode == PointsInputMode.Custom)
+            if (_setting.InputMode == PointsInputMode.InputXY)
             {
                 foreach (RefPointRegion point in _setting.InputPoints)
                 {

@@ -56,7 +56,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator
             ROISetting.Deserialize(roiSettingRoot);
             DispInputROIParam = XmlHelper.GetAttributeValue<bool>(root, nameof(DispInputROIParam), true);
             DataSource = XmlHelper.GetAttributeValue<EstimatorDataSource>(root, nameof(DataSource), 0);
-            InputMode = XmlHelper.GetAttributeValue<PointsInputMode>(root, nameof(InputMode), PointsInputMode.Points);
+            InputMode = XmlHelper.GetAttributeValue<PointsInputMode>(root, nameof(InputMode), PointsInputMode.InputXY);
             // When the attribute is missing, FromPointParam defaults to Mean, which gives loaded
             // regions PointRegionMode.Normal below.
             FromPointParam = XmlHelper.GetAttributeValue<EstimatorFromPointParam>(root, nameof(FromPointParam), EstimatorFromPointParam.Mean);

@@ -9,12 +9,10 @@ using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Constants;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Presentation.ViewModels.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration
@@ -74,7 +72,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration
                 // The file name comes from DisplayName, so two atoms with the same display name
                 // write to the same file and the later run overwrites the earlier one.
                 fileName = System.IO.Path.Combine(fileDir, DisplayName + CalibrationFileHelper.PyramidFileExt);
-                if (RunningLog.InstanceLog.IsInfoEnable)
+                if (RunningLog.IsInfoEnable)
                 {
                     RunningLog.WriteInfo(DALMELIO.Core.Enums.VPModule.Atom, Name, DisplayName, $"Save pyramid calibration file : {fileName}");
                 }
@@ -83,7 +81,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration
                 // at this point.
                 CalibrationFileHelper.SaveCalibrationFile(fileName, this);
 
-                if (RunningLog.InstanceLog.IsInfoEnable)
+                if (RunningLog.IsInfoEnable)
                 {
                     RunningLog.WriteInfo(DALMELIO.Core.Enums.VPModule.Atom, Name, DisplayName, $"Save pyramid calibration file done. Path : {fileName}");
                 }
@@ -112,7 +110,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration
         public override VPRecord CreateCurrentRecord()
         {
             var inputImage = _setting.GetReferencedData<IVPImage>(_setting.InputImage);
-            var record = new VPRecord() { Name = DALMELIO.Models.Base.Specific.Constants.AtomConstants.CURRENT_RECORD_NAME };
+            var record = new VPRecord() { Name = CURRENT_RECORD_NAME };
             record.SetImage(inputImage);
             record.AddROI(new List<RefGeometryBase> { _setting.ROISetting.ROI });
             return record;
@@ -124,7 +122,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration
             // edges match the image they were found on.
             var inputImage = LastInputImage;
 
-            var record = new VPRecord() { Name = DALMELIO.Models.Base.Specific.Constants.AtomConstants.RESULT_RECORD_NAME };
+            var record = new VPRecord() { Name = RESULT_RECORD_NAME };
             record.SetImage(inputImage);
 
             var geometries = new List<VPGeometry>();

@@ -10,10 +10,8 @@ using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Procedure.Atoms.Algorithms;
-using DALMELIO.Models.Infra.Convertors;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Algorithms;
+using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.Algorithm.Models.Tools3D.UsePyramidCalibration
 {
@@ -227,7 +225,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.UsePyramidCalibration
             var calibrationType = _setting.CalibrationResult.CalibrationType;
 
             VPTransform3D direction = new VPTransform3D();
-            if (calibrationType == CalibrationType.PyramidCalibration)
+            if (calibrationType == CalibrationType.Pyramid)
             {
                 var pyramidCalibrationResult = _setting.CalibrationResult.Result as PyramidCalibrationResult;
 

@@ -8,10 +8,7 @@ using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Atoms.Algorithms;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
-using DALMELIO.Models.Infra.Convertors;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.Algorithms;
 
 
 namespace DALMELIO.Algorithm.Models.Tools3D.VolumeCalculator

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Algorithm.ViewModels.Calibration.CheckerBoard;
-using DALMELIO.Presentation.ViewModels.Data;
-using DALMELIO.Presentation.ViewModels.Pattern;
-using DALMELIO.Presentation.ViewModels.Util;
 
 namespace DALMELIO.Algorithm.UserControls.Calibration.CheckerBoard
 {

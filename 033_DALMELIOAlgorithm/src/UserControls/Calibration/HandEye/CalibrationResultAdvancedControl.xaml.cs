@@ -1,5 +1,4 @@
 using System.Windows;
-using DALMELIO.Models.Calibration;
 
 namespace DALMELIO.Algorithm.UserControls.Calibration.HandEye
 {

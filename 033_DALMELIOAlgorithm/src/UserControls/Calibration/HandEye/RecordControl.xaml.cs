@@ -1,7 +1,6 @@
 using System.Windows;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Util;
 
 namespace DALMELIO.Algorithm.UserControls.Calibration.HandEye
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Algorithm.ViewModels.FindFit.FindLine;
-using DALMELIO.Presentation.Shell.Common.Primitives;
 
 namespace DALMELIO.Algorithm.UserControls.FindFit.FindLine
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Controls;
-using DALMELIO.Algorithm.CoreV2;
 using DALMELIO.Algorithm.ViewModels.Record.CreateRecord;
 using DALMELIO.Models.Base.Specific.Procedure;
 

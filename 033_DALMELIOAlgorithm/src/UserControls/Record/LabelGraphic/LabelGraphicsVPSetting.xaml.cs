@@ -2,12 +2,9 @@ using System;
 using DALMELIO.Algorithm.ViewModels.Record.LabelGraphic;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
-using DALMELIO.Infrastructure.DependencyInjection;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.Controls.CustomControls;
-using DALMELIO.Presentation.Controls.Primitives;
-using DALMELIO.Windows.Infrastructure.Mvvm;
 
 
 namespace DALMELIO.Algorithm.UserControls.Record.LabelGraphic

@@ -1,5 +1,4 @@
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
-using DALMELIO.Presentation.ViewModels.AtomSetting.VM_Motion;
 using DALMELIO.Presentation.ViewModels.Common.Wizard;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;

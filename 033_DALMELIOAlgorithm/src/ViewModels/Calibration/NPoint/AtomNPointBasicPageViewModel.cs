@@ -31,15 +31,15 @@ namespace DALMELIO.Algorithm.ViewModels.Calibration.NPoint
         public AtomNPointBasicPageViewModel(AtomAlgoSettingViewModelBase parent) : base(parent)
         {
             Description = "Atom.Algorithm2D.BaseSetting";
-            AddPointCommand = new ButtonCommand(nameof(AddPoint), OnAddPointCommandExecuted);
-            AddRefPointCommand = new ButtonCommand(nameof(AddRefPoint), OnAddRefPointCommandExecuted);
+            AddPointCommand = new ButtonCommand("AddPoint", OnAddPointCommandExecuted);
+            AddRefPointCommand = new ButtonCommand("AddRefPoint", OnAddRefPointCommandExecuted);
             RemovePointCommand =
-                new ButtonCommand(nameof(RemovePoint), OnRemovePointCommandExecuted)
+                new ButtonCommand("RemovePoint", OnRemovePointCommandExecuted)
                 {
                     Icon = IconEnum.Escape
                 };
             RemoveRefPointCommand =
-                new ButtonCommand(nameof(RemoveRefPoint), OnRemoveRefPointCommandExecuted)
+                new ButtonCommand("RemoveRefPoint", OnRemoveRefPointCommandExecuted)
                 {
                     Icon = IconEnum.Escape
                 };

@@ -406,7 +406,7 @@ namespace DALMELIO.Algorithm.ViewModels.Calibration.UseCalibration
                         string ext = System.IO.Path.GetExtension(value);
                         if (ext == CalibrationFileHelper.CheckerBoarderFileExt)
                         {
-                            CalibrationType = CalibrationType.CheckerBoarder;
+                            CalibrationType = CalibrationType.CheckerBoard;
                         }
                         else if (ext == CalibrationFileHelper.NPointFileExt)
                         {

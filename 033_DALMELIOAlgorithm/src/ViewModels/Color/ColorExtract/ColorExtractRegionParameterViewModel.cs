@@ -2,22 +2,17 @@ using System.Linq;
 using System.Collections.ObjectModel;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Color;
-using DALMELIO.Algorithm.ViewModels.Stoper;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Get.SDK.Core.Server.LinkRobot;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.ZalnovioId;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.VisionFramework.Engine;
-using DALMELIO.Models.Base.ZalnovioId.AtomParameter.Color;
 using DALMELIO.Presentation.ViewModels.Common;
 using System;
 using DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract;
@@ -247,7 +242,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorExtract
             if(_roiSetting.MatchRegion == MatchRegion.Rect)
             {
                 _regionItem.RectROI = _roiSetting.ROI.ToGeometry() as VPRectAffine;
-                _regionItem.RegionType = WelmeFen.DalreNo_Enum_RegionType.Rect;
+                _regionItem.RegionType = WelmeFen.DalreNo_Enum_RegionType.Rectangle;
             }
             else
             {

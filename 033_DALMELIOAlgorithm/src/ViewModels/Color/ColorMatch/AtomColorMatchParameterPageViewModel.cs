@@ -11,7 +11,6 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Interfaces;
-using DALMELIO.Presentation.Contracts;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Property;
 

@@ -11,8 +11,6 @@ using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Core.Interface.Zalnovio;
-using DALMELIO.Core.GeometryData;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure.ViewModels;
@@ -296,12 +294,12 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorMatch
             if (_parameter.ROISetting.MatchRegion == MatchRegion.Rect)
             {
                 _parameter.RegionParameter.RectROI = _parameter.ROISetting.ROI.ToGeometry() as VPRectAffine;
-                _parameter.RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.DalreNo_REGION_TYPE_RECT2;
+                _parameter.RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
             }
             else
             {
                 _parameter.RegionParameter.CircleROI = _parameter.ROISetting.ROI.ToGeometry() as VPCircle;
-                _parameter.RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.DalreNo_REGION_TYPE_CIRCLE;
+                _parameter.RegionParameter.RegionType = WelmeFen.DalreNo_Enum_RegionType.Circle;
             }
 
             // The region parameter is passed by ref, so the atom may replace the object. Color and

@@ -6,7 +6,6 @@ using DALMELIO.Algorithm.Models.Color;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.Color;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Services.Zalnovio;
@@ -53,7 +52,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ConvertImage
                     Setting.Parameter.ConvertImageType = (DalreNo_Enum_ConvertImageType)v;
                     // Show the three weights only when the custom method is chosen, so they follow
                     // every change of method.
-                    rWeightVM.IsVisible = gWeightVM.IsVisible = bWeightVM.IsVisible = DalreNo_Enum_ConvertImageType.UserDef == (DalreNo_Enum_ConvertImageType)v;
+                    rWeightVM.IsVisible = gWeightVM.IsVisible = bWeightVM.IsVisible = DalreNo_Enum_ConvertImageType.WeightedRGB == (DalreNo_Enum_ConvertImageType)v;
                 }, () => Setting.Parameter.ConvertImageType);
 
             _parameterPageVM.Items.Add(convertImageTypeVM);
@@ -64,7 +63,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ConvertImage
 
             // Apply the same visibility rule once for the stored method, since the chooser's
             // setter runs only when the user changes it.
-            rWeightVM.IsVisible = gWeightVM.IsVisible = bWeightVM.IsVisible = DalreNo_Enum_ConvertImageType.UserDef == Setting.Parameter.ConvertImageType;
+            rWeightVM.IsVisible = gWeightVM.IsVisible = bWeightVM.IsVisible = DalreNo_Enum_ConvertImageType.WeightedRGB == Setting.Parameter.ConvertImageType;
 
             PageVMs.Add(_basicPageVM);
             PageVMs.Add(_parameterPageVM);

@@ -2,12 +2,9 @@ using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Core.Extensions;
-using DALMELIO.Infrastructure.Logger;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Controls.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 
@@ -162,16 +159,16 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.OCR
        
         /// <summary>
         /// Stores the mode and shows the locate model and the three detection editors only for
-        /// OcrWorkMode.cpu; every other mode hides them.
+        /// OcrWorkMode.LocateAndRecognize; every other mode hides them.
         /// </summary>
         public void UpdateWorkMode(OcrWorkMode mode)
         {
             this._setting.MyOcrWorkMode = mode;
 
-            this.DLLocateModelPathVM.IsVisible = mode == OcrWorkMode.cpu;
-            this.DetThresholdVM.IsVisible = mode == OcrWorkMode.cpu;
-            this.DetBoxThresholdVM.IsVisible = mode == OcrWorkMode.cpu;
-            this.DetUnclipRatioVM.IsVisible = mode == OcrWorkMode.cpu;
+            this.DLLocateModelPathVM.IsVisible = mode == OcrWorkMode.LocateAndRecognize;
+            this.DetThresholdVM.IsVisible = mode == OcrWorkMode.LocateAndRecognize;
+            this.DetBoxThresholdVM.IsVisible = mode == OcrWorkMode.LocateAndRecognize;
+            this.DetUnclipRatioVM.IsVisible = mode == OcrWorkMode.LocateAndRecognize;
 
         }
         #endregion

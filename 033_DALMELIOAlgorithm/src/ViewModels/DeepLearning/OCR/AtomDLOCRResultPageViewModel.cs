@@ -57,7 +57,7 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.OCR
             this._atom.GetResult(out List<TextBlockReal> rets);
             // The list is bound to the view, so it is replaced on the main dispatcher; Clear then
             // AddRange makes the shown list match only the latest result.
-            ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Background, new Action(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() =>
             {
                 OCRResult.Clear();
                OCRResult.AddRange(rets);

@@ -3,12 +3,9 @@ using DALMELIO.Algorithm.Models.DeepLearning;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Core.Extensions;
-using DALMELIO.Infrastructure.Logger;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Controls.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 

@@ -51,7 +51,7 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.Segment
             this._atom.GetResult(out List<SegBlock> rets);
             // The bound collection is only touched on the main dispatcher at background priority;
             // it is cleared first so only the latest run's regions remain.
-            ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Background, new Action(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() =>
             {
                 SegmentResult.Clear();
                SegmentResult.AddRange(rets);

@@ -53,7 +53,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindCircle
             {
                 // Second polarity and pair width apply only to pair mode, so their first
                 // visibility follows the stored mode.
-                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Pair
+                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair
             };
             Items.Add(_edgePolarity2VM);
 
@@ -64,7 +64,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindCircle
                 InputControl = NumbericInputControlEnum.NumericUpDown,
                 NumberOfDigits = 3,
                 MinValue = 0,
-                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Pair
+                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair
             };
             Items.Add(_edgePairWidthVM);
 
@@ -114,12 +114,12 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindCircle
         private void _edgeVM_SelectItemChanged(object sender, EventArgs e)
         {
             var type = (DalreNo_Enum_LineLocationTool_EdgeMode)(_edgeModeVM.SelectedItem).Value;
-            if(type==DalreNo_Enum_LineLocationTool_EdgeMode.Simple)
+            if(type==DalreNo_Enum_LineLocationTool_EdgeMode.SingleEdge)
             {
                 _edgePolarity2VM.IsVisible = false;
                 _edgePairWidthVM.IsVisible = false;
             }
-            else if(type == DalreNo_Enum_LineLocationTool_EdgeMode.Pair)
+            else if(type == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair)
             {
                 _edgePolarity2VM.IsVisible = true;
                 _edgePairWidthVM.IsVisible = true;

@@ -44,7 +44,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
                 v => parameter.EdgeTransation2 = (DalreNo_Enum_CaliperTool_SingleEdgeTransition)v,
                 () => parameter.EdgeTransation2)
             {
-                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Pair
+                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair
             };
             Items.Add(_edgePolarity2VM);
          
@@ -54,7 +54,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
             _edgePairWidthVM = new DoubleTextBoxHeaderViewModel("Atom.Algorithm2D.EdgePairWidth",
                v => parameter.EdgePairWidth = (float)v, () => parameter.EdgePairWidth)
             {
-                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Pair
+                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair
             };
             _edgePairWidthVM.InputControl = DALMELIO.Presentation.ViewModels.Property.NumbericInputControlEnum.UpDown;
             _edgePairWidthVM.NumberOfDigits = 3;
@@ -92,7 +92,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
                 v => parameter.SwitchPoint = (DalreNo_Enum_CaliperTool_SwitchPoint)v,
                 () => parameter.SwitchPoint)
             {
-                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Single
+                IsVisible = parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.SingleEdge
             };
             Items.Add(_switchPointVM);
             
@@ -106,12 +106,12 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
             // The radio selection is the only place EdgeMode is written; any mode other than
             // Single or Pair leaves the pair controls as they were.
             DalreNo_Enum_LineLocationTool_EdgeMode edgeMode= (DalreNo_Enum_LineLocationTool_EdgeMode)_edgeModeVM.SelectedItem.Value;
-            if (edgeMode==DalreNo_Enum_LineLocationTool_EdgeMode.Single)
+            if (edgeMode==DalreNo_Enum_LineLocationTool_EdgeMode.SingleEdge)
             {
                 _edgePolarity2VM.IsVisible = false;
                 _edgePairWidthVM.IsVisible = false;
             }
-            else if(edgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Pair)
+            else if(edgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.EdgePair)
             {
                 _edgePolarity2VM.IsVisible = true;
                 _edgePairWidthVM.IsVisible = true;
@@ -120,7 +120,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
             Parameter.EdgeMode = edgeMode;
             // Visibility is read back from Parameter after the write, so it matches the stored
             // mode.
-            _switchPointVM.IsVisible = Parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.Single;
+            _switchPointVM.IsVisible = Parameter.EdgeMode == DalreNo_Enum_LineLocationTool_EdgeMode.SingleEdge;
         }
 
         protected override void OnClean()

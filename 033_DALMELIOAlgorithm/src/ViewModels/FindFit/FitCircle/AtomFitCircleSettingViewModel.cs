@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DALMELIO.Algorithm.Models.FindFit;
-using DALMELIO.Algorithm.ViewModels.Common;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitCircle;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitLine;

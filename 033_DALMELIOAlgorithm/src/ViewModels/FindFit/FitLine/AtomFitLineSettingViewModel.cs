@@ -1,5 +1,4 @@
 using DALMELIO.Algorithm.Models.FindFit;
-using DALMELIO.Algorithm.ViewModels.Common;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit;
 using DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitLine;
 using DALMELIO.Presentation.Controls;

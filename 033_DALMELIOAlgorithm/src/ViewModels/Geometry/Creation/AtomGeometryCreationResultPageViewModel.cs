@@ -1,5 +1,4 @@
 using DALMELIO.Core;
-using DALMELIO.Infrastructure.Control;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;

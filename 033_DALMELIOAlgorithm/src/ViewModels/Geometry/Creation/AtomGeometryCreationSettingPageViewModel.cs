@@ -1,7 +1,6 @@
 using System;
 using DALMELIO.Core;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Infrastructure.Control;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Infrastructure.Utilities;

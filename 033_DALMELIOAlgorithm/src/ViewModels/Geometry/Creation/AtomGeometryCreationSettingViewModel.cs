@@ -3,16 +3,15 @@ using System.ComponentModel;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.UI;
 using DALMELIO.Presentation.ViewModels.Record;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.Common;
 using System.Windows;
 using System.Collections.Generic;
-using DALMELIO.Infrastructure.Control;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Algorithm.Models.Geometry;
+using DALMELIO.Algorithm.Models;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.Creation
 {
@@ -45,7 +44,7 @@ namespace DALMELIO.Algorithm.ViewModels.Geometry.Creation
         protected override void OnClean()
         {
             base.OnClean();
-            _atom.StatusChanged -= new EventHandler<EventArgs>(this._atom_StatusChanged);
+            _atom.StatusChanged -= new EventHandler(this._atom_StatusChanged);
             PageVMs.Foreach(x => x.Clean());
         }
         #endregion Clean
@@ -99,7 +98,7 @@ namespace DALMELIO.Algorithm.ViewModels.Geometry.Creation
 
             UpdateResultRecord();
             this.SelectedPageVM = this.SettingPageVM;
-            _atom.StatusChanged += new EventHandler<EventArgs>(this._atom_StatusChanged);
+            _atom.StatusChanged += new EventHandler(this._atom_StatusChanged);
         }
 
         private void _atom_StatusChanged(object sender, EventArgs e)

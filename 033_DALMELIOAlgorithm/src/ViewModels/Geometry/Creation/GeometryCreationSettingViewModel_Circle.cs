@@ -1,7 +1,6 @@
 using DALMELIO.Core.Geometry;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.SelectableGraphics;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Models.Base.Specific.Procedure;
 

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.Property;
+using DALMELIO.Algorithm.Models;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.Distance
 {

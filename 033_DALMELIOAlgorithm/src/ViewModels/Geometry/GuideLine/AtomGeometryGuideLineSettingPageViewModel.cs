@@ -1,13 +1,10 @@
 using System;
 using System.Windows;
 using System.Windows.Media;
-using DALMELIO.Algorithm.Models.Action;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.Common.Services;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.ROI;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.GuideLine
 {

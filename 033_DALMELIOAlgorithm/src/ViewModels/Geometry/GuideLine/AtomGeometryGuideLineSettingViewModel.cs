@@ -1,6 +1,5 @@
 using System;
 using DALMELIO.Algorithm.Models;
-using DALMELIO.Algorithm.Models.Action;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Infrastructure.Utilities;
 

@@ -3,7 +3,6 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.ROI;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.GuideLine
 {

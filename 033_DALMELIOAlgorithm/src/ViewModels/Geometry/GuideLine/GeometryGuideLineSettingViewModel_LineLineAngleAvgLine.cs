@@ -1,7 +1,6 @@
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.ROI;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.GuideLine
 {

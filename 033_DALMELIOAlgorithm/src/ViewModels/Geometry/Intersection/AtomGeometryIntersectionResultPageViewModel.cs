@@ -1,5 +1,4 @@
 using DALMELIO.Algorithm.Models.Geometry;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Record;

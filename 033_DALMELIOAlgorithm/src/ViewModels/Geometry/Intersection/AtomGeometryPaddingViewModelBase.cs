@@ -1,13 +1,13 @@
 using System;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
+using DALMELIO.Algorithm.Models;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.Intersection
 {

@@ -1,22 +1,6 @@
 using DALMELIO.Algorithm.Models.Geometry;
-using DALMELIO.Presentation.ViewModels.Graphics;
-using DALMELIO.Presentation.ViewModels.Graphics2D.Algorithms;
-using DALMELIO.Presentation.ViewModels.Python;
-using DALMELIO.Presentation.ViewModels.Result;
-using DALMELIO.Algorithm.Models.Measure;
-using DALMELIO.Models.Primit2D.Measure;
 using DALMELIO.Algorithm;
-using DALMELIO.Models.Primit2D.Algorithms;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Primit2D.Shapes;
-using DALMELIO.Models.Primit2D.Lines;
-using DALMELIO.Models.Enums;
-using DALMELIO.Models.Attributes.Property;
-using DALMELIO.Algorithm.Interfaces;
-using DALMELIO.Presentation.ViewModels.Language;
-using DALMELIO.Algorithm.Interfaces.DataSource;
-using DALMELIO.Algorithm.Interfaces.OutputTools;
-using static DALMELIO.Algorithm.Models.Geometry.GeometryIntersectionSetting;
 using DALMELIO.Presentation.ViewModels.Property;
 
 namespace DALMELIO.Algorithm.ViewModels.Geometry.Intersection

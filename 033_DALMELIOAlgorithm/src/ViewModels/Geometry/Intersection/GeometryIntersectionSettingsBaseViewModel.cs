@@ -1,7 +1,5 @@
 using DALMELIO.Algorithm.Models.Geometry;
-using DALMELIO.Infrastructure.Extensions.Midifier;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Base;
 using DALMELIO.Models.Base.Specific.IO;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels;

@@ -493,7 +493,7 @@ namespace DALMELIO.Algorithm.ViewModels.HMI.Record
             var type = IDHelper.GetIdType(sourceId);
             switch (type)
             {
-                case IdType.AtomOutput:
+                case IdType.Atom:
                     if (IDHelper.ExtractParentId(sourceId, out string parentId))
                     {
                         var atom = flowService.FlowPageSet.GetAtom(parentId);
@@ -521,7 +521,7 @@ namespace DALMELIO.Algorithm.ViewModels.HMI.Record
                         itemName = variableItem.Name;
                     }
                     break;
-                case IdType.RecipeTemplate:
+                case IdType.Recipe:
                     if (IDHelper.ExtractParentId(sourceId, out string recipeId))
                     {
                         var template = ServiceManager.Instance.GetService<IRecipeService>().Templates
@@ -532,7 +532,7 @@ namespace DALMELIO.Algorithm.ViewModels.HMI.Record
                         }
                     }
                     break;
-                case IdType.System:
+                case IdType.SystemVariable:
                     var systemVariableItem = ServiceManager.Instance.GetService<ISystemVariableService>().GetItemById(sourceId);
                     if (systemVariableItem != null)
                     {

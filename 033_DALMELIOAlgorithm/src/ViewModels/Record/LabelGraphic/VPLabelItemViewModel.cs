@@ -405,13 +405,13 @@ namespace DALMELIO.Algorithm.ViewModels.Record.LabelGraphic
         {
             // A change in the first content item resizes the text area, so X and Y are raised
             // again to redraw the label in the right place.
-            if (mode == LabelItemChangedMode.FIRSTCONTENTCHANGED)
+            if (mode == LabelItemChangedMode.FirstContentChanged)
             {
                 //第一项改变时候 会导致文字区域一直变化 导致位置变化
                 LabelROIVM.XVM.RaiseValue();
                 LabelROIVM.YVM.RaiseValue();
             }
-            else if (mode == LabelItemChangedMode.SELECTED)
+            else if (mode == LabelItemChangedMode.Selected)
             {
                 Selected?.Invoke(this, null);
             }

@@ -1,12 +1,10 @@
 using OpenCvSharp;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Tools3D.AnglePlanePlane;
-using DALMELIO.Algorithm.ViewModels.Common;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.RefGeometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Presentation.ViewModels.Record;
 using static DALMELIO.Presentation.ViewModels.Common.Reference.AtomRefItemControlViewModel;

@@ -11,9 +11,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Forms;
-using DALMELIO.Algorithm.Models.Interface.Calibrations;
 using System.IO;
-using DALMELIO.Algorithm.Models.Tools3D.PointCloudGeneration3D;
 
 namespace DALMELIO.Algorithm.ViewModels.Tools3D.MergePyramid
 {

@@ -80,8 +80,8 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
         /// </summary>
         private void OnAlgorithmMethoudChanged()
         {
-            RmsThresholdVM.IsVisible = MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.RANSAC;
-            OutlierRatioVM.IsVisible = MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.LMedS || MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.MLESAC;
+            RmsThresholdVM.IsVisible = MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.OptimizeRMS;
+            OutlierRatioVM.IsVisible = MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.TrimRMSByDistance || MySetting.AlgorithmMethoud == Ellevel3D_Enum_FitPlane_FitMethod.TrimRMSByZeroPlane;
 
         }
 

@@ -97,11 +97,11 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
             RefPointsModeVM.SetGeometryVisibility(false);
             switch (MySetting.DataSource)
             {
-                case EstimatorDataSource.SingelRoi:
+                case EstimatorDataSource.FromROI:
                     this.SelectedPlaneEstimatorModeVM = SingelRoiModeVM;
                     break;
 
-                case EstimatorDataSource.RefPoints:
+                case EstimatorDataSource.FromPoints:
                     this.SelectedPlaneEstimatorModeVM = RefPointsModeVM;
                     break;
 

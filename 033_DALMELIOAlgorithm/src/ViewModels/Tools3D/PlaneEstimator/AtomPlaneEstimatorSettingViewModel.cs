@@ -3,9 +3,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
     using System.Collections.Generic;
     using DALMELIO.Algorithm.Models;
     using DALMELIO.Algorithm.Models.Tools3D.PlaneEstimator;
-    using DALMELIO.Algorithm.Wrapper.Tool.MatchRegion;
     using DALMELIO.Core;
-    using DALMELIO.Models.Base.Procedure;
     using DALMELIO.Models.Base.Specific.Procedure;
 
 

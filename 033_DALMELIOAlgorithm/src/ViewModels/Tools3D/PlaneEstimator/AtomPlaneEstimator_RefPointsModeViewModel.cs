@@ -4,7 +4,6 @@ using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Shell;
 
 namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
 {
@@ -135,10 +134,10 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
             // unchanged, which is null on first call and makes SetGeometryVisibility throw.
             switch (MySetting.InputMode)
             {
-                case PointsInputMode.Input:
+                case PointsInputMode.InputXY:
                     SelectedPointsCollectionVM = InputPointsCollectionVM;
                     break;
-                case PointsInputMode.Reference:
+                case PointsInputMode.ReferencePoint:
                     SelectedPointsCollectionVM = ReferencePointCollectionVM;
                     break;
             }

@@ -91,14 +91,14 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
             RPoint = point;
             RPointVM = new RefPointRegionViewModel(MyAtom, point);
 
-            RPointVM.WidthVM.DataSourceFilter = DataSource.Custom;
-            RPointVM.HeightVM.DataSourceFilter = DataSource.Custom;
+            RPointVM.WidthVM.DataSourceFilter = DataSource.Manual;
+            RPointVM.HeightVM.DataSourceFilter = DataSource.Manual;
 
             RPointVM.WidthVM.CustomValue = point.Width.CustomValue;
             RPointVM.HeightVM.CustomValue = point.Height.CustomValue;
 
-            RPointVM.XVM.DataSourceFilter = DataSource.Custom;
-            RPointVM.YVM.DataSourceFilter = DataSource.Custom;
+            RPointVM.XVM.DataSourceFilter = DataSource.Manual;
+            RPointVM.YVM.DataSourceFilter = DataSource.Manual;
         }
 
 

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.Tools3D.PyramidCalibration;
-using DALMELIO.Algorithm.Wrapper.Tool.MatchRegion;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Base.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Controls.ROI;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.Magnifier;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Presentation.ViewModels.Record;
-using DALMELIO.Presentation.ViewModels.Reference;
 
 namespace DALMELIO.Algorithm.ViewModels.Tools3D.PyramidCalibration
 {

@@ -148,5 +148,44 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.NPoint
     public class NPointTool : VPToolBase
     {
         protected override DalreNo_Enum_ToolType Type => DalreNo_Enum_ToolType.NPoint2NPointTool;
+
+        /// <summary>
+        /// Calibrates the transform from the source points to the target points, pairing them by
+        /// index, and reads its RMS. Every failed native step returns false with its code.
+        /// </summary>
+        public unsafe bool Calibrate(NPointParameter parameter, out NPointResult result, out string errorCode)
+        {
+            result = new NPointResult { SrcPoints = parameter.SrcPoints, DstPoints = parameter.DstPoints };
+            var srcPoints = parameter.SrcPoints.Select(p => new DalreNo_Structure_Point { X = (float)p.X, Y = (float)p.Y }).ToArray();
+            var dstPoints = parameter.DstPoints.Select(p => new DalreNo_Structure_Point { X = (float)p.X, Y = (float)p.Y }).ToArray();
+            fixed (DalreNo_Structure_Point* src = srcPoints, dst = dstPoints)
+            {
+                var nativeParameter = new DalreNo_Structure_NPoint2NPointTool_Parameter
+                {
+                    SrcPointsPtr = src,
+                    DstPointsPtr = dst,
+                    PointCount = Math.Min(srcPoints.Length, dstPoints.Length),
+                };
+                if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, (long)&nativeParameter, LogFunc), out errorCode)
+                    || !Check(BasicFunctions.DalreNo_Function_CalibrationAndCreateNode(toolPtr, LogFunc), out errorCode))
+                {
+                    return false;
+                }
+            }
+            var transform = new DalreNo_Structure_TransformMatrix();
+            if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transform, LogFunc), out errorCode))
+            {
+                return false;
+            }
+            result.Transform = DALRENOHelper.StructureToVPTransform(transform);
+            long resultHandle = 0;
+            if (!Check(BasicFunctions.DalreNo_Function_GetToolResults(toolPtr, ref resultHandle, LogFunc), out errorCode))
+            {
+                return false;
+            }
+            result.RMS = ((DalreNo_NPoint2NPointTool_Result*)resultHandle)->Rms;
+            BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultHandle);
+            return true;
+        }
     }
 }

@@ -169,6 +169,29 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
         }
 
         /// <summary>
+        /// Like GetLinearPoints, but the engine spreads the pointNum benchmarks as quantization
+        /// steps.
+        /// </summary>
+        public unsafe bool GetQuantizationPoints(IVPImage image, VPRectAffine roi, int pointNum, out List<PixelMapData> benchMarks, out string errorCode)
+        {
+            long ptr = 0;
+            int count = 0;
+            benchMarks = new List<PixelMapData>();
+            if (!_doInitTool(image, roi, out errorCode)
+                || !Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_SetQuantization(toolPtr, pointNum, LogFunc), out errorCode)
+                || !Check(WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_StandardPoints(toolPtr, ref ptr, ref count, LogFunc), out errorCode))
+            {
+                return false;
+            }
+            var points = (DalreNo_Structure_PixelMapTool_StandardPoint*)(void*)(IntPtr)ptr;
+            for (int i = 0; i < count; i++)
+            {
+                benchMarks.Add(new PixelMapData { Index = i, SourceGreyValue = points[i].AbsoluteInput, TargetGreyValue = points[i].AbsoluteOutput });
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Shared setup: only 8-bit grey or 16-bit range input is accepted, and with no roi an
         /// empty region list is sent.
         /// </summary>

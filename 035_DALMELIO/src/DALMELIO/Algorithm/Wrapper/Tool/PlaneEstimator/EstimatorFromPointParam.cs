@@ -12,6 +12,23 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PlaneEstimator
         [TranslaterDescription("Atom.Algorithm2D.PlaneEstimator.EstimatorFromPointParam.Mean")]
         Mean,
         [TranslaterDescription("Atom.Algorithm2D.PlaneEstimator.EstimatorFromPointParam.Pixel")]
-        Pixel
+        Pixel,
+
+        // Point-region kinds the plane-estimator views and atom switch on; not offered as
+        // choices.
+        [NoneEnumerating]
+        Ignore,
+        [NoneEnumerating]
+        Include,
+        [NoneEnumerating]
+        Mark,
+        [NoneEnumerating]
+        LSF,
+        [NoneEnumerating]
+        OutsideSurface,
+        [NoneEnumerating]
+        CenterPoint,
+        [NoneEnumerating]
+        InsideSurface
     }
 }
