@@ -163,7 +163,7 @@ namespace DALMELIO.Algorithm
             ServiceManager.Instance.GetService<IThemeManager>().AddPluginResources("AlgorithmImplement2DPlugin",
                new List<Uri>
                 {
-                    new Uri("pack://application:,,,/VP.Algorithm;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute),
+                    new Uri("pack://application:,,,/DALMELIO.Algorithm;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute),
                 });
 
             // Creators are keyed by string. The same atom class is registered under several keys,

@@ -13,6 +13,7 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Algorithm.ViewModels.PMAlignConfirm;
 
 namespace DALMELIO.Algorithm.Models.PMAlignConfirm
 {

@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+using DALMELIO.Presentation.Controls.Primitives;
 
 namespace DALMELIO.Algorithm.UserControls.Color
 {

@@ -5,6 +5,7 @@ using DALMELIO.Infrastructure;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.Controls.CustomControls;
+using DALMELIO.Presentation.Controls.Primitives;
 
 
 namespace DALMELIO.Algorithm.UserControls.Record.LabelGraphic
