@@ -1,0 +1,38 @@
+/* Stand-in for the platform's native vision engine that 035 (DALMELIO.Algorithm.Wrapper) P/Invokes
+   (Vision2D_Interface_C.dll and its siblings; DALMELIO.Algorithm.Wrapper.dll.config maps them to
+   this libVisionEngine.so on Mono), for Linux/Mono runs of the algorithm atoms of 033: only what
+   creating, running and releasing the atoms the tests run calls. A tool gets a handle and its image,
+   regions and settings are accepted; there is no engine behind it, so every compute reports the
+   library's failure code (-1), which the wrapper turns into the atom's error. Signatures follow
+   035's DllImports (a C# ref is a pointer here). */
+#include <stdint.h>
+
+typedef void (*LogFunction)(int64_t c);
+
+typedef struct { int32_t Type; int64_t ToolHandle; } ToolPtr;   /* ToolPtr and ELToolPtr_Advanced */
+typedef struct { uint8_t *Data; int32_t Size; } String;
+
+#define ENGINE_FAILED (-1)
+
+static int64_t lastHandle = 0;
+
+/* Tool life: each tool gets its own non-zero handle; release clears the caller's handle. */
+static int32_t initialize(ToolPtr *tool) { tool->ToolHandle = __atomic_add_fetch(&lastHandle, 1, __ATOMIC_SEQ_CST); return 0; }
+static void release(ToolPtr *tool) { tool->ToolHandle = 0; }
+
+int32_t DalreNo_Function_InitializeTool(ToolPtr *tool) { return initialize(tool); }
+void DalreNo_Function_ReleaseTool(ToolPtr *tool) { release(tool); }
+int32_t DalreNo_Function_InitializeTool_Decoder(ToolPtr *tool) { return initialize(tool); }
+void DalreNo_Function_ReleaseTool_Decoder(ToolPtr *tool) { release(tool); }
+/* The classification (EL) tool also reports its start-up state, 0 for usable. */
+int32_t DalreNo_Function_InitializeELTool_Advanced(String toolName, const char *workDir, int32_t kernel, int32_t *state, ToolPtr *tool, int32_t mode)
+{
+    (void)toolName; (void)workDir; (void)kernel; (void)mode;
+    *state = 0;
+    return initialize(tool);
+}
+void DalreNo_Function_ReleaseELTool_Advanced(ToolPtr *tool) { release(tool); }
+
+/* The 3D tools load the engine's table of error texts when they are created. */
+int32_t Ellevel_UNIVERSAL_Function_LoadExceptionTable(const uint8_t *path) { (void)path; return 0; }
+int32_t DalreNo_Function_SetLogFunction(int64_t toolHandle, LogFunction log) { (void)toolHandle; (void)log; return 0; }

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Models.Base.Specific.HMI;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.SystemServices;
+using DALMELIO.Services.Zalnovio;
+using DALMELIO.Windows.Infrastructure;
+using Moq;
+
+namespace DALMELIO.Algorithm.Tests
+{
+    /// <summary>
+    /// The engine's services as the plugin finds them, and the plugin initialized once against
+    /// them. The atom factory records what the plugin registers.
+    /// </summary>
+    internal sealed class Engine
+    {
+        public static Engine Instance { get; } = new Engine();
+
+        public Dictionary<string, Func<string, IAtom>> AtomCreators { get; } = new Dictionary<string, Func<string, IAtom>>();
+
+        public Dictionary<Type, Func<IAtom, IAtomSettingViewModel>> SettingViewModels { get; } = new Dictionary<Type, Func<IAtom, IAtomSettingViewModel>>();
+
+        public List<Uri> Resources { get; } = new List<Uri>();
+
+        private Engine()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            // The pack: scheme of the resource URIs, which a WPF application registers.
+            _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
+            Register<ITypeService>(new TypeService());
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                Register<IReferencedDataService>(new ReferencedDataService());
+
+            // The system settings answer every parameter with its default.
+            var settings = new Mock<ISystemSettingManager>();
+            settings.Setup(m => m.GetParameterValue(It.IsAny<string>(), It.IsAny<string>())).Returns<string, string>((name, value) => value);
+            Register(settings.Object);
+
+            // No licence: every feature reads 0 and the algorithms run in evaluation mode.
+            Register(new Mock<ILicenseService>().Object);
+
+            // The open solution's folder, where atoms keep their files.
+            var solution = new Mock<IZalnovioService>();
+            solution.Setup(z => z.ZalnovioFolder).Returns(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AlgorithmTests"));
+            Register(solution.Object);
+
+            var theme = new Mock<IThemeManager>();
+            theme.Setup(t => t.AddPluginResources(It.IsAny<string>(), It.IsAny<IEnumerable<Uri>>()))
+                 .Callback<string, IEnumerable<Uri>>((name, uris) => Resources.AddRange(uris));
+            Register(theme.Object);
+
+            var vmFactory = new Mock<IAtomSettingViewModelCreatorFactory>();
+            vmFactory.Setup(f => f.RegisterViewModelCreator(It.IsAny<Type>(), It.IsAny<Func<IAtom, IAtomSettingViewModel>>(), It.IsAny<Func<IAtom, string>>()))
+                     .Callback<Type, Func<IAtom, IAtomSettingViewModel>, Func<IAtom, string>>((type, creator, template) => SettingViewModels[type] = creator);
+            var atoms = new Mock<IAtomFactoryManager>();
+            atoms.Setup(a => a.AtomSettingVMCreatorFactory).Returns(vmFactory.Object);
+            atoms.Setup(a => a.RegisterCreator(It.IsAny<string>(), It.IsAny<Func<string, IAtom>>()))
+                 .Callback<string, Func<string, IAtom>>((key, creator) => AtomCreators[key] = creator);
+            Register(atoms.Object);
+
+            var hmi = new Mock<IHMIFactoryManager>();
+            hmi.Setup(h => h.HMIVMCreatorFactory).Returns(new Mock<IHMIViewModelCreatorFactory>().Object);
+            Register(hmi.Object);
+            Register(new Mock<IPreviewService>().Object);
+
+            new AlgorithmImplementPlugin().Initialize();
+        }
+
+        private static void Register<T>(T service)
+        {
+            ServiceManager.Instance.RegisterService(typeof(T), service);
+        }
+    }
+}
