@@ -43,6 +43,12 @@ namespace DALMELIO.Algorithm.Tests
             settings.Setup(m => m.GetParameterValue(It.IsAny<string>(), It.IsAny<string>())).Returns<string, string>((name, value) => value);
             Register(settings.Object);
 
+            // The program's image service, as far as bitmaps are made: plain GDI+ bitmaps.
+            var images = new Mock<IImageService>();
+            images.Setup(i => i.CreateBitmap(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<PixelFormat>()))
+                  .Returns<int, int, PixelFormat>((width, height, format) => new BitmapContainer(new System.Drawing.Bitmap(width, height, System.Drawing.Imaging.PixelFormat.Format24bppRgb)));
+            Register(images.Object);
+
             // No licence: every feature reads 0 and the algorithms run in evaluation mode.
             Register(new Mock<ILicenseService>().Object);
 
@@ -71,6 +77,11 @@ namespace DALMELIO.Algorithm.Tests
             Register(new Mock<IPreviewService>().Object);
 
             new AlgorithmImplementPlugin().Initialize();
+        }
+
+        public T Service<T>() where T : class
+        {
+            return ServiceManager.Instance.GetService<T>();
         }
 
         private static void Register<T>(T service)

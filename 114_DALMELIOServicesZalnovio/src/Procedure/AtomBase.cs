@@ -509,9 +509,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 SetErrorInfo(ErrorCodeRunException, ex.Message);
                 result = AtomStatus.Error;
             }
-            var runResult = result == AtomStatus.Successful || result == AtomStatus.Continue;
+            // Atoms report a normal end as Successful, Continue or Normal.
+            var runResult = result == AtomStatus.Successful || result == AtomStatus.Continue || result == AtomStatus.Normal;
             UpdateCommonResultStatus(runResult, startTime, DateTime.Now);
-            Status = result == AtomStatus.Continue ? AtomStatus.Successful : result;
+            Status = runResult ? AtomStatus.Successful : result;
             if (CanSetEvent)
             {
                 ManualResetEvent.Set();

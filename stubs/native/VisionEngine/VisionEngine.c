@@ -36,3 +36,12 @@ void DalreNo_Function_ReleaseELTool_Advanced(ToolPtr *tool) { release(tool); }
 /* The 3D tools load the engine's table of error texts when they are created. */
 int32_t Ellevel_UNIVERSAL_Function_LoadExceptionTable(const uint8_t *path) { (void)path; return 0; }
 int32_t DalreNo_Function_SetLogFunction(int64_t toolHandle, LogFunction log) { (void)toolHandle; (void)log; return 0; }
+
+/* Image, regions and settings are accepted; nothing here uses them. */
+typedef struct { int64_t Data; int32_t Type; int32_t Width; int32_t Height; int32_t Stride; } Image;
+int32_t DalreNo_Function_SetInputImage(int64_t toolHandle, Image image, LogFunction log) { (void)toolHandle; (void)image; (void)log; return 0; }
+int32_t DalreNo_Function_SetRegionParam(int64_t toolHandle, const void *regions, int32_t regionSize, LogFunction log) { (void)toolHandle; (void)regions; (void)regionSize; (void)log; return 0; }
+int32_t DalreNo_Function_SetToolParameter(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return 0; }
+
+/* No engine: the computation fails. */
+int32_t DalreNo_Function_Compute(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return ENGINE_FAILED; }

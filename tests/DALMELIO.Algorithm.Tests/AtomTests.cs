@@ -1,0 +1,111 @@
+using System;
+using System.Linq;
+using System.Xml.Linq;
+using DALMELIO.Algorithm.Models;
+using DALMELIO.Algorithm.Models.BlobEx;
+using DALMELIO.Algorithm.Models.Fixture;
+using DALMELIO.Algorithm.Models.Histogram;
+using DALMELIO.Core;
+using DALMELIO.Core.Image;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
+using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Procedure;
+using Xunit;
+
+namespace DALMELIO.Algorithm.Tests
+{
+    /// <summary>
+    /// Atoms made by the keys the plugin registers, run as the engine runs them on images the
+    /// tests build.
+    /// </summary>
+    public class AtomTests
+    {
+        private static T NewAtom<T>(string key) where T : AtomBase
+        {
+            var atom = (T)Engine.Instance.AtomCreators[key](key);
+            atom.InitAtom(null, 0);
+            return atom;
+        }
+
+        /// <summary>
+        /// Points the atom's input image at the output "Image" of another atom holding the image.
+        /// </summary>
+        private static void SetInput(AtomBase atom, RefItem<IVPImage> input, IVPImage image)
+        {
+            var source = new OutputItem($"ATOM_{Guid.NewGuid():N}_Output_1", "Image", true, typeof(IVPImage), image);
+            ServiceManager.Instance.GetService<IReferencedDataService>().AddItem(source);
+            atom.Setting.SetReference(input, source.Id, "Image");
+            input.IsReferenceMode = true;
+        }
+
+        [Fact]
+        public void Fixture_AttachesTheCoordinateAsANewSpaceOfACopyOfTheImage_AndNeedsASpaceName()
+        {
+            var atom = NewAtom<AtomFixture>("Algorithm.CoordinateTransform");
+            var setting = (AtomFixtureSetting)atom.Setting;
+            var image = new VPImage8Gray(100, 80);
+            SetInput(atom, setting.InputImage, image);
+            var origin = (RefCoordinate)setting.FixtureROISetting.ROI;
+            origin.X.CustomValue = 30.0;
+            origin.Y.CustomValue = 20.0;
+            origin.Rotation.CustomValue = 90.0;
+            setting.FixturedSpaceName.CustomValue = "Part";
+
+            Assert.True(atom.Run(false));
+            var fixtured = (IVPImage)atom.OutputItems.GetValueByName(AtomFixture.SegTransformImage);
+            Assert.NotSame(image, fixtured);
+            Assert.Equal("Root", image.CurrentSpaceName);
+            // The part's x axis runs along the image's y axis from (30, 20).
+            fixtured.GetTransform("Root", fixtured.CurrentSpaceName).Transform(30, 25, out double x, out double y);
+            Assert.Equal(5, x, 6);
+            Assert.Equal(0, y, 6);
+            Assert.Equal(90.0, atom.OutputItems.GetValueByName(AtomFixture.SegRotation));
+
+            setting.FixturedSpaceName.CustomValue = "";
+            Assert.False(atom.Run(false));
+            Assert.Equal(0x004110E2, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+        }
+
+        [Fact]
+        public void Histogram_EndsInItsOwnFailure_WhenTheEngineCannotCompute()
+        {
+            var atom = NewAtom<AtomHistogram>("Algorithm2D_VPImage.Histogram");
+            SetInput(atom, ((AtomAlgoSettingBase)atom.Setting).InputImage, new VPImage8Gray(16, 16));
+
+            Assert.False(atom.Run(false));
+            // The stand-in engine answers -1, which the wrapper reports as its code.
+            Assert.Equal(-1, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            Assert.Equal(0, atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMaximum));
+            Assert.True(double.IsNaN((double)atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMean)));
+        }
+
+        [Fact]
+        public void BlobExSetting_SavesAndLoadsBackItsMasks_AndMasksExportAndImport()
+        {
+            var atom = NewAtom<AtomBlobEx>("Algorithm2D_VPFixture.BlobEx");
+            var setting = (AtomBlobExSetting)atom.Setting;
+            var circle = (RefCircle)setting.AddMask(MatchRegion.Circle).ROI;
+            circle.CenterX.CustomValue = 12.0;
+            circle.Radius.CustomValue = 7.0;
+            setting.AddMask(MatchRegion.Rect);
+            setting.ShowHole = true;
+
+            var loaded = NewAtom<AtomBlobEx>("Algorithm2D_VPFixture.BlobEx");
+            loaded.Deserialize(XElement.Parse(atom.Serialize().ToString()));
+            var loadedSetting = (AtomBlobExSetting)loaded.Setting;
+            Assert.Equal(new[] { MatchRegion.Circle, MatchRegion.Rect }, loadedSetting.MaskROISettings.Select(m => m.MatchRegion).ToArray());
+            var loadedCircle = (RefCircle)loadedSetting.MaskROISettings[0].ROI;
+            Assert.Equal(12.0, loadedCircle.CenterX.CustomValue);
+            Assert.Equal(7.0, loadedCircle.Radius.CustomValue);
+            Assert.True(loadedSetting.ShowHole);
+
+            var other = NewAtom<AtomBlobEx>("Algorithm2D_VPFixture.BlobEx");
+            other.ImportMask(XDocument.Parse(atom.ExportMask().ToString()).Root);
+            Assert.Equal(2, ((AtomBlobExSetting)other.Setting).MaskROISettings.Count);
+            Assert.Equal(7.0, ((RefCircle)((AtomBlobExSetting)other.Setting).MaskROISettings[0].ROI).Radius.CustomValue);
+        }
+    }
+}
