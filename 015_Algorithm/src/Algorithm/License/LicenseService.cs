@@ -654,6 +654,18 @@ namespace Algorithm.License
             return feature_data == 0;
         }
 
+        /// <summary>
+        /// The algorithms run in evaluation mode on a trial licence, which is also what no licence
+        /// reads as, and without that limit on any other.
+        /// </summary>
+        public DALMELIO.Models.Base.Specific.Enums.VPAlgorithmMode VPAlgorithmMode
+        {
+            get
+            {
+                return IsHavingTempLic() ? DALMELIO.Models.Base.Specific.Enums.VPAlgorithmMode.Evaluative : DALMELIO.Models.Base.Specific.Enums.VPAlgorithmMode.Official;
+            }
+        }
+
         // Authentication expired
         private bool IsExpired(Dictionary<int, byte[]> sector_0_Data)
         {
