@@ -6,6 +6,10 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
     [System.Flags]
     public enum DataSource
     {
+        // Sources the algorithm views leave out of their filters.
+        Reference = 256,
+        SelectFlowPage = 512,
+
         Manual = 1,
         Atom = 2,
         Variable = 4,
@@ -13,9 +17,6 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         GroupInput = 16,
         SystemVariable = 32,
         AlgoCntrFlowInput = 64,
-        AlgoCntrFlowVariable = 128,
-        // Sources the algorithm views leave out of their filters.
-        Reference = 256,
-        SelectFlowPage = 512
+        AlgoCntrFlowVariable = 128
     }
 }
