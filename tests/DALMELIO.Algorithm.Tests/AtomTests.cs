@@ -25,9 +25,7 @@ namespace DALMELIO.Algorithm.Tests
     {
         private static T NewAtom<T>(string key) where T : AtomBase
         {
-            var atom = (T)Engine.Instance.AtomCreators[key](key);
-            atom.InitAtom(null, 0);
-            return atom;
+            return (T)Engine.Instance.Atoms.Create(Engine.Tool(key));
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.SystemServices;
 using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Windows.Infrastructure;
 using Moq;
 
@@ -17,15 +18,16 @@ namespace DALMELIO.Algorithm.Tests
 {
     /// <summary>
     /// The engine's services as the plugin finds them, and the plugin initialized once against
-    /// them. The atom factory records what the plugin registers.
+    /// them.
     /// </summary>
     internal sealed class Engine
     {
         public static Engine Instance { get; } = new Engine();
 
-        public Dictionary<string, Func<string, IAtom>> AtomCreators { get; } = new Dictionary<string, Func<string, IAtom>>();
+        /// <summary>The engine's atom factory, which the plugin registers its atoms with.</summary>
+        public AtomFactoryManager Atoms { get; } = new AtomFactoryManager();
 
-        public Dictionary<Type, Func<IAtom, IAtomSettingViewModel>> SettingViewModels { get; } = new Dictionary<Type, Func<IAtom, IAtomSettingViewModel>>();
+        public HMIFactoryManager Hmi { get; } = new HMIFactoryManager();
 
         public List<Uri> Resources { get; } = new List<Uri>();
 
@@ -62,21 +64,18 @@ namespace DALMELIO.Algorithm.Tests
                  .Callback<string, IEnumerable<Uri>>((name, uris) => Resources.AddRange(uris));
             Register(theme.Object);
 
-            var vmFactory = new Mock<IAtomSettingViewModelCreatorFactory>();
-            vmFactory.Setup(f => f.RegisterViewModelCreator(It.IsAny<Type>(), It.IsAny<Func<IAtom, IAtomSettingViewModel>>(), It.IsAny<Func<IAtom, string>>()))
-                     .Callback<Type, Func<IAtom, IAtomSettingViewModel>, Func<IAtom, string>>((type, creator, template) => SettingViewModels[type] = creator);
-            var atoms = new Mock<IAtomFactoryManager>();
-            atoms.Setup(a => a.AtomSettingVMCreatorFactory).Returns(vmFactory.Object);
-            atoms.Setup(a => a.RegisterCreator(It.IsAny<string>(), It.IsAny<Func<string, IAtom>>()))
-                 .Callback<string, Func<string, IAtom>>((key, creator) => AtomCreators[key] = creator);
-            Register(atoms.Object);
-
-            var hmi = new Mock<IHMIFactoryManager>();
-            hmi.Setup(h => h.HMIVMCreatorFactory).Returns(new Mock<IHMIViewModelCreatorFactory>().Object);
-            Register(hmi.Object);
+            Register<IAtomFactoryManager>(Atoms);
+            Register<IHMIFactoryManager>(Hmi);
             Register(new Mock<IPreviewService>().Object);
 
             new AlgorithmImplementPlugin().Initialize();
+        }
+
+        /// <summary>The toolbox entry of a key, "GroupName.Name".</summary>
+        public static ToolInfo Tool(string key)
+        {
+            int dot = key.IndexOf('.');
+            return new ToolInfo { GroupName = key.Substring(0, dot), Name = key.Substring(dot + 1) };
         }
 
         public T Service<T>() where T : class

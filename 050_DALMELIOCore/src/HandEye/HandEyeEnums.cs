@@ -23,7 +23,6 @@ namespace DALMELIO.Core.HandEye
     /// </summary>
     public enum CameraAssemblyMode
     {
-        订正模式,
         None,
         Default,
         Fixed,
@@ -47,7 +46,11 @@ namespace DALMELIO.Core.HandEye
         GantryRobotGantry,
         x,
         y,
-        xy
+        xy,
+
+        // The name a new camera stand starts with: the default mounting, whose N-point steps the
+        // command builder makes.
+        订正模式 = Default,
     }
 
     /// <summary>
@@ -139,12 +142,15 @@ namespace DALMELIO.Core.HandEye
     public enum VisionLibMode
     {
         VpAlgorithmLib,
-        VPAlgorithmService,
-        VP,
-        Algorithm,
         Cognex,
-        VisionPro,
-        GenICam
+        GenICam,
+
+        // Names callers use for the same libraries: the platform's algorithm library (whose
+        // calibration service is IVPAlgorithmService), and the outside vision library.
+        VPAlgorithmService = VpAlgorithmLib,
+        VP = VpAlgorithmLib,
+        Algorithm = VpAlgorithmLib,
+        VisionPro = Cognex,
     }
 
     /// <summary>
