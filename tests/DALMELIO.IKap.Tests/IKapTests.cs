@@ -1,6 +1,11 @@
 using System.Collections.Generic;
 using System.Xml.Linq;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 using static DALMELIO.Ikap.Camera.IKapEnum;
 
@@ -40,13 +45,25 @@ namespace DALMELIO.IKap.Tests
             Assert.Equal("IO", loaded.IKapAreaScanTriggerSource);
         }
 
-        // With no IKap camera present, opening by serial finds none and says so; trigger changes
-        // are refused as the camera is not connected, while the area-scan source list still reads.
+        // The plugin registers its camera under "Camera.IKap" and the device factory creates it
+        // from that key. With no IKap camera present, opening by serial finds none, stays closed
+        // and says so; trigger changes are refused as the camera is not connected, while the
+        // area-scan source list still reads.
         [Fact]
-        public void OpenWithNoCamera_FailsAndTriggerChangesAreRefused()
+        public void Plugin_CameraCreatedFromItsKey_OpenWithNoCamera_FailsAndTriggerChangesAreRefused()
         {
-            var visitor = new IKapCamera().Visitor;
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new IKapPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<IKapCamera>(factory.Create(new ToolInfo { GroupName = "Camera", Name = "IKap" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            var visitor = camera.Visitor;
             Assert.False(visitor.Open("CXP_0_1_SN42"));
+            Assert.False(visitor.IsOpen);
             visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
             Assert.Equal("Cannot Find Camera. Sn:CXP_0_1_SN42", message);
 

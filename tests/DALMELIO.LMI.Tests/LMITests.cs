@@ -1,7 +1,10 @@
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.LMI.Models.Device;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.LMI.Tests
@@ -22,16 +25,26 @@ namespace DALMELIO.LMI.Tests
             Assert.Equal(LMITriggerSource.Encoder, loaded.LMITriggerSource);
         }
 
-        // With no sensor on the network, starting the camera fails and the LMI parameters answer
-        // that the device is not ready.
+        // The plugin registers its sensor under "3D.LMI" and the device factory creates it from
+        // that key: with no sensor on the network, starting fails and leaves it closed, and the LMI
+        // parameters answer that the device is not ready.
         [Fact]
-        public void StartWithNoSensor_FailsAndLmiParametersAreNotReady()
+        public void Plugin_CameraCreatedFromItsKey_StartWithNoSensor_FailsAndLmiParametersAreNotReady()
         {
             TranslateHelper.Initialize("English", new[] { "English" });
-            // The toolbox entry the host gives the camera it creates for "3D.LMI".
-            var visitor = new Camera3DLMI { ToolInfo = new ToolInfo { GroupName = "3D", Name = "LMI" } }.Visitor;
-            visitor.SetParamValue(DeviceParameterEnum.Camera3DIP, "192.0.2.7");
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new LMIPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<Camera3DLMI>(factory.Create(new ToolInfo { GroupName = "3D", Name = "LMI" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            var visitor = camera.Visitor;
+            visitor.SetParamValue(DeviceParameterEnum.Camera3DIP, "127.0.0.1");
             Assert.Equal(ParamResultEnum.FAIL_UNKNOW, visitor.SetParamValue(DeviceParameterEnum.Camera3DStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.Camera3DStart, out bool started);
+            Assert.False(started);
 
             Assert.Equal(ParamResultEnum.LMIDeviceNotReady, visitor.GetParamValue(DeviceParameterEnum.CameraLmi3DTriggerSource, out _));
             Assert.Equal(ParamResultEnum.LMIDeviceNotReady, visitor.GetParamRange(DeviceParameterEnum.Camera3DExposure, out _));

@@ -1,5 +1,10 @@
-using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.MindVision;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 using static DALMELIO.MindVision.MindVisionEnum;
 
@@ -21,6 +26,27 @@ namespace DALMELIO.MindVision.Tests
             loaded.Deserialize(xml);
             Assert.Equal(MVTriggerModeEnum.FrameStart, loaded.TriggerMode);
             Assert.Equal(MVTriggerActivationEnum.FallingEdge, loaded.TriggerActivation);
+        }
+
+        // The plugin registers its camera under "Camera.MindVision" and the device factory
+        // creates it from that key: with no camera attached, opening by serial fails, stays closed
+        // and names the serial.
+        [Fact]
+        public void Plugin_CameraCreatedFromItsKey_OpenWithNoCamera_FailsAndNamesTheSerial()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new MindVisionPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<MindVisionCamera>(factory.Create(new ToolInfo { GroupName = "Camera", Name = "MindVision" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            Assert.False(camera.Visitor.Open("SN42"));
+            Assert.False(camera.Visitor.IsOpen);
+            camera.Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
+            Assert.Equal("Cannot Find Camera. Sn:SN42", message);
         }
 
         // With no camera attached, opening leaves the device closed and a snap ends in the

@@ -1,4 +1,9 @@
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.OPT.Tests
@@ -23,13 +28,24 @@ namespace DALMELIO.OPT.Tests
             Assert.Equal(OPTEnum.OPTEnumTriggerMode.On, loaded.OPTFrameStartTriggerMode);
         }
 
-        // With no OPT camera found, opening by serial fails and says so; trigger parameters are
-        // refused while no camera is connected.
+        // The plugin registers its camera under "Camera.OPT" and the device factory creates it
+        // from that key. With no OPT camera found, opening by serial fails, stays closed and says
+        // so; trigger parameters are refused while no camera is connected.
         [Fact]
-        public void OpenWithNoCamera_FailsAndTriggerParametersAreRefused()
+        public void Plugin_CameraCreatedFromItsKey_OpenWithNoCamera_FailsAndTriggerParametersAreRefused()
         {
-            var visitor = new OPTCamera().Visitor;
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new OPTPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<OPTCamera>(factory.Create(new ToolInfo { GroupName = "Camera", Name = "OPT" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            var visitor = camera.Visitor;
             Assert.False(visitor.Open("[0] U3V: OPT-CC500(SN42)"));
+            Assert.False(visitor.IsOpen);
             visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
             Assert.Equal("Cannot Find Camera. Sn:[0] U3V: OPT-CC500(SN42)", message);
 

@@ -1,8 +1,11 @@
 using System.Reflection;
 using BraveTro;
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.ObvoToSExt.Tests
@@ -10,21 +13,31 @@ namespace DALMELIO.ObvoToSExt.Tests
     public class ObvoToSTests
     {
         /// <summary>
-        /// The camera as the plugin's creator makes it, on a machine without the camera's USB
-        /// driver: no camera is listed, starting fails, and the camera's own parameters answer
-        /// "not connected" while its last-error message stays empty for the engine to fill.
+        /// The plugin registers its camera under "3D.ObvoToS" and the device factory creates it
+        /// from that key, on a machine without the camera's USB driver: no camera is listed,
+        /// starting fails and leaves it closed, and the camera's own parameters answer "not
+        /// connected" while its last-error message stays empty for the engine to fill.
         /// </summary>
         [Fact]
-        public void Open_WithoutCamera_FailsAndCameraParametersNeedConnection()
+        public void Plugin_CameraCreatedFromItsKey_OpenWithoutCamera_FailsAndParametersNeedConnection()
         {
             TranslateHelper.Initialize("English", new[] { "English" });
-            var camera = new Camera3DObvoToS { ToolInfo = new ToolInfo { GroupName = "3D", Name = "ObvoToS" } };
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new ObvoToSPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<Camera3DObvoToS>(factory.Create(new ToolInfo { GroupName = "3D", Name = "ObvoToS" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
             var visitor = camera.Visitor;
 
             visitor.GetParamValue(DeviceParameterEnum.Camera3D_Cameras, out object cameras);
             Assert.Empty((string[])cameras);
             visitor.SetParamValue(DeviceParameterEnum.Camera3DIP, "SN0001");
             Assert.Equal(ParamResultEnum.FAIL_UNKNOW, visitor.SetParamValue(DeviceParameterEnum.Camera3DStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.Camera3DStart, out bool started);
+            Assert.False(started);
             Assert.Equal(ParamResultEnum.DeviceNotConnected, visitor.SetParamValue(DeviceParameterEnum.Camera3DObvoToTriggerSource, ObvoToSTriggerSource.HardTriggerI0));
             Assert.Equal(ParamResultEnum.DeviceNotConnected, visitor.SetParamValue(DeviceParameterEnum.Camera3DObvoToExposureMode, MPExposureModeType.AutoNHDR));
             Assert.Equal(ParamResultEnum.DeviceNotConnected, visitor.GetParamRange(DeviceParameterEnum.Camera3DExposure2D, out _));

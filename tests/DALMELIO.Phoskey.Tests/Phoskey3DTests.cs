@@ -1,7 +1,10 @@
-using DALMELIO.Infrastructure.Utilities;
 using System.Xml.Linq;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.Phoskey.Tests
@@ -9,22 +12,30 @@ namespace DALMELIO.Phoskey.Tests
     public class Phoskey3DTests
     {
         /// <summary>
-        /// The sensor as the plugin creates it, where the line-laser SDK is not installed: loading
-        /// the SDK fails inside the driver check, so no sensor is listed and starting fails.
+        /// The plugin registers its sensor under "3D.Phoskey" and the device factory creates it
+        /// from that key, where the line-laser SDK is not installed: loading the SDK fails inside
+        /// the driver check, so no sensor is listed, starting fails and leaves it closed.
         /// </summary>
         [Fact]
-        public void Camera_WithoutSdk_ListsNoneAndDoesNotStart()
+        public void Plugin_CameraCreatedFromItsKey_WithoutSdk_ListsNoneAndDoesNotStart()
         {
             TranslateHelper.Initialize("English", new[] { "English" });
-            var camera = new Camera3DPhoskey();
-            camera.ToolInfo = new ToolInfo { GroupName = "3D", Name = "Phoskey" };
-            var visitor = camera.Visitor;
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new Phoskey3DPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
 
+            var camera = Assert.IsType<Camera3DPhoskey>(factory.Create(new ToolInfo { GroupName = "3D", Name = "Phoskey" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            var visitor = camera.Visitor;
             Assert.False(Phoskey3DHelper.HasDriver);
             visitor.SetParamValue(DeviceParameterEnum.Camera3DIP, "127.0.0.1");
             visitor.GetParamValue(DeviceParameterEnum.Camera3D_Cameras, out object cameras);
             Assert.Empty((string[])cameras);
             Assert.Equal(ParamResultEnum.FAIL_UNKNOW, visitor.SetParamValue(DeviceParameterEnum.Camera3DStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.Camera3DStart, out bool started);
+            Assert.False(started);
             Assert.Equal(ParamResultEnum.Exception, visitor.SetParamValue(DeviceParameterEnum.Camera3DExposureEnum, PhoskeyExposureEnum.ExposureTime_5));
         }
 

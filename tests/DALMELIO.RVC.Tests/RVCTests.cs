@@ -1,6 +1,10 @@
+using System;
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using Xunit;
 
 namespace DALMELIO.RVC.Tests
@@ -33,15 +37,29 @@ namespace DALMELIO.RVC.Tests
             Assert.Equal(RVC3DExposureNumber.First, loaded.ExposureNumber);
         }
 
+        /// <summary>
+        /// The plugin registers its camera under "3D.RVC" and the device factory creates it from
+        /// that key: with no camera attached, starting fails and leaves it closed, and the camera's
+        /// parameters answer that it is not connected.
+        /// </summary>
         [Fact]
-        public void Open_WithoutCamera_FailsAndCameraParametersNeedConnection()
+        public void Plugin_CameraCreatedFromItsKey_OpenWithoutCamera_FailsAndParametersNeedConnection()
         {
             TranslateHelper.Initialize("English", new[] { "English" });
-            // As the factory creates it under the key the plugin registers.
-            var camera = new Camera3DRVC { ToolInfo = new ToolInfo { GroupName = "3D", Name = "RVC" } };
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            // The plugin class is internal: the program's start creates it from the assembly.
+            var plugin = (IPlugin)Activator.CreateInstance(typeof(Camera3DRVC).Assembly.GetType("DALMELIO.RVC.RVC3DPlugin"), true);
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<Camera3DRVC>(factory.Create(new ToolInfo { GroupName = "3D", Name = "RVC" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
             camera.Visitor.SetParamValue(DeviceParameterEnum.Camera3DIP, "127.0.0.1");
 
             Assert.Equal(ParamResultEnum.FAIL_UNKNOW, camera.Visitor.SetParamValue(DeviceParameterEnum.Camera3DStart, true));
+            camera.Visitor.GetParamValue(DeviceParameterEnum.Camera3DStart, out bool started);
+            Assert.False(started);
             // The exposure the set-3D-parameter atom writes for this camera.
             Assert.Equal(ParamResultEnum.ParameterDeviceNotConnected, camera.Visitor.SetParamValue(DeviceParameterEnum.Camera3DExposure3D1, 50.0));
             Assert.Equal(ParamResultEnum.ParameterDeviceNotConnected, camera.Visitor.SetParamValue(DeviceParameterEnum.Camera3DExposureNumber, 2));

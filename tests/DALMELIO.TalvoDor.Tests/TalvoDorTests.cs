@@ -1,4 +1,9 @@
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using ThridLibray;
 using Xunit;
 
@@ -25,6 +30,27 @@ namespace DALMELIO.TalvoDor.Tests
             Assert.Equal(1.0f, loaded.WhiteBalanceRatioG);
             Assert.Equal(2.5f, loaded.WhiteBalanceRatioB);
             Assert.Equal(TalvoDorEnum.DemosaicEnum.Bilinear, loaded.Demosaic);
+        }
+
+        // The plugin registers its camera under "Camera.Huaray" and the device factory creates it
+        // from that key: with no camera attached, opening by serial fails, stays closed and names
+        // the serial.
+        [Fact]
+        public void Plugin_CameraCreatedFromItsKey_OpenWithNoCamera_FailsAndNamesTheSerial()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new TalvoDorPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var camera = Assert.IsType<TalvoDorCamera>(factory.Create(new ToolInfo { GroupName = "Camera", Name = "Huaray" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(camera));
+            Assert.False(camera.Visitor.Open("SN42"));
+            Assert.False(camera.Visitor.IsOpen);
+            camera.Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
+            Assert.Equal("Cannot Find Camera. Sn:SN42", message);
         }
 
         // With no camera attached, opening leaves the device closed and a snap ends in the
