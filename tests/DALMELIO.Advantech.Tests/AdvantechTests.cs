@@ -2,7 +2,10 @@ using System.IO;
 using System.Linq;
 using DALMELIO.Advantech.IOCard;
 using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 using Xunit;
 
@@ -45,10 +48,20 @@ namespace DALMELIO.Advantech.Tests
             Assert.Equal(AccessModeEnum.ModeWriteShared, loaded.Advantech2Setting.OutputMode);
         }
 
+        // The plugin registers its card under "IOCard.AdvantechIO" and the device factory creates
+        // it from that key: with no card driver, starting fails, no device is listed and reads
+        // answer that the card is not connected.
         [Fact]
-        public void Start_WithoutDriver_FailsAndListsNoDevices()
+        public void Plugin_CardCreatedFromItsKey_StartWithoutDriver_FailsAndListsNoDevices()
         {
-            var card = new AdvantechIOCard();
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new AdvantechPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var card = Assert.IsType<AdvantechIOCard>(factory.Create(new ToolInfo { GroupName = "IOCard", Name = "AdvantechIO" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(card));
             Assert.Equal(ParamResultEnum.ParamFailed, card.Visitor.SetParamValue(DeviceParameterEnum.IOCardStart, true));
             card.Visitor.GetParamValue(DeviceParameterEnum.IOCardStart, out bool started);
             Assert.False(started);

@@ -1,11 +1,14 @@
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.LightController;
 using Xunit;
 
@@ -32,12 +35,6 @@ namespace DALMELIO.EllevelLight.Tests
             ServiceManager.AssignRootPath(Path.Combine(root, "bin") + Path.DirectorySeparatorChar);
         }
 
-        /// <summary>The light as the plugin creates it, with the open step the engine runs.</summary>
-        private class OpenableLight : EllevelLight
-        {
-            public DeviceResultEnum Open() => OnInitialize();
-        }
-
         private static string Received(TcpClient client, int length)
         {
             var stream = client.GetStream();
@@ -49,14 +46,30 @@ namespace DALMELIO.EllevelLight.Tests
             return Encoding.ASCII.GetString(buffer);
         }
 
-        private static (OpenableLight, TcpClient) OpenOverTcp(TcpListener listener)
+        /// <summary>
+        /// The light as the program joins it: the plugin registers it under "Light.ELLEVELLight"
+        /// and the device factory creates it from that key. Its setting points it at the test's
+        /// listener, and it is opened by the step the engine's Initialize runs once the driver and
+        /// licence checks have passed.
+        /// </summary>
+        private static (EllevelLight, TcpClient) OpenOverTcp(TcpListener listener)
         {
-            var light = new OpenableLight();
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new EllevelLightPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+            var tool = new ToolInfo { GroupName = "Light", Name = "ELLEVELLight" };
+            var light = Assert.IsType<EllevelLight>(factory.Create(tool));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(light));
+            Assert.True(factory.DeviceDriverManager.IsDriverInstalled(tool.Key));
+
             var setting = (EllevelLightSetting)light.Setting;
             setting.Protocol = LightCommunicationProtocolEnum.TCP;
             setting.NetSettings.IP = IPAddress.Loopback.ToString();
             setting.NetSettings.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            Assert.Equal(DeviceResultEnum.Success, light.Open());
+            var open = typeof(EllevelLight).GetMethod("OnInitialize", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.Equal(DeviceResultEnum.Success, open.Invoke(light, null));
             Assert.Equal(DeviceStatus.Opened, light.Status);
             return (light, listener.AcceptTcpClient());
         }

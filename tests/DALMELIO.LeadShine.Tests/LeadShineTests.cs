@@ -1,5 +1,10 @@
+using System;
+using DALMELIO.Core;
 using DALMELIO.LeadShine.IOCard;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 using Xunit;
 
@@ -23,10 +28,20 @@ namespace DALMELIO.LeadShine.Tests
             Assert.False(loaded.leadShineSetting.IsOutputReverse);
         }
 
+        // The plugin registers its card under "IOCard.LeadShine" and the device factory creates
+        // it from that key: with no card library, starting fails and reads need a connection.
         [Fact]
-        public void Start_WithoutCardLibrary_FailsAndReadsNeedConnection()
+        public void Plugin_CardCreatedFromItsKey_StartWithoutCardLibrary_FailsAndReadsNeedConnection()
         {
-            var card = new LeadShineIOCard();
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            // The plugin class is internal: the program's start creates it from the assembly.
+            var plugin = (IPlugin)Activator.CreateInstance(typeof(LeadShineIOCard).Assembly.GetType("DALMELIO.LeadShine.LeadShineIOPlugin"), true);
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var card = Assert.IsType<LeadShineIOCard>(factory.Create(new ToolInfo { GroupName = "IOCard", Name = "LeadShine" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(card));
             card.Visitor.SetParamValue(DeviceParameterEnum.IOCardProtocol, IOCardProtocolEnum.LeadShine);
             Assert.Equal(ParamResultEnum.ParamFailed, card.Visitor.SetParamValue(DeviceParameterEnum.IOCardStart, true));
             card.Visitor.GetParamValue(DeviceParameterEnum.IOCardStart, out bool started);

@@ -1,5 +1,9 @@
+using DALMELIO.Core;
 using DALMELIO.MivoLia.IOCard;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 using Xunit;
 
@@ -23,10 +27,19 @@ namespace DALMELIO.MivoLia.Tests
             Assert.False(loaded.MivoLiaSetting.IsInputReverse);
         }
 
+        // The plugin registers its card under "IOCard.MivoLia" and the device factory creates it
+        // from that key: with no card driver, starting fails and reads need a connection.
         [Fact]
-        public void Start_WithoutDriver_FailsAndReadsNeedConnection()
+        public void Plugin_CardCreatedFromItsKey_StartWithoutDriver_FailsAndReadsNeedConnection()
         {
-            var card = new MivoLiaIOCard();
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new MivoLiaPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var card = Assert.IsType<MivoLiaIOCard>(factory.Create(new ToolInfo { GroupName = "IOCard", Name = "MivoLia" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(card));
             Assert.Equal(ParamResultEnum.OK, card.Visitor.SetParamValue(DeviceParameterEnum.MivoLiaIOCardIsInputReverse, true));
             Assert.Equal(ParamResultEnum.ParamFailed, card.Visitor.SetParamValue(DeviceParameterEnum.IOCardStart, true));
             card.Visitor.GetParamValue(DeviceParameterEnum.IOCardStart, out bool started);

@@ -2,9 +2,12 @@ using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.OPC.Atom;
 using DALMELIO.OPC.Device;
 using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.PLC;
+using DALMELIO.Services.Zalnovio.Procedure;
 using Moq;
 using Xunit;
 
@@ -22,14 +25,27 @@ namespace DALMELIO.OPC.Tests
         }
 
         /// <summary>
-        /// The device as the plugin's creator makes it, pointed at a server that is not there:
-        /// starting fails with the client's reason, and the connector answers reads and writes
-        /// with its own "Device Not Connected".
+        /// The plugin registers its device under "PLC.OpcUA" and its subscription atom under
+        /// "Signal.OpcSubscription"; the factories create both from those keys. The device,
+        /// pointed at a server that is not there: starting fails with the client's reason, and the
+        /// connector answers reads and writes with its own "Device Not Connected".
         /// </summary>
         [Fact]
-        public void Start_WithNoServer_FailsAndReadsAndWritesAnswerNotConnected()
+        public void Plugin_DeviceCreatedFromItsKey_StartWithNoServer_FailsAndReadsAndWritesAnswerNotConnected()
         {
-            var visitor = new OpcDevice().Visitor;
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var atomFactory = new AtomFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IAtomFactoryManager), atomFactory);
+            var plugin = new OpcPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+            var atom = Assert.IsType<AtomOpcSubscription>(atomFactory.Create(new ToolInfo { GroupName = "Signal", Name = "OpcSubscription" }));
+            Assert.True(atomFactory.AtomSettingVMCreatorFactory.IsRegister(atom));
+
+            var device = Assert.IsType<OpcDevice>(factory.Create(new ToolInfo { GroupName = "PLC", Name = "OpcUA" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(device));
+            var visitor = device.Visitor;
             visitor.SetParamValue(DeviceParameterEnum.OpcServerUri, ClosedServer);
             visitor.SetParamValue(DeviceParameterEnum.PLCCommunicationType, PLCCommunicationProtocolEnum.OPCUA);
             visitor.SetParamValue(DeviceParameterEnum.PLCModel, PLCModelEnums.OpcUa);

@@ -1,4 +1,8 @@
+using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.IOCard;
 using DALMELIO.SybeLor.IOCard;
 using Xunit;
@@ -31,10 +35,19 @@ namespace DALMELIO.SybeLor.Tests
             Assert.Equal(3, loaded.SybeLor2Setting.ModuleIndex);
         }
 
+        // The plugin registers its card under "IOCard.SybeLor" and the device factory creates it
+        // from that key: with no card present, starting fails and reads need a connection.
         [Fact]
-        public void Start_WithNoCard_FailsAndReadsNeedConnection()
+        public void Plugin_CardCreatedFromItsKey_StartWithNoCard_FailsAndReadsNeedConnection()
         {
-            var card = new SybeLorCard();
+            var factory = new DeviceFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IDeviceFactoryManager), factory);
+            var plugin = new SybeLorPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            var card = Assert.IsType<SybeLorCard>(factory.Create(new ToolInfo { GroupName = "IOCard", Name = "SybeLor" }));
+            Assert.True(factory.DeviceVMCreatorFactory.IsRegister(card));
             var visitor = card.Visitor;
             visitor.SetParamValue(DeviceParameterEnum.IOCardProtocol, IOCardProtocolEnum.SybeLor1);
             Assert.Equal(ParamResultEnum.ParamFailed, visitor.SetParamValue(DeviceParameterEnum.IOCardStart, true));
