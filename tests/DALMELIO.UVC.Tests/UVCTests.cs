@@ -48,5 +48,27 @@ namespace DALMELIO.UVC.Tests
             Assert.Equal("1280X720", loaded.Resolution);
             Assert.Equal(42, loaded.Brightness);
         }
+
+        /// <summary>
+        /// A colour frame as the camera's grab loop reads it into a Mat is turned into the bitmap
+        /// it hands on, pixel for pixel in the frame's BGR order, and back.
+        /// </summary>
+        [Fact]
+        public void Frame_ConvertedFromMatToBitmapAndBack_KeepsItsPixels()
+        {
+            using (var frame = new OpenCvSharp.Mat(3, 4, OpenCvSharp.MatType.CV_8UC3, new OpenCvSharp.Scalar(10, 20, 30)))
+            {
+                frame.Set(1, 2, new OpenCvSharp.Vec3b(200, 100, 50));
+                using (var bitmap = OpenCvSharp.Extensions.BitmapConverter.ToBitmap(frame))
+                using (var back = OpenCvSharp.Extensions.BitmapConverter.ToMat(bitmap))
+                {
+                    Assert.Equal(System.Drawing.Imaging.PixelFormat.Format24bppRgb, bitmap.PixelFormat);
+                    Assert.Equal(System.Drawing.Color.FromArgb(50, 100, 200), bitmap.GetPixel(2, 1));
+                    Assert.Equal(System.Drawing.Color.FromArgb(30, 20, 10), bitmap.GetPixel(0, 0));
+                    Assert.Equal(new OpenCvSharp.Vec3b(200, 100, 50), back.At<OpenCvSharp.Vec3b>(1, 2));
+                    Assert.Equal(new OpenCvSharp.Vec3b(10, 20, 30), back.At<OpenCvSharp.Vec3b>(2, 3));
+                }
+            }
+        }
     }
 }
