@@ -103,7 +103,7 @@ namespace DALMELIO.PythonScript
                     }
                 }
 
-                if (DALMELIO.Core.Log.LogManager.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.Plugin, "PythonScript", $"PythonEnvironmentManager path initalize done.");
                     RunningLog.WriteDebug(VPModule.Plugin, "PythonScript", $"Defualt Python path: {_defaultPyInstallPath}.");
@@ -230,7 +230,7 @@ namespace DALMELIO.PythonScript
                             return false;
                         }
 
-                        if (DALMELIO.Core.Log.LogManager.IsDebugEnable)
+                        if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                         {
                             RunningLog.WriteDebug(VPModule.Plugin, "PythonScript", $"Copied PyUser template ({zalnovioPyUserDir}) to ZALNOVIO path.");
                         }
@@ -435,7 +435,7 @@ namespace DALMELIO.PythonScript
                     }
                 }
 
-                if (DALMELIO.Core.Log.LogManager.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.Plugin, "PythonScript", $"Python enviroment acquire sccuss, enviroment type: {environmentType}, instance count:{_referenceCount}.");
                 }
@@ -460,7 +460,7 @@ namespace DALMELIO.PythonScript
                 {
                     _referenceCount--;
 
-                    if (DALMELIO.Core.Log.LogManager.IsDebugEnable)
+                    if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.Plugin, "PythonScript", $"Python enviroment release instance, current instance count:{_referenceCount}.");
                     }

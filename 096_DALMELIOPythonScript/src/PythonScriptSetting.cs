@@ -396,7 +396,7 @@ namespace DALMELIO.PythonScript
                 string pyUserScriptPath = Path.Combine(_userScriptsDir, "UserScript_" + AtomId + ".py");
                 File.WriteAllText(pyUserScriptPath, fullCode, Encoding.UTF8);
 
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.ATOM_PYTHON_SCRIPT, "PythonScript", "SaveUserCode-Save User script file: " + pyUserScriptPath + ".");
                 }
@@ -417,7 +417,7 @@ namespace DALMELIO.PythonScript
             // 保存默认代码到文件系统
             File.WriteAllText(path, defauleCode, Encoding.UTF8);
 
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.ATOM_PYTHON_SCRIPT, "PythonScript", "SaveDefaultToCode-Save default script file: " + path + ".");
             }

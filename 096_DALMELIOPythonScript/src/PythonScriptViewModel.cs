@@ -17,7 +17,6 @@ using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Logger;
 using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.PythonScript

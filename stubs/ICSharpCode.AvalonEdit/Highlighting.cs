@@ -1,0 +1,42 @@
+// Stand-in for AvalonEdit (the WPF text editor): syntax highlighting. The editor's built-in
+// language definitions are not there, so the manager finds none.
+using System.Windows.Media;
+
+namespace DALMELIO.AvalonEdit.Highlighting
+{
+    public interface IHighlightingDefinition
+    {
+        HighlightingColor GetNamedColor(string name);
+    }
+
+    public class HighlightingColor
+    {
+        public HighlightingBrush Foreground { get; set; }
+    }
+
+    public abstract class HighlightingBrush
+    {
+        public abstract Brush GetBrush();
+    }
+
+    public sealed class SimpleHighlightingBrush : HighlightingBrush
+    {
+        private readonly SolidColorBrush mBrush;
+
+        public SimpleHighlightingBrush(Color color)
+        {
+            mBrush = new SolidColorBrush(color);
+            mBrush.Freeze();
+        }
+
+        public override Brush GetBrush() => mBrush;
+    }
+
+    public sealed class HighlightingManager
+    {
+        public static HighlightingManager Instance { get; } = new HighlightingManager();
+
+        /// <summary>No language definition is there, so none is found.</summary>
+        public IHighlightingDefinition GetDefinition(string name) => null;
+    }
+}
