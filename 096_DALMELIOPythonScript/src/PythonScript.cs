@@ -208,6 +208,12 @@ namespace DALMELIO.PythonScript
             AtomSetting.AtomId = Id;
         }
 
+        // A loaded atom takes back its saved id: its script file is named after that id.
+        protected override void OnSetId()
+        {
+            AtomSetting.AtomId = Id;
+        }
+
 
         // 加载默认模板
         private void LoadDefaultTemplate()
