@@ -7,27 +7,15 @@ namespace DALMELIO.HalconTools
     using DALMELIO.HalconTools.Models;
     using DALMELIO.HalconTools.Models.Base;
     using DALMELIO.HalconTools.Models.HMI.Record;
-    using DALMELIO.HalconTools.Services;
     using DALMELIO.HalconTools.ViewModels;
-    using DALMELIO.HalconTools.ViewModels.AtomSetting.Bind;
-    using DALMELIO.HalconTools.ViewModels.Core.AlgoFunc;
     using DALMELIO.HalconTools.ViewModels.HalconRecordCreator;
     using DALMELIO.Infrastructure;
-    using DALMELIO.Infrastructure.ViewModels.DataSet;
     using DALMELIO.Models.Base.Specific;
-    using DALMELIO.Models.Base.Specific.Data.View;
     using DALMELIO.Models.Base.Specific.Factory;
     using DALMELIO.Models.Base.Specific.HMI;
-    using DALMELIO.Models.Base.Specific.ViewModels;
     using DALMELIO.Presentation.ViewModels.AtomSetting;
-    using DALMELIO.Presentation.Views.Resource;
     using DALMELIO.Windows.Infrastructure;
-    using XMLResources;
     using DALMELIO.Models.Base.Specific.Procedure;
-    using DALMELIO.HalconTools.Models.HalconEngineExecutor;
-    using DALMELIO.Presentation.Shell.Common.Behaviors;
-    using DALMELIO.Presentation.Shell.Common.AttachedProperties;
-    using DALMELIO.Presentation.ViewModels.Template;
     using DALMELIO.HalconTools.ViewModels.HMI.Record;
     using System.Windows;
     using HalconDotNet;
@@ -49,7 +37,7 @@ namespace DALMELIO.HalconTools
                 if (className == "image")
                 {
                     // Wraps the HObject in a new HImage for the helper.
-                    VPImageHelp.VPImage testImage = VPHalconHelper.PraseHImageToVPImage(new HImage(image));
+                    System.Drawing.Bitmap testImage = VPHalconHelper.PraseHImageToVPImage(new HImage(image));
                     return new BitmapContainer(testImage);
                 }
 

@@ -6,15 +6,12 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.CustomAttribute.EnumDisplayNameAttribute;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.PreProcess;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Windows.Infrastructure.ViewModels;
 
 namespace DALMELIO.HalconTools.Models
 {

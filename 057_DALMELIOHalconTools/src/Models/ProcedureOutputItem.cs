@@ -5,17 +5,14 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Interface.WorldCoordinate;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Models.Base.Specific.Pictures;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
-using DALMELIO.Windows.Infrastructure.ViewModels;
 
 namespace DALMELIO.HalconTools.Models
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using DALMELIO.HalconTools.ViewModels.Enum;
 
 namespace DALMELIO.HalconTools.UserControls
 {

@@ -8,7 +8,6 @@ using System.Windows.Media;
 using HalconDotNet;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Core;
-using DALMELIO.HalconTools.ViewModels.Atom.Camera;
 using DALMELIO.HalconTools.UserControls.HMI.Record;
 
 namespace DALMELIO.HalconTools.UserControls

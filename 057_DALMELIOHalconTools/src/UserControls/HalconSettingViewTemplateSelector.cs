@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using DALMELIO.Core;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Windows.Infrastructure.Resources;
 
 namespace DALMELIO.HalconTools.UserControls
 {

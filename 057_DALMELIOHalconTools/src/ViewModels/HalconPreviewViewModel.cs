@@ -11,7 +11,6 @@ using DALMELIO.Presentation.ViewModels.Preview;
 namespace DALMELIO.HalconTools.ViewModels
 {
     using HalconDotNet;
-    using DALMELIO.Models.Base.Specific.Data;
     using DALMELIO.Models.Base.Specific.Enums;
     using DALMELIO.Windows.Infrastructure;
 

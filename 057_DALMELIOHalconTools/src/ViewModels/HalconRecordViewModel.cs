@@ -8,5 +8,12 @@ namespace DALMELIO.HalconTools.ViewModels
     /// </summary>
     public class HalconRecordViewModel : RecordViewModel
     {
+        public IHalconRecord Record { get; private set; }
+
+        public override void UpdateRecord(IRecord record)
+        {
+            Record = record as IHalconRecord;
+            RaisePropertyChanged(nameof(Record));
+        }
     }
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using DALMELIO.ATOM.Base.Views;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.DAL.Measures.Instances.ZalnovioMeasureUsers;
 using DALMELIO.HalconTools.Models;
 using DALMELIO.HalconTools.UserControls;
 using DALMELIO.Infrastructure;
@@ -13,12 +11,9 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Sample;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.Property;
-using DALMELIO.Presentation.ViewModels.Windows;
-using DALMELIO.VHalconTools.UserControls.HalconViewers.Utils;
 
 namespace DALMELIO.HalconTools.ViewModels.HalconRecordCreator
 {

@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using DALMELIO.Core;
-using DALMELIO.DAL.Measures.Instances.ZalnovioMeasureUsers;
 using DALMELIO.HalconTools.Models;
 using DALMELIO.HalconTools.UserControls;
-using DALMELIO.HalconTools.ViewModels.HalconImageLoader;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 
-using DALMELIO.HalconTools.ViewModels.Atom.Camera;
 using DALMELIO.HalconTools.ViewModels.HMI.Record;
 
 namespace DALMELIO.HalconTools.UserControls.HMI.Record

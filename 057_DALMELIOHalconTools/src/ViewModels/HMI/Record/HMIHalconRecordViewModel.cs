@@ -199,8 +199,8 @@ namespace DALMELIO.HalconTools.ViewModels.HMI.Record
             IdType refItemIdType = IDHelper.GetIdType(sourceId);
             switch (refItemIdType)
             {
-                case IdType.ATOM:
-                    info.IdType = IdType.ATOM;
+                case IdType.Atom:
+                    info.IdType = IdType.Atom;
                     string atomId;
                     if (IDHelper.ExtractParentId(sourceId, out atomId))
                     {
@@ -219,8 +219,8 @@ namespace DALMELIO.HalconTools.ViewModels.HMI.Record
                         }
                     }
                     break;
-                case IdType.VARIABLE:
-                    info.IdType = IdType.VARIABLE;
+                case IdType.Variable:
+                    info.IdType = IdType.Variable;
                     DALMELIO.Models.Base.Specific.Variable.IVariableItem variableItem = ServiceManager.Instance.GetService<IVariableService>().Groups.FirstOrDefault(x => x.ContainsById(sourceId))?.GetItemById(sourceId);
                     if (variableItem != null)
                     {
@@ -228,7 +228,7 @@ namespace DALMELIO.HalconTools.ViewModels.HMI.Record
                     }
                     break;
                 // Unlike the other branches, a recipe entry leaves IdType unset.
-                case IdType.RECIPE:
+                case IdType.Recipe:
                     string recipeId;
                     if (IDHelper.ExtractParentId(sourceId, out recipeId))
                     {
@@ -239,7 +239,7 @@ namespace DALMELIO.HalconTools.ViewModels.HMI.Record
                         }
                     }
                     break;
-                case IdType.SYSTEM_VARIABLE:
+                case IdType.SystemVariable:
                     DALMELIO.Models.Base.Specific.Variable.ISystemVariableItem systemVariableItem = ServiceManager.Instance.GetService<ISystemVariableService>().GetItemById(sourceId);
                     if(systemVariableItem!= null)
                     {
@@ -270,7 +270,7 @@ namespace DALMELIO.HalconTools.ViewModels.HMI.Record
             string atomId;
             IAtomHalcon atom = null;
             IdType refItemIdType = IDHelper.GetIdType(sourceId);
-            if (refItemIdType == IdType.ATOM)
+            if (refItemIdType == IdType.Atom)
             {
                 if (IDHelper.ExtractParentId(sourceId, out atomId))
                 {
