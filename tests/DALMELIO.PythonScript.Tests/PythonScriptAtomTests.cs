@@ -1,14 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.Text;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using System.Windows.Threading;
 using DALMELIO.Core;
+using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
@@ -102,6 +106,38 @@ def DoProcess(input_data, output_data, tool):
             atom.AtomSetting.OutputItems.Add(atom.AtomSetting.CreateRefInputItem("Text", typeof(string)));
             atom.ScriptCode = code;
             return atom;
+        }
+
+        /// <summary>
+        /// Initialize adds the plugin's templates to the theme and registers the atom, which a
+        /// procedure then creates from its tool's key, with its setting view model and the
+        /// template of Specific.xaml. (The view model itself needs the designer's services.)
+        /// </summary>
+        [Fact]
+        public void Initialize_RegistersTheAtomThatAProcedureCreatesFromItsKey()
+        {
+            var theme = new Mock<IThemeManager>();
+            ServiceManager.Instance.RegisterService(typeof(IThemeManager), theme.Object);
+            var factory = new AtomFactoryManager();
+            ServiceManager.Instance.RegisterService(typeof(IAtomFactoryManager), factory);
+            // The WPF application registers the pack: scheme that the plugin's resource URIs use.
+            _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
+
+            var plugin = new PythonScriptPlugin();
+            plugin.Initialize();
+            Assert.True(plugin.IsInitialized);
+
+            const string resources = "pack://application:,,,/DALMELIO.PythonScript;component/Resources/Specific.xaml";
+            theme.Verify(t => t.AddPluginResources("PythonScript", It.Is<IEnumerable<Uri>>(u => u.Single().OriginalString == resources)));
+            var info = new ToolInfo { GroupName = "Utility", Name = "PythonScript" };
+            var atom = Assert.IsType<PythonScript>(factory.Create(info));
+            Assert.Same(info, atom.Tool);
+            Assert.NotNull(atom.Setting);
+            var templateKey = factory.AtomSettingVMCreatorFactory.SelectTemplate(atom);
+            Assert.Equal("Atom.Editor.PythonScript.DataTemplate", templateKey);
+            var baml = new System.Resources.ResourceManager("DALMELIO.PythonScript.g", typeof(PythonScript).Assembly).GetStream("resources/specific.baml");
+            Assert.Contains(templateKey, Encoding.UTF8.GetString(new BinaryReader(baml).ReadBytes((int)baml.Length)));
+            Assert.True(((AtomSettingViewModelCreatorFactory)factory.AtomSettingVMCreatorFactory).IsRegister(atom));
         }
 
         [Fact]
