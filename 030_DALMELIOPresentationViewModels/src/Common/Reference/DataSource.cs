@@ -13,11 +13,6 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         GroupInput = 16,
         SystemVariable = 32,
         AlgoCntrFlowInput = 64,
-        AlgoCntrFlowVariable = 128,
-
-        /// <summary>
-        /// Every source an atom's input can take, as atom input collections offer by default.
-        /// </summary>
-        AtomInputObject = Manual | Atom | Variable | Recipe | GroupInput | SystemVariable | AlgoCntrFlowInput | AlgoCntrFlowVariable
+        AlgoCntrFlowVariable = 128
     }
 }

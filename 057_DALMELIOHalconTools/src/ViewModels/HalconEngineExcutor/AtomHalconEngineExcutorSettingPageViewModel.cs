@@ -413,8 +413,8 @@ namespace DALMELIO.HalconTools.ViewModels.HalconEngineExcutor
         }
         private void PrepareEditoInputAndOutputs()
         {
-            InputObjectItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputObjectItemConfigs, null, DataSource.AtomInputObject);
-            InputTupleItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputTupleItemConfigs, null, DataSource.AtomInputObject);
+            InputObjectItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputObjectItemConfigs, null, DataSource.Atom);
+            InputTupleItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputTupleItemConfigs, null, DataSource.Atom);
             // Recommended types come from the values last produced by the atom, so outputs never
             // produced get no recommendation.
             foreach (var item in OutputTupleItemConfigsViewModel)
