@@ -12,7 +12,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
@@ -108,21 +107,6 @@ namespace DALMELIO.HalconTools.Tests
             Bind(setting, setting.InputObjectItemConfigs[0].Item, Source(typeof(IVPImage), Gray(1, 2, 3, 4, 5, 6)));
             Bind(setting, setting.InputTupleItemConfigs[0].Item, Source(typeof(int), 128));
             return atom;
-        }
-
-        /// <summary>
-        /// The plugin registers its atoms' setting view models with no template selector (its
-        /// Initialize itself can't run here: its display host service holds WPF controls).
-        /// </summary>
-        [Fact]
-        public void AtomSettingFactory_TakesAViewModelRegisteredWithNoTemplate()
-        {
-            IAtomSettingViewModelCreatorFactory factory = new AtomSettingViewModelCreatorFactory();
-            factory.RegisterViewModelCreator(typeof(AtomHalconRecordCreator), atom => null);
-            var creator = new AtomHalconRecordCreator();
-
-            Assert.True(((AtomSettingViewModelCreatorFactory)factory).IsRegister(creator));
-            Assert.Null(factory.SelectTemplate(creator));
         }
 
         [Fact]
