@@ -142,10 +142,10 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
 
         protected override void SetDefaultOutputItems()
         {
-            this.AddOutputItem(SegOutputCenter, true, typeof(VPPoint), defaultName: SegOutputCenter);
-            this.AddOutputItem(SegOutputCenterX, true, typeof(double), defaultName: SegOutputCenterX);
-            this.AddOutputItem(SegOutputCenterY, true, typeof(double), defaultName: SegOutputCenterY);
-            this.AddOutputItem(SegOutputAllVertical, true, typeof(bool), defaultName: SegOutputAllVertical);
+            this.AddOutputItem(SegOutputCenter, true, typeof(VPPoint), displayName: SegOutputCenter);
+            this.AddOutputItem(SegOutputCenterX, true, typeof(double), displayName: SegOutputCenterX);
+            this.AddOutputItem(SegOutputCenterY, true, typeof(double), displayName: SegOutputCenterY);
+            this.AddOutputItem(SegOutputAllVertical, true, typeof(bool), displayName: SegOutputAllVertical);
             
             this.InitOperatorRunResultConfigItems();
         }
@@ -221,7 +221,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
                 // Corner naming follows the line pairs: left with up gives left-up, up with right
                 // gives right-up, right with down gives right-down, and down with left gives
                 // left-down. Only the first non-null point of each result is used.
-                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.Dalreno_EnumFeatureIntersectionType_GetMin,
+                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.LineLine,
                     refLineLeft, refLineUp, out string message, out VPPoint[] points);
                 _leftUpPoint = points.FirstOrDefault(x => x != null);
                 if (_leftUpPoint == null)
@@ -238,7 +238,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
                 // coordinates in that space.
                 _leftUpPoint.SpaceName = inputImage.CurrentSpaceName;
 
-                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.Dalreno_EnumFeatureIntersectionType_GetMin,
+                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.LineLine,
                     refLineUp, refLineRight, out string messageRU, out VPPoint[] pointsRightUp);
                 _rightUpPoint = pointsRightUp.FirstOrDefault(x => x != null);
                 if (_rightUpPoint == null)
@@ -253,7 +253,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
 
                 _rightUpPoint.SpaceName = inputImage.CurrentSpaceName;
 
-                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.Dalreno_EnumFeatureIntersectionType_GetMin,
+                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.LineLine,
                     refLineRight, refLineDown, out string messageRD, out VPPoint[] pointsRightDown);
                 _rightDownPoint = pointsRightDown.FirstOrDefault(x => x != null);
                 if (_rightDownPoint == null)
@@ -268,7 +268,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
 
                 _rightDownPoint.SpaceName = inputImage.CurrentSpaceName;
 
-                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.Dalreno_EnumFeatureIntersectionType_GetMin,
+                _mTool.Intersection(inputImage, DalreNo_Enum_FeatureIntersection_Type.LineLine,
                     refLineDown, refLineLeft, out string messageLD, out VPPoint[] pointsLeftDown);
                 _leftDownPoint = pointsLeftDown.FirstOrDefault(x => x != null);
                 if (_leftDownPoint == null)
@@ -319,7 +319,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
                     // The limit check runs only in this mode. The limits are inclusive, so an
                     // angle exactly equal to LowLimitOfAngle or UpperLimitOfAngle passes. One
                     // corner outside the range fails the whole check.
-                    if (_setting.Vertical == VerticalType.WithVertical90Degree)
+                    if (_setting.Vertical == VerticalControlType.RefVertical)
                     {
                         double LUAngle = Math.Abs(_leftUpAngle);
                         double RUAngle = Math.Abs(_rightUpAngle);
@@ -345,13 +345,13 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Models
                 }
 
                 // Set output parameters
-                this.OutputItems.SetValueByName("Center", _setting.centerPoint);
-                this.OutputItems.SetValueByName("CenterX", _setting.centerPoint.X);
-                this.OutputItems.SetValueByName("CenterY", _setting.centerPoint.Y);
+                this.OutputItems.SetValueByName(SegOutputCenter, _setting.centerPoint);
+                this.OutputItems.SetValueByName(SegOutputCenterX, _setting.centerPoint.X);
+                this.OutputItems.SetValueByName(SegOutputCenterY, _setting.centerPoint.Y);
 
                 // AllVertical is written only when the check is enabled; otherwise the output
                 // keeps whatever value it already held.
-                if(_setting.Vertical == VerticalType.WithVertical90Degree)
+                if(_setting.Vertical == VerticalControlType.RefVertical)
                 {
                     this.OutputItems.SetValueByName(SegOutputAllVertical, _setting.isAllVertical);
                 }

@@ -126,17 +126,17 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
         {
             switch (mode)
             {
-                case RefChangeMode.Deleted:
-                case RefChangeMode.Modified:
+                case RefChangeMode.Removed:
+                case RefChangeMode.SourceId:
                     // After a delete the lookup can yield null, which puts a null image into the
                     // record.
                     IVPImage vPImage = _setting.GetReferencedData(InputImageVM.RefItem) as IVPImage;
                     base.Parent.CurrentRecordVM.Record.SetImage(vPImage);
                     // Auto-fit only on a new pick, so deleting the image does not reset the user's
                     // zoom.
-                    if (mode == RefChangeMode.Modified)
+                    if (mode == RefChangeMode.SourceId)
                     {
-                        base.Parent.RecordsVM.ZoomMode = Presentation.ViewModels.ZoomMode.AutoFit;
+                        base.Parent.RecordsVM.ZoomMode = Presentation.ViewModels.ZoomMode.Fit;
                     }
                     break;
             }
