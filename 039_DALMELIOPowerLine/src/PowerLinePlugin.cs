@@ -2,17 +2,11 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Resources;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Project.Fixture;
 using DALMELIO.PowerLine.Models;
 using DALMELIO.PowerLine.ViewModels;
-using DALMELIO.Core.Capacity;
 using DALMELIO.Infrastructure;
-using DALMELIO.Models.Base.Specific.Setting;
-using DALMELIO.Services.Zalnovio.Factory;
-using VPProject = DALMELIO.Models.Base.Specific.Result.VPProject;
 using DALMELIO.Models.Base.Specific.Log;
 
 namespace DALMELIO.PowerLine

@@ -6,6 +6,7 @@ using WelmeFen;
 using static WelmeFen.BasicFunctions;
 using static WelmeFen.BasicFunctions_advanced;
 using static WelmeFen.EasyLineFunctions;
+using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific.Log;
@@ -70,7 +71,7 @@ namespace DALMELIO.PowerLine
         void InitializeTool()
         {
             _toolHandle = new DalreNo_Structure_ToolPtr_Advanced();
-            _toolHandle.Type = DalreNo_Enum_ToolType_Advanced.Dalreno_Enum_ToolType_PowerLine_Advanced;
+            _toolHandle.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             CheckFunction("InitializeTool error, errorCode = ", DalreNo_Function_InitializeTool_Advanced(ref _toolHandle));
         }
 
@@ -89,7 +90,7 @@ namespace DALMELIO.PowerLine
             LogFunctions logFunction = new LogFunctions(LogFunction);
             DalreNo_Structure_Image image = new DalreNo_Structure_Image();
             image.Data = (long)img.DataPtr;
-            image.Type = DalreNo_Enum_ImageType.DalreNo_Enum_ImageType_Gray8;
+            image.Type = DalreNo_Enum_ImageType.Grey8;
             image.Width = img.Width;
             image.Height = img.Height;
             image.Stride = img.Stride;
@@ -145,11 +146,11 @@ namespace DALMELIO.PowerLine
                 + ", searchLength = " + Convert.ToString(param.SearchLength) + ", projectionLength = " + Convert.ToString(param.ProjectionLength) + ", autoRelocate = " + Convert.ToString(param.AutoRelocateRoi) + ", autoCaliper = " + Convert.ToString(param.AutoCaliperParameters);
             // Only transitions 0 and 1 have names in the log. Any other value is logged as an
             // error text but is still passed to training.
-            if (param.EdgeTransition == DalreNo_Enum_CaliperTool_SingleEdgeTransition.DalreNo_Enum_CaliperTool_SingleEdgeTransition0)
+            if (param.EdgeTransition == DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleDarkToLight)
             {
                 str += ", edgeTransation = darkToLight";
             }
-            else if (param.EdgeTransition == DalreNo_Enum_CaliperTool_SingleEdgeTransition.DalreNo_Enum_CaliperTool_SingleEdgeTransition1)
+            else if (param.EdgeTransition == DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleLightToDark)
             {
                 str += ", edgeTransation = lightTolDark";
             }
@@ -253,6 +254,33 @@ namespace DALMELIO.PowerLine
 
             }
             return dataModel;
+        }
+
+        /// <summary>
+        /// Searches the trained line inside the region, given in pixels, of the image last set. The
+        /// native result is copied into a PowerLineResult, in pixels, and then released.
+        /// </summary>
+        public PowerLineResult Run(VPRectAffine roi)
+        {
+            LogFunctions logFunction = new LogFunctions(LogFunction);
+            DalreNo_Structure_RotRectangleParam runRoi = new DalreNo_Structure_RotRectangleParam();
+            runRoi.CenterX = (float)roi.CenterX;
+            runRoi.CenterY = (float)roi.CenterY;
+            runRoi.Width = (float)roi.Width;
+            runRoi.Height = (float)roi.Height;
+            runRoi.Angle = (float)roi.Rotation;
+            runRoi.skewAngle = (float)roi.Skew;
+            CheckFunction("SetRunRoi error, errorCode = ", DalreNo_Function_EasyLine_SetRunRoi(_toolHandle, runRoi, logFunction));
+            CheckFunction("Compute error, errorCode = ", DalreNo_Function_Compute_Advanced(_toolHandle, logFunction));
+            long resultP = 0L;
+            CheckFunction("GetToolResults error, errorCode = ", DalreNo_Function_GetToolResults_Advanced(_toolHandle, ref resultP, logFunction));
+            PowerLineResult result = new PowerLineResult();
+            unsafe
+            {
+                result.ConfigResult(ref *(DalreNo_Structure_EasyLine_Result*)resultP);
+            }
+            DalreNo_Function_ReleaseToolResults_Advanced(_toolHandle.Type, resultP);
+            return result;
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.Algorithm.Wrapper.Tools;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using DALMELIO.Models.Base.Specific.Log;
@@ -75,7 +74,7 @@ namespace DALMELIO.PowerLine.ViewModels
         {
             get
             {
-                if (Setting.TrainParameters.TrainParam_EdgeTransation != DalreNo_Enum_CaliperTool_SingleEdgeTransition.DCK_LighttoDark)
+                if (Setting.TrainParameters.TrainParam_EdgeTransation != DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleLightToDark)
                 {
                     return EdgeTransation[1];
                 }
@@ -88,12 +87,12 @@ namespace DALMELIO.PowerLine.ViewModels
                 if (value == EdgeTransation[0])
                 {
                     Setting.TrainParameters.TrainParam_EdgeTransation =
-                        DalreNo_Enum_CaliperTool_SingleEdgeTransition.DCK_LighttoDark;
+                        DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleLightToDark;
                 }
                 else
                 {
                     Setting.TrainParameters.TrainParam_EdgeTransation =
-                        DalreNo_Enum_CaliperTool_SingleEdgeTransition.DCK_DarktoLight;
+                        DalreNo_Enum_CaliperTool_SingleEdgeTransition.SingleDarkToLight;
                 }
             }
         }
@@ -172,7 +171,7 @@ namespace DALMELIO.PowerLine.ViewModels
             TrainRecordVM = new VPRecordViewModel(
                 this.Atom,
                 Atom.CreateTrainRecord(),
-                schemeVisible: true);
+                needKeepColorMapConfig: true);
 
             ROIVM = new AlgoROISettingViewModel(
                 Setting,
