@@ -1,9 +1,9 @@
 /* Stand-in for the platform's native vision engine that 035 (DALMELIO.Algorithm.Wrapper) P/Invokes
    (Vision2D_Interface_C.dll and its siblings; DALMELIO.Algorithm.Wrapper.dll.config maps them to
-   this libVisionEngine.so on Mono), for Linux/Mono runs of the algorithm atoms of 033: only what
-   creating, running and releasing the atoms the tests run calls. A tool gets a handle and its image,
-   regions and settings are accepted; there is no engine behind it, so every compute reports the
-   library's failure code (-1), which the wrapper turns into the atom's error. Signatures follow
+   this libVisionEngine.so on Mono), for Linux/Mono runs of the algorithm atoms of 033, 039 and
+   002: only what creating, running and releasing the atoms the tests run calls. A tool gets a
+   handle and its image, regions and settings are accepted; there is no engine behind it, so every
+   compute reports the library's failure code (-1), which the wrapper turns into the atom's error. Signatures follow
    035's DllImports (a C# ref is a pointer here). */
 #include <stdint.h>
 
@@ -45,3 +45,39 @@ int32_t DalreNo_Function_SetToolParameter(ToolPtr tool, int64_t paramHandle, Log
 
 /* No engine: the computation fails. */
 int32_t DalreNo_Function_Compute(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return ENGINE_FAILED; }
+/* Results are released after a failed compute too, when there are none. */
+int32_t DalreNo_Function_ReleaseToolResults(int32_t toolType, int64_t resultHandle) { (void)toolType; (void)resultHandle; return 0; }
+
+/* The advanced tools (039's PowerLine, the engine's line tool EasyLine): created and released like
+   the others; the training and run regions, the training parameters and a saved model are
+   accepted; training and computing fail. */
+typedef struct { float X; float Y; } Point;
+typedef struct { float CenterX; float CenterY; float Width; float Height; float Angle; float SkewAngle; } RotRectangle;
+typedef struct
+{
+    Point RoiStartPoint; Point RoiEndPoint; int32_t CaliperNumber; float SearchLength; float ProjectionLength;
+    int32_t EdgeTransition; int32_t SmoothSize; int32_t AutoRelocateRoi; int32_t AutoCaliperParameters;
+} EasyLineModelParam;
+
+int32_t DalreNo_Function_InitializeTool_Advanced(ToolPtr *tool) { return initialize(tool); }
+void DalreNo_Function_ReleaseTool_Advanced(ToolPtr *tool) { release(tool); }
+int32_t DalreNo_Function_EasyLineTool_SetTrainModelParameters(ToolPtr tool, EasyLineModelParam param, LogFunction log) { (void)tool; (void)param; (void)log; return 0; }
+int32_t DalreNo_Function_EasyLine_SetRunRoi(ToolPtr tool, RotRectangle roi, LogFunction log) { (void)tool; (void)roi; (void)log; return 0; }
+int32_t DalreNo_Function_EasyLine_SetModel(ToolPtr tool, float roiCenterX, float roiCenterY, float roiWidth, float roiHeight, float roiAngle,
+    float caliperHeight, int32_t numberOfCaliper, int32_t smoothSize, int32_t edgeTransition, int64_t transformData,
+    int64_t valueData, int32_t innerValueSize, int32_t middleValueSize, int32_t outerValueSize,
+    int64_t profileData, int32_t innerProfileSize, int32_t outerProfileSize, int64_t derivateData, int32_t derivateSize,
+    int64_t distData, int32_t distSize, float lineA, float lineB, float lineC, float lineAngle,
+    float startX, float startY, float endX, float endY, float centerX, float centerY,
+    int64_t pointsData, int32_t pointsSize, int64_t caliperFlagData, int32_t caliperFlagSize, LogFunction log)
+{
+    (void)tool; (void)roiCenterX; (void)roiCenterY; (void)roiWidth; (void)roiHeight; (void)roiAngle; (void)caliperHeight;
+    (void)numberOfCaliper; (void)smoothSize; (void)edgeTransition; (void)transformData; (void)valueData; (void)innerValueSize;
+    (void)middleValueSize; (void)outerValueSize; (void)profileData; (void)innerProfileSize; (void)outerProfileSize;
+    (void)derivateData; (void)derivateSize; (void)distData; (void)distSize; (void)lineA; (void)lineB; (void)lineC; (void)lineAngle;
+    (void)startX; (void)startY; (void)endX; (void)endY; (void)centerX; (void)centerY; (void)pointsData; (void)pointsSize;
+    (void)caliperFlagData; (void)caliperFlagSize; (void)log;
+    return 0;
+}
+int32_t DalreNo_Function_EasyLineTool_TrainModel(ToolPtr tool, LogFunction log) { (void)tool; (void)log; return ENGINE_FAILED; }
+int32_t DalreNo_Function_Compute_Advanced(ToolPtr tool, LogFunction log) { (void)tool; (void)log; return ENGINE_FAILED; }
