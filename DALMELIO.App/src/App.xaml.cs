@@ -91,7 +91,8 @@ namespace DALMELIO.App
             if (e.Args.Contains(EmbeddingArgument))
             {
                 var communicationService = new CommunicationService();
-                communicationService.GetDesignerWindowEvent += () => new WindowInteropHelper(mainWindow).Handle;
+                var mainWindowHandle = new WindowInteropHelper(mainWindow).Handle;
+                communicationService.GetDesignerWindowEvent += () => mainWindowHandle;
                 serviceManagerImpl.RegisterService(typeof(ICommunicationService), communicationService);
             }
         }

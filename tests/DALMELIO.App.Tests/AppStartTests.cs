@@ -5,6 +5,7 @@ using System.Reflection;
 using DALMELIO.App;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
@@ -53,7 +54,7 @@ namespace DALMELIO.App.Tests
             // Behind the licence check: the tests run the later steps themselves. The WPF
             // application registers the pack: scheme that plugins' resource URIs use.
             _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
-            services.RegisterService(typeof(IThemeManager), new Mock<IThemeManager>().Object);
+            services.RegisterService(typeof(IThemeManager), Mock.Of<IThemeManager>(t => t.SupportedThemes == new ITheme[0] && t.CurrentTheme == Mock.Of<ITheme>()));
             Start.InitializePerformanceService(services);
             Start.InitializeCoreServices(services);
             Start.InitializeVspService(services);
@@ -66,6 +67,9 @@ namespace DALMELIO.App.Tests
             Start.InitializeDeviceConfiguration();
             Start.InitializePlugins();
             services.PostInitialize();
+            services.RegisterService(typeof(IDiagramDesignerService), new Mock<IDiagramDesignerService>().Object);
+            services.RegisterService(typeof(IUiService), new DALMELIO.App.ServiceImpl.UiServiceImpl_Win());
+            services.RegisterService(typeof(IMainPageService), new DALMELIO.App.SpecificService.MainPageService());
         }
 
         private static void Copy(string from, string to)
@@ -129,6 +133,22 @@ namespace DALMELIO.App.Tests
             Assert.StartsWith(Path.Combine(Top, "ExternalPlugin"), Path.GetFullPath(atom.GetType().Assembly.Location));
             Assert.Equal(new[] { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" },
                 Service<IVPPluginManagerService>().GetAllPlugins().Where(m => m.IsLoadSuccessFully).Select(m => m.Name));
+        }
+
+        [Fact]
+        public void MainPageService_SwitchesTheMainWindowFromTheStartPageToTheMainPage_AndBack()
+        {
+            var mainWindow = new MainWindowViewModel();
+            Service<IUiService>().MainWindowViewModel = mainWindow;
+            Assert.True(mainWindow.StartPage.IsVisible);
+
+            Service<IMainPageService>().SwitchToMianPage();
+            Assert.False(mainWindow.StartPage.IsVisible);
+            Assert.NotNull(mainWindow.MainPage.MainMenuVm);
+
+            Service<IMainPageService>().ClearZalnovioDatas();
+            Assert.True(mainWindow.StartPage.IsVisible);
+            Assert.Null(mainWindow.MainPage);
         }
     }
 }
