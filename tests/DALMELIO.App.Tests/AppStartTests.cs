@@ -24,7 +24,8 @@ namespace DALMELIO.App.Tests
     /// <summary>
     /// The start's non-UI steps, run in the order the program runs them, in a folder laid out as
     /// the build lays out the program: its toolbox files beside it, its settings in ../etc, and
-    /// two of its plugins (006, and 004 whose plugin class is internal) in ../ExternalPlugin.
+    /// two of its plugins (006, and 004 whose plugin class is internal) in the external-plugin
+    /// folder that the test's config file names (../Plugins).
     /// </summary>
     public class AppStartTests
     {
@@ -41,7 +42,7 @@ namespace DALMELIO.App.Tests
             foreach (var folder in new[] { "etc", "TemplateProj" })
                 Copy(Path.Combine(app, "..", folder), Path.Combine(Top, folder));
             foreach (var plugin in new[] { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" })
-                Copy(Path.Combine(app, "../ExternalPlugin", plugin), Path.Combine(Top, "ExternalPlugin", plugin));
+                Copy(Path.Combine(app, "../ExternalPlugin", plugin), Path.Combine(Top, "Plugins", plugin));
             ServiceManager.AssignRootPath(Path.Combine(Top, "bin"));
 
             Start.InitializeLoggers();
@@ -130,7 +131,7 @@ namespace DALMELIO.App.Tests
 
             Assert.Equal("AtomDataUnpack", atom.GetType().Name);
             Assert.Equal("WonsorSLCamera3D", camera.GetType().Name);
-            Assert.StartsWith(Path.Combine(Top, "ExternalPlugin"), Path.GetFullPath(atom.GetType().Assembly.Location));
+            Assert.StartsWith(Path.Combine(Top, "Plugins"), Path.GetFullPath(atom.GetType().Assembly.Location));
             Assert.Equal(new[] { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" },
                 Service<IVPPluginManagerService>().GetAllPlugins().Where(m => m.IsLoadSuccessFully).Select(m => m.Name));
         }
