@@ -8,15 +8,20 @@ using DALMELIO.App.ServiceImpl;
 using DALMELIO.App.SpecificService;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
+using DALMELIO.Core.Interfaces;
 using DALMELIO.Infrastructure.Interfaces;
+using DALMELIO.Infrastructure.MessageService;
+using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Presentation.Shell.Windows;
 using DALMELIO.Services.Communication;
 using DALMELIO.Services.InputServices;
 using DALMELIO.Services.ServiceManagerImpl;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Windows.Infrastructure.Dispatcher;
 using DALMELIO.Windows.Infrastructure.FileSupportService;
+using DALMELIO.Windows.Infrastructure.Services;
 using DALMELIO.Windows.Infrastructure.WPFContainers;
 using DALMELIO.Windows.InputService;
 
@@ -116,9 +121,13 @@ namespace DALMELIO.App
             serviceManagerImpl.RegisterService(typeof(IUiService), new UiServiceImpl_Win());
             serviceManagerImpl.RegisterService(typeof(IFileSupportService), new FileSupportServiceImpl());
             serviceManagerImpl.RegisterService(typeof(IMainPageService), new MainPageService());
-            // The user-interface services of the shell (message box, window pop-ups, display,
-            // diagram designer, modal actions, preview, screen record, status display, image
-            // service) are registered here, once their classes have landed.
+            serviceManagerImpl.RegisterService(typeof(IMessageBoxService), new MessageBoxService());
+            serviceManagerImpl.RegisterService(typeof(IWindowPopupService), new WindowPopupService());
+            serviceManagerImpl.RegisterService(typeof(IDisplayManager), new DisplayManager());
+            serviceManagerImpl.RegisterService(typeof(IModalActionService), new ModalActionService());
+            serviceManagerImpl.RegisterService(typeof(IPreviewService), new PreviewService());
+            serviceManagerImpl.RegisterService(typeof(IScreenRecordService), new ScreenRecordService());
+            serviceManagerImpl.RegisterService(typeof(IStatusInfoDisplay), new StatusInfoDisplay());
         }
     }
 }

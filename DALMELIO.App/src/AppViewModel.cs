@@ -132,6 +132,8 @@ namespace DALMELIO.App
             serviceManagerImpl.RegisterService(typeof(IDeviceFactoryManager), new DeviceFactoryManager());
             serviceManagerImpl.RegisterService(typeof(IHMIFactoryManager), new HMIFactoryManager());
             serviceManagerImpl.RegisterService(typeof(IToolBoxService), new ToolBoxService());
+            serviceManagerImpl.RegisterService(typeof(IImageService), new DALMELIO.Presentation.ViewModels.ImageService());
+            serviceManagerImpl.RegisterService(typeof(IDiagramDesignerService), new DiagramDesignerService());
         }
 
         /// <summary>
@@ -205,10 +207,12 @@ namespace DALMELIO.App
         }
 
         /// <summary>
-        /// The theme manager (IThemeManager) is registered here, once its class has landed.
+        /// The theme manager, which reads the themes under the root path and merges the plugins'
+        /// resources.
         /// </summary>
         public void InitThemeMananger()
         {
+            ServiceManager.Instance.RegisterService(typeof(IThemeManager), new ThemeManager());
         }
 
         /// <summary>
