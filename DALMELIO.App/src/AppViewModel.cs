@@ -134,6 +134,7 @@ namespace DALMELIO.App
             serviceManagerImpl.RegisterService(typeof(IToolBoxService), new ToolBoxService());
             serviceManagerImpl.RegisterService(typeof(IImageService), new DALMELIO.Presentation.ViewModels.ImageService());
             serviceManagerImpl.RegisterService(typeof(IDiagramDesignerService), new DiagramDesignerService());
+            serviceManagerImpl.RegisterService(typeof(IImage3DService), new Image3DService());
         }
 
         /// <summary>
