@@ -1,21 +1,13 @@
 using System;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
-using DALMELIO.Infrastructure.Globalization;
-using DALMELIO.Infrastructure.Messaging;
-using DALMELIO.Infrastructure.Services.Manager;
 using DALMELIO.AlgorithmCntr.Models.Atoms;
-using DALMELIO.AlgorithmCntr.Services;
 using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Definitions.Factory;
-using DALMELIO.Models.Base.Definitions.Procedure;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
-using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.InputCVs;
 using System.Collections.Generic;
-using DALMELIO.Core.Definitions.Factory;
 
 namespace DALMELIO.AlgorithmCntr
 {

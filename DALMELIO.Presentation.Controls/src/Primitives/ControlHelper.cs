@@ -19,5 +19,19 @@ namespace DALMELIO.Presentation.Controls.Primitives
         {
             element.SetValue(IsShadowEnabledProperty, value);
         }
+
+        /// <summary>The hint a text box's template shows while it is empty.</summary>
+        public static readonly DependencyProperty PlaceholderTextProperty = DependencyProperty.RegisterAttached(
+            "PlaceholderText", typeof(string), typeof(ControlHelper), new FrameworkPropertyMetadata(null));
+
+        public static string GetPlaceholderText(DependencyObject element)
+        {
+            return (string)element.GetValue(PlaceholderTextProperty);
+        }
+
+        public static void SetPlaceholderText(DependencyObject element, string value)
+        {
+            element.SetValue(PlaceholderTextProperty, value);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.Controls.Primitives;
 

@@ -9,9 +9,9 @@ using DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms;
 using DALMELIO.AlgorithmCntr.ViewModels;
 using DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms;
 using DALMELIO.Core;
+using DALMELIO.Presentation.Controls.CustomControls.DragDrop;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Presentation.Controls.CustomControls.DragDrop;
 
 namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 {

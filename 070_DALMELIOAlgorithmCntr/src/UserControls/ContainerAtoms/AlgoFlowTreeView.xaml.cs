@@ -606,7 +606,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                 return Visibility.Collapsed;
             }
 
-            if ((name == "AddBeforMark") && (mode == AddDisplayItemMode.AddBefore))
+            if ((name == "AddBeforMark") && (mode == AddDisplayItemMode.AddBefor))
             {
                 return Visibility.Visible;
             }

@@ -8,13 +8,8 @@ using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.SupportViewModels;
 using DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms;
 using DALMELIO.App.UserControls;
 using DALMELIO.Core;
-using DALMELIO.Core.LogService;
-using DALMELIO.Core.Serialization.DataContract;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.Atom;
-using DALMELIO.Models.Base.Specific.Atom.AtomSetting;
-using DALMELIO.Models.Base.Specific.Atom.AtomSetting.SupportModels;
 using DALMELIO.Presentation.Controls.CustomControls;
 using DALMELIO.Presentation.Shell.UserControls;
 
@@ -50,14 +45,14 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
             _helpTopicService.ToolBoxHelpTopicChanged += HelpTopicService_ToolBoxHelpTopicChanged;
         }
 
-        private void AtomAlgoCntrView_CurrentAlgoAtomChanged(object sender, Core.CustomEventArgs.NotifyEventArgs<Models.Base.Specific.Procedure.IAtom> e)
+        private void AtomAlgoCntrView_CurrentAlgoAtomChanged(object sender, Core.CustomEventArgs.NotifyEventArgs<DALMELIO.Models.Base.Specific.Procedure.IAtom> e)
         {
             // Reads e.Instance before the null check inside the callback, so a null argument
             // throws here rather than reaching that check.
             _currentUrlKey = e.Instance.Tool.Name;
             // Runs at Background priority on the main dispatcher, so the help pane and sample
             // button update after pending layout and input work.
-            ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() =>
             {
                 if (e != null && _helpTopicService.GetUri(_currentUrlKey) != null)
                 {
@@ -99,7 +94,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
             // Stores the key so the Samples button opens the sample for the most recently selected
             // toolbox topic.
             _currentUrlKey = e;
-            ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.DispatcherPriority.Background, new Action(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() =>
             {
                 if (e != null && _helpTopicService.GetUri(_currentUrlKey) != null)
                 {
@@ -270,7 +265,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                     // the exception is logged by the catch below.
                     if (vm.SelectedPreviewViewModel != null)
                     {
-                        ServiceManager.Instance.GetService<IWindowPopupService>().ShowDialogWindow(Models.Base.Specific.Enums.WindowType.PreviewDataImageView, vm.SelectedPreviewViewModel);
+                        ServiceManager.Instance.GetService<IWindowPopupService>().ShowDialogWindow(DALMELIO.Models.Base.Specific.Enums.WindowType.PreviewDataImageView, vm.SelectedPreviewViewModel);
                     }
                 }
             }

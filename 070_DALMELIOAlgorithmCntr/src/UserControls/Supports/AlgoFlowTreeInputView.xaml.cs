@@ -5,8 +5,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using DALMELIO.Presentation.Controls.Primitives;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Models.Base.Specific.Atom.AtomSetting;
-using DALMELIO.Models.Base.Specific.Atom.AtomSetting.SupportModels;
 
 namespace DALMELIO.AlgorithmCntr.UserControls.Supports
 {
@@ -28,16 +26,16 @@ namespace DALMELIO.AlgorithmCntr.UserControls.Supports
                 // Clears the existing source before replacing it with the fixed list of input
                 // types a flow input may have.
                 selectTypeControl.ItemsSource.Clear();
-                selectTypeControl.ItemsSource = new ObservableCollection<Models.Base.TypeInfo>()
+                selectTypeControl.ItemsSource = new ObservableCollection<DALMELIO.Models.Base.TypeInfo>()
                 {
-                    new Models.Base.TypeInfo(typeof(Object).Name, typeof(Object)),
-                    new Models.Base.TypeInfo(typeof(int).Name, typeof(int)),
-                    new Models.Base.TypeInfo(typeof(bool).Name, typeof(bool)),
-                    new Models.Base.TypeInfo(typeof(double).Name, typeof(double)),
-                    new Models.Base.TypeInfo(typeof(string).Name, typeof(string)),
-                    new Models.Base.TypeInfo(typeof(Core.IVPImage).Name, typeof(Core.IVPImage)),
-                    new Models.Base.TypeInfo(typeof(Core.IVPRecord).Name, typeof(Core.IVPRecord)),
-                    new Models.Base.TypeInfo("...", null),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(Object).Name, typeof(Object)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(int).Name, typeof(int)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(bool).Name, typeof(bool)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(double).Name, typeof(double)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(string).Name, typeof(string)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(Core.IVPImage).Name, typeof(Core.IVPImage)),
+                    new DALMELIO.Models.Base.TypeInfo(typeof(Core.IVPRecord).Name, typeof(Core.IVPRecord)),
+                    new DALMELIO.Models.Base.TypeInfo("...", null),
                 };
             }
         }

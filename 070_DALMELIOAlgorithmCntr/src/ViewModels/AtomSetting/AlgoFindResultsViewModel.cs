@@ -3,26 +3,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using IEnumerable = System.Collections.IEnumerable;
-using DALMELIO.AlgorithmCntr.Models.AlgoFlowTrees;
 using DALMELIO.AlgorithmCntr.Models.Atoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
-using DALMELIO.AlgorithmCntr.ViewModels.Atoms.ContainerAtoms;
-using DALMELIO.AlgorithmCntr.ViewModels.Procedures;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.AlgorithmCntr;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.TupleRobot;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Presentation.ViewModels.Algorithms.Procedures.AlgoFlowTrees;
-using DALMELIO.Presentation.ViewModels.Procedures;
 using DALMELIO.Presentation.ViewModels.View;
-using DALMELIO.Services.App.Data;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Core.Collections;
-using DALMELIO.Algorithms.Algo;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 {

@@ -1,9 +1,7 @@
-using DALMELIO.AlgorithmCntr.Models.AlgoFlowTrees;
 using DALMELIO.AlgorithmCntr.Models.Atoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.ViewModels;
-using DALMELIO.Presentation.ViewModels.Atoms.Procedures.AlgoFlowTrees;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting

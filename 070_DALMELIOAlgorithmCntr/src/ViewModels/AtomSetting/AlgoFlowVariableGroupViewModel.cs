@@ -370,7 +370,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             var opMode = e.ChangeMode;
             switch (opMode)
             {
-                case DataItemChangeMode.Created:
+                case DataItemChangeMode.Added:
                     // Skips events for items already mirrored, so a repeated Created event never
                     // duplicates a row.
                     if (_totalItems.Any(x => x.Variable.Id == e.Source.Id))
@@ -417,7 +417,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                     }
                     break;
 
-                case DataItemChangeMode.Sorted:
+                case DataItemChangeMode.Moved:
                     var item = _totalItems.FirstOrDefault(x => x.Variable.Id == e.Source.Id);
                     // NewValue carries the target zero-based position; it must be within
                     // 0..Count-1 after the removal or Insert throws.

@@ -13,11 +13,9 @@ using DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms;
 using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.SupportViewModels;
 using DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms;
 using DALMELIO.Core;
-using DALMELIO.Core.Annotations;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Exceptions;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Core.Utilities;
@@ -29,23 +27,16 @@ using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Atoms.ContainerAtoms;
-using DALMELIO.Models.Base.Entities.Security;
-using DALMELIO.Models.Base.Extension;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.Info;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
-using DALMELIO.Models.GlobalCntr;
-using DALMELIO.Models.ModuleCntr.Atoms.ModuleAtoms;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common;
-using DALMELIO.Presentation.ViewModels.Security;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 {
@@ -353,7 +344,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             // Removing before adding keeps the handler from being attached twice to the same atom.
             AlgoAtom.StatusChanged -= AlgoAtom_StatusChanged;
             AlgoAtom.StatusChanged += AlgoAtom_StatusChanged;
-            AlgoAtomSetting.AlgoFlowTreeList.CollectionChangedCallback += FlowTreeChanged;
+            ((NotificationList<AlgoFlowTree>)AlgoAtomSetting.AlgoFlowTreeList).CollectionChangedCallback += FlowTreeChanged;
 
             #region Initial commands
             AddChildFlowCommand = new ButtonCommand(TranslateHelper.Translate("Atom.AlgoCntr.AddAtomChildFlow"), AddChildFlow)
@@ -475,7 +466,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             _algoService.RaiseOnCntrViewModelClean();
             // Handlers are removed before the child view models are cleaned, so service events
             // cannot reach a half-cleaned instance.
-            AlgoAtomSetting.AlgoFlowTreeList.CollectionChangedCallback -= FlowTreeChanged;
+            ((NotificationList<AlgoFlowTree>)AlgoAtomSetting.AlgoFlowTreeList).CollectionChangedCallback -= FlowTreeChanged;
             _algoService.CurrentAlgoAtomChanged -= OnCurrentAtomChanged;
             _zalnovioService.StatusChanged -= ZALNOVIO_StatusChanged;
 
@@ -993,7 +984,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                 FileInfo fileInfo = new FileInfo(filePath);
 
                 wizardManager.UpdateProgress(TranslateHelper.Translate("GroupModule.ViewModel.Import.Extracting"), 10);
-                filePath.ExtractZipArchive(tempDir);
+                DALMELIO.Infrastructure.Extensions.ZipHelper.ExtractZipArchive(filePath, tempDir);
 
                 wizardManager.UpdateProgress(TranslateHelper.Translate("GroupModule.ViewModel.Import.Importing"), 45);
 

@@ -128,7 +128,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             {
                 ReNameDefaultCase((Type)e.NewValue);
             }
-            else if (mode == RefChangeMode.ReferencedChanged)
+            else if (mode == RefChangeMode.SourceId)
             {
                 if(e.NewValue != null)
                 {

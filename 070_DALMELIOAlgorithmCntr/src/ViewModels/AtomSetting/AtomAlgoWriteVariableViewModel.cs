@@ -3,25 +3,17 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows.Input;
-using DALMELIO.AlgorithmCntr.Models.AlgoFlowTrees;
 using DALMELIO.AlgorithmCntr.Models.Atoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.Supports;
-using DALMELIO.AlgorithmCntr.ViewModels.AlgoFlowTrees;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.AlgorithmCntr;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.TupleRobot;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Presentation.ViewModels.Algorithms.Procedures.AlgoFlowTrees;
-using DALMELIO.Presentation.ViewModels.Atoms.Common;
-using DALMELIO.Presentation.ViewModels.Atoms.Procedures.AlgoFlowTrees;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Procedures;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 {
@@ -139,7 +131,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
         private void VarViewModel_OnRefItemChanged(object sender, Presentation.ViewModels.Common.Reference.RefChangeMode mode, Core.CustomEventArgs.ExtendedValueChangedEventArgs<object> e)
         {
             // Only a selection retypes the source; other change modes are ignored.
-            if (mode == Presentation.ViewModels.Common.Reference.RefChangeMode.ItemSelected)
+            if (mode == Presentation.ViewModels.Common.Reference.RefChangeMode.SourceId)
             {
                 // 获取变量树中的全局变量
                 AlgoFlowVariableGroup globalVariables = (this.CurrentAlgoFlowTree.FlowTreeLocalVariableItems).First();

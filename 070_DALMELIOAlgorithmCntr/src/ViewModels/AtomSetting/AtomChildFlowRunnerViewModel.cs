@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using DALMELIO.AlgorithmCntr.Models;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
-using DALMELIO.AlgorithmCntr.Models.Outputs;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
@@ -12,7 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.Common.UI;
 using DALMELIO.Presentation.ViewModels.Property;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
@@ -77,7 +75,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             // Inputs may reference machine config, calibration data, other steps' outputs and
             // recipe data; the same setting collection is edited in place, so changes are saved
             // with the runner.
-            RefInputItemCollectionControlViewModel = new AtomRefInputItemCollectionControlViewModel(Runner, Runner.MySetting.InputRefItems, null, Common.Reference.DataSource.StaticMachineConfig | Common.Reference.DataSource.StaticCalibrationData | Common.Reference.DataSource.DynamicAtomData | Common.Reference.DataSource.DynamicRecipeData);
+            RefInputItemCollectionControlViewModel = new AtomRefInputItemCollectionControlViewModel(Runner, Runner.MySetting.InputRefItems, null, DataSource.Variable | DataSource.SystemVariable | DataSource.Atom | DataSource.Recipe);
 
             RefInputItemCollectionControlViewModel.DefaultName = "Input_";
             RefInputItemCollectionControlViewModel.DefaultType = typeof(object);
@@ -128,7 +126,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                     return;
                 }
             }
-            else if (mode == RefChangeMode.NameChange)
+            else if (mode == RefChangeMode.Renamed)
             {
                 var item = e.Source;
                 // On rename, the output is found under the old name taken from the event, because
@@ -141,7 +139,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                     return;
                 }
             }
-            else if (mode == RefChangeMode.TypeChange)
+            else if (mode == RefChangeMode.Type)
             {
                 var item = e.Source as RefInputItem;
                 var fit = Runner.OutputItems.Items.Where(x => x.Name == item.Name).FirstOrDefault();

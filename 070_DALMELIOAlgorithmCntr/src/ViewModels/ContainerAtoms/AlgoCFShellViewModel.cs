@@ -4,19 +4,14 @@ using System.Windows;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
-using DALMELIO.Infrastructure.Messaging;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Infrastructure.ViewModels.Dialog;
 using DALMELIO.Models.Base;
-using DALMELIO.Models.Base.Constants;
-using DALMELIO.Models.Base.Exceptions;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.AlgorithmCntr.Models;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting;
-using DALMELIO.AlgorithmCntr.Views;
 using DALMELIO.Core;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms

@@ -24,7 +24,6 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.AlgorithmCntr.Models;
 using DALMELIO.Infrastructure.Interfaces;
-using DALMELIO.Infrastructure.Messages;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Services.Zalnovio.Procedure;
 
@@ -836,9 +835,8 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             // nothing changes.
             if (cut.FlowTreeViewModel != paste.FlowTreeViewModel)
             {
-                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(title: TranslateHelper.Translate("Info", true, false)
-                    , content: TranslateHelper.Translate("AlgoCntr.CannotCutCrossFlow", true, false), buttons: Core.Enums.MessageBoxButtonEnum.OKButton
-                    , isHasCloseIcon: true);
+                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("Info", true, false)
+                    , TranslateHelper.Translate("AlgoCntr.CannotCutCrossFlow", true, false), Core.Enums.MessageBoxButtonEnum.OKButton);
                 return;
             }
             //stop cut and paste into itself
@@ -1011,7 +1009,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             {
                 if (AlgoAtom.Validate())
                 {
-                    (AlgoAtom as IRunAtom)?.Run();
+                    (AlgoAtom as IRunAtom)?.Run(false);
                 }
             });
 

@@ -11,24 +11,18 @@ using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Dialogs.Models;
-using DALMELIO.Infrastructure.Dialogs.ViewModels.PropertyPages;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Dialogs;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.Controls;
-using DALMELIO.Presentation.Controls.AtomContainers;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Models.Base.Specific.Log;
 using System.Windows.Controls.Primitives;
-using DALMELIO.Infrastructure.ViewModels.Zalnovio;
-using DALMELIO.Models.Base.Specific.Exceptions;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 {

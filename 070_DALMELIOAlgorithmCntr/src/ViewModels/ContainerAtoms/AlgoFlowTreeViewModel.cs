@@ -34,8 +34,8 @@ using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.SupportViewModels;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms;
+using DALMELIO.AlgorithmCntr.UserControls.Supports;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Presentation.Controls.Views;
 
 namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 {
@@ -443,7 +443,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         {
            var idx = new AlgoFlowVariableGroupViewModel(CurrentFlowTree.FlowTreeLocalVariableItems.FirstOrDefault(), this);
             var win = new AlgoFlowVariableWindow();
-            ServiceManager.Instance.GetService<IWindowPopupService>().SetOwner(Models.Base.Specific.Enums.WindowType.AlgoCntrFlowVariableWindow, win);
+            ServiceManager.Instance.GetService<IWindowPopupService>().SetOwner(DALMELIO.Models.Base.Specific.Enums.WindowType.AlgoCntrFlowVariableWindow, win);
             win.DataContext = idx;
             win.ShowDialog();
             win.DataContext = null;
@@ -1138,7 +1138,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             IList<SelectableReferenceTreeData> items = new List<SelectableReferenceTreeData>();
             SelectableReferenceTreeViewModel vm = new SelectableReferenceTreeViewModel(CurrentFlowTree.Atoms, ref items);
             var result = ServiceManager.Instance.GetService<IWindowPopupService>()
-                .ShowDialogWindow(Models.Base.Specific.Enums.WindowType.SelectAtomRefOutputWindow, vm);
+                .ShowDialogWindow(DALMELIO.Models.Base.Specific.Enums.WindowType.SelectAtomRefOutputWindow, vm);
             if (result == true)
             {
                 foreach (var item in items)
@@ -1581,7 +1581,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         /// </summary>
         protected virtual void OpenInputList(object obj)
         {
-            InputItemCollectionVm = new AtomRefInputItemCollectionControlViewModel(CntrAtom, CurrentFlowTree.FlowTreeRefInputItems, null, DataSource.AlgoCntrFlowTreeInput);
+            InputItemCollectionVm = new AtomRefInputItemCollectionControlViewModel(CntrAtom, CurrentFlowTree.FlowTreeRefInputItems, null, DataSource.Manual | DataSource.Atom | DataSource.Variable | DataSource.Recipe | DataSource.SystemVariable);
             // Called once by hand with LoadItems so child-flow inputs get their restrictions
             // before the dialog shows.
             RefInputItemCollectionControlViewModel_RefInputItemChanged(null, RefChangeMode.LoadItems, null);
@@ -1631,7 +1631,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             {
                 foreach (var item in InputItemCollectionVm.InputViewModels)
                 {
-                    item.RefItemControlViewModel.DataSourceFilter = DataSource.Input;
+                    item.RefItemControlViewModel.DataSourceFilter = DataSource.AlgoCntrFlowInput;
                     item.RefItemControlViewModel.AllowEditReference = false;
                 }
             }
@@ -1726,7 +1726,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                         {
                             runners.Foreach(x => x.AddOutput(item));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.ItemAdded, item.Name, item.Name, item.Type, item.Type)
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.Added, item.Name, item.Name, item.Type, item.Type)
                         {
                             RefItemData = item
                         };
@@ -1740,7 +1740,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                         {
                             runners.Foreach(x => x.RemoveOutput(item));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.ItemRemoved, item.Name, item.Name, item.Type, item.Type)
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.Removed, item.Name, item.Name, item.Type, item.Type)
                         {
                             RefItemData = item
                         };
@@ -1752,7 +1752,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                         {
                             runners.Foreach(x => x.RenameOutput((e as ValueChangedEventArgs<object>).OldValue as string, (e as ValueChangedEventArgs<object>).NewValue as string));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.ItemRenamed, (e as ValueChangedEventArgs<object>).NewValue as string, (e as ValueChangedEventArgs<object>).OldValue as string, null, null);
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.Renamed, (e as ValueChangedEventArgs<object>).NewValue as string, (e as ValueChangedEventArgs<object>).OldValue as string, null, null);
                     }
                     break;
                 case RefChangeMode.Retype:
@@ -1762,7 +1762,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                         {
                             runners.Foreach(x => x.RetypeOutput(item.Name, item.Type));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.ItemRetyped, item.Name, item.Name, (e as ValueChangedEventArgs<object>).NewValue as Type,
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.TypeChanged, item.Name, item.Name, (e as ValueChangedEventArgs<object>).NewValue as Type,
                             (e as ValueChangedEventArgs<object>).OldValue as Type)
                         {
                             RefItemData = item
@@ -2286,7 +2286,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
         public AtomAlgoCntrViewModel CntrViewModel { get; private set; }
 
-        public IEnumerable<IAtom> ContainerAtoms => GetAvailableAtoms();
+        public IEnumerable<IAtom> ContainerAtoms => CurrentFlowTree.GetAllAtoms();
 
         string _runContinuousCount = string.Empty;
 

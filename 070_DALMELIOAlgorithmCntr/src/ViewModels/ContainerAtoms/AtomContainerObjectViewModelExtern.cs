@@ -6,7 +6,6 @@ using DALMELIO.AlgorithmCntr.ViewModels.AtomSetting;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Dialogs;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Procedure;

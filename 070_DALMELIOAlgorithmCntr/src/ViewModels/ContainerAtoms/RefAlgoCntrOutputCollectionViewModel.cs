@@ -12,7 +12,6 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.DataModel;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
@@ -149,7 +148,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
           ( _atom as AtomAlgoCntr )?.MySetting.SetReference( refHolder.Item, treeData.Id, "" );
           // Added is raised by AddOutputItem; IdChanged follows so listeners also learn the
           // binding.
-          RefInputItemChanged?.Invoke( this, RefChangeMode.IdChanged, new ExtendedValueChangedEventArgs<object>( refHolder, null, treeData.Id ) );
+          RefInputItemChanged?.Invoke( this, RefChangeMode.SourceId, new ExtendedValueChangedEventArgs<object>( refHolder, null, treeData.Id ) );
         }
       }
     }

@@ -20,7 +20,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         {
             var list = GetAvailableData();
 
-            if (DataSourceFilter.HasFlag(DataSourceFilter.FILTER_ALGOLOCALVARABLE))
+            if (DataSourceFilter.HasFlag(DataSource.AlgoCntrFlowVariable))
             {
                 ReferenceTreeData data = GetAlgoLocalVariableData();
                 // The local-variable node is added only when it has children, so an empty group

@@ -348,7 +348,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
     private void RefItemControlViewModel_RefItemChanged( object sender, RefChangeMode mode, ValueChangedEventArgs<object> e )
     {
-      if( mode == RefChangeMode.IdChanged )
+      if( mode == RefChangeMode.SourceId )
       {
         if( e.NewValue is string newId )
         {
@@ -363,7 +363,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
           string oldId = ( e.OldValue as string );
 
-          RefInputItemChanged?.Invoke( this, RefChangeMode.IdChanged, new ExtendedValueChangedEventArgs<object>( RefInputItem, oldId, newId ) );
+          RefInputItemChanged?.Invoke( this, RefChangeMode.SourceId, new ExtendedValueChangedEventArgs<object>( RefInputItem, oldId, newId ) );
         }
       }
     }

@@ -12,11 +12,11 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.Supports
         public SolidColorBrush TargetForgeGround { get; set; } = new SolidColorBrush(Colors.WhiteSmoke);
         public SolidColorBrush SourceBorderBrush { get; set; } = new SolidColorBrush(Colors.Transparent);
         public SolidColorBrush TargetBorderBrush { get; set; } = new SolidColorBrush(Colors.Transparent);
-        public AlgoDispItemInputOutputLineToolTipListItem(InputOutputItemMode mode, string sourceData, string targetData
-                                                      , bool isSourceError, bool isTargetError, bool hightLightSource, bool hightLightTarget, InputOutputOperators operatorStr)
+        public AlgoDispItemInputOutputLineToolTipListItem(InputOutputItemMode mode, string selectedAtomName, string atomInfo
+                                                      , bool isOutputAtomLost, bool palingToVal, bool tailingToVal, bool tailingToOut, InputOutputOperators inputOutputOperators)
         {
-            SourceData = sourceData;
-            TargetData = targetData;
+            SourceData = selectedAtomName;
+            TargetData = atomInfo;
             // The arrow follows the link direction: inputs point from target to source, outputs
             // from source to target.
             if (mode == InputOutputItemMode.IsInput)
@@ -30,7 +30,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.Supports
 
             // Only assignments show the direction arrow; other operators use an arrow as the
             // operator and hide ModeStr.
-            if(operatorStr == InputOutputOperators.Assign)
+            if(inputOutputOperators == InputOutputOperators.Assign)
             {
                 OpreatorStr = " = ";
                 ShowModeStr = true;
@@ -43,22 +43,22 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.Supports
 
             // Error and highlight flags replace the default brushes, so a row with neither keeps
             // light text and no border.
-            if (isSourceError)
+            if (isOutputAtomLost)
             {
                 SourceForgeGround = new SolidColorBrush(Colors.OrangeRed);
             }
 
-            if (isTargetError)
+            if (palingToVal)
             {
                 TargetForgeGround = new SolidColorBrush(Colors.OrangeRed);
             }
 
-            if (hightLightSource)
+            if (tailingToVal)
             {
                 SourceBorderBrush = new SolidColorBrush(Colors.LightGray);
             }
 
-            if (hightLightTarget)
+            if (tailingToOut)
             {
                 TargetBorderBrush = new SolidColorBrush(Colors.LightGray);
             }

@@ -16,14 +16,10 @@ using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
-using DALMELIO.Presentation.Shell.Common.RunningLog;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.AtomFlow;
-using DALMELIO.Services.Zalnovio.Procedure.Connectors;
 using DALMELIO.Services.Zalnovio.Procedure.UndoManager;
 using System.Windows;
-using DALMELIO.AlgorithmCntr.Resources.ValueInputs.Binding;
 using DALMELIO.AlgorithmCntr.Models.Atoms.Supports;
 
 namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
@@ -86,8 +82,8 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             Id = id;
             Sequence = 1;
             SequenceOfCntr = sequenceOfCntr;
-            Childs = new NotificationList<IAtom>(4);
-            FlowTreeRefInputItems = new NotificationList<RefInputItem>(4);
+            Childs = new NotificationList<IAtom>(null, 4);
+            FlowTreeRefInputItems = new NotificationList<RefInputItem>(null, 4);
             AlgoCntr = atomAlgo;
             
             _algoService = ServiceManager.Instance.GetService<IAlgoCntrFlowService>();
@@ -102,8 +98,8 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         public AlgoFlowTree(XElement flowNode, AtomAlgoCntr atomAlgo, bool isImport = false)
         {
             AlgoCntr = atomAlgo;
-            Childs = new NotificationList<IAtom>(4);
-            FlowTreeRefInputItems = new NotificationList<RefInputItem>(4);
+            Childs = new NotificationList<IAtom>(null, 4);
+            FlowTreeRefInputItems = new NotificationList<RefInputItem>(null, 4);
             if (isImport)
             {
                 Import(flowNode, true);
@@ -294,7 +290,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                         if (sourceId.Contains("ATOM"))
                         {
                             string atomId = null;
-                            IDHelper.ExtractParentId(sourceId, ref atomId);
+                            IDHelper.ExtractParentId(sourceId, out atomId);
 
                             var atom = preAtoms.FirstOrDefault(x => x.Id == atomId);
                             if (atom != null)
@@ -336,7 +332,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     if (!sourceId.Contains("AlgoFlowInput") && !sourceId.Contains("ALGOVAR"))
                     {
                         string atomId = null;
-                        IDHelper.ExtractParentId(sourceId, ref atomId);
+                        IDHelper.ExtractParentId(sourceId, out atomId);
                         var atom = Atoms.FirstOrDefault(x => x.Id == atomId);
                         if (atom != null)
                         {
@@ -439,7 +435,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                 {
                     case IdType.Atom:
                         string atomId = null;
-                        IDHelper.ExtractParentId(info.SourceId, ref atomId);
+                        IDHelper.ExtractParentId(info.SourceId, out atomId);
 
                         // An atom-sourced reference is valid only if its owning step is among the
                         // steps that run before this one, and that step still exposes the
@@ -469,7 +465,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             ((IRunAtom)atom).Status = AtomStatus.Err;
                         }
                         break;
-                    case IdType.DataItem:
+                    case IdType.Recipe:
                     case IdType.Variable:
                         if (findRef.Contains(info.SourceId) == false)
                         {
@@ -480,7 +476,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             ((IRunAtom)atom).Status = AtomStatus.Err;
                         }
                         break;
-                    case IdType.AlgoFlowInput:
+                    case IdType.AlgoFlow:
                         if (findRef.Contains(info.SourceId) == false)
                         {
                             string e1 = string.Format(TranslateHelper.Translate("ErrorList.Build.AtomError"), atom.DisplayName, TranslateHelper.Translate("ErrorList.Build.ToolBoxInputLose") + " ID : " + info.SourceId + " ; Info : " + info.Info);
@@ -978,7 +974,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     AlgoCntr.ClearOutputItems();
                     foreach (RefInputItem item in FlowTreeRefOutputItems)
                     {
-                        AlgoCntr.AddOutputItem(item.Name, false, item.Type, replaced: false);
+                        AlgoCntr.AddOutputItem(item.Name, false, item.Type);
                     }
                 }
 
@@ -1400,6 +1396,32 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
         public IDisplayElementPositionController DisplayElementMoveController { get; set; }
         public bool IsBreakTriggered { get; set; }
+
+        /// <summary>
+        /// A flow tree's atoms are its children; it has no connectors or notes, so there is
+        /// nothing of theirs to hold back.
+        /// </summary>
+        public IDisposable LockOnAtomsCollectionChanged()
+        {
+            return ((NotificationList<IAtom>)Childs).LockOnCollectionChanged();
+        }
+
+        public IDisposable LockOnConnectorsCollectionChanged()
+        {
+            return new NoChangeLock();
+        }
+
+        public IDisposable LockOnNotesCollectionChanged()
+        {
+            return new NoChangeLock();
+        }
+
+        private sealed class NoChangeLock : IDisposable
+        {
+            public void Dispose()
+            {
+            }
+        }
 
         public void PasteDesignItems(IList<IDiagramDesignItem> items, DPoint anchor)
         {

@@ -10,16 +10,12 @@ using System.Xml.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
-using DALMELIO.Core.Exceptions;
-using DALMELIO.Core.Objects;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.Data;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Zalnovio.Data;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms

@@ -82,7 +82,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			{
 				base.OutputItems.Items.Foreach(delegate (IOutputItem x)
 				{
-					RaiseDataItemChanged(x, DataItemChangeMode.DeletedItem);
+					RaiseDataItemChanged(x, DataItemChangeMode.Removed);
 				});
 				ServiceManager.Instance.GetService<IReferencedDataService>().RemoveAtom(this);
 				XElement xElement = new XElement("FlowTreeList");
@@ -110,7 +110,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			ServiceManager.Instance.GetService<IZalnovioService>().StatusChanged -= Algo_StatusChanged;
 			base.OutputItems.Items.Foreach(delegate (IOutputItem x)
 			{
-				RaiseDataItemChanged(x, DataItemChangeMode.DeletedItem);
+				RaiseDataItemChanged(x, DataItemChangeMode.Removed);
 			});
 			ServiceManager.Instance.GetService<IReferencedDataService>().RemoveAtom(this);
 		}
@@ -258,14 +258,14 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			}
 			switch (e.ChangeMode)
 			{
-			case DataItemChangeMode.AddItem:
+			case DataItemChangeMode.Added:
 			{
-				AddOutputItem(e.NewName, isAddBreak: false, e.NewType);
+				AddOutputItem(e.NewName, false, e.NewType);
 				object referencedData = base.Setting.GetReferencedData(e.RefItemData);
 				ChangeOutputValueByName(e.NewName, referencedData);
 				break;
 			}
-			case DataItemChangeMode.DeletedItem:
+			case DataItemChangeMode.Removed:
 			{
 				IOutputItem itemByName2 = base.OutputItems.GetItemByName(e.OldName);
 				if (itemByName2 != null)
@@ -274,7 +274,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 				}
 				break;
 			}
-			case DataItemChangeMode.ChangeCode:
+			case DataItemChangeMode.Renamed:
 			{
 				IOutputItem itemByName = base.OutputItems.GetItemByName(e.OldName);
 				if (itemByName != null)
@@ -283,7 +283,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 				}
 				break;
 			}
-			case DataItemChangeMode.ChangeType:
+			case DataItemChangeMode.TypeChanged:
 			{
 				IOutputItem itemByName = base.OutputItems.GetItemByName(e.OldName);
 				if (itemByName != null)

@@ -367,11 +367,10 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         /// The flag is set before base.Stop, and canContinueLoop reads it to end the loop after the
         /// current iteration.
         /// </summary>
-        public override bool Stop()
+        public override void Stop()
         {
             BreakByStopSingle = true;
             base.Stop();
-            return true;
         }
 
 

@@ -62,7 +62,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			LoopContinueFlag.Deserialize(item2);
 			// Files without the LoopNumberEnable attribute read it as true, matching the property
 			// default.
-			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", defaultVal: true);
+			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", true);
 		}
 
 		protected override XElement DoSerialize()
@@ -89,7 +89,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			LoopNumber.Deserialize(item);
 			XElement item2 = ele.Element("LoopContinueFlag").Element("RefItem");
 			LoopContinueFlag.Deserialize(item2);
-			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", defaultVal: true);
+			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", true);
 		}
 
 		/// <summary>

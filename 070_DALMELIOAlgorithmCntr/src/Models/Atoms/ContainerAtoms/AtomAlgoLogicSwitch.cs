@@ -101,7 +101,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             mysetting.DefaultCaseItem = caseItem;//Each switch contains one and only one default case.
         }
 
-        public CaseItem AddCase(string value, bool isDefault)
+        public CaseItem AddCase(string value, bool isDefault = false)
         {
             //创建case
             var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>();

@@ -7,34 +7,21 @@ using System.Runtime.Remoting.Contexts;
 using System.Runtime.Remoting.Lifetime;
 using System.Windows.Controls;
 using System.Xml.Linq;
-using DALMELIO.AlgorithmCntr.Views;
-using DALMELIO.AlgorithmCntr.Views.VBuild;
 using DALMELIO.Core;
 using DALMELIO.Core.Log;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Infrastructure.Collections;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
-using DALMELIO.Models.Base.Specific.Concrete;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Factory;
-using DALMELIO.Models.Base.Specific.Impl;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Impl.Specific;
-using DALMELIO.Presentation.Controls.Toast;
-using DALMELIO.Presentation.ViewModels.Window;
-using DALMELIO.Presentation.Views.Window;
-using DALMELIO.Resource.Properties;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Others;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.SPC;
-using DALMELIO.Services.Zalnovio.Procedure.Data;
-using DALMELIO.Services.Zalnovio.Procedure.Data.Items;
 
 namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 {
@@ -607,11 +594,11 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         private static void OnAtomOutputItemChanged(object sender, DataItemEventArgs e)
         {
             IReferencedDataService dataService = ServiceManager.Instance.GetService<IReferencedDataService>();
-            if (e.ChangeMode == DataItemChangeMode.Add)
+            if (e.ChangeMode == DataItemChangeMode.Added)
             {
                 dataService.AddItem(e.NewValue as IOutputItem);
             }
-            else if (e.ChangeMode == DataItemChangeMode.Remove)
+            else if (e.ChangeMode == DataItemChangeMode.Removed)
             {
                 // Removal is keyed by the output item's Id. A null OldValue passes a null Id.
                 dataService.RemoveItem((e.OldValue as IOutputItem)?.Id);

@@ -6,7 +6,6 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Helpers;
-using DALMELIO.Core.VisaResourceManager;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
@@ -124,17 +123,14 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         /// <summary>request child atom don't run ant have benn run won't run again.</summary>
         public void StopRun() { AtomContainerObjectExtern.ExternStopRun(this); }
         public void OnDelete() { OnDeleted(); }
-        public virtual bool Start()
+        public virtual void Start()
         {
             DoRun();
-            // Start always reports true, meaning "continue".
-            return true; //続けるの意味
         }
 
-        public virtual bool Stop()
+        public virtual void Stop()
         {
             AtomContainerObjectExtern.ExternStopRun(this);
-            return true;
         }
 
         #endregion
