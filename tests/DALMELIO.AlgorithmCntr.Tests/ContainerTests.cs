@@ -1,0 +1,71 @@
+using System.Collections.Generic;
+using System.Linq;
+using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Algorithm;
+using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
+using Xunit;
+
+namespace DALMELIO.AlgorithmCntr.Tests
+{
+    /// <summary>
+    /// An algorithm container made by the engine's atom factory, its main flow filled as the
+    /// container's editor fills it, run as the engine runs an atom.
+    /// </summary>
+    public class ContainerTests
+    {
+        private static readonly Engine E = Engine.Instance;
+
+        /// <summary>A new expression atom at the end of the container's children.</summary>
+        internal static AtomNumericExpression AddExpression(IContainerAtom container, IAlgoFlow flow, string expression)
+        {
+            var atom = E.Create<AtomNumericExpression>("Setting.NumericExpression", flow);
+            atom.CalculatorSetting.CalcExpression = expression;
+            container.InsertAtoms(container.Childs.Count, new List<IAtom> { atom });
+            return atom;
+        }
+
+        /// <summary>Makes the expression read "@arg1" from the output "Value" of another atom.</summary>
+        internal static void ReadValueOf(AtomNumericExpression atom, IAtom source)
+        {
+            atom.CalculatorSetting.AddRefParameter();
+            var arg = atom.CalculatorSetting.RefParameters[0].RefSource;
+            atom.Setting.SetReference(arg, source.OutputItems.GetItemByName("Value").Id, "Value");
+            arg.IsReferenceMode = true;
+        }
+
+        /// <summary>Publishes the output "Value" of an atom of the main flow as a container output, as the flow's output list does.</summary>
+        internal static void AddFlowOutput(AtomAlgoCntr cntr, string name, IAtom source)
+        {
+            var flow = cntr.MainFlowTree;
+            var item = cntr.MySetting.CreateRefInputItem(name, typeof(double));
+            cntr.MySetting.SetReference(item.Item, source.OutputItems.GetItemByName("Value").Id, "Value");
+            item.Item.IsReferenceMode = true;
+            flow.FlowTreeRefOutputItems.Add(item);
+            flow.RaiseOutputChanged(new FlowTreeOutputChangedArgs(DataItemChangeMode.Added, name, name, item.Type, item.Type) { RefItemData = item });
+        }
+
+        internal static AtomAlgoFlowRoot Root(AtomAlgoCntr cntr)
+        {
+            return cntr.MainFlowTree.Childs.OfType<AtomAlgoFlowRoot>().Single();
+        }
+
+        [Fact]
+        public void Container_RunsItsChildAtomsInFlowOrder_AndExposesTheirOutputs()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            var root = Root(cntr);
+            var four = AddExpression(root, cntr.MainFlowTree, "3+1");
+            var twice = AddExpression(root, cntr.MainFlowTree, "@arg1*2");
+            ReadValueOf(twice, four);
+            AddFlowOutput(cntr, "Twice", twice);
+
+            Assert.True(cntr.Run(false));
+
+            Assert.Equal(AtomStatus.Successful, cntr.Status);
+            Assert.Equal(8.0, cntr.OutputItems.GetValueByName("Twice"));
+        }
+    }
+}
