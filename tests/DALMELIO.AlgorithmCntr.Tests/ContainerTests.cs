@@ -27,12 +27,12 @@ namespace DALMELIO.AlgorithmCntr.Tests
             return atom;
         }
 
-        /// <summary>Makes the expression read "@arg1" from the output "Value" of another atom.</summary>
-        internal static void ReadValueOf(AtomNumericExpression atom, IAtom source)
+        /// <summary>Makes the expression read "@arg1" from an output of another atom.</summary>
+        internal static void ReadValueOf(AtomNumericExpression atom, IAtom source, string output = "Value")
         {
             atom.CalculatorSetting.AddRefParameter();
             var arg = atom.CalculatorSetting.RefParameters[0].RefSource;
-            atom.Setting.SetReference(arg, source.OutputItems.GetItemByName("Value").Id, "Value");
+            atom.Setting.SetReference(arg, source.OutputItems.GetItemByName(output).Id, output);
             arg.IsReferenceMode = true;
         }
 

@@ -3,7 +3,8 @@ namespace DALMELIO.Models.Base.Specific.Enums
     /// <summary>
     /// Run state of an atom. The views know Normal (not run), Executing, Successful, Failed and Invalid;
     /// the atoms name these states in many ways, so each name shares the value of the state it means.
-    /// Warning, Skip, Continue, Stop, Connected, Broken and NonCalibrated stand alone.
+    /// Warning, Continue, Stop, Connected, Broken and NonCalibrated stand alone. Skip, which a logic
+    /// atom whose branch is not taken ends with, is a successful end.
     /// </summary>
     public enum AtomStatus
     {
@@ -13,7 +14,6 @@ namespace DALMELIO.Models.Base.Specific.Enums
         Failed,
         Invalid,
         Warning,
-        Skip,
         Continue,
         Stop,
         Connected,
@@ -46,6 +46,7 @@ namespace DALMELIO.Models.Base.Specific.Enums
         Pass = Successful,
         PASS = Successful,
         Passed = Successful,
+        Skip = Successful,
         PASSED = Successful,
         OK = Successful,
         Ok = Successful,
