@@ -67,5 +67,29 @@ namespace DALMELIO.AlgorithmCntr.Tests
             Assert.Equal(AtomStatus.Successful, cntr.Status);
             Assert.Equal(8.0, cntr.OutputItems.GetValueByName("Twice"));
         }
+    
+        [Fact]
+        public void Container_SavedAndLoadedBack_KeepsItsChildAtomsAndOutputs()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            var root = Root(cntr);
+            var four = AddExpression(root, cntr.MainFlowTree, "3+1");
+            var logicIf = E.Create<AtomAlgoLogicIF>("Logic.AlgoIF", cntr.MainFlowTree);
+            root.InsertAtoms(root.Childs.Count, new List<IAtom> { logicIf });
+            var twice = AddExpression(logicIf, cntr.MainFlowTree, "@arg1*2");
+            ReadValueOf(twice, four);
+            AddFlowOutput(cntr, "Twice", twice);
+
+            var element = cntr.Serialize();
+            cntr.Dispose();
+            var loaded = (AtomAlgoCntr)E.Atoms.Create(cntr.Tool, 0, 0, cntr.Id);
+            loaded.Deserialize(element);
+
+            var loadedRoot = Root(loaded);
+            Assert.Equal(new[] { four.Id, logicIf.Id }, loadedRoot.Childs.Select(a => a.Id));
+            Assert.Equal(twice.Id, ((IContainerAtom)loadedRoot.Childs[1]).Childs.Single().Id);
+            Assert.True(loaded.Run(false));
+            Assert.Equal(8.0, loaded.OutputItems.GetValueByName("Twice"));
+        }
     }
 }
