@@ -91,5 +91,36 @@ namespace DALMELIO.AlgorithmCntr.Tests
             Assert.True(loaded.Run(false));
             Assert.Equal(8.0, loaded.OutputItems.GetValueByName("Twice"));
         }
+    
+        [Fact]
+        public void ChildFlowRunner_RunsItsChildFlowWithItsOwnInputValues_AndTakesTheFlowsOutputs()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            var child = cntr.MySetting.AddFlowTree("Child");
+            var input = cntr.MySetting.CreateRefInputItem("X", typeof(double));
+            child.FlowTreeRefInputItems.Add(input);
+            var twice = AddExpression(child.Childs.OfType<AtomAlgoFlowRoot>().Single(), child, "@arg1*2");
+            twice.CalculatorSetting.AddRefParameter();
+            var arg = twice.CalculatorSetting.RefParameters[0].RefSource;
+            twice.Setting.SetReference(arg, AlgoFlowTree.GetDataItemID(cntr.Id, input.Id), "X");
+            arg.IsReferenceMode = true;
+            var output = cntr.MySetting.CreateRefInputItem("Y", typeof(double));
+            cntr.MySetting.SetReference(output.Item, twice.OutputItems.GetItemByName("Value").Id, "Value");
+            output.Item.IsReferenceMode = true;
+            child.FlowTreeRefOutputItems.Add(output);
+
+            // Placed as the container's view places a runner: pointed at its flow, with the
+            // flow's inputs and outputs, then inserted.
+            var runner = E.Create<AtomChildFlowRunner>("Auto.ChildFlowRunner", cntr.MainFlowTree);
+            runner.MySetting.FlowId = child.Id;
+            runner.InitInputAndOutput();
+            var root = Root(cntr);
+            root.InsertAtoms(root.Childs.Count, new List<IAtom> { runner });
+            runner.MySetting.InputRefItems.Single().Item.CustomValue = 21.0;
+
+            Assert.True(cntr.Run(false));
+
+            Assert.Equal(42.0, runner.OutputItems.GetValueByName("Y"));
+        }
     }
 }
