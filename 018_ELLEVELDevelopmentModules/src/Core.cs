@@ -1,25 +1,16 @@
 using ELLEVEL.DevelopmentModulesMode;
-using ELLEVEL.Support;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using VP.App;
+using DALMELIO.App;
+using DALMELIO.App.ServiceImpl;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.AtomConfiguration;
-using DALMELIO.Models.Base.Specific.Dev.Base;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.Logging;
-using DALMELIO.Models.Base.Specific.System;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Runtime;
-using DALMELIO.Presentation.ViewModels.CommonTreeView;
 using DALMELIO.Presentation.ViewModels.HMI;
-using DALMELIO.Presentation.ViewModels.MainMenu;
-using DALMELIO.Presentation.ViewModels.Others;
-using DALMELIO.Presentation.ViewModels.QuickSettingPage;
-using DALMELIO.Presentation.ViewModels.Trend;
 using DALMELIO.Services.ServiceManagerImpl;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.AccountAuthority;
@@ -29,12 +20,9 @@ using DALMELIO.Windows.Infrastructure.Dispatcher;
 using System.Threading;
 using ELLEVEL.DevelopmentModulesMode;
 using DALMELIO.Services.InputServices;
-using DALMELIO.Services.Zalnovio.AtomConfiguration;
 using DALMELIO.Core.Interfaces;
-using DALMELIO.Services.ZalnovioCommunicationService;
 using System.Threading.Tasks;
 using DALMELIO.Core.UtilityService;
-using DALMELIO.Services.Zalnovio.AlarmManagement;
 using System.Xml.Serialization;
 using System.Windows;
 
@@ -141,7 +129,6 @@ namespace ELLEVEL.DevelopmentModules
 
                     TaskManagerFactory.Instance.Close();
 
-                    NativeLogManager.DisconnectFromNativeLogger();
                     ((DefaultExceptionHandler)ServiceManager.Instance.GetService<IExceptionReporter>()).RegisterSEHExceptionHandler(m_registering: false);
 
                     ServiceManager.Instance.GetService<ISystemVariableService>().Stop();
@@ -249,7 +236,7 @@ namespace ELLEVEL.DevelopmentModules
         public void Close()
         {
             _windowNameControlPairs.Clear();
-            _solutionManagerService?.Close();
+            _solutionManagerService?.Close(needReleaseLocker: true, closeMainWindow: true);
         }
         #endregion
     }

@@ -6,7 +6,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using System.Windows.Threading;
-using VP.App;
+using DALMELIO.App;
+using DALMELIO.App.ServiceImpl;
 using DALMELIO.Core;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Infrastructure;
@@ -14,7 +15,6 @@ using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.InputServices;
 using DALMELIO.Services.ServiceManagerImpl;
-using DALMELIO.Services.ZalnovioCommunicationService;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Windows.Infrastructure.Dispatcher;
 using DALMELIO.Windows.InputService;
@@ -124,9 +124,9 @@ namespace ELLEVEL.DevelopmentModules
             InputManagerHelper.Instance.Initialize();          
 
             serviceManagerImpl.RegisterService(typeof(IHardkeyboardService), hardkeyboardService);
-            serviceManagerImpl.RegisterService(typeof(IUiService), new VP.App.ServiceImpl.UiServiceImpl_Win());
+            serviceManagerImpl.RegisterService(typeof(IUiService), new DALMELIO.App.ServiceImpl.UiServiceImpl_Win());
             serviceManagerImpl.RegisterService(typeof(IFileSupportService), new DALMELIO.Windows.Infrastructure.FileSupportService.FileSupportServiceImpl());
-            serviceManagerImpl.RegisterService(typeof(IMainPageService), new VP.App.SpecificService.MainPageService());
+            serviceManagerImpl.RegisterService(typeof(IMainPageService), new DALMELIO.App.SpecificService.MainPageService());
         }
 
         private void LoadResouces()

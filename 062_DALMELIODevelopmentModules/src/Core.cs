@@ -133,8 +133,7 @@ namespace DALMELIO.DevelopmentModules
                     // Close and the remaining teardown run on a thread-pool thread, not the UI
                     // thread.
                     Close();
-                    UtilityService.TaskManagerFactory.Instance.Close();
-                    NativeLogManager.DisconnectFromNativeLogger();
+                    DALMELIO.Core.UtilityService.TaskManagerFactory.Instance.Close();
                     var exceptionReporter = (DefaultExceptionHandler)ServiceManager.Instance.GetService<IExceptionReporter>();
                     // Unregisters the structured-exception handler that RegisterExceptionHandle
                     // installed during Initialize.
@@ -242,7 +241,7 @@ namespace DALMELIO.DevelopmentModules
             _windowNameControlPairs.Clear();
             // The solution is closed without saving, and the close request also covers the
             // application.
-            _solutionManagerService?.Close(closeApp: true, saveBefore: false);
+            _solutionManagerService?.Close(needReleaseLocker: true, closeMainWindow: true);
         }
 
         private UserControl CreateHMIWindowControl(IHMIWindow hMIWindow)
