@@ -10,18 +10,14 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Infrastructure.Interfaces;
-using DALMELIO.Infrastructure.MessageService;
-using DALMELIO.Infrastructure.Services;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Presentation.Shell.Windows;
 using DALMELIO.Services.Communication;
 using DALMELIO.Services.InputServices;
 using DALMELIO.Services.ServiceManagerImpl;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Windows.Infrastructure.Dispatcher;
 using DALMELIO.Windows.Infrastructure.FileSupportService;
-using DALMELIO.Windows.Infrastructure.Services;
 using DALMELIO.Windows.Infrastructure.WPFContainers;
 using DALMELIO.Windows.InputService;
 
@@ -121,13 +117,6 @@ namespace DALMELIO.App
             serviceManagerImpl.RegisterService(typeof(IUiService), new UiServiceImpl_Win());
             serviceManagerImpl.RegisterService(typeof(IFileSupportService), new FileSupportServiceImpl());
             serviceManagerImpl.RegisterService(typeof(IMainPageService), new MainPageService());
-            serviceManagerImpl.RegisterService(typeof(IMessageBoxService), new MessageBoxService());
-            serviceManagerImpl.RegisterService(typeof(IWindowPopupService), new WindowPopupService());
-            serviceManagerImpl.RegisterService(typeof(IDisplayManager), new DisplayManager());
-            serviceManagerImpl.RegisterService(typeof(IModalActionService), new ModalActionService());
-            serviceManagerImpl.RegisterService(typeof(IPreviewService), new PreviewService());
-            serviceManagerImpl.RegisterService(typeof(IScreenRecordService), new ScreenRecordService());
-            serviceManagerImpl.RegisterService(typeof(IStatusInfoDisplay), new StatusInfoDisplay());
         }
     }
 }

@@ -5,8 +5,10 @@ using System.Linq;
 using System.Reflection;
 using Algorithm.License;
 using DALMELIO.Core;
+using DALMELIO.Core.Interfaces;
 using DALMELIO.Core.UtilityService;
 using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Services;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.DataFormatConversion;
@@ -66,7 +68,9 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting.MultiConverter;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 using DALMELIO.Services.Zalnovio.Response;
+using DALMELIO.Presentation.Shell.Windows;
 using DALMELIO.Windows.Infrastructure;
+using DALMELIO.Windows.Infrastructure.Services;
 
 namespace DALMELIO.App
 {
@@ -209,11 +213,20 @@ namespace DALMELIO.App
 
         /// <summary>
         /// The theme manager, which reads the themes under the root path and merges the plugins'
-        /// resources.
+        /// resources, and the shell's UI services, which the plugins' Initialize and the operator
+        /// windows use (the development modules host those windows with this start).
         /// </summary>
         public void InitThemeMananger()
         {
-            ServiceManager.Instance.RegisterService(typeof(IThemeManager), new ThemeManager());
+            var services = ServiceManager.Instance;
+            services.RegisterService(typeof(IThemeManager), new ThemeManager());
+            services.RegisterService(typeof(IMessageBoxService), new MessageBoxService());
+            services.RegisterService(typeof(IWindowPopupService), new WindowPopupService());
+            services.RegisterService(typeof(IDisplayManager), new DisplayManager());
+            services.RegisterService(typeof(IModalActionService), new ModalActionService());
+            services.RegisterService(typeof(IPreviewService), new PreviewService());
+            services.RegisterService(typeof(IScreenRecordService), new ScreenRecordService());
+            services.RegisterService(typeof(IStatusInfoDisplay), new StatusInfoDisplay());
         }
 
         /// <summary>

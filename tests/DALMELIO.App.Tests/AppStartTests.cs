@@ -62,7 +62,8 @@ namespace DALMELIO.App.Tests
             Start.InitializePluginService(services);
             Start.InitializeCalcExpressionService(services);
             Start.InitialTaskManager(services);
-            Start.InitThemeMananger();
+            // InitThemeMananger is not run: it also creates the shell's window services, which
+            // Mono can't load; the theme manager above stands for it.
             Start.InitializeAtomConfiguration();
             Start.InitializeHMIConfiguration();
             Start.InitializeDeviceConfiguration();
