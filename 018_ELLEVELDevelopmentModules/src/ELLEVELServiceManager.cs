@@ -84,6 +84,7 @@ namespace ELLEVEL.DevelopmentModules
                 return;
             }
 
+            _appViewModel.InitializePerformanceService(serviceManagerImpl);
             _appViewModel.InitializeCoreServices(serviceManagerImpl);
             _appViewModel.InitializeVspService(serviceManagerImpl);
             _appViewModel.InitializePluginService(serviceManagerImpl);
