@@ -214,11 +214,28 @@ namespace DALMELIO.App
         /// <summary>
         /// The theme manager, which reads the themes under the root path and merges the plugins'
         /// resources, and the shell's UI services, which the plugins' Initialize and the operator
-        /// windows use (the development modules host those windows with this start).
+        /// windows use (the development modules host those windows with this start). While the
+        /// wizard manager is open, its wizard window shows (centred on the screen, as it has no
+        /// owner) and runs the wizard's task (opening a solution, saving it, ...).
         /// </summary>
         public void InitThemeMananger()
         {
             var services = ServiceManager.Instance;
+            var wizardManager = services.GetService<IWizardManager>();
+            WizardWindow wizardWindow = null;
+            wizardManager.IsOpenChanged += (sender, e) => System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            {
+                if (wizardManager.IsOpen && wizardWindow == null)
+                {
+                    wizardWindow = new WizardWindow(wizardManager);
+                    wizardWindow.Show();
+                }
+                else if (!wizardManager.IsOpen && wizardWindow != null)
+                {
+                    wizardWindow.Close();
+                    wizardWindow = null;
+                }
+            }));
             services.RegisterService(typeof(IThemeManager), new ThemeManager());
             services.RegisterService(typeof(IMessageBoxService), new MessageBoxService());
             services.RegisterService(typeof(IWindowPopupService), new WindowPopupService());
