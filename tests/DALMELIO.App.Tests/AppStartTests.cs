@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -24,8 +25,8 @@ namespace DALMELIO.App.Tests
     /// <summary>
     /// The start's non-UI steps, run in the order the program runs them, in a folder laid out as
     /// the build lays out the program: its toolbox files beside it, its settings in ../etc, and
-    /// two of its plugins (006, and 004 whose plugin class is internal) in the external-plugin
-    /// folder that the test's config file names (../Plugins).
+    /// its plugins, each with its toolbox files in ToolBoxConfig/, in the external-plugin folder
+    /// that the test's config file names (../Plugins).
     /// </summary>
     public class AppStartTests
     {
@@ -41,8 +42,8 @@ namespace DALMELIO.App.Tests
                 File.Copy(file, Path.Combine(Top, "bin", Path.GetFileName(file)));
             foreach (var folder in new[] { "etc", "TemplateProj" })
                 Copy(Path.Combine(app, "..", folder), Path.Combine(Top, folder));
-            foreach (var plugin in new[] { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" })
-                Copy(Path.Combine(app, "../ExternalPlugin", plugin), Path.Combine(Top, "Plugins", plugin));
+            foreach (var plugin in Directory.GetDirectories(Path.Combine(app, "../ExternalPlugin")))
+                Copy(plugin, Path.Combine(Top, "Plugins", Path.GetFileName(plugin)));
             ServiceManager.AssignRootPath(Path.Combine(Top, "bin"));
 
             Start.InitializeLoggers();
@@ -119,8 +120,6 @@ namespace DALMELIO.App.Tests
             Assert.Equal("Setting.NumericExpression", atom.Tool.Key);
             Assert.Equal("PLCSiemens", device.GetType().Name);
             Assert.Equal("HMIButton", tool.GetType().Name);
-            Assert.Empty(toolBox.AtomTools.SelectMany(g => g.Items).Where(t => !Service<IAtomFactoryManager>().IsRegistered(t.Key)));
-            Assert.Empty(toolBox.HMITools.SelectMany(g => g.Items).Where(t => Service<IHMIFactoryManager>().Create(t) == null));
         }
 
         [Fact]
@@ -132,8 +131,55 @@ namespace DALMELIO.App.Tests
             Assert.Equal("AtomDataUnpack", atom.GetType().Name);
             Assert.Equal("WonsorSLCamera3D", camera.GetType().Name);
             Assert.StartsWith(Path.Combine(Top, "Plugins"), Path.GetFullPath(atom.GetType().Assembly.Location));
-            Assert.Equal(new[] { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" },
-                Service<IVPPluginManagerService>().GetAllPlugins().Where(m => m.IsLoadSuccessFully).Select(m => m.Name));
+            Assert.Subset(new HashSet<string>(Service<IVPPluginManagerService>().GetAllPlugins().Where(m => m.IsLoadSuccessFully).Select(m => m.Name)),
+                new HashSet<string> { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" });
+        }
+
+        [Fact]
+        public void APluginsToolboxFiles_ListItsToolsInTheToolbox_UnderTheKeysItsFactoriesCreateThemBy()
+        {
+            var toolBox = Service<IToolBoxService>();
+            var unpack = toolBox.AtomTools.Single(g => g.Name == "ExternalPlugin").Items.Single(t => t.Name == "AtomDataUnpack");
+            var basler = toolBox.DeviceTools.Single(g => g.Name == "Camera").Items.Single(t => t.Name == "Basler");
+
+            Assert.Equal("AtomDataUnpack", Service<IAtomFactoryManager>().Create(unpack).GetType().Name);
+            Assert.Equal("BaslerCamera", Service<IDeviceFactoryManager>().Create(basler).GetType().Name);
+            // A saved solution re-creates its atoms and devices by the keys they were saved under.
+            Assert.Same(unpack, toolBox.GetToolInfo("ExternalPlugin.AtomDataUnpack"));
+            Assert.Same(basler, toolBox.GetToolInfo("Camera.Basler"));
+        }
+
+        /// <summary>
+        /// The plugins whose assembly the start can't read under Mono, and the tools the toolbox
+        /// lists for them: their views derive from WPF's PresentationFramework, which Mono lacks,
+        /// so reading the assembly's types fails and the start skips it (on Windows it reads them).
+        /// </summary>
+        private static readonly Dictionary<string, string[]> ToolsOfPluginsMonoCantRead = new Dictionary<string, string[]>
+        {
+            ["DALMELIO.Algorithm"] = new[] { "Algorithm.", "Algorithm2D_", "Algorithm3D_", "Guide.HandEye", "Result.VPRecord" },
+            ["DALMELIO.Algorithm.FourSidesSeekCenter"] = new[] { "ExternalPlugin.FourSidesSeekCenter" },
+            ["DALMELIO.PowerLine"] = new[] { "Algorithm2D_VPFixture.PowerLine" },
+            ["DALMELIO.CSharpScript"] = new[] { "Utility.C#Script" },
+            ["DALMELIO.PythonScript"] = new[] { "Utility.PythonScript" },
+            ["DALMELIO.HalconTools"] = new[] { "Halcon.", "Result.HalconRecordDisplay" },
+            ["DALMELIO.TelerikExt"] = new[] { "Chart.", "Result.Overviewmap" },
+        };
+
+        [Fact]
+        public void EveryToolInTheToolbox_AndInEveryPluginsToolboxFiles_HasACreatorAfterInitializePlugins_SaveThoseOfPluginsMonoCantRead()
+        {
+            var toolBox = Service<IToolBoxService>();
+            bool MonoCantRead(ToolInfo tool) => ToolsOfPluginsMonoCantRead.Values.SelectMany(k => k).Any(k => tool.Key.StartsWith(k));
+            var pluginTools = Directory.GetDirectories(Path.Combine(Top, "Plugins"), "ToolBoxConfig", SearchOption.AllDirectories)
+                .SelectMany(folder => Directory.GetFiles(folder, "*.xml"))
+                .SelectMany(file => System.Xml.Linq.XDocument.Load(file).Root.Elements().SelectMany(g => g.Elements().Select(t => g.Attribute("Name").Value + "." + t.Attribute("Name").Value)))
+                .ToList();
+
+            Assert.Empty(ToolsOfPluginsMonoCantRead.Keys.Intersect(Service<IVPPluginManagerService>().GetAllPlugins().Select(m => m.Name)));
+            Assert.Empty(pluginTools.Where(key => toolBox.GetToolInfo(key) == null));
+            Assert.Empty(toolBox.AtomTools.Concat(toolBox.AtomAlgorithmTools).SelectMany(g => g.Items).Where(t => !MonoCantRead(t) && !Service<IAtomFactoryManager>().IsRegistered(t.Key)));
+            Assert.Empty(toolBox.DeviceTools.SelectMany(g => g.Items).Where(t => !Service<IDeviceFactoryManager>().IsRegistered(t.Key)));
+            Assert.Empty(toolBox.HMITools.SelectMany(g => g.Items).Where(t => !MonoCantRead(t) && Service<IHMIFactoryManager>().Create(t) == null));
         }
 
         [Fact]
