@@ -164,6 +164,7 @@ namespace DALMELIO.App.Tests
             ["DALMELIO.PythonScript"] = new[] { "Utility.PythonScript" },
             ["DALMELIO.HalconTools"] = new[] { "Halcon.", "Result.HalconRecordDisplay" },
             ["DALMELIO.TelerikExt"] = new[] { "Chart.", "Result.Overviewmap" },
+            ["DALMELIO.AlgorithmCntr"] = new[] { "Algorithm.AlgorithmGroup", "Module.AlgorithmGroup", "Logic.", "Auto.FlowRoot", "Auto.ChildFlowRunner", "Auto.AlgoCase", "Utility.AlgoWriteVariable" },
         };
 
         [Fact]
