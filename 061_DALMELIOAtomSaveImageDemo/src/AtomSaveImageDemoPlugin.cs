@@ -42,6 +42,7 @@ namespace DALMELIO.AtomSaveImageDemo
                 typeof(AtomSaveImageDemo),
                 atom => new AtomSettingSaveImageDemoViewModel(atom),
                 atom => "Atom.Setting.ImageAcq.SaveImage.DataTemplate");
+            IsInitialized = true;
         }
 
         public void Uinitialize()

@@ -133,7 +133,7 @@ namespace DALMELIO.App.Tests
             Assert.Equal("WonsorSLCamera3D", camera.GetType().Name);
             Assert.StartsWith(Path.Combine(Top, "Plugins"), Path.GetFullPath(atom.GetType().Assembly.Location));
             Assert.Subset(new HashSet<string>(Service<IVPPluginManagerService>().GetAllPlugins().Where(m => m.IsLoadSuccessFully).Select(m => m.Name)),
-                new HashSet<string> { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL" });
+                new HashSet<string> { "DALMELIO.AtomDataUnpack", "DALMELIO.WonsorSL", "DALMELIO.AtomSaveImageDemo" });
         }
 
         [Fact]
