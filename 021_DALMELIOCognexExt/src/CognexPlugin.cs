@@ -9,7 +9,6 @@ using System.Windows;
 using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
-using DALMELIO.CognexExt.Models.Atoms.Glue;
 using DALMELIO.CognexExt.Models.Atoms.Guide.CheckBordCalibration;
 using DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing;
 using DALMELIO.CognexExt.Models.Atoms.RecordToBitmap;
@@ -44,6 +43,7 @@ using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
+using DALMELIO.CognexExt.Models.Atoms.Glue;
 using CogSDK = Cognex;
 
 namespace DALMELIO.CognexExt

@@ -18,6 +18,11 @@ namespace DALMELIO.Core
         object Control { get; }
     }
 
+    public interface ICogToolBase
+    {
+        object Control { get; }
+    }
+
     /// <summary>
     /// Writes images to an image database file.
     /// </summary>

@@ -17,8 +17,14 @@ namespace Cognex.VisionPro
     /// beside a record display, and a status bar. It hosts one tool as its subject and passes the
     /// subject's Changed events to SubjectValuesChanged on the control's thread.
     /// </summary>
+    /// <summary>Base of the library's edit controls.</summary>
     [ToolboxItem(false)]
-    public class CogToolEditControlBaseV2 : UserControl, ISupportInitialize
+    public class CogEditControlBaseV2 : UserControl
+    {
+    }
+
+    [ToolboxItem(false)]
+    public class CogToolEditControlBaseV2 : CogEditControlBaseV2, ISupportInitialize
     {
         protected StatusBar sbrStatus;
         protected StatusBarPanel sbpIcon;
@@ -27,10 +33,13 @@ namespace Cognex.VisionPro
         protected StatusBarPanel sbpProcessingTime;
         protected StatusBarPanel sbpTotalTime;
         protected ToolBar tbrButtons;
+        protected ToolBarButton tbbRun;
+        protected ToolBarButton tbbLoop;
         protected ToolBarButton tbbElectric;
         protected ToolBarButton tbbOpen;
         protected ToolBarButton tbbSave;
         protected ToolBarButton tbbSaveAs;
+        protected ToolBarButton tbbReset;
         protected ImageList imlButtons;
         protected SplitContainer mainSplitContainer;
         protected TabControl tabControl;
@@ -52,12 +61,15 @@ namespace Cognex.VisionPro
         {
             _subjectIsUnique = subjectIsUnique;
             imlButtons = new ImageList();
+            tbbRun = new ToolBarButton { Name = "tbbRun", Text = "Run" };
+            tbbLoop = new ToolBarButton { Name = "tbbLoop", Text = "Loop", Style = ToolBarButtonStyle.ToggleButton };
             tbbElectric = new ToolBarButton { Name = "tbbElectric", Text = "Electric", Style = ToolBarButtonStyle.ToggleButton };
             tbbOpen = new ToolBarButton { Name = "tbbOpen", Text = "Open" };
             tbbSave = new ToolBarButton { Name = "tbbSave", Text = "Save" };
             tbbSaveAs = new ToolBarButton { Name = "tbbSaveAs", Text = "Save As" };
+            tbbReset = new ToolBarButton { Name = "tbbReset", Text = "Reset" };
             tbrButtons = new ToolBar { Dock = DockStyle.Top, ImageList = imlButtons, Appearance = ToolBarAppearance.Flat };
-            tbrButtons.Buttons.AddRange(new[] { tbbElectric, tbbOpen, tbbSave, tbbSaveAs });
+            tbrButtons.Buttons.AddRange(new[] { tbbRun, tbbLoop, tbbElectric, tbbOpen, tbbSave, tbbSaveAs, tbbReset });
             tbrButtons.ButtonClick += tbrButtons_ButtonClick;
 
             sbpIcon = new StatusBarPanel { AutoSize = StatusBarPanelAutoSize.Contents };
@@ -138,7 +150,11 @@ namespace Cognex.VisionPro
 
         protected virtual void tbrButtons_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
-            if (e.Button == tbbOpen)
+            if (e.Button == tbbRun)
+            {
+                _subject?.Run();
+            }
+            else if (e.Button == tbbOpen)
             {
                 using (var dialog = new OpenFileDialog())
                 {
@@ -372,6 +388,18 @@ namespace Cognex.VisionPro
 
 namespace Cognex.VisionPro.Display
 {
+    /// <summary>Colour maps a display can show a grey image with.</summary>
+    public enum CogDisplayColorMapPredefinedConstants
+    {
+        None,
+        Grayscale,
+        Thermal,
+        Height,
+        LabL,
+        LabA,
+        LabB
+    }
+
     /// <summary>Graphics shown over an image, each with its group name.</summary>
     public class CogDisplayGraphics
     {

@@ -66,25 +66,29 @@ namespace Cognex.VisionPro
         All = GeometryOnly | PreserveColor
     }
 
+    /// <summary>Colours, valued as 0x00BBGGRR (blue in the high byte).</summary>
     public enum CogColorConstants
     {
-        Black,
-        White,
-        Red,
-        Green,
-        DarkGreen,
-        Blue,
-        Yellow,
-        Orange,
-        Magenta,
-        Cyan
+        Black = 0x000000,
+        White = 0xFFFFFF,
+        Red = 0x0000FF,
+        Green = 0x00FF00,
+        DarkGreen = 0x008000,
+        Blue = 0xFF0000,
+        Yellow = 0x00FFFF,
+        Orange = 0x00A5FF,
+        Magenta = 0xFF00FF,
+        Cyan = 0xFFFF00
     }
 
     public enum CogGraphicLineStyleConstants
     {
-        Solid,
+        Normal,
+        Solid = Normal,
         Dash,
-        DashDot
+        Dot,
+        DashDot,
+        DashDotDot
     }
 
     public enum CogImageCopyModeConstants
@@ -112,8 +116,17 @@ namespace Cognex.VisionPro
     {
         Cross,
         Crosshair,
+        CrossLine,
+        Plus,
         PlusLine,
-        Pixel
+        Pixel,
+        X,
+        XPlusCircle,
+        OpenCircle,
+        StarFilled,
+        Position,
+        RectCenter,
+        Aiming
     }
 
     [Flags]
@@ -130,7 +143,64 @@ namespace Cognex.VisionPro
     {
         None,
         Arrow,
-        ArrowOut
+        ArrowOut,
+        Arrowhead,
+        OneSidedArrow,
+        ShortArrow
+    }
+
+    public enum CogLineAdornmentConstants
+    {
+        None,
+        Arrow,
+        Both,
+        CoordinateAxes,
+        Cross,
+        Crossbar,
+        ScribbleWidth2,
+        TailStartEnds
+    }
+
+    public enum CogCoordinateAxesEndPointAdornmentConstants
+    {
+        None,
+        Arrow,
+        DotDotArrow,
+        Square,
+        Triangle
+    }
+
+    public enum CogGraphicLabelAlignmentConstants
+    {
+        Default,
+        TopLeft,
+        TopCenter,
+        TopRight,
+        MiddleLeft,
+        MiddleCenter,
+        MiddleRight,
+        BaseLeft,
+        BaseCenter,
+        BaseRight,
+        BottomLeft,
+        BottomCenter,
+        BottomRight
+    }
+
+    [Flags]
+    public enum CogGraphicDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        All = Position
+    }
+
+    [Flags]
+    public enum CogGraphicLabelDOFConstants
+    {
+        None = 0,
+        Position = 0x1,
+        All = Position
     }
 
     [Flags]
@@ -289,6 +359,7 @@ namespace Cognex.VisionPro
         CogToolResultConstants Result { get; }
         string Message { get; }
         double ProcessingTime { get; }
+        double TotalTime { get; }
         Exception Exception { get; }
     }
 
@@ -302,9 +373,21 @@ namespace Cognex.VisionPro
         CogRecords SubRecords { get; }
     }
 
+    /// <summary>A list of records, in order, also found by key.</summary>
+    public interface ICogRecords : IEnumerable<ICogRecord>
+    {
+        int Count { get; }
+        ICogRecord this[int index] { get; }
+        ICogRecord this[string recordKey] { get; }
+        bool ContainsKey(string recordKey);
+        void Add(ICogRecord record);
+        void Remove(string recordKey);
+        void Clear();
+    }
+
     /// <summary>The sub-records of a record, in order, also found by key.</summary>
     [Serializable]
-    public class CogRecords : IEnumerable<ICogRecord>
+    public class CogRecords : ICogRecords
     {
         private readonly List<ICogRecord> _records = new List<ICogRecord>();
 
@@ -314,9 +397,16 @@ namespace Cognex.VisionPro
 
         public ICogRecord this[string recordKey] => _records.Find(r => r.RecordKey == recordKey);
 
+        public bool ContainsKey(string recordKey) => _records.Exists(r => r.RecordKey == recordKey);
+
         public void Add(ICogRecord record)
         {
             _records.Add(record);
+        }
+
+        public void Remove(string recordKey)
+        {
+            _records.RemoveAll(r => r.RecordKey == recordKey);
         }
 
         public void Clear()
@@ -347,6 +437,102 @@ namespace Cognex.VisionPro
         public IEnumerator<string> GetEnumerator() => _items.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
+    }
+
+    /// <summary>Data a vision tool works on (images are vision data).</summary>
+    public interface ICogVisionData
+    {
+    }
+
+    /// <summary>Named values kept with an object (a tool's user data).</summary>
+    [Serializable]
+    public class CogDictionary : IEnumerable<KeyValuePair<string, object>>
+    {
+        private readonly Dictionary<string, object> _items = new Dictionary<string, object>();
+        private readonly List<string> _keys = new List<string>();
+
+        public int Count => _keys.Count;
+        public IList<string> Keys => _keys.AsReadOnly();
+
+        public object this[string key]
+        {
+            get => _items[key];
+            set
+            {
+                if (!_items.ContainsKey(key)) _keys.Add(key);
+                _items[key] = value;
+            }
+        }
+
+        public bool Contains(string key) => _items.ContainsKey(key);
+
+        public void Add(string key, object value)
+        {
+            _items.Add(key, value);
+            _keys.Add(key);
+        }
+
+        public void Remove(string key)
+        {
+            if (_items.Remove(key)) _keys.Remove(key);
+        }
+
+        public IEnumerator<KeyValuePair<string, object>> GetEnumerator()
+        {
+            foreach (string k in _keys) yield return new KeyValuePair<string, object>(k, _items[k]);
+        }
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public class CogCollectionInsertEventArgs : EventArgs
+    {
+        public CogCollectionInsertEventArgs(int index, object value)
+        {
+            Index = index;
+            Value = value;
+        }
+
+        public int Index { get; }
+        public object Value { get; }
+    }
+
+    public class CogCollectionRemoveEventArgs : EventArgs
+    {
+        public CogCollectionRemoveEventArgs(int index, object value)
+        {
+            Index = index;
+            Value = value;
+        }
+
+        public int Index { get; }
+        public object Value { get; }
+    }
+
+    public class CogCollectionMoveEventArgs : EventArgs
+    {
+        public CogCollectionMoveEventArgs(int fromIndex, int toIndex)
+        {
+            FromIndex = fromIndex;
+            ToIndex = toIndex;
+        }
+
+        public int FromIndex { get; }
+        public int ToIndex { get; }
+    }
+
+    /// <summary>Sent before a value changes; a handler sets Cancel to keep the old value.</summary>
+    public class CogCancelChangingEventArgs<T> : EventArgs
+    {
+        public CogCancelChangingEventArgs(T oldValue, T newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+
+        public T OldValue { get; }
+        public T NewValue { get; }
+        public bool Cancel { get; set; }
     }
 
     /// <summary>Saves objects to streams and loads them back with the formatter the caller names.</summary>

@@ -231,6 +231,161 @@ namespace Cognex.VisionPro.ImageProcessing
     }
 }
 
+namespace Cognex.VisionPro.ImageProcessing
+{
+    /// <summary>Converts a colour image to its intensity (or takes a grey image's pixels) inside a window.</summary>
+    public static class CogImageConvert
+    {
+        public static CogImage8Grey GetIntensityImage(ICogImage image, int x, int y, int width, int height)
+        {
+            if (image == null) throw new CogImageNullException();
+            var region = new CogRectangle();
+            region.SetXYWidthHeight(x, y, width, height);
+            var whole = image is CogImage24PlanarColor color ? ImageConvert.Plane(color, 3)
+                : image as CogImage8Grey ?? new CogImage8Grey(image.ToBitmap());
+            if (x == 0 && y == 0 && width == image.Width && height == image.Height) return whole;
+            return (CogImage8Grey)new CogCopyRegion().Execute(whole, region, null, out _, out _, out _);
+        }
+    }
+
+    /// <summary>Parameters of an affine transform of an image: the scalings of the output.</summary>
+    [Serializable]
+    public class CogAffineTransform
+    {
+        public double ScalingX { get; set; } = 1;
+        public double ScalingY { get; set; } = 1;
+    }
+
+    /// <summary>Resamples the image under Region (the whole image when there is none) at the given scalings, by nearest pixel.</summary>
+    [Serializable]
+    public class CogAffineTransformTool : CogToolBase
+    {
+        public CogAffineTransformTool() { }
+        protected CogAffineTransformTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        public ICogImage InputImage { get; set; }
+        public CogRectangleAffine Region { get; set; }
+        public CogAffineTransform RunParams { get; set; } = new CogAffineTransform();
+        public ICogImage OutputImage { get; private set; }
+
+        protected override CogToolResultConstants InternalRun(ref string message)
+        {
+            OutputImage = null;
+            if (InputImage == null) throw new CogOperatorNoInputImageException();
+            if (RunParams.ScalingX <= 0 || RunParams.ScalingY <= 0) throw new CogException("The scalings must be positive.");
+            var source = Region == null ? InputImage : new CogCopyRegion().Execute(InputImage, Region, null, out _, out _, out _);
+            int w = Math.Max(1, (int)Math.Round(source.Width * RunParams.ScalingX));
+            int h = Math.Max(1, (int)Math.Round(source.Height * RunParams.ScalingY));
+            OutputImage = Resample(source, w, h);
+            return CogToolResultConstants.Accept;
+        }
+
+        private static ICogImage Resample(ICogImage image, int w, int h)
+        {
+            if (image is CogImage24PlanarColor color)
+            {
+                var planes = new ICogImage8Root[3];
+                for (int p = 0; p < 3; p++) Resample(ImageConvert.Plane(color, p), w, h).GetRoot(out planes[p]);
+                var result = new CogImage24PlanarColor();
+                result.SetRoots(planes[0], planes[1], planes[2]);
+                return result;
+            }
+            return Resample(image as CogImage8Grey ?? new CogImage8Grey(image.ToBitmap()), w, h);
+        }
+
+        private static CogImage8Grey Resample(CogImage8Grey image, int w, int h)
+        {
+            var result = new CogImage8Grey(w, h);
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                    result.SetPixel(x, y, image.GetPixel(Math.Min(image.Width - 1, x * image.Width / w), Math.Min(image.Height - 1, y * image.Height / h)));
+            return result;
+        }
+
+        protected override object Clone() => CogSerializer.DeepCopyObject(this);
+    }
+
+    /// <summary>Base of the image tools that the tool-block atom only asks for their output image; their processing is the library's engine and they output no image.</summary>
+    [Serializable]
+    public abstract class CogImageOutputToolBase : CogToolBase
+    {
+        protected CogImageOutputToolBase() { }
+        protected CogImageOutputToolBase(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        public ICogImage InputImage { get; set; }
+        public ICogImage OutputImage { get; protected set; }
+
+        protected override CogToolResultConstants InternalRun(ref string message)
+        {
+            OutputImage = null;
+            if (InputImage == null) throw new CogOperatorNoInputImageException();
+            message = "Not available in this stand-in.";
+            return CogToolResultConstants.Error;
+        }
+
+        protected override object Clone() => CogSerializer.DeepCopyObject(this);
+    }
+
+    [Serializable]
+    public class CogCopyRegionTool : CogImageOutputToolBase
+    {
+        public CogCopyRegionTool() { }
+        protected CogCopyRegionTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    [Serializable]
+    public class CogPolarUnwrapTool : CogImageOutputToolBase
+    {
+        public CogPolarUnwrapTool() { }
+        protected CogPolarUnwrapTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    [Serializable]
+    public class CogIPTwoImageAddTool : CogImageOutputToolBase
+    {
+        public CogIPTwoImageAddTool() { }
+        protected CogIPTwoImageAddTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    [Serializable]
+    public class CogIPTwoImageMinMaxTool : CogImageOutputToolBase
+    {
+        public CogIPTwoImageMinMaxTool() { }
+        protected CogIPTwoImageMinMaxTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    [Serializable]
+    public class CogIPTwoImageSubtractTool : CogImageOutputToolBase
+    {
+        public CogIPTwoImageSubtractTool() { }
+        protected CogIPTwoImageSubtractTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+    }
+
+    [Serializable]
+    public class CogImageAverageTool : CogImageOutputToolBase
+    {
+        public CogImageAverageTool() { }
+        protected CogImageAverageTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        public ICogImage AverageImage => OutputImage;
+    }
+
+    [Serializable]
+    public class CogSobelEdgeResult
+    {
+        public ICogImage FinalMagnitudeImage { get; internal set; }
+    }
+
+    [Serializable]
+    public class CogSobelEdgeTool : CogImageOutputToolBase
+    {
+        public CogSobelEdgeTool() { }
+        protected CogSobelEdgeTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
+
+        public CogSobelEdgeResult Result { get; } = new CogSobelEdgeResult();
+    }
+}
+
 namespace Cognex.VisionPro.ImageProcessing.Masking
 {
     // The callers import this namespace but use nothing in it.

@@ -10,7 +10,7 @@ using Cognex.VisionPro3D;
 
 namespace Cognex.VisionPro
 {
-    public interface ICogImage
+    public interface ICogImage : ICogVisionData
     {
         int Width { get; }
         int Height { get; }

@@ -121,6 +121,8 @@ namespace Cognex.VisionPro.Implementation
         public int LastRunRecordDiagEnable_;
         private string _name = "";
         private CogRunStatus _runStatus = new CogRunStatus();
+        private CogDictionary _userData = new CogDictionary();
+        private CogDataBindingCollection _dataBindings = new CogDataBindingCollection();
         [NonSerialized]
         private ICogRecord _lastRunRecord;
 
@@ -155,6 +157,12 @@ namespace Cognex.VisionPro.Implementation
         }
 
         public ICogRunStatus RunStatus => _runStatus;
+
+        /// <summary>Values kept with the tool by its users.</summary>
+        public CogDictionary UserData => _userData;
+
+        /// <summary>Where the tool's inputs come from when a tool block runs it.</summary>
+        public CogDataBindingCollection DataBindings => _dataBindings;
 
         public ICogRecord LastRunRecord => _lastRunRecord;
 
@@ -221,6 +229,31 @@ namespace Cognex.VisionPro.Implementation
         }
     }
 
+    /// <summary>A value copied into DestinationPath from SourcePath of Source when a tool block runs.</summary>
+    [Serializable]
+    public class CogDataBinding
+    {
+        public CogDataBinding(string destinationPath, object source, string sourcePath)
+        {
+            DestinationPath = destinationPath;
+            Source = source;
+            SourcePath = sourcePath;
+        }
+
+        public string DestinationPath { get; }
+        public object Source { get; }
+        public string SourcePath { get; }
+    }
+
+    [Serializable]
+    public class CogDataBindingCollection : List<CogDataBinding>
+    {
+        public void Add(string destinationPath, object source, string sourcePath)
+        {
+            Add(new CogDataBinding(destinationPath, source, sourcePath));
+        }
+    }
+
     /// <summary>Result of the last run of a tool.</summary>
     [Serializable]
     public class CogRunStatus : ICogRunStatus
@@ -242,6 +275,9 @@ namespace Cognex.VisionPro.Implementation
         public CogToolResultConstants Result { get; }
         public string Message { get; }
         public double ProcessingTime { get; }
+
+        /// <summary>The run's whole time in milliseconds (the tools here spend it all processing).</summary>
+        public double TotalTime => ProcessingTime;
         public Exception Exception { get; }
     }
 

@@ -1,11 +1,7 @@
 // Stand-in for the outside vision library: namespaces that the callers import but use nothing
 // from; each needs one (internal) type to exist.
-namespace Cognex.VisionPro.ImageFile { internal static class NamespaceMarker { } }
-namespace Cognex.VisionPro.ToolGroup { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.ToolGroup.Controls { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.Controls { internal static class NamespaceMarker { } }
-namespace Cognex.VisionPro.QuickBuild { internal static class NamespaceMarker { } }
-namespace Cognex.VisionPro.SearchMax { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.Core { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.CorePlus { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.Util { internal static class NamespaceMarker { } }
@@ -17,3 +13,4 @@ namespace Cognex.VisionPro.Matcher { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.ColorMatcher { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.Symbolic { internal static class NamespaceMarker { } }
 namespace Cognex.VisionPro.ChangeBased { internal static class NamespaceMarker { } }
+namespace Cognex.VisionPro.Implementation.Internal.ROISerializers { internal static class NamespaceMarker { } }

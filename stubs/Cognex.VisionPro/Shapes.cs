@@ -19,16 +19,32 @@ namespace Cognex.VisionPro
     {
         bool Interactive { get; set; }
         string TipText { get; set; }
+        CogColorConstants SelectedColor { get; set; }
+        int LineWidthInScreenPixels { get; set; }
+    }
+
+    /// <summary>A graphic that may belong to another one (a shape inside a composite shape); "$" as its space means its parent's space.</summary>
+    public interface ICogGraphicParentChild : ICogGraphic
+    {
+        ICogGraphicParentChild Parent { get; }
+    }
+
+    /// <summary>A shape that can be mapped through a transform into another space.</summary>
+    public interface ICogShape : ICogGraphic
+    {
+        ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what);
     }
 
     /// <summary>A region of an image that a tool works inside.</summary>
-    public interface ICogRegion : ICogGraphicInteractive
+    public interface ICogRegion : ICogGraphicInteractive, ICogShape
     {
+        new ICogRegion Map(ICogTransform2D transform, CogCopyShapeConstants what);
+        CogRectangle EnclosingRectangle(CogCopyShapeConstants what);
     }
 
     /// <summary>Display settings and events shared by every interactive shape.</summary>
     [Serializable]
-    public abstract class CogGraphicInteractive : CogSerializableChangedEventBase, ICogGraphicInteractive, ICloneable
+    public abstract class CogGraphicInteractive : CogSerializableChangedEventBase, ICogGraphicInteractive, ICogGraphicParentChild, ICogShape, ICloneable
     {
         public const long SfGeometry = 0x1;
         public const long SfDisplay = 0x2;
@@ -60,11 +76,39 @@ namespace Cognex.VisionPro
         public bool Interactive { get; set; }
         public string TipText { get; set; } = "";
         public string SelectedSpaceName { get; set; } = ".";
+        public ICogGraphicParentChild Parent { get; internal set; }
+
+        /// <summary>A copy of the shape in the space the transform maps into.</summary>
+        public virtual ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            throw new Exceptions.CogException(GetType().Name + " cannot be mapped.");
+        }
+
+        protected static CogTransform2DLinear Linear(ICogTransform2D transform)
+        {
+            return transform as CogTransform2DLinear ?? throw new Exceptions.CogException("Only linear transforms map shapes.");
+        }
+
+        /// <summary>The axis-aligned rectangle around the given points.</summary>
+        protected CogRectangle Enclosing(CogCopyShapeConstants what, params (double X, double Y)[] points)
+        {
+            double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
+            foreach (var p in points)
+            {
+                minX = Math.Min(minX, p.X); maxX = Math.Max(maxX, p.X);
+                minY = Math.Min(minY, p.Y); maxY = Math.Max(maxY, p.Y);
+            }
+            var rect = new CogRectangle();
+            rect.SetXYWidthHeight(minX, minY, maxX - minX, maxY - minY);
+            return CopyAs(rect, what);
+        }
 
         protected void GeometryChanged()
         {
             OnChanged(SfGeometry);
         }
+
+        internal void CopyDisplayFrom(CogGraphicInteractive other) => CopyDisplay(other);
 
         protected void CopyDisplay(CogGraphicInteractive other)
         {
@@ -142,6 +186,14 @@ namespace Cognex.VisionPro
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogPointMarker(this);
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(_x, _y, out double x, out double y);
+            var copy = new CogPointMarker(this) { _x = x, _y = y };
+            if ((what & CogCopyShapeConstants.PreserveColor) == 0 && what != CogCopyShapeConstants.All) copy.Color = CogColorConstants.Green;
+            return copy;
+        }
+
         protected override void FitTo(double centerX, double centerY, double width, double height)
         {
             _x = centerX;
@@ -209,7 +261,7 @@ namespace Cognex.VisionPro
             return line;
         }
 
-        public ICogGraphic Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
         {
             transform.MapPoint(_x, _y, out double x0, out double y0);
             transform.MapPoint(_x + Math.Cos(_rotation), _y + Math.Sin(_rotation), out double x1, out double y1);
@@ -294,7 +346,7 @@ namespace Cognex.VisionPro
             return (CogLineSegment)Map(transform, what);
         }
 
-        public ICogGraphic Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
         {
             transform.MapPoint(_startX, _startY, out double x0, out double y0);
             transform.MapPoint(_endX, _endY, out double x1, out double y1);
@@ -362,6 +414,18 @@ namespace Cognex.VisionPro
         {
             return CopyAs(new CogRectangle { _x = _x, _y = _y, _width = _width, _height = _height }, what);
         }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            var affine = new CogRectangleAffine();
+            affine.SetCenterLengthsRotationSkew(_x + _width / 2, _y + _height / 2, _width, _height, 0, 0);
+            affine.SelectedSpaceName = SelectedSpaceName;
+            return affine.Map(transform, what);
+        }
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Copy(what);
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogRectangle(this);
 
@@ -452,6 +516,13 @@ namespace Cognex.VisionPro
             return copy;
         }
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what,
+            (CornerOriginX, CornerOriginY), (CornerXX, CornerXY), (CornerYX, CornerYY), (CornerXX + CornerYX - CornerOriginX, CornerXY + CornerYY - CornerOriginY));
+
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogRectangleAffine(this);
 
         protected override void FitTo(double centerX, double centerY, double width, double height)
@@ -501,6 +572,12 @@ namespace Cognex.VisionPro
             ellipse.SetCenterRadiiRotation(_centerX, _centerY, _radius, _radius, 0);
             return ellipse.MapLinear(transform, what);
         }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what, (_centerX - _radius, _centerY - _radius), (_centerX + _radius, _centerY + _radius));
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogCircle(this);
 
@@ -559,6 +636,18 @@ namespace Cognex.VisionPro
             copy.SetCenterRadiiRotation(cx, cy, Math.Sqrt((ax - cx) * (ax - cx) + (ay - cy) * (ay - cy)),
                 Math.Sqrt((bx - cx) * (bx - cx) + (by - cy) * (by - cy)), Math.Atan2(ay - cy, ax - cx));
             return copy;
+        }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what)
+        {
+            double c = Math.Cos(_rotation), s = Math.Sin(_rotation);
+            double hx = Math.Sqrt(_radiusX * _radiusX * c * c + _radiusY * _radiusY * s * s);
+            double hy = Math.Sqrt(_radiusX * _radiusX * s * s + _radiusY * _radiusY * c * c);
+            return Enclosing(what, (_centerX - hx, _centerY - hy), (_centerX + hx, _centerY + hy));
         }
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => Copy(CogCopyShapeConstants.All);
@@ -681,6 +770,20 @@ namespace Cognex.VisionPro
             return CopyAs(rect, what);
         }
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            var copy = (CogPolygon)MemberwiseCloneShape();
+            for (int i = 0; i < _xs.Count; i++)
+            {
+                transform.MapPoint(_xs[i], _ys[i], out double x, out double y);
+                copy._xs[i] = x;
+                copy._ys[i] = y;
+            }
+            return CopyAs(copy, what);
+        }
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
         protected override CogGraphicInteractive MemberwiseCloneShape()
         {
             var copy = new CogPolygon { _xs = new List<double>(_xs), _ys = new List<double>(_ys), FillMode = FillMode };
@@ -774,6 +877,130 @@ namespace Cognex.VisionPro
         {
             var copy = new CogCompositeShape();
             foreach (ICogGraphic g in Shapes) copy.Shapes.Add(g);
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>An arc of an ellipse: centre, radii, rotation, start angle and span.</summary>
+    [Serializable]
+    public class CogEllipticalArc : CogGraphicInteractive
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double RadiusX { get; set; } = 50;
+        public double RadiusY { get; set; } = 30;
+        public double Rotation { get; set; }
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogEllipticalArc)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>A section of a circular ring: the outer circle's centre and radius, the inner radius as RadialScale of it, and the angles.</summary>
+    [Serializable]
+    public class CogCircularAnnulusSection : CogGraphicInteractive, ICogRegion
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double Radius { get; set; } = 50;
+        public double RadialScale { get; set; } = 0.5;
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what, (CenterX - Radius, CenterY - Radius), (CenterX + Radius, CenterY + Radius));
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogCircularAnnulusSection)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>A section of an elliptical ring: the outer ellipse, the inner one as RadialScale of it, and the angles.</summary>
+    [Serializable]
+    public class CogEllipticalAnnulusSection : CogGraphicInteractive, ICogRegion
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double RadiusX { get; set; } = 50;
+        public double RadiusY { get; set; } = 30;
+        public double Rotation { get; set; }
+        public double RadialScale { get; set; } = 0.5;
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what)
+        {
+            double r = Math.Max(RadiusX, RadiusY);
+            return Enclosing(what, (CenterX - r, CenterY - r), (CenterX + r, CenterY + r));
+        }
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogEllipticalAnnulusSection)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>Walks one segment of a general contour.</summary>
+    public class CogGeneralContourLineSegmentIterator
+    {
+        private readonly CogLineSegment _segment;
+
+        internal CogGeneralContourLineSegmentIterator(CogLineSegment segment)
+        {
+            _segment = segment;
+        }
+
+        public CogLineSegment CreateLineSegment() => _segment.Copy(CogCopyShapeConstants.All);
+    }
+
+    public class CogGeneralContourSegmentIterator
+    {
+        internal CogGeneralContourSegmentIterator(CogLineSegment segment)
+        {
+            OwnedLineSegmentIterator = new CogGeneralContourLineSegmentIterator(segment);
+        }
+
+        public CogGeneralContourLineSegmentIterator OwnedLineSegmentIterator { get; }
+    }
+
+    /// <summary>A contour made of line segments, in order.</summary>
+    [Serializable]
+    public class CogGeneralContour : CogGraphicInteractive
+    {
+        private List<CogLineSegment> _segments = new List<CogLineSegment>();
+
+        public int SegmentCount => _segments.Count;
+
+        /// <summary>Adds a straight segment from (startX, startY) to (endX, endY).</summary>
+        public void AddLineSegment(double startX, double startY, double endX, double endY)
+        {
+            var segment = new CogLineSegment();
+            segment.SetStartEnd(startX, startY, endX, endY);
+            segment.CopyDisplayFrom(this);
+            _segments.Add(segment);
+            GeometryChanged();
+        }
+
+        public CogGeneralContourSegmentIterator CreateSegmentIterator(int index) => new CogGeneralContourSegmentIterator(_segments[index]);
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = new CogGeneralContour();
+            foreach (var s in _segments) copy._segments.Add(s.Copy(CogCopyShapeConstants.All));
             copy.CopyDisplay(this);
             return copy;
         }

@@ -3,7 +3,10 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cognex.VisionPro.Exceptions;
@@ -22,13 +25,40 @@ namespace Cognex.VisionPro.ToolBlock
         DesignerScriptOnly
     }
 
+    /// <summary>A named value tracked by a collection, which is told before its name changes.</summary>
+    [Serializable]
+    public abstract class CogTrackedItemBase
+    {
+        private string _name;
+
+        [NonSerialized]
+        internal Func<CogTrackedItemBase, string, bool> NameChanging;
+
+        protected CogTrackedItemBase(string name)
+        {
+            _name = name;
+        }
+
+        public string Name
+        {
+            get { return _name; }
+            set
+            {
+                if (value == _name) return;
+                if (NameChanging != null && !NameChanging(this, value)) return;
+                _name = value;
+            }
+        }
+
+        public object Value { get; set; }
+    }
+
     /// <summary>A named, typed value going into or out of a tool block.</summary>
     [Serializable]
-    public class CogToolBlockTerminal
+    public class CogToolBlockTerminal : CogTrackedItemBase
     {
-        public CogToolBlockTerminal(string name, Type valueType)
+        public CogToolBlockTerminal(string name, Type valueType) : base(name)
         {
-            Name = name;
             ValueType = valueType;
         }
 
@@ -37,20 +67,102 @@ namespace Cognex.VisionPro.ToolBlock
             Value = value;
         }
 
-        public string Name { get; }
+        public CogToolBlockTerminal(string name, object value, Type valueType) : this(name, valueType)
+        {
+            Value = value;
+        }
+
         public Type ValueType { get; }
-        public object Value { get; set; }
     }
 
+    /// <summary>
+    /// The input or output terminals of a tool block, in order and by name. It tells its handlers of
+    /// terminals inserted, removed, moved and renamed (a handler may cancel a rename), and holds its
+    /// own user data and data bindings (an output terminal's value comes from its binding).
+    /// </summary>
     [Serializable]
-    public class CogToolBlockTerminalCollection : List<CogToolBlockTerminal>
+    public class CogToolBlockTerminalCollection : Collection<CogToolBlockTerminal>
     {
-        public CogToolBlockTerminal this[string name] => Find(t => t.Name == name);
+        private CogDictionary _userData = new CogDictionary();
+        private CogDataBindingCollection _dataBindings = new CogDataBindingCollection();
+
+        [field: NonSerialized] public event EventHandler<CogCollectionInsertEventArgs> InsertedItem;
+        [field: NonSerialized] public event EventHandler<CogCollectionRemoveEventArgs> RemovedItem;
+        [field: NonSerialized] public event EventHandler<CogCollectionMoveEventArgs> MovedItem;
+        [field: NonSerialized] public event EventHandler<CogCancelChangingEventArgs<string>> TrackedItemNameChanging;
+
+        public CogDictionary UserData => _userData;
+        public CogDataBindingCollection DataBindings => _dataBindings;
+
+        public CogToolBlockTerminal this[string name] => this.FirstOrDefault(t => t.Name == name);
+
+        public bool Contains(string name) => this[name] != null;
+
+        public int IndexOf(string name) => FindIndex(t => t.Name == name);
+
+        public int FindIndex(Predicate<CogToolBlockTerminal> match)
+        {
+            for (int i = 0; i < Count; i++) if (match(this[i])) return i;
+            return -1;
+        }
+
+        public void Remove(string name)
+        {
+            int index = IndexOf(name);
+            if (index >= 0) RemoveAt(index);
+        }
+
+        public void AddRange(IEnumerable<CogToolBlockTerminal> terminals)
+        {
+            foreach (var t in terminals) Add(t);
+        }
+
+        public void Move(int fromIndex, int toIndex)
+        {
+            var item = this[fromIndex];
+            base.RemoveItem(fromIndex);
+            base.InsertItem(toIndex, item);
+            MovedItem?.Invoke(this, new CogCollectionMoveEventArgs(fromIndex, toIndex));
+        }
+
+        protected override void InsertItem(int index, CogToolBlockTerminal item)
+        {
+            if (Contains(item.Name)) throw new CogException("A terminal named " + item.Name + " is already there.");
+            base.InsertItem(index, item);
+            item.NameChanging = OnNameChanging;
+            InsertedItem?.Invoke(this, new CogCollectionInsertEventArgs(index, item));
+        }
+
+        protected override void RemoveItem(int index)
+        {
+            var item = this[index];
+            base.RemoveItem(index);
+            item.NameChanging = null;
+            RemovedItem?.Invoke(this, new CogCollectionRemoveEventArgs(index, item));
+        }
+
+        private bool OnNameChanging(CogTrackedItemBase item, string newName)
+        {
+            if (Contains(newName)) return false;
+            var e = new CogCancelChangingEventArgs<string>(item.Name, newName);
+            TrackedItemNameChanging?.Invoke(this, e);
+            return !e.Cancel;
+        }
+
+        [OnDeserialized]
+        private void Relink(StreamingContext context)
+        {
+            foreach (var item in this) item.NameChanging = OnNameChanging;
+        }
     }
 
+    /// <summary>The tools of a tool block, in running order and by name.</summary>
     [Serializable]
     public class CogToolCollection : List<ICogTool>
     {
+        public ICogTool this[string name] => Find(t => t.Name == name);
+
+        public bool Contains(string name) => this[name] != null;
     }
 
     /// <summary>A tool whose behaviour can be given by a script.</summary>
@@ -138,11 +250,14 @@ namespace Cognex.VisionPro.ToolBlock
             Script = new CogScriptSupport(CogScriptGen.CreateScript(this, description), new ArrayList(), lang, false);
         }
 
+        /// <summary>Runs the tools in order, each after its data bindings have given it its inputs; then fills the bound outputs.</summary>
         protected override CogToolResultConstants InternalRun(ref string message)
         {
             var result = CogToolResultConstants.Accept;
             foreach (ICogTool tool in _tools)
             {
+                if (tool is CogToolBase bound)
+                    foreach (var binding in bound.DataBindings) DataBindingPath.Set(tool, binding.DestinationPath, DataBindingPath.Get(binding.Source, binding.SourcePath));
                 tool.Run();
                 if (tool.RunStatus.Result > result)
                 {
@@ -150,12 +265,53 @@ namespace Cognex.VisionPro.ToolBlock
                     message = tool.Name + ": " + tool.RunStatus.Message;
                 }
             }
+            foreach (var binding in _outputs.DataBindings)
+                DataBindingPath.Set(_outputs, binding.DestinationPath, DataBindingPath.Get(binding.Source, binding.SourcePath));
             return result;
         }
 
         protected override object Clone()
         {
             return new CogToolBlock(this);
+        }
+    }
+
+    /// <summary>
+    /// Reads and writes the values data bindings name: a terminal of a terminal collection by its
+    /// name, or a chain of properties ("A.B") of any other object.
+    /// </summary>
+    internal static class DataBindingPath
+    {
+        internal static object Get(object source, string path)
+        {
+            if (source is CogToolBlockTerminalCollection terminals)
+                return (terminals[path] ?? throw new CogException("No terminal " + path + ".")).Value;
+            object current = source;
+            foreach (string name in path.Split('.'))
+            {
+                if (current == null) return null;
+                current = Property(current, name).GetValue(current);
+            }
+            return current;
+        }
+
+        internal static void Set(object target, string path, object value)
+        {
+            if (target is CogToolBlockTerminalCollection terminals)
+            {
+                (terminals[path] ?? throw new CogException("No terminal " + path + ".")).Value = value;
+                return;
+            }
+            string[] names = path.Split('.');
+            object current = target;
+            for (int i = 0; i < names.Length - 1; i++) current = Property(current, names[i]).GetValue(current);
+            Property(current, names[names.Length - 1]).SetValue(current, value);
+        }
+
+        private static PropertyInfo Property(object obj, string name)
+        {
+            return obj.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                ?? throw new CogException(obj.GetType().Name + " has no " + name + ".");
         }
     }
 

@@ -6,6 +6,11 @@ using Cognex.VisionPro.Exceptions;
 
 namespace Cognex.VisionPro3D
 {
+    /// <summary>A transform between 3D spaces.</summary>
+    public interface ICog3DTransform
+    {
+    }
+
     [Serializable]
     public class Cog3DVect3
     {
@@ -89,7 +94,7 @@ namespace Cognex.VisionPro3D
 
     /// <summary>p' = Matrix * p + Translation.</summary>
     [Serializable]
-    public class Cog3DTransformLinear
+    public class Cog3DTransformLinear : ICog3DTransform
     {
         private readonly Cog3DMatrix3x3 _matrix;
 

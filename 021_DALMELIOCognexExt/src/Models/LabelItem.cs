@@ -10,6 +10,7 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.CognexExt.Models
 {

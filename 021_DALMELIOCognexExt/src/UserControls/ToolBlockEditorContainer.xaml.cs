@@ -14,7 +14,6 @@ using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.ThreadingTools;
 using DALMELIO.Core.CustomEventArgs;
 using ToolBarButton = System.Windows.Forms.ToolBarButton;
 

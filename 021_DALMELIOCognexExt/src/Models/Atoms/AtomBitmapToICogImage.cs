@@ -8,6 +8,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
+using System.Collections.Generic;
 
 namespace DALMELIO.CognexExt.Models.Atoms
 {

@@ -6,15 +6,11 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.CognexExt.Models.InnerAtoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.CognexExt.Models.InnerAtoms.CogToolEditors;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
-using DALMELIO.CognexExt.Views.DynamicEditor;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Language;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Base.Specific;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 

@@ -4,12 +4,10 @@ using System.Xml.Linq;
 using Cognex.VisionPro;
 using Cognex.VisionPro.Implementation;
 using Cognex.VisionPro.Implementation.Internal;
-using DALMELIO.CognexExt.Properties;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.Properties;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.CognexExt.Models.Atoms

@@ -5,12 +5,9 @@ using Cognex.VisionPro;
 using Cognex.VisionPro.Implementation.Internal;
 using Cognex.VisionPro.Implementation.Internal.ROISerializers;
 using Cognex.VisionPro.QuickBuild;
-using Cognex.VisionPro.QuickBuild.CogJob;
 using Cognex.VisionPro.ToolGroup;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Zalnovio;
-using DALMELIO.Models.Base.Specific.Zalnovio.ResourceDictionarys;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 

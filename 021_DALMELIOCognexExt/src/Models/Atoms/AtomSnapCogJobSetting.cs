@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using Cognex.VisionPro.Implementation;
 using Cognex.VisionPro.Implementation.Internal;
 using Cognex.VisionPro.QuickBuild;
-using Cognex.VisionPro.QuickBuild.CogJob;
 using Cognex.VisionPro.QuickBuild.Implementation;
 using Cognex.VisionPro.ToolGroup;
 using DALMELIO.Core;

@@ -4,7 +4,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Shape;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.HMI;
 

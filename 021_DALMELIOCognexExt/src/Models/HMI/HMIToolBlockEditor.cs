@@ -6,6 +6,7 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.HMI;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.HMI;
+using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.CognexExt.Models.HMI
 {

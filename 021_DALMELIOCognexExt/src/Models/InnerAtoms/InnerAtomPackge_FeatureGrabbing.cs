@@ -2,24 +2,16 @@ using Cognex.VisionPro;
 using Cognex.VisionPro.ImageFile;
 using Cognex.VisionPro.PMAlign;
 using Cognex.VisionPro.ToolBlock;
-using DALMELIO.CognexExt.Models.Atoms.Selector.Strategies;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
-using DALMELIO.CognexExt.Utilities;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
-using DALMELIO.Core.Messaging;
-using DALMELIO.Core.Messaging.Internal;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Services.Base.Enums;
-using VP.Tools.Internal.MessageWrapper;
-using VP.Tools.Internal.MessageWrapper.NormalMessageWrapper;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -418,8 +410,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
         {
             if (!IsAdvanceMode)
             {
-                // With ResultImageOutput set to None, no record is built, so callers receive null.
-                if (ResultInnerAtom.Setting.ResultImageOutput == ResultImageOutput.None)
+                // With ResultImageOutput set to NONE, no record is built, so callers receive null.
+                if (ResultInnerAtom.Setting.ResultImageOutput == FeatureGrabbingOutputImage.NONE)
                     return null;
                 return StepManager.CreateRecord();
             }

@@ -6,6 +6,7 @@ using System.Windows;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Enums;
+using Cognex.VisionPro.Caliper;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Models.Base.Specific.Atoms.Images.Search;
 
 namespace DALMELIO.CognexExt.UserControls.InnerAtoms
 {

@@ -7,7 +7,7 @@ using DALMELIO.CognexExt.Models.InnerAtoms;
 namespace DALMELIO.CognexExt.UserControls.InnerAtoms
 {
     /// <summary>
-    /// Picks the step layout by StepMode: None gives the single layout, MuiltAtom the multi layout.
+    /// Picks the step layout by StepMode: SingleAtom gives the single layout, MuiltAtom the multi layout.
     /// </summary>
     internal class InnerAtomStepTemplateSelector : DataTemplateSelector
     {
@@ -21,7 +21,7 @@ namespace DALMELIO.CognexExt.UserControls.InnerAtoms
                 InnerAtomStep_ViewModel viewModel = item as InnerAtomStep_ViewModel;
                 if (viewModel != null)
                 {
-                    if (viewModel.StepMode == InnerAtomStepMode.None) return this.Single;
+                    if (viewModel.StepMode == InnerAtomStepMode.SingleAtom) return this.Single;
                     if (viewModel.StepMode == InnerAtomStepMode.MuiltAtom) return this.Mulit;
                 }
                 // Any other mode, or an item that is not a step view model, gets null, which

@@ -2,8 +2,6 @@ using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using System.Linq;
 using Cognex.VisionPro;
-using DALMELIO.Presentation.Shell.Common.Commands;
-using DALMELIO.Services.Zalnovio.Exports;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms;
 using DALMELIO.Core;
 using DALMELIO.Core.Log;
@@ -20,7 +18,6 @@ using DALMELIO.Models.Base.Specific;
 using System.Drawing;
 using System.Windows;
 using DALMELIO.CognexExt.UserControls;
-using DALMELIO.Core.Message.Specific;
 
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting

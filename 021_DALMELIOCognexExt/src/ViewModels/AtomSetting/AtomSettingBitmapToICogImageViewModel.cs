@@ -1,6 +1,5 @@
 using DALMELIO.CognexExt.Models;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.Core.Extensions;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;

@@ -12,7 +12,6 @@ using DALMELIO.CognexExt.ViewModels.InnerAtoms;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.Core.Helpers;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
@@ -21,7 +20,6 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Services.Zalnovio;
-using DALMELIO.Windows.Infrastructure.Helpers;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {

@@ -5,8 +5,6 @@ using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
-using DALMELIO.Services.Zalnovio.AtomSetting;
-using DALMELIO.Services.Zalnovio.AtomSetting.ImageAcq;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {

@@ -4,25 +4,15 @@ using System.Linq;
 using System.Windows.Media;
 using DALMELIO.CognexExt.Models;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.CognexExt.Models.Atoms.Guide.FindCircle;
-using DALMELIO.CognexExt.Models.Atoms.Guide.FindLine;
-using DALMELIO.CognexExt.Models.Atoms.Guide.IntersectionPoint;
-using DALMELIO.CognexExt.Models.Atoms.Guide.IntersectLineSegment;
-using DALMELIO.CognexExt.Models.Atoms.Guide.PointToPointDistance;
-using DALMELIO.CognexExt.Models.Atoms.Tool.CaliperTool;
-using DALMELIO.CognexExt.Utilities.CommonUtils;
 using DALMELIO.CognexExt.ViewModels.AtomSetting.Guide;
-using DALMELIO.CognexExt.ViewModels.RecordDisplay;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.CognexExt.ViewModels.TData;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.MDIWindow;
-using DALMELIO.Presentation.ViewModels.TData.Table;
+using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {

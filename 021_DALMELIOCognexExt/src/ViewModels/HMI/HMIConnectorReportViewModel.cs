@@ -18,6 +18,7 @@ using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
 namespace DALMELIO.CognexExt.ViewModels.HMI
 {
     /// <summary>

@@ -3,7 +3,6 @@ using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Entites;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

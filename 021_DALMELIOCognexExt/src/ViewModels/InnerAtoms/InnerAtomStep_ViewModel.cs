@@ -6,9 +6,7 @@ using System.Windows.Controls;
 using DALMELIO.CognexExt.Models.InnerAtoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
-using DALMELIO.CognexExt.Views.InnerAtoms;
 using DALMELIO.Core;
-using DALMELIO.Core.Attributes;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
 using DALMELIO.CognexExt;
@@ -23,7 +21,6 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
-using RelayCommand = DALMELIO.Models.Base.ViewModels.RelayCommand;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {
@@ -247,12 +244,12 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         #region 公共方法
 
         /// <summary>
-        /// Returns the first sub-tool only in Single mode; in every other mode, or with an empty
+        /// Returns the first sub-tool only in SingleAtom mode; in every other mode, or with an empty
         /// list, it returns null.
         /// </summary>
         public InnerAtomViewModelBase GetSingleInnerAtomViewModel()
         {
-            if (_step.StepMode == InnerAtomStepMode.Single)
+            if (_step.StepMode == InnerAtomStepMode.SingleAtom)
             {
                 return InnerAtomsViewModelItems.FirstOrDefault();
             }

@@ -7,8 +7,6 @@ using DALMELIO.CognexExt.UserControls;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Services.Mappers;
-using DALMELIO.Presentation.ViewModels.Service;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

@@ -15,8 +15,6 @@ using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Core.Enums;
 using DALMELIO.CognexExt.UserControls.InnerAtoms;
 using System.Drawing;
-using DALMELIO.Models.ZalnovioManager;
-using DALMELIO.Services.Zalnovio.JobExchange.Contracts;
 using System.Windows.Interop;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms

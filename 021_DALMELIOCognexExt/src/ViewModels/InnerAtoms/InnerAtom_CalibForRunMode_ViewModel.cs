@@ -12,7 +12,6 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using DALMELIO.CognexExt.Models.Algorithm;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Core;
@@ -28,7 +27,6 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
-using DALMELIO.Models.InnerAtoms;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

@@ -9,8 +9,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.ZalnovioManager;
-using DALMELIO.Services.Zalnovio.JobExchange.Contracts;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using Cognex.VisionPro;
-using DALMELIO.CognexExt.ViewModels.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms

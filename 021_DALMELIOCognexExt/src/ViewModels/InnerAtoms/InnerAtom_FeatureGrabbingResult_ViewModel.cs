@@ -5,7 +5,6 @@ using Cognex.VisionPro;
 using DALMELIO.CognexExt.Models.InnerAtoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
-using DALMELIO.CognexExt.Models.InnerAtoms.MachtedToolBase;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific.Procedure;

@@ -14,6 +14,7 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
+using Cognex.VisionPro.Caliper;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

@@ -5,7 +5,6 @@ using DALMELIO.CognexExt.UserControls;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Events;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels;
 
@@ -79,7 +78,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
 
 
-        public InnerAtom_MiddleLine_ViewModel(Models.Base.Specific.Procedure.IAtom atom) : base(atom)
+        public InnerAtom_MiddleLine_ViewModel(DALMELIO.Models.Base.Specific.Procedure.IAtom atom) : base(atom)
         {
             // The settings and the atom are read without a null check, so the atom passed in must
             // be an InnerAtom_MiddleLine.

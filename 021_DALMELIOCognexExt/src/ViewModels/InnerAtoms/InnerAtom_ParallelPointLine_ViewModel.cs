@@ -6,7 +6,6 @@ using DALMELIO.CognexExt.UserControls;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
-using DALMELIO.Core.Events;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels;
 
@@ -82,7 +81,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
 
 
-        public InnerAtom_ParallelPointLine_ViewModel(Models.Base.Specific.Procedure.IAtom atom) : base(atom)
+        public InnerAtom_ParallelPointLine_ViewModel(DALMELIO.Models.Base.Specific.Procedure.IAtom atom) : base(atom)
         {
             // The atom must be this exact type; otherwise the next line fails on a null atom.
             _atom = atom as DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms.InnerAtom_ParallelPointLine;

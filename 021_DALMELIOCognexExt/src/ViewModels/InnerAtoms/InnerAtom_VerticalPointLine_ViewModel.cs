@@ -5,7 +5,6 @@ using System.Windows;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
-using DALMELIO.CognexExt.ViewModels.Base;
 using DALMELIO.CognexExt.UserControls;
 using DALMELIO.Core.Collections;
 

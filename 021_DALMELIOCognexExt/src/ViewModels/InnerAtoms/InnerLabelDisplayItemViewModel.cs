@@ -8,7 +8,6 @@ using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.CognexExt.Models.InnerAtoms;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.DynamicResourcesPack;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;

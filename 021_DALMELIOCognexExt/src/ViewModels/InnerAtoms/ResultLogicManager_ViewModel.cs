@@ -6,7 +6,6 @@ using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Presentation.ViewModels.Service;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {

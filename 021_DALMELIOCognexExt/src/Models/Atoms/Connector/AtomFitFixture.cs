@@ -8,6 +8,7 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
+using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector
 {

@@ -1,6 +1,5 @@
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Core;
-using DALMELIO.Core.Exceptions;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;

@@ -4,6 +4,7 @@ using System.Xml.Linq;
 using Cognex.VisionPro;
 
 using DALMELIO.Core.Serialization;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 
 using DALMELIO.Core.Serialization;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector
 {

@@ -6,9 +6,9 @@ using Cognex.VisionPro;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 using Newtonsoft.Json;
-using DALMELIO.Core.IO;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector
 {
@@ -38,7 +38,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
 
         private const string SegPatternName = "PatternName";
 
-        private ProcessMethod _method;
+        private SearchPinMethod _method;
 
         #endregion
 
@@ -88,7 +88,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
 
         #region 公有方法
 
-        public ProcessMethod Method
+        public SearchPinMethod Method
         {
             get => _method;
             set
@@ -96,7 +96,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
                 if (_method == value)
                     return;
                 _method = value;
-                if (_method == ProcessMethod.ToolBlock)
+                if (_method == SearchPinMethod.ToolBlock)
                 {
                     ToolBlock = CreateToolBlock();
                 }
@@ -124,20 +124,20 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
             xSaveReferenceParams.SetAttributeValue(SegBlobResult, BlobResult.ToString());
             switch (Method)
             {
-                case ProcessMethod.Blob:
+                case SearchPinMethod.Blob:
                     xSaveReferenceParams.Add(new XElement("Blob", SerializeCog(BlobParams)));
                     break;
-                case ProcessMethod.PMAlign:
+                case SearchPinMethod.PMAlign:
                     xSaveReferenceParams.Add(new XElement("PMAlign",
                         new XAttribute(SegPatternName, PMAlignPatternName),
                         SerializeCog(PMAlignParams)));
                     break;
-                case ProcessMethod.SearchMax:
+                case SearchPinMethod.SearchMax:
                     xSaveReferenceParams.Add(new XElement("SearchMax",
                         new XAttribute(SegPatternName, SearchMaxPatternName),
                         SerializeCog(SearchMaxParams)));
                     break;
-                case ProcessMethod.ToolBlock:
+                case SearchPinMethod.ToolBlock:
                     xSaveReferenceParams.Add(new XElement(SegToolBlock, SerializeCog(ToolBlock)));
                     break;
             }
@@ -150,24 +150,24 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
         /// <param name="xml"></param>
         public void Deserialize(XElement xml)
         {
-            Method = XmlHelper.GetAttributeValue<ProcessMethod>(xml, SegMethod, ProcessMethod.Blob);
+            Method = XmlHelper.GetAttributeValue<SearchPinMethod>(xml, SegMethod, SearchPinMethod.Blob);
             BlobResult = XmlHelper.GetAttributeValue(xml, SegBlobResult, Connector.BlobResult.CenterOfMass);
             switch (Method)
             {
-                case ProcessMethod.Blob:
+                case SearchPinMethod.Blob:
                     BlobParams = DeserializeCog(xml.Element("Blob").Value) as CogBlob;
                     break;
-                case ProcessMethod.PMAlign:
+                case SearchPinMethod.PMAlign:
                     PMAlignPatternName = XmlHelper.GetAttributeValue<string>(xml.Element("PMAlign"),
                         SegPatternName, string.Empty);
                     PMAlignParams = DeserializeCog(xml.Element("PMAlign").Value) as CogPMAlignRunParams;
                     break;
-                case ProcessMethod.SearchMax:
+                case SearchPinMethod.SearchMax:
                     SearchMaxPatternName = XmlHelper.GetAttributeValue<string>(xml.Element("SearchMax"),
                         SegPatternName, string.Empty);
                     SearchMaxParams = DeserializeCog(xml.Element("SearchMax").Value) as CogSearchMaxRunParams;
                     break;
-                case ProcessMethod.ToolBlock:
+                case SearchPinMethod.ToolBlock:
                     ToolBlock = DeserializeCog(xml.Element(SegToolBlock).Value) as CogToolBlock;
                     break;
             }
@@ -183,7 +183,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
             copyParam.SearchMaxPatternName = SearchMaxPatternName;
             copyParam.Method = Method;
             copyParam.BlobResult = BlobResult;
-            if (Method == ProcessMethod.ToolBlock)
+            if (Method == SearchPinMethod.ToolBlock)
                 copyParam.ToolBlock = DeserializeCog(SerializeCog(ToolBlock)) as CogToolBlock;
             return copyParam;
         }

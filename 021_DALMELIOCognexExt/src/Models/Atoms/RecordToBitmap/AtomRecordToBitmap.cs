@@ -8,6 +8,7 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Windows.Infrastructure;
 using System;
 using Cognex.VisionPro;
+using System.Collections.Generic;
 
 namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
 {

@@ -9,8 +9,6 @@ using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Times;
-using DALMELIO.Infrastructure.IO.Base;
-using DALMELIO.Infrastructure.IO.Plc.Base;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Log;

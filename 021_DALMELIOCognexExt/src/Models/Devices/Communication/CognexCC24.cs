@@ -6,13 +6,11 @@ using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device;
-using Cognex.Vision.Startup.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Times;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.Services.Zalnovio.Context;
 using DeviceBase = DALMELIO.Services.Zalnovio.Device.DeviceBase;
 
 namespace DALMELIO.CognexExt.Models.Devices.Communication
@@ -724,7 +722,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 // The protocol chosen here also decides which handlers AddEventListen and
                 // RemoveEventListen attach or detach. The protocol must stay the same until
                 // OnUnInitialize, or the wrong set is removed.
-                if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+                if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
                 {
                     var (success, err) = _cc24Device!.InitCommCardForProfinetOrEntherNet();
                     if (!success)
@@ -815,7 +813,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 return;
             }
             var setting = Setting as CognexCC24Setting;
-            if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+            if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
             {
                 _cc24Device.ClearError += Cc24_ClearError;
                 _cc24Device.JobChangeRequested += Cc24_JobChangeRequested;
@@ -843,7 +841,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         #region Ethernet Event
         private void Cc24_TriggerSoftEventOff(object? sender, NdmTriggerSoftEventOffEventArgs e)
         {
-            var info = $"Receive TriggerSoftEventOff,MessageId={e.MessageId},SoftEventID={e.SoftEventID}";
+            var info = $"Receive TriggerSoftEventOff,MessageId={e.MessageID},SoftEventID={e.SoftEventID}";
             OnDeviceRunningLog(info);
             {
                 PlcSoftwareEvent[$"Software Event {e.SoftEventID}"].Status = false;
@@ -852,7 +850,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerSoftEvent(object? sender, NdmTriggerSoftEventEventArgs e)
         {
-            var info = $"Receive TriggerSoftEvent,MessageId={e.MessageId},SoftEventID={e.SoftEventID},ResponseCode={e.ResponseCode}";
+            var info = $"Receive TriggerSoftEvent,MessageId={e.MessageID},SoftEventID={e.SoftEventID},ResponseCode={e.ResponseCode}";
             OnDeviceRunningLog(info);
 
             // Waiters are released before DataReceivedEvent subscribers run. This call is
@@ -865,7 +863,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionStop(object? sender, NdmTriggerAcquisitionStopEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionStop,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionStop,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 // A stop clears the trigger bit of all four engines, whatever CameraIndex the
@@ -879,7 +877,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionNotReadyError(object? sender, NdmTriggerAcquisitionNotReadyErrorEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionNotReadyError,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionNotReadyError,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 var engine = _pcGroups.Find(x => x.Name == $"Engine{e.CameraIndex}");
@@ -889,7 +887,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionDisabledError(object? sender, NdmTriggerAcquisitionDisabledErrorEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionDisabledError,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionDisabledError,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 var engine = _pcGroups.Find(x => x.Name == $"Engine{e.CameraIndex}");
@@ -899,7 +897,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisition(object? sender, NdmTriggerAcquisitionEventArgs e)
         {
-            var info = $"Receive TriggerAcquisition,MessageId={e.MessageId},CameraIndex={e.CameraIndex},ResponseCode={e.ResponseCode}";
+            var info = $"Receive TriggerAcquisition,MessageId={e.MessageID},CameraIndex={e.CameraIndex},ResponseCode={e.ResponseCode}";
             OnDeviceRunningLog(info);
             DataReceivedEventArgs args = new DataReceivedEventArgs($"Trigger{e.CameraIndex}", e.CameraIndex.ToString(), 0, ReceiveDataTypeEnum.String);
             OnDataReceivedEvent(args);
@@ -909,21 +907,21 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_ProtocolStatusChanged(object? sender, NdmProtocolStatusChangedEventArgs e)
         {
-            var info = $"Receive ProtocolStatusChanged,MessageId={e.MessageId},RemoteAddress={e.RemoteAddress},ProtocolStatus={e.ProtocolStatus}";
+            var info = $"Receive ProtocolStatusChanged,MessageId={e.MessageID},RemoteAddress={e.RemoteAddress},ProtocolStatus={e.ProtocolStatus}";
             OnDeviceRunningLog(info);
         }
 
         private void Cc24_OfflineRequested(object? sender, NdmOfflineRequestedEventArgs e)
         {
-            var info = $"Receive OfflineRequested,MessageId={e.MessageId},ReturnToPreviousState={e.ReturnToPreviousState}";
+            var info = $"Receive OfflineRequested,MessageId={e.MessageID},ReturnToPreviousState={e.ReturnToPreviousState}";
             OnDeviceRunningLog(info);
             // Set Offline mirrors ReturnToPreviousState instead of always being set to true.
-            PlcSystemControl["Set Offline"].Status = e.ReturnToPreviousState;
+            PlcSystemControl["Set Offline"].Status = e.ReturnToPreviousState == CogNdmOfflineRequestedConstants.Yes;
         }
 
         private void Cc24_NewUserData(object? sender, NdmNewUserDataEventArgs e)
         {
-            var info = $"Receive NewUserData,MessageId={e.MessageId},ChannelIndex={e.ChannelIndex}";
+            var info = $"Receive NewUserData,MessageId={e.MessageID},ChannelIndex={e.ChannelIndex}";
             OnDeviceRunningLog(info);
             // The channel index is stored for WaitReadUserData, which compares it with the camera
             // index it was asked for.
@@ -938,7 +936,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             var jobId = e.JobID;
             var jobSlot = e.JobSlot;
-            var info = $"Receive JobChangeRequested,MessageId={e.MessageId},JobId={jobId},JobSlot={jobSlot}";
+            var info = $"Receive JobChangeRequested,MessageId={e.MessageID},JobId={jobId},JobSlot={jobSlot}";
             OnDeviceRunningLog(info);
             _aWaitJobId.SetData(jobId);
             DataReceivedEventArgs args = new DataReceivedEventArgs($"JobID{jobId}", jobId.ToString(), 0, ReceiveDataTypeEnum.String);
@@ -954,7 +952,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_ClearError(object? sender, NdmClearErrorEventArgs e)
         {
-            var info = $"Receive ClearError,MessageId={e.MessageId}";
+            var info = $"Receive ClearError,MessageId={e.MessageID}";
             OnDeviceRunningLog(info);
             // A clear request resets the acquisition error bit of every engine.
             PCEngine0[$"Acq Error 0"].Status = false;
@@ -972,7 +970,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 return;
             }
             var setting = Setting as CognexCC24Setting;
-            if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+            if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
             {
                 _cc24Device.ClearError -= Cc24_ClearError;
                 _cc24Device.JobChangeRequested -= Cc24_JobChangeRequested;
@@ -1224,11 +1222,11 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 // The state maps are locked because card events and a re-open can touch the same
                 // dictionary. A change event is raised only for lines whose level actually
                 // changed.
-                for (var i = 0; i < e.States.Count; i++)
+                for (var i = 0; i < e.IOState.Count; i++)
                 {
-                    if (_outputStates[i] != e.States[i])
+                    if (_outputStates[i] != e.IOState[i])
                     {
-                        _outputStates[i] = e.States[i];
+                        _outputStates[i] = e.IOState[i];
                         RaiseBitValueChanged(i, _outputStates[i], true);
                     }
                 }
@@ -1239,11 +1237,11 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             lock (_inputStates)
             {
-                for (var i = 0; i < e.States.Count; i++)
+                for (var i = 0; i < e.IOState.Count; i++)
                 {
-                    if (_inputStates[i] != e.States[i])
+                    if (_inputStates[i] != e.IOState[i])
                     {
-                        _inputStates[i] = e.States[i];
+                        _inputStates[i] = e.IOState[i];
                         RaiseBitValueChanged(i, _inputStates[i], false);
                     }
                 }

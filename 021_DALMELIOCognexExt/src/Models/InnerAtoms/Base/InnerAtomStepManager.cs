@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.CognexExt.Models.InnerAtoms.Utilities;
 using DALMELIO.Core.Serialization;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;

@@ -1,6 +1,4 @@
-using DALMELIO.CognexExt.Properties;
 using DALMELIO.Core.Log;
-using DALMELIO.Models.Base.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using System;
@@ -8,6 +6,7 @@ using Cognex.VisionPro.Exceptions;
 using DALMELIO.Core.Serialization;
 using System.Xml.Linq;
 using Cognex.VisionPro;
+using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

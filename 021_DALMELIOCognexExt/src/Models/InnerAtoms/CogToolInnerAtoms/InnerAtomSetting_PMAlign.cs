@@ -2,7 +2,6 @@ using Cognex.VisionPro.PMAlign;
 using System.Xml.Linq;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.Core.Serialization;
-using DALMELIO.Models.Base.Specific.Data;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

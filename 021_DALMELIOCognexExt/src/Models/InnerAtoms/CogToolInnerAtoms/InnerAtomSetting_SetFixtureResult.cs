@@ -3,7 +3,6 @@ using Cognex.VisionPro.Caliper;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.Models.Base.Specific.Data;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms

@@ -12,11 +12,9 @@ using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Datas;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Trigger;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms

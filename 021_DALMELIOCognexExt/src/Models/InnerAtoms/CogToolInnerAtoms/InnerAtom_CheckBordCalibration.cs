@@ -13,10 +13,6 @@ using System.Windows;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
-using DALMELIO.Core.DialogService;
-using DALMELIO.Core.DialogService.Host;
-using DALMELIO.Core.DialogService.Services;
-using DALMELIO.CognexExt.Models.Tools;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

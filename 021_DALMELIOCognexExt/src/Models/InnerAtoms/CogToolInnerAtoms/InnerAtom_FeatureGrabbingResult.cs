@@ -9,7 +9,6 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using Cognex.VisionPro;
 using Cognex.VisionPro.PMAlign;
 using System.Windows;
-using DALMELIO.CognexExt.Models.CogLocate;
 using System;
 using DALMELIO.Algorithm.Wrapper;
 

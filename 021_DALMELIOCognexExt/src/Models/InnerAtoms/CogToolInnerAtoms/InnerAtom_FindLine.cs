@@ -12,9 +12,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Infrastructure.Utilities;
 using System.Xml.Linq;
 using System.Collections;
-using DALMELIO.CognexExt.Models.Utilities;
 using System.Windows;
-using DALMELIO.CognexExt.Models.CalibrationManagers;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

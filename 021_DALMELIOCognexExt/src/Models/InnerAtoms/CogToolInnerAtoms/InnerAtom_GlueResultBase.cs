@@ -2,7 +2,6 @@ using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.CognexExt.Models.PreStepLogics;
 using Cognex.VisionPro;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;

@@ -21,7 +21,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// This tool instance is never run here; the line is computed directly from the referenced
         /// data.
         /// </summary>
-        public Cognex.VisionPro.CogFitLineTool CogTool { get; } = new Cognex.VisionPro.CogFitLineTool();
+        public Cognex.VisionPro.Caliper.CogFitLineTool CogTool { get; } = new Cognex.VisionPro.Caliper.CogFitLineTool();
 
         public InnerAtomSetting_ParallelPointLine Setting
         {

@@ -11,7 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Models.Base.Specific.Data;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

@@ -3,11 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using Cognex.VisionPro;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.Core.Constants;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
+using Cognex.VisionPro.Caliper;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {

@@ -2,15 +2,12 @@ using Cognex.VisionPro;
 using System;
 using System.Collections.Generic;
 using DALMELIO.CognexExt.UserControls;
-using DALMELIO.CognexExt.UserControls.DisplayViewer;
 using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Enums;
-using DALMELIO.Presentation.Utilities;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 

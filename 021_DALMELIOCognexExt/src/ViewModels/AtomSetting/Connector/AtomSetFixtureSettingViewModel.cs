@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using DALMELIO.CognexExt.Models.Features.SetFixture;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Interfaces;

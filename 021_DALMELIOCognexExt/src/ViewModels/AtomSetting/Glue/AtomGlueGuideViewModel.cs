@@ -1,7 +1,7 @@
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.CognexExt.Models.Atoms.Glue;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Core.CustomEventArgs;
+using DALMELIO.CognexExt.Models.Atoms.Glue;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Glue
 {

@@ -1,5 +1,3 @@
-using DALMELIO.CognexExt.Models.Atoms.Glue;
-using DALMELIO.CognexExt.Properties;
 using DALMELIO.Models.Base.Specific.Procedure;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Glue

@@ -1,5 +1,4 @@
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.CognexExt.Models.Atoms.Glue;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Glue
 {

@@ -24,19 +24,14 @@ using DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Interface.Window;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Interface.Window;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.DLSetPin;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
-using DALMELIO.Presentation.ViewModels.Command;
-using DALMELIO.Presentation.ViewModels.UserControls.Cognex.Camera;
-using DALMELIO.Presentation.ViewModels.UserControls.Cognex.Tool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 using DALMELIO.Core.Image;
@@ -44,6 +39,10 @@ using DALMELIO.Algorithm.Wrapper.Record;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
 {
+    using PinParameter = DALMELIO.Models.Base.Specific.DLSetPin.PinParameter;
+    using PinParameterRow = DALMELIO.Models.Base.Specific.DLSetPin.PinParameterRow;
+    using PinRect = DALMELIO.Models.Base.Specific.DLSetPin.PinRect;
+
     /// <summary>
     /// for connector, each checkpoint is a pin.
     /// </summary>

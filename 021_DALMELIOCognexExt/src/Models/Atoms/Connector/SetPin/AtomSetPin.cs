@@ -9,7 +9,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using DALMELIO.CognexExt.Models.InnerAtoms.Calib;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.Core;
 using DALMELIO.Models.Base.Specific;
@@ -19,14 +18,7 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base;
-using DALMELIO.Services.Zalnovio.Utility;
-using DALMELIO.CognexExt.Models.Utils;
-using DALMELIO.CognexExt.ProjectMgr;
-using DALMELIO.CognexExt.CXUtility;
-using DALMELIO.CognexExt.Models.Infrastructure.General;
-using DALMELIO.CognexExt.Models.Infrastructure.Algos;
-using DALMELIO.CognexExt.Models.General;
-using DALMELIO.CognexExt.Models.Infrastructure.Project;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
 {
@@ -277,7 +269,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                 // parameters and pattern for the current pin, so it must come right before the
                 // tool runs.
                 UpdateParameter(pin, image);
-                if (pin.Params.Method == ProcessMethod.Blob)
+                if (pin.Params.Method == SearchPinMethod.Blob)
                 {
                     _blobTool.Run();
                     result.ProcessTime = _blobTool.RunStatus.TotalTime;
@@ -334,7 +326,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                     // Graphics are merged for every outcome, so failed pins are still drawn.
                     MergeGraphic(_blobTool, ref totalGraphics);
                 }                
-                else if (pin.Params.Method == ProcessMethod.PMAlign)
+                else if (pin.Params.Method == SearchPinMethod.PMAlign)
                 {
                     _pmAlignTool.Run();
                     result.ProcessTime = _pmAlignTool.RunStatus.TotalTime;
@@ -373,7 +365,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                     }
                     MergeGraphic(_pmAlignTool, ref totalGraphics);
                 }
-                else if (pin.Params.Method == ProcessMethod.SearchMax)
+                else if (pin.Params.Method == SearchPinMethod.SearchMax)
                 {
                     _searchMaxTool.Run();
                     result.ProcessTime = _searchMaxTool.RunStatus.TotalTime;
@@ -411,7 +403,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                     }
                     MergeGraphic(_searchMaxTool, ref totalGraphics);
                 }
-                else if (pin.Params.Method == ProcessMethod.ToolBlock)
+                else if (pin.Params.Method == SearchPinMethod.ToolBlock)
                 {
                     // The tool block must expose an "Image" input and the outputs "Result" (bool),
                     // "X" and "Y" (double). A missing entry or a wrong type throws, and the catch
@@ -462,28 +454,28 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
             // The pin's region is changed in place and is read in the setting's coordinate space.
             CogRectangleAffine region = pin.Region;
             region.SelectedSpaceName = setting.SpaceName;
-            if (pin.Params.Method == ProcessMethod.Blob)
+            if (pin.Params.Method == SearchPinMethod.Blob)
             {
                 _blobTool.Region = region;
                 _blobTool.LastRunRecordEnable = _blobTool.LastRunRecordEnable;
                 _blobTool.RunParams = pin.Params.BlobParams;
                 _blobTool.InputImage = image;
             }
-            else if (pin.Params.Method == ProcessMethod.PMAlign)
+            else if (pin.Params.Method == SearchPinMethod.PMAlign)
             {                
                 _pmAlignTool.SearchRegion = region;
                 _pmAlignTool.RunParams = pin.Params.PMAlignParams;
                 _pmAlignTool.Pattern = setting.GetPMAlignPattern(pin.Params.PMAlignPatternName);
                 _pmAlignTool.InputImage = image;
             }
-            else if(pin.Params.Method == ProcessMethod.SearchMax)
+            else if(pin.Params.Method == SearchPinMethod.SearchMax)
             {
                 _searchMaxTool.SearchRegion = region;
                 _searchMaxTool.RunParams = pin.Params.SearchMaxParams;
                 _searchMaxTool.Pattern = setting.GetSearchMaxPattern(pin.Params.SearchMaxPatternName);
                 _searchMaxTool.InputImage = image;
             }
-            else if (pin.Params.Method == ProcessMethod.ToolBlock)
+            else if (pin.Params.Method == SearchPinMethod.ToolBlock)
             {
                 pin.Params.ToolBlock.Inputs["Image"].Value = image;
             }

@@ -18,7 +18,8 @@ using DALMELIO.Core.Serialization;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Procedure.Base;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
 {
@@ -673,12 +674,12 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                 {
                     // Only patterns already in the cache are exported, so a pattern that was never
                     // loaded or saved in this session is left out of the export package.
-                    if (pin.Params.Method == ProcessMethod.PMAlign && PMAlignPatterns.ContainsKey(pin.Params.PMAlignPatternName))
+                    if (pin.Params.Method == SearchPinMethod.PMAlign && PMAlignPatterns.ContainsKey(pin.Params.PMAlignPatternName))
                     {
                         string file = localPmAlignFolder + "\\" + pin.Params.PMAlignPatternName + ".evrinex";
                         CogSerializerHelper.SaveObjectToFile(PMAlignPatterns[pin.Params.PMAlignPatternName], file);
                     }
-                    else if (pin.Params.Method == ProcessMethod.SearchMax && SearchMaxPatterns.ContainsKey(pin.Params.SearchMaxPatternName))
+                    else if (pin.Params.Method == SearchPinMethod.SearchMax && SearchMaxPatterns.ContainsKey(pin.Params.SearchMaxPatternName))
                     {
                         string file = localSearchMaxFolder + "\\" + pin.Params.SearchMaxPatternName + ".evrinex";
                         CogSerializerHelper.SaveObjectToFile(SearchMaxPatterns[pin.Params.SearchMaxPatternName], file);
@@ -978,11 +979,11 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
             {
                 foreach (PinParameter pin in row.Pins)
                 {
-                    if (pin.Params.Method == ProcessMethod.PMAlign)
+                    if (pin.Params.Method == SearchPinMethod.PMAlign)
                     {
                         PMAlignPatterns[pin.Params.PMAlignPatternName] = GetPMAlignPattern(pin.Params.PMAlignPatternName);
                     }
-                    else if (pin.Params.Method == ProcessMethod.SearchMax)
+                    else if (pin.Params.Method == SearchPinMethod.SearchMax)
                     {
                         SearchMaxPatterns[pin.Params.SearchMaxPatternName] = GetSearchMaxPattern(pin.Params.SearchMaxPatternName);
                     }

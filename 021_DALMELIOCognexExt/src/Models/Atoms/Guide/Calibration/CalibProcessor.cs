@@ -414,7 +414,7 @@ Cognex.VisionPro.CalibFix.CogCalibCheckerboardCurrentRecordConstants.Calibration
         }
 
         public void CalibCheckerboard(
-            DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye.ICalibCommand command,
+            DALMELIO.Core.HandEye.ICalibCommand command,
             DALMELIO.Core.HandEye.ICalibData calibData,
             DALMELIO.Core.IVPImage image,
             out DALMELIO.Core.IVPRecord record,
@@ -565,7 +565,7 @@ Cognex.VisionPro.CalibFix.CogCalibCheckerboardCurrentRecordConstants.Calibration
         }
 
         public void CalibNPoint(
-            DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye.ICalibCommand command,
+            DALMELIO.Core.HandEye.ICalibCommand command,
             ref DALMELIO.Core.HandEye.ICheckerboardData firstCheckerboardData,
             DALMELIO.Core.HandEye.ICalibData calibData,
             DALMELIO.Core.IVPImage image,
@@ -799,7 +799,7 @@ Cognex.VisionPro.CalibFix.CogCalibCheckerboardCurrentRecordConstants.Calibration
             returnCommand = command.ToReturnCommand(string.IsNullOrWhiteSpace(errorMessage));
         }
 
-        public void CalibNPointEnd(DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye.ICalibCommand command,
+        public void CalibNPointEnd(DALMELIO.Core.HandEye.ICalibCommand command,
             DALMELIO.Core.HandEye.ICheckerboardData checkerboard,
             DALMELIO.Core.HandEye.ICalibData calibData,
             DALMELIO.Core.IVPImage image,
@@ -904,6 +904,6 @@ Cognex.VisionPro.CalibFix.CogCalibCheckerboardCurrentRecordConstants.Calibration
         /// This is shared across calls through CircleCenterCal, which clears its points before each
         /// use.
         /// </summary>
-        private Cognex.VisionPro.CogFitCircleTool _fitCircleTool = new Cognex.VisionPro.CogFitCircleTool();
+        private Cognex.VisionPro.Caliper.CogFitCircleTool _fitCircleTool = new Cognex.VisionPro.Caliper.CogFitCircleTool();
     }
 }

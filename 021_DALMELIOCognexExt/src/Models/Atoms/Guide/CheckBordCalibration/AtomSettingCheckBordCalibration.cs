@@ -3,7 +3,6 @@ using System.Xml.Linq;
 using DALMELIO.CognexExt.Models.Atoms.Guide.Calibration;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
-using DALMELIO.Core.Profile;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;

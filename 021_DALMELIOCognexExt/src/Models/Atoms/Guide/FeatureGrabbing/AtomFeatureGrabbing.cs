@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.CognexExt.Models.InnerAtoms.Calib;
 using DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Guide.FeatureGrabbing;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Utilities;

@@ -1,5 +1,4 @@
 using System.Windows.Controls;
-using DALMELIO.Presentation.Common;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector
 {

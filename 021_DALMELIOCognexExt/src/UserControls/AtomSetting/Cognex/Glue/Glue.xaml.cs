@@ -2,11 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
-using DALMELIO.CognexExt.Models.Guide;
-using DALMELIO.CognexExt.Models.Tool.Cognex;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.Shell.Common.Framework.LogicalAtoms;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
 

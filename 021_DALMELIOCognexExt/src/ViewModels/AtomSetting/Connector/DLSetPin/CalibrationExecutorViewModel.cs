@@ -1,16 +1,12 @@
 using Cognex.VisionPro;
-using DALMELIO.CognexExt.Models.Atoms.Base;
 using DALMELIO.CognexExt.UserControls;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Data;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
-using DALMELIO.Presentation.ViewModels.Common.Procedure;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.InnerAtoms;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin
@@ -29,8 +25,8 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin
         IAtom _innerAtom;
         AtomDLSetPinSetting _setting;
 
-        public CalibrationExecutorViewModel(Models.Base.Specific.Procedure.IAtom atom,
-            Models.Base.Specific.Procedure.IAtom innerAtom) : base(atom)
+        public CalibrationExecutorViewModel(DALMELIO.Models.Base.Specific.Procedure.IAtom atom,
+            DALMELIO.Models.Base.Specific.Procedure.IAtom innerAtom) : base(atom)
         {
             _atom = atom;
             _setting = atom.Setting as AtomDLSetPinSetting;

@@ -2,10 +2,8 @@ using System.Collections.Generic;
 using System.Windows;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
-using DALMELIO.Presentation.ViewModels.Common.Procedure;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
-using DALMELIO.CognexExt.ViewModels.Atoms;
 using DALMELIO.Infrastructure.ViewModels;
 using Cognex.VisionPro;
 using DALMELIO.Models.Base.Specific.Procedure;
@@ -53,7 +51,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin
             _innerAtom = null;
             _atom = null;
             // _atom is already null at this point, so Clear receives null.
-            DALMELIO.CognexExt.UserControls.RecordDisplayHost.InstanceUsedByAtomSetPin.Clear(_atom as Models.Base.Specific.Procedure.IAtomCog);
+            DALMELIO.CognexExt.UserControls.RecordDisplayHost.InstanceUsedByAtomSetPin.Clear(_atom as DALMELIO.Models.Base.Specific.Procedure.IAtomCog);
         }
 
         private void PMAlignInnerAtom_UpdateImage(InnerAtomBase atom, ICogImage image)
@@ -82,7 +80,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin
                     }
                 }
             }
-            DALMELIO.CognexExt.UserControls.RecordDisplayHost.InstanceUsedByAtomSetPin.SetRecord(_record, _atom as Models.Base.Specific.Procedure.IAtomCog);
+            DALMELIO.CognexExt.UserControls.RecordDisplayHost.InstanceUsedByAtomSetPin.SetRecord(_record, _atom as DALMELIO.Models.Base.Specific.Procedure.IAtomCog);
         }
     }
 }

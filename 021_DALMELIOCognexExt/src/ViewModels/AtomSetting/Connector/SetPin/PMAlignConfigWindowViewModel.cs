@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
-using DALMELIO.CognexExt.UserControls.PMAlignEditor;
+using DALMELIO.CognexExt.UserControls;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Presentation.ViewModels;

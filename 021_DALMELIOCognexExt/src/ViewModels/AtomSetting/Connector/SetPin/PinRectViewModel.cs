@@ -8,9 +8,12 @@ using DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
-using DALMELIO.Models.Base.Services;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using BlobResult = DALMELIO.Models.Base.Specific.DLSetPin.BlobResult;
+using PinResult = DALMELIO.Models.Base.Specific.DLSetPin.PinResult;
+using SearchPinMethod = DALMELIO.Models.Base.Specific.DLSetPin.SearchPinMethod;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {
@@ -67,7 +70,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
         public SearchParam Params { get => Pin.Params; set { Pin.Params = value; RaisePropertyChanged(); RaisePropertyChanged(nameof(Method)); RaisePropertyChanged(nameof(BlobResult)); } }
         public string PMAlignPatternName { get => Pin.Params.PMAlignPatternName; set { if (Pin.Params.PMAlignPatternName == value) return; Pin.Params.PMAlignPatternName = value; RaisePropertyChanged(); } }
         public string SearchMaxPatternName { get => Pin.Params.SearchMaxPatternName; set { if (Pin.Params.SearchMaxPatternName == value) return; Pin.Params.SearchMaxPatternName = value; RaisePropertyChanged(); } }
-        public ProcessMethod Method { get => Pin.Params.Method; set { if (Pin.Params.Method == value) return; Pin.Params.Method = value; RaisePropertyChanged(); } }
+        public SearchPinMethod Method { get => Pin.Params.Method; set { if (Pin.Params.Method == value) return; Pin.Params.Method = value; RaisePropertyChanged(); } }
         public BlobResult BlobResult { get => Pin.Params.BlobResult; set { if (Pin.Params.BlobResult == value) return; Pin.Params.BlobResult = value; RaisePropertyChanged(); } }
         public string ErrorMessage { get => Pin.ErrorMessage; set { if (Pin.ErrorMessage == value) return; Pin.ErrorMessage = value; RaisePropertyChanged(); } }
         #endregion
@@ -77,7 +80,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
         /// A new dictionary is built on each read, so translations follow the current language at
         /// the cost of rebuilding per binding read.
         /// </summary>
-        public Dictionary<ProcessMethod, string> ProcessMethodDic => Enum.GetValues(typeof(ProcessMethod)).Cast<ProcessMethod>()
+        public Dictionary<SearchPinMethod, string> ProcessMethodDic => Enum.GetValues(typeof(SearchPinMethod)).Cast<SearchPinMethod>()
         .ToDictionary(x => x, x => TranslateHelper.Translate($"Atom.SetPin.{x}"));
         public Dictionary<BlobResult, string> BlobResultDic => Enum.GetValues(typeof(BlobResult)).Cast<BlobResult>()
         .ToDictionary(x => x, x => TranslateHelper.Translate($"Atom.SetPin.{x}"));

@@ -21,6 +21,8 @@ using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.ViewModels;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
+using SearchPinMethod = DALMELIO.Models.Base.Specific.DLSetPin.SearchPinMethod;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {
@@ -802,16 +804,16 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 
             switch (CurrentPinVM.Method)
             {
-                case ProcessMethod.Blob:
+                case SearchPinMethod.Blob:
                     EditBlob();
                     break;
-                case ProcessMethod.ToolBlock:
+                case SearchPinMethod.ToolBlock:
                     EditToolBlock();
                     break;
-                case ProcessMethod.PMAlign:
+                case SearchPinMethod.PMAlign:
                     EditPMAlign();
                     break;
-                case ProcessMethod.SearchMax:
+                case SearchPinMethod.SearchMax:
                     EditSearchMax();
                     break;
                 default:

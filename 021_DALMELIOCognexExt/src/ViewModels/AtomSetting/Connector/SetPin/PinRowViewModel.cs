@@ -7,9 +7,10 @@ using System.Collections.ObjectModel;
 using System;
 using System.Windows.Input;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.Windows.Infrastructure.Dialogs;
-using DALMELIO.CognexExt.UserControls.PMAlignEditor;
+using DALMELIO.CognexExt.UserControls;
 using DALMELIO.Presentation.ViewModels;
+using RowResult = DALMELIO.Models.Base.Specific.DLSetPin.RowResult;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {
@@ -21,6 +22,9 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
     public class PinRowViewModel : ViewModel
     {
         #region ... Events ...
+
+        public delegate void PinSelectionChangedDelegate(PinRectViewModel oldSelection, PinRectViewModel newSelection);
+        public delegate void RowSelectionChangedDelegate(PinRowViewModel sender, bool selected);
 
         /// <summary>
         /// Notify pin selection has been chanegd.

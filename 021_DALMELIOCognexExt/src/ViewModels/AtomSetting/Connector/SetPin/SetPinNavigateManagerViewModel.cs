@@ -10,13 +10,13 @@ using DALMELIO.Infrastructure.Utilities;
 using System.Windows.Media.Imaging;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels.Common.Procedure;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
 using DALMELIO.Presentation.ViewModels.Common.Wizard;
 using DALMELIO.CognexExt.UserControls;
 using DALMELIO.Windows.Infrastructure.WPFContainers;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {
@@ -271,7 +271,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
         /// </summary>
         void Atom_StatusChanged(object sender, EventArgs e)
         {
-            if (Atom.Status == Models.Base.Specific.Enums.AtomStatus.Stop || Atom.Status == Models.Base.Specific.Enums.AtomStatus.Success)
+            if (Atom.Status == DALMELIO.Models.Base.Specific.Enums.AtomStatus.Stop || Atom.Status == DALMELIO.Models.Base.Specific.Enums.AtomStatus.Success)
             {
                 if (this.SelectedItem is NavigateConfigRowStepViewModel || this.SelectedItem is NavigateConfigPinStepViewModel)
                 {
@@ -320,7 +320,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 // old _imageSource is passed in so the image service can fill it in place.
                 var imageBitmap = image.ToBitmap();                
                 imageBitmap.SetResolution(96, 96);
-                var imageService = Core.ServiceManager.Instance.GetService<Models.Base.Specific.IImageService>();
+                var imageService = Core.ServiceManager.Instance.GetService<DALMELIO.Models.Base.Specific.IImageService>();
                 var tcontainer = new ImageSourceContainer(_imageSource);
                 imageService.FillWriteableBitmap(tcontainer, imageBitmap);
                 ImageSource = tcontainer.Control as WriteableBitmap;

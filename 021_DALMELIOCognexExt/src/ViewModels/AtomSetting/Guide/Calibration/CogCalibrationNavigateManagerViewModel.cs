@@ -2,14 +2,9 @@ using Cognex.VisionPro.Exceptions;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Enums;
-using DALMELIO.Models.Base.Specific.Languages.Enums;
-using DALMELIO.Models.Base.Specific.Service.Language;
-using DALMELIO.Models.Base.Specific.Service.Log;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
 using Cognex.VisionPro.Implementation;
-using DALMELIO.Infrastructure.IoC.ServiceContracts;
-using DALMELIO.Models.Base.Specific.Service.GlobalEnvironment.IoC;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Guide.Calibration
 {

@@ -1,8 +1,6 @@
 using Cognex.VisionPro.CalibFix;
 using DALMELIO.CognexExt.Models.Atoms.Guide.Calibration;
-using DALMELIO.CognexExt.Views.AtomSetting.Guide.Calibration;
 using DALMELIO.Core.HandEye;
-using DALMELIO.Infrastructure.Events;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
 using DALMELIO.Presentation.ViewModels.Property;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;

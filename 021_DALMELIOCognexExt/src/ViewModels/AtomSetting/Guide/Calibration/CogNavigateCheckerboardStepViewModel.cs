@@ -1,6 +1,4 @@
-using DALMELIO.CognexExt.Views.AtomSetting.Guide.Calibration;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
-using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye.Steps;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Guide.Calibration
 {

@@ -9,22 +9,12 @@ using Cognex.VisionPro.Dimensioning;
 using DALMELIO.Core.Enums;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.Core.Utilities;
-using DALMELIO.CognexExt.Models.Guide;
-using DALMELIO.CognexExt.Models.Guide.Gluing;
-using DALMELIO.CognexExt.Models.Tool.Cognex;
 using DALMELIO.Core;
-using DALMELIO.Infrastructure.EventServices;
-using DALMELIO.Presentation.Common;
-using DALMELIO.Presentation.Controls.Converter;
 using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
-using DALMELIO.Models.Base.Interfaces.Atoms;
-using DALMELIO.Models.Base.Interfaces.Tool;
-using DALMELIO.Models.Business.Manager.MenualSettings;
 using DALMELIO.Core.Threads;
 using DALMELIO.CognexExt.Models.Atoms;
 using System.Windows;
 using System.Windows.Controls;
-using DALMELIO.Models.Algorithm.Interfaces;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Guide.Calibration
 {

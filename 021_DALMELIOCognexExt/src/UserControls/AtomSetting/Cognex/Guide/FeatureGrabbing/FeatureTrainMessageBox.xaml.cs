@@ -9,7 +9,6 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
-using DALMELIO.Presentation.Common;
 using DALMELIO.Presentation.Controls.Primitives;
 using DALMELIO.Presentation.ViewModels.MessageBoxViewModels;
 

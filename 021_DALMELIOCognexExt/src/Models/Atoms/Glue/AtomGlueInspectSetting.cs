@@ -1,0 +1,16 @@
+namespace DALMELIO.CognexExt.Models.Atoms.Glue
+{
+    /// <summary>Setting of glue inspection: the steps of a glue atom.</summary>
+    public class AtomGlueInspectSetting : AtomGlueSettingBase
+    {
+        public AtomGlueInspectSetting(AtomGlueInspect atom) : base(atom) { }
+
+        public override string LocalFileName => ((DALMELIO.Services.Zalnovio.Procedure.AtomBase)Atom).DisplayName.Split('_')[0] + ".glueinspect";
+
+        protected override string ResultInnerAtomName => "GlueInspectResult";
+
+        protected override string DisplayInnerAtomName => "GlueInspectDisplay";
+
+        protected override string TranslatePrefix => "Atom.GlueInspect";
+    }
+}
