@@ -44,7 +44,7 @@ namespace DALMELIO.CognexExt
             {
                 // Lists every space below the root by its full route name; the root itself is not
                 // included in the result.
-                var tree = cogImage.CoordinateSpaceTree.AllChildNames(cogImage.CoordinateSpaceTree.RootName, CogSpaceTreePathnameConstants.RouteLongName, false);
+                var tree = cogImage.CoordinateSpaceTree.AllChildNames(CogCoordinateSpaceTree.RootName, CogSpaceTreePathnameConstants.RouteLongName, false);
                 List<string> result = new List<string>();
                 for (int i = 0; i < tree.Count; i++)
                 {

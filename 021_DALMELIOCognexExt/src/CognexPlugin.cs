@@ -295,7 +295,7 @@ namespace DALMELIO.CognexExt
                 specificDeviceManager.RegisterCreator(cameraCognexCamera, (s) => { return new CognexCamera(); });
                 // The Cognex camera counts as available only when CognexCameraHelper reports an
                 // installed driver.
-                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.Cognex, d => CognexCameraHelper.HasDriver);
+                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.CameraCognex, d => CognexCameraHelper.HasDriver);
                 specificDeviceManager.DeviceVMCreatorFactory.RegisterViewModelCreator(
                     typeof(CognexCamera),
                     (device) =>
@@ -307,7 +307,7 @@ namespace DALMELIO.CognexExt
                 specificDeviceManager.RegisterCreator(deviceCognexCC24, (s) => { return new CognexCC24(); });
                 // The communication card needs no driver check and is always reported as
                 // available.
-                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.NetCommCardBasic, d => true);
+                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.CommunicationCognexCC24, d => true);
                 specificDeviceManager.DeviceVMCreatorFactory.RegisterViewModelCreator(
                     typeof(CognexCC24),
                     (device) =>
@@ -568,7 +568,7 @@ namespace DALMELIO.CognexExt
                 // apart from other plugins'.
                 resInfluence.AddPluginResources(Name, new List<Uri>
                 {
-                    new Uri("pack://application:,,,/VP.CognexExt;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute)
+                    new Uri("pack://application:,,,/DALMELIO.CognexExt;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute)
                 });
                 record.Step();
                 #endregion

@@ -199,7 +199,7 @@ namespace Cognex.VisionPro.CalibFix
 
         public void GetUncalibratedPoint(int index, out double x, out double y) { x = _pairs[index][0]; y = _pairs[index][1]; }
 
-        public void GetRawCalibratedPoint(int index, ref double x, ref double y) { x = _pairs[index][2]; y = _pairs[index][3]; }
+        public void GetRawCalibratedPoint(int index, out double x, out double y) { x = _pairs[index][2]; y = _pairs[index][3]; }
 
         public double GetUncalibratedPointX(int index) => _pairs[index][0];
         public double GetUncalibratedPointY(int index) => _pairs[index][1];
@@ -324,20 +324,26 @@ namespace Cognex.VisionPro.CalibFix
         protected CogFixtureNPointToNPointTool(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
         public ICogImage InputImage { get; set; }
-        public ICogImage OutputImage { get; private set; }
-        public CogCalibNPointToNPoint Result { get; } = new CogCalibNPointToNPoint();
+        public CogCalibNPointToNPoint Calibration { get; } = new CogCalibNPointToNPoint();
+        public CogFixtureNPointToNPointResult Result { get; } = new CogFixtureNPointToNPointResult();
         public CogCalibFixRunParams RunParams { get; set; } = new CogCalibFixRunParams();
 
         protected override CogToolResultConstants InternalRun(ref string message)
         {
-            OutputImage = null;
+            Result.OutputImage = null;
             if (InputImage == null) throw new CogOperatorNoInputImageException();
-            Result.Calibrate();
-            OutputImage = Fixture.AddSpace(InputImage, RunParams.FixturedSpaceName, Result.GetComputedUncalibratedFromCalibratedTransform());
+            Calibration.Calibrate();
+            Result.OutputImage = Fixture.AddSpace(InputImage, RunParams.FixturedSpaceName, Calibration.GetComputedUncalibratedFromCalibratedTransform());
             return CogToolResultConstants.Accept;
         }
 
         protected override object Clone() => CogSerializer.DeepCopyObject(this);
+    }
+
+    [Serializable]
+    public class CogFixtureNPointToNPointResult
+    {
+        public ICogImage OutputImage { get; internal set; }
     }
 
     /// <summary>Corrects an image by a checkerboard calibration; as none succeeds here, a run fails.</summary>

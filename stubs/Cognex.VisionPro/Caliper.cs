@@ -140,6 +140,7 @@ namespace Cognex.VisionPro.Caliper
     [Serializable]
     public class CogCaliperScorerPosition
     {
+        public bool Enabled { get; set; } = true;
     }
 
     /// <summary>Scores a caliper edge by its position, scoring the negative side.</summary>

@@ -258,7 +258,7 @@ namespace Cognex.VisionPro
     }
 
     /// <summary>Shows one record: its image and graphics in a display.</summary>
-    public class CogRecordDisplay : UserControl
+    public class CogRecordDisplay : UserControl, ISupportInitialize
     {
         private ICogRecord _record;
 
@@ -270,6 +270,39 @@ namespace Cognex.VisionPro
 
         [Browsable(false)]
         public CogDisplay Display { get; }
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ICogImage Image
+        {
+            get { return Display.Image; }
+            set { Display.Image = value; }
+        }
+
+        [Browsable(false)]
+        public CogDisplayGraphics InteractiveGraphics => Display.InteractiveGraphics;
+
+        [Browsable(false)]
+        public CogDisplayGraphics StaticGraphics => Display.StaticGraphics;
+
+        /// <summary>Whether the image is fitted to the control whenever it changes (it always is here).</summary>
+        public bool AutoFit { get; set; }
+        public bool HorizontalScrollBar { get; set; } = true;
+        public bool VerticalScrollBar { get; set; } = true;
+
+        /// <summary>The colour map a grey image is shown with and the part of its range the map spans (0..1).</summary>
+        public CogDisplayColorMapPredefinedConstants ColorMapPredefined { get; set; } = CogDisplayColorMapPredefinedConstants.None;
+        public double ColorMapLowerRoiLimit { get; set; }
+        public double ColorMapUpperRoiLimit { get; set; } = 1;
+
+        public void Fit(bool includeGraphics) => Display.Fit(includeGraphics);
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
+        }
 
         /// <summary>The object the record belongs to.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -404,6 +437,7 @@ namespace Cognex.VisionPro.Display
     public class CogDisplayGraphics
     {
         private readonly System.Collections.Generic.List<ICogGraphic> _items = new System.Collections.Generic.List<ICogGraphic>();
+        private readonly System.Collections.Generic.List<string> _groups = new System.Collections.Generic.List<string>();
         private readonly Control _owner;
 
         internal CogDisplayGraphics(Control owner)
@@ -418,6 +452,35 @@ namespace Cognex.VisionPro.Display
         public void Add(ICogGraphic graphic, string groupName)
         {
             _items.Add(graphic);
+            _groups.Add(groupName);
+            _owner.Invalidate();
+        }
+
+        /// <summary>The group names in drawing order, each once (a copy, so groups can be removed while it is walked).</summary>
+        public string[] ZOrderGroups
+        {
+            get
+            {
+                var names = new System.Collections.Generic.List<string>();
+                foreach (string g in _groups) if (!names.Contains(g)) names.Add(g);
+                return names.ToArray();
+            }
+        }
+
+        public void AddList(CogGraphicInteractiveCollection graphics, string groupName, bool checkForDuplicates)
+        {
+            foreach (ICogGraphicInteractive g in graphics) Add(g, groupName, checkForDuplicates);
+        }
+
+        /// <summary>Removes the graphics of the group.</summary>
+        public void Remove(string groupName)
+        {
+            for (int i = _items.Count - 1; i >= 0; i--)
+            {
+                if (_groups[i] != groupName) continue;
+                _items.RemoveAt(i);
+                _groups.RemoveAt(i);
+            }
             _owner.Invalidate();
         }
 
@@ -430,6 +493,7 @@ namespace Cognex.VisionPro.Display
         public void Clear()
         {
             _items.Clear();
+            _groups.Clear();
             _owner.Invalidate();
         }
     }

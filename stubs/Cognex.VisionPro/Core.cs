@@ -26,10 +26,13 @@ namespace Cognex.VisionPro
     {
         Minimum = 0,
         ExcludeFromToolState = 0x1,
+        None = Minimum,
         InputImages = 0x100,
         DisplayOnlyNoCache = 0x200,
         CloneOnly = 0x400,
         All = ExcludeFromToolState | InputImages | DisplayOnlyNoCache | CloneOnly,
+        AllButGenericDataDictionary = All,
+        IncludeShortcutBuilders = 0x8000,
         ClearName = 0x800,
         Ignore = 0x1000,
         ManuallySerialized = 0x2000,
@@ -54,7 +57,8 @@ namespace Cognex.VisionPro
         PrimaryBitmap = 0x800,
         Diagram = 0x1000,
         Operand = 0x2000,
-        View = 0x4000
+        View = 0x4000,
+        DisplayMask = 0x8000
     }
 
     [Flags]
@@ -283,6 +287,7 @@ namespace Cognex.VisionPro
     public enum CogSpaceTreePathnameConstants
     {
         Absolute,
+        RouteLongName,
         RelativePath,
         RelativeToSpace,
         ZeroOrMoreSpaceModifiers,
@@ -292,6 +297,7 @@ namespace Cognex.VisionPro
     public enum CogAddSpaceConstants
     {
         ReplaceDuplicate,
+        Append,
         OutputOnly,
         Static
     }
@@ -330,6 +336,19 @@ namespace Cognex.VisionPro
         }
 
         public long StateFlags { get; }
+
+        /// <summary>Names of the state flags set, as the sender's Sf constants name them.</summary>
+        public string[] GetStateFlagNames(object sender)
+        {
+            var names = new List<string>();
+            if (sender == null) return names.ToArray();
+            foreach (var f in sender.GetType().GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.FlattenHierarchy))
+            {
+                if (f.IsLiteral && f.FieldType == typeof(long) && f.Name.StartsWith("Sf") && (StateFlags & (long)f.GetRawConstantValue()) != 0)
+                    names.Add(f.Name);
+            }
+            return names.ToArray();
+        }
     }
 
     /// <summary>Sent when the user stops dragging an interactive graphic.</summary>
@@ -352,6 +371,8 @@ namespace Cognex.VisionPro
         string Name { get; set; }
         void Run();
         ICogRunStatus RunStatus { get; }
+        ICogRecord CreateLastRunRecord();
+        ICogRecord CreateCurrentRecord();
     }
 
     public interface ICogRunStatus
@@ -368,7 +389,8 @@ namespace Cognex.VisionPro
         string RecordKey { get; }
         Type ContentType { get; }
         CogRecordUsageConstants RecordUsage { get; }
-        object Content { get; }
+        object Content { get; set; }
+        bool ContentMutable { get; }
         string Annotation { get; }
         CogRecords SubRecords { get; }
     }
@@ -555,6 +577,23 @@ namespace Cognex.VisionPro
             }
         }
 
+        public static object LoadObjectFromStream(Stream stream, Type formatterType)
+        {
+            return LoadObjectFromStream(stream, formatterType, CogSerializationOptionsConstants.All);
+        }
+
+        public static object LoadObjectFromFile(string path)
+        {
+            using (var stream = File.OpenRead(path))
+                return LoadObjectFromStream(stream, typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter), CogSerializationOptionsConstants.All);
+        }
+
+        public static void SaveObjectToFile(object obj, string path)
+        {
+            using (var stream = File.Create(path))
+                SaveObjectToStream(obj, stream, typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter), CogSerializationOptionsConstants.All);
+        }
+
         public static object DeepCopyObject(object obj)
         {
             if (obj == null) return null;
@@ -592,6 +631,23 @@ namespace Cognex.VisionPro
     /// <summary>Geometry helpers.</summary>
     public static class CogMath
     {
+        /// <summary>Distance between two points, and the angle of the line from the first to the second.</summary>
+        public static double DistancePointPoint(double x0, double y0, double x1, double y1, out double angle)
+        {
+            angle = Math.Atan2(y1 - y0, x1 - x0);
+            return Math.Sqrt((x1 - x0) * (x1 - x0) + (y1 - y0) * (y1 - y0));
+        }
+
+        /// <summary>Distance from the point to the line, and the line's point nearest to it.</summary>
+        public static double DistancePointLine(double x, double y, CogLine line, ICogImage image, out double lineX, out double lineY)
+        {
+            double c = Math.Cos(line.Rotation), s = Math.Sin(line.Rotation);
+            double t = (x - line.X) * c + (y - line.Y) * s;
+            lineX = line.X + t * c;
+            lineY = line.Y + t * s;
+            return Math.Sqrt((x - lineX) * (x - lineX) + (y - lineY) * (y - lineY));
+        }
+
         /// <summary>
         /// Intersects two lines given in the image's selected space: one point unless they are
         /// parallel; angle is the angle from the first line to the second.

@@ -61,6 +61,8 @@ namespace Cognex.VisionPro.EdgeInspect
         }
 
         public CogGeneralContour GetCoarsePath() => _coarsePath;
+
+        public double BeadWidth { get; set; }
     }
 
     [Serializable]

@@ -15,7 +15,8 @@ namespace Cognex.VisionPro
         int Width { get; }
         int Height { get; }
         string SelectedSpaceName { get; set; }
-        CogCoordinateSpaceTree CoordinateSpaceTree { get; }
+        CogCoordinateSpaceTree CoordinateSpaceTree { get; set; }
+        ICogTransform2D PixelFromRootTransform { get; set; }
         ICogImage CopyBase(CogImageCopyModeConstants mode);
         ICogTransform2D GetTransform(string outputSpaceName, string inputSpaceName);
         Bitmap ToBitmap();
@@ -25,9 +26,11 @@ namespace Cognex.VisionPro
     {
         void MapPoint(double mapperX, double mapperY, out double mappedX, out double mappedY);
         ICogTransform2D InvertBase();
+        ICogTransform2D ComposeBase(ICogTransform2D inner);
+        ICogTransform2D CopyBase();
     }
 
-    public interface ICogImage8PixelMemory
+    public interface ICogImage8PixelMemory : IDisposable
     {
         IntPtr Scan0 { get; }
         /// <summary>Bytes from one row to the next.</summary>
@@ -36,7 +39,7 @@ namespace Cognex.VisionPro
         int Height { get; }
     }
 
-    public interface ICogImage16PixelMemory
+    public interface ICogImage16PixelMemory : IDisposable
     {
         IntPtr Scan0 { get; }
         /// <summary>Pixels (16-bit values) from one row to the next.</summary>
@@ -50,6 +53,7 @@ namespace Cognex.VisionPro
     {
         int Width { get; }
         int Height { get; }
+        void GetRawPixelMemory(CogImageDataModeConstants mode, int x, int y, int width, int height, out ICogImage8PixelMemory pixelMemory);
     }
 
     /// <summary>
@@ -118,6 +122,35 @@ namespace Cognex.VisionPro
             _ty = ty;
         }
 
+        public double ScalingX => Math.Sqrt(MatrixXX * MatrixXX + MatrixYX * MatrixYX);
+        public double ScalingY => Math.Sqrt(MatrixXY * MatrixXY + MatrixYY * MatrixYY);
+        private double MatrixXX { get { GetMatrixElementsTranslation(out double v, out _, out _, out _, out _, out _); return v; } }
+        private double MatrixXY { get { GetMatrixElementsTranslation(out _, out double v, out _, out _, out _, out _); return v; } }
+        private double MatrixYX { get { GetMatrixElementsTranslation(out _, out _, out double v, out _, out _, out _); return v; } }
+        private double MatrixYY { get { GetMatrixElementsTranslation(out _, out _, out _, out double v, out _, out _); return v; } }
+
+        public CogTransform2DLinear Copy()
+        {
+            var copy = new CogTransform2DLinear();
+            copy.SetScalingsRotationsTranslation(_sx, _sy, _rx, _ry, _tx, _ty);
+            return copy;
+        }
+
+        /// <summary>Maps a displacement: the linear part only, no translation.</summary>
+        public void MapVector(double vx, double vy, out double mappedX, out double mappedY)
+        {
+            GetMatrixElementsTranslation(out double xx, out double xy, out double yx, out double yy, out _, out _);
+            mappedX = xx * vx + xy * vy;
+            mappedY = yx * vx + yy * vy;
+        }
+
+        /// <summary>Maps a direction angle (radians) through the linear part.</summary>
+        public double MapAngle(double angle)
+        {
+            MapVector(Math.Cos(angle), Math.Sin(angle), out double x, out double y);
+            return Math.Atan2(y, x);
+        }
+
         public void MapPoint(double mapperX, double mapperY, out double mappedX, out double mappedY)
         {
             GetMatrixElementsTranslation(out double xx, out double xy, out double yx, out double yy, out double tx, out double ty);
@@ -137,6 +170,10 @@ namespace Cognex.VisionPro
         }
 
         public ICogTransform2D InvertBase() => Invert();
+
+        public ICogTransform2D ComposeBase(ICogTransform2D inner) => Compose((CogTransform2DLinear)inner);
+
+        public ICogTransform2D CopyBase() => Copy();
 
         /// <summary>a * b maps by b first, then by a.</summary>
         public static CogTransform2DLinear operator *(CogTransform2DLinear a, CogTransform2DLinear b) => a.Compose(b);
@@ -165,6 +202,28 @@ namespace Cognex.VisionPro
 
         private readonly Dictionary<string, CogTransform2DLinear> _spaces = new Dictionary<string, CogTransform2DLinear>();
         private readonly List<string> _names = new List<string>();
+        private readonly Dictionary<string, string> _parents = new Dictionary<string, string>();
+
+        public CogCoordinateSpaceTree()
+        {
+        }
+
+        /// <summary>A copy of the other tree's spaces.</summary>
+        public CogCoordinateSpaceTree(CogCoordinateSpaceTree other)
+        {
+            foreach (string n in other._names)
+            {
+                _names.Add(n);
+                _spaces[n] = other._spaces[n];
+                if (other._parents.TryGetValue(n, out var p)) _parents[n] = p;
+            }
+        }
+
+        /// <summary>Adds a space under the parent, replacing one of the same name.</summary>
+        public void AddSpace(string name, string parentName, ICogTransform2D transform, bool copy)
+        {
+            AddSpace(name, parentName, transform, copy, CogAddSpaceConstants.ReplaceDuplicate);
+        }
 
         /// <summary>Adds a space under the parent; the transform maps the new space's coordinates into the parent's.</summary>
         public void AddSpace(string name, string parentName, ICogTransform2D transform, bool copy, CogAddSpaceConstants mode)
@@ -175,6 +234,18 @@ namespace Cognex.VisionPro
                 throw new CogException("The space " + name + " already exists.");
             if (!_spaces.ContainsKey(name)) _names.Add(name);
             _spaces[name] = toRoot;
+            _parents[name] = parentName == null ? "" : parentName.Substring(parentName.LastIndexOf('/') + 1);
+        }
+
+        /// <summary>Removes the space and every space added below it.</summary>
+        public void DeleteSubtree(string spaceName)
+        {
+            string last = spaceName.Substring(spaceName.LastIndexOf('/') + 1);
+            foreach (string child in _names.FindAll(n => _parents.TryGetValue(n, out var p) && p == last))
+                DeleteSubtree(child);
+            _spaces.Remove(last);
+            _parents.Remove(last);
+            _names.Remove(last);
         }
 
         public CogStringCollection AllChildNames(string spaceName, CogSpaceTreePathnameConstants pathnames, bool includeSelf)
@@ -217,6 +288,7 @@ namespace Cognex.VisionPro
             {
                 copy._names.Add(n);
                 copy._spaces[n] = _spaces[n];
+                if (_parents.TryGetValue(n, out var p)) copy._parents[n] = p;
             }
             return copy;
         }
@@ -248,11 +320,24 @@ namespace Cognex.VisionPro
         public int Width => _width;
         public int Height => _height;
         public string SelectedSpaceName { get; set; } = ".";
-        public CogCoordinateSpaceTree CoordinateSpaceTree => _tree;
+        public CogCoordinateSpaceTree CoordinateSpaceTree { get => _tree; set => _tree = value ?? new CogCoordinateSpaceTree(); }
 
-        internal T GetPixel(int x, int y) => _pixels[y * _width + x];
+        /// <summary>Maps root-space coordinates to pixels; held with the image.</summary>
+        public ICogTransform2D PixelFromRootTransform { get; set; } = new CogTransform2DLinear();
 
-        internal void SetPixel(int x, int y, T value) => _pixels[y * _width + x] = value;
+        public T GetPixel(int x, int y) => _pixels[y * _width + x];
+
+        public void SetPixel(int x, int y, T value) => _pixels[y * _width + x] = value;
+
+        /// <summary>Gives the image a new size; its pixels are cleared.</summary>
+        public void Allocate(int width, int height)
+        {
+            if (width < 0 || height < 0) throw new CogException("Image size must not be negative.");
+            if (_pin.IsAllocated) _pin.Free();
+            _width = width;
+            _height = height;
+            _pixels = new T[width * height];
+        }
 
         public ICogTransform2D GetTransform(string outputSpaceName, string inputSpaceName)
         {
@@ -296,7 +381,7 @@ namespace Cognex.VisionPro
         }
 
         [Serializable]
-        protected class PixelMemory : ICogImage8PixelMemory, ICogImage16PixelMemory
+        internal class PixelMemory : ICogImage8PixelMemory, ICogImage16PixelMemory
         {
             public PixelMemory(IntPtr scan0, int stride, int width, int height)
             {
@@ -310,6 +395,14 @@ namespace Cognex.VisionPro
             public int Stride { get; }
             public int Width { get; }
             public int Height { get; }
+
+            /// <summary>Keeps the image whose pixels are pinned alive while the memory is used.</summary>
+            internal object Owner { get; set; }
+
+            /// <summary>The pixels stay pinned for the life of their image; nothing to release here.</summary>
+            public void Dispose()
+            {
+            }
         }
     }
 
@@ -336,6 +429,12 @@ namespace Cognex.VisionPro
                 }
         }
 
+        /// <summary>A copy of the other image, pixels and spaces.</summary>
+        public CogImage8Grey(CogImage8Grey other) : base(other.Width, other.Height)
+        {
+            other.CopyInto(this, CogImageCopyModeConstants.CopyPixels);
+        }
+
         internal CogImage8Grey(int width, int height, byte[] pixels) : base(width, height)
         {
             _pixels = pixels;
@@ -350,7 +449,7 @@ namespace Cognex.VisionPro
 
         public ICogImage8PixelMemory Get8GreyPixelMemory(CogImageDataModeConstants mode, int x, int y, int width, int height)
         {
-            return new PixelMemory(Address(x, y, width, height), _width, width, height);
+            return new PixelMemory(Address(x, y, width, height), _width, width, height) { Owner = this };
         }
 
         /// <summary>The image's pixel plane, shared with the image.</summary>
@@ -376,6 +475,12 @@ namespace Cognex.VisionPro
         public int Width { get; }
         public int Height { get; }
         internal byte[] Pixels { get; }
+
+        /// <summary>The plane's pixels (shared, pinned while the returned memory's owner lives).</summary>
+        public void GetRawPixelMemory(CogImageDataModeConstants mode, int x, int y, int width, int height, out ICogImage8PixelMemory pixelMemory)
+        {
+            pixelMemory = new CogImage8Grey(Width, Height, Pixels).Get8GreyPixelMemory(mode, x, y, width, height);
+        }
     }
 
     /// <summary>A 16-bit greyscale image.</summary>
@@ -412,10 +517,53 @@ namespace Cognex.VisionPro
         private CogImage8Root[] _planes = new CogImage8Root[0];
         private CogCoordinateSpaceTree _tree = new CogCoordinateSpaceTree();
 
+        public CogImage24PlanarColor()
+        {
+        }
+
+        public CogImage24PlanarColor(int width, int height)
+        {
+            Allocate(width, height);
+        }
+
+        /// <summary>A copy of the other image, pixels and spaces.</summary>
+        public CogImage24PlanarColor(CogImage24PlanarColor other)
+        {
+            var copy = (CogImage24PlanarColor)other.CopyBase(CogImageCopyModeConstants.CopyPixels);
+            _planes = copy._planes;
+            _tree = copy._tree;
+            SelectedSpaceName = copy.SelectedSpaceName;
+        }
+
         public int Width => _planes.Length > 0 ? _planes[0].Width : 0;
         public int Height => _planes.Length > 0 ? _planes[0].Height : 0;
         public string SelectedSpaceName { get; set; } = ".";
-        public CogCoordinateSpaceTree CoordinateSpaceTree => _tree;
+        public CogCoordinateSpaceTree CoordinateSpaceTree { get => _tree; set => _tree = value ?? new CogCoordinateSpaceTree(); }
+        public ICogTransform2D PixelFromRootTransform { get; set; } = new CogTransform2DLinear();
+
+        /// <summary>Gives the image a new size; its three planes are cleared.</summary>
+        public void Allocate(int width, int height)
+        {
+            _planes = new[] { new CogImage8Root(width, height, new byte[width * height]), new CogImage8Root(width, height, new byte[width * height]), new CogImage8Root(width, height, new byte[width * height]) };
+        }
+
+        /// <summary>The memory of the three planes (red, green, blue) inside the window.</summary>
+        public void Get24PlanarColorPixelMemory(CogImageDataModeConstants mode, int x, int y, int width, int height,
+            out ICogImage8PixelMemory plane0, out ICogImage8PixelMemory plane1, out ICogImage8PixelMemory plane2)
+        {
+            if (_planes.Length != 3) throw new CogException("The image has no pixels.");
+            _planes[0].GetRawPixelMemory(mode, x, y, width, height, out plane0);
+            _planes[1].GetRawPixelMemory(mode, x, y, width, height, out plane1);
+            _planes[2].GetRawPixelMemory(mode, x, y, width, height, out plane2);
+        }
+
+        public void GetPixel(int x, int y, out byte red, out byte green, out byte blue)
+        {
+            int i = y * Width + x;
+            red = _planes[0].Pixels[i];
+            green = _planes[1].Pixels[i];
+            blue = _planes[2].Pixels[i];
+        }
 
         /// <summary>Takes the three planes (red, green, blue), which must have one size.</summary>
         public void SetRoots(ICogImage8Root plane0, ICogImage8Root plane1, ICogImage8Root plane2)
@@ -470,7 +618,11 @@ namespace Cognex.VisionPro
         }
 
         /// <summary>A mask of null marks every pixel valid.</summary>
-        public CogImage16Range(CogImage16Grey pixels, CogImage8Grey mask, Cog3DTransformLinear transform3D)
+        public CogImage16Range(int width, int height, ICog3DTransform transform3D) : this(new CogImage16Grey(width, height), null, transform3D)
+        {
+        }
+
+        public CogImage16Range(CogImage16Grey pixels, CogImage8Grey mask, ICog3DTransform transform3D)
         {
             if (mask == null)
             {
@@ -482,11 +634,11 @@ namespace Cognex.VisionPro
                 throw new CogException("The mask and the pixels differ in size.");
             _pixels = pixels;
             _mask = mask;
-            _transform3D = transform3D;
+            _transform3D = (Cog3DTransformLinear)transform3D;
         }
 
         /// <summary>Pixels equal to missingPixelValue are marked invalid in the mask.</summary>
-        public CogImage16Range(CogImage16Grey pixels, short missingPixelValue, Cog3DTransformLinear transform3D)
+        public CogImage16Range(CogImage16Grey pixels, short missingPixelValue, ICog3DTransform transform3D)
             : this(pixels, new CogImage8Grey(pixels.Width, pixels.Height), transform3D)
         {
             for (int y = 0; y < pixels.Height; y++)
@@ -497,8 +649,13 @@ namespace Cognex.VisionPro
         public int Width => _pixels.Width;
         public int Height => _pixels.Height;
         public string SelectedSpaceName { get; set; } = ".";
-        public CogCoordinateSpaceTree CoordinateSpaceTree => _tree;
-        public Cog3DCoordinateSpaceTree CoordinateSpaceTree3D { get; private set; } = new Cog3DCoordinateSpaceTree();
+        public CogCoordinateSpaceTree CoordinateSpaceTree { get => _tree; set => _tree = value ?? new CogCoordinateSpaceTree(); }
+        public ICogTransform2D PixelFromRootTransform { get; set; } = new CogTransform2DLinear();
+        public string SelectedSpaceName3D { get; set; } = "@";
+
+        /// <summary>Maps the 3D root space to pixel and height units; held with the image.</summary>
+        public ICog3DTransform PixelFromRootTransform3D { get; set; } = new Cog3DTransformLinear();
+        public Cog3DCoordinateSpaceTree CoordinateSpaceTree3D { get; set; } = new Cog3DCoordinateSpaceTree();
 
         public CogImage16Grey GetPixelData() => _pixels;
 

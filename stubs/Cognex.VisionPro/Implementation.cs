@@ -301,6 +301,7 @@ namespace Cognex.VisionPro.Implementation
         public CogRecordUsageConstants RecordUsage { get; set; }
         public bool ContentInteractive { get; set; }
         public object Content { get; set; }
+        public bool ContentMutable => ContentInteractive;
         public string Annotation { get; set; }
         public CogRecords SubRecords { get; }
     }

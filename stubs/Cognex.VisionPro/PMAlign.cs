@@ -26,6 +26,15 @@ namespace Cognex.VisionPro.PMAlign
 
         /// <summary>Where the pattern was found: its translation and rotation.</summary>
         public CogTransform2DLinear GetPose() => _pose;
+
+        /// <summary>The match's origin as a marker at its pose.</summary>
+        public ICogGraphic CreateResultGraphics(CogPMAlignResultGraphicConstants graphics)
+        {
+            var group = new CogCompositeShape();
+            if (graphics != CogPMAlignResultGraphicConstants.None)
+                group.Shapes.Add(new CogPointMarker { X = _pose.TranslationX, Y = _pose.TranslationY, Rotation = _pose.Rotation });
+            return group;
+        }
     }
 
     [Serializable]

@@ -177,6 +177,18 @@ namespace Cognex.VisionPro.QuickBuild
         {
             _jobs.RemoveAll(j => j.Name == name);
         }
+
+        /// <summary>Stops every job (none runs on its own here).</summary>
+        public void Stop()
+        {
+            foreach (var job in _jobs) job.Stop();
+        }
+
+        public void Shutdown()
+        {
+            foreach (var job in _jobs) job.Shutdown();
+            _jobs.Clear();
+        }
     }
 
     /// <summary>Edit form of a job: shows the job's vision tool when it is a tool block.</summary>

@@ -21,6 +21,9 @@ namespace Cognex.VisionPro
         string TipText { get; set; }
         CogColorConstants SelectedColor { get; set; }
         int LineWidthInScreenPixels { get; set; }
+        int SelectedLineWidthInScreenPixels { get; set; }
+        bool Selected { get; set; }
+        event CogChangedEventHandler Changed;
     }
 
     /// <summary>A graphic that may belong to another one (a shape inside a composite shape); "$" as its space means its parent's space.</summary>
@@ -40,6 +43,7 @@ namespace Cognex.VisionPro
     {
         new ICogRegion Map(ICogTransform2D transform, CogCopyShapeConstants what);
         CogRectangle EnclosingRectangle(CogCopyShapeConstants what);
+        void FitToImage(ICogImage image, double fractionX, double fractionY);
     }
 
     /// <summary>Display settings and events shared by every interactive shape.</summary>
@@ -74,6 +78,22 @@ namespace Cognex.VisionPro
         public int LineWidthInScreenPixels { get; set; } = 1;
         public int SelectedLineWidthInScreenPixels { get; set; } = 1;
         public bool Interactive { get; set; }
+
+        public const long SfSelected = 0x80;
+        private bool _selected;
+
+        /// <summary>Whether the shape is selected on its display; a change raises Changed with SfSelected.</summary>
+        public bool Selected
+        {
+            get => _selected;
+            set
+            {
+                if (_selected == value) return;
+                _selected = value;
+                OnChanged(SfSelected);
+            }
+        }
+        public bool Visible { get; set; } = true;
         public string TipText { get; set; } = "";
         public string SelectedSpaceName { get; set; } = ".";
         public ICogGraphicParentChild Parent { get; internal set; }
@@ -226,6 +246,8 @@ namespace Cognex.VisionPro
         public double Y { get => _y; set { _y = value; GeometryChanged(); } }
         public double Rotation { get => _rotation; set { _rotation = value; GeometryChanged(); } }
         public CogLineDOFConstants GraphicDOFEnable { get; set; }
+        public CogGraphicDOFConstants GraphicDOFEnableBase { get; set; }
+        public CogLineAdornmentConstants Adornment { get; set; }
 
         public void SetXYRotation(double x, double y, double rotation)
         {
@@ -313,6 +335,8 @@ namespace Cognex.VisionPro
         public double MidpointY => (_startY + _endY) / 2;
         public CogLineSegmentDOFConstants GraphicDOFEnable { get; set; }
         public CogLineSegmentAdornmentConstants EndPointAdornment { get; set; }
+        public CogLineSegmentAdornmentConstants StartPointAdornment { get; set; }
+        public CogGraphicDOFConstants GraphicDOFEnableBase { get; set; }
 
         public void SetStartEnd(double startX, double startY, double endX, double endY)
         {
@@ -391,6 +415,8 @@ namespace Cognex.VisionPro
         public double Y { get => _y; set { _y = value; GeometryChanged(); } }
         public double Width { get => _width; set { _width = value; GeometryChanged(); } }
         public double Height { get => _height; set { _height = value; GeometryChanged(); } }
+        public double CenterX => _x + _width / 2;
+        public double CenterY => _y + _height / 2;
         public CogRectangleDOFConstants GraphicDOFEnable { get; set; }
 
         /// <summary>The space the rectangle's own coordinates are given in.</summary>
@@ -483,6 +509,11 @@ namespace Cognex.VisionPro
         public double CornerXY => CornerOriginY + Uy;
         public double CornerYX => CornerOriginX + Vx;
         public double CornerYY => CornerOriginY + Vy;
+        public double CornerOppositeX => CornerOriginX + Ux + Vx;
+        public double CornerOppositeY => CornerOriginY + Uy + Vy;
+
+        /// <summary>Graphics attached to the rectangle (its labels).</summary>
+        public CogGraphicChildren Children { get; } = new CogGraphicChildren();
 
         public void SetCenterLengthsRotationSkew(double centerX, double centerY, double sideXLength, double sideYLength, double rotation, double skew)
         {
@@ -678,6 +709,32 @@ namespace Cognex.VisionPro
         public double MidpointX => _centerX + _radius * Math.Cos(_angleStart + _angleSpan / 2);
         public double MidpointY => _centerY + _radius * Math.Sin(_angleStart + _angleSpan / 2);
         public CogCircularArcDOFConstants GraphicDOFEnable { get; set; }
+        public double ArcLength => Math.Abs(_radius * _angleSpan);
+
+        /// <summary>The arc in the space the transform maps into: an elliptical arc, whose radii are the scalings of the radius along the transform's axes.</summary>
+        public CogEllipticalArc MapLinear(CogTransform2DLinear transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(_centerX, _centerY, out double cx, out double cy);
+            transform.MapPoint(StartX, StartY, out double sx, out double sy);
+            return CopyAs(new CogEllipticalArc
+            {
+                CenterX = cx,
+                CenterY = cy,
+                RadiusX = _radius * transform.ScalingX,
+                RadiusY = _radius * transform.ScalingY,
+                Rotation = transform.Rotation,
+                AngleStart = Math.Atan2(sy - cy, sx - cx) - transform.Rotation,
+                AngleSpan = IsMirror(transform) ? -_angleSpan : _angleSpan
+            }, what);
+        }
+
+        private static bool IsMirror(CogTransform2DLinear t)
+        {
+            t.GetMatrixElementsTranslation(out double xx, out double xy, out double yx, out double yy, out _, out _);
+            return xx * yy - xy * yx < 0;
+        }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
 
         public CogCircularArc Copy(CogCopyShapeConstants what = CogCopyShapeConstants.All)
         {
@@ -809,6 +866,25 @@ namespace Cognex.VisionPro
         public double Rotation { get; set; }
         public Font Font { get; set; }
 
+        public CogGraphicLabelAlignmentConstants Alignment { get; set; }
+        public CogColorConstants BackgroundColor { get; set; } = CogColorConstants.Black;
+        public CogColorConstants SelectedBackgroundColor { get; set; } = CogColorConstants.Black;
+        public CogGraphicLabelDOFConstants GraphicDOFEnable { get; set; }
+
+        /// <summary>The label moved to where the transform maps its position, turned by the transform's rotation.</summary>
+        public CogGraphicLabel MapLinear(CogTransform2DLinear transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(X, Y, out double x, out double y);
+            var copy = (CogGraphicLabel)MemberwiseCloneShape();
+            copy.X = x;
+            copy.Y = y;
+            copy.Rotation = Rotation + transform.Rotation;
+            if ((what & CogCopyShapeConstants.PreserveColor) == 0 && what != CogCopyShapeConstants.All) copy.Color = CogColorConstants.Green;
+            return copy;
+        }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
         public void SetXYText(double x, double y, string text)
         {
             X = x;
@@ -819,7 +895,8 @@ namespace Cognex.VisionPro
 
         protected override CogGraphicInteractive MemberwiseCloneShape()
         {
-            var copy = new CogGraphicLabel { X = X, Y = Y, Text = Text, Rotation = Rotation, Font = Font };
+            var copy = new CogGraphicLabel { X = X, Y = Y, Text = Text, Rotation = Rotation, Font = Font, Alignment = Alignment,
+                BackgroundColor = BackgroundColor, SelectedBackgroundColor = SelectedBackgroundColor, GraphicDOFEnable = GraphicDOFEnable };
             copy.CopyDisplay(this);
             return copy;
         }
@@ -828,7 +905,7 @@ namespace Cognex.VisionPro
     [Serializable]
     public class CogCoordinateAxes : CogGraphicInteractive
     {
-        private double _originX, _originY, _rotation;
+        private double _originX, _originY, _rotation, _skew, _xAxisLength = 50;
 
         public CogCoordinateAxes()
         {
@@ -841,11 +918,51 @@ namespace Cognex.VisionPro
         public double OriginX { get => _originX; set { _originX = value; GeometryChanged(); } }
         public double OriginY { get => _originY; set { _originY = value; GeometryChanged(); } }
         public double Rotation { get => _rotation; set { _rotation = value; GeometryChanged(); } }
+        public double Skew { get => _skew; set { _skew = value; GeometryChanged(); } }
+        public double XAxisLength { get => _xAxisLength; set { _xAxisLength = value; GeometryChanged(); } }
+        public double DisplayedXAxisLength { get; set; } = 50;
         public CogCoordinateAxesDOFConstants GraphicDOFEnable { get; set; }
+        public CogCoordinateAxesEndPointAdornmentConstants XAxisEndPointAdornment { get; set; } = CogCoordinateAxesEndPointAdornmentConstants.Arrow;
+        public CogCoordinateAxesEndPointAdornmentConstants YAxisEndPointAdornment { get; set; } = CogCoordinateAxesEndPointAdornmentConstants.Arrow;
+        public CogGraphicLabel XAxisLabel { get; private set; } = new CogGraphicLabel { Text = "X" };
+        public CogGraphicLabel YAxisLabel { get; private set; } = new CogGraphicLabel { Text = "Y" };
+
+        /// <summary>The axes as a transform: origin, rotation and skew (unit scale).</summary>
+        public CogTransform2DLinear Transform
+        {
+            get
+            {
+                var t = new CogTransform2DLinear();
+                t.SetScalingsRotationsTranslation(1, 1, _rotation, _rotation + _skew, _originX, _originY);
+                return t;
+            }
+            set
+            {
+                _originX = value.TranslationX;
+                _originY = value.TranslationY;
+                _rotation = value.Rotation;
+                _skew = value.Skew;
+                GeometryChanged();
+            }
+        }
+
+        /// <summary>The origin and the ends of the X and Y axes (XAxisLength long).</summary>
+        public void GetOriginCornerXCornerY(out double originX, out double originY, out double cornerXX, out double cornerXY, out double cornerYX, out double cornerYY)
+        {
+            originX = _originX;
+            originY = _originY;
+            cornerXX = _originX + _xAxisLength * Math.Cos(_rotation);
+            cornerXY = _originY + _xAxisLength * Math.Sin(_rotation);
+            cornerYX = _originX - _xAxisLength * Math.Sin(_rotation + _skew);
+            cornerYY = _originY + _xAxisLength * Math.Cos(_rotation + _skew);
+        }
 
         public CogCoordinateAxes Copy(CogCopyShapeConstants what = CogCopyShapeConstants.All)
         {
-            return CopyAs(new CogCoordinateAxes { _originX = _originX, _originY = _originY, _rotation = _rotation }, what);
+            var copy = new CogCoordinateAxes { _originX = _originX, _originY = _originY, _rotation = _rotation, _skew = _skew, _xAxisLength = _xAxisLength,
+                DisplayedXAxisLength = DisplayedXAxisLength, XAxisEndPointAdornment = XAxisEndPointAdornment, YAxisEndPointAdornment = YAxisEndPointAdornment,
+                XAxisLabel = (CogGraphicLabel)XAxisLabel.Clone(), YAxisLabel = (CogGraphicLabel)YAxisLabel.Clone() };
+            return CopyAs(copy, what);
         }
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => Copy(CogCopyShapeConstants.All);
@@ -1004,6 +1121,27 @@ namespace Cognex.VisionPro
             copy.CopyDisplay(this);
             return copy;
         }
+    }
+
+    /// <summary>The graphics attached to a shape; each knows the shape as its parent.</summary>
+    [Serializable]
+    public class CogGraphicChildren : IEnumerable<ICogGraphicInteractive>
+    {
+        private readonly List<ICogGraphicInteractive> _items = new List<ICogGraphicInteractive>();
+
+        public int Count => _items.Count;
+
+        public ICogGraphicInteractive this[int index] => _items[index];
+
+        public void Add(ICogGraphicInteractive child) => _items.Add(child);
+
+        public void Remove(ICogGraphicInteractive child) => _items.Remove(child);
+
+        public void Clear() => _items.Clear();
+
+        public IEnumerator<ICogGraphicInteractive> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
     }
 
     /// <summary>An ordered list of graphics.</summary>

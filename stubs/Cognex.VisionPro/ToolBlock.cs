@@ -81,7 +81,7 @@ namespace Cognex.VisionPro.ToolBlock
     /// own user data and data bindings (an output terminal's value comes from its binding).
     /// </summary>
     [Serializable]
-    public class CogToolBlockTerminalCollection : Collection<CogToolBlockTerminal>
+    public class CogToolBlockTerminalCollection : Collection<CogToolBlockTerminal>, IDisposable
     {
         private CogDictionary _userData = new CogDictionary();
         private CogDataBindingCollection _dataBindings = new CogDataBindingCollection();
@@ -110,6 +110,12 @@ namespace Cognex.VisionPro.ToolBlock
         {
             int index = IndexOf(name);
             if (index >= 0) RemoveAt(index);
+        }
+
+        /// <summary>Lets go of the terminals and their values.</summary>
+        public void Dispose()
+        {
+            foreach (var t in this) t.Value = null;
         }
 
         public void AddRange(IEnumerable<CogToolBlockTerminal> terminals)

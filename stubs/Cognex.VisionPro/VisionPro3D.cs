@@ -9,6 +9,7 @@ namespace Cognex.VisionPro3D
     /// <summary>A transform between 3D spaces.</summary>
     public interface ICog3DTransform
     {
+        ICog3DTransform CopyBase();
     }
 
     [Serializable]
@@ -118,6 +119,10 @@ namespace Cognex.VisionPro3D
             return new Cog3DVect3(m.X + Translation.X, m.Y + Translation.Y, m.Z + Translation.Z);
         }
 
+        public ICog3DTransform CopyBase() => Compose(new Cog3DTransformLinear());
+
+        public Cog3DTransformLinear Inverse() => Invert();
+
         public Cog3DTransformLinear Invert()
         {
             var inverse = _matrix.Inverse();
@@ -178,6 +183,24 @@ namespace Cognex.VisionPro3D
         private readonly Dictionary<string, string> _parents = new Dictionary<string, string>();
 
         /// <summary>Adds a space under the parent; the transform maps the new space's coordinates into the parent's.</summary>
+        public Cog3DCoordinateSpaceTree()
+        {
+        }
+
+        public Cog3DCoordinateSpaceTree(Cog3DCoordinateSpaceTree other)
+        {
+            foreach (var kv in other._spaces)
+            {
+                _spaces[kv.Key] = kv.Value;
+                _parents[kv.Key] = other._parents[kv.Key];
+            }
+        }
+
+        public void AddSpace(string name, string parentName, ICog3DTransform transform, Cognex.VisionPro.CogAddSpaceConstants mode)
+        {
+            AddSpace(name, parentName, (Cog3DTransformLinear)transform, mode);
+        }
+
         public void AddSpace(string name, string parentName, Cog3DTransformLinear transform, Cognex.VisionPro.CogAddSpaceConstants mode)
         {
             if (_spaces.ContainsKey(name) && mode != Cognex.VisionPro.CogAddSpaceConstants.ReplaceDuplicate)
@@ -192,6 +215,14 @@ namespace Cognex.VisionPro3D
             if (_spaces.TryGetValue(last, out var t))
                 return ToRoot(_parents[last], pixelToRoot).Compose(t);
             return last == "@" ? pixelToRoot : new Cog3DTransformLinear();
+        }
+
+        public Cognex.VisionPro.CogStringCollection AllChildNames(string spaceName, Cognex.VisionPro.CogSpaceTreePathnameConstants pathnames, bool includeSelf)
+        {
+            var names = new Cognex.VisionPro.CogStringCollection();
+            if (includeSelf) names.Add(spaceName);
+            foreach (var n in _spaces.Keys) names.Add(n);
+            return names;
         }
 
         internal Cog3DCoordinateSpaceTree Copy()

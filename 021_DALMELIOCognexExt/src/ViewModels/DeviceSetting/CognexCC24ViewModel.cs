@@ -272,7 +272,7 @@ namespace DALMELIO.CognexExt.ViewModels.DeviceSetting
             PulseTime.RaiseValue();
             // Bit lists are built only once the card is connected, since the card supplies the
             // inputs and outputs.
-            if (Device.Status == DeviceStatus.Connected)
+            if (Device.Status == DeviceStatus.Opened)
             {
                 this.InputsVm.InitIOInfos();
                 this.OutpusVm.InitIOInfos();
@@ -281,7 +281,7 @@ namespace DALMELIO.CognexExt.ViewModels.DeviceSetting
 
         public override void UpdateControlState()
         {
-            bool isConnected = Device.Status == DeviceStatus.Connected;
+            bool isConnected = Device.Status == DeviceStatus.Opened;
 
             Protocol.IsEnabled = !isConnected;
             // Discrete I/O uses only the pulse time. Otherwise the network fields are shown only
@@ -397,7 +397,7 @@ namespace DALMELIO.CognexExt.ViewModels.DeviceSetting
 
         public void UpdateState()
         {
-            bool isConnected = _io.Status == DeviceStatus.Connected;
+            bool isConnected = _io.Status == DeviceStatus.Opened;
 
             bool isEnabled = !IsInput && isConnected;
 
@@ -517,7 +517,7 @@ namespace DALMELIO.CognexExt.ViewModels.DeviceSetting
         public void UpdateBitValue(bool val, bool callback)
         {
             _bitValue = val;
-            if (_io.Status == DeviceStatus.Connected && !callback && !_owner.IsInput)
+            if (_io.Status == DeviceStatus.Opened && !callback && !_owner.IsInput)
             {
                 _io.WriteIO(IoInfo, val);
             }

@@ -418,8 +418,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 var idType = IDHelper.GetIdType(sourceId);
                 switch (idType)
                 {
-                    case IdType.AtomDataItem:
-                        item.IdType = IdType.AtomDataItem;
+                    case IdType.Atom:
+                        item.IdType = IdType.Atom;
                         if (IDHelper.ExtractParentId(sourceId, out string atomId))
                         {
                             var atom = Atoms.FirstOrDefault(x => x.Id == atomId);
@@ -440,8 +440,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             }
                         }
                         break;
-                    case IdType.VariableItem:
-                        item.IdType = IdType.VariableItem;
+                    case IdType.Variable:
+                        item.IdType = IdType.Variable;
                         var groupItem = ServiceManager.Instance.GetService<IVariableService>().Groups
                             .FirstOrDefault(x => x.ContainsById(sourceId));
                         if (groupItem != null)
@@ -454,7 +454,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                         }
                         break;
                     // Unlike the other kinds, IdType is not set on the entry here.
-                    case IdType.RecipeItem:
+                    case IdType.Recipe:
                         if (IDHelper.ExtractParentId(sourceId, out string recipeId))
                         {
                             var recipeItem = ServiceManager.Instance.GetService<IRecipeService>().Templates
@@ -465,7 +465,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             }
                         }
                         break;
-                    case IdType.SystemItem:
+                    case IdType.SystemVariable:
                         var sysItem = ServiceManager.Instance.GetService<ISystemVariableService>().GetItemById(sourceId);
                         if (sysItem != null)
                         {
@@ -481,7 +481,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
         {
             IAtomCog result = null;
             var idType = IDHelper.GetIdType(sourceId);
-            if (idType == IdType.AtomDataItem)
+            if (idType == IdType.Atom)
             {
                 if (IDHelper.ExtractParentId(sourceId, out string atomId))
                 {

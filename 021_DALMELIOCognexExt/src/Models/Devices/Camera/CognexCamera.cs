@@ -21,7 +21,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
         }
         
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.VPCamera;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraCognex;
 
         protected override CameraSettingBase CreateCameraSetting()
         {

@@ -203,7 +203,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             get { return _autoAOIOffsetX; }
             set
             {
-                SetAOIValue(DeviceParameterEnum.CameraAOIOffsetX,value);
+                SetAOIValue(DeviceParameterEnum.AutoAOIOffsetX,value);
             }
         }
         public int AutoAOIOffsetY
@@ -211,7 +211,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             get { return _autoAOIOffsetY; }
             set
             {
-                SetAOIValue(DeviceParameterEnum.CameraAOIOffsetY,value);
+                SetAOIValue(DeviceParameterEnum.AutoAOIOffsetY,value);
             }
         }
         public int AutoAOIWidth
@@ -219,7 +219,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             get { return _autoAOIWidth; }
             set
             {
-                SetAOIValue(DeviceParameterEnum.CameraAOIWidth,value);
+                SetAOIValue(DeviceParameterEnum.AutoAOIWidth,value);
             }
         }
         public int AutoAOIHeight
@@ -227,7 +227,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             get { return _autoAOIHeight; }
             set
             {
-                SetAOIValue(DeviceParameterEnum.CameraAOIHeight,value);
+                SetAOIValue(DeviceParameterEnum.AutoAOIHeight,value);
             }
         }
         #endregion 仅影响外部
@@ -432,7 +432,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                             info.CanRead = linemode.Contains(CameraFeatureNames.LineMode.Input);
                             if (!Enum.TryParse<CameraLineModeEnum>(linemodeCurrent, out var lineMode))
                             {
-                                if (Log.InstanceLogBase.IsWarningEnable)
+                                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                                 {
                                     RunningLog.WriteError(VPModule.None, "Camera", "Congnex", "0x00700037", "LoadIOInfos Cannot parse line mode of " + linemodeCurrent);
                                 }
@@ -844,7 +844,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 {
                     if (ex.Message.Contains("FeatureError: feature not found"))
                     {
-                        if (Log.InstanceLogBase.IsWarningEnable)
+                        if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                         {
                             RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " LoadFloatFeature name='TriggerDelay' exception with ex=" + ex.Message + ", maybe dothink try int access.");
                         }
@@ -1043,7 +1043,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetStringValue name='" + name + "' Failed. Since device is not IsConnected");
                 }
@@ -1051,7 +1051,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetStringValue name='" + name + "' Failed. Since is not Support Feature");
                 }
@@ -1059,7 +1059,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsReadable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN= " + Info.SN + "  TryGetStringValue name='" + name + "' Failed. Since is not Readable");
                 }
@@ -1133,7 +1133,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetFloatValue name='" + name + "' Failed. Since device is not IsConnected");
                 }
@@ -1141,7 +1141,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetFloatValue name='" + name + "' Failed. Since is not Support Feature");
                 }
@@ -1149,7 +1149,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsReadable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN= " + Info.SN + "  TryGetFloatValue name='" + name + "' Failed. Since is not Readable");
                 }
@@ -1162,7 +1162,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TrySetStringValue name='" + name + "' "
                         + "value='" + value + "' "
@@ -1172,7 +1172,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TrySetStringValue name='" + name + "' "
                         + "value='" + value + "' "
@@ -1182,7 +1182,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsWritable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN= " + Info.SN + "  TrySetStringValue name='" + name + "' "
                         + "value='" + value + "' "
@@ -1197,7 +1197,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN={Info.SN} TrySetFloatValue name='{name}' value='" + value + "' "
                         + "Failed. Since device is not IsConnected");
@@ -1206,7 +1206,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN={Info.SN} TrySetFloatValue name='{name}' value='" + value + "' "
                         + "Failed. Since is not Support Feature");
@@ -1215,7 +1215,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsWritable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN= {Info.SN}  TrySetFloatValue name='{name}' value='" + value + "' "
                         + "Failed. Since is not Writable");
@@ -1229,7 +1229,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetIntValue name='" + name + "' Failed. Since device is not IsConnected");
                 }
@@ -1237,7 +1237,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetIntValue name='" + name + "' Failed. Since is not Support Feature");
                 }
@@ -1245,7 +1245,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsReadable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", "SN=" + Info.SN + " TryGetIntValue name='" + name + "' Failed. Since is not Readable");
                 }
@@ -1258,7 +1258,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
             if (!IsConnected)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN={Info.SN} TrySetIntValue name='{name}' value='" + value + "' "
                         + "Failed. Since device is not IsConnected");
@@ -1267,7 +1267,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!_features.TryGetValue(name, out var item))
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN={Info.SN} TrySetIntValue name='{name}' value='" + value + "' "
                         + "Failed.Since is not Support Feature");
@@ -1276,7 +1276,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             if (!item.IsWritable)
             {
-                if (Log.InstanceLogBase.IsWarningEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsWarningEnable)
                 {
                     RunningLog.WriteWarning(VPModule.None, "CognexCamera", $"SN={Info.SN} TrySetIntValue name='{name}' value='" + value + "' "
                         + "Failed.Since is not Writable");
@@ -1388,14 +1388,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 UnregisterImageCallback();
                 return;
             }
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.None, "CognexCamera", $"SN={Info.SN} HardTrigger _cogAcqFifo_Complete TriggerNumber={e.TriggerNumber} Ticket={e.Ticket}");
             }
             try
             {
                 _device.GetFifoState(out int numPendingVal, out int numReadyVal, out bool busyVal);
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.None, "CognexCamera", $"SN={Info.SN} cogAcqFifo_Complete GetFifoState.numReadyVal={numReadyVal}, numPendingVal={numPendingVal},busyVal={busyVal}");
                 }
@@ -1444,7 +1444,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             finally
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     DateTime dt2 = DateTime.Now;
                     RunningLog.WriteDebug(VPModule.None, "CognexCamera", $"SN={Info.SN} cogAcqFifo_Complete done, timeused={(dt2 - dtn).TotalMilliseconds}");
@@ -1598,19 +1598,19 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             int value = 0;
             switch (paramName)
             {
-                case DeviceParameterEnum.CameraAOIOffsetX:
+                case DeviceParameterEnum.AutoAOIOffsetX:
                     value = Math.Max(0, Math.Min(paramValue, widthMax - valueW));
                     feature = "AutoFunctionAOIOffsetX";
                     break;
-                case DeviceParameterEnum.CameraAOIOffsetY:
+                case DeviceParameterEnum.AutoAOIOffsetY:
                     value = Math.Max(0, Math.Min(paramValue, heightMax - valueH));
                     feature = "AutoFunctionAOIOffsetY";
                     break;
-                case DeviceParameterEnum.CameraAOIWidth:
+                case DeviceParameterEnum.AutoAOIWidth:
                     value = Math.Max(1, Math.Min(paramValue, widthMax - valueX));
                     feature = "AutoFunctionAOIWidth";
                     break;
-                case DeviceParameterEnum.CameraAOIHeight:
+                case DeviceParameterEnum.AutoAOIHeight:
                     value = Math.Max(1, Math.Min(paramValue, heightMax - valueY));
                     feature = "AutoFunctionAOIHeight";
                     break;
@@ -1699,7 +1699,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 var dataImgPtr = (byte*)destPixelMemory.Scan0.ToPointer();
                 DALRENOHelper.ImageRotationFunction(sourceImgPtr, sourcePixelMemory.Width, sourcePixelMemory.Height, sourcePixelMemory.Stride, 1, orientation,
                     destPixelMemory.Stride, dataImgPtr);
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteInfo(VPModule.None, "CogCamera", $"Sn={CameraInfo.SN} DoTransform TimeUsed={(CpuClock.Current - startTimespan) * 1000} ms.");
                 }
@@ -1735,7 +1735,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                     destPixelMemory[i].Stride, dataImgPtr1);
                     sourcePixelMemory[i].Dispose();
                 });
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteInfo(VPModule.None, "CogCamera", $"Sn={CameraInfo.SN} DoTransform TimeUsed={(CpuClock.Current - startTimespan) * 1000} ms.");
                 }
@@ -1789,10 +1789,10 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 // CogImage16Range is copied through its underlying CogImage16Grey pixel data, so
                 // one 16-bit copy path serves both types. The pool is asked for Range16 so the
                 // rented image has the same type as the source.
-                CogImage16Grey greySrc = null, greyDst = null;
+                CogImage16Grey grey16Src = null, greyDst = null;
                 if (source is CogImage16Grey)
                 {
-                    greySrc = source as CogImage16Grey;
+                    grey16Src = source as CogImage16Grey;
                     destination = ICogImagePool.Rent(source.Width, source.Height, Core.PixelFormat.Mono16).Control as ICogImage;
                     greyDst = destination as CogImage16Grey;
                 }
@@ -1801,13 +1801,13 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                     var sr16 = source as CogImage16Range;
                     if (sr16 is not null)
                     {
-                        greySrc = sr16.GetPixelData() as CogImage16Grey;
+                        grey16Src = sr16.GetPixelData() as CogImage16Grey;
                         destination = ICogImagePool.Rent(source.Width, source.Height, Core.PixelFormat.Range16).Control as ICogImage;
                         greyDst = (destination as CogImage16Range).GetPixelData() as CogImage16Grey;
                     }
                 }
                 destination.PixelFromRootTransform = source.PixelFromRootTransform;
-                ICogImage16PixelMemory sourcePixelMemory = greySrc.Get16GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, greySrc.Width, greySrc.Height);
+                ICogImage16PixelMemory sourcePixelMemory = grey16Src.Get16GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, grey16Src.Width, grey16Src.Height);
                 ICogImage16PixelMemory destPixelMemory = greyDst.Get16GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, greyDst.Width, greyDst.Height);
                 try
                 {
@@ -1874,7 +1874,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                     source = null;
                 }
             }
-            if (Log.InstanceLogBase.IsDebugEnable)
+            if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteInfo(VPModule.None, "CogCamera", $"Sn={CameraInfo.SN} CopyCogImage TimeUsed={(CpuClock.Current - startTimespan) * 1000} ms.");
             }
@@ -1927,7 +1927,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             {
                 if (_device == null || !_isConnected)
                 {
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.None, "CognexCamera", 
                             $"SN={Info.SN} CheckCognexCameraConnection: Device is null or not connected");
@@ -1938,7 +1938,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 // 检查FrameGrabber是否可用
                 if (_device.FrameGrabber == null)
                 {
-                    if (Log.InstanceLogBase.IsDebugEnable)
+                    if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(VPModule.None, "CognexCamera", 
                             $"SN={Info.SN} CheckCognexCameraConnection: FrameGrabber is null");
@@ -1957,7 +1957,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             catch (Exception ex)
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.None, "CognexCamera", 
                         $"SN={Info.SN} CheckCognexCameraConnection exception: {ex.Message}");
@@ -2007,7 +2007,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             catch (Exception ex)
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.None, "CognexCamera", 
                         $"SN={Info.SN} CheckGigEConnection exception: {ex.Message}");
@@ -2034,7 +2034,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             catch (Exception ex)
             {
-                if (Log.InstanceLogBase.IsDebugEnable)
+                if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.None, "CognexCamera", 
                         $"SN={Info.SN} CheckBasicCameraConnection exception: {ex.Message}");

@@ -81,7 +81,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
 
                     this.SyncCameraSettings();
                 }
-                this.CameraBase.UpdateStatus(isSuccess ? DeviceStatus.Available : DeviceStatus.Disconnected);
+                this.CameraBase.UpdateStatus(isSuccess ? DeviceStatus.Opened : DeviceStatus.Closed);
             }
         }
         public override void DisConnect()
@@ -90,7 +90,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             // The status reflects the device's actual connection state after the disconnect, not
             // simply that a disconnect was requested.
             bool isSuccess = this._device.IsConnected;
-            this.CameraBase.UpdateStatus(isSuccess ? DeviceStatus.Available : DeviceStatus.Disconnected);
+            this.CameraBase.UpdateStatus(isSuccess ? DeviceStatus.Opened : DeviceStatus.Closed);
         }
 
         protected override void LoadParamFromCamera()
@@ -109,16 +109,16 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         }
 
         /// <summary>
-        /// Only TRIGMODE is handled here, and every other parameter goes to the base class. A true
+        /// Only TriggerMode is handled here, and every other parameter goes to the base class. A true
         /// value selects software triggering and false selects hardware line 1.
         /// </summary>
         protected override DALMELIO.Models.Base.Specific.Device.ParamResultEnum OnSetParamValue(DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum paramName, object param, object paramValue)
         {
             bool flag = false;
             DALMELIO.Models.Base.Specific.Device.ParamResultEnum result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.OK;
-            if (paramName == DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.TRIGMODE)
+            if (paramName == DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.TriggerMode)
             {
-                // When the device is disconnected or missing, TRIGMODE does nothing and still
+                // When the device is disconnected or missing, TriggerMode does nothing and still
                 // returns OK.
                 if (this.IsConnected && this.device != null)
                 {

@@ -63,7 +63,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             InitGroup();
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CognexCC24;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationCognexCC24;
         public override DeviceGroupEnum DeviceGroup => DeviceGroupEnum.Device;
         public override FeatureCodeType FeatureCode => FeatureCodeType.CognexCC24;
 
@@ -86,12 +86,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             // Each Notify call first tries to reconnect when the card is not open. Status is then
             // checked again, so a failed reconnect is only logged and the card is not called.
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifyAcqComplete CameraIndex={camIndex},AcqId={acqID}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -125,12 +125,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="camIndex"></param>
         public void NotifyAcquisitionReady(int camIndex)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifyAcquisitionReady CameraIndex={camIndex}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -168,7 +168,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="resultCode"></param>
         public void NotifyInspectionComplete(int camIndex, int acqID, bool inspectionPassed, string result, string dataType, int resultDataOffset, int dataLength, int resultCode)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
@@ -177,7 +177,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             var setting = Setting as CognexCC24Setting;
             int offset = resultDataOffset;
             var info = $"Send InspectionComplete,CameraIndex={camIndex},AcqId={acqID},Type={dataType},Result={result},ResultCode={resultCode},DataOffset={resultDataOffset}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -212,12 +212,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="jodId"></param>
         public void NotifyJobState(int jodId)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyJobState";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -244,12 +244,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// </summary>
         public void NotifyRunning()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyRunning";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -279,12 +279,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// </summary>
         public void NotifyStopped()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyStopped";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -314,12 +314,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="systemBusy"></param>
         public void NotifySystemStatus(bool systemReady, bool systemBusy)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifySystemStatus SystemReady={systemReady},SystemBusy={systemBusy}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -353,14 +353,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <returns></returns>
         public byte[] ReadUserData(int dataOffset, int dataSize)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var setting = Setting;
             var info = $"ReadUserData DataOffset={dataOffset},DataSize={dataSize}";
             var data = Array.Empty<byte>();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -712,7 +712,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 var setting = Setting as CognexCC24Setting;
                 if (_cc24Device == null)
@@ -728,7 +728,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                     if (!success)
                     {
                         LastErrorMessage = err;
-                        return DeviceResultEnum.OpenFailed;
+                        return DeviceResultEnum.Failed;
                     }
                     else
                     {
@@ -743,7 +743,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                         setting!.IP = _cc24Device!.IPAddress;
                         setting!.SubNet = _cc24Device!.Subnet;
                         LastErrorMessage = string.Empty;
-                        Status = DeviceStatus.Success;
+                        Status = DeviceStatus.Opened;
                         return DeviceResultEnum.Success;
                     }
                 }
@@ -758,7 +758,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                     if (!success)
                     {
                         LastErrorMessage = err;
-                        return DeviceResultEnum.OpenFailed;
+                        return DeviceResultEnum.Failed;
                     }
                     else
                     {
@@ -778,14 +778,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                         // the initial levels can reach the state maps through the change events.
                         _cc24Device.ReadState();
                         LastErrorMessage = string.Empty;
-                        Status = DeviceStatus.Success;
+                        Status = DeviceStatus.Opened;
                         return DeviceResultEnum.Success;
                     }
                 }
                 else
                 {
                     // An unsupported protocol fails without setting LastErrorMessage.
-                    return DeviceResultEnum.OpenFailed;
+                    return DeviceResultEnum.Failed;
                 }
             }
             else
@@ -1285,7 +1285,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
             var result = false;
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 result = _cc24Device!.ReadState(io.BitIndex);
                 info += $" Success. Value={result}";
@@ -1304,7 +1304,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             var result = false;
 
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 _cc24Device!.SetOutput(value, false, io.BitIndex);
                 // The change is raised as an output right away, without waiting for the card's

@@ -214,7 +214,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             graphicList.Add(graphicInfo);
 
             var point = new CogPointMarker();
-            point.GraphicType = CogPointMarkerGraphicTypeConstants.CrossHair;
+            point.GraphicType = CogPointMarkerGraphicTypeConstants.Crosshair;
             point.X = cir.CenterX;
             point.Y = cir.CenterY;
             // The centre marker uses the circle's space so both overlays line up.

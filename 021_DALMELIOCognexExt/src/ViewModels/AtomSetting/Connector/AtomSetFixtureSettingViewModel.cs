@@ -22,12 +22,12 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
             {
                 Description = "Atom.SetFixture.PreviousStep",
                 IsEnabled = false,
-                Icon = DALMELIO.Infrastructure.Enums.IconEnum.AccessLeft
+                Icon = DALMELIO.Infrastructure.Enums.IconEnum.Backward
             };
             NextStepCommand = new ButtonCommand("NextStep", OnNextStepCommandExecuted, null, null)
             {
                 Description = "Atom.SetFixture.NextStep",
-                Icon = DALMELIO.Infrastructure.Enums.IconEnum.AccessRight
+                Icon = DALMELIO.Infrastructure.Enums.IconEnum.Foreward
             };
         }
 

@@ -418,7 +418,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                                 file.WriteLine("RobotX,RobotY,RobotR,ImageX,ImageY,ImageR");
                                 file.WriteLine(string.Format("{0},{1},{2},{3},{4},{5}", data.RobotX, data.RobotY, data.RobotR, data.ImageX, data.ImageY, data.ImageR));
                             }
-                            if (Log.InstanceLogBase.IsInfoEnable)
+                            if (DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                             {
                                 RunningLog.WriteInfo(VPModule.Atom, this.GetType().Name, this.Owner, $"{TranslateHelper.Translate("Atom.FeatureGrabbing.FeatureResultSaved")} : {shotFilePath + DisplayName + ".txt"}");
                             }
@@ -436,7 +436,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                             // A null bitmap makes SaveBitmap return an empty name, so the log
                             // below then records an empty path.
                             var outputFileName = SaveBitmap(bm, out errorMessage);
-                            if (Log.InstanceLogBase.IsInfoEnable)
+                            if (DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                             {
                                 RunningLog.WriteInfo(VPModule.Atom, this.GetType().Name, this.Owner, $"{TranslateHelper.Translate("Atom.FeatureGrabbing.FeatureImageSaved")} : {outputFileName}");
 
@@ -445,7 +445,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                         }
                         else
                         {
-                            if (Log.InstanceLogBase.IsInfoEnable)
+                            if (DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                             {
                                 RunningLog.WriteInfo(VPModule.Atom, this.GetType().Name, this.Owner, $"{TranslateHelper.Translate("Atom.FeatureGrabbing.DoNotSave")} : {shotFilePath + DisplayName + ".txt"}");
                             }

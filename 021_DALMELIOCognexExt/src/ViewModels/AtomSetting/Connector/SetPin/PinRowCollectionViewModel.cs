@@ -324,7 +324,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 
             RunRowCommand = new ButtonCommand("Run", OnRunRowCommandExecuted)
             {
-                Icon = Infrastructure.Enums.IconEnum.Play,
+                Icon = Infrastructure.Enums.IconEnum.Run,
                 Description = Translate("Run")
             };
             ButtonCommands = new List<ButtonCommand>()
@@ -338,7 +338,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             RemoveRowCommand = new ButtonCommand("RemoveRow", OnRemoveRowCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.SmallDelete,
+                Icon = Infrastructure.Enums.IconEnum.Delete,
                 Description = Translate("Remove")
             };
             CopyRowCommand = new ButtonCommand("CopyRow", OnCopyRowCommandExecuted)
@@ -360,7 +360,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             RunSelectedPinsCommand = new ButtonCommand("RunSelectedPins", OnRunSelectedPinsCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.Play,
+                Icon = Infrastructure.Enums.IconEnum.Run,
                 Description = Translate("Run")
             };
             ImportROICommand = new ButtonCommand("ImportROI", OnImportROICommandExecuted)
@@ -384,13 +384,13 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             UpdateParameterToOtherPinCommand = new ButtonCommand("UpdateParameterToOtherPin", OnUpdateParameterToOtherPinCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.ParameterOperate,
+                Icon = Infrastructure.Enums.IconEnum.MenuSettings,
                 Description = Translate("UpdateParameterToOtherPin")
             };
             EditToolCommand = new ButtonCommand("EditTool", OnEditToolCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.Tool,
+                Icon = Infrastructure.Enums.IconEnum.MenuTools,
                 Description = Translate("EditTool")
             };
 
