@@ -3,38 +3,48 @@ using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Windows.Infrastructure.Dispatcher;
-using IDispatcher = System.Windows.Threading.IDispatcher;
 
 namespace DALMELIO.Presentation.Controls.Primitives
 {
     /// <summary>
-    /// Base of the shell's message boxes: a dialog window that the message box view models close
-    /// through IDialogWindow. The title bar's close button (named CloseButton) calls CloseWindow,
-    /// which the message boxes override to close through their view model.
+    /// Base of the shell's message boxes and wizards: a window without system chrome that draws its
+    /// own title bar, whose "CloseButton" closes it through <see cref="CloseWindow"/>, and that the
+    /// message box view models drive as an <see cref="IDialogWindow"/>.
     /// </summary>
-    public class MessageWindowBase : UiServiceAwareWindow, IDialogWindow
+    public class MessageWindowBase : Window, IDialogWindow
     {
         public MessageWindowBase(Window ownerWindow, bool resizable)
         {
-            if (ownerWindow != null) Owner = ownerWindow;
+            if (ownerWindow != null)
+            {
+                Owner = ownerWindow;
+            }
+            WindowStyle = WindowStyle.None;
             ResizeMode = resizable ? ResizeMode.CanResize : ResizeMode.NoResize;
-            UniqueName = GetType().FullName + "_" + Guid.NewGuid().ToString("N");
-            Loaded += MessageWindowBase_Loaded;
+            SizeToContent = SizeToContent.WidthAndHeight;
+            WindowStartupLocation = WindowStartupLocation.CenterOwner;
+            Loaded += OnMessageWindowLoaded;
         }
 
-        public string UniqueName { get; }
+        public string UniqueName { get; set; }
 
         public event EventHandler WindowLoaded;
 
-        IDispatcher IRootWindow.Dispatcher => new DispatcherWrapper(Dispatcher);
+        System.Windows.Threading.IDispatcher IRootWindow.Dispatcher => new DispatcherWrapper(Dispatcher);
 
         IRootWindow IRootWindow.Owner
         {
             get { return Owner as IRootWindow; }
-            set { if (value is Window window) Owner = window; }
+            set
+            {
+                if (value is Window window)
+                {
+                    Owner = window;
+                }
+            }
         }
 
-        /// <summary>Closes the window; message boxes close through their view model instead.</summary>
+        /// <summary>Called by the title bar's close button; closes the window unless overridden.</summary>
         public virtual void CloseWindow()
         {
             Close();
@@ -51,11 +61,19 @@ namespace DALMELIO.Presentation.Controls.Primitives
             ShowDialog();
         }
 
-        private void MessageWindowBase_Loaded(object sender, RoutedEventArgs e)
+        private void OnMessageWindowLoaded(object sender, RoutedEventArgs e)
         {
             if (FindName("CloseButton") is Button closeButton)
-                closeButton.Click += (s, args) => CloseWindow();
+            {
+                closeButton.Click -= OnCloseButtonClick;
+                closeButton.Click += OnCloseButtonClick;
+            }
             WindowLoaded?.Invoke(this, EventArgs.Empty);
+        }
+
+        private void OnCloseButtonClick(object sender, RoutedEventArgs e)
+        {
+            CloseWindow();
         }
     }
 }

@@ -6,6 +6,10 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
     [System.Flags]
     public enum DataSource
     {
+        // Sources the algorithm views leave out of their filters.
+        Reference = 256,
+        SelectFlowPage = 512,
+
         Manual = 1,
         Atom = 2,
         Variable = 4,

@@ -47,7 +47,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.IOCard
             if (iView != null)
             {
                 var headerKey = (bool)e.NewValue ? "IOCard.InputBitIndex" : "IOCard.OutputBitIndex";
-                iView.columIndex.Header = TranslateHelper.Translate(headerKey, enableCache: true);
+                iView.columIndex.Header = TranslateHelper.Translate(headerKey);
             }
         }
 
@@ -181,7 +181,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.IOCard
             {
                 return;
             }
-            var scrollViewer = dataGrid.GetDescendantContexts<ScrollViewer>().FirstOrDefault() as ScrollViewer;
+            var scrollViewer = DALMELIO.Windows.Infrastructure.Utilities.Utility.GetDescendantContexts<ScrollViewer>(dataGrid).FirstOrDefault() as ScrollViewer;
             if (scrollViewer == null)
             {
                 return;
