@@ -158,7 +158,7 @@ namespace DALMELIO.CognexExt
                         // The edit controls are WPF controls, so they must be built on the main
                         // dispatcher; Background priority keeps this out of the way of startup
                         // work.
-                        ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Background, new Action(() =>
+                        ServiceManager.MainDispatcher.BeginInvoke(DALMELIO.Core.VDispatcherPriority.Background, new Action(() =>
                         {
                             new CogSegmentEditV2();
                             new CogClassifyEditV2();
@@ -288,7 +288,7 @@ namespace DALMELIO.CognexExt
                 atomService.RegisterCreator("Connector.SetLocationSpec", (s) => { return new AtomPinPosition(); });
                 atomService.RegisterCreator("Cognex.LabelGraphics", (s) => { return new AtomLabelGraphics(); });
                 atomService.RegisterCreator("CommonIO.CognexCommCardNotify", (s) => { return new AtomCognexCommCardNotify(); });
-                AtomZmapToImage.Register(ZmapToImageConvertType.VPX, new ZmapToImageConverter_CogImage16Range());
+                AtomZmapToImage.Register(ZmapToImageConvertType.CogImage16Range, new ZmapToImageConverter_CogImage16Range());
 
                 var specificDeviceManager = ServiceManager.Instance.GetService<IDeviceFactoryManager>();
                 var cameraCognexCamera = "Camera.Cognex";

@@ -451,7 +451,20 @@ namespace Cognex.VisionPro.Caliper
         internal readonly List<double> Xs = new List<double>();
         internal readonly List<double> Ys = new List<double>();
 
-        public int NumPoints => Xs.Count;
+        /// <summary>How many points there are; setting it adds points at (0, 0) or drops the last ones.</summary>
+        public int NumPoints
+        {
+            get { return Xs.Count; }
+            set
+            {
+                while (Xs.Count < value) AddPoint(0, 0);
+                if (Xs.Count > value)
+                {
+                    Xs.RemoveRange(value, Xs.Count - value);
+                    Ys.RemoveRange(value, Ys.Count - value);
+                }
+            }
+        }
 
         public void AddPoint(double x, double y)
         {

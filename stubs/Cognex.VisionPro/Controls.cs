@@ -44,7 +44,7 @@ namespace Cognex.VisionPro
         protected SplitContainer mainSplitContainer;
         protected TabControl tabControl;
         protected TabPage tpgSettings;
-        protected CogRecordDisplay mCogRecordsDisplay;
+        protected CogRecordsDisplay mCogRecordsDisplay;
         protected Label lblControlState;
 
         private readonly bool _subjectIsUnique;
@@ -83,7 +83,7 @@ namespace Cognex.VisionPro
             tpgSettings = new TabPage("Settings") { Name = "tpgSettings" };
             tabControl = new TabControl { Dock = DockStyle.Fill, Name = "tabControl" };
             tabControl.Controls.Add(tpgSettings);
-            mCogRecordsDisplay = new CogRecordDisplay { Dock = DockStyle.Fill, Name = "mCogRecordsDisplay" };
+            mCogRecordsDisplay = new CogRecordsDisplay { Dock = DockStyle.Fill, Name = "mCogRecordsDisplay" };
             mainSplitContainer = new SplitContainer { Dock = DockStyle.Fill, Name = "mainSplitContainer" };
             mainSplitContainer.Panel1.Controls.Add(tabControl);
             mainSplitContainer.Panel2.Controls.Add(mCogRecordsDisplay);
@@ -197,7 +197,7 @@ namespace Cognex.VisionPro
             sbpStatusCode.Text = status == null ? "" : status.Result.ToString();
             sbpStatusMessage.Text = status == null ? "" : status.Message;
             sbpProcessingTime.Text = status == null ? "" : status.ProcessingTime.ToString("0.0") + " ms";
-            if (_subject is CogToolBase tool) mCogRecordsDisplay.Record = tool.LastRunRecord;
+            if (_subject is CogToolBase tool) mCogRecordsDisplay.Subject = tool.LastRunRecord;
         }
 
         public void BeginInit()
@@ -257,52 +257,10 @@ namespace Cognex.VisionPro
         }
     }
 
-    /// <summary>Shows one record: its image and graphics in a display.</summary>
-    public class CogRecordDisplay : UserControl, ISupportInitialize
+    /// <summary>Shows one record: its image and graphics, as the display it is.</summary>
+    public class CogRecordDisplay : CogDisplay
     {
         private ICogRecord _record;
-
-        public CogRecordDisplay()
-        {
-            Display = new CogDisplay { Dock = DockStyle.Fill };
-            Controls.Add(Display);
-        }
-
-        [Browsable(false)]
-        public CogDisplay Display { get; }
-
-        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public ICogImage Image
-        {
-            get { return Display.Image; }
-            set { Display.Image = value; }
-        }
-
-        [Browsable(false)]
-        public CogDisplayGraphics InteractiveGraphics => Display.InteractiveGraphics;
-
-        [Browsable(false)]
-        public CogDisplayGraphics StaticGraphics => Display.StaticGraphics;
-
-        /// <summary>Whether the image is fitted to the control whenever it changes (it always is here).</summary>
-        public bool AutoFit { get; set; }
-        public bool HorizontalScrollBar { get; set; } = true;
-        public bool VerticalScrollBar { get; set; } = true;
-
-        /// <summary>The colour map a grey image is shown with and the part of its range the map spans (0..1).</summary>
-        public CogDisplayColorMapPredefinedConstants ColorMapPredefined { get; set; } = CogDisplayColorMapPredefinedConstants.None;
-        public double ColorMapLowerRoiLimit { get; set; }
-        public double ColorMapUpperRoiLimit { get; set; } = 1;
-
-        public void Fit(bool includeGraphics) => Display.Fit(includeGraphics);
-
-        public void BeginInit()
-        {
-        }
-
-        public void EndInit()
-        {
-        }
 
         /// <summary>The object the record belongs to.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -318,19 +276,50 @@ namespace Cognex.VisionPro
             set
             {
                 _record = value;
-                Display.StaticGraphics.Clear();
-                Display.InteractiveGraphics.Clear();
+                StaticGraphics.Clear();
+                InteractiveGraphics.Clear();
                 ICogRecord shown = value;
                 if (value != null && SelectedRecordKey != null)
                     foreach (ICogRecord sub in value.SubRecords)
                         if (SelectedRecordKey.EndsWith(sub.RecordKey)) shown = sub;
-                Display.Image = shown?.Content as ICogImage;
+                Image = shown?.Content as ICogImage;
                 if (shown == null) return;
                 foreach (ICogRecord sub in shown.SubRecords)
                 {
-                    if (sub.Content is ICogGraphicInteractive g) Display.InteractiveGraphics.Add(g, sub.RecordKey, false);
-                    else if (sub.Content is ICogGraphic s) Display.StaticGraphics.Add(s, sub.RecordKey);
+                    if (sub.Content is ICogGraphicInteractive g) InteractiveGraphics.Add(g, sub.RecordKey, false);
+                    else if (sub.Content is ICogGraphic s) StaticGraphics.Add(s, sub.RecordKey);
                 }
+            }
+        }
+    }
+
+    /// <summary>Shows one of a record's sub-records (the one SelectedRecordKey names) in its display.</summary>
+    public class CogRecordsDisplay : UserControl
+    {
+        public CogRecordsDisplay()
+        {
+            Display = new CogRecordDisplay { Dock = DockStyle.Fill };
+            Controls.Add(Display);
+        }
+
+        [Browsable(false)]
+        public CogRecordDisplay Display { get; }
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ICogRecord Subject
+        {
+            get { return Display.Record; }
+            set { Display.Record = value; }
+        }
+
+        /// <summary>Key of the sub-record shown; setting it shows that sub-record of the subject.</summary>
+        public string SelectedRecordKey
+        {
+            get { return Display.SelectedRecordKey; }
+            set
+            {
+                Display.SelectedRecordKey = value;
+                Display.Record = Display.Record;
             }
         }
     }
@@ -499,7 +488,7 @@ namespace Cognex.VisionPro.Display
     }
 
     /// <summary>Shows an image scaled to fit the control.</summary>
-    public class CogDisplay : Control
+    public class CogDisplay : Control, ISupportInitialize
     {
         private ICogImage _image;
         private Bitmap _bitmap;
@@ -526,6 +515,28 @@ namespace Cognex.VisionPro.Display
                 _bitmap = value != null && value.Width > 0 && value.Height > 0 ? value.ToBitmap() : null;
                 Invalidate();
             }
+        }
+
+        /// <summary>Whether the image is fitted to the control whenever it changes (it always is here).</summary>
+        public bool AutoFit { get; set; }
+
+        /// <summary>Zoom factor asked for (the image is always drawn fitted here).</summary>
+        public double Zoom { get; set; } = 1d;
+
+        public bool HorizontalScrollBar { get; set; } = true;
+        public bool VerticalScrollBar { get; set; } = true;
+
+        /// <summary>The colour map a grey image is shown with and the part of its range the map spans (0..1).</summary>
+        public CogDisplayColorMapPredefinedConstants ColorMapPredefined { get; set; } = CogDisplayColorMapPredefinedConstants.None;
+        public double ColorMapLowerRoiLimit { get; set; }
+        public double ColorMapUpperRoiLimit { get; set; } = 1;
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         /// <summary>Scales the image to fit the control (it always is; this repaints).</summary>

@@ -565,6 +565,11 @@ namespace Cognex.VisionPro
             Formatter(formatterType, options, StreamingContextStates.File).Serialize(stream, obj);
         }
 
+        public static void SaveObjectToStream(object obj, Stream stream, Type formatterType, CogSerializationOptionsConstants options, StreamingContextStates contextStates)
+        {
+            Formatter(formatterType, options, contextStates).Serialize(stream, obj);
+        }
+
         public static object LoadObjectFromStream(Stream stream, Type formatterType, CogSerializationOptionsConstants options)
         {
             try
@@ -596,10 +601,15 @@ namespace Cognex.VisionPro
 
         public static object DeepCopyObject(object obj)
         {
+            return DeepCopyObject(obj, CogSerializationOptionsConstants.All);
+        }
+
+        public static object DeepCopyObject(object obj, CogSerializationOptionsConstants options)
+        {
             if (obj == null) return null;
             using (var stream = new MemoryStream())
             {
-                var formatter = Formatter(typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter), CogSerializationOptionsConstants.All, StreamingContextStates.Clone);
+                var formatter = Formatter(typeof(System.Runtime.Serialization.Formatters.Binary.BinaryFormatter), options, StreamingContextStates.Clone);
                 formatter.Serialize(stream, obj);
                 stream.Position = 0;
                 return formatter.Deserialize(stream);

@@ -1173,7 +1173,7 @@ namespace Cognex.VisionPro
 
     /// <summary>An ordered list of interactive graphics.</summary>
     [Serializable]
-    public class CogGraphicInteractiveCollection : IEnumerable
+    public class CogGraphicInteractiveCollection : IEnumerable<ICogGraphicInteractive>
     {
         private readonly List<ICogGraphicInteractive> _items = new List<ICogGraphicInteractive>();
 
@@ -1195,6 +1195,8 @@ namespace Cognex.VisionPro
             _items.Clear();
         }
 
-        public IEnumerator GetEnumerator() => _items.GetEnumerator();
+        public IEnumerator<ICogGraphicInteractive> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
     }
 }

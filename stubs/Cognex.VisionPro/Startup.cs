@@ -18,6 +18,11 @@ namespace Cognex.Vision
         {
             if (throwOnFailure) throw new CogException("No licence for " + productKey + " was found.");
         }
+
+        /// <summary>Stops the library; as it never started, there is nothing to stop.</summary>
+        public static void Shutdown()
+        {
+        }
     }
 }
 

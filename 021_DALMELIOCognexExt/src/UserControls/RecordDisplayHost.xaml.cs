@@ -138,7 +138,7 @@ public partial class RecordDisplayHost : UserControl
         UpdateBackColor();
     }
 
-    public void SetRecord(ICogRecord record, IAtomCog atom, CogImageSetting cogImageSetting = null)
+    public void SetRecord(ICogRecord record, IAtomCog atom = null, CogImageSetting cogImageSetting = null)
     {
         
         InnerSetRecord(record, cogImageSetting);
@@ -156,7 +156,7 @@ public partial class RecordDisplayHost : UserControl
         UpdateBackColor();
     }
 
-    public void Clear(IAtomCog atom)
+    public void Clear(IAtomCog atom = null)
     {
         InnerClear();
     }
@@ -175,13 +175,13 @@ public partial class RecordDisplayHost : UserControl
             _display.ColorMapPredefined = cogImageSetting.DisplayMode;
         }
 
-        // IfNotTuned tunes only while Tuned is false; this method never sets Tuned.
-        if (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.Tune ||
-            (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.IfNotTuned && !cogImageSetting.Tuned))
+        // OneTime tunes only while Tuned is false; this method never sets Tuned.
+        if (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.EveryTime ||
+            (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.OneTime && !cogImageSetting.Tuned))
         {
             _tuneMethod.Invoke(_display, null);
         }
-        else if (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.Manually)
+        else if (cogImageSetting.TuneMode == D3DDisplayColorTuneEnum.Custom)
         {
             // Limits are given in pixel units and scaled to 0..1. For example, 128 on an 8-bit
             // image gives 128/255 ≈ 0.502; out-of-range values are clamped to 0 or 1. Other image

@@ -37,7 +37,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             var staticRecord = GetStaticRecord();
             if (staticRecord == null)
             {
-                string message = Translate(nameof(Resources.InputDataIsNull));
+                string message = Translate("InputDataIsNull");
                 SetErrorInfo("0x00460007");
                 return AtomStatus.Failed;
             }
@@ -62,7 +62,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             AtomLabelGraphicsSetting setting = Setting as AtomLabelGraphicsSetting;
             if (!setting.ContainsReference(setting.Record))
             {
-                string des = string.Format(Translate(nameof(Resources.RecordNotConfig)), DisplayName);
+                string des = string.Format(Translate("RecordNotConfig"), DisplayName);
                 AppendBuildMessage("0x0046000C", null, InfoType.Warning);
                 valid = false;
             }
@@ -70,7 +70,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             {
                 if (!label.Validate())
                 {
-                    string info = string.Format(Translate(nameof(Resources.LabelNotConfig)) + ": " + label.Description, DisplayName);
+                    string info = string.Format(Translate("LabelNotConfig") + ": " + label.Description, DisplayName);
                     AppendBuildMessage("0x00410A00", info, InfoType.Warning);
                     valid = false;
                 }
@@ -88,7 +88,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             ICogRecord record = setting.GetReferencedData<ICogRecord>(setting.Record);
             if (record == null)
             {
-                string message = Translate(nameof(Resources.InputDataIsNull));
+                string message = Translate("InputDataIsNull");
                 SetErrorInfo("0x00460007");
                 return null;
             }
@@ -150,7 +150,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             ICogRecord record = setting.GetReferencedData<ICogRecord>(setting.Record);
             if (record == null)
             {
-                string message = Translate(nameof(Resources.InputDataIsNull));
+                string message = Translate("InputDataIsNull");
                 SetErrorInfo("0x00460007");
                 return null;
             }

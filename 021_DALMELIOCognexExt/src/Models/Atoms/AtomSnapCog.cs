@@ -19,12 +19,12 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
     IAtomImportExport, ITimeConsuming, IAtomCog
 {
     /// <summary>
-    /// Keep _setting and Setting on the same object so that both views of the setting agree.
+    /// Keep uv and Setting on the same object so that both views of the setting agree.
     /// </summary>
     protected override void CreateSetting()
     {
-        _setting = new AtomSnapCogSetting();
-        Setting = _setting;
+        uv = new AtomSnapCogSetting();
+        Setting = uv;
     }
 
     protected override void SetDefaultOutputItems()
@@ -40,7 +40,7 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
     /// </summary>
     protected override AtomStatus OnDoRun()
     {
-        AtomSnapSetting atomSnapSetting = _setting as AtomSnapSetting;
+        AtomSnapSetting atomSnapSetting = uv as AtomSnapSetting;
         var cog = ServiceManager.Instance.GetService<ICogService>();
         IICogImage output = null;
         string path = string.Empty;
@@ -82,7 +82,7 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
 
             output = cog.BitmapToICogImage(bmp);
         }
-        else if (atomSnapSetting.SnapMode == SnapMode.Directory)
+        else if (atomSnapSetting.SnapMode == SnapMode.Folder)
         {
             using DALMELIO.Core.IBitmap bmp = LoadFromFolder(out path, out var errInfo, out info, out number, out snapTime);
             if (!string.IsNullOrWhiteSpace(errInfo))
@@ -120,7 +120,7 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
         OutputItems.SetValueByName("IDBComment", idbCommment);
         OutputItems.SetValueByName("CounterCurrentValue", number);
         OutputItems.SetValueByName("SnapImageTime", snapTime);
-        OutputItems.SetValueByName("SnapMode", _setting.SnapMode.ToString());
+        OutputItems.SetValueByName("SnapMode", uv.SnapMode.ToString());
         OutputItems.SetValueByName("ImageWidth", output?.Width);
         OutputItems.SetValueByName("ImageHeight", output?.Height);
 

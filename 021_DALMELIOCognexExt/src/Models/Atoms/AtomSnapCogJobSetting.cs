@@ -8,6 +8,7 @@ using Cognex.VisionPro.ToolGroup;
 using DALMELIO.Core;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
+using Cognex.VisionPro;
 
 namespace DALMELIO.CognexExt.Models.Atoms
 {

@@ -65,7 +65,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
     /// - **性能计时**：区分工具块执行时间（InnerTimeUsed）和记录创建时间（CreateRecordTimeUsed）
     /// </summary>
     [EditByHMI]
-    public class AtomToolBlock : AtomTimeConsumingBase, IAtomToolBlock
+    public class AtomToolBlock : AtomTimeConsumingBase, IAtomToolBlock, IAtomToolBlockEditByHMI
     {
         /// <summary>
         /// 获取或设置一个值 是否正在编辑工具块
@@ -862,7 +862,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                     if (existItem.Type != terminal.ValueType)
                     {
                         RemoveOutputItem(existItem.Id);
-                        existItem = InsertOutputItem(i + OutputItems.FixedItemCount, terminal.Name, validated: false, terminal.ValueType);
+                        existItem = InsertOutputItem(i + OutputItems.FixedItemCount, terminal.Name, isFixed: false, terminal.ValueType);
                     }
                     else
                     {
@@ -877,7 +877,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                 }
                 else
                 {
-                    existItem = InsertOutputItem(i + OutputItems.FixedItemCount, terminal.Name, validated: false, terminal.ValueType);
+                    existItem = InsertOutputItem(i + OutputItems.FixedItemCount, terminal.Name, isFixed: false, terminal.ValueType);
                 }
             }
 

@@ -14,7 +14,7 @@ public class ZmapToImageConverter_CogImage16Range : IZmapToImageConverter
 {
     public Type OutputImageType { get; } = typeof(CogImage16Range);
 
-    public ZmapToImageConvertType ConvertType => ZmapToImageConvertType.ToMillimeter;
+    public ZmapToImageConvertType ConvertType => ZmapToImageConvertType.CogImage16Range;
 
     public object Convert(string atomID, ushort[] data, int width, int height, double xScale, double yScale,
         double zScale, double offset)

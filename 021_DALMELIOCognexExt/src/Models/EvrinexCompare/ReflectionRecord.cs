@@ -287,6 +287,11 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
             }
         }
 
+        /// <summary>The root record of an object, every member taking part in the diff.</summary>
+        public ReflectionRecord(string name, object value) : this(name, value, true, null, null)
+        {
+        }
+
         public ReflectionRecord(string name, object value, bool useInDiff, Stack<object> breadcrumbs, ReflectionTreeNode parent, bool diffScript = false) : base(parent)
         {
             // The MD5 instance is used only while this constructor runs and is disposed at its

@@ -14,7 +14,7 @@ namespace DALMELIO.CognexExt.Models.HMI
         }
 
 
-        public D3DDisplayColorTuneEnum TuneMode { get; set; } = D3DDisplayColorTuneEnum.Manual;
+        public D3DDisplayColorTuneEnum TuneMode { get; set; } = D3DDisplayColorTuneEnum.Custom;
 
         /// <summary>
         /// Defaults to the full 16-bit range, 65535, with the lower limit at 0.

@@ -11,6 +11,7 @@ using DALMELIO.CognexExt.Models.InnerAtoms;
 using Cognex.VisionPro.Comm;
 using Cognex.VisionPro.Blob;
 using Cognex.VisionPro.Implementation.Internal;
+using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms
 {

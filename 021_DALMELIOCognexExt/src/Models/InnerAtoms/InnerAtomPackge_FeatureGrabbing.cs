@@ -18,6 +18,7 @@ using System.IO;
 using System.Windows;
 using System.Xml.Linq;
 using Cognex.VisionPro.Exceptions;
+using Cognex.VisionPro.ImageProcessing;
 namespace DALMELIO.CognexExt.Models.InnerAtoms
 {
     /// <summary>

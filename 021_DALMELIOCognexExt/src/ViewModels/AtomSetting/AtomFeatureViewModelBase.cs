@@ -267,7 +267,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             // The new value may be an image or a record. An image is shown and the atom reloads it
             // and registers it. A record is only shown. The status is refreshed for every change
             // mode, including clearing the reference.
-            if (mode == RefChangeMode.Modify && e.NewValue != null)
+            if (mode == RefChangeMode.Value && e.NewValue != null)
             {
                 //更新ByAtom控件
                 ICogImage newImage = e.NewValue as ICogImage;

@@ -18,6 +18,7 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using DALMELIO.CognexExt.Models;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {

@@ -36,6 +36,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
+using DALMELIO.Core.UtilityService;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {
@@ -83,7 +84,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                 {
                     var mes = ServiceManager.Instance.GetService<IMessageBoxService>();
                     var res = mes.ShowMessageBox(Translate("Confirm"), Translate("AreYouSureToSwitchRecordMode?") ?? "", MessageBoxButtonEnum.OkCancel, true);
-                    if (res == MessageBoxResultEnum.OK)
+                    if (res == MessageBoxResultExtend.OK)
                     {
                         // The mode is set before the records are cleared, so the setting already
                         // reports Common while the advanced outputs are being removed.
@@ -123,7 +124,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                 {
                     var mes = ServiceManager.Instance.GetService<IMessageBoxService>();
                     var res = mes.ShowMessageBox(Translate("Confirm"), Translate("AreYouSureToSwitchRecordMode?") ?? "", MessageBoxButtonEnum.OkCancel, true);
-                    if (res == MessageBoxResultEnum.OK)
+                    if (res == MessageBoxResultExtend.OK)
                     {
                         RecordMode = ToolBlockRecordMode.Advanced;
                         // clear
@@ -839,7 +840,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                 {
                     InputItemCollectionViewModel.RefInputItemChanged -= OnRefInputItemChanged;
                 }
-                var collectionVM = new AtomRefInputItemCollectionControlViewModel(Atom, _setting.InputItems, null, DataSource.AtomInput)
+                var collectionVM = new AtomRefInputItemCollectionControlViewModel(Atom, _setting.InputItems, null)
                 {
                     DefaultType = typeof(object),
                     DefaultName = "Input",
@@ -868,7 +869,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                 {
                     var mes = ServiceManager.Instance.GetService<IMessageBoxService>();
                     var res = mes.ShowMessageBox(Translate("Confirm"), Translate("AreYouSureToSwitchRecordMode?") ?? "", MessageBoxButtonEnum.OkCancel, true);
-                    if (res == MessageBoxResultEnum.OK)
+                    if (res == MessageBoxResultExtend.OK)
                     {
                         RecordMode = (ToolBlockRecordMode)x;
                     }
@@ -918,7 +919,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             _ignoreTrigger = true;
             try
             {
-                if (mode == RefChangeMode.ChangeType)
+                if (mode == RefChangeMode.Type)
                 {
                     var refItem = args.Source as RefInputItem;
                     var newType = (Type)args.NewValue;
@@ -976,7 +977,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     var refItem = (args.Source as RefInputItem);
                     (Atom as AtomToolBlock).SetInputData(refItem);
                 }
-                else if (mode == RefChangeMode.AddTerminalItem)
+                else if (mode == RefChangeMode.Added)
                 {
                     var refItem = (args.NewValue as RefInputItem);
                     var toolBlock = _setting.ToolBlockData.ToolBlock;
@@ -989,7 +990,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     var terminal = new CogToolBlockTerminal(refItem.Name, refItem.Type);
                     toolBlock.Inputs.Add(terminal);
                 }
-                else if (mode == RefChangeMode.DeleteTerminalItem)
+                else if (mode == RefChangeMode.Removed)
                 {
                     var refItem = (args.OldValue as RefInputItem);
                     var toolBlock = _setting.ToolBlockData.ToolBlock;
@@ -1001,7 +1002,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     }
                     UpdateAdvancedItemRecordName(refItem.Name, string.Empty);
                 }
-                else if (mode == RefChangeMode.MoveItem)
+                else if (mode == RefChangeMode.Moved)
                 {
                     // The move has already happened in InputItems, so the item at newIndex is the
                     // moved one. Its terminal is moved to the same index; no move happens when it

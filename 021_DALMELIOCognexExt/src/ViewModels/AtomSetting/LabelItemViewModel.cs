@@ -36,13 +36,13 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             // step's own values.
             XVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.X)
             {
-                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Local,
+                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Manual,
                 Description = "Atom.LabelGraphics.X"
             };
             XVM.RefItemChanged += XVM_RefItemChanged;
             YVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.Y)
             {
-                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Local,
+                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Manual,
                 Description = "Atom.LabelGraphics.Y"
             };
             YVM.RefItemChanged += YVM_RefItemChanged;
@@ -50,12 +50,12 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             BoolResultVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.BoolResult) { Description = "Atom.LabelGraphics.BoolResult" };
             // The pass/fail flag can come from any source except local data, the reverse of the
             // rule for X and Y.
-            BoolResultVM.DataSourceFilter = RefItemControlViewModel.GetDataSourceFilterExcept(new List<DataSource>() { DataSource.Local });
+            BoolResultVM.DataSourceFilter = RefItemControlViewModel.GetDataSourceFilterExcept(new List<DataSource>() { DataSource.Manual });
             BoolResultVM.RefItemChanged += BoolResultVM_RefItemChanged;
 
             // SpecialFormats is passed by ref so the collection control can write its formats back
             // into the label item.
-            ContentVMs = new AtomRefInputItemWithSpecialFormatCollectionControlViewModel(atom, labelItem.Contents, ref labelItem.SpecialFormats, null, Presentation.ViewModels.Common.Reference.DataSource.Reference | Presentation.ViewModels.Common.Reference.DataSource.DataSource | Presentation.ViewModels.Common.Reference.DataSource.Table)
+            ContentVMs = new AtomRefInputItemWithSpecialFormatCollectionControlViewModel(atom, labelItem.Contents, ref labelItem.SpecialFormats, null, Presentation.ViewModels.Common.Reference.DataSource.Atom | Presentation.ViewModels.Common.Reference.DataSource.Variable | Presentation.ViewModels.Common.Reference.DataSource.Recipe | Presentation.ViewModels.Common.Reference.DataSource.SystemVariable)
             {
                 DefaultType = typeof(string),
                 DefaultName = "",
@@ -326,7 +326,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     break;
                 // Renumbers the remaining contents as 1, 2, 3, … after a removal, so removing the
                 // 2nd of 3 renames the old 3rd to "2".
-                case RefChangeMode.ContainerRemove:
+                case RefChangeMode.Removed:
                     for (int i = 0; i < ContentVMs.InputViewModels.Count; i++)
                     {
                         ContentVMs.InputViewModels[i].Name = (i + 1).ToString();
@@ -341,8 +341,8 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                         return x.RefItemID == (e.OldValue as RefInputItem).Item.Id;
                     }));
                     break;
-                case RefChangeMode.SelectedValue:
-                case RefChangeMode.ContainerAdd:
+                case RefChangeMode.SourceId:
+                case RefChangeMode.Added:
                     LabelItem.UpdateCogInteractiveGraphic();
                     break;
                 default:

@@ -267,8 +267,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     RefDataGridSourceViewModel = new HMIRefItemControlViewModel(_setting, _setting.RefDataGridSource)
                     {
                         Description = "HMI.CommonReport.DataSource",
-                        DirectoryMode = DirectoryMode.Include,
-                        DataSourceFilter = DataSource.DataSourceFilter_Drawing
+                        DirectoryMode = DirectoryMode.None,
+                        DataSourceFilter = DataSource.Manual | DataSource.Atom | DataSource.Variable | DataSource.Recipe
                     };
                     RefDataGridSourceViewModel.RefItemChanged += RefDataGridSourceViewModel_RefItemChanged;
                     Items.Add(RefDataGridSourceViewModel);
@@ -277,10 +277,10 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     RefDecimalPlacesViewModel = new HMIRefItemControlViewModel(_setting, _setting.RefDecimalPlaces)
                     {
                         Description = "HMI.CommonReport.DecimalPlaces",
-                        DirectoryMode = DirectoryMode.Include,
+                        DirectoryMode = DirectoryMode.None,
                         MinValue = 0,
                         MaxValue = 9,
-                        DataSourceFilter = DataSource.DataSourceFilter_Drawing
+                        DataSourceFilter = DataSource.Manual | DataSource.Atom | DataSource.Variable | DataSource.Recipe
                     };
                     Items.Add(RefDecimalPlacesViewModel);
 
@@ -388,7 +388,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
         {
             // Only input changes of the data source rebuild the rows. A source value that is not
             // connector data clears the current rows.
-            if (mode == RefChangeMode.Input)
+            if (mode == RefChangeMode.Value)
             {
 
                 var item = e.NewValue as IMergedConnectorData;
@@ -418,8 +418,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 // the pin's Name so either row links to the same region.
                 foreach (var item in connectorData.Data.Pins)
                 {
-                    items.Add(new ConnectorDataViewModel((double)item.X, item.Index + "X", item.CalcFunc) { PinName = item.Name });
-                    items.Add(new ConnectorDataViewModel((double)item.Y, item.Index + "Y", item.CalcFunc) { PinName = item.Name });
+                    items.Add(new ConnectorDataViewModel(item.X, item.Index + "X", item.CalcFunc) { PinName = item.Name });
+                    items.Add(new ConnectorDataViewModel(item.Y, item.Index + "Y", item.CalcFunc) { PinName = item.Name });
                 }
                 // The whole list is replaced instead of changed in place, so the grid gets a
                 // single property-changed notification.

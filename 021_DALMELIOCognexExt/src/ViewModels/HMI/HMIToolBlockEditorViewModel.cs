@@ -32,6 +32,7 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.Controls.Primitives;
 using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Windows.Infrastructure.WPFContainers;
 
 namespace DALMELIO.CognexExt.ViewModels.HMI
 {
@@ -645,7 +646,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 if (_tbEditorWindow != null &&
                      _tbEditorWindow.IsLoaded)
                 {
-                    IRootWindow targetWindow = _tbEditorWindow.GetRootWindow();
+                    IRootWindow targetWindow = WindowContainer.Create(_tbEditorWindow, _tbEditorWindow.GetType().Name);
                     ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("Evrinex.SavingSuccess.Title"), TranslateHelper.Translate("Evrinex.SavingSuccess"), MessageBoxButtonEnum.OK, true, targetWindow);
                 }
                 else

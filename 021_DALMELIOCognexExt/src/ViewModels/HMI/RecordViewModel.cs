@@ -159,7 +159,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
 
         private void RefInputItemCollectionControlVM_RefInputItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.SetObject)
+            if (mode == RefChangeMode.Value)
             {
                 try
                 {
@@ -197,7 +197,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 if (InstanceLogBase.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.HMI, "Record", "Set Image End");
             }
-            else if (mode == RefChangeMode.AddLimitValue)
+            else if (mode == RefChangeMode.Added)
             {
                 // Limit-value changes keep the 3D settings collection in step with the input list,
                 // one entry per input item Id.
@@ -206,7 +206,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     _setting.HMID3DisplaySettingCollection.Add(item.Id);
                 }
             }
-            else if (mode == RefChangeMode.RemoveLimitValue)
+            else if (mode == RefChangeMode.Removed)
             {
                 if (e.Source is RefInputItem item)
                 {
@@ -392,14 +392,12 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     // Display types not listed keep the previous DisplayMode.
                     switch (setting.DisplayType)
                     {
-                        case D3DDisplayTypeEnum.Grayscale:
+                        case D3DDisplayTypeEnum.Grey:
                             imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Grayscale; break;
-                        case D3DDisplayTypeEnum.Lab_A:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabA; break;
-                        case D3DDisplayTypeEnum.Lab_B:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabB; break;
-                        case D3DDisplayTypeEnum.Lab_L:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabL; break;
+                        case D3DDisplayTypeEnum.Height:
+                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Height; break;
+                        case D3DDisplayTypeEnum.Thermal:
+                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Thermal; break;
                     }
                 }
                 return imageSetting;
@@ -427,7 +425,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             {
                                 // Looks in output items first, then in common results. The cast
                                 // assumes every matching atom is an IRunAtom.
-                                var dataItem = (atom as IRunAtom).OutputItems.GetItemById(sourceId);
+                                IDataItem dataItem = (atom as IRunAtom).OutputItems.GetItemById(sourceId);
                                 if (dataItem == null)
                                 {
                                     dataItem = (atom as IRunAtom).CommonResultItems.GetItemById(sourceId);

@@ -410,7 +410,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 {
                     // The tool block is saved together with its images. The success message is
                     // shown in every case, with any error text from SaveEvrinex appended below it.
-                    _setting.SaveEvrinex(path, _setting.CogToolBlock, saveImage: true, out var errorMessage);
+                    _setting.SaveEvrinex(path, _setting.CogToolBlock, saveAll: true, out var errorMessage);
                     ServiceManager.Instance.GetService<IMessageBoxService>()
                     .ShowMessageBox(
                     _setting.Translate("InnerAtomPackge.FeatureGrabbing.ViewModel.Export.Title"),

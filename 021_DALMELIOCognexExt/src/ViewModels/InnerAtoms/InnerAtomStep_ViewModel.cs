@@ -292,7 +292,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             // selection.
             if (ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("InnerAtomStep.Delete.Title"), string.Format(TranslateHelper.Translate("InnerAtomStep.Delete.Content"), SelectedInnerAtom.CurrentAtom.DisplayName), MessageBoxButtonEnum.YesNo, true, null) == MessageBoxResultExtend.Yes)
             {
-                int index = _step.GetAtomIndex(SelectedInnerAtom.CurrentAtom);
+                var index = _step.GetAtomIndex(SelectedInnerAtom.CurrentAtom);
 
                 InnerAtomViewModelBase viewModel = SelectedInnerAtom;
                 var atom = viewModel.CurrentAtom as InnerAtomBase;

@@ -315,7 +315,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         private void OnRunCommandExecuted(object obj)
         {
-            _atom.Run();
+            _atom.Run(false);
             UpdateResultDisplay();
         }
 

@@ -32,6 +32,9 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {
     public class InnerAtom_CalibForRunMode_ViewModel : InnerAtomViewModelBase
     {
+        /// <summary>Module this view model logs under.</summary>
+        private static VPModule CurrentModule => VPModule.Calibration;
+
         /// <summary>
         ///     Key for retrieving custom calibration record
         /// </summary>

@@ -197,7 +197,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         public override void RunAtom()
         {
-            this.Atom.Run();
+            this.Atom.Run(false);
             this.Atom.TriggerToRemoveGraphic(Atom, false);
             this.Atom.TriggerToRemoveGraphic(Atom, true);
 

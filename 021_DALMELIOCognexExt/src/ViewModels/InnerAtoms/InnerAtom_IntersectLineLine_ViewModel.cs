@@ -104,7 +104,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         }
         public override void RunAtom()
         {
-            _atom.Run();
+            _atom.Run(false);
             var tool = _atom.CogTool;
             _atom.TriggerToRemoveGraphic(_atom, false);
             _atom.TriggerToRemoveGraphic(_atom, true);

@@ -330,7 +330,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             if (_atom.Status != AtomStatus.Success)
             {
                 _atom.Status = AtomStatus.Ready;
-                _atom.RaiseSettingStatusChanged();
+                _atom.RaiseSettingStatusChanged(_atom.GetSettingValidState());
                 if (DALMELIO.Core.Log.InstanceLogBase.IsErrorEnable)
                     RunningLog.ShowError("0x004F0038", Atom.Owner, _settings.ErrorText);
             }

@@ -133,7 +133,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         {
             // After the run, the fit-line tool's status decides whether results are drawn.
             _atom.Run(false, false);
-            Cognex.VisionPro.CogFitLineTool cogTool = _atom.CogTool;
+            Cognex.VisionPro.Caliper.CogFitLineTool cogTool = _atom.CogTool;
             _atom.TriggerToRemoveGraphic(_atom, false);
             _atom.TriggerToRemoveGraphic(_atom, true);
 

@@ -7,6 +7,7 @@ using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.CognexExt.UserControls;
 using DALMELIO.Core.Collections;
+using Cognex.VisionPro.Caliper;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 {
@@ -153,7 +154,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         public override void RunAtom()
         {
-            this._atom.Run();
+            this._atom.Run(false);
 
             CogFitLineTool tmpTool = this._atom.CogTool;
 

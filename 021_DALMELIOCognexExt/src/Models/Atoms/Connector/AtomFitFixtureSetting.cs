@@ -51,10 +51,10 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
         {
             // Each input element must be present, or Element returns null and the chained call
             // throws.
-            Image = CreateRefItem(ele.Element(SegImage).Element(nameof(RefItem)), null) as RefItem<ICogImage>;
-            X = CreateRefItem(ele.Element(SegX).Element(nameof(RefItem)), null) as RefItem<double>;
-            Y = CreateRefItem(ele.Element(SegY).Element(nameof(RefItem)), null) as RefItem<double>;
-            BaseLine = CreateRefItem(ele.Element(SegBaseLine).Element(nameof(RefItem)), null) as RefItem<object>;
+            Image = CreateRefItem(ele.Element(SegImage).Element("RefItem"), null) as RefItem<ICogImage>;
+            X = CreateRefItem(ele.Element(SegX).Element("RefItem"), null) as RefItem<double>;
+            Y = CreateRefItem(ele.Element(SegY).Element("RefItem"), null) as RefItem<double>;
+            BaseLine = CreateRefItem(ele.Element(SegBaseLine).Element("RefItem"), null) as RefItem<object>;
             // Older settings without these attributes fall back to an X-axis base line with
             // neither axis mirrored.
             BaseLineMode = ele.GetAttributeValue(SegBaseLineMode, BaseLineMode.AsAxisX);

@@ -162,7 +162,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
                 // This lookup repeats the one above, so it never returns null here.
                 if (currentPin == null)
                 {
-                    currentPin = standardPin.Clone() as IPinData;
+                    currentPin = (standardPin as ICloneable)?.Clone() as IPinData;
                     tolerance.Pins.Add(currentPin);
                 }
 

@@ -151,7 +151,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
         public void Deserialize(XElement xml)
         {
             Method = XmlHelper.GetAttributeValue<SearchPinMethod>(xml, SegMethod, SearchPinMethod.Blob);
-            BlobResult = XmlHelper.GetAttributeValue(xml, SegBlobResult, Connector.BlobResult.CenterOfMass);
+            BlobResult = XmlHelper.GetAttributeValue(xml, SegBlobResult, DALMELIO.Models.Base.Specific.DLSetPin.BlobResult.CenterOfMass);
             switch (Method)
             {
                 case SearchPinMethod.Blob:

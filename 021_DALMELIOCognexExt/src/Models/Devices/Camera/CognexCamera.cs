@@ -39,7 +39,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         /// </summary>
         public override void RaiseDataReceivedEvent(IImageData imageData, int index)
         {
-            var image = imageData.ToICogImage();
+            var image = IImageDataExtensions.ToICogImage(imageData);
             OnDataReceivedEvent(new DataReceivedEventArgs(
                 image, index, ReceiveDataTypeEnum.IVPImage ));
         }

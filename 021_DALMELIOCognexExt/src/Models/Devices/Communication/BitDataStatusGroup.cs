@@ -31,7 +31,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             BitItems.Add(item);
         }
 
-        public void AddRange(IEnumerable<BitDataStatusItem> items)
+        public void AddRange(params BitDataStatusItem[] items)
         {
             BitItems.AddRange(items);
         }

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Times;
 using DALMELIO.CognexExt.Models.Atoms;
+using Cognex.VisionPro.Comm;
 using DeviceBase = DALMELIO.Services.Zalnovio.Device.DeviceBase;
 
 namespace DALMELIO.CognexExt.Models.Devices.Communication
@@ -20,7 +21,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
     /// bits are kept in BitDataStatusGroup objects, card events are mirrored into those bits, and
     /// results are written in big-endian byte order.
     /// </summary>
-    public class CognexCC24 : DeviceBase, ICognexCC24
+    public class CognexCC24 : DeviceBase, ICognexCC24, IIO
     {
         private CC24Device? _cc24Device;
         private CognexCC24Setting? _setting;

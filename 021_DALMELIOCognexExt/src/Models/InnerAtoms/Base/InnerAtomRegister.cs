@@ -76,7 +76,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.Base
         /// Gives null for an unknown name. InitAtom runs before the tool info and owner links are
         /// set.
         /// </summary>
-        public static IAtom CreateInnerAtom(string name, InnerAtomStepManager manager, InnerAtomStep step)
+        public static IAtom CreateInnerAtom(string name, InnerAtomStepManager manager = null, InnerAtomStep step = null)
         {
             if (InnerAtomCreatorDict.TryGetValue(name, out InnerAtomCreator creator))
             {

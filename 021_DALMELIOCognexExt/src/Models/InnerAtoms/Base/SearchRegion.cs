@@ -5,6 +5,9 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.Base
     {
         WholeImage,
         CogRectangleAffine,
-        CogCircle
+        CogCircle,
+
+        /// <summary>No search region: the whole image is searched.</summary>
+        NULL = WholeImage
     }
 }

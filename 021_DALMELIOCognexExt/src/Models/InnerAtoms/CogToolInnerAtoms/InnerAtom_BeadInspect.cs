@@ -62,7 +62,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 settings.ErrorText = Translate("InputImageIsNull");
                 this.SetErrorInfo("0x0046000B");
 
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
 
             CogTool.Run();
@@ -72,7 +72,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             {
                 settings.ErrorText = $"{Translate("RunFailed")}: {CogTool.RunStatus.Message}";
                 this.SetErrorInfo("0x00411261", settings.ErrorText);
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
 
             int nBeadNum = 0;
@@ -88,7 +88,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 {
                     settings.ErrorText = $"{Translate("RunFailed")}: {Translate("0x00411262")}";
                     this.SetErrorInfo("0x00411262", settings.ErrorText);
-                    return (int)AtomSetResult.NG;
+                    return (int)AtomStatus.NG;
                 }
                 nBeadNum = CogTool.Result.Defects.Count;
             }
@@ -97,7 +97,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // positive count to NG.
             this.CalculateResult((double)nBeadNum);
 
-            return (int)AtomSetResult.DONE;
+            return (int)AtomStatus.OK;
         }
 
         private bool MatchDefect(CogBeadInspectTool tool, CogBeadInspectDefectTypeConstants type)

@@ -155,8 +155,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         {
             base.SetDefaultOutputItems();
 
-            AddOutputItem(OUTPUT_IMAGE, isShowInFlowChart: true, data_type: typeof(ICogImage));
-            AddOutputItem(OUTPUT_TRANSFORM, isShowInFlowChart: true, data_type: typeof(ICogTransform2D));
+            AddOutputItem(OUTPUT_IMAGE, true, typeof(ICogImage));
+            AddOutputItem(OUTPUT_TRANSFORM, true, typeof(ICogTransform2D));
         }
 
 

@@ -18,7 +18,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
     {
         public const string CreatorName = "FeatureGrabbingResult";
 
-        public new InnerAtomSetting_FeatureGrabbingResult Setting => base.Setting as InnerAtomSetting_FeatureGrabbingResult;
+        public new InnerAtomSetting_FeatureGrabbingResult Setting { get => base.Setting as InnerAtomSetting_FeatureGrabbingResult; protected set => base.Setting = value; }
 
         public override IAtom Clone()
         {

@@ -27,7 +27,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// </summary>
         protected override int DoRunCogTool()
         {
-            return (int)AtomSetResult.DONE;
+            return (int)AtomStatus.OK;
         }
 
         public override bool GetSettingValidState()

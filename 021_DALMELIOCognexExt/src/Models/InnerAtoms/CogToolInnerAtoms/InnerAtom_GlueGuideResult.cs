@@ -57,12 +57,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // then not updated.
             if (pointRefData == null)
             {
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
             var pointData = pointRefData.DataItem;
             if (pointData.Value == null)
             {
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
 
             Point pointResult = (Point)pointData.Value;
@@ -70,12 +70,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             InnerRefAtomData angleRefData = this.ManagerBlongTo.GetInnerRefAtomData(_setting.AngleOutputRefID);
             if (angleRefData == null)
             {
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
             var angleData = angleRefData.DataItem;
             if (angleData.Value == null)
             {
-                return (int)AtomSetResult.NG;
+                return (int)AtomStatus.NG;
             }
 
             ChangeOutputValueByName(SegX, pointResult.X);
@@ -85,7 +85,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // negative, e.g. -90 gives 90 but -270 gives -90.
             ChangeOutputValueByName(SegR, _setting.Rotation_180 ? ((double)angleData.Value + 180.0) % 360.0 : (double)angleData.Value);
 
-            return (int)AtomSetResult.DONE;
+            return (int)AtomStatus.OK;
         }
 
         protected override void CreateSetting()

@@ -75,7 +75,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 {
                     Console.WriteLine(TranslateHelper.Translate("InnerAtom.Errors.CogToolError"));
                     _setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.CogToolError") + " : " + CogTool.RunStatus.Message;
-                    return AtomResultStatus.FAILED;
+                    return (int)AtomStatus.NG;
                 }
                 if (CogTool.Results.Count == 0)
                 {
@@ -85,7 +85,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                     // steps referencing the fixture output get an image instead of stale data.
                     var damage = new OutputItem("0_1", "SetFixture.OutputImage", false, typeof(ICogImage), new CogImage8Grey());
                     ManagerBlongTo.RegisterInnerAtomData(Id, new InnerRefAtomData(this, null, damage, "0_1"));
-                    return AtomResultStatus.FAILED;
+                    return (int)AtomStatus.NG;
                 }
             }
             catch (Exception ex)
@@ -95,7 +95,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                     RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.Window, GetType().Name, Owner, "0x004F0031", ex.ToString());
                 }
                 _setting.ErrorText = TranslateHelper.Translate(ex.Message);
-                return AtomResultStatus.FAILED;
+                return (int)AtomStatus.NG;
             }
 
             try
@@ -116,7 +116,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                         RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.Window, GetType().Name, Owner, "0x004F0032", _fixture.RunStatus.Message);
                     }
                     _setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.PMAlign.FixtureError");
-                    return AtomResultStatus.FAILED;
+                    return (int)AtomStatus.NG;
                 }
                 var output = new OutputItem("0_1", "SetFixture.OutputImage", false, typeof(ICogImage), _fixture.OutputImage);
                 ManagerBlongTo.RegisterInnerAtomData(Id, new InnerRefAtomData(this, null, output, "0_1"));
@@ -132,9 +132,9 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                     RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.Window, GetType().Name, Owner, "0x004F0033", ex.ToString());
                 }
                 _setting.ErrorText = TranslateHelper.Translate(ex.Message);
-                return AtomResultStatus.FAILED;
+                return (int)AtomStatus.NG;
             }
-            return AtomResultStatus.SUCCEEDED;
+            return (int)AtomStatus.OK;
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             //  先清除一次输出
             ChangeOutputValueByName(OUTPUT_LINE, null);
             ChangeOutputValueByName(OUTPUT_ANGLE, null);
-            int result = AtomResultStatus.SUCCEEDED;
+            int result = (int)AtomStatus.OK;
 
             CogLine Segment1;
             System.Windows.Point Point = default(System.Windows.Point);
@@ -62,7 +62,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 if (!GetLineData(Setting.Segment, out Segment1, out error))
                 {
                     Setting.ErrorText = Infrastructure.Utilities.TranslateHelper.Translate("InnerAtom.Errors.Segment1.IsNull");
-                    result = AtomResultStatus.FAILED;
+                    result = (int)AtomStatus.NG;
                 }
 
                 // 获取Pnt
@@ -72,7 +72,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 if (objPoint == null)
                 {
                     Setting.ErrorText = Infrastructure.Utilities.TranslateHelper.Translate("InnerAtom.Errors.Point1.IsNull");
-                    result = AtomResultStatus.FAILED;
+                    result = (int)AtomStatus.NG;
                 }
                 else
                 {
@@ -82,7 +82,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 }
 
                 //  结果有效性校验
-                if (result == AtomResultStatus.SUCCEEDED)
+                if (result == (int)AtomStatus.OK)
                 {
                     CogLine line = new CogLine();
                     // Only the rotation is copied, so the result is parallel to the source, and
@@ -101,7 +101,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             catch (Exception ex)
             {
                 Setting.ErrorText = ex.ToString();
-                result = AtomResultStatus.FAILED;
+                result = (int)AtomStatus.NG;
             }
 
             return result;

@@ -10,6 +10,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using DALMELIO.Models.Base.Specific;
 
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
@@ -139,7 +140,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
         {
             // Only value edits and reference selection rebuild the display. Other change modes
             // leave it as it is.
-            if (mode == RefChangeMode.SetValue || mode == RefChangeMode.SelectRefItem)
+            if (mode == RefChangeMode.Value || mode == RefChangeMode.SourceId)
             {
                 ICogRecord InputData = (Atom as AtomFitFixture).CreateRecord();
                 RecordDisplayHost.InstanceUsedByAtomFitFixture.SetRecord(InputData, Atom as IAtomCog, null);

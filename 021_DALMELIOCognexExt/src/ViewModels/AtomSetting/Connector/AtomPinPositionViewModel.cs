@@ -270,7 +270,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
 
         private void OnRefreshCommandExecuted(object obj)
         {
-            Atom.Run();
+            Atom.Run(false);
         }
 
         /// <summary>

@@ -27,6 +27,7 @@ using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
 using Cognex.VisionPro.Implementation;
 using DALMELIO.Core.CustomEventArgs;
+using DALMELIO.Core.Serialization;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Guide
 {

@@ -38,7 +38,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
                     (this.Atom.Setting as InnerAtomGlueSettingBase).Max = value;
                     // The run comes before the notifications, so the bound Result reads the output
                     // of the new limit.
-                    this.Atom.Run();
+                    this.Atom.Run(false);
                     RaisePropertyChanged("Max");
                     RaisePropertyChanged("Result");
                 }
@@ -54,7 +54,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
                 if (this.Min != value)
                 {
                     (this.Atom.Setting as InnerAtomGlueSettingBase).Min = value;
-                    this.Atom.Run();
+                    this.Atom.Run(false);
                     RaisePropertyChanged("Min");
                     RaisePropertyChanged("Result");
                 }
@@ -69,7 +69,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
                 if (this.MaxEnabled != value)
                 {
                     (this.Atom.Setting as InnerAtomGlueSettingBase).MaxEnabled = value;
-                    this.Atom.Run();
+                    this.Atom.Run(false);
                     RaisePropertyChanged("MaxEnabled");
                     RaisePropertyChanged("Result");
                 }
@@ -84,7 +84,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
                 if (this.MinEnabled != value)
                 {
                     (this.Atom.Setting as InnerAtomGlueSettingBase).MinEnabled = value;
-                    this.Atom.Run();
+                    this.Atom.Run(false);
                     RaisePropertyChanged("MinEnabled");
                     RaisePropertyChanged("Result");
                 }
@@ -107,7 +107,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
                 if (this.AsAbs != value)
                 {
                     (this.Atom.Setting as InnerAtomGlueSettingBase).AsAbs = value;
-                    this.Atom.Run();
+                    this.Atom.Run(false);
                     RaisePropertyChanged("AsAbs");
                     RaisePropertyChanged("Result");
                 }

@@ -112,7 +112,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
 
         public virtual void RunAtom()
         {
-            this.Atom.Run();
+            this.Atom.Run(false);
             AtomStatus = CurrentAtom.Status;
             ErrorText = Atom.Setting is InnerAtomInputSettingBase inputSetting ? inputSetting.ErrorText : null;
         }

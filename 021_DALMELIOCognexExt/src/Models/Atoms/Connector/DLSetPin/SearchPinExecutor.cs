@@ -767,7 +767,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                         if (_setting.LabelGraphicMode != PinLabelMode.None)
                         {
                             if (_setting.LabelGraphicMode == PinLabelMode.All
-                                || (_setting.LabelGraphicMode == PinLabelMode.HeadAndTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
+                                || (_setting.LabelGraphicMode == PinLabelMode.HeadTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
                             {
                                 var pinNameGraphic = CreateLabelGraphic(pin);
                                 pinNameGraphic.SelectedSpaceName = _setting.PMAlignSpaceName;
@@ -838,10 +838,10 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                         if (_setting.LabelGraphicMode != PinLabelMode.None)
                         {
                             if (_setting.LabelGraphicMode == PinLabelMode.All
-                                || (_setting.LabelGraphicMode == PinLabelMode.HeadAndTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
+                                || (_setting.LabelGraphicMode == PinLabelMode.HeadTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
                             {
                                 double x = 0, y = 0;
-                                transform.Transform(pin.ROI.CenterX - pin.ROI.Width / 2, pin.ROI.CenterY - pin.ROI.Height / 2, ref x, ref y);
+                                transform.Transform(pin.ROI.CenterX - pin.ROI.Width / 2, pin.ROI.CenterY - pin.ROI.Height / 2, out x, out y);
                                 var label = new VPLabel
                                 {
                                     Text = pin.Name,

@@ -19,6 +19,7 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific.DLSetPin;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
 {
@@ -281,7 +282,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                             if (blobResults.Count > 0)
                             {
                                 // Only the first blob returned is used, whatever the count.
-                                if (pin.Params.BlobResult == BlobCenterType.CenterOfMass)
+                                if (pin.Params.BlobResult == DALMELIO.Models.Base.Specific.DLSetPin.BlobResult.CenterOfMass)
                                 {
                                     result.X.RawValue = blobResults[0].CenterOfMassX;
                                     result.Y.RawValue = blobResults[0].CenterOfMassY;

@@ -16,6 +16,7 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using NavigateStepType = DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.NavigateStepType;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {

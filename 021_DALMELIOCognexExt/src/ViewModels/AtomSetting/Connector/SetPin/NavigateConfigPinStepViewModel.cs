@@ -1,4 +1,5 @@
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
+using NavigateStepType = DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.NavigateStepType;
 
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin

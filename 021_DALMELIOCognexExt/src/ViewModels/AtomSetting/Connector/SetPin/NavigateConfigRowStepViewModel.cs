@@ -3,6 +3,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Infrastructure.Utilities;
+using NavigateStepType = DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.NavigateStepType;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {

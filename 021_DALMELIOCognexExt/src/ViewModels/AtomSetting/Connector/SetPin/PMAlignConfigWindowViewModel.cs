@@ -45,7 +45,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 RaisePropertyChanged(nameof(PatternName));
                 //Update
                 var pattern = Setting.GetPMAlignPattern(value);
-                InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern = pattern;
+                PMAlignEditor.InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern = pattern;
             }
         }
         #endregion ===== Properties ====
@@ -94,7 +94,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             // Saves whatever is in the editor now. The list is refreshed before selecting the name
             // so it is already in PatternNames; selecting it then loads the saved pattern back
             // into the editor.
-            Setting.SavePMAlignPattern(patternName, InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern);
+            Setting.SavePMAlignPattern(patternName, PMAlignEditor.InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern);
             RaisePropertyChanged(nameof(PatternNames));
             PatternName = patternName;
         }

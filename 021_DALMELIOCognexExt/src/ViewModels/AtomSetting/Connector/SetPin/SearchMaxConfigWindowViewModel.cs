@@ -46,7 +46,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 RaisePropertyChanged(nameof(PatternName));
                 //Update
                 var pattern = Setting.GetSearchMaxPattern(value);
-                InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern = pattern;
+                SearchMaxEditor.InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern = pattern;
             }
         }
         #endregion ===== Properties ====
@@ -94,7 +94,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
         {
             // Persists the editor's current pattern, refreshes the name list so the new name is
             // listed, then selects it, which reloads that pattern into the editor.
-            Setting.SaveSearchMaxPattern(patternName, InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern);
+            Setting.SaveSearchMaxPattern(patternName, SearchMaxEditor.InstanceUsedByAtomSetPin.EditorControl.Subject.Pattern);
             RaisePropertyChanged(nameof(PatternNames));
             PatternName = patternName;
         }

@@ -48,7 +48,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 
             // Set before InitializeItems because that method ends by selecting the input image
             // step, and the switch mode has to be in place by then.
-            this.StepSwitchMode = StepSwitchMode.CurrentUncheck;
+            this.StepSwitchMode = StepSwitchMode.Direct;
 
             //初始化导航条中的各个步骤
             InitializeItems();

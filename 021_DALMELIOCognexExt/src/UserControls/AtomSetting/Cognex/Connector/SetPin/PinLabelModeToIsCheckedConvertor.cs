@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows;
 using System.Windows.Data;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
 {

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Media;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
+using DALMELIO.Models.Base.Specific.DLSetPin;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
 {

@@ -7,6 +7,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 
 using DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin;
+using ResizeDirection = DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.ResizeDirection;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
 {
