@@ -576,10 +576,7 @@ namespace DALMELIO.CognexExt
 
                 // Services are registered before InitializeTypes and the info service's
                 // Initialize, so both can already look them up.
-                ServiceManager.Instance.RegisterService(typeof(ICogService), new CogService());
-                ServiceManager.Instance.RegisterService(typeof(ICogRecordControlService), new CogRecordControlService());
-                ServiceManager.Instance.RegisterService(typeof(ICognexInfoService), new CognexInfoService());
-                ServiceManager.Instance.RegisterService(typeof(ICogDLSetPinService), new CogDLSetPinService());
+                RegisterServices();
 
                 var typeService = ServiceManager.Instance.GetService<ITypeService>();
                 InitializeTypes();
@@ -641,6 +638,19 @@ namespace DALMELIO.CognexExt
             var hashType = typeof(HashSet<>).MakeGenericType(type);
             typeService.RegisterType(hashType.TypeToString(), hashType);
         }
+        /// <summary>
+        /// The plugin's services. They are made in their own method, which runs only once the licence
+        /// check has passed, so Initialize itself also runs where their display controls' UI
+        /// framework is absent (the tests, under Mono).
+        /// </summary>
+        private static void RegisterServices()
+        {
+            ServiceManager.Instance.RegisterService(typeof(ICogService), new CogService());
+            ServiceManager.Instance.RegisterService(typeof(ICogRecordControlService), new CogRecordControlService());
+            ServiceManager.Instance.RegisterService(typeof(ICognexInfoService), new CognexInfoService());
+            ServiceManager.Instance.RegisterService(typeof(ICogDLSetPinService), new CogDLSetPinService());
+        }
+
         /// <summary>
         /// Job manager is stopped before the toolkit is shut down, since the jobs run on the
         /// toolkit. Errors while stopping jobs are swallowed so that Shutdown is always attempted.

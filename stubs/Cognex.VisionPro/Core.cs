@@ -396,9 +396,9 @@ namespace Cognex.VisionPro
     }
 
     /// <summary>A list of records, in order, also found by key.</summary>
-    public interface ICogRecords : IEnumerable<ICogRecord>
+    public interface ICogRecords : IEnumerable<ICogRecord>, ICollection
     {
-        int Count { get; }
+        new int Count { get; }
         ICogRecord this[int index] { get; }
         ICogRecord this[string recordKey] { get; }
         bool ContainsKey(string recordKey);
@@ -439,6 +439,12 @@ namespace Cognex.VisionPro
         public IEnumerator<ICogRecord> GetEnumerator() => _records.GetEnumerator();
 
         IEnumerator IEnumerable.GetEnumerator() => _records.GetEnumerator();
+
+        void ICollection.CopyTo(Array array, int index) => ((ICollection)_records).CopyTo(array, index);
+
+        bool ICollection.IsSynchronized => false;
+
+        object ICollection.SyncRoot => ((ICollection)_records).SyncRoot;
     }
 
     /// <summary>A list of names.</summary>

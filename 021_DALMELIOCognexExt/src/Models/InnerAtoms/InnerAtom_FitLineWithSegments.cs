@@ -52,9 +52,9 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
             this.ChangeOutputValueByName(OUTPUT_ANGLE,null);
 
 
-            // Result codes here are 3 for a good run and 4 for any failure; DoRun casts them
-            // straight to AtomStatus.
-            var result = 3;
+            // Result codes here are the engine's Successful for a good run and Failed for any
+            // failure; DoRun casts them straight to AtomStatus.
+            var result = (int)AtomStatus.Successful;
             try
             {
                 var tool = CogTool;
@@ -82,7 +82,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                     else
                     {
                         Setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.SegmentPoints.IsNull");
-                        return 4;
+                        return (int)AtomStatus.Failed;
                     }
                 }
 
@@ -90,7 +90,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                 {
 
                     Setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.Image.IsNull");
-                    result = 4;
+                    result = (int)AtomStatus.Failed;
                 }
                 else
                 {
@@ -115,20 +115,20 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                         else
                         {
                             Setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.Line.IsNull");
-                            result = 4;
+                            result = (int)AtomStatus.Failed;
                         }
                     }
                     else
                     {
                         Setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.CogToolError");
-                        result = 4;
+                        result = (int)AtomStatus.Failed;
                     }
                 }
             }
             catch (Exception ex)
             {
                 Setting.ErrorText = ex.ToString();
-                result = 4;
+                result = (int)AtomStatus.Failed;
             }
 
             return result;

@@ -54,8 +54,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         {
             base.DoRun();
 
-            // The integer from the tool run is cast straight to AtomStatus. In this file 3 means
-            // success and 4 means failure.
+            // The integer from the tool run is cast straight to AtomStatus: the run returns the
+            // engine's Successful or Failed.
             return (AtomStatus)RunCogTool();
         }
 
@@ -75,7 +75,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (CogTool.InputImage is null)
             {
                 SetErrorInfo("0x0046000B");
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // Both referenced inputs must exist before they are read, because the casts and
@@ -83,12 +83,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (!ManagerBlongTo.ContainsInnerAtomData(setting.PointId))
             {
                 SetErrorInfo("0x00411283", Translate("PointNotConfig"));
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             if (!ManagerBlongTo.ContainsInnerAtomData(setting.LineId))
             {
                 SetErrorInfo("0x00411284", Translate("LineNotConfig"));
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // The point input must hold a System.Windows.Point, or the cast throws.
@@ -119,7 +119,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (CogTool.RunStatus.Result != CogToolResultConstants.Accept)
             {
                 SetErrorInfo("0x00411282", Translate("RunFailed") + ": " + CogTool.RunStatus.Message);
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             var result = CogTool.Distance;
@@ -161,7 +161,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             CalculateResult(result);
 
             // Success.
-            return 3;
+            return (int)AtomStatus.Successful;
         }
 
         /// <summary>

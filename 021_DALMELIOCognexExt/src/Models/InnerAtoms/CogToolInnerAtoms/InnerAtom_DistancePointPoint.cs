@@ -54,8 +54,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         {
             base.DoRun();
 
-            // The integer from the tool run is cast straight to AtomStatus. In this file 3 means
-            // success and 4 means failure.
+            // The integer from the tool run is cast straight to AtomStatus: the run returns the
+            // engine's Successful or Failed.
             return (AtomStatus)RunCogTool();
         }
 
@@ -73,7 +73,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (CogTool.InputImage is null)
             {
                 SetErrorInfo("0x0046000B");
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // Both point inputs must exist before they are read, because the casts below do not
@@ -81,12 +81,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (!ManagerBlongTo.ContainsInnerAtomData(setting.Point1Id))
             {
                 SetErrorInfo("0x00411270", Translate("Point1NotConfig"));
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             if (!ManagerBlongTo.ContainsInnerAtomData(setting.Point2Id))
             {
                 SetErrorInfo("0x00411271", Translate("Point2NotConfig"));
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // Both inputs must hold a System.Windows.Point, or the cast throws.
@@ -105,7 +105,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (CogTool.RunStatus.Result != CogToolResultConstants.Accept)
             {
                 SetErrorInfo("0x00411272", Translate("RunFailed") + ": " + CogTool.RunStatus.Message);
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             var result = CogTool.Distance;
@@ -124,7 +124,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // Success.
             CalculateResult(result);
 
-            return 3;
+            return (int)AtomStatus.Successful;
         }
 
         /// <summary>

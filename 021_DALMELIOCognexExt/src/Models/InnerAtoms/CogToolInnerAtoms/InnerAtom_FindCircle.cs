@@ -117,7 +117,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 _setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.CogToolError");
                 // A rejected tool run returns the same code as a run that finds no circle; only
                 // the error text differs.
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             var circle = tool.Results.GetCircle();
@@ -125,11 +125,11 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             {
                 ChangeOutputValueByName(OUTPUT_CENTER, new System.Windows.Point(circle.CenterX, circle.CenterY));
                 ChangeOutputValueByName(OUTPUT_CIRCLE, circle);
-                return 3;
+                return (int)AtomStatus.Successful;
             }
 
             _setting.ErrorText = TranslateHelper.Translate("InnerAtom.Errors.Circle.IsNull");
-            return 4;
+            return (int)AtomStatus.Failed;
         }
 
         public override List<GraphicInfo> GetInteractiveGraphics()

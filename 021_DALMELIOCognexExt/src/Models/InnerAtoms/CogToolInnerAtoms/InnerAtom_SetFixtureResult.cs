@@ -74,12 +74,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // A missing reference or a null value returns 4. No error info is set here.
             if (pointerThings == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             var pointPointer = pointerThings.DataItem;
             if (pointPointer.Value == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // The point input must hold a System.Windows.Point. It becomes the origin of the new
@@ -89,12 +89,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             var linePointer = ManagerBlongTo.GetInnerRefAtomData(_setting.LineOutputRefID);
             if (linePointer == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             var linePointer2 = linePointer.DataItem;
             if (linePointer2.Value == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // The line input must be a CogLine. A CogLineSegment would fail this cast.
@@ -122,7 +122,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             Transform = tr;
 
             OutputItems.SetValueByName(SegResult, tr);
-            return 3;
+            return (int)AtomStatus.Successful;
         }
 
         /// <summary>

@@ -1,0 +1,104 @@
+using System.Windows;
+using Cognex.VisionPro;
+using DALMELIO.CognexExt.Models.InnerAtoms;
+using DALMELIO.CognexExt.Models.InnerAtoms.Base;
+using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Procedure;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.CognexExt.Tests
+{
+    /// <summary>
+    /// A feature atom's inner steps: a point-to-point distance step of a step manager, computing from
+    /// the points registered with the manager (as the steps before it publish them), run as the
+    /// engine runs atoms.
+    /// </summary>
+    public class InnerStepTests
+    {
+        private readonly InnerAtomStepManager _manager = new InnerAtomStepManager(null);
+        private readonly InnerAtomStep _step;
+
+        public InnerStepTests()
+        {
+            _ = Engine.Instance;
+            _manager.CogImage = new CogImage8Grey(64, 48);
+            _step = new InnerAtomStep(null, "Measure", _manager);
+            _manager.AddStep(_step);
+
+            // The points an earlier step found, published under "<atom id>_<output name>".
+            var finder = new Mock<IAtom>();
+            finder.Setup(a => a.Id).Returns("Finder");
+            Publish(finder.Object, "P1", new Point(1, 2));
+            Publish(finder.Object, "P2", new Point(4, 6));
+        }
+
+        private void Publish(IAtom atom, string name, object value)
+        {
+            var item = new OutputItem(atom.Id + "_" + name, name, true, value.GetType(), value);
+            _manager.RegisterInnerAtomData(item.Id, new InnerRefAtomData(atom, null, item));
+        }
+
+        private InnerAtom_DistancePointPoint NewDistanceStep(string point1, string point2, DistancePointPointMode mode)
+        {
+            var atom = new InnerAtom_DistancePointPoint();
+            atom.InitAtom(null, 0);
+            atom.ManagerBlongTo = _manager;
+            atom.StepBlongTo = _step;
+            var setting = (InnerAtomSetting_DistancePointPoint)atom.Setting;
+            setting.Point1Id = point1;
+            setting.Point2Id = point2;
+            setting.Mode = mode;
+            return atom;
+        }
+
+        [Theory]
+        [InlineData(DistancePointPointMode.XY, 5.0)]
+        [InlineData(DistancePointPointMode.X, 3.0)]
+        [InlineData(DistancePointPointMode.Y, 4.0)]
+        public void DistanceStep_ComputesFromTheGivenPoints_AlongTheAxesItsModeNames(DistancePointPointMode mode, double expected)
+        {
+            var atom = NewDistanceStep("Finder_P1", "Finder_P2", mode);
+
+            Assert.True(atom.Run(false));
+            Assert.Equal(expected, (double)atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegValue), 9);
+            // Within the default limits (-9999.999 to 9999.999).
+            Assert.Equal(true, atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegResult));
+            Assert.Equal($"{expected}, OK;", atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegOKNGString));
+        }
+
+        [Fact]
+        public void DistanceStep_JudgesTheDistanceAgainstItsLimits()
+        {
+            var atom = NewDistanceStep("Finder_P1", "Finder_P2", DistancePointPointMode.XY);
+            var setting = (InnerAtomSetting_DistancePointPoint)atom.Setting;
+            setting.Max = 4.5;
+
+            Assert.True(atom.Run(false));
+            Assert.Equal(false, atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegResult));
+            Assert.Equal("5, NG;", atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegOKNGString));
+
+            setting.Max = 5.0;
+            Assert.True(atom.Run(false));
+            Assert.Equal(true, atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegResult));
+
+            // With neither limit on, the step measures without judging.
+            setting.MinEnabled = false;
+            setting.MaxEnabled = false;
+            Assert.True(atom.Run(false));
+            Assert.Null(atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegResult));
+            Assert.Equal("5, NULL;", atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegOKNGString));
+        }
+
+        [Fact]
+        public void DistanceStep_FailsWhenAPointIsNotGiven()
+        {
+            var atom = NewDistanceStep("Finder_P1", "Finder_P3", DistancePointPointMode.XY);
+
+            Assert.False(atom.Run(false));
+            Assert.Equal(0x00411271, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+        }
+    }
+}
