@@ -16,14 +16,9 @@ using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Task;
-using DALMELIO.Models.ViewModels;
-using DALMELIO.Models.ViewModels.ScriptManager;
 using DALMELIO.Presentation.ViewModels;
-using DALMELIO.Presentation.ViewModels.ScriptManager;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Services.Zalnovio.Task;
 using IBitmap = DALMELIO.Core.IBitmap;
 using Path = System.IO.Path;
 using PixelFormat = DALMELIO.Core.PixelFormat;
@@ -210,6 +205,12 @@ namespace DALMELIO.PythonScript
             Setting = AtomSetting;
             LoadDefaultTemplate();
 
+            AtomSetting.AtomId = Id;
+        }
+
+        // A loaded atom takes back its saved id: its script file is named after that id.
+        protected override void OnSetId()
+        {
             AtomSetting.AtomId = Id;
         }
 

@@ -6,17 +6,13 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
-using DALMELIO.Algorithm.Wrapper.HalconWrapper;
-using DALMELIO.Algorithm.Wrapper.HalconWrapper.Atom;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.Enums;
 using DALMELIO.HalconTools.Models;
 using DALMELIO.HalconTools.UserControls;
-using DALMELIO.HalconTools.UserControls.Atom.EngineExcutor;
 using DALMELIO.HalconTools.ViewModels.Atom.EngineExcutor;
 using DALMELIO.HalconTools.ViewModels.HalconEngineExcutor;
-using DALMELIO.HalconTools.ViewModels.OutputItemEditor;
 using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Infrastructure.Interfaces;
@@ -417,8 +413,8 @@ namespace DALMELIO.HalconTools.ViewModels.HalconEngineExcutor
         }
         private void PrepareEditoInputAndOutputs()
         {
-            InputObjectItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputObjectItemConfigs, null, DataSource.AtomInputObject);
-            InputTupleItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputTupleItemConfigs, null, DataSource.AtomInputObject);
+            InputObjectItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputObjectItemConfigs, null, DataSource.Atom);
+            InputTupleItemConfigsViewModel = new AtomRefInputItemCollectionControlViewModel(myAtom, mySetting.InputTupleItemConfigs, null, DataSource.Atom);
             // Recommended types come from the values last produced by the atom, so outputs never
             // produced get no recommendation.
             foreach (var item in OutputTupleItemConfigsViewModel)
