@@ -9,7 +9,6 @@ using System.Windows;
 using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
-using DALMELIO.CognexExt.Models.Atoms.Glue;
 using DALMELIO.CognexExt.Models.Atoms.Guide.CheckBordCalibration;
 using DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing;
 using DALMELIO.CognexExt.Models.Atoms.RecordToBitmap;
@@ -44,6 +43,7 @@ using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
+using DALMELIO.CognexExt.Models.Atoms.Glue;
 using CogSDK = Cognex;
 
 namespace DALMELIO.CognexExt
@@ -158,7 +158,7 @@ namespace DALMELIO.CognexExt
                         // The edit controls are WPF controls, so they must be built on the main
                         // dispatcher; Background priority keeps this out of the way of startup
                         // work.
-                        ServiceManager.MainDispatcher.BeginInvoke(System.Windows.Threading.VDispatcherPriority.Background, new Action(() =>
+                        ServiceManager.MainDispatcher.BeginInvoke(DALMELIO.Core.VDispatcherPriority.Background, new Action(() =>
                         {
                             new CogSegmentEditV2();
                             new CogClassifyEditV2();
@@ -288,14 +288,14 @@ namespace DALMELIO.CognexExt
                 atomService.RegisterCreator("Connector.SetLocationSpec", (s) => { return new AtomPinPosition(); });
                 atomService.RegisterCreator("Cognex.LabelGraphics", (s) => { return new AtomLabelGraphics(); });
                 atomService.RegisterCreator("CommonIO.CognexCommCardNotify", (s) => { return new AtomCognexCommCardNotify(); });
-                AtomZmapToImage.Register(ZmapToImageConvertType.VPX, new ZmapToImageConverter_CogImage16Range());
+                AtomZmapToImage.Register(ZmapToImageConvertType.CogImage16Range, new ZmapToImageConverter_CogImage16Range());
 
                 var specificDeviceManager = ServiceManager.Instance.GetService<IDeviceFactoryManager>();
                 var cameraCognexCamera = "Camera.Cognex";
                 specificDeviceManager.RegisterCreator(cameraCognexCamera, (s) => { return new CognexCamera(); });
                 // The Cognex camera counts as available only when CognexCameraHelper reports an
                 // installed driver.
-                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.Cognex, d => CognexCameraHelper.HasDriver);
+                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.CameraCognex, d => CognexCameraHelper.HasDriver);
                 specificDeviceManager.DeviceVMCreatorFactory.RegisterViewModelCreator(
                     typeof(CognexCamera),
                     (device) =>
@@ -307,7 +307,7 @@ namespace DALMELIO.CognexExt
                 specificDeviceManager.RegisterCreator(deviceCognexCC24, (s) => { return new CognexCC24(); });
                 // The communication card needs no driver check and is always reported as
                 // available.
-                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.NetCommCardBasic, d => true);
+                specificDeviceManager.DeviceDriverManager.Register(DALMELIO.Models.Base.Specific.Device.DeviceTypeEnum.CommunicationCognexCC24, d => true);
                 specificDeviceManager.DeviceVMCreatorFactory.RegisterViewModelCreator(
                     typeof(CognexCC24),
                     (device) =>
@@ -568,7 +568,7 @@ namespace DALMELIO.CognexExt
                 // apart from other plugins'.
                 resInfluence.AddPluginResources(Name, new List<Uri>
                 {
-                    new Uri("pack://application:,,,/VP.CognexExt;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute)
+                    new Uri("pack://application:,,,/DALMELIO.CognexExt;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute)
                 });
                 record.Step();
                 #endregion
@@ -576,10 +576,7 @@ namespace DALMELIO.CognexExt
 
                 // Services are registered before InitializeTypes and the info service's
                 // Initialize, so both can already look them up.
-                ServiceManager.Instance.RegisterService(typeof(ICogService), new CogService());
-                ServiceManager.Instance.RegisterService(typeof(ICogRecordControlService), new CogRecordControlService());
-                ServiceManager.Instance.RegisterService(typeof(ICognexInfoService), new CognexInfoService());
-                ServiceManager.Instance.RegisterService(typeof(ICogDLSetPinService), new CogDLSetPinService());
+                RegisterServices();
 
                 var typeService = ServiceManager.Instance.GetService<ITypeService>();
                 InitializeTypes();
@@ -641,6 +638,19 @@ namespace DALMELIO.CognexExt
             var hashType = typeof(HashSet<>).MakeGenericType(type);
             typeService.RegisterType(hashType.TypeToString(), hashType);
         }
+        /// <summary>
+        /// The plugin's services. They are made in their own method, which runs only once the licence
+        /// check has passed, so Initialize itself also runs where their display controls' UI
+        /// framework is absent (the tests, under Mono).
+        /// </summary>
+        private static void RegisterServices()
+        {
+            ServiceManager.Instance.RegisterService(typeof(ICogService), new CogService());
+            ServiceManager.Instance.RegisterService(typeof(ICogRecordControlService), new CogRecordControlService());
+            ServiceManager.Instance.RegisterService(typeof(ICognexInfoService), new CognexInfoService());
+            ServiceManager.Instance.RegisterService(typeof(ICogDLSetPinService), new CogDLSetPinService());
+        }
+
         /// <summary>
         /// Job manager is stopped before the toolkit is shut down, since the jobs run on the
         /// toolkit. Errors while stopping jobs are swallowed so that Shutdown is always attempted.

@@ -17,8 +17,14 @@ namespace Cognex.VisionPro
     /// beside a record display, and a status bar. It hosts one tool as its subject and passes the
     /// subject's Changed events to SubjectValuesChanged on the control's thread.
     /// </summary>
+    /// <summary>Base of the library's edit controls.</summary>
     [ToolboxItem(false)]
-    public class CogToolEditControlBaseV2 : UserControl, ISupportInitialize
+    public class CogEditControlBaseV2 : UserControl
+    {
+    }
+
+    [ToolboxItem(false)]
+    public class CogToolEditControlBaseV2 : CogEditControlBaseV2, ISupportInitialize
     {
         protected StatusBar sbrStatus;
         protected StatusBarPanel sbpIcon;
@@ -27,15 +33,18 @@ namespace Cognex.VisionPro
         protected StatusBarPanel sbpProcessingTime;
         protected StatusBarPanel sbpTotalTime;
         protected ToolBar tbrButtons;
+        protected ToolBarButton tbbRun;
+        protected ToolBarButton tbbLoop;
         protected ToolBarButton tbbElectric;
         protected ToolBarButton tbbOpen;
         protected ToolBarButton tbbSave;
         protected ToolBarButton tbbSaveAs;
+        protected ToolBarButton tbbReset;
         protected ImageList imlButtons;
         protected SplitContainer mainSplitContainer;
         protected TabControl tabControl;
         protected TabPage tpgSettings;
-        protected CogRecordDisplay mCogRecordsDisplay;
+        protected CogRecordsDisplay mCogRecordsDisplay;
         protected Label lblControlState;
 
         private readonly bool _subjectIsUnique;
@@ -52,12 +61,15 @@ namespace Cognex.VisionPro
         {
             _subjectIsUnique = subjectIsUnique;
             imlButtons = new ImageList();
+            tbbRun = new ToolBarButton { Name = "tbbRun", Text = "Run" };
+            tbbLoop = new ToolBarButton { Name = "tbbLoop", Text = "Loop", Style = ToolBarButtonStyle.ToggleButton };
             tbbElectric = new ToolBarButton { Name = "tbbElectric", Text = "Electric", Style = ToolBarButtonStyle.ToggleButton };
             tbbOpen = new ToolBarButton { Name = "tbbOpen", Text = "Open" };
             tbbSave = new ToolBarButton { Name = "tbbSave", Text = "Save" };
             tbbSaveAs = new ToolBarButton { Name = "tbbSaveAs", Text = "Save As" };
+            tbbReset = new ToolBarButton { Name = "tbbReset", Text = "Reset" };
             tbrButtons = new ToolBar { Dock = DockStyle.Top, ImageList = imlButtons, Appearance = ToolBarAppearance.Flat };
-            tbrButtons.Buttons.AddRange(new[] { tbbElectric, tbbOpen, tbbSave, tbbSaveAs });
+            tbrButtons.Buttons.AddRange(new[] { tbbRun, tbbLoop, tbbElectric, tbbOpen, tbbSave, tbbSaveAs, tbbReset });
             tbrButtons.ButtonClick += tbrButtons_ButtonClick;
 
             sbpIcon = new StatusBarPanel { AutoSize = StatusBarPanelAutoSize.Contents };
@@ -71,7 +83,7 @@ namespace Cognex.VisionPro
             tpgSettings = new TabPage("Settings") { Name = "tpgSettings" };
             tabControl = new TabControl { Dock = DockStyle.Fill, Name = "tabControl" };
             tabControl.Controls.Add(tpgSettings);
-            mCogRecordsDisplay = new CogRecordDisplay { Dock = DockStyle.Fill, Name = "mCogRecordsDisplay" };
+            mCogRecordsDisplay = new CogRecordsDisplay { Dock = DockStyle.Fill, Name = "mCogRecordsDisplay" };
             mainSplitContainer = new SplitContainer { Dock = DockStyle.Fill, Name = "mainSplitContainer" };
             mainSplitContainer.Panel1.Controls.Add(tabControl);
             mainSplitContainer.Panel2.Controls.Add(mCogRecordsDisplay);
@@ -138,7 +150,11 @@ namespace Cognex.VisionPro
 
         protected virtual void tbrButtons_ButtonClick(object sender, ToolBarButtonClickEventArgs e)
         {
-            if (e.Button == tbbOpen)
+            if (e.Button == tbbRun)
+            {
+                _subject?.Run();
+            }
+            else if (e.Button == tbbOpen)
             {
                 using (var dialog = new OpenFileDialog())
                 {
@@ -181,7 +197,7 @@ namespace Cognex.VisionPro
             sbpStatusCode.Text = status == null ? "" : status.Result.ToString();
             sbpStatusMessage.Text = status == null ? "" : status.Message;
             sbpProcessingTime.Text = status == null ? "" : status.ProcessingTime.ToString("0.0") + " ms";
-            if (_subject is CogToolBase tool) mCogRecordsDisplay.Record = tool.LastRunRecord;
+            if (_subject is CogToolBase tool) mCogRecordsDisplay.Subject = tool.LastRunRecord;
         }
 
         public void BeginInit()
@@ -241,19 +257,10 @@ namespace Cognex.VisionPro
         }
     }
 
-    /// <summary>Shows one record: its image and graphics in a display.</summary>
-    public class CogRecordDisplay : UserControl
+    /// <summary>Shows one record: its image and graphics, as the display it is.</summary>
+    public class CogRecordDisplay : CogDisplay
     {
         private ICogRecord _record;
-
-        public CogRecordDisplay()
-        {
-            Display = new CogDisplay { Dock = DockStyle.Fill };
-            Controls.Add(Display);
-        }
-
-        [Browsable(false)]
-        public CogDisplay Display { get; }
 
         /// <summary>The object the record belongs to.</summary>
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -269,19 +276,50 @@ namespace Cognex.VisionPro
             set
             {
                 _record = value;
-                Display.StaticGraphics.Clear();
-                Display.InteractiveGraphics.Clear();
+                StaticGraphics.Clear();
+                InteractiveGraphics.Clear();
                 ICogRecord shown = value;
                 if (value != null && SelectedRecordKey != null)
                     foreach (ICogRecord sub in value.SubRecords)
                         if (SelectedRecordKey.EndsWith(sub.RecordKey)) shown = sub;
-                Display.Image = shown?.Content as ICogImage;
+                Image = shown?.Content as ICogImage;
                 if (shown == null) return;
                 foreach (ICogRecord sub in shown.SubRecords)
                 {
-                    if (sub.Content is ICogGraphicInteractive g) Display.InteractiveGraphics.Add(g, sub.RecordKey, false);
-                    else if (sub.Content is ICogGraphic s) Display.StaticGraphics.Add(s, sub.RecordKey);
+                    if (sub.Content is ICogGraphicInteractive g) InteractiveGraphics.Add(g, sub.RecordKey, false);
+                    else if (sub.Content is ICogGraphic s) StaticGraphics.Add(s, sub.RecordKey);
                 }
+            }
+        }
+    }
+
+    /// <summary>Shows one of a record's sub-records (the one SelectedRecordKey names) in its display.</summary>
+    public class CogRecordsDisplay : UserControl
+    {
+        public CogRecordsDisplay()
+        {
+            Display = new CogRecordDisplay { Dock = DockStyle.Fill };
+            Controls.Add(Display);
+        }
+
+        [Browsable(false)]
+        public CogRecordDisplay Display { get; }
+
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public ICogRecord Subject
+        {
+            get { return Display.Record; }
+            set { Display.Record = value; }
+        }
+
+        /// <summary>Key of the sub-record shown; setting it shows that sub-record of the subject.</summary>
+        public string SelectedRecordKey
+        {
+            get { return Display.SelectedRecordKey; }
+            set
+            {
+                Display.SelectedRecordKey = value;
+                Display.Record = Display.Record;
             }
         }
     }
@@ -372,10 +410,23 @@ namespace Cognex.VisionPro
 
 namespace Cognex.VisionPro.Display
 {
+    /// <summary>Colour maps a display can show a grey image with.</summary>
+    public enum CogDisplayColorMapPredefinedConstants
+    {
+        None,
+        Grayscale,
+        Thermal,
+        Height,
+        LabL,
+        LabA,
+        LabB
+    }
+
     /// <summary>Graphics shown over an image, each with its group name.</summary>
     public class CogDisplayGraphics
     {
         private readonly System.Collections.Generic.List<ICogGraphic> _items = new System.Collections.Generic.List<ICogGraphic>();
+        private readonly System.Collections.Generic.List<string> _groups = new System.Collections.Generic.List<string>();
         private readonly Control _owner;
 
         internal CogDisplayGraphics(Control owner)
@@ -390,6 +441,35 @@ namespace Cognex.VisionPro.Display
         public void Add(ICogGraphic graphic, string groupName)
         {
             _items.Add(graphic);
+            _groups.Add(groupName);
+            _owner.Invalidate();
+        }
+
+        /// <summary>The group names in drawing order, each once (a copy, so groups can be removed while it is walked).</summary>
+        public string[] ZOrderGroups
+        {
+            get
+            {
+                var names = new System.Collections.Generic.List<string>();
+                foreach (string g in _groups) if (!names.Contains(g)) names.Add(g);
+                return names.ToArray();
+            }
+        }
+
+        public void AddList(CogGraphicInteractiveCollection graphics, string groupName, bool checkForDuplicates)
+        {
+            foreach (ICogGraphicInteractive g in graphics) Add(g, groupName, checkForDuplicates);
+        }
+
+        /// <summary>Removes the graphics of the group.</summary>
+        public void Remove(string groupName)
+        {
+            for (int i = _items.Count - 1; i >= 0; i--)
+            {
+                if (_groups[i] != groupName) continue;
+                _items.RemoveAt(i);
+                _groups.RemoveAt(i);
+            }
             _owner.Invalidate();
         }
 
@@ -402,12 +482,13 @@ namespace Cognex.VisionPro.Display
         public void Clear()
         {
             _items.Clear();
+            _groups.Clear();
             _owner.Invalidate();
         }
     }
 
     /// <summary>Shows an image scaled to fit the control.</summary>
-    public class CogDisplay : Control
+    public class CogDisplay : Control, ISupportInitialize
     {
         private ICogImage _image;
         private Bitmap _bitmap;
@@ -434,6 +515,28 @@ namespace Cognex.VisionPro.Display
                 _bitmap = value != null && value.Width > 0 && value.Height > 0 ? value.ToBitmap() : null;
                 Invalidate();
             }
+        }
+
+        /// <summary>Whether the image is fitted to the control whenever it changes (it always is here).</summary>
+        public bool AutoFit { get; set; }
+
+        /// <summary>Zoom factor asked for (the image is always drawn fitted here).</summary>
+        public double Zoom { get; set; } = 1d;
+
+        public bool HorizontalScrollBar { get; set; } = true;
+        public bool VerticalScrollBar { get; set; } = true;
+
+        /// <summary>The colour map a grey image is shown with and the part of its range the map spans (0..1).</summary>
+        public CogDisplayColorMapPredefinedConstants ColorMapPredefined { get; set; } = CogDisplayColorMapPredefinedConstants.None;
+        public double ColorMapLowerRoiLimit { get; set; }
+        public double ColorMapUpperRoiLimit { get; set; } = 1;
+
+        public void BeginInit()
+        {
+        }
+
+        public void EndInit()
+        {
         }
 
         /// <summary>Scales the image to fit the control (it always is; this repaints).</summary>

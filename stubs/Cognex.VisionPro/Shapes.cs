@@ -19,16 +19,36 @@ namespace Cognex.VisionPro
     {
         bool Interactive { get; set; }
         string TipText { get; set; }
+        CogColorConstants SelectedColor { get; set; }
+        int LineWidthInScreenPixels { get; set; }
+        int SelectedLineWidthInScreenPixels { get; set; }
+        bool Selected { get; set; }
+        event CogChangedEventHandler Changed;
+    }
+
+    /// <summary>A graphic that may belong to another one (a shape inside a composite shape); "$" as its space means its parent's space.</summary>
+    public interface ICogGraphicParentChild : ICogGraphic
+    {
+        ICogGraphicParentChild Parent { get; }
+    }
+
+    /// <summary>A shape that can be mapped through a transform into another space.</summary>
+    public interface ICogShape : ICogGraphic
+    {
+        ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what);
     }
 
     /// <summary>A region of an image that a tool works inside.</summary>
-    public interface ICogRegion : ICogGraphicInteractive
+    public interface ICogRegion : ICogGraphicInteractive, ICogShape
     {
+        new ICogRegion Map(ICogTransform2D transform, CogCopyShapeConstants what);
+        CogRectangle EnclosingRectangle(CogCopyShapeConstants what);
+        void FitToImage(ICogImage image, double fractionX, double fractionY);
     }
 
     /// <summary>Display settings and events shared by every interactive shape.</summary>
     [Serializable]
-    public abstract class CogGraphicInteractive : CogSerializableChangedEventBase, ICogGraphicInteractive, ICloneable
+    public abstract class CogGraphicInteractive : CogSerializableChangedEventBase, ICogGraphicInteractive, ICogGraphicParentChild, ICogShape, ICloneable
     {
         public const long SfGeometry = 0x1;
         public const long SfDisplay = 0x2;
@@ -58,13 +78,57 @@ namespace Cognex.VisionPro
         public int LineWidthInScreenPixels { get; set; } = 1;
         public int SelectedLineWidthInScreenPixels { get; set; } = 1;
         public bool Interactive { get; set; }
+
+        public const long SfSelected = 0x80;
+        private bool _selected;
+
+        /// <summary>Whether the shape is selected on its display; a change raises Changed with SfSelected.</summary>
+        public bool Selected
+        {
+            get => _selected;
+            set
+            {
+                if (_selected == value) return;
+                _selected = value;
+                OnChanged(SfSelected);
+            }
+        }
+        public bool Visible { get; set; } = true;
         public string TipText { get; set; } = "";
         public string SelectedSpaceName { get; set; } = ".";
+        public ICogGraphicParentChild Parent { get; internal set; }
+
+        /// <summary>A copy of the shape in the space the transform maps into.</summary>
+        public virtual ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            throw new Exceptions.CogException(GetType().Name + " cannot be mapped.");
+        }
+
+        protected static CogTransform2DLinear Linear(ICogTransform2D transform)
+        {
+            return transform as CogTransform2DLinear ?? throw new Exceptions.CogException("Only linear transforms map shapes.");
+        }
+
+        /// <summary>The axis-aligned rectangle around the given points.</summary>
+        protected CogRectangle Enclosing(CogCopyShapeConstants what, params (double X, double Y)[] points)
+        {
+            double minX = double.MaxValue, minY = double.MaxValue, maxX = double.MinValue, maxY = double.MinValue;
+            foreach (var p in points)
+            {
+                minX = Math.Min(minX, p.X); maxX = Math.Max(maxX, p.X);
+                minY = Math.Min(minY, p.Y); maxY = Math.Max(maxY, p.Y);
+            }
+            var rect = new CogRectangle();
+            rect.SetXYWidthHeight(minX, minY, maxX - minX, maxY - minY);
+            return CopyAs(rect, what);
+        }
 
         protected void GeometryChanged()
         {
             OnChanged(SfGeometry);
         }
+
+        internal void CopyDisplayFrom(CogGraphicInteractive other) => CopyDisplay(other);
 
         protected void CopyDisplay(CogGraphicInteractive other)
         {
@@ -142,6 +206,14 @@ namespace Cognex.VisionPro
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogPointMarker(this);
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(_x, _y, out double x, out double y);
+            var copy = new CogPointMarker(this) { _x = x, _y = y };
+            if ((what & CogCopyShapeConstants.PreserveColor) == 0 && what != CogCopyShapeConstants.All) copy.Color = CogColorConstants.Green;
+            return copy;
+        }
+
         protected override void FitTo(double centerX, double centerY, double width, double height)
         {
             _x = centerX;
@@ -174,6 +246,8 @@ namespace Cognex.VisionPro
         public double Y { get => _y; set { _y = value; GeometryChanged(); } }
         public double Rotation { get => _rotation; set { _rotation = value; GeometryChanged(); } }
         public CogLineDOFConstants GraphicDOFEnable { get; set; }
+        public CogGraphicDOFConstants GraphicDOFEnableBase { get; set; }
+        public CogLineAdornmentConstants Adornment { get; set; }
 
         public void SetXYRotation(double x, double y, double rotation)
         {
@@ -209,7 +283,7 @@ namespace Cognex.VisionPro
             return line;
         }
 
-        public ICogGraphic Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
         {
             transform.MapPoint(_x, _y, out double x0, out double y0);
             transform.MapPoint(_x + Math.Cos(_rotation), _y + Math.Sin(_rotation), out double x1, out double y1);
@@ -261,6 +335,8 @@ namespace Cognex.VisionPro
         public double MidpointY => (_startY + _endY) / 2;
         public CogLineSegmentDOFConstants GraphicDOFEnable { get; set; }
         public CogLineSegmentAdornmentConstants EndPointAdornment { get; set; }
+        public CogLineSegmentAdornmentConstants StartPointAdornment { get; set; }
+        public CogGraphicDOFConstants GraphicDOFEnableBase { get; set; }
 
         public void SetStartEnd(double startX, double startY, double endX, double endY)
         {
@@ -294,7 +370,7 @@ namespace Cognex.VisionPro
             return (CogLineSegment)Map(transform, what);
         }
 
-        public ICogGraphic Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
         {
             transform.MapPoint(_startX, _startY, out double x0, out double y0);
             transform.MapPoint(_endX, _endY, out double x1, out double y1);
@@ -339,6 +415,8 @@ namespace Cognex.VisionPro
         public double Y { get => _y; set { _y = value; GeometryChanged(); } }
         public double Width { get => _width; set { _width = value; GeometryChanged(); } }
         public double Height { get => _height; set { _height = value; GeometryChanged(); } }
+        public double CenterX => _x + _width / 2;
+        public double CenterY => _y + _height / 2;
         public CogRectangleDOFConstants GraphicDOFEnable { get; set; }
 
         /// <summary>The space the rectangle's own coordinates are given in.</summary>
@@ -362,6 +440,18 @@ namespace Cognex.VisionPro
         {
             return CopyAs(new CogRectangle { _x = _x, _y = _y, _width = _width, _height = _height }, what);
         }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            var affine = new CogRectangleAffine();
+            affine.SetCenterLengthsRotationSkew(_x + _width / 2, _y + _height / 2, _width, _height, 0, 0);
+            affine.SelectedSpaceName = SelectedSpaceName;
+            return affine.Map(transform, what);
+        }
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Copy(what);
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogRectangle(this);
 
@@ -419,6 +509,11 @@ namespace Cognex.VisionPro
         public double CornerXY => CornerOriginY + Uy;
         public double CornerYX => CornerOriginX + Vx;
         public double CornerYY => CornerOriginY + Vy;
+        public double CornerOppositeX => CornerOriginX + Ux + Vx;
+        public double CornerOppositeY => CornerOriginY + Uy + Vy;
+
+        /// <summary>Graphics attached to the rectangle (its labels).</summary>
+        public CogGraphicChildren Children { get; } = new CogGraphicChildren();
 
         public void SetCenterLengthsRotationSkew(double centerX, double centerY, double sideXLength, double sideYLength, double rotation, double skew)
         {
@@ -451,6 +546,13 @@ namespace Cognex.VisionPro
                 Math.Sqrt((yx - ox) * (yx - ox) + (yy - oy) * (yy - oy)), rotation, skew);
             return copy;
         }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what,
+            (CornerOriginX, CornerOriginY), (CornerXX, CornerXY), (CornerYX, CornerYY), (CornerXX + CornerYX - CornerOriginX, CornerXY + CornerYY - CornerOriginY));
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogRectangleAffine(this);
 
@@ -501,6 +603,12 @@ namespace Cognex.VisionPro
             ellipse.SetCenterRadiiRotation(_centerX, _centerY, _radius, _radius, 0);
             return ellipse.MapLinear(transform, what);
         }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what, (_centerX - _radius, _centerY - _radius), (_centerX + _radius, _centerY + _radius));
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => new CogCircle(this);
 
@@ -561,6 +669,18 @@ namespace Cognex.VisionPro
             return copy;
         }
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what)
+        {
+            double c = Math.Cos(_rotation), s = Math.Sin(_rotation);
+            double hx = Math.Sqrt(_radiusX * _radiusX * c * c + _radiusY * _radiusY * s * s);
+            double hy = Math.Sqrt(_radiusX * _radiusX * s * s + _radiusY * _radiusY * c * c);
+            return Enclosing(what, (_centerX - hx, _centerY - hy), (_centerX + hx, _centerY + hy));
+        }
+
         protected override CogGraphicInteractive MemberwiseCloneShape() => Copy(CogCopyShapeConstants.All);
     }
 
@@ -589,6 +709,32 @@ namespace Cognex.VisionPro
         public double MidpointX => _centerX + _radius * Math.Cos(_angleStart + _angleSpan / 2);
         public double MidpointY => _centerY + _radius * Math.Sin(_angleStart + _angleSpan / 2);
         public CogCircularArcDOFConstants GraphicDOFEnable { get; set; }
+        public double ArcLength => Math.Abs(_radius * _angleSpan);
+
+        /// <summary>The arc in the space the transform maps into: an elliptical arc, whose radii are the scalings of the radius along the transform's axes.</summary>
+        public CogEllipticalArc MapLinear(CogTransform2DLinear transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(_centerX, _centerY, out double cx, out double cy);
+            transform.MapPoint(StartX, StartY, out double sx, out double sy);
+            return CopyAs(new CogEllipticalArc
+            {
+                CenterX = cx,
+                CenterY = cy,
+                RadiusX = _radius * transform.ScalingX,
+                RadiusY = _radius * transform.ScalingY,
+                Rotation = transform.Rotation,
+                AngleStart = Math.Atan2(sy - cy, sx - cx) - transform.Rotation,
+                AngleSpan = IsMirror(transform) ? -_angleSpan : _angleSpan
+            }, what);
+        }
+
+        private static bool IsMirror(CogTransform2DLinear t)
+        {
+            t.GetMatrixElementsTranslation(out double xx, out double xy, out double yx, out double yy, out _, out _);
+            return xx * yy - xy * yx < 0;
+        }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
 
         public CogCircularArc Copy(CogCopyShapeConstants what = CogCopyShapeConstants.All)
         {
@@ -681,6 +827,20 @@ namespace Cognex.VisionPro
             return CopyAs(rect, what);
         }
 
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what)
+        {
+            var copy = (CogPolygon)MemberwiseCloneShape();
+            for (int i = 0; i < _xs.Count; i++)
+            {
+                transform.MapPoint(_xs[i], _ys[i], out double x, out double y);
+                copy._xs[i] = x;
+                copy._ys[i] = y;
+            }
+            return CopyAs(copy, what);
+        }
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
         protected override CogGraphicInteractive MemberwiseCloneShape()
         {
             var copy = new CogPolygon { _xs = new List<double>(_xs), _ys = new List<double>(_ys), FillMode = FillMode };
@@ -706,6 +866,25 @@ namespace Cognex.VisionPro
         public double Rotation { get; set; }
         public Font Font { get; set; }
 
+        public CogGraphicLabelAlignmentConstants Alignment { get; set; }
+        public CogColorConstants BackgroundColor { get; set; } = CogColorConstants.Black;
+        public CogColorConstants SelectedBackgroundColor { get; set; } = CogColorConstants.Black;
+        public CogGraphicLabelDOFConstants GraphicDOFEnable { get; set; }
+
+        /// <summary>The label moved to where the transform maps its position, turned by the transform's rotation.</summary>
+        public CogGraphicLabel MapLinear(CogTransform2DLinear transform, CogCopyShapeConstants what)
+        {
+            transform.MapPoint(X, Y, out double x, out double y);
+            var copy = (CogGraphicLabel)MemberwiseCloneShape();
+            copy.X = x;
+            copy.Y = y;
+            copy.Rotation = Rotation + transform.Rotation;
+            if ((what & CogCopyShapeConstants.PreserveColor) == 0 && what != CogCopyShapeConstants.All) copy.Color = CogColorConstants.Green;
+            return copy;
+        }
+
+        public override ICogShape Map(ICogTransform2D transform, CogCopyShapeConstants what) => MapLinear(Linear(transform), what);
+
         public void SetXYText(double x, double y, string text)
         {
             X = x;
@@ -716,7 +895,8 @@ namespace Cognex.VisionPro
 
         protected override CogGraphicInteractive MemberwiseCloneShape()
         {
-            var copy = new CogGraphicLabel { X = X, Y = Y, Text = Text, Rotation = Rotation, Font = Font };
+            var copy = new CogGraphicLabel { X = X, Y = Y, Text = Text, Rotation = Rotation, Font = Font, Alignment = Alignment,
+                BackgroundColor = BackgroundColor, SelectedBackgroundColor = SelectedBackgroundColor, GraphicDOFEnable = GraphicDOFEnable };
             copy.CopyDisplay(this);
             return copy;
         }
@@ -725,7 +905,7 @@ namespace Cognex.VisionPro
     [Serializable]
     public class CogCoordinateAxes : CogGraphicInteractive
     {
-        private double _originX, _originY, _rotation;
+        private double _originX, _originY, _rotation, _skew, _xAxisLength = 50;
 
         public CogCoordinateAxes()
         {
@@ -738,11 +918,51 @@ namespace Cognex.VisionPro
         public double OriginX { get => _originX; set { _originX = value; GeometryChanged(); } }
         public double OriginY { get => _originY; set { _originY = value; GeometryChanged(); } }
         public double Rotation { get => _rotation; set { _rotation = value; GeometryChanged(); } }
+        public double Skew { get => _skew; set { _skew = value; GeometryChanged(); } }
+        public double XAxisLength { get => _xAxisLength; set { _xAxisLength = value; GeometryChanged(); } }
+        public double DisplayedXAxisLength { get; set; } = 50;
         public CogCoordinateAxesDOFConstants GraphicDOFEnable { get; set; }
+        public CogCoordinateAxesEndPointAdornmentConstants XAxisEndPointAdornment { get; set; } = CogCoordinateAxesEndPointAdornmentConstants.Arrow;
+        public CogCoordinateAxesEndPointAdornmentConstants YAxisEndPointAdornment { get; set; } = CogCoordinateAxesEndPointAdornmentConstants.Arrow;
+        public CogGraphicLabel XAxisLabel { get; private set; } = new CogGraphicLabel { Text = "X" };
+        public CogGraphicLabel YAxisLabel { get; private set; } = new CogGraphicLabel { Text = "Y" };
+
+        /// <summary>The axes as a transform: origin, rotation and skew (unit scale).</summary>
+        public CogTransform2DLinear Transform
+        {
+            get
+            {
+                var t = new CogTransform2DLinear();
+                t.SetScalingsRotationsTranslation(1, 1, _rotation, _rotation + _skew, _originX, _originY);
+                return t;
+            }
+            set
+            {
+                _originX = value.TranslationX;
+                _originY = value.TranslationY;
+                _rotation = value.Rotation;
+                _skew = value.Skew;
+                GeometryChanged();
+            }
+        }
+
+        /// <summary>The origin and the ends of the X and Y axes (XAxisLength long).</summary>
+        public void GetOriginCornerXCornerY(out double originX, out double originY, out double cornerXX, out double cornerXY, out double cornerYX, out double cornerYY)
+        {
+            originX = _originX;
+            originY = _originY;
+            cornerXX = _originX + _xAxisLength * Math.Cos(_rotation);
+            cornerXY = _originY + _xAxisLength * Math.Sin(_rotation);
+            cornerYX = _originX - _xAxisLength * Math.Sin(_rotation + _skew);
+            cornerYY = _originY + _xAxisLength * Math.Cos(_rotation + _skew);
+        }
 
         public CogCoordinateAxes Copy(CogCopyShapeConstants what = CogCopyShapeConstants.All)
         {
-            return CopyAs(new CogCoordinateAxes { _originX = _originX, _originY = _originY, _rotation = _rotation }, what);
+            var copy = new CogCoordinateAxes { _originX = _originX, _originY = _originY, _rotation = _rotation, _skew = _skew, _xAxisLength = _xAxisLength,
+                DisplayedXAxisLength = DisplayedXAxisLength, XAxisEndPointAdornment = XAxisEndPointAdornment, YAxisEndPointAdornment = YAxisEndPointAdornment,
+                XAxisLabel = (CogGraphicLabel)XAxisLabel.Clone(), YAxisLabel = (CogGraphicLabel)YAxisLabel.Clone() };
+            return CopyAs(copy, what);
         }
 
         protected override CogGraphicInteractive MemberwiseCloneShape() => Copy(CogCopyShapeConstants.All);
@@ -779,6 +999,151 @@ namespace Cognex.VisionPro
         }
     }
 
+    /// <summary>An arc of an ellipse: centre, radii, rotation, start angle and span.</summary>
+    [Serializable]
+    public class CogEllipticalArc : CogGraphicInteractive
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double RadiusX { get; set; } = 50;
+        public double RadiusY { get; set; } = 30;
+        public double Rotation { get; set; }
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogEllipticalArc)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>A section of a circular ring: the outer circle's centre and radius, the inner radius as RadialScale of it, and the angles.</summary>
+    [Serializable]
+    public class CogCircularAnnulusSection : CogGraphicInteractive, ICogRegion
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double Radius { get; set; } = 50;
+        public double RadialScale { get; set; } = 0.5;
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what) => Enclosing(what, (CenterX - Radius, CenterY - Radius), (CenterX + Radius, CenterY + Radius));
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogCircularAnnulusSection)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>A section of an elliptical ring: the outer ellipse, the inner one as RadialScale of it, and the angles.</summary>
+    [Serializable]
+    public class CogEllipticalAnnulusSection : CogGraphicInteractive, ICogRegion
+    {
+        public double CenterX { get; set; }
+        public double CenterY { get; set; }
+        public double RadiusX { get; set; } = 50;
+        public double RadiusY { get; set; } = 30;
+        public double Rotation { get; set; }
+        public double RadialScale { get; set; } = 0.5;
+        public double AngleStart { get; set; }
+        public double AngleSpan { get; set; } = Math.PI;
+
+        ICogRegion ICogRegion.Map(ICogTransform2D transform, CogCopyShapeConstants what) => (ICogRegion)Map(transform, what);
+
+        public CogRectangle EnclosingRectangle(CogCopyShapeConstants what)
+        {
+            double r = Math.Max(RadiusX, RadiusY);
+            return Enclosing(what, (CenterX - r, CenterY - r), (CenterX + r, CenterY + r));
+        }
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = (CogEllipticalAnnulusSection)MemberwiseClone();
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>Walks one segment of a general contour.</summary>
+    public class CogGeneralContourLineSegmentIterator
+    {
+        private readonly CogLineSegment _segment;
+
+        internal CogGeneralContourLineSegmentIterator(CogLineSegment segment)
+        {
+            _segment = segment;
+        }
+
+        public CogLineSegment CreateLineSegment() => _segment.Copy(CogCopyShapeConstants.All);
+    }
+
+    public class CogGeneralContourSegmentIterator
+    {
+        internal CogGeneralContourSegmentIterator(CogLineSegment segment)
+        {
+            OwnedLineSegmentIterator = new CogGeneralContourLineSegmentIterator(segment);
+        }
+
+        public CogGeneralContourLineSegmentIterator OwnedLineSegmentIterator { get; }
+    }
+
+    /// <summary>A contour made of line segments, in order.</summary>
+    [Serializable]
+    public class CogGeneralContour : CogGraphicInteractive
+    {
+        private List<CogLineSegment> _segments = new List<CogLineSegment>();
+
+        public int SegmentCount => _segments.Count;
+
+        /// <summary>Adds a straight segment from (startX, startY) to (endX, endY).</summary>
+        public void AddLineSegment(double startX, double startY, double endX, double endY)
+        {
+            var segment = new CogLineSegment();
+            segment.SetStartEnd(startX, startY, endX, endY);
+            segment.CopyDisplayFrom(this);
+            _segments.Add(segment);
+            GeometryChanged();
+        }
+
+        public CogGeneralContourSegmentIterator CreateSegmentIterator(int index) => new CogGeneralContourSegmentIterator(_segments[index]);
+
+        protected override CogGraphicInteractive MemberwiseCloneShape()
+        {
+            var copy = new CogGeneralContour();
+            foreach (var s in _segments) copy._segments.Add(s.Copy(CogCopyShapeConstants.All));
+            copy.CopyDisplay(this);
+            return copy;
+        }
+    }
+
+    /// <summary>The graphics attached to a shape; each knows the shape as its parent.</summary>
+    [Serializable]
+    public class CogGraphicChildren : IEnumerable<ICogGraphicInteractive>
+    {
+        private readonly List<ICogGraphicInteractive> _items = new List<ICogGraphicInteractive>();
+
+        public int Count => _items.Count;
+
+        public ICogGraphicInteractive this[int index] => _items[index];
+
+        public void Add(ICogGraphicInteractive child) => _items.Add(child);
+
+        public void Remove(ICogGraphicInteractive child) => _items.Remove(child);
+
+        public void Clear() => _items.Clear();
+
+        public IEnumerator<ICogGraphicInteractive> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
+    }
+
     /// <summary>An ordered list of graphics.</summary>
     [Serializable]
     public class CogGraphicCollection : IEnumerable
@@ -808,7 +1173,7 @@ namespace Cognex.VisionPro
 
     /// <summary>An ordered list of interactive graphics.</summary>
     [Serializable]
-    public class CogGraphicInteractiveCollection : IEnumerable
+    public class CogGraphicInteractiveCollection : IEnumerable<ICogGraphicInteractive>
     {
         private readonly List<ICogGraphicInteractive> _items = new List<ICogGraphicInteractive>();
 
@@ -830,6 +1195,8 @@ namespace Cognex.VisionPro
             _items.Clear();
         }
 
-        public IEnumerator GetEnumerator() => _items.GetEnumerator();
+        public IEnumerator<ICogGraphicInteractive> GetEnumerator() => _items.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
     }
 }

@@ -3,12 +3,12 @@ using System.Xml.Linq;
 using Cognex.VisionPro.Implementation;
 using Cognex.VisionPro.Implementation.Internal;
 using Cognex.VisionPro.QuickBuild;
-using Cognex.VisionPro.QuickBuild.CogJob;
 using Cognex.VisionPro.QuickBuild.Implementation;
 using Cognex.VisionPro.ToolGroup;
 using DALMELIO.Core;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
+using Cognex.VisionPro;
 
 namespace DALMELIO.CognexExt.Models.Atoms
 {

@@ -2,8 +2,6 @@ using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using System.Linq;
 using Cognex.VisionPro;
-using DALMELIO.Presentation.Shell.Common.Commands;
-using DALMELIO.Services.Zalnovio.Exports;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms;
 using DALMELIO.Core;
 using DALMELIO.Core.Log;
@@ -20,7 +18,6 @@ using DALMELIO.Models.Base.Specific;
 using System.Drawing;
 using System.Windows;
 using DALMELIO.CognexExt.UserControls;
-using DALMELIO.Core.Message.Specific;
 
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
@@ -270,7 +267,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             // The new value may be an image or a record. An image is shown and the atom reloads it
             // and registers it. A record is only shown. The status is refreshed for every change
             // mode, including clearing the reference.
-            if (mode == RefChangeMode.Modify && e.NewValue != null)
+            if (mode == RefChangeMode.Value && e.NewValue != null)
             {
                 //更新ByAtom控件
                 ICogImage newImage = e.NewValue as ICogImage;

@@ -4,25 +4,15 @@ using System.Linq;
 using System.Windows.Media;
 using DALMELIO.CognexExt.Models;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.CognexExt.Models.Atoms.Guide.FindCircle;
-using DALMELIO.CognexExt.Models.Atoms.Guide.FindLine;
-using DALMELIO.CognexExt.Models.Atoms.Guide.IntersectionPoint;
-using DALMELIO.CognexExt.Models.Atoms.Guide.IntersectLineSegment;
-using DALMELIO.CognexExt.Models.Atoms.Guide.PointToPointDistance;
-using DALMELIO.CognexExt.Models.Atoms.Tool.CaliperTool;
-using DALMELIO.CognexExt.Utilities.CommonUtils;
 using DALMELIO.CognexExt.ViewModels.AtomSetting.Guide;
-using DALMELIO.CognexExt.ViewModels.RecordDisplay;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
-using DALMELIO.CognexExt.ViewModels.TData;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
-using DALMELIO.Presentation.ViewModels.MDIWindow;
-using DALMELIO.Presentation.ViewModels.TData.Table;
+using DALMELIO.Services.Zalnovio;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 {
@@ -46,13 +36,13 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             // step's own values.
             XVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.X)
             {
-                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Local,
+                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Manual,
                 Description = "Atom.LabelGraphics.X"
             };
             XVM.RefItemChanged += XVM_RefItemChanged;
             YVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.Y)
             {
-                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Local,
+                DataSourceFilter = Presentation.ViewModels.Common.Reference.DataSource.Manual,
                 Description = "Atom.LabelGraphics.Y"
             };
             YVM.RefItemChanged += YVM_RefItemChanged;
@@ -60,12 +50,12 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
             BoolResultVM = new AtomRefItemControlViewModel(atom, atom.Setting, labelItem.BoolResult) { Description = "Atom.LabelGraphics.BoolResult" };
             // The pass/fail flag can come from any source except local data, the reverse of the
             // rule for X and Y.
-            BoolResultVM.DataSourceFilter = RefItemControlViewModel.GetDataSourceFilterExcept(new List<DataSource>() { DataSource.Local });
+            BoolResultVM.DataSourceFilter = RefItemControlViewModel.GetDataSourceFilterExcept(new List<DataSource>() { DataSource.Manual });
             BoolResultVM.RefItemChanged += BoolResultVM_RefItemChanged;
 
             // SpecialFormats is passed by ref so the collection control can write its formats back
             // into the label item.
-            ContentVMs = new AtomRefInputItemWithSpecialFormatCollectionControlViewModel(atom, labelItem.Contents, ref labelItem.SpecialFormats, null, Presentation.ViewModels.Common.Reference.DataSource.Reference | Presentation.ViewModels.Common.Reference.DataSource.DataSource | Presentation.ViewModels.Common.Reference.DataSource.Table)
+            ContentVMs = new AtomRefInputItemWithSpecialFormatCollectionControlViewModel(atom, labelItem.Contents, ref labelItem.SpecialFormats, null, Presentation.ViewModels.Common.Reference.DataSource.Atom | Presentation.ViewModels.Common.Reference.DataSource.Variable | Presentation.ViewModels.Common.Reference.DataSource.Recipe | Presentation.ViewModels.Common.Reference.DataSource.SystemVariable)
             {
                 DefaultType = typeof(string),
                 DefaultName = "",
@@ -336,7 +326,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     break;
                 // Renumbers the remaining contents as 1, 2, 3, … after a removal, so removing the
                 // 2nd of 3 renames the old 3rd to "2".
-                case RefChangeMode.ContainerRemove:
+                case RefChangeMode.Removed:
                     for (int i = 0; i < ContentVMs.InputViewModels.Count; i++)
                     {
                         ContentVMs.InputViewModels[i].Name = (i + 1).ToString();
@@ -351,8 +341,8 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                         return x.RefItemID == (e.OldValue as RefInputItem).Item.Id;
                     }));
                     break;
-                case RefChangeMode.SelectedValue:
-                case RefChangeMode.ContainerAdd:
+                case RefChangeMode.SourceId:
+                case RefChangeMode.Added:
                     LabelItem.UpdateCogInteractiveGraphic();
                     break;
                 default:

@@ -11,9 +11,6 @@ using Cognex.VisionPro.ImageFile;
 using Cognex.VisionPro.Display;
 using DALMELIO.CognexExt.Models.HMI;
 using DALMELIO.CognexExt.UserControls;
-using DALMELIO.CognexExt.ViewModels.Common;
-using DALMELIO.CognexExt.Views;
-using DALMELIO.CognexExt.Views.Common;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.CustomEventArgs;
@@ -26,7 +23,6 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.HMI;
-using DALMELIO.Models.Base.Specific.HMI.Tools;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.Specific.Variable;
@@ -163,7 +159,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
 
         private void RefInputItemCollectionControlVM_RefInputItemChanged(object sender, RefChangeMode mode, ExtendedValueChangedEventArgs<object> e)
         {
-            if (mode == RefChangeMode.SetObject)
+            if (mode == RefChangeMode.Value)
             {
                 try
                 {
@@ -201,7 +197,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 if (InstanceLogBase.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.HMI, "Record", "Set Image End");
             }
-            else if (mode == RefChangeMode.AddLimitValue)
+            else if (mode == RefChangeMode.Added)
             {
                 // Limit-value changes keep the 3D settings collection in step with the input list,
                 // one entry per input item Id.
@@ -210,7 +206,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     _setting.HMID3DisplaySettingCollection.Add(item.Id);
                 }
             }
-            else if (mode == RefChangeMode.RemoveLimitValue)
+            else if (mode == RefChangeMode.Removed)
             {
                 if (e.Source is RefInputItem item)
                 {
@@ -396,14 +392,12 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     // Display types not listed keep the previous DisplayMode.
                     switch (setting.DisplayType)
                     {
-                        case D3DDisplayTypeEnum.Grayscale:
+                        case D3DDisplayTypeEnum.Grey:
                             imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Grayscale; break;
-                        case D3DDisplayTypeEnum.Lab_A:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabA; break;
-                        case D3DDisplayTypeEnum.Lab_B:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabB; break;
-                        case D3DDisplayTypeEnum.Lab_L:
-                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.LabL; break;
+                        case D3DDisplayTypeEnum.Height:
+                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Height; break;
+                        case D3DDisplayTypeEnum.Thermal:
+                            imageSetting.DisplayMode = CogDisplayColorMapPredefinedConstants.Thermal; break;
                     }
                 }
                 return imageSetting;
@@ -422,8 +416,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 var idType = IDHelper.GetIdType(sourceId);
                 switch (idType)
                 {
-                    case IdType.AtomDataItem:
-                        item.IdType = IdType.AtomDataItem;
+                    case IdType.Atom:
+                        item.IdType = IdType.Atom;
                         if (IDHelper.ExtractParentId(sourceId, out string atomId))
                         {
                             var atom = Atoms.FirstOrDefault(x => x.Id == atomId);
@@ -431,7 +425,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             {
                                 // Looks in output items first, then in common results. The cast
                                 // assumes every matching atom is an IRunAtom.
-                                var dataItem = (atom as IRunAtom).OutputItems.GetItemById(sourceId);
+                                IDataItem dataItem = (atom as IRunAtom).OutputItems.GetItemById(sourceId);
                                 if (dataItem == null)
                                 {
                                     dataItem = (atom as IRunAtom).CommonResultItems.GetItemById(sourceId);
@@ -444,8 +438,8 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             }
                         }
                         break;
-                    case IdType.VariableItem:
-                        item.IdType = IdType.VariableItem;
+                    case IdType.Variable:
+                        item.IdType = IdType.Variable;
                         var groupItem = ServiceManager.Instance.GetService<IVariableService>().Groups
                             .FirstOrDefault(x => x.ContainsById(sourceId));
                         if (groupItem != null)
@@ -458,7 +452,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                         }
                         break;
                     // Unlike the other kinds, IdType is not set on the entry here.
-                    case IdType.RecipeItem:
+                    case IdType.Recipe:
                         if (IDHelper.ExtractParentId(sourceId, out string recipeId))
                         {
                             var recipeItem = ServiceManager.Instance.GetService<IRecipeService>().Templates
@@ -469,7 +463,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             }
                         }
                         break;
-                    case IdType.SystemItem:
+                    case IdType.SystemVariable:
                         var sysItem = ServiceManager.Instance.GetService<ISystemVariableService>().GetItemById(sourceId);
                         if (sysItem != null)
                         {
@@ -485,7 +479,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
         {
             IAtomCog result = null;
             var idType = IDHelper.GetIdType(sourceId);
-            if (idType == IdType.AtomDataItem)
+            if (idType == IdType.Atom)
             {
                 if (IDHelper.ExtractParentId(sourceId, out string atomId))
                 {

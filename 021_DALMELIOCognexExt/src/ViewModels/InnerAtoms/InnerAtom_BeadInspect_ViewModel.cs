@@ -15,8 +15,6 @@ using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Core.Enums;
 using DALMELIO.CognexExt.UserControls.InnerAtoms;
 using System.Drawing;
-using DALMELIO.Models.ZalnovioManager;
-using DALMELIO.Services.Zalnovio.JobExchange.Contracts;
 using System.Windows.Interop;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
@@ -317,7 +315,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         private void OnRunCommandExecuted(object obj)
         {
-            _atom.Run();
+            _atom.Run(false);
             UpdateResultDisplay();
         }
 

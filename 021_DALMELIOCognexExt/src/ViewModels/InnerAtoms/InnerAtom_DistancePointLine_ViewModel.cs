@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using Cognex.VisionPro;
-using DALMELIO.CognexExt.ViewModels.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
 
 namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
@@ -198,7 +197,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         public override void RunAtom()
         {
-            this.Atom.Run();
+            this.Atom.Run(false);
             this.Atom.TriggerToRemoveGraphic(Atom, false);
             this.Atom.TriggerToRemoveGraphic(Atom, true);
 

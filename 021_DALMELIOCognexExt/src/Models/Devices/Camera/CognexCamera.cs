@@ -21,7 +21,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         {
         }
         
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.VPCamera;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CameraCognex;
 
         protected override CameraSettingBase CreateCameraSetting()
         {
@@ -39,7 +39,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         /// </summary>
         public override void RaiseDataReceivedEvent(IImageData imageData, int index)
         {
-            var image = imageData.ToICogImage();
+            var image = IImageDataExtensions.ToICogImage(imageData);
             OnDataReceivedEvent(new DataReceivedEventArgs(
                 image, index, ReceiveDataTypeEnum.IVPImage ));
         }

@@ -6,13 +6,12 @@ using DALMELIO.Models.Base.Specific.Device.Visitors;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Services.Zalnovio.Device;
-using Cognex.Vision.Startup.Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core.Times;
 using DALMELIO.CognexExt.Models.Atoms;
-using DALMELIO.Services.Zalnovio.Context;
+using Cognex.VisionPro.Comm;
 using DeviceBase = DALMELIO.Services.Zalnovio.Device.DeviceBase;
 
 namespace DALMELIO.CognexExt.Models.Devices.Communication
@@ -22,7 +21,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
     /// bits are kept in BitDataStatusGroup objects, card events are mirrored into those bits, and
     /// results are written in big-endian byte order.
     /// </summary>
-    public class CognexCC24 : DeviceBase, ICognexCC24
+    public class CognexCC24 : DeviceBase, ICognexCC24, IIO
     {
         private CC24Device? _cc24Device;
         private CognexCC24Setting? _setting;
@@ -65,7 +64,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             InitGroup();
         }
 
-        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CognexCC24;
+        public override DeviceTypeEnum DeviceType => DeviceTypeEnum.CommunicationCognexCC24;
         public override DeviceGroupEnum DeviceGroup => DeviceGroupEnum.Device;
         public override FeatureCodeType FeatureCode => FeatureCodeType.CognexCC24;
 
@@ -88,12 +87,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             // Each Notify call first tries to reconnect when the card is not open. Status is then
             // checked again, so a failed reconnect is only logged and the card is not called.
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifyAcqComplete CameraIndex={camIndex},AcqId={acqID}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -127,12 +126,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="camIndex"></param>
         public void NotifyAcquisitionReady(int camIndex)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifyAcquisitionReady CameraIndex={camIndex}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -170,7 +169,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="resultCode"></param>
         public void NotifyInspectionComplete(int camIndex, int acqID, bool inspectionPassed, string result, string dataType, int resultDataOffset, int dataLength, int resultCode)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
@@ -179,7 +178,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             var setting = Setting as CognexCC24Setting;
             int offset = resultDataOffset;
             var info = $"Send InspectionComplete,CameraIndex={camIndex},AcqId={acqID},Type={dataType},Result={result},ResultCode={resultCode},DataOffset={resultDataOffset}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -214,12 +213,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="jodId"></param>
         public void NotifyJobState(int jodId)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyJobState";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -246,12 +245,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// </summary>
         public void NotifyRunning()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyRunning";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -281,12 +280,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// </summary>
         public void NotifyStopped()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = "Send NotifyStopped";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -316,12 +315,12 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <param name="systemBusy"></param>
         public void NotifySystemStatus(bool systemReady, bool systemBusy)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var info = $"Send NotifySystemStatus SystemReady={systemReady},SystemBusy={systemBusy}";
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -355,14 +354,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         /// <returns></returns>
         public byte[] ReadUserData(int dataOffset, int dataSize)
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 EnsureDeviceConnected();
             }
             var setting = Setting;
             var info = $"ReadUserData DataOffset={dataOffset},DataSize={dataSize}";
             var data = Array.Empty<byte>();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 try
                 {
@@ -714,7 +713,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         protected override DeviceResultEnum OnInitialize()
         {
-            if (Status != DeviceStatus.Success)
+            if (Status != DeviceStatus.Opened)
             {
                 var setting = Setting as CognexCC24Setting;
                 if (_cc24Device == null)
@@ -724,13 +723,13 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 // The protocol chosen here also decides which handlers AddEventListen and
                 // RemoveEventListen attach or detach. The protocol must stay the same until
                 // OnUnInitialize, or the wrong set is removed.
-                if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+                if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
                 {
                     var (success, err) = _cc24Device!.InitCommCardForProfinetOrEntherNet();
                     if (!success)
                     {
                         LastErrorMessage = err;
-                        return DeviceResultEnum.OpenFailed;
+                        return DeviceResultEnum.Failed;
                     }
                     else
                     {
@@ -745,7 +744,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                         setting!.IP = _cc24Device!.IPAddress;
                         setting!.SubNet = _cc24Device!.Subnet;
                         LastErrorMessage = string.Empty;
-                        Status = DeviceStatus.Success;
+                        Status = DeviceStatus.Opened;
                         return DeviceResultEnum.Success;
                     }
                 }
@@ -760,7 +759,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                     if (!success)
                     {
                         LastErrorMessage = err;
-                        return DeviceResultEnum.OpenFailed;
+                        return DeviceResultEnum.Failed;
                     }
                     else
                     {
@@ -780,14 +779,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                         // the initial levels can reach the state maps through the change events.
                         _cc24Device.ReadState();
                         LastErrorMessage = string.Empty;
-                        Status = DeviceStatus.Success;
+                        Status = DeviceStatus.Opened;
                         return DeviceResultEnum.Success;
                     }
                 }
                 else
                 {
                     // An unsupported protocol fails without setting LastErrorMessage.
-                    return DeviceResultEnum.OpenFailed;
+                    return DeviceResultEnum.Failed;
                 }
             }
             else
@@ -815,7 +814,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 return;
             }
             var setting = Setting as CognexCC24Setting;
-            if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+            if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
             {
                 _cc24Device.ClearError += Cc24_ClearError;
                 _cc24Device.JobChangeRequested += Cc24_JobChangeRequested;
@@ -843,7 +842,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         #region Ethernet Event
         private void Cc24_TriggerSoftEventOff(object? sender, NdmTriggerSoftEventOffEventArgs e)
         {
-            var info = $"Receive TriggerSoftEventOff,MessageId={e.MessageId},SoftEventID={e.SoftEventID}";
+            var info = $"Receive TriggerSoftEventOff,MessageId={e.MessageID},SoftEventID={e.SoftEventID}";
             OnDeviceRunningLog(info);
             {
                 PlcSoftwareEvent[$"Software Event {e.SoftEventID}"].Status = false;
@@ -852,7 +851,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerSoftEvent(object? sender, NdmTriggerSoftEventEventArgs e)
         {
-            var info = $"Receive TriggerSoftEvent,MessageId={e.MessageId},SoftEventID={e.SoftEventID},ResponseCode={e.ResponseCode}";
+            var info = $"Receive TriggerSoftEvent,MessageId={e.MessageID},SoftEventID={e.SoftEventID},ResponseCode={e.ResponseCode}";
             OnDeviceRunningLog(info);
 
             // Waiters are released before DataReceivedEvent subscribers run. This call is
@@ -865,7 +864,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionStop(object? sender, NdmTriggerAcquisitionStopEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionStop,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionStop,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 // A stop clears the trigger bit of all four engines, whatever CameraIndex the
@@ -879,7 +878,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionNotReadyError(object? sender, NdmTriggerAcquisitionNotReadyErrorEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionNotReadyError,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionNotReadyError,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 var engine = _pcGroups.Find(x => x.Name == $"Engine{e.CameraIndex}");
@@ -889,7 +888,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisitionDisabledError(object? sender, NdmTriggerAcquisitionDisabledErrorEventArgs e)
         {
-            var info = $"Receive TriggerAcquisitionDisabledError,MessageId={e.MessageId},CameraIndex={e.CameraIndex}";
+            var info = $"Receive TriggerAcquisitionDisabledError,MessageId={e.MessageID},CameraIndex={e.CameraIndex}";
             OnDeviceRunningLog(info);
             {
                 var engine = _pcGroups.Find(x => x.Name == $"Engine{e.CameraIndex}");
@@ -899,7 +898,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_TriggerAcquisition(object? sender, NdmTriggerAcquisitionEventArgs e)
         {
-            var info = $"Receive TriggerAcquisition,MessageId={e.MessageId},CameraIndex={e.CameraIndex},ResponseCode={e.ResponseCode}";
+            var info = $"Receive TriggerAcquisition,MessageId={e.MessageID},CameraIndex={e.CameraIndex},ResponseCode={e.ResponseCode}";
             OnDeviceRunningLog(info);
             DataReceivedEventArgs args = new DataReceivedEventArgs($"Trigger{e.CameraIndex}", e.CameraIndex.ToString(), 0, ReceiveDataTypeEnum.String);
             OnDataReceivedEvent(args);
@@ -909,21 +908,21 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_ProtocolStatusChanged(object? sender, NdmProtocolStatusChangedEventArgs e)
         {
-            var info = $"Receive ProtocolStatusChanged,MessageId={e.MessageId},RemoteAddress={e.RemoteAddress},ProtocolStatus={e.ProtocolStatus}";
+            var info = $"Receive ProtocolStatusChanged,MessageId={e.MessageID},RemoteAddress={e.RemoteAddress},ProtocolStatus={e.ProtocolStatus}";
             OnDeviceRunningLog(info);
         }
 
         private void Cc24_OfflineRequested(object? sender, NdmOfflineRequestedEventArgs e)
         {
-            var info = $"Receive OfflineRequested,MessageId={e.MessageId},ReturnToPreviousState={e.ReturnToPreviousState}";
+            var info = $"Receive OfflineRequested,MessageId={e.MessageID},ReturnToPreviousState={e.ReturnToPreviousState}";
             OnDeviceRunningLog(info);
             // Set Offline mirrors ReturnToPreviousState instead of always being set to true.
-            PlcSystemControl["Set Offline"].Status = e.ReturnToPreviousState;
+            PlcSystemControl["Set Offline"].Status = e.ReturnToPreviousState == CogNdmOfflineRequestedConstants.Yes;
         }
 
         private void Cc24_NewUserData(object? sender, NdmNewUserDataEventArgs e)
         {
-            var info = $"Receive NewUserData,MessageId={e.MessageId},ChannelIndex={e.ChannelIndex}";
+            var info = $"Receive NewUserData,MessageId={e.MessageID},ChannelIndex={e.ChannelIndex}";
             OnDeviceRunningLog(info);
             // The channel index is stored for WaitReadUserData, which compares it with the camera
             // index it was asked for.
@@ -938,7 +937,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             var jobId = e.JobID;
             var jobSlot = e.JobSlot;
-            var info = $"Receive JobChangeRequested,MessageId={e.MessageId},JobId={jobId},JobSlot={jobSlot}";
+            var info = $"Receive JobChangeRequested,MessageId={e.MessageID},JobId={jobId},JobSlot={jobSlot}";
             OnDeviceRunningLog(info);
             _aWaitJobId.SetData(jobId);
             DataReceivedEventArgs args = new DataReceivedEventArgs($"JobID{jobId}", jobId.ToString(), 0, ReceiveDataTypeEnum.String);
@@ -954,7 +953,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
         private void Cc24_ClearError(object? sender, NdmClearErrorEventArgs e)
         {
-            var info = $"Receive ClearError,MessageId={e.MessageId}";
+            var info = $"Receive ClearError,MessageId={e.MessageID}";
             OnDeviceRunningLog(info);
             // A clear request resets the acquisition error bit of every engine.
             PCEngine0[$"Acq Error 0"].Status = false;
@@ -972,7 +971,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 return;
             }
             var setting = Setting as CognexCC24Setting;
-            if (setting!.Protocol == CognexCC24ProtocolEnum.EntherNet || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
+            if (setting!.Protocol == CognexCC24ProtocolEnum.EthernetIp || setting!.Protocol == CognexCC24ProtocolEnum.Profinet)
             {
                 _cc24Device.ClearError -= Cc24_ClearError;
                 _cc24Device.JobChangeRequested -= Cc24_JobChangeRequested;
@@ -1224,11 +1223,11 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 // The state maps are locked because card events and a re-open can touch the same
                 // dictionary. A change event is raised only for lines whose level actually
                 // changed.
-                for (var i = 0; i < e.States.Count; i++)
+                for (var i = 0; i < e.IOState.Count; i++)
                 {
-                    if (_outputStates[i] != e.States[i])
+                    if (_outputStates[i] != e.IOState[i])
                     {
-                        _outputStates[i] = e.States[i];
+                        _outputStates[i] = e.IOState[i];
                         RaiseBitValueChanged(i, _outputStates[i], true);
                     }
                 }
@@ -1239,11 +1238,11 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
         {
             lock (_inputStates)
             {
-                for (var i = 0; i < e.States.Count; i++)
+                for (var i = 0; i < e.IOState.Count; i++)
                 {
-                    if (_inputStates[i] != e.States[i])
+                    if (_inputStates[i] != e.IOState[i])
                     {
-                        _inputStates[i] = e.States[i];
+                        _inputStates[i] = e.IOState[i];
                         RaiseBitValueChanged(i, _inputStates[i], false);
                     }
                 }
@@ -1287,7 +1286,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
 
             var result = false;
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 result = _cc24Device!.ReadState(io.BitIndex);
                 info += $" Success. Value={result}";
@@ -1306,7 +1305,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
             var result = false;
 
             EnsureDeviceConnected();
-            if (Status == DeviceStatus.Success)
+            if (Status == DeviceStatus.Opened)
             {
                 _cc24Device!.SetOutput(value, false, io.BitIndex);
                 // The change is raised as an output right away, without waiting for the card's

@@ -12,11 +12,9 @@ using DALMELIO.Core.Enums;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
-using DALMELIO.Models.Base.Specific.Datas;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Trigger;
 using DALMELIO.Services.Zalnovio.Procedure;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
@@ -157,8 +155,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         {
             base.SetDefaultOutputItems();
 
-            AddOutputItem(OUTPUT_IMAGE, isShowInFlowChart: true, data_type: typeof(ICogImage));
-            AddOutputItem(OUTPUT_TRANSFORM, isShowInFlowChart: true, data_type: typeof(ICogTransform2D));
+            AddOutputItem(OUTPUT_IMAGE, true, typeof(ICogImage));
+            AddOutputItem(OUTPUT_TRANSFORM, true, typeof(ICogTransform2D));
         }
 
 

@@ -9,7 +9,6 @@ using DALMELIO.Services.Zalnovio.Procedure;
 using Cognex.VisionPro;
 using Cognex.VisionPro.PMAlign;
 using System.Windows;
-using DALMELIO.CognexExt.Models.CogLocate;
 using System;
 using DALMELIO.Algorithm.Wrapper;
 
@@ -19,7 +18,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
     {
         public const string CreatorName = "FeatureGrabbingResult";
 
-        public new InnerAtomSetting_FeatureGrabbingResult Setting => base.Setting as InnerAtomSetting_FeatureGrabbingResult;
+        public new InnerAtomSetting_FeatureGrabbingResult Setting { get => base.Setting as InnerAtomSetting_FeatureGrabbingResult; protected set => base.Setting = value; }
 
         public override IAtom Clone()
         {

@@ -11,7 +11,6 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
-using DALMELIO.Models.Base.Specific.Data;
 
 namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 {
@@ -75,12 +74,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // A missing reference or a null value returns 4. No error info is set here.
             if (pointerThings == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             var pointPointer = pointerThings.DataItem;
             if (pointPointer.Value == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // The point input must hold a System.Windows.Point. It becomes the origin of the new
@@ -90,12 +89,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             var linePointer = ManagerBlongTo.GetInnerRefAtomData(_setting.LineOutputRefID);
             if (linePointer == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
             var linePointer2 = linePointer.DataItem;
             if (linePointer2.Value == null)
             {
-                return 4;
+                return (int)AtomStatus.Failed;
             }
 
             // The line input must be a CogLine. A CogLineSegment would fail this cast.
@@ -123,7 +122,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             Transform = tr;
 
             OutputItems.SetValueByName(SegResult, tr);
-            return 3;
+            return (int)AtomStatus.Successful;
         }
 
         /// <summary>

@@ -2,17 +2,15 @@ using Cognex.VisionPro;
 using System;
 using System.Collections.Generic;
 using DALMELIO.CognexExt.UserControls;
-using DALMELIO.CognexExt.UserControls.DisplayViewer;
 using DALMELIO.CognexExt.Models.Atoms;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.Core.CustomEventArgs;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Models.Base.Specific.Procedure.Enums;
-using DALMELIO.Presentation.Utilities;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using DALMELIO.Models.Base.Specific;
 
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
@@ -142,7 +140,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
         {
             // Only value edits and reference selection rebuild the display. Other change modes
             // leave it as it is.
-            if (mode == RefChangeMode.SetValue || mode == RefChangeMode.SelectRefItem)
+            if (mode == RefChangeMode.Value || mode == RefChangeMode.SourceId)
             {
                 ICogRecord InputData = (Atom as AtomFitFixture).CreateRecord();
                 RecordDisplayHost.InstanceUsedByAtomFitFixture.SetRecord(InputData, Atom as IAtomCog, null);

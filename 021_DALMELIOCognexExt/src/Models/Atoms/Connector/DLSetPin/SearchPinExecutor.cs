@@ -24,19 +24,14 @@ using DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Core.Geometry;
-using DALMELIO.Core.Interface.Window;
 using DALMELIO.Core.Log;
 using DALMELIO.Infrastructure.Commands;
-using DALMELIO.Infrastructure.Interface.Window;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.DLSetPin;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Log;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
-using DALMELIO.Presentation.ViewModels.Command;
-using DALMELIO.Presentation.ViewModels.UserControls.Cognex.Camera;
-using DALMELIO.Presentation.ViewModels.UserControls.Cognex.Tool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 using DALMELIO.Core.Image;
@@ -44,6 +39,10 @@ using DALMELIO.Algorithm.Wrapper.Record;
 
 namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
 {
+    using PinParameter = DALMELIO.Models.Base.Specific.DLSetPin.PinParameter;
+    using PinParameterRow = DALMELIO.Models.Base.Specific.DLSetPin.PinParameterRow;
+    using PinRect = DALMELIO.Models.Base.Specific.DLSetPin.PinRect;
+
     /// <summary>
     /// for connector, each checkpoint is a pin.
     /// </summary>
@@ -768,7 +767,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                         if (_setting.LabelGraphicMode != PinLabelMode.None)
                         {
                             if (_setting.LabelGraphicMode == PinLabelMode.All
-                                || (_setting.LabelGraphicMode == PinLabelMode.HeadAndTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
+                                || (_setting.LabelGraphicMode == PinLabelMode.HeadTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
                             {
                                 var pinNameGraphic = CreateLabelGraphic(pin);
                                 pinNameGraphic.SelectedSpaceName = _setting.PMAlignSpaceName;
@@ -839,10 +838,10 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                         if (_setting.LabelGraphicMode != PinLabelMode.None)
                         {
                             if (_setting.LabelGraphicMode == PinLabelMode.All
-                                || (_setting.LabelGraphicMode == PinLabelMode.HeadAndTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
+                                || (_setting.LabelGraphicMode == PinLabelMode.HeadTail && (pin.IndexInRow == 0 || pin.IndexInRow == row.Count - 1)))
                             {
                                 double x = 0, y = 0;
-                                transform.Transform(pin.ROI.CenterX - pin.ROI.Width / 2, pin.ROI.CenterY - pin.ROI.Height / 2, ref x, ref y);
+                                transform.Transform(pin.ROI.CenterX - pin.ROI.Width / 2, pin.ROI.CenterY - pin.ROI.Height / 2, out x, out y);
                                 var label = new VPLabel
                                 {
                                     Text = pin.Name,

@@ -5,15 +5,7 @@ using Cognex.VisionPro;
 using Cognex.VisionPro.Implementation;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
 using DALMELIO.CognexExt.Models.Atoms.Connector.SetPin;
-using DALMELIO.CognexExt.Models.Features.SetFixture;
-using DALMELIO.CognexExt.Models.Features.SetPin;
-using DALMELIO.CognexExt.ViewModels.Features.SetFixture;
-using DALMELIO.CognexExt.ViewModels.Features.SetPin;
 using DALMELIO.CognexExt.ViewModels.InnerAtoms;
-using DALMELIO.CognexExt.ViewModels.Presenters;
-using DALMELIO.CognexExt.ViewModels.Presenters.Analyses;
-using DALMELIO.CognexExt.ViewModels.Presenters.Analyses.SetFixture;
-using DALMELIO.CognexExt.ViewModels.Presenters.Analyses.SetPin;
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
 using DALMELIO.Infrastructure.Commands;
@@ -24,6 +16,7 @@ using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Models.Base.ViewModels;
 using DALMELIO.Presentation.ViewModels.AtomSetting;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using NavigateStepType = DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.NavigateStepType;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {

@@ -21,6 +21,8 @@ using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.ViewModels;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
+using SearchPinMethod = DALMELIO.Models.Base.Specific.DLSetPin.SearchPinMethod;
 
 namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 {
@@ -322,7 +324,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 
             RunRowCommand = new ButtonCommand("Run", OnRunRowCommandExecuted)
             {
-                Icon = Infrastructure.Enums.IconEnum.Play,
+                Icon = Infrastructure.Enums.IconEnum.Run,
                 Description = Translate("Run")
             };
             ButtonCommands = new List<ButtonCommand>()
@@ -336,7 +338,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             RemoveRowCommand = new ButtonCommand("RemoveRow", OnRemoveRowCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.SmallDelete,
+                Icon = Infrastructure.Enums.IconEnum.Delete,
                 Description = Translate("Remove")
             };
             CopyRowCommand = new ButtonCommand("CopyRow", OnCopyRowCommandExecuted)
@@ -358,7 +360,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             RunSelectedPinsCommand = new ButtonCommand("RunSelectedPins", OnRunSelectedPinsCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.Play,
+                Icon = Infrastructure.Enums.IconEnum.Run,
                 Description = Translate("Run")
             };
             ImportROICommand = new ButtonCommand("ImportROI", OnImportROICommandExecuted)
@@ -382,13 +384,13 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             UpdateParameterToOtherPinCommand = new ButtonCommand("UpdateParameterToOtherPin", OnUpdateParameterToOtherPinCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.ParameterOperate,
+                Icon = Infrastructure.Enums.IconEnum.MenuSettings,
                 Description = Translate("UpdateParameterToOtherPin")
             };
             EditToolCommand = new ButtonCommand("EditTool", OnEditToolCommandExecuted)
             {
                 IsShowText = false,
-                Icon = Infrastructure.Enums.IconEnum.Tool,
+                Icon = Infrastructure.Enums.IconEnum.MenuTools,
                 Description = Translate("EditTool")
             };
 
@@ -802,16 +804,16 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
 
             switch (CurrentPinVM.Method)
             {
-                case ProcessMethod.Blob:
+                case SearchPinMethod.Blob:
                     EditBlob();
                     break;
-                case ProcessMethod.ToolBlock:
+                case SearchPinMethod.ToolBlock:
                     EditToolBlock();
                     break;
-                case ProcessMethod.PMAlign:
+                case SearchPinMethod.PMAlign:
                     EditPMAlign();
                     break;
-                case ProcessMethod.SearchMax:
+                case SearchPinMethod.SearchMax:
                     EditSearchMax();
                     break;
                 default:
