@@ -164,6 +164,7 @@ namespace DALMELIO.App.Tests
             ["DALMELIO.PythonScript"] = new[] { "Utility.PythonScript" },
             ["DALMELIO.HalconTools"] = new[] { "Halcon.", "Result.HalconRecordDisplay" },
             ["DALMELIO.TelerikExt"] = new[] { "Chart.", "Result.Overviewmap" },
+            ["DALMELIO.CognexExt"] = new[] { "Cognex.", "Glue.", "Connector.", "ELLEVEL.", "CommonIO.CognexCommCardNotify", "Guide.Calibration", "Guide.CalibForRunMode", "Guide.Feature", "Guide.Transform", "Result.CogRecordDisplay", "Advance.ToolBlockEditor", "Table.ConnectorReport", "Camera.Cognex", "Communication.CognexCC24" },
             ["DALMELIO.AlgorithmCntr"] = new[] { "Algorithm.AlgorithmGroup", "Module.AlgorithmGroup", "Logic.", "Auto.FlowRoot", "Auto.ChildFlowRunner", "Auto.AlgoCase", "Utility.AlgoWriteVariable" },
         };
 
@@ -180,7 +181,7 @@ namespace DALMELIO.App.Tests
             Assert.Empty(ToolsOfPluginsMonoCantRead.Keys.Intersect(Service<IVPPluginManagerService>().GetAllPlugins().Select(m => m.Name)));
             Assert.Empty(pluginTools.Where(key => toolBox.GetToolInfo(key) == null));
             Assert.Empty(toolBox.AtomTools.Concat(toolBox.AtomAlgorithmTools).SelectMany(g => g.Items).Where(t => !MonoCantRead(t) && !Service<IAtomFactoryManager>().IsRegistered(t.Key)));
-            Assert.Empty(toolBox.DeviceTools.SelectMany(g => g.Items).Where(t => !Service<IDeviceFactoryManager>().IsRegistered(t.Key)));
+            Assert.Empty(toolBox.DeviceTools.SelectMany(g => g.Items).Where(t => !MonoCantRead(t) && !Service<IDeviceFactoryManager>().IsRegistered(t.Key)));
             Assert.Empty(toolBox.HMITools.SelectMany(g => g.Items).Where(t => !MonoCantRead(t) && Service<IHMIFactoryManager>().Create(t) == null));
         }
 
