@@ -8,10 +8,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+
+#if ICSHARPCODE
+using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Editing;
+namespace ICSharpCode.AvalonEdit.CodeCompletion
+#else
 using DALMELIO.AvalonEdit.Document;
 using DALMELIO.AvalonEdit.Editing;
-
 namespace DALMELIO.AvalonEdit.CodeCompletion
+#endif
 {
     public interface ICompletionData
     {

@@ -2,7 +2,11 @@
 // finds its lines; a segment is a run of text given by its offset and length.
 using System;
 
+#if ICSHARPCODE
+namespace ICSharpCode.AvalonEdit.Document
+#else
 namespace DALMELIO.AvalonEdit.Document
+#endif
 {
     public interface ISegment
     {
@@ -33,6 +37,10 @@ namespace DALMELIO.AvalonEdit.Document
         public int Offset { get; }
         public int Length { get; }
         public int EndOffset => Offset + Length;
+
+        /// <summary>A line is read from the text as it is when asked for and is not followed through
+        /// later changes, so none is ever marked deleted.</summary>
+        public bool IsDeleted => false;
     }
 
     public sealed class TextDocument
@@ -53,6 +61,9 @@ namespace DALMELIO.AvalonEdit.Document
         }
 
         public int TextLength => mText.Length;
+
+        /// <summary>The name of the file the text is edited as.</summary>
+        public string FileName { get; set; }
 
         public string GetText(ISegment segment) => mText.Substring(segment.Offset, segment.Length);
 

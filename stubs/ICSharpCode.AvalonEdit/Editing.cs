@@ -5,10 +5,16 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
+
+#if ICSHARPCODE
+using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Rendering;
+namespace ICSharpCode.AvalonEdit.Editing
+#else
 using DALMELIO.AvalonEdit.Document;
 using DALMELIO.AvalonEdit.Rendering;
-
 namespace DALMELIO.AvalonEdit.Editing
+#endif
 {
     public class TextArea : Control
     {

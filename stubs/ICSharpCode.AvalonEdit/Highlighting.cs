@@ -2,7 +2,11 @@
 // language definitions are not there, so the manager finds none.
 using System.Windows.Media;
 
+#if ICSHARPCODE
+namespace ICSharpCode.AvalonEdit.Highlighting
+#else
 namespace DALMELIO.AvalonEdit.Highlighting
+#endif
 {
     public interface IHighlightingDefinition
     {
@@ -32,7 +36,13 @@ namespace DALMELIO.AvalonEdit.Highlighting
         public override Brush GetBrush() => mBrush;
     }
 
-    public sealed class HighlightingManager
+    /// <summary>Finds the definitions that a loaded definition names.</summary>
+    public interface IHighlightingDefinitionReferenceResolver
+    {
+        IHighlightingDefinition GetDefinition(string name);
+    }
+
+    public sealed class HighlightingManager : IHighlightingDefinitionReferenceResolver
     {
         public static HighlightingManager Instance { get; } = new HighlightingManager();
 

@@ -4,11 +4,18 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
+
+#if ICSHARPCODE
+using ICSharpCode.AvalonEdit.Document;
+using ICSharpCode.AvalonEdit.Editing;
+using ICSharpCode.AvalonEdit.Highlighting;
+namespace ICSharpCode.AvalonEdit
+#else
 using DALMELIO.AvalonEdit.Document;
 using DALMELIO.AvalonEdit.Editing;
 using DALMELIO.AvalonEdit.Highlighting;
-
 namespace DALMELIO.AvalonEdit
+#endif
 {
     public class TextEditorOptions
     {
