@@ -182,7 +182,7 @@ namespace EvrinexDifferTool
         }
 
         /// <summary>
-        /// This is true only while both sides are Success. A None or Fail on either side disables
+        /// This is true only while both sides are Success. A None or LoadError on either side disables
         /// comparing.
         /// </summary>
         public bool CanCompare 
@@ -386,7 +386,7 @@ namespace EvrinexDifferTool
                     // The loading state is cleared before the status is set. DoCompare, if it
                     // starts, sets the loading state again.
                     IsLoading = false;
-                    LeftLoadStatus = loadResult ? RecordLoadStatus.Success : RecordLoadStatus.Fail;
+                    LeftLoadStatus = loadResult ? RecordLoadStatus.Success : RecordLoadStatus.LoadError;
                     // The record is taken even when loading failed, so the tree shows whatever the
                     // tool left in record1.
                     EVRINEXLeft = EvrinexCompareTool.record1;
@@ -415,7 +415,7 @@ namespace EvrinexDifferTool
                 {
                     bool loadResult = EvrinexCompareTool.LoadToolBlock2(EvrinexRightFileName, out string msg);
                     IsLoading = false;
-                    RightLoadStatus = loadResult ? RecordLoadStatus.Success : RecordLoadStatus.Fail;
+                    RightLoadStatus = loadResult ? RecordLoadStatus.Success : RecordLoadStatus.LoadError;
                     EVRINEXRight = EvrinexCompareTool.record2;
                     UpdateResultTree();
                     if (CanCompare)

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using DALMELIO.Services.License;
+using Algorithm.License;
 
 namespace EvrinexDifferTool
 {
