@@ -18,9 +18,9 @@ namespace EvrinexDifferTool
 
         public IxmeLixEditor() : base()
         {
-            // This loads the syntax definition from a pack resource of the VP.CSharpScript
+            // This loads the syntax definition from a pack resource of the DALMELIO.CSharpScript
             // assembly, and the constructor throws if that assembly or resource is missing.
-            var resourceInfo = Application.GetResourceStream(new Uri("pack://application:,,,/VP.CSharpScript;component/Resources/CSharp-Mode.xshd"));
+            var resourceInfo = Application.GetResourceStream(new Uri("pack://application:,,,/DALMELIO.CSharpScript;component/Resources/CSharp-Mode.xshd"));
             using (System.IO.Stream s = resourceInfo.Stream)
             {
                 using (XmlTextReader reader = new XmlTextReader(s))
