@@ -45,9 +45,9 @@ namespace EvrinexDifferTool
                     // red, and changed items are gold with black text.
                     switch (action)
                     {
-                        case ReflectionRecordDiffAction.Same:
+                        case ReflectionRecordDiffAction.None:
                             return foreGround ? standBrush : Transparent;
-                        case ReflectionRecordDiffAction.Changed:
+                        case ReflectionRecordDiffAction.Change:
                             return foreGround ? Brushes.Black : Gold;
                         case ReflectionRecordDiffAction.Remove:
                             return foreGround ? Brushes.White : Green;
@@ -57,7 +57,7 @@ namespace EvrinexDifferTool
                             return foreGround ? Brushes.White : Gray;
                         case ReflectionRecordDiffAction.NowShow:
                             return foreGround ? Brushes.White : Gray;
-                        case ReflectionRecordDiffAction.ParamsChanged:
+                        case ReflectionRecordDiffAction.ChildChanged:
                             return foreGround ? Brushes.Black : Brown;
                         default:
                             return standBrush;
@@ -70,9 +70,9 @@ namespace EvrinexDifferTool
                     // carried by the text colour alone.
                     switch (action)
                     {
-                        case ReflectionRecordDiffAction.Same:
+                        case ReflectionRecordDiffAction.None:
                             return foreGround ? standBrush : Transparent;
-                        case ReflectionRecordDiffAction.Changed:
+                        case ReflectionRecordDiffAction.Change:
                             return foreGround ? Gold : Transparent;
                         case ReflectionRecordDiffAction.Remove:
                             return foreGround ? Green : Transparent;
@@ -82,7 +82,7 @@ namespace EvrinexDifferTool
                             return foreGround ? Brushes.Gray : Transparent;
                         case ReflectionRecordDiffAction.NowShow:
                             return foreGround ? Brushes.DimGray : Transparent;
-                        case ReflectionRecordDiffAction.ParamsChanged:
+                        case ReflectionRecordDiffAction.ChildChanged:
                             return foreGround ? DarkBrown : Transparent;
                         default:
                             return standBrush;

@@ -60,9 +60,9 @@ namespace EvrinexDifferTool
                 var line = Codes[i];
                 switch (line.Action)
                 {
-                    // An Append or Remove line with Index -1 is skipped entirely, neither shown
+                    // An Add or Remove line with Index -1 is skipped entirely, neither shown
                     // nor highlighted.
-                    case ReflectionRecordDiffAction.Append:
+                    case ReflectionRecordDiffAction.Add:
                         if (line.Index != -1)
                         {
                             dic.Add(line.Index, green);
@@ -76,9 +76,9 @@ namespace EvrinexDifferTool
                             s += line.Code + Environment.NewLine;
                         }
                         break;
-                    // Replace has no -1 check, so an Index of -1 is added as a key, and a second
+                    // Change has no -1 check, so an Index of -1 is added as a key, and a second
                     // -1 would throw.
-                    case ReflectionRecordDiffAction.Replace:
+                    case ReflectionRecordDiffAction.Change:
                         dic.Add(line.Index, yellow);
                         s += line.Code + Environment.NewLine;
                         break;
