@@ -475,9 +475,9 @@ namespace EvrinexDifferTool
 
                                 if (records.Item1 != null)
                                 {
-                                    // The "Tools" node is searched in the right-hand tree (Item2).
-                                    // The null check, though, is made on the left tree (Item1).
-                                    var toolItem = records.Item2.Nodes.FirstOrDefault(x => x.Name == "Tools");
+                                    // The "Tools" node is searched in the left-hand tree (Item1),
+                                    // where the compare marks the tools the right block lacks.
+                                    var toolItem = records.Item1.Nodes.FirstOrDefault(x => x.Name == "Tools");
                                     if (toolItem != null)
                                     {
                                         // 如果全部都是删除状态，则认为是总体完全不同

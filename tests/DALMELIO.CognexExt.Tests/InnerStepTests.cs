@@ -100,5 +100,35 @@ namespace DALMELIO.CognexExt.Tests
             Assert.False(atom.Run(false));
             Assert.Equal(0x00411271, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
         }
+
+        [Theory]
+        [InlineData(false, -8.0, 4.0)]
+        [InlineData(true, 8.0, -4.0)]
+        public void SignedPointLineDistance_TellsTheSideOfTheLine_WhichSwapOrienFlips(bool swap, double above, double below)
+        {
+            var finder = new Mock<IAtom>();
+            finder.Setup(a => a.Id).Returns("Lines");
+            Publish(finder.Object, "Line", new CogLine { X = 0, Y = 1, Rotation = 0 });
+            Publish(finder.Object, "Above", new Point(4, 9));
+            Publish(finder.Object, "Below", new Point(4, -3));
+
+            double Distance(string point)
+            {
+                var atom = new InnerAtom_DistancePointLine();
+                atom.InitAtom(null, 0);
+                atom.ManagerBlongTo = _manager;
+                atom.StepBlongTo = _step;
+                var setting = (InnerAtomSetting_DistancePointLine)atom.Setting;
+                setting.PointId = point;
+                setting.LineId = "Lines_Line";
+                setting.EnableOrien = true;
+                setting.SwapOrien = swap;
+                Assert.True(atom.Run(false));
+                return (double)atom.OutputItems.GetValueByName(InnerAtomGlueBase.SegValue);
+            }
+
+            Assert.Equal(above, Distance("Lines_Above"), 9);
+            Assert.Equal(below, Distance("Lines_Below"), 9);
+        }
     }
 }

@@ -29,21 +29,21 @@ namespace EvrinexDifferTool.Resources
             {
                 switch (action)
                 {
-                    // Only ValueChanged, RowChanged, LieChanged and DescribeSame stay visible.
-                    // ValueSame, ArrayChanged and StructChanged are hidden.
+                    // Only what the compare marks as differing stays visible: Change, ChildChanged
+                    // (a record holding a change), Add and Remove. None, Ignored and the rest are hidden.
                     case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.ValueSame://实际值相同，隐藏
                         return Visibility.Collapsed;
-                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.ValueChanged://实际值不同，显示
+                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.Change://实际值不同，显示
                         return Visibility.Visible;
-                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.RowChanged://实际值不同，显示
+                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.ChildChanged://子项不同，显示
                         return Visibility.Visible;
-                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.LieChanged://实际值不同，显示
+                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.Add://新增，显示
                         return Visibility.Visible;
                     case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.ArrayChanged://实际值不同，隐藏
                         return Visibility.Collapsed;
                     case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.StructChanged://实际值不同，隐藏
                         return Visibility.Collapsed;
-                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.DescribeSame://描述方案相同，显示
+                    case DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction.Remove://删除，显示
                         return Visibility.Visible;
                     // Any action not listed here is collapsed, including values added to the enum
                     // later.

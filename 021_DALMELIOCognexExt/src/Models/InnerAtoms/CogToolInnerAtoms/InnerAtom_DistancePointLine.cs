@@ -123,8 +123,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             }
 
             var result = CogTool.Distance;
-            // The signed mode makes the distance negative when the foot direction points against
-            // the line direction.
+            // The signed mode makes the distance negative on one side of the line, the side that
+            // SwapOrien flips.
             if (setting.EnableOrien)
             {
                 var tmpSeg = new CogLineSegment();
@@ -148,12 +148,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 var lineSinX = Math.Sin(lineRot);
                 var lineCosY = Math.Cos(tmpSeg.Rotation);
                 var lineSinY = Math.Sin(tmpSeg.Rotation);
-                // This is the dot product of two unit vectors, so the sign tells which side of the
+                // This is the cross product of two unit vectors, so the sign tells which side of the
                 // line the point is on. For example, a line at rotation 0 with the foot direction
-                // at pi/2 gives 0, so the distance stays positive. With the foot direction at pi
+                // at pi/2 gives 1, so the distance stays positive. With the foot direction at -pi/2
                 // the product is -1, so the distance is negated. When the point lies on the line,
                 // tmpSeg has zero length and the sign depends on its rotation.
-                if (lineCosX * lineCosY + lineSinX * lineSinY < 0)
+                if (lineCosX * lineSinY - lineSinX * lineCosY < 0)
                 {
                     result *= -1;
                 }
