@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Models;
 using DALMELIO.Algorithm.Models.BlobEx;
+using DALMELIO.Algorithm.Models.Decoder;
 using DALMELIO.Algorithm.Models.Fixture;
+using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Algorithm.Models.Histogram;
+using DALMELIO.Algorithm.Models.InvertSpace;
+using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core;
+using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
@@ -65,6 +71,75 @@ namespace DALMELIO.Algorithm.Tests
             setting.FixturedSpaceName.CustomValue = "";
             Assert.False(atom.Run(false));
             Assert.Equal(0x004110E2, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+        }
+
+        /// <summary>An image of 0.5 units a pixel: its root space is the pixel space halved.</summary>
+        private static VPImage8Gray HalfUnitImage()
+        {
+            var image = new VPImage8Gray(20, 20);
+            image.SetPixelToRootTransform(new VPTransform(0.5, 0, 0, 0.5, 0, 0));
+            return image;
+        }
+
+        [Fact]
+        public void GeometryCreation_PublishesTheSegmentAndCircleMadeInPixels_InTheImagesSpace()
+        {
+            var atom = NewAtom<AtomGeometryCreation>("Algorithm2D_VPGeometry.GeometryCreation");
+            var setting = (AtomSettingGeometryCreation)atom.Setting;
+            SetInput(atom, setting.InputImage, HalfUnitImage());
+            setting.SelectedGemoetryTyp = GeometryType.Segment;
+            setting.LineSegmentSetting.RefStartPointX.CustomValue = 2.0;
+            setting.LineSegmentSetting.RefStartPointY.CustomValue = 1.0;
+            setting.LineSegmentSetting.RefEndPointX.CustomValue = 8.0;
+            setting.LineSegmentSetting.RefEndPointY.CustomValue = 9.0;
+
+            Assert.True(atom.Run(false));
+            Assert.Equal(1.0, (double)atom.OutputItems.GetValueByName("LineSegmentPoint0X"), 6);
+            Assert.Equal(4.5, (double)atom.OutputItems.GetValueByName("LineSegmentPoint1Y"), 6);
+            // (1,0.5) to (4,4.5), not the 10 pixels between the inputs.
+            Assert.Equal(5.0, (double)atom.OutputItems.GetValueByName("LineSegmentLength"), 6);
+
+            setting.SelectedGemoetryTyp = GeometryType.Circle;
+            setting.CircleSetting.RefCenterPointX.CustomValue = 2.0;
+            setting.CircleSetting.RefCenterPointY.CustomValue = 1.0;
+            setting.CircleSetting.RefRadius.CustomValue = 4.0;
+
+            Assert.True(atom.Run(false));
+            Assert.Equal(0.5, (double)atom.OutputItems.GetValueByName("CircleCenterY"), 6);
+            Assert.Equal(2.0, (double)atom.OutputItems.GetValueByName("CircleRadius"), 6);
+            Assert.Equal(4 * Math.PI, (double)atom.OutputItems.GetValueByName("CircleArea"), 6);
+            var circle = Assert.IsType<VPCircle>(atom.OutputItems.GetValueByName("Geometry"));
+            Assert.Equal("Root", circle.SpaceName);
+        }
+
+        [Fact]
+        public void InvertSpace_AddsTheSpaceToACopyOfTheImagesSpaces_NotToTheInputs()
+        {
+            var atom = NewAtom<AtomInvertSpace>("Algorithm2D_VPFixture.InvertSpace");
+            var setting = (AtomInvertSpaceSetting)atom.Setting;
+            var image = HalfUnitImage();
+            image.AppendSpace("Root", "Fixture", "Part", new VPTransform(1, 0, 0, 1, 3, 2));
+            SetInput(atom, setting.InputImage, image);
+            setting.InversedSpaceName.CustomValue = "Back";
+
+            Assert.True(atom.Run(false));
+            var inversed = (IVPImage)atom.OutputItems.GetValueByName(AtomInvertSpace.SegInversedImage);
+            Assert.Contains("Root/Part/Back", inversed.GetAllSpaceNames());
+            Assert.DoesNotContain("Root/Part/Back", image.GetAllSpaceNames());
+            Assert.Equal("Root/Part", image.CurrentSpaceName);
+        }
+
+        [Fact]
+        public void QRDecoder_EndsInItsOwnFailure_WhenTheEngineCannotDecode()
+        {
+            var atom = NewAtom<AtomDecoder>("Algorithm2D_VPIdentify.QRDecoder");
+            SetInput(atom, ((AtomAlgoSettingBase)atom.Setting).InputImage, new VPImage8Gray(16, 16));
+
+            Assert.False(atom.Run(false));
+            // The atom's own error return, after it has published the empty list of codes; not the
+            // run's exception code.
+            Assert.NotEqual(0x004301AA, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            Assert.Empty((List<DecoderResult>)atom.OutputItems.GetValueByName(AtomDecoder.CONST_OUTPUT_RESULT_CodeList));
         }
 
         [Fact]

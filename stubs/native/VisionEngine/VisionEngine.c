@@ -24,6 +24,13 @@ int32_t DalreNo_Function_InitializeTool(ToolPtr *tool) { return initialize(tool)
 void DalreNo_Function_ReleaseTool(ToolPtr *tool) { release(tool); }
 int32_t DalreNo_Function_InitializeTool_Decoder(ToolPtr *tool) { return initialize(tool); }
 void DalreNo_Function_ReleaseTool_Decoder(ToolPtr *tool) { release(tool); }
+/* The decoder takes its parameters and deep-learning options like the others; decoding fails, and
+   there are no results to release. */
+int32_t DalreNo_Function_SetToolParameter_Decoder(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return 0; }
+int32_t DalreNo_Function_DecoderTool_EnableDLLocation(ToolPtr tool, uint8_t useFlag, int64_t modelPath, LogFunction log) { (void)tool; (void)useFlag; (void)modelPath; (void)log; return 0; }
+int32_t DalreNo_Function_DecoderTool_EnableDLEnhancement(ToolPtr tool, uint8_t useFlag, int64_t modelPath, LogFunction log) { (void)tool; (void)useFlag; (void)modelPath; (void)log; return 0; }
+int32_t DalreNo_Function_Compute_Decoder(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return ENGINE_FAILED; }
+int32_t DalreNo_Function_ReleaseToolResults_Decoder(int64_t resultHandle) { (void)resultHandle; return 0; }
 /* The classification (EL) tool also reports its start-up state, 0 for usable. */
 int32_t DalreNo_Function_InitializeELTool_Advanced(String toolName, const char *workDir, int32_t kernel, int32_t *state, ToolPtr *tool, int32_t mode)
 {

@@ -211,10 +211,6 @@ namespace DALMELIO.Algorithm.Models.Geometry
             var startY = _atomAlgoSetting.GetReferencedData<double>(RefStartPointY);
             var endX = _atomAlgoSetting.GetReferencedData<double>(RefEndPointX);
             var endY = _atomAlgoSetting.GetReferencedData<double>(RefEndPointY);
-            // Euclidean distance between the two referenced points, e.g. (0,0) to (3,4) gives 5.
-            // It is taken from the raw inputs before the space-name transform, so it never
-            // reflects any change that transform makes to the endpoints.
-            var length = Math.Sqrt(Math.Pow(startX - endX, 2) + Math.Pow(startY - endY, 2));
             GenSegement = new VPLineSegment(startX, startY, endX, endY)
             {
                 SpaceName = GetSpaceName(image)
@@ -245,7 +241,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_STARTPOINTY, GenSegement.StartY);
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_ENDPOINTX, GenSegement.EndX);
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_ENDPOINTY, GenSegement.EndY);
-            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_LENGTH, length);
+            // The length is measured between the transformed ends, in the space of the published ends.
+            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_LENGTH, GenSegement.GetLength());
             // The published angle is the rotation of the line made from the segment, the same
             // value shown as "Angle" in the result text.
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_LINESEGMENT_ANGLE, GenLine.Rotation);

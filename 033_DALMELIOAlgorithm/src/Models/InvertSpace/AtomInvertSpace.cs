@@ -68,9 +68,10 @@ namespace DALMELIO.Algorithm.Models.InvertSpace
                 scaleY = 1;
             }
             targetTransform.SetMatrixByComponents(offsetX,offsetY,scaleX,scaleY,sourceTransform.RotationX,sourceTransform.RotationY);
-            // The new space goes onto a clone, so later steps that read the input image do not see
-            // it.
-            IVPImage inversedImage = inputImage.Clone(true, default(VPImageSpaceTreeCloneMode));
+            // The new space goes onto a clone with its own copy of the space tree, so later steps
+            // that read the input image do not see it. With shared pixels, the image's Clone copies
+            // the tree under Reset and starts a new one under Clone.
+            IVPImage inversedImage = inputImage.Clone(true, VPImageSpaceTreeCloneMode.Reset);
             try
             {
                 string spaceName = _setting.GetReferencedData<string>(_setting.InversedSpaceName);
