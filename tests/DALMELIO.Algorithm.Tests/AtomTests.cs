@@ -136,9 +136,8 @@ namespace DALMELIO.Algorithm.Tests
             SetInput(atom, ((AtomAlgoSettingBase)atom.Setting).InputImage, new VPImage8Gray(16, 16));
 
             Assert.False(atom.Run(false));
-            // The atom's own error return, after it has published the empty list of codes; not the
-            // run's exception code.
-            Assert.NotEqual(0x004301AA, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            // The decode's own code from the stand-in engine, not the release's nor the run's exception code.
+            Assert.Equal(-1, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
             Assert.Empty((List<DecoderResult>)atom.OutputItems.GetValueByName(AtomDecoder.CONST_OUTPUT_RESULT_CodeList));
         }
 

@@ -192,10 +192,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
             }
             finally
             {
-                // On success this overwrites errorCode with the release result; the return value
-                // stays true.
-                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_ReleaseToolResults_Decoder(uintPtr), out errorCode))
-                    RunningLog.WriteError(Core.Enums.VPModule.Algorithm, GetType().Name, GetType().Name, errorCode);
+                // The release result is logged and keeps the decode's own error code.
+                if (!Check(WelmeFen.DecodeFunctions.DalreNo_Function_ReleaseToolResults_Decoder(uintPtr), out string releaseErrorCode))
+                    RunningLog.WriteError(Core.Enums.VPModule.Algorithm, GetType().Name, GetType().Name, releaseErrorCode);
             }
             return true;
         }
