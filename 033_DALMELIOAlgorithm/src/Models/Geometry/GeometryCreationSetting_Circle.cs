@@ -125,9 +125,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // Both shapes are moved into the image's space before outputs are set, so published
             // values are in that space rather than the raw input values.
             GenCenter = GeometryHelper.TransGeometrySpaceName(GenCenter, image) as VPPoint;
-            // A circle moved by the helper comes back as an ellipse, so it is moved as a circle.
-            GenCircle = GenCircle.Transform(image.GetTransform(GenCircle.SpaceName, image.CurrentSpaceName));
-            GenCircle.SpaceName = image.CurrentSpaceName;
+            GenCircle = GeometryHelper.TransGeometrySpaceName(GenCircle, image) as VPCircle;
 
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_CIRCLE_CENTERX, GenCenter.X);
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_CIRCLE_CENTERY, GenCenter.Y);

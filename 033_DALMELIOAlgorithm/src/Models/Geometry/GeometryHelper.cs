@@ -32,7 +32,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 transform = imgae.GetTransform(geometry.SpaceName, targetSpaceName);
 
             }
-            VPGeometry result = transform.TransformGeometry(geometry);
+            // A circle is moved as a circle: the transform's affine map gives back an ellipse.
+            VPGeometry result = geometry is VPCircle circle ? circle.Transform(transform) : transform.TransformGeometry(geometry);
 
             // A transformed coordinate comes back as VPPoint, so callers get a point whatever the
             // input kind was.
