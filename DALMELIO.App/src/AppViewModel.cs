@@ -15,6 +15,7 @@ using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.DBManager;
+using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.IO;
@@ -54,8 +55,11 @@ using DALMELIO.Services.Zalnovio.HMI.Tools.TabControl;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
 using DALMELIO.Services.Zalnovio.MPA;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
@@ -312,6 +316,25 @@ namespace DALMELIO.App
             atoms.RegisterCreator("Robot.VGC", key => new AtomVacuumGripperControl());
             atoms.RegisterCreator("Robot.ReturnHome", key => new AtomReturnToHome());
             atoms.RegisterCreator("File.CsvWriter", key => new AtomWriteCsv());
+            atoms.RegisterCreator("Signal.DataStreamReceived", key => new AtomDataStreamReceived());
+            atoms.RegisterCreator("CommonIO.ReadDataStream", key => new AtomReadDataStream());
+            atoms.RegisterCreator("CommonIO.WriteDataStream", key => new AtomWriteDataStream());
+            atoms.RegisterCreator("Utility.SaveVariableRecipe", key => new AtomSaveVariableRecipe());
+            atoms.RegisterCreator("Utility.CurrentTime", key => new AtomCurrentTime());
+            atoms.RegisterCreator("Utility.CollectionTool", key => new AtomCollectiveOperation());
+            atoms.RegisterCreator("Connector.DLSetPin", key => new AtomDLSetPin());
+            atoms.RegisterCreator("File.ReadText", key => new AtomReadText());
+            atoms.RegisterCreator("File.WriteText", key => new AtomWriteText());
+            atoms.RegisterCreator("File.FileMove", key => new AtomFileMove());
+            atoms.RegisterCreator("File.FolderMove", key => new AtomFolderMove());
+            atoms.RegisterCreator("File.DeleteFolder", key => new AtomFolderDelete());
+            atoms.RegisterCreator("File.DeleteFile", key => new AtomFileDelete());
+            atoms.RegisterCreator("Logic.BranchStart", key => new AtomBranchStart());
+            atoms.RegisterCreator("Logic.BranchEnd", key => new AtomBranchEnd());
+            atoms.RegisterCreator("Logic.WhileStart", key => new AtomWhileStart());
+            atoms.RegisterCreator("Logic.WhileEnd", key => new AtomWhileEnd());
+            atoms.RegisterCreator("Logic.Queue", key => new AtomQueue());
+            atoms.RegisterCreator("Logic.Summary", key => new AtomSummary());
         }
 
         /// <summary>
@@ -377,6 +400,17 @@ namespace DALMELIO.App
             devices.RegisterCreator("Light.VisionLight", key => new VisionLightControl());
             devices.RegisterCreator("Light.Lux", key => new LuxLight());
             devices.RegisterCreator("FakeDevice.FakeDevice", key => new FakeDevice());
+            foreach (var deviceType in new[]
+            {
+                DeviceTypeEnum.Camera3DKeyence, DeviceTypeEnum.Camera3DSSZN, DeviceTypeEnum.PLCKeyence, DeviceTypeEnum.PLCSiemens,
+                DeviceTypeEnum.PLCInovance, DeviceTypeEnum.PLCMitsubishi, DeviceTypeEnum.PLCOrmron, DeviceTypeEnum.PLCBeckhoff,
+                DeviceTypeEnum.PLCAllenBradley, DeviceTypeEnum.PLCModBus, DeviceTypeEnum.CommunicationSerialPort, DeviceTypeEnum.CommunicationTcp,
+                DeviceTypeEnum.CommunicationTcpStream, DeviceTypeEnum.IOCardAdlink, DeviceTypeEnum.LightCST, DeviceTypeEnum.LightLinkHou,
+                DeviceTypeEnum.LightOPT, DeviceTypeEnum.LightJiaLi, DeviceTypeEnum.LightVision, DeviceTypeEnum.LightLux, DeviceTypeEnum.FakeDevice
+            })
+            {
+                devices.DeviceDriverManager.Register(deviceType, d => true);
+            }
         }
 
         /// <summary>
