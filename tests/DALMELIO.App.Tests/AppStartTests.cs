@@ -30,7 +30,7 @@ namespace DALMELIO.App.Tests
     /// </summary>
     public class AppStartTests
     {
-        private static readonly string Top = Path.Combine(Path.GetTempPath(), "app" + Guid.NewGuid().ToString("N"));
+        internal static readonly string Top = Path.Combine(Path.GetTempPath(), "app" + Guid.NewGuid().ToString("N"));
         private static readonly AppViewModel Start = new AppViewModel();
         private static readonly bool LicenseErrorAtStart;
 
@@ -165,7 +165,7 @@ namespace DALMELIO.App.Tests
             ["DALMELIO.HalconTools"] = new[] { "Halcon.", "Result.HalconRecordDisplay" },
             ["DALMELIO.TelerikExt"] = new[] { "Chart.", "Result.Overviewmap" },
             ["DALMELIO.CognexExt"] = new[] { "Cognex.", "Glue.", "Connector.", "ELLEVEL.", "CommonIO.CognexCommCardNotify", "Guide.Calibration", "Guide.CalibForRunMode", "Guide.Feature", "Guide.Transform", "Result.CogRecordDisplay", "Advance.ToolBlockEditor", "Table.ConnectorReport", "Camera.Cognex", "Communication.CognexCC24" },
-            ["DALMELIO.AlgorithmCntr"] = new[] { "Algorithm.AlgorithmGroup", "Module.AlgorithmGroup", "Logic.", "Auto.FlowRoot", "Auto.ChildFlowRunner", "Auto.AlgoCase", "Utility.AlgoWriteVariable" },
+            ["DALMELIO.AlgorithmCntr"] = new[] { "Algorithm.AlgorithmGroup", "Module.AlgorithmGroup", "Logic.Algo", "Auto.FlowRoot", "Auto.ChildFlowRunner", "Auto.AlgoCase", "Utility.AlgoWriteVariable" },
         };
 
         [Fact]
