@@ -1,4 +1,6 @@
 using System.ComponentModel;
+using System.Windows;
+using System.Windows.Interop;
 using System.Windows.Controls;
 using System.Windows.Data;
 
@@ -12,6 +14,27 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting
         public AtomSettingContainer()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Accepts the settings: a modal settings window returns true to its caller, which then
+        /// saves; a modeless one closes.
+        /// </summary>
+        private void OkButton_Click(object sender, RoutedEventArgs e)
+        {
+            Window window = Window.GetWindow(this);
+            if (window == null)
+            {
+                return;
+            }
+            if (ComponentDispatcher.IsThreadModal)
+            {
+                window.DialogResult = true;
+            }
+            else
+            {
+                window.Close();
+            }
         }
 
         /// <summary>

@@ -1,20 +1,35 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms.Integration;
 using DALMELIO.Core;
+using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.Controls.Primitives;
 using DALMELIO.Presentation.Shell.Common.Reference;
+using DALMELIO.Presentation.Shell.UserControls;
+using DALMELIO.Presentation.Shell.UserControls.AtomSetting;
 using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Module;
 using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility;
 using DALMELIO.Presentation.Shell.UserControls.DBManager;
+using DALMELIO.Presentation.Shell.UserControls.DiagramDesigner;
+using DALMELIO.Presentation.Shell.UserControls.HMI.Result;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Result.Image;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Tables.CommonReport;
+using DALMELIO.Presentation.Shell.UserControls.PopupViews;
+using DALMELIO.Presentation.Shell.UserControls.Preview;
+using DALMELIO.Presentation.Shell.UserControls.Recipe;
 using DALMELIO.Presentation.Shell.UserControls.Response;
 using DALMELIO.Presentation.Shell.UserControls.View;
+using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.DBManager;
+using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Presentation.ViewModels.Response;
 
 namespace DALMELIO.Presentation.Shell.Windows
@@ -141,6 +156,63 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return HostWindow(windowType, new HMI3DDisplaySettingView(), dataContext);
                 case WindowType.FindResults:
                     return HostWindow(windowType, new FindResults(), dataContext ?? ServiceManager.Instance.GetService<IRealTimeInteropService>().FindResultsViewModel);
+                // The caller stores what the window shows in the interop service and passes nothing.
+                case WindowType.DeviceManager:
+                    return DeviceManagerWindow(windowType, (DeviceViewModelBase)Interop.DeviceViewModel);
+                case WindowType.RunHMILogViewWindow:
+                    return HostWindow(windowType, new HMILogView(), Interop.HMILogViewViewModel);
+                case WindowType.StandardWindow:
+                    return HostWindow(windowType, new ConnectorSignalChoice(), Interop.ConnectorSignalChoiceViewModel);
+                case WindowType.DebugReferenceWindow:
+                    return HostWindow(windowType, new DebugReferenceControl(), new DebugReferenceViewModel(Interop.Atom.Setting));
+                case WindowType.InteropViewWindow:
+                case WindowType.EditAppearance:
+                    return AtomSettingWindow(windowType, Interop.Atom);
+                case WindowType.ObjectViewer:
+                case WindowType.Viewer:
+                    // The viewer (a plugin's control) reads its target from the interop service itself.
+                    return HostWindow(windowType, Templated(null, "DALMELIO.TelerikExt.ObjectViewerControl.DataTemplate"), null);
+                case WindowType.RecipeEditWindow:
+                    return HostWindow(windowType, new RecipeTemplateControl(), Interop.RecipeViewModel);
+                case WindowType.VideoPreviewWindow:
+                    var preview = Interop.CustomPreviewViewModel;
+                    return HostWindow(windowType, preview is ColorMapCustomPreviewViewModelBase ? new VPRecordPreview() : (object)new BitmapPreview(), preview);
+                case WindowType.Rename:
+                case WindowType.RenameWindow:
+                case WindowType.RealTime_RenameWindow:
+                    return HostWindow(windowType, new RenameView(), Interop.RenameWindowViewModel);
+                case WindowType.CalibResultWindow:
+                    var calibResult = Interop.CalibResultData;
+                    return HostWindow(windowType, new CalibResultView(calibResult.isDelegate, calibResult.text), calibResult.vm);
+                case WindowType.HMICheckerboard:
+                    return ControlWindow(windowType, Interop.CheckerboardEditor);
+                case WindowType.HMIToolBlockEditor_Calculation:
+                    return ControlWindow(windowType, Interop.ToolBlockEditor);
+                case WindowType.HalconPreview:
+                case WindowType.PreviewHalconFullScreen:
+                    return ControlWindow(windowType, Interop.HalconPreviewControl);
+                case WindowType.CogPreview:
+                    return ControlWindow(windowType, Interop.CogPreviewControl);
+                case WindowType.ConnectorEditPinROIWindow:
+                    return (Window)Interop.ConnectorEditPinROIWindow;
+                case WindowType.ConnectorPMAlignConfigWindow:
+                    return (Window)Interop.ConnectorPMAlignConfigWindow;
+                case WindowType.ConnectorSearchMaxConfigWindow:
+                    return (Window)Interop.ConnectorSearchMaxConfigWindow;
+                case WindowType.ConnectorUpdateParameterToOtherPinsWindow:
+                    return (Window)Interop.ConnectorUpdateParameterToOtherPinsWindow;
+                case WindowType.ConnectorBlobConfigWindow:
+                    return (Window)Interop.ConnectorBlobConfigWindow;
+                case WindowType.ConnectorToolBlockConfigWindow:
+                    return (Window)Interop.ConnectorToolBlockConfigWindow;
+                case WindowType.PopupELTrainingModelWindow:
+                    return (Window)Interop.ELClassifyTrainingWindow;
+                case WindowType.PopupELModelSelectWindow:
+                    return (Window)Interop.ELClassifyModelSelectWindow;
+                case WindowType.PMAlignEditModel:
+                    return (Window)Interop.PMAlignEditModelWindow;
+                case WindowType.BlobExEditMaskWindow:
+                    return (Window)Interop.BlobExEditMaskWindow;
                 default:
                     return HostWindow(windowType, dataContext, dataContext);
             }
@@ -154,6 +226,71 @@ namespace DALMELIO.Presentation.Shell.Windows
                 DataContext = dataContext,
                 SizeToContent = SizeToContent.WidthAndHeight
             };
+        }
+
+        private static IRealTimeInteropService Interop => ServiceManager.Instance.GetService<IRealTimeInteropService>();
+
+        /// <summary>
+        /// The settings window of an atom: the view model that the atom's plugin registered with
+        /// the factory, in the settings container with the template the plugin names (none: the
+        /// template of the view model's type). The view model is cleaned when the window closes.
+        /// </summary>
+        private static Window AtomSettingWindow(WindowType windowType, object atom)
+        {
+            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>().AtomSettingVMCreatorFactory;
+            var viewModel = factory.CreateViewModel((IAtom)atom);
+            var container = new AtomSettingContainer();
+            container.SettingContent.ContentTemplate = FindTemplate(factory.SelectTemplate((IAtom)atom));
+            var window = HostWindow(windowType, container, viewModel);
+            window.Closed += (sender, e) => (viewModel as IClean)?.Clean();
+            return window;
+        }
+
+        /// <summary>
+        /// The operation view of a device, with the template its plugin names; the device page
+        /// mounts it while the window shows and takes it back when it closes.
+        /// </summary>
+        private static Window DeviceManagerWindow(WindowType windowType, DeviceViewModelBase viewModel)
+        {
+            var factory = ServiceManager.Instance.GetService<IDeviceFactoryManager>().DeviceVMCreatorFactory;
+            var window = HostWindow(windowType, Templated(viewModel, factory.SelectTemplate(viewModel.Device)), viewModel);
+            window.Loaded += (sender, e) => DevicePageViewModel.Instance.OnWindowShow();
+            window.Closed += (sender, e) => DevicePageViewModel.Instance.OnWindowClose();
+            return window;
+        }
+
+        /// <summary>
+        /// A window around a control that its caller keeps and shows again later: the control is
+        /// let go when the window closes. A Windows Forms control (the vision tools' editors) is
+        /// hosted.
+        /// </summary>
+        private static Window ControlWindow(WindowType windowType, object control)
+        {
+            var host = control is System.Windows.Forms.Control formsControl ? new WindowsFormsHost { Child = formsControl } : null;
+            var window = HostWindow(windowType, host ?? control, null);
+            window.Closing += (sender, e) =>
+            {
+                if (host != null)
+                {
+                    host.Child = null;
+                }
+                window.Content = null;
+            };
+            return window;
+        }
+
+        private static ContentControl Templated(object content, string templateKey)
+        {
+            return new ContentControl { Content = content, ContentTemplate = FindTemplate(templateKey) };
+        }
+
+        /// <summary>
+        /// A template of the application's resources (those the plugins load with theirs); none
+        /// for no key.
+        /// </summary>
+        private static DataTemplate FindTemplate(string templateKey)
+        {
+            return templateKey == null ? null : Application.Current?.TryFindResource(templateKey) as DataTemplate;
         }
     }
 }
