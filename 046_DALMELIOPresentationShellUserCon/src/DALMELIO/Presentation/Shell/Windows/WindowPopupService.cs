@@ -27,9 +27,11 @@ using DALMELIO.Presentation.Shell.UserControls.Recipe;
 using DALMELIO.Presentation.Shell.UserControls.Response;
 using DALMELIO.Presentation.Shell.UserControls.View;
 using DALMELIO.Presentation.ViewModels;
+using DALMELIO.Presentation.ViewModels.Alert;
 using DALMELIO.Presentation.ViewModels.DBManager;
 using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Presentation.ViewModels.Preview;
+using DALMELIO.Presentation.ViewModels.Recipe;
 using DALMELIO.Presentation.ViewModels.Response;
 
 namespace DALMELIO.Presentation.Shell.Windows
@@ -213,6 +215,46 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return (Window)Interop.PMAlignEditModelWindow;
                 case WindowType.BlobExEditMaskWindow:
                     return (Window)Interop.BlobExEditMaskWindow;
+                // A view model that the caller stores or passes, in its plain view.
+                case WindowType.StatisticTableSetting:
+                    return HostWindow(windowType, new StatisticTableSettingView(), Interop.StatisticTableSettingViewModel);
+                case WindowType.DeviationAnalysisDataView:
+                    return HostWindow(windowType, new DeviationAnalysisDataView(), Interop.DeviationAnalysisDataViewModel);
+                case WindowType.CalibrationResultToolDataCompensationEditWindow:
+                    return HostWindow(windowType, new ToolDataCompensationEditView(), Interop.CalibrationResultToolDataCompensationEditWindowViewModel);
+                case WindowType.CalibrationResultDataEditWindow:
+                    return HostWindow(windowType, new CalibResultItemEditView(), Interop.CalibrationResultDataEditWindowViewModel);
+                case WindowType.CalibrationCommandFormatWindow:
+                    return HostWindow(windowType, new CommandFormatView(), Interop.CalibrationCommandFormatWindowViewModel);
+                case WindowType.CalibrationCommandStatusWindow:
+                    return HostWindow(windowType, new CommandStatusView(), Interop.CalibrationCommandStatusWindowViewModel);
+                case WindowType.CalibrationNPointDetailWindow:
+                    return HostWindow(windowType, new NPointDetailView(), Interop.CalibrationNPointDetailWindowViewModel);
+                case WindowType.ConnectorData:
+                    return HostWindow(windowType, new ConnectorDataView(), Interop.ConnectorDataViewModel);
+                case WindowType.ConnectorCalcFunctionDesigner:
+                    return HostWindow(windowType, new ConnectorCalcFunctionDesignerView(), Interop.ConnectorDataViewModel);
+                case WindowType.EditDataItemModule:
+                    return EditModuleWindow(windowType, (EditModuleWindowViewModel)Interop.EditModuleWindowViewModel);
+                case WindowType.EditDataItemImageParamters:
+                    return HostWindow(windowType, new AdjustImageParameterView(), Interop.EditImageParameterWindowViewModel);
+                case WindowType.GuideAnalysisHistoryData:
+                    return HostWindow(windowType, new HistoryDataView(), Interop.GuideAnalysisHistoryDataViewModel);
+                case WindowType.AlarmToolbar:
+                    var alerts = new AlertMessagesViewModel(windowType.ToString());
+                    var alertWindow = HostWindow(windowType, new AlertMessagesView(), alerts);
+                    alertWindow.Closed += (sender, e) => alerts.Clean();
+                    return alertWindow;
+                case WindowType.PopupWindowLogInfo:
+                    return HostWindow(windowType, new LogInfoView(), dataContext);
+                case WindowType.VPSettingDialog:
+                    return HostWindow(windowType, new VPSettingView(), dataContext);
+                case WindowType.AtomIOScanManualData:
+                    return HostWindow(windowType, new ManualDataView(true), dataContext);
+                case WindowType.AtomPLCScanManualData:
+                case WindowType.AtomDataReceivedManualInputBox:
+                case WindowType.AtomOpcSubscriptionTest:
+                    return HostWindow(windowType, new ManualDataView(false), dataContext);
                 default:
                     return HostWindow(windowType, dataContext, dataContext);
             }
@@ -276,6 +318,17 @@ namespace DALMELIO.Presentation.Shell.Windows
                 }
                 window.Content = null;
             };
+            return window;
+        }
+
+        /// <summary>
+        /// A group module of a recipe item: closing asks whether to save it, and a cancel keeps
+        /// the window open.
+        /// </summary>
+        private static Window EditModuleWindow(WindowType windowType, EditModuleWindowViewModel viewModel)
+        {
+            var window = HostWindow(windowType, new EditModuleView(), viewModel);
+            window.Closing += (sender, e) => e.Cancel = !viewModel.WindowClosing(viewModel.FilePath);
             return window;
         }
 
