@@ -30,6 +30,7 @@ using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Alert;
 using DALMELIO.Presentation.ViewModels.DBManager;
 using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.MainPageToolbar.MainPageMenusViewModel;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Presentation.ViewModels.Recipe;
 using DALMELIO.Presentation.ViewModels.Response;
@@ -255,6 +256,17 @@ namespace DALMELIO.Presentation.Shell.Windows
                 case WindowType.AtomDataReceivedManualInputBox:
                 case WindowType.AtomOpcSubscriptionTest:
                     return HostWindow(windowType, new ManualDataView(false), dataContext);
+                case WindowType.AtomSetting:
+                    var settingViewModel = (IAtomSettingViewModel)dataContext;
+                    return SettingContainerWindow(windowType, settingViewModel, settingViewModel.Atom);
+                case WindowType.SelectGraphic:
+                    return HostWindow(windowType, Interop.SelectCogGraphicControl, Interop.AdvancedRecordItemViewModel);
+                case WindowType.EditAtomGroupModuleFlow:
+                    return HostWindow(windowType, new EditGroupModuleFlowView(), dataContext);
+                case WindowType.AlgoFlowContainer:
+                    return HostWindow(windowType, new AtomEditorItemsView(), dataContext);
+                case WindowType.AboutV3Detail:
+                    return HostWindow(windowType, new AboutDetailView(), new MainPageMeun_AbountViewModel());
                 default:
                     return HostWindow(windowType, dataContext, dataContext);
             }
@@ -281,11 +293,20 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>().AtomSettingVMCreatorFactory;
             var viewModel = factory.CreateViewModel((IAtom)atom);
-            var container = new AtomSettingContainer();
-            container.SettingContent.ContentTemplate = FindTemplate(factory.SelectTemplate((IAtom)atom));
-            var window = HostWindow(windowType, container, viewModel);
+            var window = SettingContainerWindow(windowType, viewModel, (IAtom)atom);
             window.Closed += (sender, e) => (viewModel as IClean)?.Clean();
             return window;
+        }
+
+        /// <summary>
+        /// The settings container over a setting view model that its caller created (and cleans).
+        /// </summary>
+        private static Window SettingContainerWindow(WindowType windowType, IAtomSettingViewModel viewModel, IAtom atom)
+        {
+            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>().AtomSettingVMCreatorFactory;
+            var container = new AtomSettingContainer();
+            container.SettingContent.ContentTemplate = FindTemplate(factory.SelectTemplate(atom));
+            return HostWindow(windowType, container, viewModel);
         }
 
         /// <summary>
