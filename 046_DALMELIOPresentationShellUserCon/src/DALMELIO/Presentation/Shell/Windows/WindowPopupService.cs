@@ -33,6 +33,7 @@ using DALMELIO.Presentation.ViewModels.Device;
 using DALMELIO.Presentation.ViewModels.MainPageToolbar.MainPageMenusViewModel;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Presentation.ViewModels.Recipe;
+using DALMELIO.Presentation.ViewModels.StartPage;
 using DALMELIO.Presentation.ViewModels.Response;
 
 namespace DALMELIO.Presentation.Shell.Windows
@@ -267,6 +268,11 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return HostWindow(windowType, new AtomEditorItemsView(), dataContext);
                 case WindowType.AboutV3Detail:
                     return HostWindow(windowType, new AboutDetailView(), new MainPageMeun_AbountViewModel());
+                // The tool bar's find: the flow's find results, as Ctrl+F opens them.
+                case WindowType.SEARCH:
+                    return HostWindow(windowType, new FindResults(), Interop.FindResultsViewModel);
+                case WindowType.CREATE_SOLUTION:
+                    return CreateSolutionWindow(windowType);
                 default:
                     return HostWindow(windowType, dataContext, dataContext);
             }
@@ -350,6 +356,19 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             var window = HostWindow(windowType, new EditModuleView(), viewModel);
             window.Closing += (sender, e) => e.Cancel = !viewModel.WindowClosing(viewModel.FilePath);
+            return window;
+        }
+
+        /// <summary>
+        /// A new solution from the tool bar: the start page's templates, the window closing once
+        /// the chosen project loads.
+        /// </summary>
+        private static Window CreateSolutionWindow(WindowType windowType)
+        {
+            var startPage = new StartPageViewModel();
+            var window = HostWindow(windowType, new StartPageView(), startPage);
+            startPage.LoadProject += (sender, e) => window.Close();
+            window.Closed += (sender, e) => startPage.Clean();
             return window;
         }
 
