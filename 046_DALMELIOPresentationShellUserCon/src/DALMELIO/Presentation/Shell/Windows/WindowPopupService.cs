@@ -1,20 +1,39 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms.Integration;
 using DALMELIO.Core;
+using DALMELIO.Infrastructure.ViewModels;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Enums;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.Controls.Primitives;
 using DALMELIO.Presentation.Shell.Common.Reference;
+using DALMELIO.Presentation.Shell.UserControls;
+using DALMELIO.Presentation.Shell.UserControls.AtomSetting;
 using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Module;
 using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility;
 using DALMELIO.Presentation.Shell.UserControls.DBManager;
+using DALMELIO.Presentation.Shell.UserControls.DiagramDesigner;
+using DALMELIO.Presentation.Shell.UserControls.HMI.Result;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Result.Image;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Tables.CommonReport;
+using DALMELIO.Presentation.Shell.UserControls.PopupViews;
+using DALMELIO.Presentation.Shell.UserControls.Preview;
+using DALMELIO.Presentation.Shell.UserControls.Recipe;
 using DALMELIO.Presentation.Shell.UserControls.Response;
 using DALMELIO.Presentation.Shell.UserControls.View;
+using DALMELIO.Presentation.ViewModels;
+using DALMELIO.Presentation.ViewModels.Alert;
 using DALMELIO.Presentation.ViewModels.DBManager;
+using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.MainPageToolbar.MainPageMenusViewModel;
+using DALMELIO.Presentation.ViewModels.Preview;
+using DALMELIO.Presentation.ViewModels.Recipe;
+using DALMELIO.Presentation.ViewModels.StartPage;
 using DALMELIO.Presentation.ViewModels.Response;
 
 namespace DALMELIO.Presentation.Shell.Windows
@@ -141,6 +160,119 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return HostWindow(windowType, new HMI3DDisplaySettingView(), dataContext);
                 case WindowType.FindResults:
                     return HostWindow(windowType, new FindResults(), dataContext ?? ServiceManager.Instance.GetService<IRealTimeInteropService>().FindResultsViewModel);
+                // The caller stores what the window shows in the interop service and passes nothing.
+                case WindowType.DeviceManager:
+                    return DeviceManagerWindow(windowType, (DeviceViewModelBase)Interop.DeviceViewModel);
+                case WindowType.RunHMILogViewWindow:
+                    return HostWindow(windowType, new HMILogView(), Interop.HMILogViewViewModel);
+                case WindowType.StandardWindow:
+                    return HostWindow(windowType, new ConnectorSignalChoice(), Interop.ConnectorSignalChoiceViewModel);
+                case WindowType.DebugReferenceWindow:
+                    return HostWindow(windowType, new DebugReferenceControl(), new DebugReferenceViewModel(Interop.Atom.Setting));
+                case WindowType.InteropViewWindow:
+                case WindowType.EditAppearance:
+                    return AtomSettingWindow(windowType, Interop.Atom);
+                case WindowType.ObjectViewer:
+                case WindowType.Viewer:
+                    // The viewer (a plugin's control) reads its target from the interop service itself.
+                    return HostWindow(windowType, Templated(null, "DALMELIO.TelerikExt.ObjectViewerControl.DataTemplate"), null);
+                case WindowType.RecipeEditWindow:
+                    return HostWindow(windowType, new RecipeTemplateControl(), Interop.RecipeViewModel);
+                case WindowType.VideoPreviewWindow:
+                    var preview = Interop.CustomPreviewViewModel;
+                    return HostWindow(windowType, preview is ColorMapCustomPreviewViewModelBase ? new VPRecordPreview() : (object)new BitmapPreview(), preview);
+                case WindowType.Rename:
+                case WindowType.RenameWindow:
+                case WindowType.RealTime_RenameWindow:
+                    return HostWindow(windowType, new RenameView(), Interop.RenameWindowViewModel);
+                case WindowType.CalibResultWindow:
+                    var calibResult = Interop.CalibResultData;
+                    return HostWindow(windowType, new CalibResultView(calibResult.isDelegate, calibResult.text), calibResult.vm);
+                case WindowType.HMICheckerboard:
+                    return ControlWindow(windowType, Interop.CheckerboardEditor);
+                case WindowType.HMIToolBlockEditor_Calculation:
+                    return ControlWindow(windowType, Interop.ToolBlockEditor);
+                case WindowType.HalconPreview:
+                case WindowType.PreviewHalconFullScreen:
+                    return ControlWindow(windowType, Interop.HalconPreviewControl);
+                case WindowType.CogPreview:
+                    return ControlWindow(windowType, Interop.CogPreviewControl);
+                case WindowType.ConnectorEditPinROIWindow:
+                    return (Window)Interop.ConnectorEditPinROIWindow;
+                case WindowType.ConnectorPMAlignConfigWindow:
+                    return (Window)Interop.ConnectorPMAlignConfigWindow;
+                case WindowType.ConnectorSearchMaxConfigWindow:
+                    return (Window)Interop.ConnectorSearchMaxConfigWindow;
+                case WindowType.ConnectorUpdateParameterToOtherPinsWindow:
+                    return (Window)Interop.ConnectorUpdateParameterToOtherPinsWindow;
+                case WindowType.ConnectorBlobConfigWindow:
+                    return (Window)Interop.ConnectorBlobConfigWindow;
+                case WindowType.ConnectorToolBlockConfigWindow:
+                    return (Window)Interop.ConnectorToolBlockConfigWindow;
+                case WindowType.PopupELTrainingModelWindow:
+                    return (Window)Interop.ELClassifyTrainingWindow;
+                case WindowType.PopupELModelSelectWindow:
+                    return (Window)Interop.ELClassifyModelSelectWindow;
+                case WindowType.PMAlignEditModel:
+                    return (Window)Interop.PMAlignEditModelWindow;
+                case WindowType.BlobExEditMaskWindow:
+                    return (Window)Interop.BlobExEditMaskWindow;
+                // A view model that the caller stores or passes, in its plain view.
+                case WindowType.StatisticTableSetting:
+                    return HostWindow(windowType, new StatisticTableSettingView(), Interop.StatisticTableSettingViewModel);
+                case WindowType.DeviationAnalysisDataView:
+                    return HostWindow(windowType, new DeviationAnalysisDataView(), Interop.DeviationAnalysisDataViewModel);
+                case WindowType.CalibrationResultToolDataCompensationEditWindow:
+                    return HostWindow(windowType, new ToolDataCompensationEditView(), Interop.CalibrationResultToolDataCompensationEditWindowViewModel);
+                case WindowType.CalibrationResultDataEditWindow:
+                    return HostWindow(windowType, new CalibResultItemEditView(), Interop.CalibrationResultDataEditWindowViewModel);
+                case WindowType.CalibrationCommandFormatWindow:
+                    return HostWindow(windowType, new CommandFormatView(), Interop.CalibrationCommandFormatWindowViewModel);
+                case WindowType.CalibrationCommandStatusWindow:
+                    return HostWindow(windowType, new CommandStatusView(), Interop.CalibrationCommandStatusWindowViewModel);
+                case WindowType.CalibrationNPointDetailWindow:
+                    return HostWindow(windowType, new NPointDetailView(), Interop.CalibrationNPointDetailWindowViewModel);
+                case WindowType.ConnectorData:
+                    return HostWindow(windowType, new ConnectorDataView(), Interop.ConnectorDataViewModel);
+                case WindowType.ConnectorCalcFunctionDesigner:
+                    return HostWindow(windowType, new ConnectorCalcFunctionDesignerView(), Interop.ConnectorDataViewModel);
+                case WindowType.EditDataItemModule:
+                    return EditModuleWindow(windowType, (EditModuleWindowViewModel)Interop.EditModuleWindowViewModel);
+                case WindowType.EditDataItemImageParamters:
+                    return HostWindow(windowType, new AdjustImageParameterView(), Interop.EditImageParameterWindowViewModel);
+                case WindowType.GuideAnalysisHistoryData:
+                    return HostWindow(windowType, new HistoryDataView(), Interop.GuideAnalysisHistoryDataViewModel);
+                case WindowType.AlarmToolbar:
+                    var alerts = new AlertMessagesViewModel(windowType.ToString());
+                    var alertWindow = HostWindow(windowType, new AlertMessagesView(), alerts);
+                    alertWindow.Closed += (sender, e) => alerts.Clean();
+                    return alertWindow;
+                case WindowType.PopupWindowLogInfo:
+                    return HostWindow(windowType, new LogInfoView(), dataContext);
+                case WindowType.VPSettingDialog:
+                    return HostWindow(windowType, new VPSettingView(), dataContext);
+                case WindowType.AtomIOScanManualData:
+                    return HostWindow(windowType, new ManualDataView(true), dataContext);
+                case WindowType.AtomPLCScanManualData:
+                case WindowType.AtomDataReceivedManualInputBox:
+                case WindowType.AtomOpcSubscriptionTest:
+                    return HostWindow(windowType, new ManualDataView(false), dataContext);
+                case WindowType.AtomSetting:
+                    var settingViewModel = (IAtomSettingViewModel)dataContext;
+                    return SettingContainerWindow(windowType, settingViewModel, settingViewModel.Atom);
+                case WindowType.SelectGraphic:
+                    return HostWindow(windowType, Interop.SelectCogGraphicControl, Interop.AdvancedRecordItemViewModel);
+                case WindowType.EditAtomGroupModuleFlow:
+                    return HostWindow(windowType, new EditGroupModuleFlowView(), dataContext);
+                case WindowType.AlgoFlowContainer:
+                    return HostWindow(windowType, new AtomEditorItemsView(), dataContext);
+                case WindowType.AboutV3Detail:
+                    return HostWindow(windowType, new AboutDetailView(), new MainPageMeun_AbountViewModel());
+                // The tool bar's find: the flow's find results, as Ctrl+F opens them.
+                case WindowType.SEARCH:
+                    return HostWindow(windowType, new FindResults(), Interop.FindResultsViewModel);
+                case WindowType.CREATE_SOLUTION:
+                    return CreateSolutionWindow(windowType);
                 default:
                     return HostWindow(windowType, dataContext, dataContext);
             }
@@ -154,6 +286,104 @@ namespace DALMELIO.Presentation.Shell.Windows
                 DataContext = dataContext,
                 SizeToContent = SizeToContent.WidthAndHeight
             };
+        }
+
+        private static IRealTimeInteropService Interop => ServiceManager.Instance.GetService<IRealTimeInteropService>();
+
+        /// <summary>
+        /// The settings window of an atom: the view model that the atom's plugin registered with
+        /// the factory, in the settings container with the template the plugin names (none: the
+        /// template of the view model's type). The view model is cleaned when the window closes.
+        /// </summary>
+        private static Window AtomSettingWindow(WindowType windowType, object atom)
+        {
+            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>().AtomSettingVMCreatorFactory;
+            var viewModel = factory.CreateViewModel((IAtom)atom);
+            var window = SettingContainerWindow(windowType, viewModel, (IAtom)atom);
+            window.Closed += (sender, e) => (viewModel as IClean)?.Clean();
+            return window;
+        }
+
+        /// <summary>
+        /// The settings container over a setting view model that its caller created (and cleans).
+        /// </summary>
+        private static Window SettingContainerWindow(WindowType windowType, IAtomSettingViewModel viewModel, IAtom atom)
+        {
+            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>().AtomSettingVMCreatorFactory;
+            var container = new AtomSettingContainer();
+            container.SettingContent.ContentTemplate = FindTemplate(factory.SelectTemplate(atom));
+            return HostWindow(windowType, container, viewModel);
+        }
+
+        /// <summary>
+        /// The operation view of a device, with the template its plugin names; the device page
+        /// mounts it while the window shows and takes it back when it closes.
+        /// </summary>
+        private static Window DeviceManagerWindow(WindowType windowType, DeviceViewModelBase viewModel)
+        {
+            var factory = ServiceManager.Instance.GetService<IDeviceFactoryManager>().DeviceVMCreatorFactory;
+            var window = HostWindow(windowType, Templated(viewModel, factory.SelectTemplate(viewModel.Device)), viewModel);
+            window.Loaded += (sender, e) => DevicePageViewModel.Instance.OnWindowShow();
+            window.Closed += (sender, e) => DevicePageViewModel.Instance.OnWindowClose();
+            return window;
+        }
+
+        /// <summary>
+        /// A window around a control that its caller keeps and shows again later: the control is
+        /// let go when the window closes. A Windows Forms control (the vision tools' editors) is
+        /// hosted.
+        /// </summary>
+        private static Window ControlWindow(WindowType windowType, object control)
+        {
+            var host = control is System.Windows.Forms.Control formsControl ? new WindowsFormsHost { Child = formsControl } : null;
+            var window = HostWindow(windowType, host ?? control, null);
+            window.Closing += (sender, e) =>
+            {
+                if (host != null)
+                {
+                    host.Child = null;
+                }
+                window.Content = null;
+            };
+            return window;
+        }
+
+        /// <summary>
+        /// A group module of a recipe item: closing asks whether to save it, and a cancel keeps
+        /// the window open.
+        /// </summary>
+        private static Window EditModuleWindow(WindowType windowType, EditModuleWindowViewModel viewModel)
+        {
+            var window = HostWindow(windowType, new EditModuleView(), viewModel);
+            window.Closing += (sender, e) => e.Cancel = !viewModel.WindowClosing(viewModel.FilePath);
+            return window;
+        }
+
+        /// <summary>
+        /// A new solution from the tool bar: the start page's templates, the window closing once
+        /// the chosen project loads.
+        /// </summary>
+        private static Window CreateSolutionWindow(WindowType windowType)
+        {
+            var startPage = new StartPageViewModel();
+            var window = HostWindow(windowType, new StartPageView(), startPage);
+            startPage.LoadProject += (sender, e) => window.Close();
+            window.Closed += (sender, e) => startPage.Clean();
+            return window;
+        }
+
+        private static ContentControl Templated(object content, string templateKey)
+        {
+            return new ContentControl { Content = content, ContentTemplate = FindTemplate(templateKey) };
+        }
+
+        /// <summary>
+        /// A template of the application's resources (those the plugins load with theirs); none
+        /// for no key.
+        /// </summary>
+        private static DataTemplate FindTemplate(string templateKey)
+        {
+            return templateKey == null ? null : Application.Current?.TryFindResource(templateKey) as DataTemplate;
         }
     }
 }
