@@ -292,13 +292,24 @@ namespace DALMELIO.Presentation.Shell.Windows
         }
 
         /// <summary>
-        /// The operator window that the HMI service holds as current, in the runtime view.
+        /// The operator window that the HMI service holds as current, in the runtime view. Its
+        /// close command leaves it: the main operator window goes back to the designer.
         /// </summary>
         private static Window RuntimeWindow(WindowType windowType)
         {
-            var hmiWindow = new HMIWindowViewModel(ServiceManager.Instance.GetService<IHMIService>().CurrentWindow);
+            var hmiService = ServiceManager.Instance.GetService<IHMIService>();
+            var hmiWindow = hmiService.CurrentWindow;
             var view = new RuntimeView();
-            var window = PageWindow(windowType, view, new RuntimeWindowViewModel(hmiWindow));
+            var viewModel = new RuntimeWindowViewModel(new HMIWindowViewModel(hmiWindow));
+            var window = PageWindow(windowType, view, viewModel);
+            viewModel.SwitchToDesignerCommand += (sender, e) =>
+            {
+                if (hmiWindow.Id == hmiService.HMIWindowSet.MainWindow.Id)
+                {
+                    hmiService.IsRuntime = false;
+                }
+                window.Close();
+            };
             window.Closed += (sender, e) => view.Dispose();
             return window;
         }
