@@ -184,7 +184,8 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return new AtomSettingGroupModuleCloseLockWindow { DataContext = dataContext };
                 case WindowType.RESPONSE_MODEL_MANAGER:
                     return new ResponseManagementWindow { DataContext = dataContext ?? new ResponseManagementViewModel() };
-                // The page's own view model, created for the window and cleaned when it closes.
+                // The page's own view model (the device page's one instance, or one created for the
+                // window and cleaned when it closes).
                 case WindowType.DEVICE:
                 case WindowType.Device:
                     return HostWindow(windowType, new DevicePage(), DevicePageViewModel.Instance);
@@ -227,24 +228,24 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return PageWindow(windowType, new AddProductControl(), new AddProductWindowViewModel());
                 case WindowType.HelpTopic:
                     // The caller passes the window the help belongs to, which owns it.
-                    var help = PageWindow(windowType, new HelpTopicView(), new MainHelpTopicViewModel());
-                    help.Owner = dataContext as Window;
-                    return help;
+                    var helpWindow = PageWindow(windowType, new HelpTopicView(), new MainHelpTopicViewModel());
+                    helpWindow.Owner = dataContext as Window;
+                    return helpWindow;
                 // The caller passes its view model, shown in its view.
                 case WindowType.HMIOverviewmapView:
                 case WindowType.VP_Record:
                     // An operator window tool enlarged: its display, by the template its plugin names.
-                    var tool = (HMIToolThumbnailViewModel)dataContext;
-                    return HostWindow(windowType, ViewOf(tool, ServiceManager.Instance.GetService<IHMIFactoryManager>().HMIVMCreatorFactory.SelectTemplate(tool.HMITool)), tool);
+                    var hmiTool = (HMIToolThumbnailViewModel)dataContext;
+                    return HostWindow(windowType, ViewOf(hmiTool, ServiceManager.Instance.GetService<IHMIFactoryManager>().HMIVMCreatorFactory.SelectTemplate(hmiTool.HMITool)), hmiTool);
                 case WindowType.MPAPreviewWindow:
                     return HostWindow(windowType, new MPARecordDisplay(), dataContext);
                 case WindowType.AlgoToolsPreview:
                 case WindowType.PreviewDataImageView:
                     // The full-screen copy of an algorithm preview is the one its caller stores.
-                    var preview = (IPreviewViewModel)(windowType == WindowType.AlgoToolsPreview
+                    var previewViewModel = (IPreviewViewModel)(windowType == WindowType.AlgoToolsPreview
                         ? ServiceManager.Instance.GetService<IRealTimeInteropService>().CustomPreviewViewModel ?? dataContext
                         : dataContext);
-                    return HostWindow(windowType, PreviewView(preview), preview);
+                    return HostWindow(windowType, PreviewView(previewViewModel), previewViewModel);
                 case WindowType.GroupSettingView:
                     return HostWindow(windowType, new AtomSettingGroupModulePasswordView(), dataContext);
                 case WindowType.RefInputListView:
@@ -255,8 +256,8 @@ namespace DALMELIO.Presentation.Shell.Windows
                 case WindowType.AlgoFlowBasicSetting:
                     // The atom's settings (a container's switch for its case): the view model its
                     // plugin registered, in the view the plugin names.
-                    var setting = AtomSettingContent(dataContext);
-                    return PageWindow(windowType, setting, setting.Content);
+                    var atomSetting = AtomSettingContent(dataContext);
+                    return PageWindow(windowType, atomSetting, atomSetting.Content);
                 case WindowType.RangeColorMap:
                 case WindowType.ColorMapEditorWindow:
                     return (Window)ServiceManager.Instance.GetService<IRealTimeInteropService>().ColorMapEditorWindow;
