@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using DALMELIO.AlgorithmCntr.Models.Atoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
@@ -121,6 +122,35 @@ namespace DALMELIO.AlgorithmCntr.Tests
             Assert.True(cntr.Run(false));
 
             Assert.Equal(42.0, runner.OutputItems.GetValueByName("Y"));
+        }
+
+        [Fact]
+        public void WriteVariable_InAFlowRunByAChildFlowRunner_WritesThatFlowsVariable()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            var child = cntr.MySetting.AddFlowTree("Child");
+            var input = cntr.MySetting.CreateRefInputItem("X", typeof(double));
+            child.FlowTreeRefInputItems.Add(input);
+            var variables = child.FlowTreeLocalVariableItems.First();
+            var variable = variables.Add(child.GenerateVariableID(out _), "V", false, typeof(double), 0.0);
+            var write = E.Create<AtomAlgoWriteVariable>("Utility.AlgoWriteVariable", child);
+            var item = write.setting.Add();
+            write.setting.SetReference(item.Var, variable.Id, "");
+            write.setting.SetReference(item.Source, AlgoFlowTree.GetDataItemID(cntr.Id, input.Id), "X");
+            item.Source.IsReferenceMode = true;
+            var childRoot = child.Childs.OfType<AtomAlgoFlowRoot>().Single();
+            childRoot.InsertAtoms(childRoot.Childs.Count, new List<IAtom> { write });
+
+            var runner = E.Create<AtomChildFlowRunner>("Auto.ChildFlowRunner", cntr.MainFlowTree);
+            runner.MySetting.FlowId = child.Id;
+            runner.InitInputAndOutput();
+            var root = Root(cntr);
+            root.InsertAtoms(root.Childs.Count, new List<IAtom> { runner });
+            runner.MySetting.InputRefItems.Single().Item.CustomValue = 21.0;
+
+            Assert.True(cntr.Run(false));
+
+            Assert.Equal(21.0, variables.GetValueById(variable.Id));
         }
     }
 }

@@ -27,8 +27,8 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms
         public AtomSettingAlgoWriteVariable setting { get; set; }
 
         /// <summary>
-        /// Only assigned by a successful Validate inside an algorithm container; DoRun relies on it
-        /// having run first.
+        /// The flow that holds this atom, assigned by Validate inside an algorithm container and
+        /// again by DoRun, since a flow run by a child-flow runner is not validated when the container builds.
         /// </summary>
         public AlgoFlowTree CurrentAlgoFlowTree { get; private set; }
 
@@ -127,6 +127,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms
             if (setting.Items.Any())
             {
                 // 获取算法控制器流程树的局部变量
+                CurrentAlgoFlowTree = ServiceManager.Instance.GetService<IAlgoCntrFlowService>().GetOwnerFlow(this) as AlgoFlowTree;
                 AlgoFlowVariableGroup algoFlowVariableGroup = CurrentAlgoFlowTree.FlowTreeLocalVariableItems.First();
                 for (int i = 0; i < setting.Items.Count; i++)
                 {
