@@ -497,7 +497,7 @@ def DoProcess(input_data, output_data, python_log):
     /// 获取或初始化公共Python环境
     /// </summary>
     /// <param name="init">是否为初始化阶段</param>
-    private void TryInitPython(bool init = false)
+    private bool TryInitPython(bool init = false)
     {
         try
         {
@@ -522,15 +522,17 @@ def DoProcess(input_data, output_data, python_log):
                     ? TranslateHelper.Translate("Atom.PythonScript.PythonEngineInitFailed", true)
                     : Translate("PythonEngineInitFailed") + ": " + TranslateHelper.Translate("Atom.PythonScript.CannotAcquirePythonEnv", true));
                 RunningLog.WriteError(VPModule.Flow, Owner, "0x004F004E", (init ? "PythonScript" : DisplayName) + ":" + Translate("PythonEngineInitFailed") + ": " + TranslateHelper.Translate("Atom.PythonScript.CannotAcquirePythonEnv", true));
-                return;
+                return false;
             }
 
             RunningLog.WriteInfo(VPModule.Flow, "PythonScript", $"Python enviroment intialize sccuss: {envType}, current virtual enviroment: {PythonEnvironmentManager.Instance.GetCurrentVirtualEnvPath()}.");
+            return true;
         }
         catch (Exception ex)
         {
             SetErrorInfo("0x004F004E", Translate("PythonEngineInitFailed") + ": " + ex.Message);
             RunningLog.WriteError(VPModule.Flow, Owner, "0x004F004E", (init ? "PythonScript" : DisplayName) + ":" + Translate("PythonEngineInitFailed") + ": " + ex.Message);
+            return false;
         }
     }
 
@@ -577,7 +579,10 @@ def DoProcess(input_data, output_data, python_log):
         }
 
         // 激活当前原子环境
-        TryInitPython();
+        if (!TryInitPython())
+        {
+            return Models.Base.Specific.Enums.AtomStatus.Failed;
+        }
 
         InputDataSet.Clear();
         foreach (RefInputItem inputItem in AtomSetting.InputItems)

@@ -59,9 +59,13 @@ namespace DALMELIO.PythonScript.Tests
             string root = Path.Combine(Path.GetTempPath(), "PythonScriptTests_" + Guid.NewGuid().ToString("N"));
             string environment = Path.Combine(root, "Enviroment", "PythonScript");
             Directory.CreateDirectory(environment);
-            string[] python = RunPython("import sys, sysconfig, os; print(sys.base_prefix); print(os.path.join(sysconfig.get_config_var('LIBDIR'), sysconfig.get_config_var('LDLIBRARY')))");
-            Process.Start("ln", $"-s \"{python[0]}\" \"{Path.Combine(environment, "Python313")}\"").WaitForExit();
-            Runtime.PythonDLL = python[1];
+            // A domain made without Python gets the folders but no runtime.
+            if (AppDomain.CurrentDomain.GetData(WithoutPython) == null)
+            {
+                string[] python = RunPython("import sys, sysconfig, os; print(sys.base_prefix); print(os.path.join(sysconfig.get_config_var('LIBDIR'), sysconfig.get_config_var('LDLIBRARY')))");
+                Process.Start("ln", $"-s \"{python[0]}\" \"{Path.Combine(environment, "Python313")}\"").WaitForExit();
+                Runtime.PythonDLL = python[1];
+            }
 
             string zalnovio = Path.Combine(root, "Solution");
             foreach (var venv in new[] { Path.Combine(environment, "PyUser", ".venv"), Path.Combine(zalnovio, "Config\\FlowAndTool\\PyUser", "UserVirtualEnvs") })
@@ -73,6 +77,8 @@ namespace DALMELIO.PythonScript.Tests
             zalnovioService.Setup(z => z.ZalnovioFolder).Returns(zalnovio);
             ServiceManager.Instance.RegisterService(typeof(IZalnovioService), zalnovioService.Object);
         }
+
+        private const string WithoutPython = "WithoutPython";
 
         private static string[] RunPython(string code)
         {
@@ -191,6 +197,35 @@ def DoProcess(input_data, output_data, tool):
             var wrongType = NewAtom(Script.Replace("input_data['a'] * 2 + 1", "'x'"), 1);
             Assert.False(wrongType.Run(true));
             Assert.Equal(0x004F0052, wrongType.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+        }
+
+        /// <summary>
+        /// Where the atom finds no Python runtime to acquire, the run ends in the atom's start-up
+        /// error and never enters Python. It runs in a domain of its own, laid out without Python.
+        /// </summary>
+        [Fact]
+        public void Run_WithNoPythonRuntimeAcquired_FailsWithTheStartUpError()
+        {
+            var domain = AppDomain.CreateDomain(WithoutPython, null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                domain.SetData(WithoutPython, true);
+                domain.DoCallBack(RunWithoutPython);
+                Assert.Equal(AtomStatus.Failed, domain.GetData("Status"));
+                Assert.Equal(0x004F004E, domain.GetData("Code"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void RunWithoutPython()
+        {
+            var atom = NewAtom(Script, 1);
+            atom.Run(true);
+            AppDomain.CurrentDomain.SetData("Status", atom.Status);
+            AppDomain.CurrentDomain.SetData("Code", atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
         }
     }
 }
