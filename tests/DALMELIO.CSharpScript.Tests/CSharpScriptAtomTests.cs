@@ -6,6 +6,7 @@ using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 using DALMELIO.Windows.Infrastructure;
 using Xunit;
@@ -118,6 +119,19 @@ public class UserScript
 
             Assert.False(atom.Run(true));
             Assert.Equal(-4, atom.OutputItems.GetItemByName("Sum").Value);
+        }
+
+        [Fact]
+        public void ScriptThatThrows_IsReportedWithItsMessageAndFrame_AndTheRunFails()
+        {
+            var atom = NewAtom(-5, Script.Replace(@"_error = ""negative"";", @"throw new System.InvalidOperationException(""negative"");"));
+
+            Assert.False(atom.Run(true));
+            Assert.Equal(0x00430002, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            var message = (string)atom.CommonResultItems.GetValueByName(AtomBase.SegErrorMessage);
+            Assert.Contains("negative", message);
+            // The script's own frame; Mono gives no line for the compiled script.
+            Assert.Contains("methoud: Do, line:", message);
         }
 
         [Fact]

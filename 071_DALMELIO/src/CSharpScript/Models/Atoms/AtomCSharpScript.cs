@@ -128,7 +128,9 @@ namespace DALMELIO.CSharpScript.Models.Atoms
                 var inputs = GenerateParametersDict(setting);
                 var outputs = GenerateOutputDict(setting);
 
-                setting.scriptInstance.Do(inputs, outputs);
+                // Called through reflection, which wraps what the script throws in a
+                // TargetInvocationException (a dynamic call would not).
+                setting.ScriptType.GetMethod("Do").Invoke(setting.scriptInstance, new object[] { inputs, outputs });
                 string message = setting.scriptInstance.GetErrorMessage();
                 // The script signals failure by returning a non-empty message; only string.Empty
                 // counts as success, so a null message is reported as an error too.
