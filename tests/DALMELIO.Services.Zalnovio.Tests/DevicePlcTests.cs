@@ -2,9 +2,13 @@ using System;
 using System.Collections.Concurrent;
 using System.Net;
 using System.Net.Sockets;
+using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.Communication;
+using DALMELIO.Services.Zalnovio.Device.PLC;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Services.Zalnovio.Tests
@@ -55,6 +59,36 @@ namespace DALMELIO.Services.Zalnovio.Tests
                 client.Stop();
                 server.Stop();
             }
+        }
+
+        /// <summary>
+        /// A failed connect that throws (no address: the FINS node is read from it) and then one
+        /// that fails without an exception (a closed port of this machine): the second reports its
+        /// own failure, not the first one's exception.
+        /// </summary>
+        [Fact]
+        public void OmronPlc_AFailedConnectAfterOneThatThrew_DoesNotReportTheEarlierException()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int closedPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            // The device's scanner follows the engine's status.
+            if (ServiceManager.Instance.GetService<IZalnovioService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+            var visitor = new PLCOrmron().Visitor;
+            visitor.SetParamValue(DeviceParameterEnum.PLCCommunicationType, PLCCommunicationProtocolEnum.OmronFinsTcp);
+            visitor.SetParamValue(DeviceParameterEnum.TcpIp, "");
+
+            Assert.Equal(ParamResultEnum.Failure, visitor.SetParamValue(DeviceParameterEnum.PLCStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out string first);
+            Assert.False(string.IsNullOrEmpty(first));
+
+            visitor.SetParamValue(DeviceParameterEnum.TcpIp, "127.0.0.1");
+            visitor.SetParamValue(DeviceParameterEnum.TcpPort, closedPort);
+            Assert.Equal(ParamResultEnum.Failure, visitor.SetParamValue(DeviceParameterEnum.PLCStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out string second);
+            Assert.NotEqual(first, second);
         }
 
         [Fact]

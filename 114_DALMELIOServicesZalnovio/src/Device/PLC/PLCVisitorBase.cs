@@ -672,6 +672,8 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             }
 
             this._connectionState = ConnectionStateEnum.Connecting;
+            // Each attempt reports its own failure, not the message of an earlier attempt.
+            this._lastErrorMsg = string.Empty;
 
             try
             {
