@@ -571,7 +571,7 @@ namespace ImitateImage
         #region 私有方法
 
         /// <summary>
-        /// Recurses into subfolders once per code. A file that matches several codes is added once
+        /// Recurses into each subfolder once. A file that matches several codes is added once
         /// for each, with Sequence set to the 1-based index of that code.
         /// </summary>
         private void CreateFilterImageViewModel(DirectoryInfo folder, IList<string> condtions, ref List<FilterImageViewModel> filterImageVMList)
@@ -598,7 +598,7 @@ namespace ImitateImage
 
                         filterImageVMList.Add(CreateFilterImageViewModel(folder.FullName, lowerCaseFileName, fileSystem.FullName, conditionIndex + 1));
                     }
-                    else if (fileSystem is DirectoryInfo)
+                    else if (fileSystem is DirectoryInfo && conditionIndex == 0)
                     {
                         CreateFilterImageViewModel(fileSystem as DirectoryInfo, condtions, ref filterImageVMList);
                     }

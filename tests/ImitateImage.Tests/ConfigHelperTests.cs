@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Xml.Linq;
 using ImitateImage;
 using Xunit;
@@ -82,6 +85,23 @@ public class ConfigHelperTests : IDisposable
         // What the settings window's Save writes; its closing message box is WPF's, which does not run here.
         ConfigHelper.Save(new SettingViewModel());
         Assert.True(File.Exists("Config.xml"));
+    }
+
+    [Fact]
+    public void SingleImages_InASubfolder_AreListedOnceEach()
+    {
+        Directory.CreateDirectory(Path.Combine(_dir, "seat1"));
+        foreach (var name in new[] { "T1_1.png", "T1_2.png", "T1_3.png" })
+            File.WriteAllBytes(Path.Combine(_dir, "seat1", name), new byte[0]);
+        // The single-image listing of the screen command, whose own body holds WPF's message box.
+        var list = typeof(SettingViewModel).GetMethod("CreateFilterImageViewModel", BindingFlags.NonPublic | BindingFlags.Instance, null,
+            new[] { typeof(DirectoryInfo), typeof(IList<string>), typeof(List<FilterImageViewModel>).MakeByRefType() }, null);
+        var args = new object[] { new DirectoryInfo(_dir), new List<string> { "T1_1", "T1_2", "T1_3" }, new List<FilterImageViewModel>() };
+
+        list.Invoke(new SettingViewModel(), args);
+
+        Assert.Equal(new[] { ("T1_1.png", 1), ("T1_2.png", 2), ("T1_3.png", 3) },
+            ((List<FilterImageViewModel>)args[2]).Select(i => (i.FileName, i.Sequence.Value)).OrderBy(i => i.Item2));
     }
 
     [Fact]
