@@ -440,6 +440,7 @@ namespace DALMELIO.App
             views.RegisterViewModelCreator(typeof(HMIOnline), tool => new HMIOnlineViewModel(tool), tool => "HMI.Basic.Online.DataTemplate", tool => "HMI.Setting.Basic.Online.DataTemplate");
             views.RegisterViewModelCreator(typeof(HMINumericUpDown), tool => new HMINumericUpDownViewModel(tool), tool => "HMI.Basic.NumericUpDown.DataTemplate", tool => "HMI.Setting.Basic.NumericUpDown.DataTemplate");
             views.RegisterViewModelCreator(typeof(HMIVariableString), tool => new HMIVariableStringViewModel(tool), tool => "HMI.Basic.VariableString.DataTemplate", tool => "HMI.Setting.Basic.VariableString.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIVariableEnum), tool => new HMIVariableEnumViewModel(tool), tool => "HMI.Basic.VariableEnum.DataTemplate", tool => "HMI.Setting.Basic.VariableEnum.DataTemplate");
             views.RegisterViewModelCreator(typeof(HMITextBlock), tool => new HMITextBlockViewModel(tool), tool => "HMI.Basic.TextBlock.DataTemplate", tool => "HMI.Setting.Basic.TextBlock.DataTemplate");
             views.RegisterViewModelCreator(typeof(HMILine), tool => new HMILineViewModel(tool), tool => "HMI.Basic.Line.DataTemplate", tool => "HMI.Setting.Basic.Line.DataTemplate");
             views.RegisterViewModelCreator(typeof(HMIShape), tool => new HMIShapeViewModel(tool), tool => "HMI.Basic.Shape.DataTemplate", tool => "HMI.Setting.Basic.Shape.DataTemplate");
@@ -517,6 +518,7 @@ namespace DALMELIO.App
             views.RegisterViewModelCreator(typeof(JiaLiLight), device => new JiaLiLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
             views.RegisterViewModelCreator(typeof(VisionLightControl), device => new VisionLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
             views.RegisterViewModelCreator(typeof(LuxLight), device => new LuxLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(EllevelLight), device => new EllevelLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
             views.RegisterViewModelCreator(typeof(FakeDevice), device => new FakeDeviceViewModel(device), device => "Device.FakeDevice.DataTemplate");
             devices.RegisterCreator("3D.Keyence", key => new Camera3DKeyence());
             devices.RegisterCreator("3D.SSZN", key => new Camera3DSszn());
