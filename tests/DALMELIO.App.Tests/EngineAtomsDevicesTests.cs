@@ -36,7 +36,7 @@ namespace DALMELIO.App.Tests
         /// </summary>
         static EngineAtomsDevicesTests()
         {
-            var dispatcher = new Mock<System.Windows.Threading.IDispatcher>();
+            var dispatcher = new Mock<System.Windows.Threading.IDispatcher> { DefaultValue = DefaultValue.Mock };
             dispatcher.Setup(d => d.CheckAccess()).Returns(true);
             dispatcher.Setup(d => d.Invoke(It.IsAny<Action>())).Callback<Action>(a => a());
             dispatcher.Setup(d => d.Invoke(It.IsAny<VDispatcherPriority>(), It.IsAny<Action>())).Callback<VDispatcherPriority, Action>((p, a) => a());
