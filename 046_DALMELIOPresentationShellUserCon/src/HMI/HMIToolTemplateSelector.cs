@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific.Factory;
+using DALMELIO.Presentation.ViewModels.HMI;
+
+namespace DALMELIO.Presentation.Shell.UserControls.HMI
+{
+    /// <summary>
+    /// The view of an HMI tool on a window: the template that the tool's plugin names to the HMI
+    /// view-model factory, found in the resources the plugins load.
+    /// </summary>
+    public class HMIToolTemplateSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item, DependencyObject container)
+        {
+            if (item is HMIToolThumbnailViewModel viewModel && container is FrameworkElement element)
+            {
+                var templateKey = ServiceManager.Instance.GetService<IHMIFactoryManager>().HMIVMCreatorFactory.SelectTemplate(viewModel.HMITool);
+                if (templateKey != null)
+                {
+                    return element.TryFindResource(templateKey) as DataTemplate;
+                }
+            }
+            return base.SelectTemplate(item, container);
+        }
+    }
+}
