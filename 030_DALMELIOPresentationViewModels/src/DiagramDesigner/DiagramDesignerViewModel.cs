@@ -138,19 +138,19 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             });
         }
 
-        protected DesignerCompositionViewModel AddAtom(IAtom atom)
+        public DesignerCompositionViewModel AddAtom(IAtom atom)
         {
             return atom is IAtomBranchStart branchStart
                 ? new BranchAtomThumbnailViewModel(branchStart)
                 : new AtomThumbnailViewModel(atom);
         }
 
-        protected DesignerCompositionViewModel AddConnector(IConnector connector)
+        public DesignerCompositionViewModel AddConnector(IConnector connector)
         {
             return new ConnectorViewModel(connector);
         }
 
-        protected DesignerCompositionViewModel AddNote(INote note)
+        public DesignerCompositionViewModel AddNote(INote note)
         {
             return new NoteViewModel(note);
         }
@@ -212,7 +212,8 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
         private void OnPageItemsChanged<T>(IList<T> removedItems, IList<T> addedItems, Func<T, DesignerCompositionViewModel> create)
             where T : IDiagramDesignItem
         {
-            foreach (var removed in removedItems)
+            // A cleared page reports its items as removed with no added list, and the reverse.
+            foreach (var removed in removedItems ?? new T[0])
             {
                 var vm = Items.FirstOrDefault(i => ReferenceEquals(i.DiagramDesignItem, removed));
                 if (vm != null)
@@ -222,7 +223,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
                 }
             }
 
-            if (addedItems.Count > 0)
+            if (addedItems?.Count > 0)
             {
                 AddRange(addedItems.Select(create).ToList());
             }

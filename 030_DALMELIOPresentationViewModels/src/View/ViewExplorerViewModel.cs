@@ -49,5 +49,21 @@ namespace DALMELIO.Presentation.ViewModels.View
 
 
         #endregion Property
+
+        /// <summary>
+        /// Cleans the panels, which follow the services, and takes this explorer back out of the
+        /// interop service.
+        /// </summary>
+        protected override void OnClean()
+        {
+            this.OutputViewModel.Clean();
+            this.MonitorViewModel.Clean();
+            this.FindResultsViewModel.Clean();
+            this.ErrorListViewModel.Clean();
+            var interopService = ServiceManager.Instance.GetService<IRealTimeInteropService>();
+            interopService.FindResultsViewModel = null;
+            interopService.ViewExplorerViewModel = null;
+            base.OnClean();
+        }
     }
 }
