@@ -46,6 +46,11 @@ namespace DALMELIO.App.Tests
                 Copy(plugin, Path.Combine(Top, "Plugins", Path.GetFileName(plugin)));
             ServiceManager.AssignRootPath(Path.Combine(Top, "bin"));
 
+            // The program's UI thread: here each call runs at once.
+            var dispatcher = new Mock<System.Windows.Threading.IDispatcher>();
+            dispatcher.Setup(d => d.Invoke(It.IsAny<Action>())).Callback<Action>(a => a());
+            dispatcher.Setup(d => d.BeginInvoke(It.IsAny<VDispatcherPriority>(), It.IsAny<Action>())).Callback<VDispatcherPriority, Action>((p, a) => a());
+            ServiceManager.AssignDispatcherProvider(Mock.Of<System.Windows.Threading.IDispatcherProvider>(p => p.Main == dispatcher.Object));
             Start.InitializeLoggers();
             var services = new ServiceManagerImpl();
             ServiceManager.SetServiceManager(services);
@@ -57,6 +62,7 @@ namespace DALMELIO.App.Tests
             // application registers the pack: scheme that plugins' resource URIs use.
             _ = System.IO.Packaging.PackUriHelper.UriSchemePack;
             services.RegisterService(typeof(IThemeManager), Mock.Of<IThemeManager>(t => t.SupportedThemes == new ITheme[0] && t.CurrentTheme == Mock.Of<ITheme>()));
+            services.RegisterService(typeof(IScreenRecordService), Mock.Of<IScreenRecordService>());
             Start.InitializePerformanceService(services);
             Start.InitializeCoreServices(services);
             Start.InitializeVspService(services);
@@ -64,13 +70,12 @@ namespace DALMELIO.App.Tests
             Start.InitializeCalcExpressionService(services);
             Start.InitialTaskManager(services);
             // InitThemeMananger is not run: it also creates the shell's window services, which
-            // Mono can't load; the theme manager above stands for it.
+            // Mono can't load; the theme manager and screen recorder above stand for it.
             Start.InitializeAtomConfiguration();
             Start.InitializeHMIConfiguration();
             Start.InitializeDeviceConfiguration();
             Start.InitializePlugins();
             services.PostInitialize();
-            services.RegisterService(typeof(IDiagramDesignerService), new Mock<IDiagramDesignerService>().Object);
             services.RegisterService(typeof(IUiService), new DALMELIO.App.ServiceImpl.UiServiceImpl_Win());
             services.RegisterService(typeof(IMainPageService), new DALMELIO.App.SpecificService.MainPageService());
         }
@@ -86,7 +91,7 @@ namespace DALMELIO.App.Tests
             }
         }
 
-        private static T Service<T>() where T : class => ServiceManager.Instance.GetService<T>();
+        internal static T Service<T>() where T : class => ServiceManager.Instance.GetService<T>();
 
         [Fact]
         public void WithoutLicence_TheStartStopsAtLicenseError_AfterTheShippedSystemSettingsLoaded()

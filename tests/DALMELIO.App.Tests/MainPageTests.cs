@@ -1,0 +1,134 @@
+using System;
+using System.Linq;
+using System.Windows.Threading;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.Interfaces;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Presentation.ViewModels;
+using DALMELIO.Presentation.ViewModels.DiagramDesigner;
+using DALMELIO.Presentation.ViewModels.View;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.App.Tests
+{
+    /// <summary>
+    /// The main window's main page over a blank solution that the start's services open, with
+    /// two atoms joined by a connector, a note and a group atom holding one atom on the main
+    /// page.
+    /// </summary>
+    public class MainPageTests
+    {
+        private static readonly IFlowPage Page;
+        private static readonly IAtom First;
+        private static readonly IAtomGroup Group;
+        private static readonly IAtom Inner;
+
+        static MainPageTests()
+        {
+            var solutions = AppStartTests.Service<ISolutionManagerService>();
+            // The shell's collection views (InitThemeMananger's display manager, which Mono can't
+            // load), which the group's setting view model filters its data items in.
+            ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            solutions.OpenBlankProject();
+
+            Page = AppStartTests.Service<IFlowPageService>().FlowPageSet.MainPage;
+            First = AddAtom(Page, "Setting.NumericExpression");
+            Page.AddConnector(First, AddAtom(Page, "Setting.Constant"), SignalTypeEnum.AllSignal, false);
+            Page.AddNote(200, 0);
+            Group = (IAtomGroup)AddAtom(Page, "Module.ModuleIdoc");
+            Inner = AddAtom(Group.GetGroupFlowPage(), "Setting.Constant");
+        }
+
+        private static IAtom AddAtom(IFlowPage page, string tool)
+        {
+            page.AddAtom(AppStartTests.Service<IToolBoxService>().GetToolInfo(tool), 40, 120 * page.Atoms.Count);
+            return page.Atoms.Last();
+        }
+
+        private static MainWindowViewModel ShowMainPage()
+        {
+            var mainWindow = new MainWindowViewModel();
+            AppStartTests.Service<IUiService>().MainWindowViewModel = mainWindow;
+            AppStartTests.Service<IMainPageService>().SwitchToMianPage();
+            return mainWindow;
+        }
+
+        private static IDiagramDesignerService DesignerService => AppStartTests.Service<IDiagramDesignerService>();
+
+        [Fact]
+        public void TheMainPage_HoldsADesignerOfTheMainPagesAtomsConnectorsAndNotes_AsTheCurrentPage_UntilItIsCleared()
+        {
+            var mainWindow = ShowMainPage();
+
+            var items = mainWindow.Designer.Items.Select(i => i.DiagramDesignItem).ToList();
+            Assert.Equal(Page.Atoms.Cast<IDiagramDesignItem>().Concat(Page.Connectors).Concat(Page.Notes), items);
+            Assert.IsType<ConnectorViewModel>(mainWindow.Designer.Items.Single(i => i.DiagramDesignItem is IConnector));
+            Assert.Same(Page, DesignerService.CurrentFlowPage);
+            Assert.Equal(1, mainWindow.Designer.ZIndex);
+            Assert.Same(mainWindow.StartPage, AppStartTests.Service<IRealTimeInteropService>().StartPageViewModel);
+            Assert.Same(mainWindow.ViewExplorer, AppStartTests.Service<IRealTimeInteropService>().ViewExplorerViewModel);
+
+            AppStartTests.Service<IMainPageService>().ClearZalnovioDatas();
+            Assert.Null(mainWindow.Designer);
+            Assert.Null(DesignerService.CurrentFlowPage);
+            Assert.Null(AppStartTests.Service<IRealTimeInteropService>().ViewExplorerViewModel);
+        }
+
+        [Fact]
+        public void AToolDoubleClickedInTheToolbox_AddsItsAtomToThePageAndTheDesigner_AndRemovingItRemovesBoth()
+        {
+            var mainWindow = ShowMainPage();
+            var designer = mainWindow.Designer;
+            // The designer view's part: it adds the double-clicked tool to the current page.
+            void AddToCurrentPage(object sender, Core.CustomEventArgs.NotifyEventArgs<object> e) => designer.AddAtomCommand.Execute(e.Instance);
+            DesignerService.DoubleClickAtomInfoChanged += AddToCurrentPage;
+            try
+            {
+                var tool = mainWindow.ToolBox.Items.SelectMany(g => g.Items).First(t => t.Key == "Utility.Delay");
+                mainWindow.ToolBox.ItemDoubleClickCommand.Execute(tool);
+
+                var atom = Page.Atoms.Last();
+                Assert.Equal("Utility.Delay", atom.Tool.Key);
+                var thumbnail = designer.Items.OfType<AtomThumbnailViewModel>().Single(i => i.Atom == atom);
+
+                thumbnail.RemoveCommand.Execute(null);
+                Assert.DoesNotContain(atom, Page.Atoms);
+                Assert.DoesNotContain(thumbnail, designer.Items);
+            }
+            finally
+            {
+                DesignerService.DoubleClickAtomInfoChanged -= AddToCurrentPage;
+                mainWindow.ClearMainPage();
+            }
+        }
+
+        [Fact]
+        public void GoingToAnErrorOfAnAtomInAGroup_OpensTheGroupsPageOverTheMainPage_AndAnErrorOnTheMainPageBringsItBack()
+        {
+            var mainWindow = ShowMainPage();
+            var errors = mainWindow.ViewExplorer.ErrorListViewModel;
+            try
+            {
+                errors.BringIntoViewCommand.Execute(new ErrorListItemViewModel(new BuildInfo<IAtom>(Inner, InfoType.Error, "")));
+                var groupDesigner = mainWindow.GroupPage.DesignerViewModel;
+                Assert.Same(Group.GetGroupFlowPage(), DesignerService.CurrentFlowPage);
+                Assert.Same(Group.GetGroupFlowPage(), groupDesigner.FlowPage);
+                Assert.Contains(groupDesigner.Items, i => i.DiagramDesignItem == Inner);
+                Assert.Equal((1, 0), (groupDesigner.ZIndex, mainWindow.Designer.ZIndex));
+                Assert.Equal(DiagramDesignerType.Module, mainWindow.ToolBox.DiagramDesignerType);
+
+                errors.BringIntoViewCommand.Execute(new ErrorListItemViewModel(new BuildInfo<IAtom>(First, InfoType.Error, "")));
+                Assert.Same(Page, DesignerService.CurrentFlowPage);
+                Assert.Equal((0, 1), (groupDesigner.ZIndex, mainWindow.Designer.ZIndex));
+                Assert.Equal(DiagramDesignerType.Default, mainWindow.ToolBox.DiagramDesignerType);
+            }
+            finally
+            {
+                mainWindow.ClearMainPage();
+            }
+        }
+    }
+}
