@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
-using System.Windows.Threading;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Procedure;
-using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.View;
 using Moq;
