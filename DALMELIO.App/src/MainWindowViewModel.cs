@@ -137,6 +137,13 @@ namespace DALMELIO.App
             GroupPage = null;
             Designer?.Clean();
             Designer = null;
+            if (ToolBox != null)
+            {
+                // Back to the view's defaults while it still has the tools: it filters them again
+                // on each change, and its bindings fall back to these once the toolbox is gone.
+                ToolBox.Search = string.Empty;
+                ToolBox.DiagramDesignerType = DiagramDesignerType.Default;
+            }
             ToolBox?.Clean();
             ToolBox = null;
             ViewExplorer?.Clean();
