@@ -15,6 +15,7 @@ using DALMELIO.Models.Base.DataFormatConversion;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Algorithm;
 using DALMELIO.Models.Base.Specific.DBManager;
+using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.Models.Base.Specific.GlobalSignal;
 using DALMELIO.Models.Base.Specific.IO;
@@ -54,8 +55,11 @@ using DALMELIO.Services.Zalnovio.HMI.Tools.TabControl;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
 using DALMELIO.Services.Zalnovio.MPA;
 using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
@@ -69,6 +73,33 @@ using DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 using DALMELIO.Services.Zalnovio.Response;
 using DALMELIO.Presentation.Shell.Windows;
+using DALMELIO.Presentation.ViewModels.AtomSetting;
+using DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin;
+using DALMELIO.Presentation.ViewModels.AtomSetting.FileIO;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Flow;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Guide.GuideCalculation;
+using DALMELIO.Presentation.ViewModels.AtomSetting.HandEye;
+using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Module;
+using DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Robot;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Setting;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Setting.MultiConverter;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Signal;
+using DALMELIO.Presentation.ViewModels.AtomSetting.Utility;
+using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.Device.Camera3D;
+using DALMELIO.Presentation.ViewModels.Device.Communication;
+using DALMELIO.Presentation.ViewModels.Device.IOCard;
+using DALMELIO.Presentation.ViewModels.Device.Light;
+using DALMELIO.Presentation.ViewModels.Device.PLC;
+using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Presentation.ViewModels.HMI.Advance;
+using DALMELIO.Presentation.ViewModels.HMI.Basic;
+using DALMELIO.Presentation.ViewModels.HMI.Result;
+using DALMELIO.Presentation.ViewModels.HMI.Tools;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 using DALMELIO.Windows.Infrastructure;
 using DALMELIO.Windows.Infrastructure.Services;
 
@@ -252,6 +283,86 @@ namespace DALMELIO.App
         public void InitializeAtomConfiguration()
         {
             var atoms = ServiceManager.Instance.GetService<IAtomFactoryManager>();
+            // Their setting view models, with the templates of their views in the shell's resources
+            // (which also hold those of the engine's devices and operator window tools), loaded as
+            // the plugins' resources are.
+            ServiceManager.Instance.GetService<IThemeManager>().AddPluginResources("DALMELIO.Presentation.Shell",
+                new List<Uri> { new Uri("pack://application:,,,/DALMELIO.Presentation.Shell;component/Resources/Specific.xaml", UriKind.RelativeOrAbsolute) });
+            var views = atoms.AtomSettingVMCreatorFactory;
+            views.RegisterViewModelCreator(typeof(AtomDataReceived), atom => new AtomSettingDataReceivedViewModel(atom), atom => "Atom.Setting.Signal.DataReceived.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDataStreamReceived), atom => new AtomSettingDataStreamReceivedViewModel(atom), atom => "Atom.Setting.Signal.DataStreamReceived.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomIOScan), atom => new AtomSettingIOScanViewModel(atom), atom => "Atom.Setting.Signal.IOScan.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomPLCScan), atom => new AtomSettingPLCScanViewModel(atom), atom => "Atom.Setting.Signal.PLCScan.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSchedule), atom => new AtomSettingScheduleViewModel(atom), atom => "Atom.Setting.Signal.Schedule.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomTimer), atom => new AtomSettingTimerViewModel(atom), atom => "Atom.Setting.Signal.Timer.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSnapUniversal), atom => new AtomSettingSnapUniversalViewModel(atom), atom => "Atom.Setting.ImageAcq.Snap.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSnapMpa), atom => new AtomSettingSnapMpaViewModel(atom), atom => "Atom.Setting.ImageAcq.SnapMpa.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSaveImage), atom => new AtomSettingSaveImageViewModel(atom), atom => "Atom.Setting.ImageAcq.SaveImage.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSaveZmap), atom => new AtomSettingSaveZmapViewModel(atom), atom => "Atom.Setting.ImageAcq.SaveZmap.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomResertHardSnap), atom => new AtomSettingResertHardSnapViewModel(atom), atom => "Atom.Setting.ImageAcq.ResertHardSnap.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomLightSetup), atom => new AtomLightSetupViewModel(atom), atom => "Atom.Setting.ImageAcq.LightSetup.DataTemplate");
+            views.RegisterViewModelCreator(typeof(Atom3DSnap), atom => new Atom3DSnapViewModel(atom), atom => "Atom.Setting.ImageAcq.Laser3DSnap.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSetCameraParameter), atom => new AtomSettingSetCameraParameterViewModel(atom), atom => "Atom.Setting.ImageAcq.SetCameraParameter.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSet3DCameraParameter), atom => new AtomSettingSet3DCameraParameterViewModel(atom), atom => "Atom.Setting.ImageAcq.Set3DCameraParameter.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomZmapToImage), atom => new AtomSettingZmapToImageViewModel(atom), atom => "Atom.Setting.ImageAcq.ZmapToImage.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomUseMpa), atom => new AtomSettingUseMpaViewModel(atom), atom => "Atom.Setting.ImageAcq.UseMpa.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomReadData), atom => new AtomSettingReadDataViewModel(atom), atom => "Atom.Setting.CommonIO.ReadData.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteData), atom => new AtomSettingWriteDataViewModel(atom), atom => "Atom.Setting.CommonIO.WriteData.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomClearData), atom => new AtomSettingClearDataViewModel(atom), atom => "Atom.Setting.CommonIO.ClearData.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomReadDataStream), atom => new AtomSettingReadDataStreamViewModel(atom), atom => "Atom.Setting.CommonIO.ReadDataStream.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteDataStream), atom => new AtomSettingWriteDataStreamViewModel(atom), atom => "Atom.Setting.CommonIO.WriteDataStream.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomPLCRead), atom => new AtomSettingPLCReadViewModel(atom), atom => "Atom.Setting.CommonIO.PLCRead.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomPLCWrite), atom => new AtomSettingPLCWriteViewModel(atom), atom => "Atom.Setting.CommonIO.PLCWrite.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomReadIO), atom => new AtomSettingReadIOViewModel(atom), atom => "Atom.Setting.CommonIO.ReadIO.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWaitIO), atom => new AtomSettingWaitIOViewModel(atom), atom => "Atom.Setting.CommonIO.WaitIO.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteIO), atom => new AtomSettingWriteIOViewModel(atom), atom => "Atom.Setting.CommonIO.WriteIO.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomConstant), atom => new AtomSettingConstantViewModel(atom), atom => "Atom.Setting.Setting.Constant.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomNumericExpression), atom => new AtomSettingNumericExpressionViewModel(atom), atom => "Atom.Setting.Setting.NumericExpression.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCaseSelect), atom => new AtomSettingCaseSelectViewModel(atom), atom => "Atom.Setting.Setting.CaseSelect.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomConverter), atom => new AtomSettingConverterViewModel(atom), atom => "Atom.Setting.Setting.DataConvertor.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomMultiConverter), atom => new AtomSettingMultiConverterViewModel(atom), atom => "Atom.Setting.Setting.MultiConvertor.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDataAcquisition), atom => new AtomSettingDataAcquisitionViewModel(atom), atom => "Atom.Setting.Setting.DataAcquisition.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomLogicalOperation), atom => new AtomSettingLogicalOperationViewModel(atom), atom => "Atom.Setting.Utility.LogicalOperation.DataTemplate");
+            views.RegisterViewModelCreator(typeof(StringToolAtom), atom => new AtomSettingStringToolViewModel(atom), atom => "Atom.Setting.Utility.StringTool.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCollectiveOperation), atom => new AtomSettingCollectionToolViewModel(atom), atom => "Atom.Setting.Utility.CollectionTool.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomLog), atom => new AtomSettingLogViewModel(atom), atom => "Atom.Setting.Utility.Log.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteVariable), atom => new AtomSettingWriteVariableViewModel(atom), atom => "Atom.Setting.Utility.WriteVariable.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteVariableAdvanced), atom => new AtomSettingWriteVariableAdvancedViewModel(atom), atom => "Atom.Setting.Utility.WriteVariableAdvanced.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSwitchRecipe), atom => new AtomSettingSwitchRecipeViewModel(atom), atom => "Atom.Setting.Utility.SwitchRecipe.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomGC), atom => new AtomSettingGCViewModel(atom), atom => "Atom.Setting.Utility.GarbageCollector.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCSExpression), atom => new AtomSettingCSExpressionViewModel(atom), atom => "Atom.Setting.Utility.CExpression.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCounter), atom => new AtomSettingCounterViewModel(atom), atom => "Atom.Setting.Utility.Counter.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCPUStatus), atom => new AtomSettingCPUStatusViewModel(atom), atom => "Atom.Setting.Utility.CPUStatus.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomMemoryStatus), atom => new AtomSettingMemoryStatusViewModel(atom), atom => "Atom.Setting.Utility.MemoryStatus.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomTimeCountor), atom => new AtomSettingTimeCountorViewModel(atom), atom => "Atom.Setting.Utility.TimeCountor.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDelay), atom => new AtomSettingDelayViewModel(atom), atom => "Atom.Setting.Utility.Delay.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDialogConfirm), atom => new AtomSettingDialogConfirmViewModel(atom), atom => "Atom.Setting.Utility.DialogConfirm.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDialogOpen), atom => new AtomSettingDialogOpenViewModel(atom), atom => "Atom.Setting.Utility.DialogOpen.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomCurrentTime), atom => new AtomSettingCurrentTimeViewModel(atom), atom => "Atom.Setting.Utility.CurrentTime.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomResultDataAnalyse), atom => new AtomSettingResultDataAnalyseViewModel(atom), atom => "Atom.Setting.ResultDataAnalysis.ResultDataAnalyse.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomResultDataConnection), atom => new AtomSettingResultDataConnectionViewModel(atom), atom => "Atom.Setting.ResultDataAnalysis.ResultDataConnection.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomResultDataCompensation), atom => new AtomSettingResultDataCompensationViewModel(atom), atom => "Atom.Setting.ResultDataAnalysis.DataCompensation.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomResultDataExportCSV), atom => new AtomSettingResultDataExportCSVViewModel(atom), atom => "Atom.Setting.ResultDataAnalysis.ExportCSV.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomGuideCalculation), atom => new AtomGuideCalculationViewModel(atom), atom => "Atom.Setting.Guide.GuideCalculation.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomHandEye), atom => new AtomSettingHandEyeViewModel(atom), atom => "Atom.Setting.HandEye.HandEye.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomDLSetPin), atom => new AtomSettingDLSetPinViewModel(atom), atom => "Atom.Setting.Connector.DLSetPin.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomGetPosition), atom => new AtomGetPositionViewModel(atom), atom => "Atom.Setting.Robot.GetPosition.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomMoveAbsolute), atom => new AtomMoveAbsoluteViewModel(atom), atom => "Atom.Setting.Robot.MoveAbs.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomVacuumGripperControl), atom => new AtomVacuumGripperControlViewModel(atom), atom => "Atom.Setting.Robot.VGC.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomReturnToHome), atom => new AtomReturnToHomeViewModel(atom), atom => "Atom.Setting.Robot.ReturnHome.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteCsv), atom => new AtomWriteCsvViewModel(atom), atom => "Atom.Setting.FileIO.CsvWriter.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomReadText), atom => new AtomReadTextViewModel(atom), atom => "Atom.Setting.FileIO.ReadText.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWriteText), atom => new AtomWriteTextViewModel(atom), atom => "Atom.Setting.FileIO.WriteText.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomFileMove), atom => new AtomFileMoveViewModel(atom), atom => "Atom.Setting.FileIO.FileMove.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomFolderMove), atom => new AtomFolderMoveViewModel(atom), atom => "Atom.Setting.FileIO.FolderMove.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomFileDelete), atom => new AtomFileDeleteSettingViewModel(atom), atom => "Atom.Setting.FileIO.FileDelete.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomFolderDelete), atom => new AtomFolderDeleteSettingViewModel(atom), atom => "Atom.Setting.FileIO.FolderDelete.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomBranchStart), atom => new AtomSettingBranchStartViewModel(atom), atom => "Atom.Setting.Flow.BranchStart.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomBranchEnd), atom => new AtomSettingBranchEndViewModel(atom), atom => "Atom.Setting.Flow.BranchEnd.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomWhileStart), atom => new AtomSettingWhileStartViewModel(atom), atom => "Atom.Setting.Flow.WhileStart.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomQueue), atom => new AtomSettingQueueViewModel(atom), atom => "Atom.Setting.Flow.Queue.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomSummary), atom => new AtomSettingSummaryViewModel(atom), atom => "Atom.Setting.Flow.Summary.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AtomGroupModule), atom => new AtomSettingGroupModuleViewModel(atom), atom => "Atom.Setting.Module.GroupModule.DataTemplate");
             atoms.RegisterCreator("Auto.Fake", key => new AtomFake());
             atoms.RegisterCreator("Auto.GroupStart", key => new AtomGroupStart());
             atoms.RegisterCreator("Module.ModuleIdoc", key => new AtomGroupModule());
@@ -312,6 +423,25 @@ namespace DALMELIO.App
             atoms.RegisterCreator("Robot.VGC", key => new AtomVacuumGripperControl());
             atoms.RegisterCreator("Robot.ReturnHome", key => new AtomReturnToHome());
             atoms.RegisterCreator("File.CsvWriter", key => new AtomWriteCsv());
+            atoms.RegisterCreator("Signal.DataStreamReceived", key => new AtomDataStreamReceived());
+            atoms.RegisterCreator("CommonIO.ReadDataStream", key => new AtomReadDataStream());
+            atoms.RegisterCreator("CommonIO.WriteDataStream", key => new AtomWriteDataStream());
+            atoms.RegisterCreator("Utility.SaveVariableRecipe", key => new AtomSaveVariableRecipe());
+            atoms.RegisterCreator("Utility.CurrentTime", key => new AtomCurrentTime());
+            atoms.RegisterCreator("Utility.CollectionTool", key => new AtomCollectiveOperation());
+            atoms.RegisterCreator("Connector.DLSetPin", key => new AtomDLSetPin());
+            atoms.RegisterCreator("File.ReadText", key => new AtomReadText());
+            atoms.RegisterCreator("File.WriteText", key => new AtomWriteText());
+            atoms.RegisterCreator("File.FileMove", key => new AtomFileMove());
+            atoms.RegisterCreator("File.FolderMove", key => new AtomFolderMove());
+            atoms.RegisterCreator("File.DeleteFolder", key => new AtomFolderDelete());
+            atoms.RegisterCreator("File.DeleteFile", key => new AtomFileDelete());
+            atoms.RegisterCreator("Logic.BranchStart", key => new AtomBranchStart());
+            atoms.RegisterCreator("Logic.BranchEnd", key => new AtomBranchEnd());
+            atoms.RegisterCreator("Logic.WhileStart", key => new AtomWhileStart());
+            atoms.RegisterCreator("Logic.WhileEnd", key => new AtomWhileEnd());
+            atoms.RegisterCreator("Logic.Queue", key => new AtomQueue());
+            atoms.RegisterCreator("Logic.Summary", key => new AtomSummary());
         }
 
         /// <summary>
@@ -321,6 +451,35 @@ namespace DALMELIO.App
         public void InitializeHMIConfiguration()
         {
             var tools = ServiceManager.Instance.GetService<IHMIFactoryManager>();
+            // Their view models, with the templates of their displays and of their settings.
+            var views = tools.HMIVMCreatorFactory;
+            views.RegisterViewModelCreator(typeof(HMIRunButton), tool => new HMIRunButtonViewModel(tool), tool => "HMI.Basic.RunButton.DataTemplate", tool => "HMI.Setting.Basic.RunButton.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIButton), tool => new HMIButtonViewModel(tool), tool => "HMI.Basic.Button.DataTemplate", tool => "HMI.Setting.Basic.Button.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMISwitchButton), tool => new HMISwitchButtonViewModel(tool), tool => "HMI.Basic.SwitchButton.DataTemplate", tool => "HMI.Setting.Basic.SwitchButton.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIOnline), tool => new HMIOnlineViewModel(tool), tool => "HMI.Basic.Online.DataTemplate", tool => "HMI.Setting.Basic.Online.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMINumericUpDown), tool => new HMINumericUpDownViewModel(tool), tool => "HMI.Basic.NumericUpDown.DataTemplate", tool => "HMI.Setting.Basic.NumericUpDown.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIVariableString), tool => new HMIVariableStringViewModel(tool), tool => "HMI.Basic.VariableString.DataTemplate", tool => "HMI.Setting.Basic.VariableString.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIVariableEnum), tool => new HMIVariableEnumViewModel(tool), tool => "HMI.Basic.VariableEnum.DataTemplate", tool => "HMI.Setting.Basic.VariableEnum.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMITextBlock), tool => new HMITextBlockViewModel(tool), tool => "HMI.Basic.TextBlock.DataTemplate", tool => "HMI.Setting.Basic.TextBlock.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMILine), tool => new HMILineViewModel(tool), tool => "HMI.Basic.Line.DataTemplate", tool => "HMI.Setting.Basic.Line.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIShape), tool => new HMIShapeViewModel(tool), tool => "HMI.Basic.Shape.DataTemplate", tool => "HMI.Setting.Basic.Shape.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIStaticImage), tool => new HMIStaticImageViewModel(tool), tool => "HMI.Basic.StaticImage.DataTemplate", tool => "HMI.Setting.Basic.StaticImage.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIDeviceStatus), tool => new HMIDeviceStatusViewModel(tool), tool => "HMI.Basic.DeviceStatus.DataTemplate", tool => "HMI.Setting.Basic.DeviceStatus.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIStatusLight), tool => new HMIStatusLightViewModel(tool), tool => "HMI.Basic.StatusLight.DataTemplate", tool => "HMI.Setting.Basic.StatusLight.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIPLCPinStatus), tool => new HMIPLCPinStatusViewModel(tool), tool => "HMI.Basic.PLCPinStatus.DataTemplate", tool => "HMI.Setting.Basic.PLCPinStatus.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIIOCardPinStatus), tool => new HMIIOCardPinStatusViewModel(tool), tool => "HMI.Basic.IOCardPinStatus.DataTemplate", tool => "HMI.Setting.Basic.IOCardPinStatus.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIVisionControler), tool => new HMIVisionControlerViewModel(tool), tool => "HMI.Basic.VisionControler.DataTemplate", tool => "HMI.Setting.Basic.VisionControler.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIOKNG), tool => new HMIOKNGViewModel(tool), tool => "HMI.Result.OKNG.DataTemplate", tool => "HMI.Setting.Result.OKNG.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIOKNGPanel), tool => new HMIOKNGPanelViewModel(tool), tool => "HMI.Result.OKNGPanel.DataTemplate", tool => "HMI.Setting.Result.OKNGPanel.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMILabel), tool => new HMILabelViewModel(tool), tool => "HMI.Result.Label.DataTemplate", tool => "HMI.Setting.Result.Label.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIImage), tool => new HMIImageViewModel(tool), tool => "HMI.Result.Image.DataTemplate", tool => "HMI.Setting.Result.Image.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMILogView), tool => new HMILogViewViewModel(tool), tool => "HMI.Result.LogViewer.DataTemplate", tool => "HMI.Setting.Result.LogViewer.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMICommonReportTable), tool => new HMICommonReportTableViewModel(tool), tool => "HMI.Table.CommonReport.DataTemplate", tool => "HMI.Setting.Table.CommonReport.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMICombineReportTable), tool => new HMICombineReportTableViewModel(tool), tool => "HMI.Table.CombineReport.DataTemplate", tool => "HMI.Setting.Table.CombineReport.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIDialogOpen), tool => new HMIDialogOpenViewModel(tool), tool => "HMI.Advance.DialogOpen.DataTemplate", tool => "HMI.Setting.Advance.DialogOpen.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMITabControl), tool => new HMITabControlViewModel(tool), tool => "HMI.Advance.TabControl.DataTemplate", tool => "HMI.Setting.Advance.TabControl.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIAdvanceCommonAtomEditor), tool => new HMIAdvanceCommonAtomEditorViewModel(tool), tool => "HMI.Advance.CommonAtomEditor.DataTemplate", tool => "HMI.Setting.Advance.CommonAtomEditor.DataTemplate");
+            views.RegisterViewModelCreator(typeof(HMIAddProduct), tool => new HMIAddProductViewModel(tool), tool => "HMI.Advance.AddProduct.DataTemplate", tool => "HMI.Setting.Advance.AddProduct.DataTemplate");
             tools.RegisterCreator("Basic.RunButton", key => new HMIRunButton());
             tools.RegisterCreator("Basic.Button", key => new HMIButton());
             tools.RegisterCreator("Basic.SwitchButton", key => new HMISwitchButton());
@@ -356,6 +515,30 @@ namespace DALMELIO.App
         public void InitializeDeviceConfiguration()
         {
             var devices = ServiceManager.Instance.GetService<IDeviceFactoryManager>();
+            // Their view models, with the templates of their views.
+            var views = devices.DeviceVMCreatorFactory;
+            views.RegisterViewModelCreator(typeof(Camera3DKeyence), device => new Camera3DKeyenceViewModel((ICamera3D)device), device => "Device.Camera3D.Keyence.DataTemplate");
+            views.RegisterViewModelCreator(typeof(Camera3DSszn), device => new Camera3DSsznViewModel((ICamera3D)device), device => "Device.Camera3D.SSZN.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCKeyence), device => new PLCKeyenceViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCSiemens), device => new PlcSiemensViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCInovance), device => new PlcInovanceViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCMitsubishi), device => new PLCMitsubishiViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCOrmron), device => new PLCOrmronViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCBeckhoff), device => new PLCBeckhoffViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCAllenBradley), device => new PLCAllenBradleyViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(PLCModBus), device => new PLCModBusViewModel(device), device => "Device.PLC.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(SerialPortDevice), device => new SerialPortViewModel(device), device => "Device.Communication.SerialPort.DataTemplate");
+            views.RegisterViewModelCreator(typeof(Tcp), device => new TcpViewModel(device), device => "Device.Communication.Tcp.DataTemplate");
+            views.RegisterViewModelCreator(typeof(TcpStream), device => new TcpStreamViewModel(device), device => "Device.Communication.TcpStream.DataTemplate");
+            views.RegisterViewModelCreator(typeof(AdLinkIOCard), device => new AdLinkIOCardViewModel(device), device => "Device.IOCard.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(CstLight), device => new CstLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(LinkHouLight), device => new LinkHouLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(OptLight), device => new OptLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(JiaLiLight), device => new JiaLiLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(VisionLightControl), device => new VisionLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(LuxLight), device => new LuxLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(EllevelLight), device => new EllevelLightViewModel(device), device => "Device.Light.CommonOperaction.DataTemplate");
+            views.RegisterViewModelCreator(typeof(FakeDevice), device => new FakeDeviceViewModel(device), device => "Device.FakeDevice.DataTemplate");
             devices.RegisterCreator("3D.Keyence", key => new Camera3DKeyence());
             devices.RegisterCreator("3D.SSZN", key => new Camera3DSszn());
             devices.RegisterCreator("PLC.Keyence", key => new PLCKeyence());
@@ -377,6 +560,17 @@ namespace DALMELIO.App
             devices.RegisterCreator("Light.VisionLight", key => new VisionLightControl());
             devices.RegisterCreator("Light.Lux", key => new LuxLight());
             devices.RegisterCreator("FakeDevice.FakeDevice", key => new FakeDevice());
+            foreach (var deviceType in new[]
+            {
+                DeviceTypeEnum.Camera3DKeyence, DeviceTypeEnum.Camera3DSSZN, DeviceTypeEnum.PLCKeyence, DeviceTypeEnum.PLCSiemens,
+                DeviceTypeEnum.PLCInovance, DeviceTypeEnum.PLCMitsubishi, DeviceTypeEnum.PLCOrmron, DeviceTypeEnum.PLCBeckhoff,
+                DeviceTypeEnum.PLCAllenBradley, DeviceTypeEnum.PLCModBus, DeviceTypeEnum.CommunicationSerialPort, DeviceTypeEnum.CommunicationTcp,
+                DeviceTypeEnum.CommunicationTcpStream, DeviceTypeEnum.IOCardAdlink, DeviceTypeEnum.LightCST, DeviceTypeEnum.LightLinkHou,
+                DeviceTypeEnum.LightOPT, DeviceTypeEnum.LightJiaLi, DeviceTypeEnum.LightVision, DeviceTypeEnum.LightLux, DeviceTypeEnum.FakeDevice
+            })
+            {
+                devices.DeviceDriverManager.Register(deviceType, d => true);
+            }
         }
 
         /// <summary>
