@@ -47,7 +47,7 @@ namespace DALMELIO.App.Tests
             ServiceManager.AssignRootPath(Path.Combine(Top, "bin"));
 
             // The program's UI thread: here each call runs at once.
-            var dispatcher = new Mock<System.Windows.Threading.IDispatcher>();
+            var dispatcher = new Mock<System.Windows.Threading.IDispatcher> { DefaultValue = DefaultValue.Mock };
             dispatcher.Setup(d => d.Invoke(It.IsAny<Action>())).Callback<Action>(a => a());
             dispatcher.Setup(d => d.BeginInvoke(It.IsAny<VDispatcherPriority>(), It.IsAny<Action>())).Callback<VDispatcherPriority, Action>((p, a) => a());
             ServiceManager.AssignDispatcherProvider(Mock.Of<System.Windows.Threading.IDispatcherProvider>(p => p.Main == dispatcher.Object));

@@ -36,7 +36,7 @@ namespace DALMELIO.App.Tests
         /// </summary>
         static EngineAtomsDevicesTests()
         {
-            var dispatcher = new Mock<System.Windows.Threading.IDispatcher>();
+            var dispatcher = new Mock<System.Windows.Threading.IDispatcher> { DefaultValue = DefaultValue.Mock };
             dispatcher.Setup(d => d.CheckAccess()).Returns(true);
             dispatcher.Setup(d => d.Invoke(It.IsAny<Action>())).Callback<Action>(a => a());
             dispatcher.Setup(d => d.Invoke(It.IsAny<VDispatcherPriority>(), It.IsAny<Action>())).Callback<VDispatcherPriority, Action>((p, a) => a());
@@ -50,7 +50,7 @@ namespace DALMELIO.App.Tests
         /// The folder of the new blank solution, opened once (closing a solution asks the shell's
         /// pop-up service, which Mono can't load).
         /// </summary>
-        private static readonly Lazy<string> BlankSolution = new Lazy<string>(() =>
+        internal static readonly Lazy<string> BlankSolution = new Lazy<string>(() =>
         {
             Service<ISolutionManagerService>().OpenBlankProject();
             return Service<IZalnovioService>().ZalnovioFolder;

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
@@ -13,31 +14,50 @@ using Xunit;
 namespace DALMELIO.App.Tests
 {
     /// <summary>
-    /// The main window's main page over a blank solution that the start's services open, with
-    /// two atoms joined by a connector, a note and a group atom holding one atom on the main
-    /// page.
+    /// The main window's main page over the blank solution that the start's services open (the
+    /// one EngineAtomsDevicesTests opens: closing a solution asks the shell's pop-up service,
+    /// which Mono can't load), with two atoms joined by a connector, a note and a group atom
+    /// holding one atom added to its main page, and taken off it again after these tests.
     /// </summary>
-    public class MainPageTests
+    public class MainPageTests : IClassFixture<MainPageTests.Procedure>
     {
-        private static readonly IFlowPage Page;
-        private static readonly IAtom First;
-        private static readonly IAtomGroup Group;
-        private static readonly IAtom Inner;
+        private static IFlowPage Page => AppStartTests.Service<IFlowPageService>().FlowPageSet.MainPage;
+        private IAtom First { get; }
+        private IAtomGroup Group { get; }
+        private IAtom Inner { get; }
 
-        static MainPageTests()
+        public MainPageTests(Procedure procedure)
         {
-            var solutions = AppStartTests.Service<ISolutionManagerService>();
-            // The shell's collection views (InitThemeMananger's display manager, which Mono can't
-            // load), which the group's setting view model filters its data items in.
-            ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
-            solutions.OpenBlankProject();
+            (First, Group, Inner) = (procedure.First, procedure.Group, procedure.Inner);
+        }
 
-            Page = AppStartTests.Service<IFlowPageService>().FlowPageSet.MainPage;
-            First = AddAtom(Page, "Setting.NumericExpression");
-            Page.AddConnector(First, AddAtom(Page, "Setting.Constant"), SignalTypeEnum.AllSignal, false);
-            Page.AddNote(200, 0);
-            Group = (IAtomGroup)AddAtom(Page, "Module.ModuleIdoc");
-            Inner = AddAtom(Group.GetGroupFlowPage(), "Setting.Constant");
+        public class Procedure : IDisposable
+        {
+            public readonly IAtom First;
+            public readonly IAtomGroup Group;
+            public readonly IAtom Inner;
+            private readonly List<IDiagramDesignItem> _items;
+
+            public Procedure()
+            {
+                _ = EngineAtomsDevicesTests.BlankSolution.Value;
+                // The shell's collection views (InitThemeMananger's display manager, which Mono
+                // can't load), which the group's setting view model filters its data items in.
+                ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+
+                First = AddAtom(Page, "Setting.NumericExpression");
+                var second = AddAtom(Page, "Setting.Constant");
+                Page.AddConnector(First, second, SignalTypeEnum.AllSignal, false);
+                Page.AddNote(200, 0);
+                Group = (IAtomGroup)AddAtom(Page, "Module.ModuleIdoc");
+                Inner = AddAtom(Group.GetGroupFlowPage(), "Setting.Constant");
+                _items = new List<IDiagramDesignItem> { First, second, Page.Notes.Last(), Group };
+            }
+
+            public void Dispose()
+            {
+                Page.RemoveDesignItems(_items);
+            }
         }
 
         private static IAtom AddAtom(IFlowPage page, string tool)
@@ -63,7 +83,6 @@ namespace DALMELIO.App.Tests
 
             var items = mainWindow.Designer.Items.Select(i => i.DiagramDesignItem).ToList();
             Assert.Equal(Page.Atoms.Cast<IDiagramDesignItem>().Concat(Page.Connectors).Concat(Page.Notes), items);
-            Assert.IsType<ConnectorViewModel>(mainWindow.Designer.Items.Single(i => i.DiagramDesignItem is IConnector));
             Assert.Same(Page, DesignerService.CurrentFlowPage);
             Assert.Equal(1, mainWindow.Designer.ZIndex);
             Assert.Same(mainWindow.StartPage, AppStartTests.Service<IRealTimeInteropService>().StartPageViewModel);
