@@ -50,7 +50,7 @@ namespace DALMELIO.App.Tests
         /// The folder of the new blank solution, opened once (closing a solution asks the shell's
         /// pop-up service, which Mono can't load).
         /// </summary>
-        private static readonly Lazy<string> BlankSolution = new Lazy<string>(() =>
+        internal static readonly Lazy<string> BlankSolution = new Lazy<string>(() =>
         {
             Service<ISolutionManagerService>().OpenBlankProject();
             return Service<IZalnovioService>().ZalnovioFolder;
