@@ -84,7 +84,6 @@ namespace DALMELIO.Models.Base.Specific
             get => _fitAtom;
             set
             {
-                if (_fitAtom == value) return;
                 _fitAtom = value;
                 FitAtomChanged?.Invoke(this, new NotifyEventArgs<IAtom>(value));
             }
@@ -100,7 +99,6 @@ namespace DALMELIO.Models.Base.Specific
             get => _doubleClickAtomInfo;
             set
             {
-                if (_doubleClickAtomInfo == value) return;
                 _doubleClickAtomInfo = value;
                 DoubleClickAtomInfoChanged?.Invoke(this, new NotifyEventArgs<object>(value));
             }
