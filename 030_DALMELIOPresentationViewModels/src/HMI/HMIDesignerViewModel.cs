@@ -285,11 +285,13 @@ namespace DALMELIO.Presentation.ViewModels.HMI
         {
             base.OnClean();
 
-            // Each window view model is cleaned before the list is emptied. Unsubscribing from the
-            // toolbar stops a later import from rebuilding a designer that has been cleaned.
+            // Each window view model is cleaned and leaves the shared cache before the list is
+            // emptied, so the next designer builds fresh ones. Unsubscribing from the toolbar
+            // stops a later import from rebuilding a designer that has been cleaned.
             foreach (var hMIWindowViewModel in WindowCollection)
             {
                 hMIWindowViewModel.Clean();
+                _hmiService.RemoveHMIWindowVMCache(hMIWindowViewModel.ID);
             }
 
             _windowCollection.Clear();

@@ -1,0 +1,45 @@
+using System.Linq;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Presentation.ViewModels.HMI;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.App.Tests
+{
+    /// <summary>
+    /// The operator-window designer over the blank solution that EngineAtomsDevicesTests opens: the
+    /// pop-up service makes a page view model for each designer window and cleans it when the
+    /// window closes.
+    /// </summary>
+    public class HmiDesignerTests
+    {
+        private static T Service<T>() where T : class => ServiceManager.Instance.GetService<T>();
+
+        [Fact]
+        public void TheDesignerOpenedASecondTime_ShowsAToolAddedToItsMainWindow()
+        {
+            _ = EngineAtomsDevicesTests.BlankSolution.Value;
+            if (Service<IDisplayManager>() == null)
+            {
+                ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            }
+            var mainWindow = Service<IHMIService>().HMIWindowSet.MainWindow;
+            new HMIDesignerPageViewModel().Clean();
+            var page = new HMIDesignerPageViewModel();
+            try
+            {
+                mainWindow.AddTool(Service<IToolBoxService>().GetToolInfo("Basic.Button"));
+
+                var tool = mainWindow.HMIToolList.Last();
+                Assert.Contains(page.HMIDesignerViewModel.HMIWindowViewModel.Items, i => i.HMITool == tool);
+            }
+            finally
+            {
+                mainWindow.RemoveTools(mainWindow.HMIToolList.ToList());
+                page.Clean();
+            }
+        }
+    }
+}
