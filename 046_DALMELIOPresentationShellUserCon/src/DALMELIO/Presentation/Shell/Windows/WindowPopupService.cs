@@ -267,7 +267,11 @@ namespace DALMELIO.Presentation.Shell.Windows
                 case WindowType.ColorMapEditorWindow:
                     return (Window)ServiceManager.Instance.GetService<IRealTimeInteropService>().ColorMapEditorWindow;
                 case WindowType.DBMANAGER:
-                    return HostWindow(windowType, new DBManagerView(), dataContext ?? new DBManagerViewModel());
+                    // The tree of tables is filled when the view loads.
+                    var dbManager = (DBManagerViewModel)dataContext ?? new DBManagerViewModel();
+                    var dbManagerWindow = HostWindow(windowType, new DBManagerView(), dbManager);
+                    dbManagerWindow.Loaded += (sender, e) => dbManager.LoadedCommand.Execute(null);
+                    return dbManagerWindow;
                 case WindowType.HMI3DDisplaySetting:
                     return HostWindow(windowType, new HMI3DDisplaySettingView(), dataContext);
                 case WindowType.FindResults:
