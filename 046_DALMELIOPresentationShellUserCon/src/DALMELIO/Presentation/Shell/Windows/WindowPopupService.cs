@@ -70,6 +70,12 @@ namespace DALMELIO.Presentation.Shell.Windows
         private readonly Dictionary<WindowType, Window> _windows = new Dictionary<WindowType, Window>();
 
         /// <summary>
+        /// What each open window shows that its caller passed or stored (see CallerContent).
+        /// </summary>
+        private readonly Dictionary<WindowType, object> _contents = new Dictionary<WindowType, object>();
+
+
+        /// <summary>
         /// The types whose callers read a result, release what they stored for the window, or
         /// clean its view model right after ShowWindow: those windows are shown modally.
         /// </summary>
@@ -85,7 +91,8 @@ namespace DALMELIO.Presentation.Shell.Windows
         };
 
         /// <summary>
-        /// Brings an open window of the type to the front, else opens one. The windows whose
+        /// Brings an open window of the type to the front when it shows what the caller passes or
+        /// has stored, else closes it and opens one with the new content. The windows whose
         /// callers go on with their result are shown modally, and an operator window that an HMI
         /// button opens as its window's setting says.
         /// </summary>
@@ -93,8 +100,12 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             if (_windows.TryGetValue(windowType, out var window))
             {
-                window.Activate();
-                return;
+                if (Equals(_contents[windowType], CallerContent(windowType, dataContext)))
+                {
+                    window.Activate();
+                    return;
+                }
+                window.Close();
             }
             window = Open(windowType, dataContext);
             if (ModalWindowTypes.Contains(windowType)
@@ -118,7 +129,7 @@ namespace DALMELIO.Presentation.Shell.Windows
 
         public void CloseWindow(WindowType windowType)
         {
-            if (_windows.TryGetValue(windowType, out var window))
+            if (TryGetOpen(windowType, out var window))
             {
                 window.Close();
             }
@@ -137,7 +148,7 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// </summary>
         public void SetOwner(WindowType windowType, Window window)
         {
-            if (!_windows.TryGetValue(windowType, out var owner))
+            if (!TryGetOpen(windowType, out var owner))
             {
                 owner = Application.Current?.MainWindow;
             }
@@ -161,6 +172,7 @@ namespace DALMELIO.Presentation.Shell.Windows
                 SetOwner(WindowType.MainWindow, window);
             }
             _windows[windowType] = window;
+            _contents[windowType] = CallerContent(windowType, dataContext);
             window.Closed += (sender, e) =>
             {
                 if (_windows.TryGetValue(windowType, out var open) && open == window)
@@ -169,6 +181,69 @@ namespace DALMELIO.Presentation.Shell.Windows
                 }
             };
             return window;
+        }
+
+        /// <summary>
+        /// The open window of the type. Callers name the atom's settings window AtomSetting or
+        /// AtomSettingWindow; when none of those is open it is the one of the types that open the
+        /// atom's settings (a container's dialog over the diagram's window first).
+        /// </summary>
+        private bool TryGetOpen(WindowType windowType, out Window window)
+        {
+            if (!_windows.TryGetValue(windowType, out window) && (windowType == WindowType.AtomSetting || windowType == WindowType.AtomSettingWindow))
+            {
+                window = AtomSettingWindowTypes.Where(_windows.ContainsKey).Select(t => _windows[t]).FirstOrDefault();
+            }
+            return window != null;
+        }
+
+        private static readonly WindowType[] AtomSettingWindowTypes =
+        {
+            WindowType.ATOM_SETTING_WND, WindowType.AlgoFlowBasicSetting, WindowType.InteropViewWindow, WindowType.EditAppearance
+        };
+
+        /// <summary>
+        /// What a window of the type shows that its caller passes, or stores in the interop
+        /// service before opening it (the atom, device, recipe template, item or operator window);
+        /// null for a window that makes its own.
+        /// </summary>
+        private static object CallerContent(WindowType windowType, object dataContext)
+        {
+            switch (windowType)
+            {
+                case WindowType.InteropViewWindow:
+                case WindowType.EditAppearance:
+                case WindowType.DebugReferenceWindow:
+                    return Interop.Atom;
+                case WindowType.DeviceManager:
+                    return Interop.DeviceViewModel;
+                case WindowType.RecipeEditWindow:
+                    return Interop.RecipeViewModel;
+                case WindowType.RunHMILogViewWindow:
+                    return Interop.HMILogViewViewModel;
+                case WindowType.StandardWindow:
+                    return Interop.ConnectorSignalChoiceViewModel;
+                case WindowType.SelectGraphic:
+                    return Interop.AdvancedRecordItemViewModel;
+                case WindowType.DeviationAnalysisDataView:
+                    return Interop.DeviationAnalysisDataViewModel;
+                case WindowType.CalibrationResultDataEditWindow:
+                    return Interop.CalibrationResultDataEditWindowViewModel;
+                case WindowType.CalibrationNPointDetailWindow:
+                    return Interop.CalibrationNPointDetailWindowViewModel;
+                case WindowType.CalibrationCommandStatusWindow:
+                    return Interop.CalibrationCommandStatusWindowViewModel;
+                case WindowType.ObjectViewer:
+                case WindowType.Viewer:
+                    return Interop.ObjectViewerTarget;
+                case WindowType.HMI:
+                case WindowType.Add_Button:
+                    // The runtime shows the current operator window; the tool bar's designer, its own.
+                    var hmiService = ServiceManager.Instance.GetService<IHMIService>();
+                    return windowType == WindowType.Add_Button || hmiService.IsRuntime ? hmiService.CurrentWindow : null;
+                default:
+                    return dataContext;
+            }
         }
 
         private static Window CreateWindow(WindowType windowType, object dataContext)
@@ -439,7 +514,12 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             var factory = ServiceManager.Instance.GetService<IDeviceFactoryManager>().DeviceVMCreatorFactory;
             var window = HostWindow(windowType, Templated(viewModel, factory.SelectTemplate(viewModel.Device)), viewModel);
-            window.Loaded += (sender, e) => DevicePageViewModel.Instance.OnWindowShow();
+            window.Loaded += (sender, e) =>
+            {
+                // Set again: closing the window this one replaces clears the page's flags.
+                viewModel.IsPoppedUp = true;
+                DevicePageViewModel.Instance.OnWindowShow();
+            };
             window.Closed += (sender, e) => DevicePageViewModel.Instance.OnWindowClose();
             return window;
         }
