@@ -12,5 +12,13 @@ namespace DALMELIO.Algorithm.UserControls.ELClassify
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// OK returns true: the caller creates a new model or loads the one selected.
+        /// </summary>
+        private void OK_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = true;
+        }
     }
 }

@@ -307,7 +307,11 @@ namespace DALMELIO.Presentation.Shell.Windows
                 case WindowType.AboutDialog:
                     return PageWindow(windowType, new AboutView(), new MainPageMeun_AbountViewModel());
                 case WindowType.HMIAddProductWindow:
-                    return PageWindow(windowType, new AddProductControl(), new AddProductWindowViewModel());
+                    // Closing after a source was chosen asks whether to drop the new product.
+                    var addProduct = new AddProductWindowViewModel();
+                    var addProductWindow = PageWindow(windowType, new AddProductControl(), addProduct);
+                    addProductWindow.Closing += (sender, e) => e.Cancel = !addProduct.WindowClosing();
+                    return addProductWindow;
                 case WindowType.HelpTopic:
                     // The caller passes the window the help belongs to, which owns it.
                     var helpWindow = PageWindow(windowType, new HelpTopicView(), new MainHelpTopicViewModel());
@@ -319,6 +323,8 @@ namespace DALMELIO.Presentation.Shell.Windows
                     // An operator window tool enlarged: its display, by the template its plugin names.
                     var hmiTool = (HMIToolThumbnailViewModel)dataContext;
                     return HostWindow(windowType, Templated(hmiTool, ServiceManager.Instance.GetService<IHMIFactoryManager>().HMIVMCreatorFactory.SelectTemplate(hmiTool.HMITool)), hmiTool);
+                case WindowType.MPARange:
+                    return HostWindow(windowType, new MPARangeRestrict(), dataContext);
                 case WindowType.MPAPreviewWindow:
                     return HostWindow(windowType, new MPARecordDisplay(), dataContext);
                 case WindowType.AlgoToolsPreview:
