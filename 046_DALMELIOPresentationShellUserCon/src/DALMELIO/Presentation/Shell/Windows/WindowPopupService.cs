@@ -22,6 +22,7 @@ using DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility;
 using DALMELIO.Presentation.Shell.UserControls.CTAnalysis;
 using DALMELIO.Presentation.Shell.UserControls.DBManager;
 using DALMELIO.Presentation.Shell.UserControls.DiagramDesigner;
+using DALMELIO.Presentation.Shell.UserControls.GlueWizard;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Result;
 using DALMELIO.Presentation.Shell.UserControls.Device;
 using DALMELIO.Presentation.Shell.UserControls.HMI.Basic.AddProduct;
@@ -41,6 +42,7 @@ using DALMELIO.Presentation.ViewModels;
 using DALMELIO.Presentation.ViewModels.Alert;
 using DALMELIO.Presentation.ViewModels.DBManager;
 using DALMELIO.Presentation.ViewModels.Device;
+using DALMELIO.Presentation.ViewModels.GlueWizard;
 using DALMELIO.Presentation.ViewModels.MainPageToolbar.MainPageMenusViewModel;
 using DALMELIO.Presentation.ViewModels.Preview;
 using DALMELIO.Presentation.ViewModels.Recipe;
@@ -73,7 +75,6 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// What each open window shows that its caller passed or stored (see CallerContent).
         /// </summary>
         private readonly Dictionary<WindowType, object> _contents = new Dictionary<WindowType, object>();
-
 
         /// <summary>
         /// The types whose callers read a result, release what they stored for the window, or
@@ -312,6 +313,8 @@ namespace DALMELIO.Presentation.Shell.Windows
                     var addProductWindow = PageWindow(windowType, new AddProductControl(), addProduct);
                     addProductWindow.Closing += (sender, e) => e.Cancel = !addProduct.WindowClosing();
                     return addProductWindow;
+                case WindowType.GluePackageProjectSample:
+                    return PageWindow(windowType, new GlueWizardView(), new GlueWizardViewModel());
                 case WindowType.HelpTopic:
                     // The caller passes the window the help belongs to, which owns it.
                     var helpWindow = PageWindow(windowType, new HelpTopicView(), new MainHelpTopicViewModel());
@@ -320,6 +323,7 @@ namespace DALMELIO.Presentation.Shell.Windows
                 // The caller passes its view model, shown in its view.
                 case WindowType.HMIOverviewmapView:
                 case WindowType.VP_Record:
+                case WindowType.OpenHmiImage:
                     // An operator window tool enlarged: its display, by the template its plugin names.
                     var hmiTool = (HMIToolThumbnailViewModel)dataContext;
                     return HostWindow(windowType, Templated(hmiTool, ServiceManager.Instance.GetService<IHMIFactoryManager>().HMIVMCreatorFactory.SelectTemplate(hmiTool.HMITool)), hmiTool);
