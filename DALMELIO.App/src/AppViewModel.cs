@@ -396,6 +396,7 @@ namespace DALMELIO.App
             atoms.RegisterCreator("Setting.Constant", key => new AtomConstant());
             atoms.RegisterCreator("Setting.NumericExpression", key => new AtomNumericExpression());
             atoms.RegisterCreator("Setting.LogicalOperation", key => new AtomLogicalOperation());
+            atoms.RegisterCreator("Setting.StringTool", key => new StringToolAtom());
             atoms.RegisterCreator("Setting.CaseSelect", key => new AtomCaseSelect());
             atoms.RegisterCreator("Setting.DataConvertor", key => new AtomConverter());
             atoms.RegisterCreator("Setting.MultiConvertor", key => new AtomMultiConverter());

@@ -15,6 +15,7 @@ using DALMELIO.Presentation.ViewModels.Device.Light;
 using DALMELIO.Presentation.ViewModels.Device.PLC;
 using DALMELIO.Presentation.ViewModels.HMI.Basic;
 using DALMELIO.Presentation.ViewModels.HMI.Tools;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 using Moq;
 using Xunit;
 
@@ -64,6 +65,17 @@ namespace DALMELIO.App.Tests
             Assert.IsType<AtomSettingDelayViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(delay));
             Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(constant), Templates);
             Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(delay), Templates);
+        }
+
+        [Fact]
+        public void TheStringTool_IsCreatedFromTheToolboxKeyItsIconGives_AndGetsItsSettingViewModelAndTemplate()
+        {
+            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>();
+            var stringTool = factory.Create(Tool("Setting.StringTool"));
+
+            Assert.IsType<StringToolAtom>(stringTool);
+            Assert.IsType<AtomSettingStringToolViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(stringTool));
+            Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(stringTool), Templates);
         }
 
         [Fact]
