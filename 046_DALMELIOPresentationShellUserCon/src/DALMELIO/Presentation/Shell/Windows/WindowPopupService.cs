@@ -124,8 +124,10 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             var window = Open(windowType, dataContext);
             bool? result = window.ShowDialog();
-            // The confirm dialog closes itself and keeps the answer in its own field.
-            return window is DialogConfirmWindow confirmWindow ? confirmWindow.result : result;
+            // The confirm dialog and the combine editor keep the answer in their own field (the
+            // editor's stays null when it is closed without OK or Cancel).
+            return window is DialogConfirmWindow confirmWindow ? confirmWindow.result
+                : window is StringToolParamEditPopupWindow editWindow ? editWindow.status : result;
         }
 
         public void CloseWindow(WindowType windowType)
