@@ -44,9 +44,12 @@ namespace DALMELIO.Core.HandEye
         PorterRobotPorter,
         PorterRobotPorterRobot,
         GantryRobotGantry,
-        x,
-        y,
-        xy,
+
+        // The custom mounting along the axes ticked, as the hand-eye assembly step sets it (x, y,
+        // xy) and reads it back (MultiCustomX, MultiCustomY, MultiCustomXY).
+        x = MultiCustomX,
+        y = MultiCustomY,
+        xy = MultiCustomXY,
 
         // The name a new camera stand starts with: the default mounting, whose N-point steps the
         // command builder makes.
