@@ -9,13 +9,14 @@ namespace DALMELIO.Presentation.Controls.CustomControls
     /// <summary>
     /// A text box for a number: its <see cref="Value"/> is taken from the text when Enter is pressed
     /// or the box loses focus (text that is no number puts the value's text back), and
-    /// <see cref="ValueChanged"/> tells the old and the new value.
+    /// <see cref="ValueChanged"/> tells the old and the new value. It starts with no value (NaN), so
+    /// the first value a binding gives comes from NaN, which the handlers take as no real change.
     /// </summary>
     public class NumberBox : TextBox
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
             nameof(Value), typeof(double), typeof(NumberBox),
-            new FrameworkPropertyMetadata(0.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
+            new FrameworkPropertyMetadata(double.NaN, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnValueChanged));
 
         public double Value
         {

@@ -38,6 +38,9 @@ namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
                 else
                     viewModel.SavePattern(viewModel.PatternName);
             }
+            // The editor is shared by the set-pin screens: it is let go for the next window that
+            // shows it.
+            EditorHost.Content = null;
         }
     }
 }

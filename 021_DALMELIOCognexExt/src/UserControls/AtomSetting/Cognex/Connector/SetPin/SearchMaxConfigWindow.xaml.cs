@@ -43,6 +43,9 @@ namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
                     dlcatch_clf.SavePattern(dlcatch_clf.PatternName);
                 }
             }
+            // The editor is shared by the set-pin screens: it is let go for the next window that
+            // shows it.
+            EditorHost.Content = null;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
@@ -13,6 +14,21 @@ namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Connector.SetPin
         public SetPin()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// Shows the set-pin screens' shared record display (RecordDisplayHost.InstanceUsedByAtomSetPin),
+        /// on which the steps' view models draw; it is let go when the view goes, for the next view
+        /// that shows it.
+        /// </summary>
+        private void UserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            DisplayHost.Content = RecordDisplayHost.InstanceUsedByAtomSetPin;
+        }
+
+        private void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            DisplayHost.Content = null;
         }
     }
 }
