@@ -145,9 +145,20 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
                 : new AtomThumbnailViewModel(atom);
         }
 
+        /// <summary>
+        /// A connector between atoms whose view models the designer holds: its ends are their
+        /// output and input anchors (a branch node's is that of its sub atom), which follow them.
+        /// </summary>
         public DesignerCompositionViewModel AddConnector(IConnector connector)
         {
-            return new ConnectorViewModel(connector);
+            var atoms = Items.OfType<AtomThumbnailViewModel>().ToList();
+            return new ConnectorViewModel(connector)
+            {
+                StartPoint = atoms.Where(a => a.Atom == connector.SourceAtom).Select(a => a.OutputAnchor)
+                    .Concat(atoms.OfType<BranchAtomThumbnailViewModel>().SelectMany(b => b.SubAtoms).Where(s => s.Atom == connector.SourceAtom).Select(s => s.AtomOutputAnchor))
+                    .First(),
+                EndPoint = atoms.First(a => a.Atom == connector.TargetAtom).InputAnchor,
+            };
         }
 
         public DesignerCompositionViewModel AddNote(INote note)
