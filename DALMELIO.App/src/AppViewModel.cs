@@ -254,19 +254,25 @@ namespace DALMELIO.App
             var services = ServiceManager.Instance;
             var wizardManager = services.GetService<IWizardManager>();
             WizardWindow wizardWindow = null;
-            wizardManager.IsOpenChanged += (sender, e) => System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+            wizardManager.IsOpenChanged += (sender, e) =>
             {
-                if (wizardManager.IsOpen && wizardWindow == null)
+                // Each change in its turn: a wizard started right after another one closed gets a
+                // window of its own, which runs its task.
+                var isOpen = wizardManager.IsOpen;
+                System.Windows.Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
-                    wizardWindow = new WizardWindow(wizardManager);
-                    wizardWindow.Show();
-                }
-                else if (!wizardManager.IsOpen && wizardWindow != null)
-                {
-                    wizardWindow.Close();
-                    wizardWindow = null;
-                }
-            }));
+                    if (isOpen && wizardWindow == null)
+                    {
+                        wizardWindow = new WizardWindow(wizardManager);
+                        wizardWindow.Show();
+                    }
+                    else if (!isOpen && wizardWindow != null)
+                    {
+                        wizardWindow.Close();
+                        wizardWindow = null;
+                    }
+                }));
+            };
             services.RegisterService(typeof(IThemeManager), new ThemeManager());
             services.RegisterService(typeof(IMessageBoxService), new MessageBoxService());
             services.RegisterService(typeof(IWindowPopupService), new WindowPopupService());

@@ -1,14 +1,16 @@
 using System;
 using System.Linq;
 using System.Threading;
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.ViewModels;
 
 namespace DALMELIO.Infrastructure.Services
 {
     /// <summary>
     /// Holds the state of the one progress wizard and raises its events; the shell's wizard window
-    /// shows while IsOpen is true and runs Task once it is shown. ShowMessage blocks its caller
-    /// until HandleButtonClick reports the button chosen.
+    /// shows while IsOpen is true and runs Task once it is shown. Startup returns once the task has
+    /// closed the wizard, as the callers go on with what it did; ShowMessage blocks its caller until
+    /// HandleButtonClick reports the button chosen.
     /// </summary>
     public class WizardManager : IWizardManager, IWizardTask
     {
@@ -73,7 +75,28 @@ namespace DALMELIO.Infrastructure.Services
             Startup(title, message, task, progressValue, isCancelable ? WizardButtonEnum.Cancel : WizardButtonEnum.None, double.IsNaN(progressValue));
         }
 
+        /// <summary>
+        /// Waits for the close on the UI thread while it runs its queue (the wizard window shows
+        /// there and runs the task), elsewhere while the UI thread runs it.
+        /// </summary>
         public void Startup(string title, string message, Action task, double progressValue, WizardButton[] wizardButtons, bool isRingProgress)
+        {
+            Open(title, message, task, progressValue, wizardButtons, isRingProgress);
+            var dispatcher = ServiceManager.MainDispatcher;
+            while (IsOpen)
+            {
+                if (dispatcher != null && dispatcher.CheckAccess())
+                {
+                    dispatcher.UnsafeWait(0.02, VDispatcherPriority.Background, false);
+                }
+                else
+                {
+                    Thread.Sleep(20);
+                }
+            }
+        }
+
+        private void Open(string title, string message, Action task, double progressValue, WizardButton[] wizardButtons, bool isRingProgress)
         {
             _state.Title = title;
             _state.Message = message;
@@ -142,7 +165,7 @@ namespace DALMELIO.Infrastructure.Services
         public WizardButtonEnum ShowMessage(string title, string message, WizardButton[] wizardButtons)
         {
             _buttonClicked.Reset();
-            Startup(title, message, null, double.NaN, wizardButtons, false);
+            Open(title, message, null, double.NaN, wizardButtons, false);
             _buttonClicked.WaitOne();
             Close();
             return _clickedButton;
