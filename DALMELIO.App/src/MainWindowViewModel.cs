@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.CustomEventArgs;
@@ -23,6 +24,7 @@ namespace DALMELIO.App
     public class MainWindowViewModel : ViewModel
     {
         private readonly IDiagramDesignerService _diagramDesignerService;
+        private readonly IZalnovioService _zalnovioService;
         private MainPageToolBarViewModel _mainPage;
         private DiagramDesignerViewModel _designer;
         private AtomToolBoxViewModel _toolBox;
@@ -35,6 +37,8 @@ namespace DALMELIO.App
             StartPage.LoadProject += (sender, e) => ShowMainPage();
             ServiceManager.Instance.GetService<IRealTimeInteropService>().StartPageViewModel = StartPage;
             _diagramDesignerService = ServiceManager.Instance.GetService<IDiagramDesignerService>();
+            _zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
+            _zalnovioService.ZalnovioLoaded += ZalnovioService_OnZalnovioLoaded;
             MainPageCommand = new ButtonCommand("MainPage", o => ShowMainPage());
         }
 
@@ -164,6 +168,18 @@ namespace DALMELIO.App
             designer.AddRange(flowPage.Atoms.Select(designer.AddAtom).ToList());
             designer.AddRange(flowPage.Connectors.Select(designer.AddConnector).Concat(flowPage.Notes.Select(designer.AddNote)).ToList());
             return designer;
+        }
+
+        /// <summary>
+        /// A solution that the tool bar or the menu opened (having cleared the main page of the
+        /// open one) is shown once it has loaded, as one opened from the start page is.
+        /// </summary>
+        private void ZalnovioService_OnZalnovioLoaded(object sender, EventArgs e)
+        {
+            if (_zalnovioService.IsLoaded)
+            {
+                ServiceManager.MainDispatcher.Invoke(ShowMainPage);
+            }
         }
 
         /// <summary>

@@ -433,7 +433,14 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
         private void OnNewSolutionCommandExecuted(object obj)
         {
             // Solution creation is also shown as a dialog window, with no argument passed.
+            var folder = _zalnovioService.ZalnovioFolder;
             _windowPopupService.ShowDialogWindow(WindowType.CREATE_SOLUTION, null);
+            // A solution created there replaces this one (its save question cleared the main
+            // page); it is shown on the main page.
+            if (_zalnovioService.ZalnovioFolder != folder && !string.IsNullOrEmpty(_zalnovioService.ZalnovioFolder))
+            {
+                ServiceManager.Instance.GetService<Infrastructure.IMainPageService>().SwitchToMianPage();
+            }
         }
 
         private bool OnCanSaveSolutionCommandExecuted(object obj)
