@@ -95,6 +95,28 @@ namespace DALMELIO.App.Tests
         }
 
         [Fact]
+        public void AConnector_RunsFromItsSourcesOutputAnchorToItsTargetsInputAnchor_AndFollowsThemWhenTheyMove()
+        {
+            var mainWindow = ShowMainPage();
+            try
+            {
+                var atoms = mainWindow.Designer.Items.OfType<AtomThumbnailViewModel>().ToList();
+                var connector = mainWindow.Designer.Items.OfType<ConnectorViewModel>().Single(c => c.Connector.SourceAtom == First);
+                var source = atoms.Single(a => a.Atom == First);
+                var target = atoms.Single(a => a.Atom == connector.Connector.TargetAtom);
+                Assert.Equal((source.OutputAnchor.Point, target.InputAnchor.Point), (connector.StartPoint.Point, connector.EndPoint.Point));
+
+                source.Top += 80;
+                target.Left += 80;
+                Assert.Equal((source.OutputAnchor.Point, target.InputAnchor.Point), (connector.StartPoint.Point, connector.EndPoint.Point));
+            }
+            finally
+            {
+                mainWindow.ClearMainPage();
+            }
+        }
+
+        [Fact]
         public void AToolDoubleClickedInTheToolbox_AddsItsAtomToThePageAndTheDesigner_AndRemovingItRemovesBoth()
         {
             var mainWindow = ShowMainPage();
