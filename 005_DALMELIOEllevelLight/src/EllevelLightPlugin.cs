@@ -50,8 +50,8 @@ namespace DALMELIO.EllevelLight
             // existing configurations from resolving.
             deviceFactoryManager.RegisterCreator("Light.ELLEVELLight", (s) => { return new EllevelLight(); });
 
-            //This method creates a VM for device from specific type
-            factory.RegisterViewModelCreator(typeof(EllevelLight), (device) => { return new EllevelLightViewModel(device); });
+            //This method creates a VM for device from specific type, shown by the light view the engine's lights use
+            factory.RegisterViewModelCreator(typeof(EllevelLight), (device) => { return new EllevelLightViewModel(device); }, (device) => "Device.Light.CommonOperaction.DataTemplate");
             //Here register this driver support this DeviceType.
             driverFactory.Register(DeviceTypeEnum.LightELLEVEL, d => true);
             //set flag to indicate this plugin has been initialized
