@@ -486,6 +486,7 @@ namespace DALMELIO.App
             tools.RegisterCreator("Basic.Online", key => new HMIOnline());
             tools.RegisterCreator("Basic.NumericUpDown", key => new HMINumericUpDown());
             tools.RegisterCreator("Basic.VariableString", key => new HMIVariableString());
+            tools.RegisterCreator("Basic.VariableComboBox", key => new HMIVariableEnum());
             tools.RegisterCreator("Basic.TextBlock", key => new HMITextBlock());
             tools.RegisterCreator("Basic.Line", key => new HMILine());
             tools.RegisterCreator("Basic.HMIShape", key => new HMIShape());

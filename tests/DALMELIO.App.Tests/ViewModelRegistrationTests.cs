@@ -80,6 +80,16 @@ namespace DALMELIO.App.Tests
         }
 
         [Fact]
+        public void ThePluginsEllevelLight_GetsTheLightViewTheEnginesLightsUse()
+        {
+            var factory = ServiceManager.Instance.GetService<IDeviceFactoryManager>();
+            var light = factory.Create(Tool("Light.ELLEVELLight"));
+
+            Assert.Equal("DALMELIO.EllevelLight", light.GetType().Namespace);
+            Assert.Equal(factory.DeviceVMCreatorFactory.SelectTemplate(factory.Create(Tool("Light.OPT"))), factory.DeviceVMCreatorFactory.SelectTemplate(light));
+        }
+
+        [Fact]
         public void OperatorWindowTools_GetTheirViewModels_AndDisplayAndSettingTemplatesTheShellHolds()
         {
             var factory = ServiceManager.Instance.GetService<IHMIFactoryManager>();
@@ -90,6 +100,17 @@ namespace DALMELIO.App.Tests
             Assert.IsType<HMIButtonViewModel>(views.CreateViewModel(button));
             Assert.IsType<HMIOKNGViewModel>(views.CreateViewModel(okng));
             Assert.Subset(Templates, new HashSet<string> { views.SelectTemplate(button), views.SelectSettingTemplate(button), views.SelectTemplate(okng), views.SelectSettingTemplate(okng) });
+        }
+
+        [Fact]
+        public void TheVariableComboBoxToolboxEntry_CreatesTheVariableEnumTool_WithItsViewModelAndTemplates()
+        {
+            var factory = ServiceManager.Instance.GetService<IHMIFactoryManager>();
+            var views = (HMIViewModelCreatorFactory)factory.HMIVMCreatorFactory;
+            var tool = factory.Create(Tool("Basic.VariableComboBox"));
+
+            Assert.IsType<HMIVariableEnumViewModel>(views.CreateViewModel(tool));
+            Assert.Subset(Templates, new HashSet<string> { views.SelectTemplate(tool), views.SelectSettingTemplate(tool) });
         }
     }
 }
