@@ -39,5 +39,10 @@ namespace DALMELIO.Models.Base.Specific.Factory
     public interface IHMIViewModelCreatorFactory : ITypeViewModelCreatorFactory<IHMITool, object>
     {
         void RegisterViewModelCreator(Type modelType, Func<IHMITool, object> vmCreator, Func<IHMITool, string> displayTemplateSelector, Func<IHMITool, string> settingTemplateSelector);
+
+        /// <summary>
+        /// The key of the template of the tool's settings, which the HMI designer shows.
+        /// </summary>
+        string SelectSettingTemplate(IHMITool tool);
     }
 }
