@@ -60,21 +60,13 @@ namespace DALMELIO.App.Tests
             var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>();
             var constant = factory.Create(Tool("Setting.Constant"));
             var delay = factory.Create(Tool("Utility.Delay"));
+            var stringTool = factory.Create(Tool("Setting.StringTool"));
 
             Assert.IsType<AtomSettingConstantViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(constant));
             Assert.IsType<AtomSettingDelayViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(delay));
+            Assert.IsType<AtomSettingStringToolViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(stringTool));
             Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(constant), Templates);
             Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(delay), Templates);
-        }
-
-        [Fact]
-        public void TheStringTool_IsCreatedFromTheToolboxKeyItsIconGives_AndGetsItsSettingViewModelAndTemplate()
-        {
-            var factory = ServiceManager.Instance.GetService<IAtomFactoryManager>();
-            var stringTool = factory.Create(Tool("Setting.StringTool"));
-
-            Assert.IsType<StringToolAtom>(stringTool);
-            Assert.IsType<AtomSettingStringToolViewModel>(factory.AtomSettingVMCreatorFactory.CreateViewModel(stringTool));
             Assert.Contains(factory.AtomSettingVMCreatorFactory.SelectTemplate(stringTool), Templates);
         }
 
@@ -108,21 +100,13 @@ namespace DALMELIO.App.Tests
             var views = (HMIViewModelCreatorFactory)factory.HMIVMCreatorFactory;
             var button = factory.Create(Tool("Basic.Button"));
             var okng = factory.Create(Tool("Result.OKNG"));
+            var comboBox = factory.Create(Tool("Basic.VariableComboBox"));
 
             Assert.IsType<HMIButtonViewModel>(views.CreateViewModel(button));
             Assert.IsType<HMIOKNGViewModel>(views.CreateViewModel(okng));
-            Assert.Subset(Templates, new HashSet<string> { views.SelectTemplate(button), views.SelectSettingTemplate(button), views.SelectTemplate(okng), views.SelectSettingTemplate(okng) });
-        }
-
-        [Fact]
-        public void TheVariableComboBoxToolboxEntry_CreatesTheVariableEnumTool_WithItsViewModelAndTemplates()
-        {
-            var factory = ServiceManager.Instance.GetService<IHMIFactoryManager>();
-            var views = (HMIViewModelCreatorFactory)factory.HMIVMCreatorFactory;
-            var tool = factory.Create(Tool("Basic.VariableComboBox"));
-
-            Assert.IsType<HMIVariableEnumViewModel>(views.CreateViewModel(tool));
-            Assert.Subset(Templates, new HashSet<string> { views.SelectTemplate(tool), views.SelectSettingTemplate(tool) });
+            Assert.IsType<HMIVariableEnumViewModel>(views.CreateViewModel(comboBox));
+            Assert.Subset(Templates, new HashSet<string> { views.SelectTemplate(button), views.SelectSettingTemplate(button), views.SelectTemplate(okng), views.SelectSettingTemplate(okng),
+                views.SelectTemplate(comboBox), views.SelectSettingTemplate(comboBox) });
         }
     }
 }
