@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using DALMELIO.Algorithm.ViewModels.ELClassify;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Algorithm.UserControls.ELClassify
 {
@@ -53,6 +55,15 @@ namespace DALMELIO.Algorithm.UserControls.ELClassify
                     vm.Atom.LoadModel(true);
                 }
             }
+        }
+
+        /// <summary>
+        /// Hands the close to the view model's close command, which asks whether untrained changes
+        /// are dropped and cancels the close when they are kept.
+        /// </summary>
+        private void self_Closing(object sender, CancelEventArgs e)
+        {
+            (DataContext as ELClassifyTrainingViewModel)?.CloseWindowCommand.Execute(new CommandParameterArgs(this, e, null));
         }
     }
 }
