@@ -8,7 +8,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device
 {
     /// <summary>
     /// The operation view of the selected device: the template that the device's plugin names to
-    /// the device view-model factory, found in the resources the plugins load.
+    /// the device view-model factory, found in the resources the plugins load. A device that names
+    /// none gets no template here, so WPF takes the one for its view model's type (Specific.xaml).
     /// </summary>
     public class DeviceOperationTemplateSelector : DataTemplateSelector
     {
