@@ -201,6 +201,24 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
     }
 
     /// <summary>
+    /// Half a pin's size taken back, so a pin placed at its centre is drawn around it. For example,
+    /// a width of 20 gives -10.
+    /// </summary>
+    public class HalfSizeToOffsetConvertor : IValueConverter
+    {
+        public static HalfSizeToOffsetConvertor Instance { get; } = new HalfSizeToOffsetConvertor();
+        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            return -(double)value / 2;
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+
+    /// <summary>
     /// Maps a pin centre through the row matrix and returns one coordinate, X if the parameter
     /// contains "X" and Y otherwise. If an input is missing it returns 0.
     /// </summary>
