@@ -558,11 +558,11 @@ namespace DALMELIO.CognexExt
                      {
                          return "HMI.Cognex.ToolBlockEditorSettingView.DataTemplate";
                      });
-                // The connector report registers only a display template, no settings template.
                 hmiVMVFactory.RegisterViewModelCreator(
                      typeof(HMIConnectorReport),
                      (hMITool) => { return new HMIConnectorReportViewModel(hMITool) as IHMIToolViewModel; },
-                     (hMITool) => { return "HMI.ConnectorReport.DataTemplate"; });
+                     (hMITool) => { return "HMI.ConnectorReport.DataTemplate"; },
+                     (hMITool) => { return "HMI.Setting.ConnectorReport.DataTemplate"; });
                 var resInfluence = DALMELIO.Core.ServiceManager.Instance.GetService<IThemeManager>();
                 // Registered under the plugin name so the theme manager can tell these resources
                 // apart from other plugins'.
