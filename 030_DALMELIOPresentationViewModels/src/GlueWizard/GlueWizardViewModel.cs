@@ -101,8 +101,11 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
 
                 _deviceManager.Initialize();
             }
-            // There is no bounds check, so this handler must not run on the last page.
-            Items[CurrentIndex + 1].Initialize();
+            // On the last page Next is Finish: there is no next page, and the base class ends the wizard.
+            if (CurrentIndex < Count - 1)
+            {
+                Items[CurrentIndex + 1].Initialize();
+            }
 
             base.OnNextCommandExecuted(obj);
         }
