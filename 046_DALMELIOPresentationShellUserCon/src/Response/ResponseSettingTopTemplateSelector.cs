@@ -11,8 +11,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.Response
         public DataTemplate PLCDataTemplate { get; set; }
 
         /// <summary>
-        /// OPCUA items use the template named TCPDataTemplate; any other type, or a
-        /// non-ResponseType item, gets null and so no template.
+        /// TCP and PLC items use their templates; any other type, or a non-ResponseType item,
+        /// gets null and so no template.
         /// </summary>
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
@@ -20,7 +20,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Response
             {
                 switch ((ResponseType) item)
                 {
-                    case ResponseType.OPCUA:
+                    case ResponseType.TCP:
                         return TCPDataTemplate;
                     case ResponseType.PLC:
                         return PLCDataTemplate;
