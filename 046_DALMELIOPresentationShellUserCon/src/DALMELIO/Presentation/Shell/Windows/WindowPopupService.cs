@@ -189,15 +189,34 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// <summary>
         /// The open window of the type. Callers name the atom's settings window AtomSetting or
         /// AtomSettingWindow; when none of those is open it is the one of the types that open the
-        /// atom's settings (a container's dialog over the diagram's window first).
+        /// atom's settings (a container's dialog over the diagram's window first). A wizard that
+        /// finishes closes FlowChart: the glue wizard's window, else the atom's settings that hold
+        /// the hand-eye, guide and set-pin wizards. The HMI designer's settings (hmiSetting) are
+        /// the designer's window.
         /// </summary>
         private bool TryGetOpen(WindowType windowType, out Window window)
         {
-            if (!_windows.TryGetValue(windowType, out window) && (windowType == WindowType.AtomSetting || windowType == WindowType.AtomSettingWindow))
+            if (!_windows.TryGetValue(windowType, out window))
             {
-                window = AtomSettingWindowTypes.Where(_windows.ContainsKey).Select(t => _windows[t]).FirstOrDefault();
+                window = OpeningTypes(windowType).Where(_windows.ContainsKey).Select(t => _windows[t]).FirstOrDefault();
             }
             return window != null;
+        }
+
+        private static IEnumerable<WindowType> OpeningTypes(WindowType windowType)
+        {
+            switch (windowType)
+            {
+                case WindowType.AtomSetting:
+                case WindowType.AtomSettingWindow:
+                    return AtomSettingWindowTypes;
+                case WindowType.FlowChart:
+                    return new[] { WindowType.GluePackageProjectSample, WindowType.AtomSetting }.Concat(AtomSettingWindowTypes);
+                case WindowType.hmiSetting:
+                    return new[] { WindowType.HMI };
+                default:
+                    return Enumerable.Empty<WindowType>();
+            }
         }
 
         private static readonly WindowType[] AtomSettingWindowTypes =
