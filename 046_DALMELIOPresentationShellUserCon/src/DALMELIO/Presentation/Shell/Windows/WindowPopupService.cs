@@ -86,7 +86,7 @@ namespace DALMELIO.Presentation.Shell.Windows
             WindowType.BlobExEditMaskWindow, WindowType.PMAlignEditModel, WindowType.PopupELTrainingModelWindow,
             WindowType.HMICheckerboard, WindowType.HMIToolBlockEditor_Calculation,
             WindowType.ConnectorEditPinROIWindow, WindowType.ConnectorPMAlignConfigWindow, WindowType.ConnectorSearchMaxConfigWindow,
-            WindowType.ConnectorBlobConfigWindow, WindowType.ConnectorToolBlockConfigWindow, WindowType.ConnectorUpdateParameterToOtherPinsWindow,
+            WindowType.ConnectorToolBlockConfigWindow, WindowType.ConnectorUpdateParameterToOtherPinsWindow,
             WindowType.ConnectorData, WindowType.ConnectorCalcFunctionDesigner, WindowType.EditDataItemModule,
             WindowType.EditDataItemImageParamters, WindowType.CalibrationCommandFormatWindow, WindowType.GuideAnalysisHistoryData
         };
@@ -99,6 +99,10 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// </summary>
         public void ShowWindow(WindowType windowType, object dataContext = null)
         {
+            if (ShowOwnWindow(windowType, dataContext))
+            {
+                return;
+            }
             if (_windows.TryGetValue(windowType, out var window))
             {
                 if (Equals(_contents[windowType], CallerContent(windowType, dataContext)))
@@ -122,6 +126,10 @@ namespace DALMELIO.Presentation.Shell.Windows
 
         public bool? ShowDialogWindow(WindowType windowType, object dataContext = null)
         {
+            if (ShowOwnWindow(windowType, dataContext))
+            {
+                return null;
+            }
             var window = Open(windowType, dataContext);
             bool? result = window.ShowDialog();
             // The confirm dialog and the combine editor keep the answer in their own field (the
@@ -223,6 +231,30 @@ namespace DALMELIO.Presentation.Shell.Windows
         {
             WindowType.ATOM_SETTING_WND, WindowType.AlgoFlowBasicSetting, WindowType.InteropViewWindow, WindowType.EditAppearance
         };
+
+        /// <summary>
+        /// The windows that are not the shell's, shown modally as their callers go on with what
+        /// they edit: a pin's blob settings, the Windows Forms form its caller stores, and a sub
+        /// tool's editor, which the Cog service (the vision plugin's, registered with its licence)
+        /// opens itself. False for any other type.
+        /// </summary>
+        private static bool ShowOwnWindow(WindowType windowType, object dataContext)
+        {
+            switch (windowType)
+            {
+                case WindowType.ConnectorBlobConfigWindow:
+                    ((System.Windows.Forms.Form)Interop.ConnectorBlobConfigWindow).ShowDialog();
+                    return true;
+                case WindowType.SubToolEdit:
+                case WindowType.UnittestWindow:
+                    // The editor is the plugin's service's own method, which ICogService doesn't hold.
+                    var cogService = ServiceManager.Instance.GetService<ICogService>();
+                    cogService?.GetType().GetMethod("ShowCogToolEditor").Invoke(cogService, new[] { dataContext });
+                    return true;
+                default:
+                    return false;
+            }
+        }
 
         /// <summary>
         /// What a window of the type shows that its caller passes, or stores in the interop
@@ -427,8 +459,6 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return (Window)Interop.ConnectorSearchMaxConfigWindow;
                 case WindowType.ConnectorUpdateParameterToOtherPinsWindow:
                     return (Window)Interop.ConnectorUpdateParameterToOtherPinsWindow;
-                case WindowType.ConnectorBlobConfigWindow:
-                    return (Window)Interop.ConnectorBlobConfigWindow;
                 case WindowType.ConnectorToolBlockConfigWindow:
                     return (Window)Interop.ConnectorToolBlockConfigWindow;
                 case WindowType.PopupELTrainingModelWindow:
