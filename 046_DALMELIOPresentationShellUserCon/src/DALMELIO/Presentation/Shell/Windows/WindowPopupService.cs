@@ -86,7 +86,7 @@ namespace DALMELIO.Presentation.Shell.Windows
             WindowType.BlobExEditMaskWindow, WindowType.PMAlignEditModel, WindowType.PopupELTrainingModelWindow,
             WindowType.HMICheckerboard, WindowType.HMIToolBlockEditor_Calculation,
             WindowType.ConnectorEditPinROIWindow, WindowType.ConnectorPMAlignConfigWindow, WindowType.ConnectorSearchMaxConfigWindow,
-            WindowType.ConnectorBlobConfigWindow, WindowType.ConnectorToolBlockConfigWindow, WindowType.ConnectorUpdateParameterToOtherPinsWindow,
+            WindowType.ConnectorToolBlockConfigWindow, WindowType.ConnectorUpdateParameterToOtherPinsWindow,
             WindowType.ConnectorData, WindowType.ConnectorCalcFunctionDesigner, WindowType.EditDataItemModule,
             WindowType.EditDataItemImageParamters, WindowType.CalibrationCommandFormatWindow, WindowType.GuideAnalysisHistoryData
         };
@@ -99,6 +99,10 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// </summary>
         public void ShowWindow(WindowType windowType, object dataContext = null)
         {
+            if (ShowOwnWindow(windowType, dataContext))
+            {
+                return;
+            }
             if (_windows.TryGetValue(windowType, out var window))
             {
                 if (Equals(_contents[windowType], CallerContent(windowType, dataContext)))
@@ -122,6 +126,10 @@ namespace DALMELIO.Presentation.Shell.Windows
 
         public bool? ShowDialogWindow(WindowType windowType, object dataContext = null)
         {
+            if (ShowOwnWindow(windowType, dataContext))
+            {
+                return null;
+            }
             var window = Open(windowType, dataContext);
             bool? result = window.ShowDialog();
             // The confirm dialog and the combine editor keep the answer in their own field (the
@@ -189,21 +197,64 @@ namespace DALMELIO.Presentation.Shell.Windows
         /// <summary>
         /// The open window of the type. Callers name the atom's settings window AtomSetting or
         /// AtomSettingWindow; when none of those is open it is the one of the types that open the
-        /// atom's settings (a container's dialog over the diagram's window first).
+        /// atom's settings (a container's dialog over the diagram's window first). A wizard that
+        /// finishes closes FlowChart: the glue wizard's window, else the atom's settings that hold
+        /// the hand-eye, guide and set-pin wizards. The HMI designer's settings (hmiSetting) are
+        /// the designer's window.
         /// </summary>
         private bool TryGetOpen(WindowType windowType, out Window window)
         {
-            if (!_windows.TryGetValue(windowType, out window) && (windowType == WindowType.AtomSetting || windowType == WindowType.AtomSettingWindow))
+            if (!_windows.TryGetValue(windowType, out window))
             {
-                window = AtomSettingWindowTypes.Where(_windows.ContainsKey).Select(t => _windows[t]).FirstOrDefault();
+                window = OpeningTypes(windowType).Where(_windows.ContainsKey).Select(t => _windows[t]).FirstOrDefault();
             }
             return window != null;
+        }
+
+        private static IEnumerable<WindowType> OpeningTypes(WindowType windowType)
+        {
+            switch (windowType)
+            {
+                case WindowType.AtomSetting:
+                case WindowType.AtomSettingWindow:
+                    return AtomSettingWindowTypes;
+                case WindowType.FlowChart:
+                    return new[] { WindowType.GluePackageProjectSample, WindowType.AtomSetting }.Concat(AtomSettingWindowTypes);
+                case WindowType.hmiSetting:
+                    return new[] { WindowType.HMI };
+                default:
+                    return Enumerable.Empty<WindowType>();
+            }
         }
 
         private static readonly WindowType[] AtomSettingWindowTypes =
         {
             WindowType.ATOM_SETTING_WND, WindowType.AlgoFlowBasicSetting, WindowType.InteropViewWindow, WindowType.EditAppearance
         };
+
+        /// <summary>
+        /// The windows that are not the shell's, shown modally as their callers go on with what
+        /// they edit: a pin's blob settings, the Windows Forms form its caller stores, and a sub
+        /// tool's editor, which the Cog service (the vision plugin's, registered with its licence)
+        /// opens itself. False for any other type.
+        /// </summary>
+        private static bool ShowOwnWindow(WindowType windowType, object dataContext)
+        {
+            switch (windowType)
+            {
+                case WindowType.ConnectorBlobConfigWindow:
+                    ((System.Windows.Forms.Form)Interop.ConnectorBlobConfigWindow).ShowDialog();
+                    return true;
+                case WindowType.SubToolEdit:
+                case WindowType.UnittestWindow:
+                    // The editor is the plugin's service's own method, which ICogService doesn't hold.
+                    var cogService = ServiceManager.Instance.GetService<ICogService>();
+                    cogService?.GetType().GetMethod("ShowCogToolEditor").Invoke(cogService, new[] { dataContext });
+                    return true;
+                default:
+                    return false;
+            }
+        }
 
         /// <summary>
         /// What a window of the type shows that its caller passes, or stores in the interop
@@ -408,8 +459,6 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return (Window)Interop.ConnectorSearchMaxConfigWindow;
                 case WindowType.ConnectorUpdateParameterToOtherPinsWindow:
                     return (Window)Interop.ConnectorUpdateParameterToOtherPinsWindow;
-                case WindowType.ConnectorBlobConfigWindow:
-                    return (Window)Interop.ConnectorBlobConfigWindow;
                 case WindowType.ConnectorToolBlockConfigWindow:
                     return (Window)Interop.ConnectorToolBlockConfigWindow;
                 case WindowType.PopupELTrainingModelWindow:
