@@ -13,11 +13,12 @@ namespace DALMELIO.HalconTools.UserControls
         }
 
         /// <summary>
-        /// Refreshes only the record matching the chosen preview when the content is loaded; any
-        /// other name, or a data context of another type, does nothing.
+        /// Shows the shared atom display, then refreshes only the record matching the chosen
+        /// preview; any other name, or a data context of another type, refreshes nothing.
         /// </summary>
         private void ContentControl_Loaded(object sender, RoutedEventArgs e)
         {
+            ((ContentControl)sender).Content = HalconRecordDisplayHost.InstanceUsedByAtom;
             var viewModel = DataContext as AtomHalconSettingViewModelBase;
 
             if (viewModel != null)
@@ -37,6 +38,14 @@ namespace DALMELIO.HalconTools.UserControls
                     viewModel.UpdateOtherRecords();
                 }
             }
+        }
+
+        /// <summary>
+        /// Lets the shared display go, for the next settings view that shows it.
+        /// </summary>
+        private void ContentControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            ((ContentControl)sender).Content = null;
         }
     }
 }
