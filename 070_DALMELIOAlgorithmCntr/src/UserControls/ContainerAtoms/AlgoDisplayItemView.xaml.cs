@@ -349,7 +349,8 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
         /// <summary>
         /// The tooltip text is fetched from the view model each time the tooltip opens rather than
-        /// bound once, so it reflects the current inputs and outputs.
+        /// bound once, so it reflects the current inputs and outputs. The view model refills one
+        /// list, so the data context is cleared first for the tooltip's list to be read again.
         /// </summary>
         private void InputOutputGrid_ToolTipOpening(object sender, ToolTipEventArgs e)
         {
@@ -359,6 +360,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                 AlgoDisplaylItemViewModel dv = this.DataContext as AlgoDisplaylItemViewModel;
                 if (dv is not null)
                 {
+                    gd.DataContext = null;
                     gd.DataContext = dv.GetInputOutputTooltip();
                 }
             }
