@@ -8,7 +8,7 @@ namespace DALMELIO.TelerikExt.UserControls.HMI
     public partial class OverviewmapSettingUI : UserControl
     {
         /// <summary>
-        /// Empty settings view for the overview map.
+        /// Settings view for the overview map; it is built from its markup only.
         /// </summary>
         public OverviewmapSettingUI()
         {
