@@ -246,8 +246,8 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
         /// <summary>
         /// Ctrl+C copies the selected step. Ctrl+V pastes inside the selected step when it is a
-        /// container and after it otherwise. Both need the DataContext to be the flow tree view
-        /// model and a step to be selected.
+        /// container and after it otherwise. Both act on the flow tree of this row's step and need
+        /// a step to be selected.
         /// </summary>
         private void UserControl_PreviewKeyUp(object sender, KeyEventArgs e)
         {
@@ -255,7 +255,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
             {
                 if (e.Key == Key.C)
                 {
-                    AlgoFlowTreeViewModel flowViewModel = this.DataContext as AlgoFlowTreeViewModel;
+                    AlgoFlowTreeViewModel flowViewModel = (this.DataContext as AlgoDisplaylItemViewModel)?.FlowTreeViewModel;
                     if (flowViewModel is not null)
                     {
                         AlgoDisplaylItemViewModel selectItem = flowViewModel.SelectedDisplayItem;
@@ -269,7 +269,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                 }
                 if (e.Key == Key.V)
                 {
-                    AlgoFlowTreeViewModel flowViewModel = this.DataContext as AlgoFlowTreeViewModel;
+                    AlgoFlowTreeViewModel flowViewModel = (this.DataContext as AlgoDisplaylItemViewModel)?.FlowTreeViewModel;
                     if (flowViewModel is not null)
                     {
                         AlgoDisplaylItemViewModel selectItem = flowViewModel.SelectedDisplayItem;
