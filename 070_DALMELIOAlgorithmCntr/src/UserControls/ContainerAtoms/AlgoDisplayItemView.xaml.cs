@@ -246,8 +246,8 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
         /// <summary>
         /// Ctrl+C copies the selected step. Ctrl+V pastes inside the selected step when it is a
-        /// container and after it otherwise. Both need the DataContext to be the flow tree view
-        /// model and a step to be selected.
+        /// container and after it otherwise. Both act on the flow tree of this row's step and need
+        /// a step to be selected.
         /// </summary>
         private void UserControl_PreviewKeyUp(object sender, KeyEventArgs e)
         {
@@ -255,7 +255,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
             {
                 if (e.Key == Key.C)
                 {
-                    AlgoFlowTreeViewModel flowViewModel = this.DataContext as AlgoFlowTreeViewModel;
+                    AlgoFlowTreeViewModel flowViewModel = (this.DataContext as AlgoDisplaylItemViewModel)?.FlowTreeViewModel;
                     if (flowViewModel is not null)
                     {
                         AlgoDisplaylItemViewModel selectItem = flowViewModel.SelectedDisplayItem;
@@ -269,7 +269,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                 }
                 if (e.Key == Key.V)
                 {
-                    AlgoFlowTreeViewModel flowViewModel = this.DataContext as AlgoFlowTreeViewModel;
+                    AlgoFlowTreeViewModel flowViewModel = (this.DataContext as AlgoDisplaylItemViewModel)?.FlowTreeViewModel;
                     if (flowViewModel is not null)
                     {
                         AlgoDisplaylItemViewModel selectItem = flowViewModel.SelectedDisplayItem;
@@ -349,7 +349,8 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
         /// <summary>
         /// The tooltip text is fetched from the view model each time the tooltip opens rather than
-        /// bound once, so it reflects the current inputs and outputs.
+        /// bound once, so it reflects the current inputs and outputs. The view model refills one
+        /// list, so the data context is cleared first for the tooltip's list to be read again.
         /// </summary>
         private void InputOutputGrid_ToolTipOpening(object sender, ToolTipEventArgs e)
         {
@@ -359,6 +360,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                 AlgoDisplaylItemViewModel dv = this.DataContext as AlgoDisplaylItemViewModel;
                 if (dv is not null)
                 {
+                    gd.DataContext = null;
                     gd.DataContext = dv.GetInputOutputTooltip();
                 }
             }
