@@ -1179,6 +1179,7 @@ namespace DALMELIO.Services.Zalnovio {
             ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.InitVirtualAtom();
 
             InitAutoSave();
+            IsLoaded = true;
 
             _isSaving = false;
 

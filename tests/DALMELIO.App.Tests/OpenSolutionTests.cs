@@ -60,5 +60,31 @@ namespace DALMELIO.App.Tests
             Assert.Same(page, mainWindow.Designer.FlowPage);
             Assert.Same(page, Service<IDiagramDesignerService>().CurrentFlowPage);
         }
+
+        /// <summary>
+        /// A new blank solution created (as the tool bar's New window creates one) over an unsaved
+        /// new blank one, after the save question's No cleared the main page and the solution
+        /// manager's close (here the engine's, and the temporary folder deleted as that close
+        /// deletes it) closed it, takes its folder again.
+        /// </summary>
+        [Fact]
+        public void ANewBlankSolutionCreatedOverAnUnsavedNewBlankOne_IsShownOnTheMainPage()
+        {
+            _ = EngineAtomsDevicesTests.BlankSolution.Value;
+            Service<IZalnovioService>().Close(false);
+            Service<ISolutionManagerService>().OpenBlankProject();
+            var folder = Service<IZalnovioService>().ZalnovioFolder;
+            var mainWindow = new MainWindowViewModel();
+            mainWindow.ShowMainPage();
+            mainWindow.ClearMainPage();
+            Service<IZalnovioService>().Close(false);
+            Directory.Delete(folder, true);
+
+            Service<ISolutionManagerService>().OpenBlankProject();
+
+            Assert.Equal(folder, Service<IZalnovioService>().ZalnovioFolder);
+            Assert.False(mainWindow.StartPage.IsVisible);
+            Assert.Same(Service<IFlowPageService>().FlowPageSet.MainPage, mainWindow.Designer.FlowPage);
+        }
     }
 }
