@@ -71,5 +71,10 @@ namespace DALMELIO.Models.Base.Specific
         void ResetICogImage(IICogImage image);
 
         IPackingImageInstance CreatePackingImageInstance();
+
+        /// <summary>
+        /// Opens the editor of the sub tool that a TCP or PLC request names.
+        /// </summary>
+        void ShowCogToolEditor(SubToolInfo subTool);
     }
 }

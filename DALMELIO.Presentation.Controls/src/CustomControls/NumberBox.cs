@@ -50,7 +50,7 @@ namespace DALMELIO.Presentation.Controls.CustomControls
         {
             if (double.TryParse(Text, NumberStyles.Float, CultureInfo.CurrentCulture, out double value))
             {
-                Value = value;
+                SetCurrentValue(ValueProperty, value); // keeps a one-way binding
             }
             Text = Value.ToString(CultureInfo.CurrentCulture);
         }

@@ -247,9 +247,7 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return true;
                 case WindowType.SubToolEdit:
                 case WindowType.UnittestWindow:
-                    // The editor is the plugin's service's own method, which ICogService doesn't hold.
-                    var cogService = ServiceManager.Instance.GetService<ICogService>();
-                    cogService?.GetType().GetMethod("ShowCogToolEditor").Invoke(cogService, new[] { dataContext });
+                    ServiceManager.Instance.GetService<ICogService>()?.ShowCogToolEditor((SubToolInfo)dataContext);
                     return true;
                 default:
                     return false;
