@@ -46,7 +46,7 @@ namespace EvrinexDifferTool
             {
                 while (ContinouCheck)
                 {
-                    // The mask is shown exactly when CheckLicenseAvailable(1800) returns true, and
+                    // The mask covers the window while CheckLicenseAvailable(1800) is false;
                     // this is re-evaluated on every pass.
                     MaskVisibility = LicenseService.Instance.CheckLicenseAvailable(1800);
                     System.Threading.Thread.Sleep(1000);
