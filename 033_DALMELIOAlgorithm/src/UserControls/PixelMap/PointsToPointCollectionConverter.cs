@@ -10,8 +10,9 @@ using DALMELIO.Core.Geometry;
 namespace DALMELIO.Algorithm.UserControls.PixelMap
 {
     /// <summary>
-    /// Expects values: the points, then the X maximum and Y maximum as doubles; returns null when
-    /// these do not match.
+    /// Expects values: the points, then the X maximum and Y maximum as doubles (or one point's
+    /// source and target grey values before them, for its marker); returns null when these do not
+    /// match.
     /// </summary>
     public class PointsToPointCollectionConverter : IMultiValueConverter
     {
@@ -37,6 +38,13 @@ namespace DALMELIO.Algorithm.UserControls.PixelMap
 
                 return new PointCollection(vmValues
                     .Select(p => MapToCanvas((int)p.X, (int)p.Y, pixelValueXMax, pixelValueYMax, 350, 180)));
+            }
+            else if (values.Length >= 4 && values[0] is ushort source && values[1] is ushort target && values[2] is double xMax && values[3] is double yMax)
+            {
+                // One point (its source and target grey values, then the maxima): the margin that
+                // centres its 6 by 6 marker on the curve's point.
+                var point = MapToCanvas(source, target, xMax, yMax, 350, 180);
+                return new Thickness(point.X - 3, point.Y - 3, 0, 0);
             }
             return null;
         }
