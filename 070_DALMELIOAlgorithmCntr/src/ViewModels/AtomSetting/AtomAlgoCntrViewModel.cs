@@ -696,9 +696,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
         #region Copy/cut/Past
         public bool CanCommandDo()
         {
-            // Editing commands only work while the ZALNOVIO is running and this container atom is not
+            // Editing commands only work while the ZALNOVIO is not cycling and this container atom is not
             // itself running.
-            if (_zalnovioService.Status != RunningStatus.Runing)
+            if (_zalnovioService.Status == RunningStatus.Runing)
             {
                 return false;
             }
@@ -832,8 +832,8 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
         #region Event and messages
         private void ZALNOVIO_StatusChanged(object sender, EventArgs e)
         {
-            // IsEnabled and the flow commands follow whether the ZALNOVIO is running.
-            if (_zalnovioService.Status == RunningStatus.Runing)
+            // IsEnabled and the flow commands follow whether the ZALNOVIO is not cycling.
+            if (_zalnovioService.Status != RunningStatus.Runing)
             {
                 IsEnabled = true;
                 AddChildFlowCommand.IsEnabled = true;
@@ -1261,11 +1261,11 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                             x.FlowTimeUsed = 0;
                         });
 
-            if (_zalnovioService.Status == RunningStatus.Runing)
+            if (_zalnovioService.Status != RunningStatus.Runing)
             {
                 FlowViewModels.Foreach(x =>
                 {
-                    // While the ZALNOVIO runs, the flow trees can only be edited when this atom is not
+                    // While the ZALNOVIO is not cycling, the flow trees can only be edited when this atom is not
                     // running.
                     x.IsEnabled = AlgoAtom.Status != AtomStatus.Running;
                 });

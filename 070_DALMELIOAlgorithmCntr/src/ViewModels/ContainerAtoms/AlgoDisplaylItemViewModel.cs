@@ -1022,9 +1022,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
         public virtual void AlgoAtom_StatusChanged(object sender, EventArgs e)
         {
-            // Status updates are shown only while the ZALNOVIO service is running. Only the first flow
+            // Status updates are shown only while the ZALNOVIO service is not cycling. Only the first flow
             // view model's continuous-run flag is checked.
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.RUNNING)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.RUNNING)
             {
                 return;
             }

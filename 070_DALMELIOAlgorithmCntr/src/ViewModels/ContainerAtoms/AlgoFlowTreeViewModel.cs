@@ -304,7 +304,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         {
             _isCleand = true;
             IsRunContinous = false;
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running)
             {
                 Stop(null);
             }
@@ -1099,12 +1099,12 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         }
 
         /// <summary>
-        /// Removes every atom under the flow root after the user confirms. Nothing happens unless
-        /// the service is running and the flow is not running.
+        /// Removes every atom under the flow root after the user confirms. Nothing happens while
+        /// the engine is cycling or the flow is running.
         /// </summary>
         private void ClearAtom(object obj)
         {
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running)
             {
                 return;
             }
@@ -1577,7 +1577,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
         /// <summary>
         /// Builds the input list view model just for this modal dialog and throws it away
-        /// afterwards. Editing is allowed only while the service runs and not at HMI runtime.
+        /// afterwards. Editing is allowed only while the engine is not cycling and not at HMI runtime.
         /// </summary>
         protected virtual void OpenInputList(object obj)
         {
@@ -1591,7 +1591,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
             var isRuntime = ServiceManager.Instance.GetService<IHMIService>().IsRuntime;
 
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running || isRuntime)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running || isRuntime)
             {
                 AddMultipleInputEXCommand.IsEnabled = false;
                 (InputItemCollectionVm.AddCommand as ButtonCommand).IsEnabled = false;
@@ -1679,7 +1679,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             OutputItemCollectionVm.RefInputItemChanged += RefOutputItemCollectionControlViewModel_RefInputItemChanged;
             var isRuntime = ServiceManager.Instance.GetService<IHMIService>().IsRuntime;
 
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running || isRuntime)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running || isRuntime)
             {
                 OutputItemCollectionVm.AddMultiOutputExCommand.IsEnabled = false;
                 (OutputItemCollectionVm.AddCommand as ButtonCommand).IsEnabled = false;
@@ -1909,12 +1909,12 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         }
 
         /// <summary>
-        /// While the service is not running the editor is read-only. When it runs again, the
+        /// While the engine is cycling the editor is read-only. When it stops again, the
         /// run-dependent states are set by CntrAtom_StatusChanged.
         /// </summary>
         private void ZALNOVIO_StatusChanged(object sender, EventArgs e)
         {
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running)
             {
                 IsEnabled = true;
                 CntrAtom_StatusChanged(null, null);
@@ -1934,11 +1934,11 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         }
         /// <summary>
         /// Enables the run and edit commands by the container's status. It does nothing while the
-        /// service is stopped, and nothing during a continuous run, which sets the commands itself.
+        /// engine is cycling, and nothing during a continuous run, which sets the commands itself.
         /// </summary>
         private void CntrAtom_StatusChanged(object sender, EventArgs e)
         {
-            if (ServiceManager.Instance.GetService<IZalnovioService>().Status != RunningStatus.Running)
+            if (ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Running)
             {
                 return;
             }
