@@ -1,15 +1,24 @@
+using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using DALMELIO.Core;
+using DALMELIO.Core.Collections;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Presentation.ViewModels.HMI.Basic;
+using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Operator window report table and the flow diagram's node shapes.
+    /// Operator window report table and device status, and the flow diagram's node shapes.
     /// </summary>
     public class HmiTests
     {
@@ -42,6 +51,35 @@ namespace DALMELIO.Presentation.ViewModels.Tests
 
             Assert.Equal(new[] { "C", "B", "A" }, vm.OrderCollection(Rows()).Select(r => r.Name));
             Assert.Null(new DataGridFilterViewModel(new HMISettingDataGridFilter()).OrderCollection(Rows()));
+        }
+
+        [Fact]
+        public void DeviceStatus_ACheckedDevicesStatusChangeRefreshesItsRow()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                var device = new Mock<IDevice>();
+                var deviceService = new Mock<IDeviceService>();
+                deviceService.SetupGet(s => s.Devices).Returns(new VPList<IDevice> { device.Object });
+                ServiceManager.Instance.RegisterService(typeof(IDeviceService), deviceService.Object);
+                var tool = new HMIDeviceStatus();
+                ((HMIDeviceStatusInputSetting)tool.InputSetting).DeviceItems.Add(device.Object);
+                var row = new HMIDeviceStatusViewModel(tool).DeviceItems.Single();
+                var changed = new List<string>();
+                row.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+
+                device.Raise(d => d.StatusChanged += null, EventArgs.Empty);
+
+                // The row's template reads Device.Status, so the row reports Device again.
+                Assert.True(row.IsChecked);
+                Assert.Contains(nameof(DeviceItemViewModel.Device), changed);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
         }
 
         [Fact]

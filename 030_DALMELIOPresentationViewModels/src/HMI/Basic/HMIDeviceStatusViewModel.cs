@@ -412,6 +412,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
         private void Device_StatusChanged(object sender, EventArgs e)
         {
             UpdateDeviceStatus();
+            _deviceItems.FirstOrDefault(p => p.Device == sender)?.UpdateDeviceDisplayName();
         }
 
         private void Remove(IDevice device)
@@ -487,7 +488,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
 
         /// <summary>
         /// Raises a change on Device without replacing it so bindings re-read the device's display
-        /// name.
+        /// name and status.
         /// </summary>
         public void UpdateDeviceDisplayName()
         {
