@@ -1,4 +1,6 @@
 using System.Windows.Controls;
+using System.Windows.Input;
+using DALMELIO.Presentation.ViewModels.HMI.Tools;
 
 namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result
 {
@@ -13,6 +15,16 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result
         public OKNG()
         {
             this.InitializeComponent();
+        }
+
+        private void DockPanel_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as HMIOKNGViewModel)?.PreviewMouseLeftButtonDownCommand.Execute(e);
+        }
+
+        private void DockPanel_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as HMIOKNGViewModel)?.PreviewMouseLeftButtonUpCommand.Execute(e);
         }
     }
 }

@@ -1,4 +1,8 @@
+using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Input;
+using DALMELIO.Presentation.ViewModels.HMI.Tools;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result
 {
@@ -13,6 +17,20 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result
         public OKNGPanel()
         {
             this.InitializeComponent();
+        }
+
+        /// <summary>
+        /// The button's tag names the counts its hold clears.
+        /// </summary>
+        private void ClearButton_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            var button = (FrameworkElement)sender;
+            (DataContext as HMIOKNGPanelViewModel)?.PreviewMouseLeftButtonDownCommand.Execute(new CommandParameterArgs(button, e, button.Tag));
+        }
+
+        private void ClearButton_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
+        {
+            (DataContext as HMIOKNGPanelViewModel)?.PreviewMouseLeftButtonUpCommand.Execute(e);
         }
     }
 }

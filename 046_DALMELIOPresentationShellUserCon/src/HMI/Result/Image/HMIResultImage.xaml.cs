@@ -1,4 +1,6 @@
+using System;
 using System.Windows.Controls;
+using DALMELIO.Presentation.ViewModels.HMI.Tools;
 
 namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result.Image
 {
@@ -13,6 +15,11 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Result.Image
         public HMIResultImage()
         {
             this.InitializeComponent();
+        }
+
+        private void ComboBox_DropDownOpened(object sender, EventArgs e)
+        {
+            (DataContext as HMIImageViewModel)?.DropDownOpenedCommand.Execute(null);
         }
     }
 }
