@@ -1,17 +1,31 @@
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Controls;
+using DALMELIO.Presentation.ViewModels.MPA;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Presentation.Shell.UserControls.MPA
 {
     public partial class MPALightSettingView : UserControl
     {
         /// <summary>
-        /// Builds the view from its XAML; the light list stays empty until InitialImageList is
-        /// called.
+        /// Builds the view from its XAML; the light list shows the data context's LightSettingList
+        /// until InitialImageList replaces it.
         /// </summary>
         public MPALightSettingView()
         {
             InitializeComponent();
+        }
+
+        /// <summary>
+        /// A channel switched on or off by hand tells the image's settings, with the channel.
+        /// </summary>
+        private void ChannelCheckBox_Click(object sender, RoutedEventArgs e)
+        {
+            var checkBox = (CheckBox)sender;
+            var viewModel = DataContext as MPAAdjustImageDataViewModel;
+            var command = checkBox.IsChecked == true ? viewModel?.CheckedChannelCommand : viewModel?.UnCheckedChannelCommand;
+            command?.Execute(new CommandParameterArgs(checkBox, e, checkBox.DataContext));
         }
 
         /// <summary>
