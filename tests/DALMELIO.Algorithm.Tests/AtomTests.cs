@@ -3,12 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Models;
+using DALMELIO.Algorithm.Models.Calibration;
 using DALMELIO.Algorithm.Models.BlobEx;
 using DALMELIO.Algorithm.Models.Decoder;
 using DALMELIO.Algorithm.Models.Fixture;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Algorithm.Models.Histogram;
 using DALMELIO.Algorithm.Models.InvertSpace;
+using DALMELIO.Algorithm.ViewModels;
+using DALMELIO.Algorithm.ViewModels.Calibration.NPoint;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
@@ -152,6 +155,21 @@ namespace DALMELIO.Algorithm.Tests
             Assert.Equal(-1, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
             Assert.Equal(0, atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMaximum));
             Assert.True(double.IsNaN((double)atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMean)));
+        }
+
+        [Fact]
+        public void NPointResultPage_TellsItsViewOfTheResultOfEachRun()
+        {
+            var atom = NewAtom<AtomNPoint>("Algorithm.NPoint");
+            var settingVM = (AtomAlgoSettingViewModelBase)Engine.Instance.Atoms.AtomSettingVMCreatorFactory.CreateViewModel(atom);
+            var page = settingVM.PageVMs.OfType<AtomNPointResultPageViewModel>().Single();
+            var changed = new List<string>();
+            page.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            // No input image: the run fails, and the page reads the atom's result again.
+            Assert.False(atom.Run(false));
+            Assert.Contains(nameof(AtomNPointResultPageViewModel.RMS), changed);
+            Assert.Contains(nameof(AtomNPointResultPageViewModel.Result), changed);
         }
 
         [Fact]

@@ -67,6 +67,13 @@ namespace DALMELIO.Algorithm.Tests
             Register<IAtomFactoryManager>(Atoms);
             Register<IHMIFactoryManager>(Hmi);
             Register(new Mock<IPreviewService>().Object);
+            // The collection views the setting view models' data lists are, WPF's in the program.
+            Register(new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            // The variables and recipes whose changes the settings' reference items follow.
+            Register(new Mock<IVariableService>().Object);
+            Register(new Mock<IRecipeService>().Object);
+            // The page an atom stands on, which its reference items offer the outputs of.
+            Register(new Mock<IFlowPageService> { DefaultValue = DefaultValue.Mock }.Object);
 
             new AlgorithmImplementPlugin().Initialize();
         }

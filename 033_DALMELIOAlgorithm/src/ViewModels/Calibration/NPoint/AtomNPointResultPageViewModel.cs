@@ -37,6 +37,8 @@ namespace DALMELIO.Algorithm.ViewModels.Calibration.NPoint
         protected override void UpdateResult()
         {
             Result = (Parent.Atom as Models.AtomAlgoBase).Result as NPointResult;
+            RaisePropertyChanged(nameof(Result));
+            RaisePropertyChanged(nameof(RMS));
         }
     }
 }
