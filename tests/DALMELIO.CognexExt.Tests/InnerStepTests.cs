@@ -1,8 +1,11 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using Cognex.VisionPro;
 using DALMELIO.CognexExt.Models.InnerAtoms;
 using DALMELIO.CognexExt.Models.InnerAtoms.Base;
 using DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms;
+using DALMELIO.CognexExt.ViewModels.InnerAtoms;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
@@ -14,7 +17,7 @@ namespace DALMELIO.CognexExt.Tests
     /// <summary>
     /// A feature atom's inner steps: a point-to-point distance step of a step manager, computing from
     /// the points registered with the manager (as the steps before it publish them), run as the
-    /// engine runs atoms.
+    /// engine runs atoms; and the lines a fixture result step's view offers.
     /// </summary>
     public class InnerStepTests
     {
@@ -129,6 +132,38 @@ namespace DALMELIO.CognexExt.Tests
 
             Assert.Equal(above, Distance("Lines_Above"), 9);
             Assert.Equal(below, Distance("Lines_Below"), 9);
+        }
+
+        [Fact]
+        public void FixtureResultStep_ShownAgain_OffersTheLinesEarlierStepsNowGive()
+        {
+            // A package of its own: lines that step 1 gives, the fixture result in step 2.
+            var manager = new InnerAtomStepManager(null);
+            manager.AddStep(new InnerAtomStep(null, "Lines", manager));
+            var resultStep = new InnerAtomStep(null, "Result", manager);
+            manager.AddStep(resultStep);
+            var lines = new Mock<IAtom>();
+            lines.Setup(a => a.Id).Returns("Lines");
+            void PublishLine(string name)
+            {
+                var item = new OutputItem("Lines_" + name, name, true, typeof(CogLine), new CogLine());
+                manager.RegisterInnerAtomData(item.Id, new InnerRefAtomData(lines.Object, null, item, "1_0"));
+            }
+            PublishLine("Edge");
+            var atom = new InnerAtom_SetFixtureResult();
+            atom.InitAtom(null, 0);
+            atom.ManagerBlongTo = manager;
+            atom.StepBlongTo = resultStep;
+            var viewModel = new InnerAtom_SetFixtureResult_ViewModel(atom);
+            var told = new List<string>();
+            viewModel.PropertyChanged += (s, e) => told.Add(e.PropertyName);
+
+            // A line step 1 gives once the step's view is open, then the step shown again.
+            PublishLine("Base");
+            viewModel.UpdateDisplay();
+
+            Assert.Equal(new[] { "Lines_Base", "Lines_Edge" }, viewModel.LinesItems.Select(l => l.ID).OrderBy(id => id));
+            Assert.Contains(nameof(viewModel.LinesItems), told);
         }
     }
 }

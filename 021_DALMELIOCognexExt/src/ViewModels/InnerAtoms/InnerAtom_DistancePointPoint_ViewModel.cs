@@ -113,11 +113,12 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
         public override void UpdateDisplay()
         {
-            // New collections replace the lists, but no change notification is raised for
-            // Point1Datas or Point2Datas. Both hold the same Point data from earlier steps, sorted
-            // by name.
+            // New collections replace the lists, so the view is told of both. Both hold the same
+            // Point data from earlier steps, sorted by name.
             Point1Datas = new ObservableCollection<InnerRefAtomData>(Atom.ManagerBlongTo.UpdateAvaliableDataItems(Atom.StepBlongTo.GetGlobalIndex(Atom), typeof(System.Windows.Point)).OrderBy(x=>x.Name));
             Point2Datas = new ObservableCollection<InnerRefAtomData>(Atom.ManagerBlongTo.UpdateAvaliableDataItems(Atom.StepBlongTo.GetGlobalIndex(Atom), typeof(System.Windows.Point)).OrderBy(x => x.Name));
+            RaisePropertyChanged(nameof(Point1Datas));
+            RaisePropertyChanged(nameof(Point2Datas));
 
             // An id that no longer resolves gives null, so the earlier selection stays.
             Point1 = Atom.ManagerBlongTo.GetInnerRefAtomData(Setting.Point1Id);

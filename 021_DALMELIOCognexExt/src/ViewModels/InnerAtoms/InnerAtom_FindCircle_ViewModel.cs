@@ -134,6 +134,8 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             // following line throw.
             _atom = atom as InnerAtom_FindCircle;
             _settings = _atom.Setting as InnerAtomSetting_FindCircle;
+            // The images the steps before this one give, for the image choice (as PMAlign lists them).
+            AvailableData = new ObservableCollection<string>(_atom.ManagerBlongTo.UpdateAvaliableDataItemsList(_atom.StepBlongTo.GetGlobalIndex(_atom), typeof(ICogImage)));
             RegionSizeAdaptionCommand = new ButtonCommand("RegionSizeAdaption", OnRegionSizeAdaption);
             AutomaticAdsorptionCommand = new ButtonCommand("AutomaticAdsorption", OnAutomaticAdsorption);
             SwapPolarityCommand = new ButtonCommand("SwapPolarity", OnSwapPolarity);

@@ -166,6 +166,8 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             // the casts null and the next line throws.
             _atom = atom as InnerAtom_FindLine;
             _settings = _atom.Setting as InnerAtomSetting_FindLine;
+            // The images the steps before this one give, for the image choice (as PMAlign lists them).
+            AvailableData = new ObservableCollection<string>(_atom.ManagerBlongTo.UpdateAvaliableDataItemsList(_atom.StepBlongTo.GetGlobalIndex(_atom), typeof(ICogImage)));
 
             RegionSizeAdaptionCommand =
                 new ButtonCommand("RegionSizeAdaption", OnRegionSizeAdaption);

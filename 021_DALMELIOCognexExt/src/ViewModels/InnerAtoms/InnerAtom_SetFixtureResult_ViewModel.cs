@@ -101,6 +101,7 @@ internal class InnerAtom_SetFixtureResult_ViewModel : InnerAtom_FeatureGrabbingR
         // step are listed.
         var items = atom.ManagerBlongTo.UpdateAvaliableDataItems(atom.StepBlongTo.GetGlobalIndex(atom), typeof(Cognex.VisionPro.CogLine));
         LinesItems = new ObservableCollection<InnerRefAtomData>(items);
+        RaisePropertyChanged(nameof(LinesItems));
         // The check runs against PointsItems rather than the freshly built LinesItems; when
         // nothing matches, the setter ignores the null and the stored ID stays.
         SelectedLineOutputId = PointsItems.Any(x => x.ID == Setting.LineOutputRefID) ? SelectedLineOutputId : null;
