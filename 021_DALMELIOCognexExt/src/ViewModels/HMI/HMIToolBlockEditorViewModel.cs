@@ -228,7 +228,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
             set
             {
                 isEditEnable = value;
-                RaisePropertyChanged(nameof(IsEnabled));
+                RaisePropertyChanged(nameof(IsEditEnable));
             }
         }
         private void Delete(object obj)
