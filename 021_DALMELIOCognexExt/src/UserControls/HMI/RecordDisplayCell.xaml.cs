@@ -163,6 +163,14 @@ namespace DALMELIO.CognexExt.UserControls.HMI
             ShowDisplayForm();
         }
 
+        /// <summary>
+        /// The input list is filled again each time it opens, so inputs added since show.
+        /// </summary>
+        private void cbRecords_DropDownOpened(object sender, EventArgs e)
+        {
+            (DataContext as RecordViewModel)?.DropDownOpenedCommand.Execute(null);
+        }
+
         private void OpenImageButton_Click(object sender, RoutedEventArgs e)
         {
             ShowDisplayForm();
