@@ -63,6 +63,16 @@ namespace DALMELIO.CognexExt.UserControls.HMI.ConnectorReport {
     }
 
 
+    // The record list is filled again each time it opens, and a row chosen in the grid marks its
+    // pin on the record (the view model's commands).
+    private void cbRecords_DropDownOpened(object sender, System.EventArgs e) {
+      (this.DataContext as HMIConnectorReportViewModel)?.DropDownOpenedCommand.Execute(null);
+    }
+
+    private void FilterDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e) {
+      (this.DataContext as HMIConnectorReportViewModel)?.SelectionChangedCommand?.Execute(this.FilterDataGrid.SelectedItem);
+    }
+
     private void _recordVM_RefreshEventHandler(object sender, ConnectorDataViewModel e) {
       this.FilterDataGrid.ScrollIntoView(e);
     }
