@@ -1,13 +1,17 @@
 using System.Collections.Generic;
+using DALMELIO.Core.Enums;
+using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Presentation.ViewModels.Common;
 using DALMELIO.Presentation.ViewModels.Common.Reference;
+using DALMELIO.Presentation.ViewModels.MessageBoxViewModels;
 using DALMELIO.Presentation.ViewModels.Property;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Common view models: sliders, the reference source filter and numeric input fields.
+    /// Common view models: sliders, the reference source filter, numeric input fields and message boxes.
     /// </summary>
     public class CommonTests
     {
@@ -54,6 +58,22 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.Equal(4096, ((IntTextBoxHeaderViewModel)vm).MaxValue);
             Assert.Equal(2, stored);
             Assert.Equal(2d, vm.Value);
+        }
+
+        [Fact]
+        public void MessageBox_AWarningOrErrorHasOneButton_AndItsCloseClosesTheWindow()
+        {
+            foreach (var buttons in new[] { MessageBoxButtonEnum.Warning, MessageBoxButtonEnum.Error })
+            {
+                var window = new Mock<IDialogWindow>();
+                var box = new MessageBoxViewModel("Title", "Info", buttons, window.Object, null);
+
+                var button = Assert.Single(box.Commands);
+                Assert.Same(button.Item1, box.CancelCommand);
+                box.CancelCommand.Execute(null);
+                window.Verify(w => w.Close());
+                Assert.Equal(MessageBoxResultExtend.Ok, box.MessageBoxResult);
+            }
         }
     }
 }

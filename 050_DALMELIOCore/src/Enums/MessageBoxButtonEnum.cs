@@ -21,6 +21,9 @@ namespace DALMELIO.Core.Enums
         OKCancel = OkCancel, OK_CANCEL = OkCancel, OkAndCancel = OkCancel, OK_CANCEL_RETRY = OkCancelRetry,
 
         // Further button sets callers ask for.
-        RetryCancel, Save, Setting, TakeImage, HaveSaveButton, Warning, Error, Number0
+        RetryCancel, Save, Setting, TakeImage, Number0,
+
+        // Notices that only tell: the OK button every other notice has.
+        HaveSaveButton = Ok, Warning = Ok, Error = Ok
     }
 }
