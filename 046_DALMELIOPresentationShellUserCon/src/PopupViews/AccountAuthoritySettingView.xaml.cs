@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using DALMELIO.Presentation.ViewModels.AccountAuthority;
 
 namespace DALMELIO.Presentation.Shell.UserControls.PopupViews
 {
@@ -7,6 +8,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.PopupViews
         public AccountAuthoritySettingView()
         {
             InitializeComponent();
+            // The accounts and roles are listed when the window opens.
+            Loaded += (sender, e) => (DataContext as AccountAuthoritySettingViewModel)?.UpdateItemsource();
         }
     }
 }
