@@ -64,7 +64,7 @@ namespace DALMELIO.Infrastructure.Tests
                 ServiceManager.Instance.RegisterService(typeof(IMessageBoxService), messages);
                 ServiceManager.Instance.RegisterService(typeof(IExceptionReporter), reporter);
                 command.Execute(null);
-                Assert.Equal("Error|broken|OK", messages.Shown);
+                Assert.Equal("Error|broken|" + MessageBoxButtonEnum.OK, messages.Shown);
                 Assert.Null(reporter.Reported);
 
                 ServiceManager.Instance.RegisterService(typeof(IMessageBoxService), null);
