@@ -488,7 +488,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             StopAtomCommand.IsEnabled = false;
 
             // Called once with null arguments to sync the command states at creation. It returns
-            // early unless the ZALNOVIO service is running.
+            // early while the ZALNOVIO service is cycling.
             AlgoAtom_StatusChanged(null, null);
 
             UpdateEnabledState();
