@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -22,6 +23,13 @@ namespace EvveLin.Tests
             frame.Data = (byte*)Marshal.AllocHGlobal(Frames.N);
             for (int i = 0; i < Frames.N; i++) frame.Data[i] = (byte)i;
             var module = new MPDisplayModule { Dock = DockStyle.Fill };
+            // The module's display thread starts with a layout pass, which Invoke drops while no window
+            // exists. Under Mono a pass that meets the form's window being made runs on that thread
+            // instead, and two threads in X11 at once abort the process; so the form shows after it.
+            var flags = BindingFlags.NonPublic | BindingFlags.Instance;
+            while ((bool)typeof(MPDisplayModule).GetField("tileDisplayEnableChangeFlag", flags).GetValue(module)) Thread.Sleep(10);
+            Thread.Sleep(50);
+            lock (typeof(MPDisplayModule).GetField("UpdateLocker", flags).GetValue(module)) { }
             try
             {
                 using (var form = new Form())
