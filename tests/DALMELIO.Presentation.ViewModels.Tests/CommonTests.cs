@@ -61,9 +61,11 @@ namespace DALMELIO.Presentation.ViewModels.Tests
         }
 
         [Fact]
-        public void MessageBox_AWarningOrErrorHasOneButton_AndItsCloseClosesTheWindow()
+        public void MessageBox_ANoticeHasOneButton_AndItsCloseClosesTheWindow()
         {
-            foreach (var buttons in new[] { MessageBoxButtonEnum.Warning, MessageBoxButtonEnum.Error })
+            // The solution save's failure asks for RetryCancel, the calculator for Close | Save.
+            foreach (var (buttons, result) in new[] { (MessageBoxButtonEnum.Warning, MessageBoxResultExtend.Ok), (MessageBoxButtonEnum.Error, MessageBoxResultExtend.Ok),
+                (MessageBoxButtonEnum.RetryCancel, MessageBoxResultExtend.Cancel), (MessageBoxButtonEnum.Close | MessageBoxButtonEnum.Save, MessageBoxResultExtend.Ok) })
             {
                 var window = new Mock<IDialogWindow>();
                 var box = new MessageBoxViewModel("Title", "Info", buttons, window.Object, null);
@@ -72,7 +74,7 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 Assert.Same(button.Item1, box.CancelCommand);
                 box.CancelCommand.Execute(null);
                 window.Verify(w => w.Close());
-                Assert.Equal(MessageBoxResultExtend.Ok, box.MessageBoxResult);
+                Assert.Equal(result, box.MessageBoxResult);
             }
         }
     }

@@ -659,6 +659,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
 
         private void EditCommandExcuted(object obj)
         {
+            this.DoEdit();
         }
 
         private void DeleteAccount(object obj)
@@ -853,6 +854,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
 
         private void CreateCommandExcuted(object obj)
         {
+            this.DoCreate();
         }
 
         private void UpdateRoleNames(RoleNamesGetState state)
