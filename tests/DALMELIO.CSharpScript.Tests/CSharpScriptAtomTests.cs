@@ -1,6 +1,8 @@
 using System;
 using DALMELIO.Core;
 using DALMELIO.CSharpScript.Models.Atoms;
+using DALMELIO.CSharpScript.ViewModels;
+using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
 using DALMELIO.Models.Base.Specific;
@@ -9,6 +11,7 @@ using DALMELIO.Services.Zalnovio;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
 using DALMELIO.Windows.Infrastructure;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.CSharpScript.Tests
@@ -97,6 +100,34 @@ public class UserScript
             Assert.Equal(CodeTextState.UnCompiled, copied.CodeState);
             Assert.True(copy.Run(true));
             Assert.Equal(2, copy.OutputItems.GetItemByName("Sum").Value);
+        }
+
+        [Fact]
+        public void ScriptSavedWithAPassword_OpensReadOnly_UntilItsPasswordIsChecked()
+        {
+            // The settings list the atom's data items in the display manager's collection view,
+            // WPF's in the program, which Mono can't load.
+            if (ServiceManager.Instance.GetService<IDisplayManager>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            if (ServiceManager.Instance.GetService<IZalnovioService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+            var atom = new AtomCSharpScript();
+            atom.InitAtom(null, 0);
+            var setting = (AtomCSharpScriptSetting)atom.Setting;
+            setting.Password = "pw";
+            // Compiled, so the settings don't compile it in the background.
+            setting.CompileCode(out _);
+            var vm = new AtomSettingCSharpScriptViewModel(atom);
+            Assert.True(vm.ReadOnly);
+
+            vm.PasswordLogin = "no";
+            vm.CheckPasswordCommand.Execute(null);
+            Assert.True(vm.ReadOnly);
+            Assert.NotEmpty(vm.PasswordLoginOutput);
+
+            vm.PasswordLogin = "pw";
+            vm.CheckPasswordCommand.Execute(null);
+            Assert.False(vm.ReadOnly);
         }
 
         [Fact]

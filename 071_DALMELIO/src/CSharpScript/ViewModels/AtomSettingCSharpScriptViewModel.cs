@@ -345,6 +345,7 @@ namespace DALMELIO.CSharpScript.ViewModels
             MoveUpOutputCommand = new ButtonCommand("MoveUpOutput", MoveUpOutput, null, null, "Atom.CSharpScript.MoveUpOutput") { IsShowText = false, Icon = IconEnum.VP_SVG_Up};
             MoveDownOutputCommand = new ButtonCommand("MoveDownOutput", MoveDownOutput, null, null, "Atom.CSharpScript.MoveDownOutput") { IsShowText = false, Icon = IconEnum.VP_SVG_Down};
             SetPasswordCommand = new ButtonCommand("SetPassword", SetPassword, null, null, "Set Password") { IsShowText = false};
+            CheckPasswordCommand = new ButtonCommand("CheckPassword", obj => { if (CheckPassword()) ReadOnly = false; }, null, null, "Check Password") { IsShowText = false};
         }
 
         private void OpenAssembliesWindow(object obj)
