@@ -1,6 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using DALMELIO.Presentation.ViewModels.Common;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Presentation.Shell.UserControls
 {
@@ -10,6 +12,18 @@ namespace DALMELIO.Presentation.Shell.UserControls
         public ResizeDecorator()
         {
             InitializeComponent();
+        }
+
+        private void Thumb_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            var thumb = (FrameworkElement)e.OriginalSource;
+            ThumbViewModel?.DragDeltaCommand.Execute(new CommandParameterArgs(thumb, e, thumb.Tag));
+        }
+
+        private void Thumb_DragCompleted(object sender, DragCompletedEventArgs e)
+        {
+            var thumb = (FrameworkElement)e.OriginalSource;
+            ThumbViewModel?.DragCompletedCommand.Execute(new CommandParameterArgs(thumb, e, thumb.Tag));
         }
 
         /// <summary>

@@ -1,8 +1,10 @@
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.Input;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 using Moq;
 using Xunit;
 
@@ -34,6 +36,39 @@ namespace DALMELIO.App.Tests
 
                 var tool = mainWindow.HMIToolList.Last();
                 Assert.Contains(page.HMIDesignerViewModel.HMIWindowViewModel.Items, i => i.HMITool == tool);
+            }
+            finally
+            {
+                mainWindow.RemoveTools(mainWindow.HMIToolList.ToList());
+                page.Clean();
+            }
+        }
+
+        [Fact]
+        public void DraggingASelectedTool_MovesItByTheDrag()
+        {
+            _ = EngineAtomsDevicesTests.BlankSolution.Value;
+            if (Service<IDisplayManager>() == null)
+            {
+                ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            }
+            var mainWindow = Service<IHMIService>().HMIWindowSet.MainWindow;
+            var page = new HMIDesignerPageViewModel();
+            try
+            {
+                mainWindow.AddTool(Service<IToolBoxService>().GetToolInfo("Basic.Button"));
+                var window = page.HMIDesignerViewModel.HMIWindowViewModel;
+                var tool = window.Items.Last();
+                tool.IsSelected = true;
+                double left = tool.Left, top = tool.Top;
+                // The canvas passes the thumbnail's WPF drag delta, which the display manager wraps.
+                var drag = new System.EventArgs();
+                Mock.Get(Service<IDisplayManager>()).Setup(d => d.CreateIRoutedEventArgsContainer(drag))
+                    .Returns(Mock.Of<IDragDeltaEventArgs>(e => e.HorizontalChange == 5 && e.VerticalChange == 3));
+
+                window.DragDeltaMovingHMICommand.Execute(new CommandParameterArgs(null, drag, null));
+
+                Assert.Equal((left + 5, top + 3), (tool.Left, tool.Top));
             }
             finally
             {

@@ -19,6 +19,7 @@ using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner.AtomMenu;
 using DALMELIO.Services.Zalnovio;
+using DALMELIO.Windows.Infrastructure.Behaviors;
 
 namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer.OperationKits
 {
@@ -68,6 +69,10 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer.OperationKits
             // Lets the dragged widget be drawn outside this canvas while it moves, so it stays
             // visible when dragged onto another screen.
             ClipToBounds = false;
+        }
+        private void HMIToolThumbnail_DragDelta(object sender, DragDeltaEventArgs e)
+        {
+            HMIWindowVM?.DragDeltaMovingHMICommand.Execute(new CommandParameterArgs((DependencyObject)sender, e, null));
         }
         private void HMIToolThumbnail_DragCompleted(object sender, DragCompletedEventArgs e)
         {
