@@ -3,6 +3,7 @@ using DALMELIO.Core;
 using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Input;
 using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Presentation.ViewModels.HMI;
 using DALMELIO.Windows.Infrastructure.Behaviors;
 using Moq;
@@ -45,7 +46,7 @@ namespace DALMELIO.App.Tests
         }
 
         [Fact]
-        public void DraggingASelectedTool_MovesItByTheDrag()
+        public void DraggingASelectedTool_MovesItByTheDrag_AndItsRightHandleWidensIt()
         {
             _ = EngineAtomsDevicesTests.BlankSolution.Value;
             if (Service<IDisplayManager>() == null)
@@ -69,6 +70,14 @@ namespace DALMELIO.App.Tests
                 window.DragDeltaMovingHMICommand.Execute(new CommandParameterArgs(null, drag, null));
 
                 Assert.Equal((left + 5, top + 3), (tool.Left, tool.Top));
+
+                // The resize decorator's right handle passes its edge; the handle's source is the tool.
+                double width = tool.Width, height = tool.Height;
+                Mock.Get(Service<IDisplayManager>()).Setup(d => d.CreateIRoutedEventArgsContainer(drag))
+                    .Returns(Mock.Of<IDragDeltaEventArgs>(e => e.HorizontalChange == 10 && e.VerticalChange == 4 && e.GetSourceDataContext() == tool));
+                window.HMIToolResizeVm.DragDeltaCommand.Execute(new CommandParameterArgs(null, drag, ResizeDirectionEnums.Right));
+
+                Assert.Equal((left + 5, top + 3, width + 10, height), (tool.Left, tool.Top, tool.Width, tool.Height));
             }
             finally
             {

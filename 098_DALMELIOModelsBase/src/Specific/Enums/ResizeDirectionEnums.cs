@@ -1,14 +1,15 @@
 namespace DALMELIO.Models.Base.Specific.Enums
 {
     /// <summary>
-    /// Edge of a display element that a resize drags.
+    /// Edges of a display element that a resize drags (a corner is two of them).
     /// </summary>
+    [System.Flags]
     public enum ResizeDirectionEnums
     {
-        Left = 0,
-        Top,
-        Right,
-        Bottom,
+        Left = 1,
+        Top = 2,
+        Right = 4,
+        Bottom = 8,
         LEFT = Left,
         TOP = Top,
         RIGHT = Right,
