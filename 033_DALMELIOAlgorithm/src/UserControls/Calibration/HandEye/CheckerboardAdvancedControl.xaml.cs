@@ -4,7 +4,8 @@ using System.Windows.Controls;
 namespace DALMELIO.Algorithm.UserControls.Calibration.HandEye
 {
     /// <summary>
-    /// The checkerboard calibration's matched points, in the advanced window.
+    /// A calibration's error, transform, point pairs and record: the checkerboard's advanced window
+    /// and each tab of CalibrationResultAdvancedControl.
     /// </summary>
     public partial class CheckerboardAdvancedControl : UserControl
     {
