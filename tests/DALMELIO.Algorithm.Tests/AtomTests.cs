@@ -10,8 +10,10 @@ using DALMELIO.Algorithm.Models.Fixture;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Algorithm.Models.Histogram;
 using DALMELIO.Algorithm.Models.InvertSpace;
+using DALMELIO.Algorithm.Models.Tools3D.VolumeCalculator;
 using DALMELIO.Algorithm.ViewModels;
 using DALMELIO.Algorithm.ViewModels.Calibration.NPoint;
+using DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator;
 using DALMELIO.Algorithm.Wrapper.Tool.IDDecoder;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
@@ -170,6 +172,20 @@ namespace DALMELIO.Algorithm.Tests
             Assert.False(atom.Run(false));
             Assert.Contains(nameof(AtomNPointResultPageViewModel.RMS), changed);
             Assert.Contains(nameof(AtomNPointResultPageViewModel.Result), changed);
+        }
+
+        [Fact]
+        public void VolumeResultPage_IsAPageOfTheSetting_AndTellsItsViewOfEachRun()
+        {
+            var atom = NewAtom<AtomVolumeCalculator>("Algorithm3D_VPMeasurement.VolumeCalculator");
+            var settingVM = (AtomAlgoSettingViewModelBase)Engine.Instance.Atoms.AtomSettingVMCreatorFactory.CreateViewModel(atom);
+            var page = settingVM.PageVMs.OfType<AtomVolumeCalculatorResultPageViewModel>().Single();
+            var changed = new List<string>();
+            page.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            Assert.False(atom.Run(false));
+            Assert.Contains(nameof(AtomVolumeCalculatorResultPageViewModel.Volume), changed);
+            Assert.Contains(nameof(AtomVolumeCalculatorResultPageViewModel.VolumeOKNG), changed);
         }
 
         [Fact]

@@ -18,7 +18,7 @@ namespace DALMELIO.Algorithm.ViewModels.Histogram
             Parameter = parameter;
         }
 
-        public override string DataTemplateKey => "Atom.Setting.Common.DataTemplate";
+        public override string DataTemplateKey => "AtomAlgo.Histogram.ParameterPage.DataTemplate";
 
         public HistogramParameter Parameter { get; private set; }
     }

@@ -13,8 +13,8 @@ using DALMELIO.Presentation.ViewModels.Property;
 namespace DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator
 {
     /// <summary>
-    /// Settings screen of the volume step: pages for the base plane, the height threshold slider
-    /// and graphics, plus a run result page when the step supports it.
+    /// Settings screen of the volume step: pages for the base plane, the height threshold slider,
+    /// the volume and its limits, and graphics, plus a run result page when the step supports it.
     /// </summary>
     public class AtomVolumeCalculatorSettingViewModel : AtomAlgoSettingViewModelBase
     {
@@ -22,6 +22,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator
 
         private AtomVolumeCalculatorBasicPageViewModel _basicPageVM;
         private AtomAlgoSettingPageViewModel _parameterPageVM;
+        private AtomVolumeCalculatorResultPageViewModel _resultPageVM;
 
         private AtomAlgoSettingShowGraphicPageViewModel _showGraphicPageVM;
 
@@ -48,6 +49,11 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator
                 NumberOfDigits = 2,
             });
 
+            _resultPageVM = new AtomVolumeCalculatorResultPageViewModel(this)
+            {
+                Description = "Atom.Algorithm2D.ResultData"
+            };
+
             _showGraphicPageVM = new AtomAlgoSettingShowGraphicPageViewModel(this);
             _showGraphicPageVM.ResultGraphicItems.Add(new CheckBoxHeaderViewModel("Atom.VolumeCalculator.ShowGraphicPage.ShowSearchROI",
                 v => Setting.ShowCalculateRegion = v,
@@ -56,6 +62,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator
 
             PageVMs.Add(_basicPageVM);
             PageVMs.Add(_parameterPageVM);
+            PageVMs.Add(_resultPageVM);
             PageVMs.Add(_showGraphicPageVM);
             // Appended last so the run result page follows the fixed pages.
             AddOperatorRunResultPageToPages();
@@ -98,17 +105,20 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.VolumeCalculator
         protected override void AtomRan()
         {
             base.AtomRan();
+            _resultPageVM.UpdateResult();
         }
 
         protected override void OnClean()
         {
             _basicPageVM?.Clean();
             _parameterPageVM?.Clean();
+            _resultPageVM?.Clean();
             _showGraphicPageVM?.Clean();
             base.OnClean();
             // Page fields are nulled only after base clean has finished with them.
             _basicPageVM = null;
             _parameterPageVM = null;
+            _resultPageVM = null;
             _showGraphicPageVM = null;
             _atom = null;
         }
