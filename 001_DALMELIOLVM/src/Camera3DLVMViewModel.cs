@@ -99,7 +99,7 @@ namespace DALMELIO.LVM
                 this.SetParamValue<LVM3DTriggerSource>(
                     DeviceParameterEnum.Camera3DTriggerMode,
                     newState,
-                    new Action<LVM3DTriggerSource>(d => { this.UpdateControlState(); }));
+                    new Action<LVM3DTriggerSource>(d => { this._setting.TriggerMode = (int)d; this.UpdateControlState(); }));
             }
         }
 
