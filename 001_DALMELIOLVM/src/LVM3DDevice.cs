@@ -18,6 +18,7 @@ namespace DALMELIO.LVM
         private Timer _timer;
         private DateTime _lastHealthTime = DateTime.MinValue;
         public static lvm_frame_cb_t cbFrame = null;
+        private lvm_frame_cb_t _cbFrameInstance = null;
 
         private volatile bool isDepthMapgrabFinshed = false;
         private volatile bool isIntensityImagegrabFinshed = false;
@@ -229,10 +230,11 @@ namespace DALMELIO.LVM
             this.quatanoSensor.BindBuffer(ptrBufferNew);
             var clock = new CpuClock();
             var start1 = CpuClock.Current;
-            // Stored in a static field so the delegate passed to native code stays reachable and
+            // Stored in an instance field so the delegate passed to native code stays reachable and
             // is not collected while capture runs.
-            cbFrame = FrameCallBack;
-            this.quatanoSensor.EnableAsyncMode(cbFrame, asyncTest);
+            this._cbFrameInstance = FrameCallBack;
+            cbFrame = this._cbFrameInstance;
+            this.quatanoSensor.EnableAsyncMode(this._cbFrameInstance, asyncTest);
 
             // Both arrays must exist before the trigger is enabled, because the callback writes
             // into them.
@@ -240,13 +242,16 @@ namespace DALMELIO.LVM
             dataIntensityTemp = new ushort[height * this.quatanoSensor.GetDepthMapWidth(height)];
             this.quatanoSensor.TriggerEnableCtrl(true);
 
-            // The loop stops once either flag is set, or on timeout; a timeout still returns a
-            // successful result holding whatever lines have arrived so far.
-            while (this.isDepthMapgrabFinshed == false && this.isIntensityImagegrabFinshed == false)
+            // The loop stops once both flags are set, or on timeout; a timeout returns an
+            // unsuccessful result.
+            bool timedOut = false;
+            while (this.isDepthMapgrabFinshed == false || this.isIntensityImagegrabFinshed == false)
             {
                 var now = CpuClock.Current;
                 if ((now - start1) * 1000 >= timeout)
                 {
+                    timedOut = true;
+                    RunningLog.WriteError(VPModule.DEVICE, "Camera3D", "LVM", "0x00700017", $"Camera {this._info.IP} ReadZMap timeout.");
                     break;
                 }
                 Thread.Sleep(50);
@@ -274,7 +279,7 @@ namespace DALMELIO.LVM
                 var finish = DateTime.Now;
                 RunningLog.WriteDebug(VPModule.DEVICE, "LVM", $"Camera {this._info.IP} ReadZMap height={height} done, timeused={(finish - start).TotalMilliseconds}.");
             }
-            return new OperationResult<IZMapData>() { Result = zMapData, IsSuccess = true };
+            return new OperationResult<IZMapData>() { Result = zMapData, IsSuccess = !timedOut };
         }
 
         /// <summary>
@@ -289,7 +294,7 @@ namespace DALMELIO.LVM
             {
                 // Holds the delegate so the native side can still call it while unmanaged code has
                 // the only reference.
-                GC.KeepAlive(cbFrame);
+                GC.KeepAlive(this._cbFrameInstance);
 
                 if (lines <= 0)
                 {
