@@ -45,9 +45,8 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
             this._setting = setting;
 
             VerticalControl = new EnumRadiosHeaderViewModel("Atom.FourSidesSeekCenter.VerticalControl", typeof(VerticalControlType));
-            // Starts on the first enum entry in the UI, even before it is matched to the stored
-            // setting.
-            VerticalControl.SelectedIndex = 0;
+            // Starts on the enum entry that matches the stored setting.
+            VerticalControl.SelectedIndex = Array.IndexOf(Enum.GetValues(typeof(VerticalControlType)), _setting.Vertical);
             VerticalControl.SelectItemChanged += Vertical_SelectedChanged;
 
             LowLimitOfAngle = new DoubleTextBoxHeaderViewModel("Atom.FourSidesSeekCenter.LowLimitOfAngle", OnSetLowLimitOfAngle, OnGetLowLimitOfAngle);
@@ -63,6 +62,9 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
             UpperLimitOfAngle.MinValue = 90;
             UpperLimitOfAngle.NumberOfDigits = 2;
             UpperLimitOfAngle.Increasement = 0.01;
+
+            LowLimitOfAngle.IsVisible = _setting.Vertical == VerticalControlType.RefVertical;
+            UpperLimitOfAngle.IsVisible = _setting.Vertical == VerticalControlType.RefVertical;
 
             Items.Add(VerticalControl);
             Items.Add(LowLimitOfAngle);
