@@ -1069,6 +1069,11 @@ namespace LanlaZa.Algorithm
             {
                 planeArray = FitPlane(fitPoints);
             }
+            if (planeArray == null)
+            {
+                circleData.Valid = false;
+                return false;
+            }
 
             Point3 p1 = new Point3(planeArray[0], planeArray[1], planeArray[2]);
             Point3 p2 = new Point3(0, 0, 1);
