@@ -408,7 +408,7 @@ namespace LanlaZa.Feature
                 OutputPlane.LowestOfFitPoints = filterPointsArray[pointIndexes[0]];
 
 
-                OutputPlane.Valid = true;
+                OutputPlane.Valid = MultiPointData.All(pd => pd.Valid);
             }
 
             OutputPlane.SetTimestamp();
