@@ -338,6 +338,7 @@ namespace LanlaZa.Feature
             this.MultipleRegion.Add(region);
 
             MonitorSinglePropertyUpdate(() => PlaneType);
+            MonitorSinglePropertyUpdate(() => FilterRatio);
             SetSourceUpdateMonitor();
             MultipleRegion.CollectionChanged += MultipleRegion_CollectionChanged;
         }
