@@ -214,6 +214,7 @@ namespace LanlaZa.Framework
             mCenterXRelative = from_.CenterXRelative;
             mCenterYRelative = from_.CenterYRelative;
             mStartAngle = from_.StartAngle;
+            mStartAngleRelative = from_.StartAngleRelative;
             mSweepAngle = from_.SweepAngle;
 
             // The reference objects are shared, not cloned. Rotation reference settings are not
