@@ -4,8 +4,8 @@ using System.Linq.Expressions;
 namespace LanlaZa.Framework
 {
     /// <summary>
-    /// Circle region that also carries edge-search settings. Only EdgeType and EdgeSearchDirection
-    /// changes stamp the timestamp here; the four numeric settings change without one.
+    /// Circle region that also carries edge-search settings. A change to any of the edge-search
+    /// settings stamps the timestamp here.
     /// </summary>
     public class EdgeCircleRegion : CircleRegion
     {
@@ -66,7 +66,10 @@ namespace LanlaZa.Framework
 
             set
             {
-                Set(ref mWindowSize, value, () => WindowSize);
+                if (Set(ref mWindowSize, value, () => WindowSize))
+                {
+                    SetTimestamp();
+                }
             }
         }
 
@@ -83,7 +86,10 @@ namespace LanlaZa.Framework
 
             set
             {
-                Set(ref mOutlierThreshold, value, () => OutlierThreshold);
+                if (Set(ref mOutlierThreshold, value, () => OutlierThreshold))
+                {
+                    SetTimestamp();
+                }
             }
         }
 
@@ -101,7 +107,10 @@ namespace LanlaZa.Framework
 
             set
             {
-                Set(ref mEdgeNumber, value, () => EdgeNumber);
+                if (Set(ref mEdgeNumber, value, () => EdgeNumber))
+                {
+                    SetTimestamp();
+                }
             }
         }
 
@@ -119,7 +128,10 @@ namespace LanlaZa.Framework
 
             set
             {
-                Set(ref mEdgeOrder, value, () => EdgeOrder);
+                if (Set(ref mEdgeOrder, value, () => EdgeOrder))
+                {
+                    SetTimestamp();
+                }
             }
         }
 
