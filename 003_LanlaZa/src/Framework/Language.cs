@@ -287,8 +287,8 @@ namespace LanlaZa.Framework
             "LanlaZa.Range","极差",
             "LanlaZa.Yield","良率",
             "LanlaZa.Unit","单位",
-            "LanlaZa.LowerTolerenceMm","上工差（mm）",
-            "LanlaZa.UpperTolerenceMm","下工差（mm）",
+            "LanlaZa.LowerTolerenceMm","下工差（mm）",
+            "LanlaZa.UpperTolerenceMm","上工差（mm）",
 
             "LanlaZa.Value","值",
             "LanlaZa.Timestamp","时间戳",
