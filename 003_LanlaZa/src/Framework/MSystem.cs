@@ -459,8 +459,15 @@ namespace LanlaZa.Framework
 
             XmlNode root = doc.CreateElement(ConfFileRootName);
             root = doc.SelectSingleNode(ConfFileRootName);
-            int rootMj = int.Parse(root.Attributes[MajorVersionAttrName].Value);
-            int rootMi = int.Parse(root.Attributes[MinorVersionAttrName].Value);
+            int rootMj;
+            int rootMi;
+            if (root == null || root.Attributes[MajorVersionAttrName] == null || root.Attributes[MinorVersionAttrName] == null
+                || !int.TryParse(root.Attributes[MajorVersionAttrName].Value, out rootMj)
+                || !int.TryParse(root.Attributes[MinorVersionAttrName].Value, out rootMi))
+            {
+                Model3Ds.Add(mSourceModel3D);
+                return false;
+            }
             // The major version must match exactly, and a minor version newer than this build is
             // refused; an older minor version loads with a warning.
             if (rootMj != ConfigurationFileMajorVersion || rootMi > ConfigurationFileMinorVersion)
