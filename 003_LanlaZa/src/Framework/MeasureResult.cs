@@ -386,9 +386,9 @@ namespace LanlaZa.Framework
                 mRecords.RemoveAt(mRecords.Count - 2);
             mLastRecordFrmNum = MSystem.FrameNumber;
 
-            // Only one value is added per call, so removing a single oldest entry keeps the window
-            // at MaxStatisticRecords.
-            if (mRecords.Count > MaxStatisticRecords)
+            // Oldest entries are removed until the window is back at MaxStatisticRecords, which may
+            // have been lowered since the last call.
+            while (mRecords.Count > 0 && mRecords.Count > MaxStatisticRecords)
             {
                 mRecords.RemoveAt(0);
             }
