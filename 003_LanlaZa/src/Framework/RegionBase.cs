@@ -152,6 +152,10 @@ namespace LanlaZa.Framework
             {
                 if (Set(ref mRotateReference, value) && UseRotateReference)
                 {
+                    if (!ModelBase.IsLoading)
+                    {
+                        UpdateRotate(true);
+                    }
                     SetSourceUpdateMonitor();
                 }
             }
