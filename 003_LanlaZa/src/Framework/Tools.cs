@@ -295,7 +295,7 @@ namespace LanlaZa.Framework
                     // the process exits abruptly.
                     if (level == LogLevelType.Error)
                     {
-                        mLogStream.Flush();
+                        MLogStreamWriter.Flush();
                     }
 
                     //log文件大于某个大小时，将进行保存
