@@ -129,6 +129,9 @@ namespace LanlaZa.Measure
                 var m = from as CrossSectionInterceptMeasure;
 
                 this.Model3D = m.Model3D;
+                this.IsHorizontal = m.IsHorizontal;
+                this.UpperFilterRatio = m.UpperFilterRatio;
+                this.LowerFilterRatio = m.LowerFilterRatio;
                 // The region is cloned so that the copy can be moved on its own, while the model
                 // is shared by reference.
                 this.Region = (RectangleRegion)m.Region.Clone();
@@ -194,6 +197,11 @@ namespace LanlaZa.Measure
                     modelData[validCount] = dpt;
                     validCount++;
                 }
+            }
+
+            if (validCount == 0)
+            {
+                return false;
             }
 
             /* 复制有效数据  */
