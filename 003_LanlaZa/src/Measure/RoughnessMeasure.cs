@@ -146,8 +146,9 @@ namespace LanlaZa.Measure
                             Point3p2 neighbor = points[i + j * colNum];
                             if (!neighbor.Valid)
                             {
-                                // A window with any invalid point leaves its slot at 0, which
-                                // pulls the sorted percentile down.
+                                // A window with any invalid point marks its slot as NaN, and
+                                // that slot is left out of the sorted percentile.
+                                distanceArray[x - winSize + (row - winSize) * (colNum - 2 * winSize)] = double.NaN;
                                 return;
                             }
                             sum += neighbor.Point3;
@@ -161,6 +162,11 @@ namespace LanlaZa.Measure
                 });
             }
 
+            distanceArray = Array.FindAll(distanceArray, d => !double.IsNaN(d));
+            if (distanceArray.Length == 0)
+            {
+                return false;
+            }
             Array.Sort(distanceArray);
             Result.Valid = true;
             // Picks the (1 - filterRatio) percentile. Example: 1000 values with ratio 0.003 gives
