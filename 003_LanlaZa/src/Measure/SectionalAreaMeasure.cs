@@ -208,6 +208,7 @@ namespace LanlaZa.Measure
                 this.Plane = m.Plane;
                 this.RectRegion = (RectangleRegion)m.RectRegion.Clone();
                 this.CircRegion = (CircleRegion)m.CircRegion.Clone();
+                this.UseRectangleRegion = m.UseRectangleRegion;
                 this.FilterHeight = m.FilterHeight;
                 this.Result.CopyFrom(m.Result);
             }
