@@ -66,10 +66,14 @@ namespace LanlaZa.Measure
 
         public override bool FigureOut()
         {
+            if (Model3D == null)
+            {
+                return false;
+            }
+
             Result.Valid = true;
 
-            // Any other TempType leaves the value unchanged; a null Model3D throws here because
-            // nothing checks it first.
+            // Any other TempType leaves the value unchanged.
             switch (mTempType)
             {
                 case TempType.TempCore:
