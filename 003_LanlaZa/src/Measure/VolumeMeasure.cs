@@ -311,6 +311,7 @@ namespace LanlaZa.Measure
                 // stay shared with the source.
                 this.RectRegion = temp.RectRegion.Clone() as RectangleRegion;
                 this.CircRegion = temp.CircRegion.Clone() as CircleRegion;
+                this.UseRectangleRegion = temp.UseRectangleRegion;
                 // The result is copied after the setters, because each setter recalculates and
                 // would otherwise overwrite it.
                 Result.CopyFrom(temp.Result);
