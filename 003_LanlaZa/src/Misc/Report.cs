@@ -177,6 +177,10 @@ namespace LanlaZa.Misc
             {
                 // Worksheet names come straight from result names, so two results with the same
                 // name cannot both get a sheet.
+                if (workbook.Worksheets[measureResult.Name] != null)
+                {
+                    continue;
+                }
                 var worksheet = workbook.Worksheets.Add(measureResult.Name);
 
                 var startRow = worksheet.Row(1);
@@ -240,20 +244,24 @@ namespace LanlaZa.Misc
                     var worksheet = mExcel.Workbook.Worksheets[measureResult.Name];
                     if (worksheet != null)
                     {
-                        var column = 1;
                         var value = Tools.CovertUnitFromMm(measureResult.Value, measureResult.Unit);
-                        worksheet.Cells[mCurrentRow, column++].Value = frameNumber;
-                        worksheet.Cells[mCurrentRow, column++].Value = measureResult.NominalValue;
-                        worksheet.Cells[mCurrentRow, column++].Value = measureResult.LowerTolerence;
-                        worksheet.Cells[mCurrentRow, column++].Value = measureResult.UpperTolerence;
-                        if (!measureResult.Pass)
+                        if (!string.Equals(worksheet.Name, Language.Translate("LanlaZa.All"), StringComparison.OrdinalIgnoreCase)
+                            && !string.Equals(worksheet.Name, Language.Translate("LanlaZa.Statistics"), StringComparison.OrdinalIgnoreCase))
                         {
-                            worksheet.Cells[mCurrentRow, column].Style.Font.Color.SetColor(Color.Red); // mark as red
+                            var column = 1;
+                            worksheet.Cells[mCurrentRow, column++].Value = frameNumber;
+                            worksheet.Cells[mCurrentRow, column++].Value = measureResult.NominalValue;
+                            worksheet.Cells[mCurrentRow, column++].Value = measureResult.LowerTolerence;
+                            worksheet.Cells[mCurrentRow, column++].Value = measureResult.UpperTolerence;
+                            if (!measureResult.Pass)
+                            {
+                                worksheet.Cells[mCurrentRow, column].Style.Font.Color.SetColor(Color.Red); // mark as red
+                            }
+                            worksheet.Cells[mCurrentRow, column++].Value = value;
+                            worksheet.Cells[mCurrentRow, column++].Value = measureResult.Unit.ToString();
+                            worksheet.Cells[mCurrentRow, column++].Value = measureResult.Pass ? Language.Translate("LanlaZa.Pass") : Language.Translate("LanlaZa.Fail");
+                            worksheet.Cells[mCurrentRow, column++].Value = now;
                         }
-                        worksheet.Cells[mCurrentRow, column++].Value = value;
-                        worksheet.Cells[mCurrentRow, column++].Value = measureResult.Unit.ToString();
-                        worksheet.Cells[mCurrentRow, column++].Value = measureResult.Pass ? Language.Translate("LanlaZa.Pass") : Language.Translate("LanlaZa.Fail");
-                        worksheet.Cells[mCurrentRow, column++].Value = now;
 
                         // Header text is compared before writing so a value never lands under
                         // another result's column; a null header cell here would throw.
