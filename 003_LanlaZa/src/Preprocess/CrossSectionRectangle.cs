@@ -169,7 +169,7 @@ namespace LanlaZa.Preprocess
             Parallel.For(0, validDataCount, (int i) =>
             {
                 floatFrame.Data[i] = data[i];
-                xFitPt[i] = floatFrame.Data[i].X;
+                xFitPt[i] = IsHorizontal ? floatFrame.Data[i].Y : floatFrame.Data[i].X;
                 zFitPt[i] = floatFrame.Data[i].Z;
             });
 
@@ -185,8 +185,8 @@ namespace LanlaZa.Preprocess
 
             if (validDataCount > 0)
             {
-                this.z1 = floatFrame.Data[0].X * a + b;
-                this.z2 = floatFrame.Data[validDataCount-1].X * a + b;
+                this.z1 = xFitPt[0] * a + b;
+                this.z2 = xFitPt[validDataCount-1] * a + b;
             }
 
             return true;
@@ -262,9 +262,8 @@ namespace LanlaZa.Preprocess
                 {
                     // take the middle z value along horizontal direction
                     List<float> zVals = new List<float>((int) Math.Round(this.Region.Height));
-                    // Reads Width pixels rightward from the sample; the bounds check above covers
-                    // only the start pixel.
-                    for (int i = 0; i < this.Region.Width; i++)
+                    // Reads up to Width pixels rightward from the sample, stopping at the row's end.
+                    for (int i = 0; i < this.Region.Width && i + x_rounded < model3D.XResolution; i++)
                     {
                         zVals.Add(model3D.Data[i + x_rounded + y_rounded * model3D.XResolution].Z);
                     }
@@ -278,7 +277,7 @@ namespace LanlaZa.Preprocess
                 {
                     // take the middle z value along vertical direction
                     List<float> zVals = new List<float>((int)Math.Round(this.Region.Width));
-                    for (int i = 0; i < this.Region.Height; i++)
+                    for (int i = 0; i < this.Region.Height && i + y_rounded < model3D.YResolution; i++)
                     {
                         zVals.Add(model3D.Data[x_rounded + ((i + y_rounded) * model3D.XResolution)].Z);
                     }
