@@ -63,7 +63,7 @@ namespace LanlaZa.UI
                     }
                 }
             }
-            else if (e.Action == NotifyCollectionChangedAction.Remove)
+            else if (e.Action == NotifyCollectionChangedAction.Remove || e.Action == NotifyCollectionChangedAction.Replace)
             {
                 foreach (var item in e.OldItems)
                 {
@@ -72,6 +72,17 @@ namespace LanlaZa.UI
                         if (FilteredCollection.Contains((T)item))
                         {
                             FilteredCollection.Remove((T)item);
+                        }
+                    }
+                }
+                if (e.Action == NotifyCollectionChangedAction.Replace)
+                {
+                    foreach (T item in e.NewItems)
+                    {
+                        if ((mFilter == null || !mFilter.Contains(item)) &&
+                            (mTypes == null || mTypes.Any(type => item.GetType().IsEquivalentTo(type))))
+                        {
+                            FilteredCollection.Add(item);
                         }
                     }
                 }
