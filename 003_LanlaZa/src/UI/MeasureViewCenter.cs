@@ -342,6 +342,7 @@ namespace LanlaZa.UI
             // half-replaced.
             lock (locker)
             {
+                Bitmap oldClean = mCleanImage;
                 // gray view
                 if (this.DisplayMode == DisplayModeType.DisplayGray)
                 {
@@ -352,6 +353,10 @@ namespace LanlaZa.UI
                     mCleanImage = SelectedModel3D.GetColorDepthBitmap(ColorDepthRange.Max, ColorDepthRange.Min);
                 }
 
+                if (oldClean != null && !object.ReferenceEquals(oldClean, mCleanImage))
+                {
+                    oldClean.Dispose();
+                }
             }
 
             if (firstImage)
@@ -398,11 +403,14 @@ namespace LanlaZa.UI
 
             lock (locker)
             {
+                Model3D model = SelectedModel3D;
+                float width = model != null ? model.XResolution : mImage.Width;
+                float height = model != null ? model.YResolution : mImage.Height;
                 graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
                 graphics.SmoothingMode = SmoothingMode.HighSpeed;
                 // Drawn at the model resolution times the zoom. Nearest neighbour keeps each data
                 // pixel a sharp block, matching the coordinate readout.
-                graphics.DrawImage(mImage, mImageOrigin.X, mImageOrigin.Y, SelectedModel3D.XResolution * VisualElement.Zoom, SelectedModel3D.YResolution * VisualElement.Zoom);
+                graphics.DrawImage(mImage, mImageOrigin.X, mImageOrigin.Y, width * VisualElement.Zoom, height * VisualElement.Zoom);
             }
         }
 
@@ -445,6 +453,7 @@ namespace LanlaZa.UI
             {
                 // Overlays are drawn on a copy so mCleanImage stays free of them; RepaintRegion
                 // erases by copying from it.
+                Bitmap oldImage = mImage;
                 mImage = (Bitmap)mCleanImage.Clone();
 
                 // VisualElement.Graph is shared by every element, so replacing it and disposing
@@ -459,6 +468,11 @@ namespace LanlaZa.UI
                 VisualElement.Graph = Graphics.FromImage(mImage);
 
                 VisualElement.GraphMutex.ReleaseMutex();
+
+                if (oldImage != null)
+                {
+                    oldImage.Dispose();
+                }
             }
 
 
