@@ -328,7 +328,7 @@ namespace LanlaZa.UI
                 elementList.Add(rectRegion);
                 return elementList;
             }
-            else if (settingAttr.Type == SettingType.RectangleRegion && settingAttr.IsCollection)
+            else if ((settingAttr.Type == SettingType.RectangleRegion || settingAttr.Type == SettingType.CircleRegion) && settingAttr.IsCollection)
             {
                 var ctrlPanel = GenerateRegionCollection(settingAttr, (System.Collections.IList)pi.GetValue(obj, null));
                 ctrlPanel.Width = ItemWith;
