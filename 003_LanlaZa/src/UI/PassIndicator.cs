@@ -41,6 +41,10 @@ namespace LanlaZa.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && (this.mEntity != null))
+            {
+                this.mEntity.PropertyChanged -= new PropertyChangedEventHandler(this.Entity_PropertyChanged);
+            }
             if (disposing && (this.components != null))
             {
                 this.components.Dispose();
@@ -102,6 +106,10 @@ namespace LanlaZa.UI
             }
             set
             {
+                if (this.mEntity != null)
+                {
+                    this.mEntity.PropertyChanged -= new PropertyChangedEventHandler(this.Entity_PropertyChanged);
+                }
                 this.mEntity = value;
                 if (this.mEntity != null)
                 {
