@@ -31,14 +31,18 @@ namespace LanlaZa.UI
             {
                 mEntity = value;
 
-                // A null entity adds no bindings, and any bindings already on the boxes stay.
+                // Bindings to any previous entity are removed first; a null entity adds no new ones.
+                XStartTb.DataBindings.Clear();
+                YStartTb.DataBindings.Clear();
+                XEndTb.DataBindings.Clear();
+                YEndTb.DataBindings.Clear();
                 if (mEntity == null)
                 {
                     return;
                 }
 
-                // A control's Text can hold only one binding, so a second non-null entity on the
-                // same control makes Add throw.
+                // A control's Text can hold only one binding, so the old bindings were cleared
+                // above before these are added.
                 Binding xStartBinding = new Binding("Text", mEntity, ModelBase.GetMemberName(() => mEntity.XStart));
                 XStartTb.DataBindings.Add(xStartBinding);
 
