@@ -65,6 +65,10 @@ namespace LanlaZa.UI
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing && mSystem != null)
+            {
+                mSystem.PropertyChanged -= System_PropertyChanged;
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
