@@ -294,10 +294,10 @@ namespace LanlaZa.UI
             bool flag = false;
             retType = VRectangleComponentType.Rectangle;
             Point2 clickedPointOfMouse = new Point2(graphicsPosition.X, graphicsPosition.Y);
-            // Hit points use the start angle for both handles, while Paint places the outer handle
-            // at the end angle.
-            Point2 pt1 = new Point2((int)Math.Round(mCurCircleRegionPaintObj.CenterX + mCurCircleRegionPaintObj.OuterRadius * Math.Cos(mCurCircleRegionPaintObj.StartAngle / 180 * Math.PI)),
-                (int)Math.Round(mCurCircleRegionPaintObj.CenterY + mCurCircleRegionPaintObj.OuterRadius * Math.Sin(mCurCircleRegionPaintObj.StartAngle / 180 * Math.PI)));
+            // Hit points match Paint: the outer handle at the end angle, the inner handle at the
+            // start angle.
+            Point2 pt1 = new Point2((int)Math.Round(mCurCircleRegionPaintObj.CenterX + mCurCircleRegionPaintObj.OuterRadius * Math.Cos((mCurCircleRegionPaintObj.StartAngle + mCurCircleRegionPaintObj.SweepAngle) / 180 * Math.PI)),
+                (int)Math.Round(mCurCircleRegionPaintObj.CenterY + mCurCircleRegionPaintObj.OuterRadius * Math.Sin((mCurCircleRegionPaintObj.StartAngle + mCurCircleRegionPaintObj.SweepAngle) / 180 * Math.PI)));
             Point2 pt2 = new Point2((int)Math.Round(mCurCircleRegionPaintObj.CenterX + mCurCircleRegionPaintObj.InnerRadius * Math.Cos(mCurCircleRegionPaintObj.StartAngle / 180 * Math.PI)),
                 (int)Math.Round(mCurCircleRegionPaintObj.CenterY + mCurCircleRegionPaintObj.InnerRadius * Math.Sin(mCurCircleRegionPaintObj.StartAngle / 180 * Math.PI)));
             Rectangle c = this.GenRegion(mCurCircleRegionPaintObj);
