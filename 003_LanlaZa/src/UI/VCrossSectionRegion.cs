@@ -46,9 +46,15 @@ namespace LanlaZa.UI
           //onPaint时使用的实体要拷贝
           mCurrentPaintingObject.CopyFrom(mEntity);
           mCurrentPaintingObject.Name = mEntity.Name;
+          mCurrentPaintingObject.Valid = true;
 
           //注册
           mEntity.PropertyChanged += Entity_PropertyChanged;
+        }
+        else
+        {
+          this.moving = false;
+          mCurrentPaintingObject.Valid = false;
         }
 
         //更新图像
