@@ -175,7 +175,8 @@ namespace LanlaZa.UI
                     {
                         // On a parse or set failure the current value is assigned back to itself,
                         // then false makes the caller restore the text.
-                        pi.SetValue(BindingDataSource, pi.GetValue(BindingDataSource, null), null);
+                        try { pi.SetValue(BindingDataSource, pi.GetValue(BindingDataSource, null), null); }
+                        catch { }
                         return false;
                     }
                 }
