@@ -15,8 +15,13 @@ namespace DALMELIO.WonsorSL
         /// </summary>
         const string DLL_FILE_NAME = "WonsorSL\\WonsorSL.dll";
 
-        [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
-        public static extern string SL_GET_Version();
+        [DllImport(DLL_FILE_NAME, EntryPoint = "SL_GET_Version", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr SL_GET_VersionPtr();
+
+        public static string SL_GET_Version()
+        {
+            return Marshal.PtrToStringAnsi(SL_GET_VersionPtr());
+        }
 
         /// <summary>
         /// Raw entry point. The native side fills infosArrayPtr with an array of WSCAMInformation
@@ -42,8 +47,13 @@ namespace DALMELIO.WonsorSL
         [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint SL_ERA_Close(int handle);
 
-        [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
-        public static extern string SL_GET_DevSerial(int handle);
+        [DllImport(DLL_FILE_NAME, EntryPoint = "SL_GET_DevSerial", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr SL_GET_DevSerialPtr(int handle);
+
+        public static string SL_GET_DevSerial(int handle)
+        {
+            return Marshal.PtrToStringAnsi(SL_GET_DevSerialPtr(handle));
+        }
 
         [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
         public static extern uint SL_GET_DeviceInfo(int handle, ref WSCAMInformation CamInfo);
