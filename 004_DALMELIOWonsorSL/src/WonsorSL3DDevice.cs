@@ -185,11 +185,14 @@ namespace DALMELIO.WonsorSL
             if (IsConnected)
             {
                 WSWrapper.SL_ERA_Close(_deviceHandler);
-                // The native camera context is shut down as well as this device being closed. This
-                // affects every device opened through the library, not just this one.
-                WSWrapper.SL_UNINIT_CreateCam();
                 IsConnected = false;
                 _connectedCameraList.Remove(_info.IP);
+                // The native camera context is shared by every device opened through the library,
+                // so it is shut down only once no other device remains connected.
+                if (_connectedCameraList.Count == 0)
+                {
+                    WSWrapper.SL_UNINIT_CreateCam();
+                }
                 RunningLog.WriteInfo(VPModule.COMMON, "WonsorSL3D", $"Camera {_info.IP} disconnected.");
             }
         }
@@ -287,6 +290,7 @@ namespace DALMELIO.WonsorSL
             catch(Exception ex)
             {
                 RunningLog.WriteError(VPModule.COMMON, "Camera3D", "WonsorSL", "0x00700017", $"RunCaptureThreadMethod exception={ex.Message}.");
+                return false;
             }
             return true;
 
@@ -422,9 +426,9 @@ namespace DALMELIO.WonsorSL
             get
             {
                 WSWrapper.SL_GET_CamParam(_deviceHandler, ref para);
-                // The getter returns the count minus one, but the setter stores the value as
-                // given. Reading a value back after setting it therefore returns one less.
-                return para.exposureNum-1;
+                // The getter and the setter both use the device's exposure count, so a value
+                // reads back as it was set.
+                return para.exposureNum;
             }
             set
             {
@@ -651,8 +655,9 @@ namespace DALMELIO.WonsorSL
             }
             set
             {
-                // The setter sends the cached minimum, which may be stale if no getter has run
-                // since the device last changed. No clamping is applied here.
+                // The setter re-reads the current minimum from the device before sending it.
+                // No clamping is applied here.
+                WSWrapper.SL_GET_HeightRange(_deviceHandler, ref minheight, ref maxheight);
                 maxheight = value;
                 WSWrapper.SL_SET_HeightRange(_deviceHandler, minheight, maxheight);
             }
@@ -691,8 +696,9 @@ namespace DALMELIO.WonsorSL
             }
             set
             {
-                // The setter sends the cached maximum, which may be stale if no getter has run
-                // since the device last changed. No clamping is applied here.
+                // The setter re-reads the current maximum from the device before sending it.
+                // No clamping is applied here.
+                WSWrapper.SL_GET_HeightRange(_deviceHandler, ref minheight, ref maxheight);
                 minheight = value;
                 WSWrapper.SL_SET_HeightRange(_deviceHandler, minheight, maxheight);
             }
