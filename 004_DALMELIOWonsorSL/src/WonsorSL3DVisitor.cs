@@ -187,9 +187,9 @@ namespace DALMELIO.WonsorSL
                 case DeviceParameterEnum.Camera3DExposureNumber:
                     if (IsConnected && _3DDevice != null)
                     {
-                        // The raw device count is cast straight to the enum, so the value shown is
-                        // whatever enum member has that number.
-                        paramValue = (WonsorSL3DExposureNumber)_3DDevice.ExposureNum;
+                        // The device count is one based, so one is subtracted to get the zero
+                        // based enum member, mirroring the +1 in the setter.
+                        paramValue = (WonsorSL3DExposureNumber)(_3DDevice.ExposureNum - 1);
                     }
                     else
                     {
