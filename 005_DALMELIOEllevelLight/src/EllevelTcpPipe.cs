@@ -26,7 +26,7 @@ namespace DALMELIO.EllevelLight
             ReceiveTimeout = 100;
             // Commands must be spaced apart because the controller accepts them no faster than
             // about every 13 ms.
-            MinCmdIntervalMs = 10; //ELLEVEL，与光源指令间隔最快只有13ms，瞎读会非常不规范
+            MinCmdIntervalMs = 13; //ELLEVEL，与光源指令间隔最快只有13ms，瞎读会非常不规范
         }
 
         /// <summary>
