@@ -396,10 +396,23 @@ namespace ELLEVEL
         public CompensationOffsetTool(CompensationOffsetTool otherTool) :
           base(otherTool)
         {
-            // The copy takes over the image reference only; input, points, area graphics, paths
-            // and offset values keep their defaults of null or zero in the copy.
+            // The copy takes over the image, input, point list, area graphic references and the
+            // path, name and offset values of the source.
             if (otherTool._outputimage != null)
                 _outputimage = otherTool._outputimage;
+
+            _inputImage = otherTool._inputImage;
+            _xuhao = otherTool._xuhao;
+            _offsetFilePath = otherTool._offsetFilePath;
+            _areaName = otherTool._areaName;
+            _orginalPoints = otherTool._orginalPoints;
+            _modelPoints = otherTool._modelPoints;
+            _outputPoints = otherTool._outputPoints;
+            _AreaGraphic_RectAngle = otherTool._AreaGraphic_RectAngle;
+            _AreaGraphic_Label = otherTool._AreaGraphic_Label;
+            _startPoint = otherTool._startPoint;
+            _endPoint = otherTool._endPoint;
+            _offset = otherTool._offset;
 
             if (otherTool._Result != null)
             {
