@@ -144,19 +144,22 @@ namespace ELLEVEL
 
             // After the loop, i equals pointCount - 1, so this maps the last point. If pointCount
             // is 1, it maps the only point.
-            px = s * xs[i] + r * ys[i] + tx;
-            py = ry * xs[i] + sy * ys[i] + bx;
-            if (!changeCoordinate)
-                inverseTransform.MapPoint(px, py, out mx, out my);
-            else
+            if (pointCount > 0)
             {
-                mx = px;
-                my = py;
+                px = s * xs[i] + r * ys[i] + tx;
+                py = ry * xs[i] + sy * ys[i] + bx;
+                if (!changeCoordinate)
+                    inverseTransform.MapPoint(px, py, out mx, out my);
+                else
+                {
+                    mx = px;
+                    my = py;
+                }
+
+
+                resultX = resultX + mx.ToString();
+                resultY = resultY + my.ToString();
             }
-
-
-            resultX = resultX + mx.ToString();
-            resultY = resultY + my.ToString();
             results.PointXs = resultX;
             results.PointYs = resultY;
 
