@@ -268,8 +268,8 @@ namespace DALMELIO.PlatformSDK
                 if (string.IsNullOrEmpty(mReferencedPath))
                 {
                     RegistryKey cr = Registry.ClassesRoot;
-                    // Opened writable, which can fail without sufficient rights.
-                    RegistryKey oc = cr.OpenSubKey(@"ZALNOVIOFileTypeV4\shell\Edit\command", true);
+                    // Opened read-only, since only a read is needed.
+                    RegistryKey oc = cr.OpenSubKey(@"ZALNOVIOFileTypeV4\shell\Edit\command", false);
                     if (oc != null)
                     {
                        
