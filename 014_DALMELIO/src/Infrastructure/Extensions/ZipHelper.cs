@@ -159,6 +159,7 @@ namespace DALMELIO.Infrastructure.Extensions
             {
                 // 设置压缩级别
                 zipStream.SetLevel(9);
+                zipStream.Password = password;
                 // 遍历文件夹及其子文件夹
                 CompressFolder(sourceDirectory, zipStream, "", password);
                 zipStream.Flush();
@@ -204,8 +205,8 @@ namespace DALMELIO.Infrastructure.Extensions
             // 添加文件夹结构到ZIP文件中
             zipStream.PutNextEntry(new ZipEntry(newParentFolder));
             zipStream.CloseEntry();
-            // The password is set only after the first folder entry, so the files at the top level
-            // are written before any password is applied.
+            // The password is already set before the first entry, so the files at the top level
+            // are encrypted as well; setting it again here keeps the same value.
             zipStream.Password = password;
             // 递归调用
             CompressFolder(subFolder, zipStream, newParentFolder, password);
@@ -355,7 +356,7 @@ namespace DALMELIO.Infrastructure.Extensions
                 // PutNextEntry.
                 byte[] buffer = new byte[fs.Length];
                 fs.Read(buffer, 0, buffer.Length);
-                ent = new ZipEntry(Path.GetFileName(file));
+                ent = new ZipEntry(parentFolderName + Path.GetFileName(file));
                 ent.DateTime = DateTime.Now;
                 ent.Size = fs.Length;
 
@@ -392,7 +393,7 @@ namespace DALMELIO.Infrastructure.Extensions
         // after they finish.
         foreach (string folder in Directory.GetDirectories(folderToZip))
         {
-            if (!ZipDirectory(folder, zipStream, folderToZip))
+            if (!ZipDirectory(folder, zipStream, parentFolderName + Path.GetFileName(folder) + "/"))
                 return false;
         }
 
@@ -452,6 +453,7 @@ namespace DALMELIO.Infrastructure.Extensions
                         continue;
                     }
 
+                    Directory.CreateDirectory(Path.GetDirectoryName(fileName));
                     fs = File.Create(fileName);
                     int size = 2048;
                     byte[] buffer = new byte[size];
@@ -528,10 +530,10 @@ namespace DALMELIO.Infrastructure.Extensions
             foreach (string filePath in Directory.GetFiles(sourceDirectoryName, "*",
                 SearchOption.AllDirectories))
             {
-                // Assumes the source path has no trailing separator, otherwise the first character
-                // of each relative name is cut off. For example, "C:\src" and "C:\src\a\b.txt"
+                // Leading separators are trimmed from the relative name, so the source path may
+                // end with a separator or not. For example, "C:\src" and "C:\src\a\b.txt"
                 // give "a\b.txt".
-                string entryName = filePath.Substring(sourceDirectoryName.Length + 1);
+                string entryName = filePath.Substring(sourceDirectoryName.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar);
                 var entry = archive.CreateEntry(entryName);
 
                 using (FileStream fs = File.OpenRead(filePath))
