@@ -721,11 +721,10 @@ namespace DALMELIO.Infrastructure.Utilities
                                 foreach (var file in pngFiles)
                                 {
                                     // The key is the bare file name, so "Icons/Gauge.png" is
-                                    // stored under "Gauge". Dictionary.Add throws on a second file
-                                    // with the same name from another plug-in folder, and that
-                                    // aborts the set-up.
+                                    // stored under "Gauge". A second file with the same name from
+                                    // another plug-in folder replaces the earlier entry.
                                     string filename = Path.GetFileNameWithoutExtension(Path.GetFileName(file));
-                                    _externalPluginIconsPath.Add(filename, file);
+                                    _externalPluginIconsPath[filename] = file;
                                 }
                             }
                         }
