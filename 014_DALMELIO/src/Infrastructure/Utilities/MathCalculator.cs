@@ -395,7 +395,7 @@ namespace DALMELIO.Infrastructure.Utilities
                 {
                     // Accepts forms like "5", "5.", ".5" and "2.25". There is no sign, because
                     // unary minus handles it, and no exponent, so "1e3" stops before the 'e'.
-                    var match = Regex.Match(text.Substring(pos), @"(\d+\.?\d*|\d*\.?\d+)");
+                    var match = Regex.Match(text.Substring(pos), @"^(\d+\.?\d*|\d*\.?\d+)");
                     if (match.Success)
                     {
                         pos += match.Length;
@@ -439,6 +439,7 @@ namespace DALMELIO.Infrastructure.Utilities
                                 {
                                     var paramString = text.Substring(found + 1, i - found - 1);
                                     pos = i + 1;
+                                    SkipWhiteSpace();
                                     return new Function(name, paramString);
                                 }
                             }
