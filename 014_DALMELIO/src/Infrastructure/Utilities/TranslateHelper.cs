@@ -95,13 +95,12 @@ namespace DALMELIO.Infrastructure.Utilities
             foreach (var iFolder in LanguagesFoldersExternalPlugin)
             {
                 string fullPath = Path.Combine(iFolder, languageName + ".xml");
-                // The fallback reassigns languageName, so once one folder lacks the file, every
-                // later folder also gets English. For example, with folders A and B where A has no
-                // German.xml, both A and B yield English.xml.
+                // A folder that lacks the file falls back to English for that folder only. For
+                // example, with folders A and B where A has no German.xml, A yields English.xml
+                // and B yields German.xml.
                 if (!VPFile.Exists(fullPath))
                 {
-                    languageName = EnglishName;
-                    fullPath = Path.Combine(iFolder, languageName + ".xml");
+                    fullPath = Path.Combine(iFolder, EnglishName + ".xml");
                 }
                 localeFileFullPathList.Add(fullPath);
             }
@@ -178,10 +177,8 @@ namespace DALMELIO.Infrastructure.Utilities
                 {
                     if (!String.IsNullOrEmpty(pair.Key) && !String.IsNullOrEmpty(pair.Value))
                     {
-                        // Mapping keys are lower-cased, but Initialize(TranslateCondition) looks
-                        // them up with the language name as given. A mixed-case name such as
-                        // "German" therefore finds no match unless that dictionary was given
-                        // lower-case names.
+                        // Mapping keys are lower-cased, and Initialize(TranslateCondition) looks
+                        // them up lower-cased too, so the match ignores case.
                         BilingualMapping[pair.Key.ToLower()] = pair.Value;
                     }
                 }
@@ -564,7 +561,7 @@ namespace DALMELIO.Infrastructure.Utilities
 
 
             string bilingual;
-            if (BilingualMapping.TryGetValue(languageName, out bilingual))
+            if (BilingualMapping.TryGetValue(languageName.ToLower(), out bilingual))
             {
                 if (!string.IsNullOrEmpty(bilingual) && !string.Equals(languageName, bilingual))
                 {
