@@ -57,9 +57,9 @@ namespace DALMELIO.Infrastructure.Utilities
             int i = 0;
             while (VPFile.Exists(path))
             {
-                // suffixPattern is appended to the base name before formatting, so any braces in
-                // the base name are also read as format items.
-                path = Path.Combine(directory, string.Format(baseName + suffixPattern, i++) + ext);
+                // Only suffixPattern is formatted, so any braces in the base name are kept as they
+                // are.
+                path = Path.Combine(directory, baseName + string.Format(suffixPattern, i++) + ext);
             }
 
             return path;
