@@ -198,6 +198,10 @@ namespace DALMELIO.Infrastructure.ViewModels.RedefineViewModels
             _isUpdatingItems = true;
             RaisePropertyChanged(() => Items);
             RaisePropertyChanged(() => ItemSource);
+            RaisePropertyChanged(() => SelectedIndex);
+            RaisePropertyChanged(() => SelectedItem);
+            RaisePropertyChanged(() => SelectedValue);
+            RaisePropertyChanged(() => Display);
             OnItemsUpdated(EventArgs.Empty);
             _isUpdatingItems = false;
         }
@@ -213,6 +217,10 @@ namespace DALMELIO.Infrastructure.ViewModels.RedefineViewModels
             _isUpdatingItems = true;
             RaisePropertyChanged(() => Items);
             RaisePropertyChanged(() => ItemSource);
+            RaisePropertyChanged(() => SelectedIndex);
+            RaisePropertyChanged(() => SelectedItem);
+            RaisePropertyChanged(() => SelectedValue);
+            RaisePropertyChanged(() => Display);
             OnItemsUpdated(EventArgs.Empty);
             _isUpdatingItems = false;
         }
