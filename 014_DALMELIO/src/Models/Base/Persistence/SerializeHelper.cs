@@ -176,7 +176,7 @@ namespace DALMELIO.Models.Base.Persistence
             if (!string.IsNullOrEmpty(typeValue))
             {
                 double result;
-                if (!double.TryParse(typeValue, out result))
+                if (!double.TryParse(typeValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                     result = defaultValue;
                 return result;
             }
@@ -202,7 +202,7 @@ namespace DALMELIO.Models.Base.Persistence
             if (!string.IsNullOrEmpty(typeValue))
             {
                 float result;
-                if (!float.TryParse(typeValue, out result))
+                if (!float.TryParse(typeValue, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out result))
                     result = defaultValue;
                 return result;
             }
