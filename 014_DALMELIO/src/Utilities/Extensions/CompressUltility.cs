@@ -64,12 +64,12 @@ namespace DALMELIO.Utilities.Extensions
                         if (path != null && !string.IsNullOrEmpty(fileName))
                         {
                             // Rewrites the entry directory relative to innerPath. For example,
-                            // innerPath "data\" and entry "data/sub/a.txt" give "sub", while
-                            // "other/a.txt" gives "../other" and is skipped below.
+                            // innerPath "data\" and entry "data/sub/a.txt" give "sub/", while
+                            // "other/a.txt" gives "../other/" and is skipped below.
                             if (innerPath != null)
                             {
                                 Uri absoluteUri = new Uri(Path.Combine(outputDirectory.FullName, innerPath));
-                                Uri absolutepath = new Uri(Path.Combine(outputDirectory.FullName, path));
+                                Uri absolutepath = new Uri(Path.Combine(outputDirectory.FullName, path) + Path.DirectorySeparatorChar);
 
                                 path = Uri.UnescapeDataString(absoluteUri.MakeRelativeUri(absolutepath).ToString());
                             }
