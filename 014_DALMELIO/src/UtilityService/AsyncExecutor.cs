@@ -126,6 +126,7 @@ namespace UtilityService
         public void ExecuteAction(int timeout)
         {
             _waitEvent.Reset();
+            _ended = false;
             _executeThread = ThreadManager.Create(_actionName, ExecuteProc);
             if (!_waitEvent.WaitOne(timeout))
             {
