@@ -286,11 +286,11 @@ namespace ELLEVEL
                         CogTransform2DLinear from2dTransform;
                         // The result coordinates are taken to be in the circle's selected space.
                         // They are mapped from that space into root space "#" and the marker is
-                        // placed in "@". The cast yields null if the transform is not linear, and
+                        // placed in "#". The cast yields null if the transform is not linear, and
                         // MapPoint would then throw.
                         from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName) as CogTransform2DLinear;
                         from2dTransform.MapPoint(_Result.MinX, _Result.MinY, out x, out y);
-                        point.SelectedSpaceName = "@";
+                        point.SelectedSpaceName = "#";
                         point.Color = CogColorConstants.Yellow;
                         point.SizeInScreenPixels = 16;
                         point.X = x;
@@ -311,7 +311,7 @@ namespace ELLEVEL
                         CogTransform2DLinear from2dTransform;
                         from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName) as CogTransform2DLinear;
                         from2dTransform.MapPoint(_Result.MaxX, _Result.MaxY, out x, out y);
-                        point.SelectedSpaceName = "@";
+                        point.SelectedSpaceName = "#";
                         point.Color = CogColorConstants.Green;
                         point.SizeInScreenPixels = 16;
                         point.X = x;
