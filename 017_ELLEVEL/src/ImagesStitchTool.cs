@@ -1424,7 +1424,7 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 18) > 0 && _calibTools[1] != null && _calibTools[1].Calibration.CalibrationImage != null)
             {
-                string name = nameof(CogCalibCheckerboardTool);
+                string name = nameof(CogCalibCheckerboardTool) + "2";
                 CogRecord CalibToolImageRecord2 = new CogRecord(
                     name,
                     typeof(ICogImage),
@@ -1469,7 +1469,7 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 21) > 0 && _calibTools[4] != null && _calibTools[4].Calibration.CalibrationImage != null)
             {
-                string name2 = nameof(CogCalibCheckerboardTool);
+                string name2 = nameof(CogCalibCheckerboardTool) + "5";
                 CogRecord CalibToolImageRecord5 = new CogRecord(
                     name2,
                     typeof(ICogImage),
@@ -1484,7 +1484,7 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 22) > 0 && _calibTools[5] != null && _calibTools[5].Calibration.CalibrationImage != null)
             {
-                string cogTypeName = typeof(CogCalibCheckerboardTool).Name;
+                string cogTypeName = typeof(CogCalibCheckerboardTool).Name + "(6)";
                 CogRecord CalibToolImageRecord6 = new CogRecord(
                     cogTypeName,
                     typeof(ICogImage),
@@ -1529,7 +1529,7 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 25) > 0 && _calibTools[8] != null && _calibTools[8].Calibration.CalibrationImage != null)
             {
-                string name4 = nameof(CogCalibCheckerboardTool);
+                string name4 = nameof(CogCalibCheckerboardTool) + "9";
                 CogRecord CalibToolImageRecord9 = new CogRecord(
                     name4,
                     typeof(ICogImage),
