@@ -772,8 +772,13 @@ namespace DALMELIO.Services.Specific.SolutionManager
         public string PreOpenGlueWizardTemplateProject(IGlueWizardConfig glueWizardConfig)
         {
             // FirstOrDefault can return null when no template matches the configuration, and
-            // template is used below without a check.
+            // then an empty path is returned.
             var template = _glueWizardTemplates.FirstOrDefault(p => p.Compare(glueWizardConfig));
+            if (template == null)
+            {
+                Logger.WriteLineError("PreOpenGlueWizardTemplateProject: no matching glue wizard template.");
+                return string.Empty;
+            }
             var newZalnovioPath = InnerCopyProjectToTemp(template, template.Name);
             var zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
             // Only PreLoad runs here; the full Load happens later in
