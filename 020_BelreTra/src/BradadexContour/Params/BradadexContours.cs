@@ -216,10 +216,9 @@ namespace BelreTra.BradadexContour.Params
                 area[i] = area_f[i];
                 row[i] = row_f[i];
                 column[i] = column_f[i];
-                // The string overload maps the flag the other way: 1 gives "negative" and any
-                // other value gives "positive", so the same flag can read differently in the two
-                // overloads.
-                if (pointOrder_f[i] == 1)
+                // The string overload maps the flag the same way: 0 gives "negative" and any
+                // other value gives "positive", so the same flag reads alike in both overloads.
+                if (pointOrder_f[i] == 0)
                 {
                     pointOrder[i] = "negative";
                 }
