@@ -350,9 +350,17 @@ namespace BradadexCore
             }
             else if (this is BradadexContours)
             {
-                int[] _nRegion = new int[1] { (int)index };
-
-                return (this as BradadexContours).BradadexSelectContourXld(_nRegion);
+                // Removing one contour selects all the others (indices count from 1).
+                BradadexContours contours = this as BradadexContours;
+                System.Collections.Generic.List<int> _nRegion = new System.Collections.Generic.List<int>();
+                for (int i = 1; i <= contours.nContours; i++)
+                {
+                    if (i != (int)index)
+                        _nRegion.Add(i);
+                }
+                if (_nRegion.Count == 0)
+                    return new BradadexContours();
+                return contours.BradadexSelectContourXld(_nRegion.ToArray());
             }
 
             throw (new BradadexException("Not define object class"));
