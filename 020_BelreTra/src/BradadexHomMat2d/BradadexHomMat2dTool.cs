@@ -131,13 +131,17 @@ namespace BelreTra.BradadexHomMat2d
 
         /// <summary>
         /// Same contract as bradadexAffineTransPixel. The result goes into the ptDst array the caller
-        /// passes in.
+        /// passes in, or into a new array when that one is missing or too short.
         /// </summary>
         public ErrorInfoEnum bradadexAffineTransPoint2d(BradadexHomMat homMat, BradadexPoint2D64f[] ptSrc, ref BradadexPoint2D64f[] ptDst)
         {
             if (ptSrc.Length < 1)
             {
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
+            }
+            if (ptDst == null || ptDst.Length < ptSrc.Length)
+            {
+                ptDst = new BradadexPoint2D64f[ptSrc.Length];
             }
 
             BradadexHomMatStruct homMatStruct = homMat.getHomMatStruct();
@@ -350,17 +354,17 @@ namespace BelreTra.BradadexHomMat2d
         }
 
         /// <summary>
-        /// Only pt2 is checked for emptiness, and its length is the count passed to the native
-        /// call.
+        /// Both arrays are checked for emptiness, and the shorter length is the count passed to the
+        /// native call.
         /// </summary>
         public ErrorInfoEnum bradadexVectorToHomMat2d(BradadexPoint2D64f[] pt1, BradadexPoint2D64f[] pt2, ref BradadexHomMat homMat)
         {
-            if (pt2.Length == 0)
+            if (pt1.Length == 0 || pt2.Length == 0)
             {
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
             BradadexHomMatStruct homMatStruct = homMat.getHomMatStruct();
-            int res = BradadexHomMat2dApi.bradadexVectorToHomMat2d(ref pt1[0], ref pt2[0], pt2.Length, ref homMatStruct);
+            int res = BradadexHomMat2dApi.bradadexVectorToHomMat2d(ref pt1[0], ref pt2[0], Math.Min(pt1.Length, pt2.Length), ref homMatStruct);
 
             homMat.update(homMatStruct);
 
@@ -376,7 +380,7 @@ namespace BelreTra.BradadexHomMat2d
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
             int  num= 0;
-            if (pt1.Length > pt2.Length)
+            if (pt1.Length < pt2.Length)
             {
                 num= pt1.Length;
             }
@@ -399,7 +403,7 @@ namespace BelreTra.BradadexHomMat2d
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
             int  num= 0;
-            if (pt1.Length > pt2.Length)
+            if (pt1.Length < pt2.Length)
             {
                 num= pt1.Length;
             }
@@ -422,7 +426,7 @@ namespace BelreTra.BradadexHomMat2d
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
             int  num= 0;
-            if (pt1.Length > pt2.Length)
+            if (pt1.Length < pt2.Length)
             {
                 num= pt1.Length;
             }
