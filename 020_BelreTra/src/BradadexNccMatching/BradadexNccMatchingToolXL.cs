@@ -275,6 +275,7 @@ namespace BelreTra.BradadexNccMatching
                 else
                 {
                     ret = (int)bradadexReadNccPatternParam(tempModelString);
+                    readNccPatternStr = "";
                     BradadexAPI.ErrorMessage(ret);
                 }
             }
