@@ -246,12 +246,15 @@ namespace BelreTra.BradadexPatInspect
             BradadexImageStruct minImageS = minImage.GetImageStruct();
             BradadexImageStruct maxImageS = maxImage.GetImageStruct();
             int ret = BradadexPatInspectaApi.bradadexGetThreshImagesVariationModel(handle, ref minImageS, ref maxImageS);
-            minImage.Update(minImageS);
-            maxImage.Update(maxImageS);
-            // After Update the images carry native buffers, and isDispose is set so that BradadexImage
-            // handles their release.
-            minImage.isDispose = true;
-            maxImage.isDispose = true;
+            if (ret == 0)
+            {
+                minImage.Update(minImageS);
+                maxImage.Update(maxImageS);
+                // After Update the images carry native buffers, and isDispose is set so that BradadexImage
+                // handles their release.
+                minImage.isDispose = true;
+                maxImage.isDispose = true;
+            }
             ErrorInfoEnum err = (ErrorInfoEnum)ret;
             return err;
         }
