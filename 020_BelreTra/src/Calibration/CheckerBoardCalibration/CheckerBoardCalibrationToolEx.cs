@@ -225,8 +225,6 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
                 BradadexCalibChannelParam param = new BradadexCalibChannelParam();
                 param.width = bradadexImage.Width;
                 param.height = bradadexImage.Height;
-                _Width = bradadexImage.Width;
-                _Height = bradadexImage.Height;
                 BradadexCalibConfigParam param1 = new BradadexCalibConfigParam();
                 BradadexCalibConfigParam param2 = new BradadexCalibConfigParam();
                 // The order matters. The config is read from the old handle before it is released,
@@ -236,6 +234,12 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
                 param2 = param1;
                 IntPtr tempHandle = IntPtr.Zero;
                 int hr = CalibrationApi.bradadexCalibCreate(ref tempHandle, ref param);
+                if (hr != (int)ErrorInfoEnum.BRADADEX_SYS_OK)
+                {
+                    return;
+                }
+                _Width = bradadexImage.Width;
+                _Height = bradadexImage.Height;
                 CalibrationApi.bradadexCalibSetConfig(tempHandle, ref param2);
 
                 if (!string.IsNullOrEmpty(_fileName))
@@ -248,8 +252,8 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
                 {
                     CalibrationApi.bradadexCalibInitRectifyMap(tempHandle, ref _param);
                 }
-                // The old handle is released even if the new create failed, so handle may become a
-                // zero pointer.
+                // The old handle is released only after the new create succeeded, and is then
+                // replaced by the new handle.
                 CalibrationApi.bradadexCalibRelease(ref handle);
                 handle = tempHandle;
                 if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
@@ -424,11 +428,13 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
 
             BradadexImageStruct dst = imgDst.GetImageStruct();
             IntPtr ptr = MarshalTool.MarshalStructureToPtr(dst);
+            IntPtr dstBuffer = ptr;
 
             // Native code fills dst through the pointer. The struct is read back, and imgDst is
             // marked to free its native data when it is disposed.
             int hr = CalibrationApi.bradadexCalibRemap(handle, ref src, ref ptr);
             dst = MarshalTool.MarshalPtrToStruct<BradadexImageStruct>(ptr);
+            Marshal.FreeHGlobal(dstBuffer);
             imgDst.Update(dst);
             imgDst.isDispose = true;
             // If imgSrc was not single-channel, it now wraps the converted domain image rather
