@@ -2680,7 +2680,7 @@ namespace BelreTra.Common
         /// <param name="height">扫描窗口高度</param>
         public static void BradadexOpeningRectangle1(BradadexObject region, out BradadexObject regionOpening, BradadexTuple width, BradadexTuple height)
         {
-            regionOpening = ((BradadexRegions)region).BradadexDilationRectangle1((int)width, (int)height);
+            regionOpening = ((BradadexRegions)region).BradadexOpeningRectangle1((int)width, (int)height);
         }
 
         /// <summary>
