@@ -155,6 +155,7 @@ namespace BelreTra.Common
             ms.Flush();
             // A Bitmap loaded from a stream needs that stream kept open for its lifetime, so ms is
             // not disposed here.
+            retBitmap.Dispose();
             retBitmap = new Bitmap(ms);
             
             return retBitmap;
@@ -211,11 +212,19 @@ namespace BelreTra.Common
             }
             // This stride expression equals newwidth; this constructor reads pixels from bmp4
             // rather than copying them.
-            Bitmap img = new Bitmap(originalWidth, originalHeight, ((originalWidth * 3) + 3) / 4 * 4, PixelFormat.Format24bppRgb, Marshal.UnsafeAddrOfPinnedArrayElement(bmp4, 0));
-            // Clone copies the pixels into memory owned by the new bitmap, so the returned image
-            // does not refer to bmp4.
-            img = (Bitmap)img.Clone();
-            return img;
+            GCHandle bmp4Handle = GCHandle.Alloc(bmp4, GCHandleType.Pinned);
+            try
+            {
+                Bitmap img = new Bitmap(originalWidth, originalHeight, ((originalWidth * 3) + 3) / 4 * 4, PixelFormat.Format24bppRgb, bmp4Handle.AddrOfPinnedObject());
+                // Clone copies the pixels into memory owned by the new bitmap, so the returned image
+                // does not refer to bmp4.
+                img = (Bitmap)img.Clone();
+                return img;
+            }
+            finally
+            {
+                bmp4Handle.Free();
+            }
         }
 
 
@@ -439,16 +448,23 @@ namespace BelreTra.Common
 
                 // Only channel 3 and channel 1 trigger a format conversion; other values keep the
                 // bitmap as it is.
+                Bitmap converted = null;
                 if (channel == 3)//目标通道是3才进行通道转换
                 {
-                    bmp = CloneToBmp24(bmp);
+                    bmp = converted = CloneToBmp24(bmp);
                 }
 
                 if (channel == 1)
                 {
-                    bmp = bmp.Clone(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
+                    if (bmp.PixelFormat == PixelFormat.Format24bppRgb || bmp.PixelFormat == PixelFormat.Format32bppArgb)
+                    {
+                        bradadexImage = GetBradadexImage(bmp, 1);
+                        return;
+                    }
+                    bmp = converted = bmp.Clone(new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), System.Drawing.Imaging.PixelFormat.Format8bppIndexed);
                 }
 
+                using (converted)
                 using (System.IO.MemoryStream ms = new MemoryStream())
                 {
                     bmp.Save(ms, ImageFormat.Bmp);
