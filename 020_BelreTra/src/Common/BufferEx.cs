@@ -50,7 +50,7 @@ namespace BelreTra.Common
         [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static unsafe void _Memmove(byte* dest, byte* src, uint len) {
-            __Memmove(dest, src, len);
+            Buffer.MemoryCopy(src, dest, len, len);
         }
 
         [SecurityCritical]
