@@ -173,7 +173,7 @@ namespace BelreTra.Common
         }
         public static IntPtr MarshalStructArrayToPtr(char[] _struct, int count)
         {
-            IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(_struct[0]) * count);
+            IntPtr ptr = Marshal.AllocHGlobal(sizeof(char) * count);
             Marshal.Copy(_struct, 0, ptr, count);
             return ptr;
         }
