@@ -672,11 +672,11 @@ namespace BelreTra.Common.Params
             BradadexPoint2D64f[] pPoint2DIn = new BradadexPoint2D64f[1];
             BradadexPoint2D64f[] pPoint2DOut = new BradadexPoint2D64f[1];
             
-            pPoint2DIn[0].x = px;
-            pPoint2DIn[0].y = py;
+            pPoint2DIn[0].x = py;
+            pPoint2DIn[0].y = px;
             
-            pPoint2DOut[0].x = qx;
-            pPoint2DOut[0].y = qy;
+            pPoint2DOut[0].x = qy;
+            pPoint2DOut[0].y = qx;
 
             // The native call fills a fresh identity matrix, and this instance is not used as
             // input.
@@ -731,10 +731,10 @@ namespace BelreTra.Common.Params
         {
             BradadexPoint2D64f[] pPoint2DIn = new BradadexPoint2D64f[1];
             BradadexPoint2D64f[] pPoint2DOut = new BradadexPoint2D64f[1];
-            pPoint2DIn[0].x = px;
-            pPoint2DIn[0].y = py;
-            pPoint2DOut[0].x = qx;
-            pPoint2DOut[0].y = qy;
+            pPoint2DIn[0].x = py;
+            pPoint2DIn[0].y = px;
+            pPoint2DOut[0].x = qy;
+            pPoint2DOut[0].y = qx;
 
             // The rigid estimate goes into a new matrix; this instance stays unchanged.
             BradadexHomMat nHomMat2D = new BradadexHomMat();
@@ -759,10 +759,10 @@ namespace BelreTra.Common.Params
             BradadexPoint2D64f[] pPoint2DOut = new BradadexPoint2D64f[px.Length];
             for (int i = 0; i < px.Length; i++)
             {
-                pPoint2DIn[i].x = px[i];
-                pPoint2DIn[i].y = py[i];
-                pPoint2DOut[i].x = qx[i];
-                pPoint2DOut[i].y = qy[i];
+                pPoint2DIn[i].x = py[i];
+                pPoint2DIn[i].y = px[i];
+                pPoint2DOut[i].x = qy[i];
+                pPoint2DOut[i].y = qx[i];
             }
 
             BradadexHomMat nHomMat2D = new BradadexHomMat();
@@ -784,10 +784,10 @@ namespace BelreTra.Common.Params
         {
             BradadexPoint2D64f[] pPoint2DIn = new BradadexPoint2D64f[1];
             BradadexPoint2D64f[] pPoint2DOut = new BradadexPoint2D64f[1];
-            pPoint2DIn[0].x = px;
-            pPoint2DIn[0].y = py;
-            pPoint2DOut[0].x = qx;
-            pPoint2DOut[0].y = qy;
+            pPoint2DIn[0].x = py;
+            pPoint2DIn[0].y = px;
+            pPoint2DOut[0].x = qy;
+            pPoint2DOut[0].y = qx;
 
             // The similarity estimate goes into a new matrix; this instance stays unchanged.
             BradadexHomMat nHomMat2D = new BradadexHomMat();
@@ -812,10 +812,10 @@ namespace BelreTra.Common.Params
             BradadexPoint2D64f[] pPoint2DOut = new BradadexPoint2D64f[px.Length];
             for (int i = 0; i < px.Length; i++)
             {
-                pPoint2DIn[i].x = px[i];
-                pPoint2DIn[i].y = py[i];
-                pPoint2DOut[i].x = qx[i];
-                pPoint2DOut[i].y = qy[i];
+                pPoint2DIn[i].x = py[i];
+                pPoint2DIn[i].y = px[i];
+                pPoint2DOut[i].x = qy[i];
+                pPoint2DOut[i].y = qx[i];
             }
 
             BradadexHomMat nHomMat2D = new BradadexHomMat();
