@@ -101,6 +101,7 @@ namespace BelreTra.Common.Params
             // Reads back srcImg because the native call takes it by ref and may rewrite it.
             // Skipping this step would leave stale pointers in the managed fields.
             Update(srcImg);
+            img.ResetImage(img);
             img.Update(dstImg);
             // The error is checked only after both images are updated. The native results are
             // therefore already recorded in the managed fields even when ErrorMessage reports a
@@ -121,6 +122,7 @@ namespace BelreTra.Common.Params
             int curErr = ToolInterfaceApi.bradadexCreateEmptyImage(ref dstImg);
             curErr = RegionApi.bradadexFullDomain(ref srcImg, ref dstImg);
             Update(srcImg);
+            img.ResetImage(img);
             img.Update(dstImg);
             BradadexAPI.ErrorMessage(curErr);
             return img;
@@ -148,6 +150,7 @@ namespace BelreTra.Common.Params
             int curErr = ToolInterfaceApi.bradadexCreateEmptyImage(ref dstImg);
             curErr = RegionApi.bradadexRectangle1Domain(ref srcImg, ref dstImg, row1, column1, row2, column2);
             Update(srcImg);
+            img.ResetImage(img);
             img.Update(dstImg);
             BradadexAPI.ErrorMessage(curErr);
             return img;
@@ -1445,6 +1448,7 @@ namespace BelreTra.Common.Params
             errorInfo = ToolInterfaceApi.bradadexAccessChannel(ref imgThis, ref imgStruct, channel);
 
             BradadexAPI.ErrorMessage(errorInfo);
+            imgAccess.ResetImage(imgAccess);
             imgAccess.Update(imgStruct);
             return imgAccess;
         }
@@ -1702,10 +1706,13 @@ namespace BelreTra.Common.Params
             BradadexAPI.ErrorMessage(curErr);
 
             BradadexImage imageBlueOutput = new BradadexImage();
+            imageBlueOutput.ResetImage(imageBlueOutput);
             imageBlueOutput.Update(outputStruct1);
             imageGreen = new BradadexImage();
+            imageGreen.ResetImage(imageGreen);
             imageGreen.Update(outputStruct2);
             imageBlue = new BradadexImage();
+            imageBlue.ResetImage(imageBlue);
             imageBlue.Update(outputStruct3);
 
             return imageBlueOutput;
