@@ -208,9 +208,9 @@ namespace BelreTra.MeasureTool.BradadexXldContour
             }
             else
             {
-                // Unlike the other generators, this one marshals the whole list through
-                // MarshalStructureToPtr instead of passing the array together with nContour.
-                tmpXldContour.contour = MarshalTool.MarshalStructureToPtr(xldContourEx.contour);
+                // Like the other generators, this one passes the list as an array together
+                // with nContour.
+                tmpXldContour.contour = MarshalTool.MarshalStructArrayToPtr<XldContour>(xldContourEx.contour.ToArray(), xldContourEx.nContour);
             }
             
             int errorinfo = BradadexXldContourApi.bradadexGenCircleXldContour(ref tmpXldContour, cx, cy, radius);
