@@ -167,6 +167,9 @@ namespace BelreTra.OCR
 
         private List<IntPtr> cacheIntPtrs = new List<IntPtr>();
 
+        private IntPtr _recModelCopy = IntPtr.Zero;
+        private IntPtr _detModelCopy = IntPtr.Zero;
+
         /// <summary>
         /// 当roi的size变大，需要重建句柄
         /// </summary>
@@ -210,14 +213,22 @@ namespace BelreTra.OCR
                 }
             }
 
-            // Order matters: create the new handle, apply the copied config, then free the copies
-            // and finally release the old handle.
+            // Order matters: create the new handle, apply the copied config, then release the old
+            // handle and finally free the copies the old handle used.
             this.bradadexOCRCreate(ref Param);
             this.bradadexOCRSetConfig(ref cfgParam);
 
-            OCRApi.bradadexOCRFreeModel(ref recmodel);
-            OCRApi.bradadexOCRFreeModel(ref detmodel);
             OCRApi.bradadexOCRRelease(ref old);
+            if (recmodel != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(_recModelCopy);
+                _recModelCopy = recmodel;
+            }
+            if (detmodel != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(_detModelCopy);
+                _detModelCopy = detmodel;
+            }
         }
 
         string readOcrPatternStr = "";
@@ -453,6 +464,10 @@ namespace BelreTra.OCR
             // Release forgets tracked models but does not free them; model handles from
             // bradadexOCRReadModel stay the caller's to free.
             _ModelDic.Clear();
+            Marshal.FreeHGlobal(_recModelCopy);
+            _recModelCopy = IntPtr.Zero;
+            Marshal.FreeHGlobal(_detModelCopy);
+            _detModelCopy = IntPtr.Zero;
             _IsDisposed = true;
             handle = IntPtr.Zero;
             return enumResult;
