@@ -174,8 +174,8 @@ namespace BelreTra.OCR
                 // model copies, then release the old handle.
                 this.bradadexOCRCreate(ref param);
                 this.bradadexOCRSetConfig(ref cfgParam);
-                OCRApi.bradadexOCRFreeModel(ref originalModelrec);
-                OCRApi.bradadexOCRFreeModel(ref originalModelDet);
+                Marshal.FreeHGlobal(originalModelrec);
+                Marshal.FreeHGlobal(originalModelDet);
                 OCRApi.bradadexOCRRelease(ref orghandle);
 
             }          
@@ -442,14 +442,14 @@ namespace BelreTra.OCR
                 // number of non-empty ROIs.
                 if ((bradadexGraphROI[i].graph.lx != 0 && bradadexGraphROI[i].graph.ly != 0))
                 {
-                    baseInfo[i] = graph;
+                    baseInfo[count] = graph;
                     cacheIntPtrs.Add(graph.graph);
                     count += 1;
                 }
             }
             bradadexRestRect = new BradadexOCRGraphBaseEx[count];
             int nRet = 0;
-            for (int i = 0; i < baseInfo.Length; i++)
+            for (int i = 0; i < count; i++)
             {
                 IntPtr ptr = MarshalTool.MarshalStructureToPtr(baseInfo[i]);
                 BradadexOCRGraphBase resetBase = new BradadexOCRGraphBase();
