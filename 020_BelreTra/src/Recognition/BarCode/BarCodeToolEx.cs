@@ -222,17 +222,23 @@ namespace BelreTra.Recognition.BarCode
                 if (height > _height || width > _width)
                 {
                     BradadexBcChannelParam barCode_param = new BradadexBcChannelParam();
-                    _height = height;
-                    _width = width;
                     barCode_param.imgHeight = height;
                     barCode_param.imgWidth = width;
                     //下面是记录原始参数
                     BradadexBcConfigParam bcConfigResult = new BradadexBcConfigParam();
                     bradadexBcGetConfig(ref bcConfigResult);
                     IntPtr hClrRef1 = handle;
-                    bradadexBcCreate(ref barCode_param);
-                    bradadexBcSetConfig(ref bcConfigResult);
-                    BarCodeApi.bradadexBcRelease(ref hClrRef1);
+                    if (bradadexBcCreate(ref barCode_param) == ErrorInfoEnum.BRADADEX_SYS_OK)
+                    {
+                        _height = height;
+                        _width = width;
+                        bradadexBcSetConfig(ref bcConfigResult);
+                        BarCodeApi.bradadexBcRelease(ref hClrRef1);
+                    }
+                    else
+                    {
+                        handle = hClrRef1;
+                    }
                 }
                 // Process always uses the current handle, which may have just been replaced above.
                 int errorCode = BarCodeApi.bradadexBcProcess(handle, ref param, ref resulBc);
