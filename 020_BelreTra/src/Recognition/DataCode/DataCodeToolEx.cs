@@ -228,7 +228,13 @@ namespace BelreTra.Recognition.DataCode
                 bradadexDcGetConfig(ref configParam);
 
                 IntPtr oldHandle = handle;
-                bradadexDcCreate(ref channelParam);
+                ErrorInfoEnum createResult = bradadexDcCreate(ref channelParam);
+                if ((int)createResult != 0)
+                {
+                    handle = oldHandle;
+                    RegionApi.bradadexClearRegion(ref domain);
+                    return createResult;
+                }
                 bradadexDcSetConfig(ref configParam);
                 DataCodeApi.bradadexDcRelease(ref oldHandle);
 
@@ -299,6 +305,8 @@ namespace BelreTra.Recognition.DataCode
             ErrorInfoEnum result = (ErrorInfoEnum)err;
 
             //转换识别结果
+            resultEx.nDataCode = 0;
+            resultEx.pDataCode = new List<BradadexDcCodeInfoEx>();
             if (err == 0 && processResult.nDataCode > 0)
             {
                 resultEx.nDataCode = processResult.nDataCode;
