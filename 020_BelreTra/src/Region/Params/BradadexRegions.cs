@@ -1505,7 +1505,7 @@ namespace BelreTra.Region.Params
             PSI2 = new double[0];
             PSI3 = new double[0];
             PSI4 = new double[0];
-            ErrorInfoEnum result = tool.bradadexMomentsRegion3rd(this, ref PSI1, ref PSI2, ref PSI3, ref PSI4);
+            ErrorInfoEnum result = tool.bradadexMomentsRegionCentral(this, ref PSI1, ref PSI2, ref PSI3, ref PSI4);
             BradadexAPI.ErrorMessage(result);
             return PSI1;
         }
