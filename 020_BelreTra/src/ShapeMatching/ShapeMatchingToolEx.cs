@@ -497,6 +497,7 @@ namespace BelreTra.ShapeMatching
                 IntPtr temp = handle;
                 int a = ShapeMatchingApi.bradadexAlignCreate(ref handle, ref alignChannelParam);
                 ShapeMatchingApi.bradadexAlignRelease(ref temp);
+                _LastfilePath = null;
                 if (a == 0)
                 {
                     _IsDisposed = false;
