@@ -179,14 +179,23 @@ namespace BelreTra.ShapeMatching
                     pamEx.maskRoi.mask = new BradadexMask();
                     pamEx.image = proparam.image;
 
-                    rect.x = proparam.roi.rect[0].x;
-                    rect.y = proparam.roi.rect[0].y;
+                    int needHandleSize = 0;
+                    int maxIndex = GetMaxRoiIndex(proparam.roi, ref needHandleSize);
+                    rect.x = proparam.roi.rect[maxIndex].x;
+                    rect.y = proparam.roi.rect[maxIndex].y;
                     // This rect is used only to decide whether the handle must grow. It is not
                     // passed to the native call.
-                    rect.width = proparam.roi.rect[0].width + ex * 4;
-                    rect.height = proparam.roi.rect[0].height + ex * 4;
+                    rect.width = proparam.roi.rect[maxIndex].width + ex * 4;
+                    rect.height = proparam.roi.rect[maxIndex].height + ex * 4;
                 }
 
+            }
+            else
+            {
+                pamEx.image = proparam.image;
+                pamEx.maskRoi = new BradadexMaskRoiEx();
+                pamEx.maskRoi.roi = new BradadexRoi();
+                pamEx.maskRoi.mask = new BradadexMask();
             }
             pamEx.mode = proparam.mode;
             pamEx.xldContour = proparam.xldContour;
@@ -430,21 +439,13 @@ namespace BelreTra.ShapeMatching
             lastImageChanel = image.channel;
             lastImageType = image.dataType;
             // Unlike the other paths, this compares each dimension separately. The handle is
-            // recreated without carrying over its config or model.
+            // recreated through RestHandle, which carries over its config and model.
             if (image.Height > this._roiHeight || image.Width > this._roiWidth)
             {
                 var param = new BradadexAlignChannelParam();
                 param.width = image.Width;
                 param.height = image.Height;
-                this._roiWidth = image.Width;
-                this._roiHeight = image.Height;
-                IntPtr oldHandle = handle;
-                int value2 = ShapeMatchingApi.bradadexAlignCreate(ref handle, ref param);
-                ShapeMatchingApi.bradadexAlignRelease(ref oldHandle);
-                if (value2 == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
-                {
-                    this._IsDisposed = false;
-                }
+                RestHandle(BradadexAlignProcessMode.BRADADEX_ALIGN_MATCH_MODEL, param);
             }
             int value = (int)ErrorInfoEnum.BRADADEX_SYS_OK;
             // An empty mask (equal to a default BradadexImage) falls back to the image itself.
