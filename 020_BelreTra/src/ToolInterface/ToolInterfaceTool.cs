@@ -815,6 +815,7 @@ namespace BelreTra.ToolInterface
 			// caller's value. size is filled through its ref.
 			IntPtr ptBaseLine = new IntPtr (baseLine);
 			int errorCode = ToolInterfaceApi.bradadexGetTextRectSize (text, fontFace, fontScale, thickness,ref ptBaseLine, ref size);
+			baseLine = (Int32)ptBaseLine;
 			return (ErrorInfoEnum)errorCode;
 		}
 		/// <summary>
