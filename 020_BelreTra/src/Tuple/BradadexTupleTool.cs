@@ -338,9 +338,13 @@ namespace BelreTra.Tuple
                 ptr[i] = strPtr;
             }
             // With length 0, ptr[0] throws IndexOutOfRangeException, so an empty string tuple
-            // cannot be built here. The unmanaged strings from StringToHGlobalAnsi are not freed
-            // in this method.
+            // cannot be built here. The unmanaged strings from StringToHGlobalAnsi are freed
+            // after the call.
             int status = BradadexTupleApi.bradadexTupleGenFromArrayString(length, ref ptr[0], ref tuple);
+            for (int i = 0; i < length; i++)
+            {
+                Marshal.FreeHGlobal(ptr[i]);
+            }
             return (ErrorInfoEnum)status;
         }
 
