@@ -532,6 +532,10 @@ namespace BelreTra.WindowsControls.WindowsClasss
                 else
                 {
                     int erro = BradadexWindowsApi.bradadexSetPart(this.windowHandle, row1, col1, row2, col2);
+                    _setPartRow1 = (int)row1;
+                    _setPartColumn1 = (int)col1;
+                    _setPartRow2 = (int)row2;
+                    _setPartColumn2 = (int)col2;
                 }
             }));
         }
