@@ -252,7 +252,7 @@ namespace DALMELIO.CognexExt
             List<ICogGraphic> graphics = new List<ICogGraphic>();
             // A tool that was never given an input image has no results to draw, so an empty list
             // is returned.
-            if (blobTool == null || blobTool.InputImage == null)
+            if (blobTool == null || blobTool.InputImage == null || blobTool.Results == null)
             {
                 return graphics;
             }
@@ -300,7 +300,7 @@ namespace DALMELIO.CognexExt
         {
             var caliperTool = tool as CogCaliperTool;
             List<ICogGraphic> graphics = new List<ICogGraphic>();
-            if (caliperTool == null || caliperTool.InputImage == null)
+            if (caliperTool == null || caliperTool.InputImage == null || caliperTool.Results == null)
             {
                 return graphics;
             }
@@ -337,7 +337,7 @@ namespace DALMELIO.CognexExt
         {
             var pmTool = tool as CogPMAlignTool;
             List<ICogGraphic> graphics = new List<ICogGraphic>();
-            if (pmTool == null || pmTool.InputImage == null)
+            if (pmTool == null || pmTool.InputImage == null || pmTool.Results == null)
             {
                 return graphics;
             }
