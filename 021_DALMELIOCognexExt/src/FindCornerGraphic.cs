@@ -29,14 +29,14 @@ namespace DALMELIO.CognexExt
             // when that line was not found.
             if ((total & (int)CogFindCornerLastRunRecordConstants.ToolXYType) > 0)
             {
-                CogLineSegment segment = results.LineResultsA.GetLineSegment();
+                CogLineSegment segment = results.LineResultsA?.GetLineSegment();
                 if (segment != null)
                 {
                     segment.Color = CogColorConstants.Green;
                     graphics.Add(segment);
                 }
 
-                segment = results.LineResultsB.GetLineSegment();
+                segment = results.LineResultsB?.GetLineSegment();
                 if (segment != null)
                 {
                     segment.Color = CogColorConstants.Green;
@@ -48,14 +48,14 @@ namespace DALMELIO.CognexExt
             // both forms.
             if ((total & (int)CogFindCornerLastRunRecordConstants.ToolRTheta) > 0)
             {
-                CogLine line = results.LineResultsA.GetLine();
+                CogLine line = results.LineResultsA?.GetLine();
                 if (line != null)
                 {
                     line.Color = CogColorConstants.Green;
                     graphics.Add(line);
                 }
 
-                line = results.LineResultsB.GetLine();
+                line = results.LineResultsB?.GetLine();
                 if (line != null)
                 {
                     line.Color = CogColorConstants.Green;
