@@ -23,6 +23,8 @@ namespace DALMELIO.CognexExt
                 return lines;
 
             CogFindLineResults results = findLine.Results;
+            if (results == null)
+                return lines;
 
             int total = TotalFlag;
 
