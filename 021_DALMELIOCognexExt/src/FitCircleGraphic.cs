@@ -24,7 +24,7 @@ namespace DALMELIO.CognexExt
             int total = TotalFlag;
 
             // A zero mask skips drawing entirely rather than asking the result for no graphics.
-            if (total != 0)
+            if (total != 0 && result != null)
             {
                 // The combined selection is cast directly to the graphic flag type, so each key's
                 // value must equal a graphic flag bit.
