@@ -24,7 +24,7 @@ namespace DALMELIO.CognexExt
             int total = TotalFlag;
 
             // A zero mask skips drawing entirely.
-            if (total != 0)
+            if (total != 0 && result != null)
             {
                 foreach (ICogGraphic g in result.CreateResultGraphics((CogFitLineResultGraphicConstants)total))
                     graphics.Add(g);
