@@ -135,13 +135,13 @@ namespace DALMELIO.CognexExt
                 else if (bm.PixelFormat == PixelFormat.Format32bppArgb)
                 {
                     // 转换到OpenCvSharp.Mat，然后保存到彩图中
-                    Mat mat = bm.ToMat();
+                    using Mat mat = bm.ToMat();
                     // A 32-bit ARGB bitmap is converted to 3-channel BGR first. The planar colour
                     // copy below only understands the 24-bit packed layout, so the alpha channel
                     // is dropped at this step.
-                    Mat dest = new Mat();
+                    using Mat dest = new Mat();
                     Cv2.CvtColor(mat, dest, ColorConversionCodes.BGRA2BGR);
-                    Bitmap newBitmap = dest.ToBitmap();
+                    using Bitmap newBitmap = dest.ToBitmap();
                     _control = ICogImagePool.Rent(bm.Width, bm.Height, DALMELIO.Core.PixelFormat.RGB).Control as ICogImage;
                     CogImage24PlanarColor cogImageColor = _control as CogImage24PlanarColor;
                     BitmapToCogImage24PlanarColor(newBitmap, ref cogImageColor);
