@@ -112,13 +112,21 @@ namespace DALMELIO.CognexExt
 
         private ICogImage GetCogImage(ICogRecord cogRecord)
         {
+            if(cogRecord == null)
+            {
+                return null;
+            }
             if(cogRecord.Content is ICogImage cogImage)
             {
                 return cogImage;
             }
             foreach(ICogRecord subRecord in cogRecord.SubRecords)
             {
-                return GetCogImage(subRecord);
+                ICogImage subImage = GetCogImage(subRecord);
+                if(subImage != null)
+                {
+                    return subImage;
+                }
             }
             return null;
         }
@@ -322,7 +330,7 @@ namespace DALMELIO.CognexExt
             graphics.Add(vpRectAffine);
             if(rect.Children != null && rect.Children.Count > 0)
             {
-                foreach (CogGraphicLabel child in rect.Children)
+                foreach (CogGraphicLabel child in rect.Children.OfType<CogGraphicLabel>())
                 {
                     VPLabel vpLabel = new VPLabel(child.X, child.Y, child.Rotation * 180 / Math.PI, child.Text);
                     switch (child.Alignment)
