@@ -114,7 +114,7 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
             }
         }
 
-        OutputItems.SetValueByName("Image", output.Control as ICogImage);
+        OutputItems.SetValueByName("Image", output?.Control as ICogImage);
         OutputItems.SetValueByName("FilePath", path);
         OutputItems.SetValueByName("Info", info);
         OutputItems.SetValueByName("IDBComment", idbCommment);
