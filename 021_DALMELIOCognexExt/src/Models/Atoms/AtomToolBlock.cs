@@ -719,7 +719,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             else if (tool is CogCalibNPointToNPointTool ccnt)
                 return ccnt.OutputImage;
             else if (tool is CogFixtureNPointToNPointTool cfnt)
-                return cfnt.Result.OutputImage;
+                return cfnt.Result?.OutputImage;
             else if (tool is CogImageFileTool cift)
                 return cift.OutputImage;
             else if (tool is CogAcqFifoTool caft)
@@ -743,7 +743,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             else if (tool is CogPolarUnwrapTool cput)
                 return cput.OutputImage;
             else if (tool is CogSobelEdgeTool cset)
-                return cset.Result.FinalMagnitudeImage;
+                return cset.Result?.FinalMagnitudeImage;
             else
                 return null;
         }
@@ -856,7 +856,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
             {
                 CogToolBlockTerminal terminal = _setting.ToolBlockData.ToolBlock.Outputs[i];
 
-                var existItem = OutputItems.Items.FirstOrDefault(item => item.Name == terminal.Name && item.Type == terminal.ValueType);
+                var existItem = OutputItems.Items.FirstOrDefault(item => item.Name == terminal.Name);
                 if (existItem is not null)
                 {
                     if (existItem.Type != terminal.ValueType)
