@@ -301,7 +301,8 @@ namespace DALMELIO.CognexExt.Models.Atoms
             if (_atom.NeedSaveAttachFile || !File.Exists(GetEvrinexFilePath()))
             {
                 var filePath = GetEvrinexFilePath();
-                if (SaveEvrinex(filePath, _toolBlockData.ToolBlock, _saveAll, out _))
+                var saved = SaveEvrinex(filePath, _toolBlockData.ToolBlock, _saveAll, out _);
+                if (saved)
                 {
                     _toolBlockData.FullPath = filePath;
                     _toolBlockData.Name = Path.GetFileNameWithoutExtension(_toolBlockData.FullPath);
@@ -312,7 +313,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                     // Once the new-folder file is written, the copy in the old folder is deleted.
                     // Failures are ignored so the save still goes ahead.
                     var oldFilePath = GetOldEvrinexFilePath();
-                    if (File.Exists(oldFilePath))
+                    if (saved && File.Exists(oldFilePath))
                         File.Delete(oldFilePath);
                 }
                 catch { }
