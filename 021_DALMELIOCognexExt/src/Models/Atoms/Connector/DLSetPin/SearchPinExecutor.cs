@@ -221,7 +221,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                                 timeA = DateTime.Now;
                             }
                             _pinResults.Clear();
-                            _pinResults = allPins;
+                            _pinResults = allPins.ToList();
                             var record = InnerCreateRecord(image, graphics);
                             SetROIGraphicColor(ref record, allPins);
                             _resultRecord = record;
@@ -270,7 +270,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                             timeA = DateTime.Now;
                         }
                         _pinResults.Clear();
-                        _pinResults = pins;
+                        _pinResults = pins.ToList();
                         {
                             var record = InnerCreateRecord(image, graphics);
                             SetROIGraphicColor(ref record, pins);
@@ -554,7 +554,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                 {
                     return _pmalignPatterns[name];
                 }
-                else
+                else if (Directory.Exists(PMAlignPatternFolder))
                 {
                     var files = Directory.GetFiles(PMAlignPatternFolder, "*.evrinex");
                     var filePath = files.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == name);
@@ -585,7 +585,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                 {
                     return _searchMaxPatterns[name];
                 }
-                else
+                else if (Directory.Exists(SearchMaxPatternFolder))
                 {
                     var files = Directory.GetFiles(SearchMaxPatternFolder, "*.evrinex");
                     var filePath = files.FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == name);
@@ -1306,7 +1306,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
             var win = new ToolBlockConfigWindow();
             win.Title = pinVM.Name + " - ToolBlock";
             var toolBlock = pinVM.Params.ToolBlock as CogToolBlock;
-            toolBlock.Inputs[SegToolBlockInputImage].Value = _setting.GetImageForProcess();
+            toolBlock.Inputs[SegToolBlockInputImage].Value = (_setting.GetImageForProcess() as IICogImage)?.Control as ICogImage;
 
             ToolBlockEditorContainer.InstanceUsedByAtomSetPin.EditorControl.Subject = toolBlock;
             var service = ServiceManager.Instance.GetService<IRealTimeInteropService>();
