@@ -68,13 +68,13 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
                 if (pins.All(x => x.Status == PinResult.None))
                     return RowResult.None;
 
-                // Any failed or missing pin makes the whole row NG; every other mix of states
-                // reports None.
+                // Any failed or missing pin makes the whole row NG, all passed pins make it OK;
+                // every other mix of states reports None.
                 if (pins.Any(x => x.Status == PinResult.NG || x.Status == PinResult.NotFound))
                     return RowResult.NG;
 
                 if (pins.All(x => x.Status == PinResult.OK))
-                    return RowResult.None;
+                    return RowResult.OK;
 
                 return RowResult.None;
             }
