@@ -131,6 +131,12 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                     // input is processed as is.
                     procImage = setting.CalibForRunModeInnerAtom.CalibTool.OutputImage;
                 }
+                if (procImage == null)
+                {
+                    Translate("InputDataIsNull");
+                    SetErrorInfo("0x0046000B");
+                    return AtomStatus.ERROR;
+                }
                 List<IPinData> pinResults = new List<IPinData>();
                 CogGraphicCollection coGraphics = new CogGraphicCollection();
                 // Results are gathered row by row, then pin by pin. Every pin adds exactly one
@@ -172,6 +178,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
         {
             AtomSetPinSetting setting = Setting as AtomSetPinSetting;
             ICogImage image = setting.GetImageForProcess();
+            if (image == null)
+                return;
 
             List<IPinData> results = new List<IPinData>();
             CogGraphicCollection coGraphics = new CogGraphicCollection();
