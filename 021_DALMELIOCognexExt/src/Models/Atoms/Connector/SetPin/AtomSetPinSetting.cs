@@ -305,19 +305,22 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
                 ICogImage image = null;
                 if (UseCurrentCalibration)
                 {
-                    image = CalibForRunModeInnerAtom.CalibTool.OutputImage;
+                    image = CalibForRunModeInnerAtom.CalibTool?.OutputImage;
                 }
                 else
                 {
                     image = GetReferencedData<ICogImage>(Image);
                 }
 
-                (image.GetTransform(".", "#") as CogTransform2DLinear).MapVector(image.Width * 0.02, 0, out double mapX, out double mapY);
-                double length = Math.Sqrt(mapX * mapX + mapY * mapY);
-                foreach (PinParameter pin in copy.Pins)
+                if (image != null)
                 {
-                    pin.ROI.CenterX += length;
-                    pin.ROI.CenterY += length;
+                    (image.GetTransform(".", "#") as CogTransform2DLinear).MapVector(image.Width * 0.02, 0, out double mapX, out double mapY);
+                    double length = Math.Sqrt(mapX * mapX + mapY * mapY);
+                    foreach (PinParameter pin in copy.Pins)
+                    {
+                        pin.ROI.CenterX += length;
+                        pin.ROI.CenterY += length;
+                    }
                 }
 
                 Rows.Add(copy);
