@@ -15,7 +15,7 @@ public class CalibData : ICalibData
     public const string SegUseCheckerboard = "UseCheckerboard";
 
     private CogToolBlock _toolBlock;
-    private bool _useCheckerboard = true;
+    private bool _useCheckerboard = false;
 
     public CalibData()
     {
@@ -32,7 +32,7 @@ public class CalibData : ICalibData
     public bool Calibrated =>
         ((_toolBlock.Inputs["NeedDistortionCorrection"].Value as bool?) ?? false)
             ? (Checkerboard as CheckerboardData)!.Tool.Calibration.Calibrated && (NPoint as NPointData)!.Tool.Calibration.Calibrated
-            : (Checkerboard as CheckerboardData)!.Tool.Calibration.Calibrated;
+            : (NPoint as NPointData)!.Tool.Calibration.Calibrated;
 
     public bool UseCheckerboard
     {
@@ -40,7 +40,7 @@ public class CalibData : ICalibData
         set
         {
             // The terminal is written only when the value changes.
-            if (_useCheckerboard == value) return;
+            if (_useCheckerboard == value && (_toolBlock?.Inputs["NeedDistortionCorrection"].Value as bool?) == value) return;
             _useCheckerboard = value;
             if (_toolBlock != null)
                 _toolBlock.Inputs["NeedDistortionCorrection"].Value = _useCheckerboard;
