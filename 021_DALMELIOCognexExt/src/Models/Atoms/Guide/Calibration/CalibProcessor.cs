@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.HandEye;
@@ -501,12 +502,12 @@ Cognex.VisionPro.CalibFix.CogCalibCheckerboardCurrentRecordConstants.Calibration
 
             record = nPointCheckerboardTool.CreateCurrentRecord().SubRecords[1];
 
-            // Parse uses the current culture and is outside the try block. Non-numeric command
+            // Parse uses the invariant culture and is outside the try block. Non-numeric command
             // fields throw to the caller.
-            int pointIndex = int.Parse(command.P);
-            double robotX_ = double.Parse(command.X);
-            double robotY_ = double.Parse(command.Y);
-            double robotR_ = double.Parse(command.R);
+            int pointIndex = int.Parse(command.P, CultureInfo.InvariantCulture);
+            double robotX_ = double.Parse(command.X, CultureInfo.InvariantCulture);
+            double robotY_ = double.Parse(command.Y, CultureInfo.InvariantCulture);
+            double robotR_ = double.Parse(command.R, CultureInfo.InvariantCulture);
 
             robotX = robotX_;
             robotY = robotY_;
