@@ -116,8 +116,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.CheckBordCalibration
 
         private bool RunCheckbordCalibration()
         {
-            // Result stays true when an exception is thrown, so the finally block then reports
-            // Success.
+            // Result is set to false when an exception is thrown, so the finally block then reports
+            // Fail.
             var result = true;
             try
             {
@@ -135,6 +135,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.CheckBordCalibration
             }
             catch (Exception ex)
             {
+                result = false;
                 SetErrorInfo("0x00410901", ex.Message);
             }
             finally
