@@ -335,7 +335,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                     // The feature package must run successfully before GenGuideData reads its
                     // point and angle. The casts there assume the package returned a Point and a
                     // double.
-                    if (!setting.FeatureGrabbingPackge.RunPackge()) { SetErrorInfo("0x00430016", "", null); return AtomStatus.Error; }
+                    if (!setting.FeatureGrabbingPackge.RunPackge()) { SetErrorInfo("0x00430016", "", null); WriteResult(null); OutputItems.SetValueByName(OUTPUT_RECORD, null); return AtomStatus.Error; }
                     GenGuideData(trainingResult);
                     WriteResult(trainingResult);//这里会写入图像和机械坐标
                     // Saves only when the result type is TrainData. Because it runs synchronously
@@ -583,9 +583,9 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                 List<double> xyr = new List<double>();
                 for (int i = INPUT_POSITION_INDEX; i < inputCMDs.Length; i++)
                 {
-                    // double.Parse uses the current culture and throws on a non-numeric field.
+                    // double.Parse uses the invariant culture and throws on a non-numeric field.
                     // That exception reaches the catch in DoRun, which reports it as 0x00430012.
-                    xyr.Add(double.Parse(inputCMDs[i]));
+                    xyr.Add(double.Parse(inputCMDs[i], System.Globalization.CultureInfo.InvariantCulture));
                 }
                 return xyr;
             }
