@@ -66,8 +66,9 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
             }
             _min = min;
             _max = max;
+            _scale = 1;
 
-            Bitmap target = HandleGraphic(true);
+            Bitmap target = HandleGraphic(useLut);
             // The record is released once the bitmap is built, so the instance keeps no reference
             // to it between calls.
             _record = null;
@@ -168,7 +169,11 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
                 // is respected.
                 ConvertImage_Gray16ToRGB24(pixelMemory.Scan0, img.Width, img.Height, pixelMemory.Stride*2, _colorMap, bitmapData.Stride, bitmapData.Scan0);
             }
-            catch { }
+            catch
+            {
+                bitmap.UnlockBits(bitmapData);
+                throw;
+            }
             // UnlockBits runs even when the native call throws, so the pooled bitmap is never
             // handed back still locked.
             bitmap.UnlockBits(bitmapData);
@@ -682,7 +687,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
             int height = (int)rect.Height;
             g.TranslateTransform(centerX, centerY);
             Pen pen = GetPen(rect.Color, (float)rect.LineWidthInScreenPixels, rect.LineStyle);
-            g.DrawRectangle(pen, new Rectangle(centerX - width / 2, centerY - height / 2, width, height));
+            g.DrawRectangle(pen, new Rectangle(-width / 2, -height / 2, width, height));
             g.EndContainer(gc);
             pen?.Dispose();
         }
