@@ -516,12 +516,13 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                         {
                             for (int i = newDataSize; i >= 1; i--)
                             {
-                                data += Convert.ToSByte(buffer[i - 1]) + ",";
+                                data += unchecked((sbyte)buffer[i - 1]) + ",";
                             }
                             break;
                         }
                     case "QB_Char":
                         {
+                            Array.Reverse(buffer, 0, buffer.Length);
                             data = encoding.GetString(buffer);
                             break;
                         }
@@ -1094,7 +1095,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                     }
                     else
                     {
-                        var val = Convert.ToByte(input);
+                        var val = dataType == "IB_SByte" ? unchecked((byte)Convert.ToSByte(input)) : Convert.ToByte(input);
                         data = new[] { val };
                     }
                     break;
@@ -1141,8 +1142,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                     string val = strArray1[1];
                     byte[]? data = null;
                     // The type name is matched case-insensitively, so "int:5" and "INT:5" are the
-                    // same. BYTE and SBYTE both go through Convert.ToByte, so negative values
-                    // throw.
+                    // same. SBYTE takes -128..127 and sends its two's-complement byte.
                     switch (type.ToUpper())
                     {
                         case "INT":
@@ -1161,8 +1161,10 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                             data = TransUInt16ToBytes(Convert.ToUInt16(val));
                             break;
                         case "BYTE":
-                        case "SBYTE":
                             data = new[] { Convert.ToByte(val) };
+                            break;
+                        case "SBYTE":
+                            data = new[] { unchecked((byte)Convert.ToSByte(val)) };
                             break;
                         default:
                             errorMsg += "Not Support Convert Type:" + type + ",Value:" + val + ";";
