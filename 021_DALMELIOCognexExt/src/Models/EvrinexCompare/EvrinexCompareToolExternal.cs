@@ -134,6 +134,25 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
             {
                 //Dispose
                 var oldToolBlock1 = toolBlock1_fromFile;
+
+                FileInfo finfo = new FileInfo(path1);
+                WriteConsoleLog(CompareLogLevel.Info,
+                    $"Loading ToolBlock(old) From File (size : {finfo.Length / 1024 } KB) ");
+                var loadedToolBlock1 = CogSerializer.LoadObjectFromFile(path1) as CogToolBlock;
+                if (loadedToolBlock1 == null)
+                {
+                    error = "File does not contain a ToolBlock(1).";
+                    WriteConsoleLog(CompareLogLevel.Error, error);
+                    return false;
+                }
+                toolBlock1_fromFile = loadedToolBlock1;
+
+                WriteConsoleLog(CompareLogLevel.Info, $"Reading ToolBlock(old) Info to Tree...");
+                if (tbEdit1 != null && tbEdit1.Subject == oldToolBlock1)
+                {
+                    tbEdit1.Subject = null;
+                }
+                record1?.Dispose();
                 // The previous toolblock is captured in a local before the field is reassigned, so
                 // the background disposal targets the old object, not the newly loaded one.
                 Task.Run(() =>
@@ -149,14 +168,6 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
                         Logger.WriteLineError(ex.Message);
                     }
                 });
-
-                FileInfo finfo = new FileInfo(path1);
-                WriteConsoleLog(CompareLogLevel.Info,
-                    $"Loading ToolBlock(old) From File (size : {finfo.Length / 1024 } KB) ");
-                toolBlock1_fromFile = CogSerializer.LoadObjectFromFile(path1) as CogToolBlock;
-
-                WriteConsoleLog(CompareLogLevel.Info, $"Reading ToolBlock(old) Info to Tree...");
-                record1?.Dispose();
                 record1 = new ReflectionRecord(toolBlock1_fromFile.Name, toolBlock1_fromFile,true,null,null,true);
                 WriteConsoleLog(CompareLogLevel.Info, "GenRecordMap record1 ...");
                 dictRcord1.Clear();
@@ -182,6 +193,23 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
             {
                 //dispose
                 var oldToolBlock2 = toolBlock2_fromFile;
+                FileInfo finfo2 = new FileInfo(path2);
+                WriteConsoleLog(CompareLogLevel.Info,
+                    $"Loading ToolBlock(old) From File (size : {finfo2.Length / 1024 } KB) ");
+                var loadedToolBlock2 = CogSerializer.LoadObjectFromFile(path2) as CogToolBlock;
+                if (loadedToolBlock2 == null)
+                {
+                    error = "File does not contain a ToolBlock(2).";
+                    WriteConsoleLog(CompareLogLevel.Error, error);
+                    return false;
+                }
+                toolBlock2_fromFile = loadedToolBlock2;
+                WriteConsoleLog(CompareLogLevel.Info, $"Reading ToolBlock(old) Info to Tree...");
+                if (tbEdit2 != null && tbEdit2.Subject == oldToolBlock2)
+                {
+                    tbEdit2.Subject = null;
+                }
+                record2?.Dispose();
                 Task.Run(() =>
                 {
                     try
@@ -195,12 +223,6 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
                         Logger.WriteLineError(ex.Message);
                     }
                 });
-                FileInfo finfo2 = new FileInfo(path2);
-                WriteConsoleLog(CompareLogLevel.Info,
-                    $"Loading ToolBlock(old) From File (size : {finfo2.Length / 1024 } KB) ");
-                toolBlock2_fromFile = CogSerializer.LoadObjectFromFile(path2) as CogToolBlock;
-                WriteConsoleLog(CompareLogLevel.Info, $"Reading ToolBlock(old) Info to Tree...");
-                record2?.Dispose();
                 record2 = new ReflectionRecord(toolBlock2_fromFile.Name, toolBlock2_fromFile, true, null, null, true);
                 WriteConsoleLog(CompareLogLevel.Info, "GenRecordMap record2 ...");
                 dictRcord2.Clear();
@@ -253,8 +275,15 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
 
             WriteConsoleLog(CompareLogLevel.Info, "Compare Start! ");
             // With showOnUi true the maps survive for a later compare; with false they are
-            // cleared, and a later recompare after reloading only one side would see an empty map
-            // for the other.
+            // cleared, so an emptied map is rebuilt from its record before comparing.
+            if (dictRcord1.Count == 0)
+            {
+                GenRecordMap(".", record1, ref dictRcord1);
+            }
+            if (dictRcord2.Count == 0)
+            {
+                GenRecordMap(".", record2, ref dictRcord2);
+            }
             var result = Compare(record1, record2, ref dictRcord1, ref dictRcord2, showOnUi);
             Record1NeedReCompare = false;
             Record2NeedReCompare = false;
