@@ -398,8 +398,8 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
                 foreach (string key in temp.Keys)
                 {
                     // Values are stored as ToString text, so the dictionary is flat with no
-                    // recursion into entries, and a null entry throws.
-                    this.Nodes.Add(new ReflectionRecord(key, temp[key].ToString(), m_useInDiff && UsePropertyInDiff(key, value, diffScript), breadcrumbs, this, diffScript));
+                    // recursion into entries, and a null entry is recorded as "null".
+                    this.Nodes.Add(new ReflectionRecord(key, temp[key]?.ToString(), m_useInDiff && UsePropertyInDiff(key, value, diffScript), breadcrumbs, this, diffScript));
                 }
 
             }
@@ -532,9 +532,9 @@ namespace DALMELIO.CognexExt.Models.EvrinexCompare
             {
                 count++;
             }
-            // Only unmarked nodes recurse, so a changed or added subtree counts once at its top
-            // node; a ChildChanged node counts itself but not its descendants.
-            if (DiffAction == ReflectionRecordDiffAction.None)
+            // Only unmarked and ChildChanged nodes recurse, so a changed or added subtree counts
+            // once at its top node; a ChildChanged node counts itself and its descendants.
+            if (DiffAction == ReflectionRecordDiffAction.None || DiffAction == ReflectionRecordDiffAction.ChildChanged)
             {
                 foreach (ReflectionRecord node in this.Nodes)
                 {
