@@ -17,9 +17,9 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
         SolidColorBrush InvalidColor = new SolidColorBrush(Colors.Gold);
         SolidColorBrush SuccessfulColor = new SolidColorBrush(Colors.LightGreen);
         /// <summary>
-        /// Failed and Successful both map to green shades, so they differ only by lightness.
+        /// Failed maps to red so it stands apart from Successful.
         /// </summary>
-        SolidColorBrush FailedColor = new SolidColorBrush(Colors.Green);
+        SolidColorBrush FailedColor = new SolidColorBrush(Colors.Red);
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
