@@ -265,8 +265,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.Base
         }
 
         /// <summary>
-        /// Builds one list per step. The filter tests the caller's index, not the item, so each
-        /// list is either all candidates or empty.
+        /// Builds one list per step. Each list holds the candidates whose index belongs to that
+        /// step.
         /// </summary>
         public IEnumerable<IEnumerable<string>> UpdateAvaliableDataItemsTree(string index, Type type)
         {
@@ -277,7 +277,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.Base
 
                 foreach (var step in this.InnerAtomStepsList)
                 {
-                    var s = list.Where(x => EqualAtomStepIndex(index, step.Index.ToString())).ToList();
+                    var s = list.Where(x => EqualAtomStepIndex(GetInnerRefAtomData(x).Index, step.Index.ToString())).ToList();
                     result.Add(s);
                 }
                 list.Clear();
