@@ -76,9 +76,9 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             // Each missing attribute falls back to the same value the property has by default, so
             // an empty element gives a default setting.
             ImageDataKey = element.GetAttributeValue("ImageDataKey", string.Empty);
-            // The rotation bounds are read as integers and then stored in double properties.
-            RotationLow = element.GetAttributeValue<int>("RotationLow", -15);
-            RotationHigh = element.GetAttributeValue<int>("RotationHigh", 15);
+            // The rotation bounds are read as doubles and stored in double properties.
+            RotationLow = element.GetAttributeValue<double>("RotationLow", -15);
+            RotationHigh = element.GetAttributeValue<double>("RotationHigh", 15);
             ScaleLow = element.GetAttributeValue("ScaleLow", 0.9);
             ScaleHigh = element.GetAttributeValue("ScaleHigh", 1.1);
             NeedMask = element.GetAttributeValue("NeedMask", false);
