@@ -128,9 +128,10 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             }
 
 
-            // ErrorText is cleared here on every path, so any message set above is not left on the
-            // setting after the run returns.
-            _setting.ErrorText = "";
+            // ErrorText is cleared here only on success, so a failure message set above is left on
+            // the setting after the run returns.
+            if ((int)AtomStatus.SUCCEEDED == result)
+                _setting.ErrorText = "";
             return result;
         }
 
