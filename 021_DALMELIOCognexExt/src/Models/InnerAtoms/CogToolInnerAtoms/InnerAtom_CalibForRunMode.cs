@@ -601,6 +601,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             }
             else
             {
+                lock (_calibToolLocker)
                 try
                 {
                     // 檔案不存在時 將 Tool Dispose
@@ -681,10 +682,10 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             if (item == null)
                 return;
 
-            // Only the current folder is checked here, so a file found only in the old folder is
-            // marked missing and deselected.
+            // Both the current folder and the old folder are checked here, matching the reload
+            // fallback.
             var FileFullPath = GetFullCalibrationFilePath(item.CalibFileName);
-            item.IsExists = File.Exists(FileFullPath);
+            item.IsExists = File.Exists(FileFullPath) || File.Exists(GetOldFullCalibrationFilePath(item.CalibFileName));
 
             // Deselecting a missing file changes SelectedCalibFile to the next selected item, or
             // to null.
