@@ -164,6 +164,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             Rotation_180 = XmlHelper.GetAttributeValue(root, nameof(Rotation_180), false);
             ResultImageOutput = XmlHelper.GetAttributeValue(root, nameof(ResultImageOutput), FeatureGrabbingOutputImage.NONE);
             IsRotation180Visible = XmlHelper.GetAttributeValue(root, nameof(IsRotation180Visible), true);
+            IsRVisible = XmlHelper.GetAttributeValue(root, nameof(IsRVisible), IsRVisible);
+            IsXYVisible = XmlHelper.GetAttributeValue(root, nameof(IsXYVisible), IsXYVisible);
         }
 
         protected override XElement DoSerialize()
@@ -176,6 +178,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             root.SetAttributeValue(nameof(Rotation_180), Rotation_180);
             root.SetAttributeValue(nameof(ResultImageOutput), ResultImageOutput);
             root.SetAttributeValue(nameof(IsRotation180Visible), IsRotation180Visible);
+            root.SetAttributeValue(nameof(IsRVisible), IsRVisible);
+            root.SetAttributeValue(nameof(IsXYVisible), IsXYVisible);
             inputRoot.Add(root);
             return inputRoot;
         }
