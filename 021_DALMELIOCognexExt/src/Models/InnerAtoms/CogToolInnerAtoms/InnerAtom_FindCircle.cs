@@ -198,6 +198,10 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             }
 
             var cir = t.Results.GetCircle();
+            if (null == cir)
+            {
+                return null;
+            }
             // The result circle is marked interactive only so it can be shown, but with no degrees
             // of freedom it cannot be dragged.
             cir.Interactive = true;
