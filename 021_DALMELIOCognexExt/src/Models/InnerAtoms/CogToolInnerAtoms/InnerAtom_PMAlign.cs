@@ -374,7 +374,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// </summary>
         public override void InteractiveGraphicFitToImage()
         {
-            CogTool.InputImage = (CogImage8Grey)GetToolImage();
+            CogTool.InputImage = GetToolImage() as CogImage8Grey;
             if (CogTool.InputImage == null)
             {
                 return;
