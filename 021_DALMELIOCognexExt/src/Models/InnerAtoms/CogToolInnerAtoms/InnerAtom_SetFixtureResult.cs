@@ -69,6 +69,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// </summary>
         protected override int DoRunCogTool()
         {
+            OutputItems.SetValueByName(SegResult, (object)null);
+
             // Check input
             var pointerThings = ManagerBlongTo.GetInnerRefAtomData(_setting.PointOutputRefID);
             // A missing reference or a null value returns 4. No error info is set here.
