@@ -181,10 +181,10 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             get
             {
                 var innerAtomGlueResult = _resultStep?.InnerAtomsList.FirstOrDefault() as InnerAtom_GlueResultBase;
-                if (innerAtomGlueResult == null)
+                if (innerAtomGlueResult == null && (Mode == LabelDisplayMode.XY || Mode == LabelDisplayMode.R || Mode == LabelDisplayMode.OKNG || Mode == LabelDisplayMode.OKNGString))
                 {
-                    // With no result atom, every mode, including Custom, shows only the title and
-                    // an empty value.
+                    // With no result atom, the result-based modes show only the title and an
+                    // empty value.
                     return $"{Title}: {""}";
                 }
                 if (Mode == LabelDisplayMode.XY)
