@@ -74,6 +74,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                     addItem.Title = addAtom.DisplayName;
                     addItem.Mode = LabelDisplayMode.Inspect;
                     addItem.SourceId = addAtom.Id;
+                    addItem.Selected += Item_Selected;
                     // The item is added before GetNextY runs, and its Y is still the default then,
                     // so the new Y is the largest existing Y plus the row space.
                     Items.Add(addItem);
@@ -84,8 +85,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                         ItemsChanged(this, new LabelDisplayChangedEventArgs(null, addItem, LabelDisplayItemChangeMode.Add));
                     }
                     break;
-                // The removed label is not disposed here, unlike in RemoveItem, so its graphic
-                // stays alive until something else disposes it.
+                // The removed label is disposed here, as in RemoveItem, so its graphic is released.
                 case StepInnerAtomChangeMode.Delete:
                     InnerAtomGlueBase deleteAtom = sender as InnerAtomGlueBase;
                     if (deleteAtom == null) return;
@@ -93,6 +93,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                     if (deleteItem == null) return;
                     deleteItem.Selected -= Item_Selected;
                     Items.Remove(deleteItem);
+                    deleteItem.Dispose();
                     if (ItemsChanged != null)
                     {
                         ItemsChanged(this, new LabelDisplayChangedEventArgs(deleteItem, null, LabelDisplayItemChangeMode.Remove));
@@ -164,12 +165,12 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 
         /// <summary>
         /// The Y is taken before the item joins the list, so it lands one row below the lowest
-        /// label; Max throws if the list is empty.
+        /// label; on an empty list the item keeps its default Y.
         /// </summary>
         public InnerLabelDisplayItem AddItem()
         {
             InnerLabelDisplayItem item = new InnerLabelDisplayItem(ParentAtom, _inspectStep, _resultStep);
-            item.Y = this.GetNextY();
+            item.Y = Items.Count > 0 ? this.GetNextY() : item.Y;
             item.Id = GetNextLabelItemIdIndex();
             item.Title = GetNewLabelTitle();
             item.Selected += Item_Selected;
@@ -261,15 +262,15 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 
         private void UpdateLabelItemIdIndex(int newId)
         {
-            if (_labelItemIdIndex < newId)
+            if (_labelItemIdIndex <= newId)
             {
-                _labelItemIdIndex = newId;
+                _labelItemIdIndex = newId + 1;
             }
         }
 
         /// <summary>
         /// Returns the current value and then increments it, so after a load whose largest id is 5,
-        /// the next new label also gets 5.
+        /// the next new label gets 6.
         /// </summary>
         protected int GetNextLabelItemIdIndex()
         {
