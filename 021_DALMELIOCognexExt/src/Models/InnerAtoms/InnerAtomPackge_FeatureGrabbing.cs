@@ -362,6 +362,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
             if (!IsAdvanceMode)
             {
                 a = StepManager.GetInnerRefAtomData(ResultInnerAtom.Setting.AngleOutputRefID)?.DataItem?.Value;
+                if (a == null)
+                    return -999.99;
                 // The 180 degree flip is applied before normalisation, so 170 + 180 = 350 comes
                 // out as -10.
                 if (ResultInnerAtom.Setting.Rotation_180)
