@@ -98,8 +98,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
             newTool.StepBlongTo = this;
             newTool.ParentAtom = ParentAtom;
             AddInnerAtom(newTool);
-            // The event carries the source atom, not the new copy.
-            StepInnerAtomChanged?.Invoke(tool, Base.StepInnerAtomChangeMode.Add);
+            // The event carries the new copy.
+            StepInnerAtomChanged?.Invoke(newTool, Base.StepInnerAtomChangeMode.Add);
             return newTool;
         }
 
@@ -247,7 +247,10 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
             {
                 foreach (var item in InnerAtomsList)
                 {
+                    item.DataItemChanged -= Tool_DataItemChanged;
                     UnregisterAtomEvents(item as InnerAtomBase);
+                    ManagerBlongTo.Atoms.Remove(item);
+                    (item as InnerAtomBase).SettingStatusChanged -= InnerAtomStep_SettingStatusChanged;
                 }
                 ((IList<IAtom>)InnerAtomsList).Clear();
             }
@@ -351,7 +354,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                         }
                         innerTool.TriggerToUpdateGraphic(innerTool, o);
                     }
-                    catch (Exception x) {if (Core.Log.InstanceLogBase.IsErrorEnable) RunningLog.WriteError(VPModule.SolutionGUI, this.GetType().Name, tool.Owner, "0x004F0002", $" {x}"); continue; }
+                    catch (Exception x) {if (Core.Log.InstanceLogBase.IsErrorEnable) RunningLog.WriteError(VPModule.SolutionGUI, this.GetType().Name, tool.Owner, "0x004F0002", $" {x}"); if (tool.Status == AtomStatus.FAIL) { return false; } continue; }
                 }
                 // The run stops at the first failing atom; later atoms keep the results of their
                 // previous run.
