@@ -289,9 +289,9 @@ namespace DALMELIO.CognexExt.Models
             this.OKColor = XmlHelper.GetAttributeValue(ele, SegOKColor, (string)null);
             this.NGColor = XmlHelper.GetAttributeValue(ele, SegNGColor, (string)null);
             this.Description = XmlHelper.GetAttributeValue(ele, SegDescription, (string)null);
-            // Older XML without the visibility attributes loads with both OK and NG hidden.
-            this.OKVisible = XmlHelper.GetAttributeValue(ele, SegOKVisible, false);
-            this.NGVisible = XmlHelper.GetAttributeValue(ele, SegNGVisible, false);
+            // Older XML without the visibility attributes loads with both OK and NG shown.
+            this.OKVisible = XmlHelper.GetAttributeValue(ele, SegOKVisible, true);
+            this.NGVisible = XmlHelper.GetAttributeValue(ele, SegNGVisible, true);
             var contentsEle = ele.Element(SegContents);
             // The constructor has already added a default content item, so the list is cleared
             // before loading or that item would be kept.
@@ -446,11 +446,12 @@ namespace DALMELIO.CognexExt.Models
         }
 
         /// <summary>
-        /// Both paths, including the finalizer, unhook the event and release the references held in
-        /// the shared setting.
+        /// Explicit disposal unhooks the event and releases the references held in the shared
+        /// setting; the finalizer path does nothing.
         /// </summary>
         protected void Dispose(bool disposing)
         {
+            if (!disposing) return;
             CogInteractiveLabel.Changed -= CogInteractiveLabel_Changed;
             _atom.Setting.RemoveReference(BoolResult);
 
