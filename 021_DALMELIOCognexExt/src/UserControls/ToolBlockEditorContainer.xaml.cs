@@ -69,18 +69,23 @@ namespace DALMELIO.CognexExt.UserControls
                 target.UpdateToolBlockToEditor(e.NewValue as CogToolBlock);
             }
         }
+        private CogToolBlock _registeredToolBlock;
+        private int _updateVersion;
+
         private void UpdateToolBlockToEditor(CogToolBlock toolBlock)
         {
-            // Detach from the old subject before attaching to the new one, so a replaced block
-            // stops raising commands into this control.
-            if (this._editor.Subject != null)
+            // Detach from the block registered last before attaching to the new one, so a replaced
+            // block stops raising commands into this control.
+            if (this._registeredToolBlock != null)
             {
-                this.UnregisterEvents(this._editor.Subject);
+                this.UnregisterEvents(this._registeredToolBlock);
             }
             if (toolBlock != null)
             {
                 this.RegisterEvents(toolBlock);
             }
+            this._registeredToolBlock = toolBlock;
+            var version = ++this._updateVersion;
 
             // The editor swap runs off the calling thread and returns at once; the Subject may
             // change after ToolBlockDataChanged has returned.
@@ -101,6 +106,10 @@ namespace DALMELIO.CognexExt.UserControls
                         {
                             try
                             {
+                                if (version != this._updateVersion)
+                                {
+                                    return;
+                                }
                                 // Assigns toolBlock, not testTool, so when clearing this sets the
                                 // editor to null.
                                 this._editor.Subject = toolBlock;
@@ -121,7 +130,10 @@ namespace DALMELIO.CognexExt.UserControls
                 {
                     // Reached only when both the new block and the current subject are null, and
                     // it runs on a pool thread, not via the dispatcher.
-                    this._editor.Subject = null;
+                    if (version == this._updateVersion)
+                    {
+                        this._editor.Subject = null;
+                    }
                 }
             });
 
