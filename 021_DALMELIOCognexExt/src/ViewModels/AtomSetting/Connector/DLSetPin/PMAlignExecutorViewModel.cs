@@ -28,6 +28,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.DLSetPin
         {
             // innerAtom must be an InnerAtom_PMAlign. Any other type makes _innerAtom null, and
             // the next line throws.
+            this._atom = atom;
             this._innerAtom = innerAtom as InnerAtom_PMAlign;
 
             this.InnerVM = new InnerAtom_PMAlign_ViewModel(innerAtom);
