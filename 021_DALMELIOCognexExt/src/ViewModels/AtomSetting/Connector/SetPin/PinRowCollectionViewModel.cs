@@ -493,7 +493,9 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 vm.PinSelectionChanged += Vm_PinSelectionChanged;
                 vm.RowSelectionChanged += Vm_RowSelectionChanged;
                 RowVMs.Insert(queue, vm);
+                UpdateSelection();
                 RaisePropertyChanged(nameof(RowNames));
+                RaisePropertyChanged(nameof(EditPinVMs));
             }
             else if (mode == PinRowChangeMode.SelectionChanged)
             {
@@ -757,9 +759,9 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 {
                     datas.Add($"{vm.Name},{vm.CenterX},{vm.CenterY},{vm.Width},{vm.Height},{vm.Rotation},{vm.Skew}");
                 }
-                // AppendAllLines adds to an existing file, so exporting over a file that already
-                // exists adds a second header and block of rows.
-                File.AppendAllLines(path, datas);
+                // WriteAllLines replaces an existing file, so exporting over a file that already
+                // exists keeps only the new header and rows.
+                File.WriteAllLines(path, datas);
                 ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("Info", true), TranslateHelper.Translate("ExportSucceeded", true));
             }
         }
@@ -859,7 +861,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
             // taken from whatever the editor holds after the window closes.
             CurrentPinVM.Params.BlobParams = BlobEditor.InstanceUsedByAtomSetPin._editor.Subject.RunParams;
 
-            roi = BlobEditor.InstanceUsedByAtomSetPin._editor.Subject.Region as CogRectangleAffine;
+            roi = (BlobEditor.InstanceUsedByAtomSetPin._editor.Subject.Region as CogRectangleAffine) ?? roi;
             // The edited rectangle is applied as differences. The center moves through Translate
             // on this pin. Size, rotation (converted back to degrees) and skew are applied to
             // every pin in the row. For example, widening this pin from 20 to 24 calls
