@@ -246,6 +246,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Guide
                 _atom.DoCalib();
                 // This handler is attached only when the service is Online at build time, while
                 // OnClean always removes it.
+                _atom.StatusChanged -= _atom_StatusChanged;
                 _atom.StatusChanged += _atom_StatusChanged;
 
             }
