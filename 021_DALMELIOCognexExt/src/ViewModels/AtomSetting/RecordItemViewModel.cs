@@ -89,15 +89,15 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         }
 
         /// <summary>
-        /// Replaces the wrapped item and rebuilds GraphicVMs from its graphics. The list is a plain
-        /// List, so a bound view is not told about the new contents.
+        /// Replaces the wrapped item and rebuilds GraphicVMs from its graphics, then tells a bound
+        /// view that the item, name, record and graphics list have changed.
         /// </summary>
         public void UpdateGraphicViewModels(AdvancedRecordItem item)
         {
             Item = item;
-            // Clearing first stops graphics of the previous item from staying next to the new
-            // ones.
-            GraphicVMs.Clear();
+            // Starting from a new list stops graphics of the previous item from staying next to
+            // the new ones.
+            GraphicVMs = new List<CogToolInfoViewModel>();
 
             foreach (var g in item.Graphics)
             {
@@ -110,6 +110,11 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                     GraphicVMs.Add(new CogToolResultGraphicViewModel(g as CogToolResultGraphicNonGeneric));
                 }
             }
+
+            RaisePropertyChanged(nameof(Item));
+            RaisePropertyChanged(nameof(Name));
+            RaisePropertyChanged(nameof(Record));
+            RaisePropertyChanged(nameof(GraphicVMs));
         }
 
     }
