@@ -402,9 +402,10 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 }
                 else
                 {
-                    // The existing list is cleared in place. If no rows were ever built, this does
-                    // nothing.
-                    ConnectorDataItems?.Clear();
+                    // The existing list is replaced with an empty one. If no rows were ever built,
+                    // this does nothing.
+                    if (ConnectorDataItems != null)
+                        ConnectorDataItems = new List<ConnectorDataViewModel>();
                 }
             }
         }
@@ -514,7 +515,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     }
                     if (record != null)
                     {
-                        if (record.SubRecords != null)
+                        if (record.SubRecords != null && record.SubRecords.ContainsKey("SetPinROIRecord"))
                         {
                             // A record is offered in the image selector only if it has the
                             // SetPinROIRecord sub-record holding an interactive collection.
