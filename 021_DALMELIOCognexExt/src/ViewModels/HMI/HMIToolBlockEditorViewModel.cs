@@ -569,7 +569,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
 
         private void CopyCogToolBlock(object obj)
         {
-            if (SelectedDisplayItemViewModel.TBAtom != null)
+            if (SelectedDisplayItemViewModel?.TBAtom != null)
             {
 
                 // The suggested export target is 1.evrinex on the desktop. The user can change it in
@@ -662,7 +662,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
 
         private void RunCogToolBlock(object obj)
         {
-            if (SelectedDisplayItemViewModel.TBAtom != null)
+            if (SelectedDisplayItemViewModel?.TBAtom != null)
             {
                 (SelectedDisplayItemViewModel.TBAtom as IRunAtom).Run(false);
                 WriteUserOperationLog
