@@ -48,6 +48,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 // atom before listeners are notified.
                 CurrentItem.UpdateToolBlockData();
                 RaisePropertyChanged("TBAtom");
+                RaisePropertyChanged("ToolBlock");
             }
         }
         #endregion
