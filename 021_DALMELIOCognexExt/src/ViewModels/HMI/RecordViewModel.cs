@@ -78,8 +78,11 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
             base.OnClean();
             // Unsubscribe before Clean so that no change event reaches this instance while it is
             // being torn down.
-            RefInputItemCollectionControlVM.RefInputItemChanged -= RefInputItemCollectionControlVM_RefInputItemChanged;
-            RefInputItemCollectionControlVM.Clean();
+            if (RefInputItemCollectionControlVM != null)
+            {
+                RefInputItemCollectionControlVM.RefInputItemChanged -= RefInputItemCollectionControlVM_RefInputItemChanged;
+                RefInputItemCollectionControlVM.Clean();
+            }
             CleanEventHandle?.Invoke();
 
             _refItemCollection.Clear();
