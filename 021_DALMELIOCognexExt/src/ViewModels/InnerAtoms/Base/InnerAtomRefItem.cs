@@ -37,7 +37,8 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
             var item = new InnerAtomRefItem
             {
                 Title = data.Name,
-                innerRefAtomData = data
+                innerRefAtomData = data,
+                Items = new ObservableCollection<InnerAtomRefItem>()
             };
 
             Items.Add(item);
@@ -49,7 +50,8 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
         {
             var item = new InnerAtomRefItem
             {
-                Title = title
+                Title = title,
+                Items = new ObservableCollection<InnerAtomRefItem>()
             };
 
             Items.Add(item);
