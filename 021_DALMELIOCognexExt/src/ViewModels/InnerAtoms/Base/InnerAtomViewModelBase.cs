@@ -114,7 +114,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms.Base
         {
             this.Atom.Run(false);
             AtomStatus = CurrentAtom.Status;
-            ErrorText = Atom.Setting is InnerAtomInputSettingBase inputSetting ? inputSetting.ErrorText : null;
+            if (Atom.Setting is InnerAtomInputSettingBase inputSetting)
+                ErrorText = inputSetting.ErrorText;
+            else
+                RaisePropertyChanged("ErrorText");
         }
 
         public virtual void UpdateDisplay()
