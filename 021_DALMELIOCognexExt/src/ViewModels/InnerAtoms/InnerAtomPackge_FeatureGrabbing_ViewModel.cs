@@ -351,6 +351,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             RecordOutputName = _setting.RecordOutputName;
 
             // 7 更新
+            ServiceManager.Instance.GetService<IZalnovioService>().StatusChanged -= InnerAtomPackge_FeatureGrabbing_ViewModel_StatusChanged;
             ServiceManager.Instance.GetService<IZalnovioService>().StatusChanged += InnerAtomPackge_FeatureGrabbing_ViewModel_StatusChanged;
             // The handler is called once directly so that IsEnabled matches the current run status
             // right away, without waiting for the next status change.
