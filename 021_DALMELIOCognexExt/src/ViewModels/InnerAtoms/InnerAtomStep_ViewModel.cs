@@ -288,8 +288,8 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         /// <param name="obj"></param>
         private void OnDeleteSelectedInnerAtom(object obj)
         {
-            // This dereferences SelectedInnerAtom without a check, so the command expects a
-            // selection.
+            // With no selection the command does nothing.
+            if (SelectedInnerAtom == null) return;
             if (ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("InnerAtomStep.Delete.Title"), string.Format(TranslateHelper.Translate("InnerAtomStep.Delete.Content"), SelectedInnerAtom.CurrentAtom.DisplayName), MessageBoxButtonEnum.YesNo, true, null) == MessageBoxResultExtend.Yes)
             {
                 var index = _step.GetAtomIndex(SelectedInnerAtom.CurrentAtom);
@@ -330,7 +330,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             }
             else
             {
-                SelectedInnerAtom.RunAtom();
+                SelectedInnerAtom?.RunAtom();
                 UpdateStatus();
             }
         }
@@ -343,6 +343,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         {
             // Unlike create, copying does not check for a fixture and does not call UpdateStatus;
             // the new item gets its valid state only on the next update.
+            if (SelectedInnerAtom == null) return;
             var newViewModel = InnerAtomRegister.CreateInnerAtomViewModel(_step.CopyInnerAtom(SelectedInnerAtom.CurrentAtom));
             this.InnerAtomsViewModelItems.Add(newViewModel);
             newViewModel.ValidStateChanged += Vm_ValidStateChanged;
