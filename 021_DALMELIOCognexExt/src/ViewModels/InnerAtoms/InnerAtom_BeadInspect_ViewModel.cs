@@ -330,9 +330,18 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
             cogRecordEditV.Subject = tool;
             cogRecordEditV.ForeColor = System.Drawing.Color.Black;
-            // Assumes the tool image is 8-bit grey; any other image type makes the cast yield null
-            // and CopyBase throws. SharePixels reuses the pixels, so only the header is new.
-            ICogImage temp_cog_image = (_atom.GetToolImage() as CogImage8Grey).CopyBase(CogImageCopyModeConstants.SharePixels);
+            // Requires an 8-bit grey tool image; a missing image or any other image type is
+            // reported and the editor is not opened. SharePixels reuses the pixels, so only the header is new.
+            CogImage8Grey grey_image = _atom.GetToolImage() as CogImage8Grey;
+            if (grey_image == null)
+            {
+                cogRecordEditV.Subject = null;
+                cogRecordEditV.Dispose();
+                var messageService = ServiceManager.Instance.GetService<IMessageBoxService>();
+                messageService.ShowMessageBox(TranslateHelper.Translate("Error"), TranslateHelper.Translate("Atom.BeadInspect.InputImageIsNull"));
+                return;
+            }
+            ICogImage temp_cog_image = grey_image.CopyBase(CogImageCopyModeConstants.SharePixels);
             // Selecting the configured space on the copy keeps the coordinate space of the atom's
             // own image unchanged.
             temp_cog_image.SelectedSpaceName = (_atom.Setting as InnerAtomSetting_BeadInspect).UsingSpaceName;
