@@ -630,7 +630,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             {
                 // An empty path means the dialog was cancelled.
                 SaveFile(@"C:\", out var file);
-                if (file == string.Empty)
+                if (file == string.Empty || SelectedCalibItem == null)
                 {
                     return;
                 }
@@ -739,7 +739,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             var service = ServiceManager.Instance.GetService<IFileSupportService>();
             var context = new DetermineSaveFileContext
             {
-                CheckFileExists = true,
+                CheckFileExists = false,
                 Title = TranslateHelper.Translate("SaveFile"),
                 InitialDirectory = initFolder,
                 RestoreDirectory = false,
