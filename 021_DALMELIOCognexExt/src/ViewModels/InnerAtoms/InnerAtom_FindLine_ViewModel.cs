@@ -250,7 +250,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             {
                 // The found segment is mapped from the tool's selected space into the configured
                 // space so the expected segment lines up with how the region is defined.
-                var trans = tool.InputImage.GetTransform(_settings.UsingSpaceName, tool.InputImage.SelectedSpaceName) as CogTransform2DLinear;
+                ICogTransform2D trans = tool.InputImage.GetTransform(_settings.UsingSpaceName, tool.InputImage.SelectedSpaceName);
                 if (((DALMELIO.Models.Base.Specific.IDataItems<DALMELIO.Models.Base.Specific.IOutputItem>)_atom.OutputItems).GetValueByName("LineSegment") is CogLineSegment line)
                 {
                     trans.MapPoint(line.StartX, line.StartY,
