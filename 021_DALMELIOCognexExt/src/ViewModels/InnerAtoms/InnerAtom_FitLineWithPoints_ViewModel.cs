@@ -51,11 +51,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                     selectedPoint1 = value;
                     // Setting null clears the selection but keeps the stored ID, so a reference
                     // that cannot be found does not wipe the saved setting.
-                    if (value == null)
+                    if (value != null)
                     {
-                        return;
+                        _settings.Point1 = value.ID;
                     }
-                    _settings.Point1 = value.ID;
 
                     // Points are redrawn before the valid state is raised so the colour, magenta
                     // for a duplicate, is current.
@@ -75,11 +74,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 if (selectedPoint2 != value)
                 {
                     selectedPoint2 = value;
-                    if (value == null)
+                    if (value != null)
                     {
-                        return;
+                        _settings.Point2 = value.ID;
                     }
-                    _settings.Point2 = value.ID;
 
                     _atom.TriggerToUpdateGraphic(_atom, _atom.GetPointsGraphics());
                     RaisePropertyChanged("SelectedPoint2");
