@@ -102,13 +102,13 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                             if (AngleLineLineTool.RunStatus.Result == CogToolResultConstants.Accept)
                             {
                                 // The angle is converted to degrees and folded into [-90, 90]. For
-                                // example, 120 becomes 60, and -150 becomes 30.
+                                // example, 120 becomes -60, and -150 becomes 30.
                                 var angle = AngleLineLineTool.Angle / Math.PI * 180;
                                 if ((angle > 90) || (angle < -90))
                                 {
-                                    // Folding uses the absolute value, so a result below -90 comes
+                                    // Folding shifts by 180 degrees, so a result below -90 comes
                                     // out positive.
-                                    angle = 180 - Math.Abs(angle);
+                                    angle = angle > 90 ? angle - 180 : angle + 180;
                                 }
                                 // The output rotation is half the folded angle added to segment
                                 // 1's rotation. For example, a rotation of 0.2 rad with an angle
