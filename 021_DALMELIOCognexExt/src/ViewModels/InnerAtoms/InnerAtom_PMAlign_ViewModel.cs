@@ -306,7 +306,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             var tool = _atom.CogTool;
             // The input image is refreshed on every run so the search uses the current source
             // image, not the one captured at train time.
-            tool.InputImage = (CogImage8Grey)_atom.GetToolImage();
+            tool.InputImage = _atom.GetToolImage() as CogImage8Grey;
             if (tool.InputImage == null)
             {
                 if (InstanceLogBase.IsErrorEnable)
@@ -357,7 +357,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             _atom.UpdateParameterToTool();
 
             var tool = _atom.CogTool;
-            tool.InputImage = (CogImage8Grey)_atom.GetToolImage();
+            tool.InputImage = _atom.GetToolImage() as CogImage8Grey;
             try
             {
                 // Train uses the pattern's stored train image, not the input image set above, so a
@@ -373,7 +373,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         private void OnGrabTrainImage(object obj)
         {
             var tool = _atom.CogTool;
-            tool.InputImage = (CogImage8Grey)_atom.GetToolImage();
+            tool.InputImage = _atom.GetToolImage() as CogImage8Grey;
             ICogImage image = tool.InputImage;
             if (image == null)
             {
@@ -397,11 +397,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                     // The old mask is dropped because it was drawn for the previous train image
                     // and may not match the new one.
                     tool.Pattern.TrainImageMask = null;
-                    if (tool.Pattern.TrainImage != null)
+                    if (tool.Pattern.TrainImage != null && tool.Pattern.TrainRegion != null)
                     {
                         // The region is fitted to the new image, with 0.5 and 0.5 as the fit
-                        // fractions passed to FitToImage; this throws if the train region is null,
-                        // and the catch then returns before the setting status is updated.
+                        // fractions passed to FitToImage; with no train region nothing is fitted.
                         tool.Pattern.TrainRegion.FitToImage(tool.Pattern.TrainImage, 0.5, 0.5);
                     }
                     UpdateTrainDisplay();
