@@ -141,7 +141,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             {
                 int num = ItemVMs.IndexOf(CurrentVM);
                 // The last item cannot move down; an empty list has no current item to reach this.
-                if (num < ItemVMs.Count - 1)
+                if (num >= 0 && num < ItemVMs.Count - 1)
                 {
                     Manager.Backward(CurrentVM.Item);
                     var item = ItemVMs[num];
