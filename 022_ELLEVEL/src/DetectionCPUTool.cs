@@ -327,11 +327,14 @@ namespace ELLEVEL
                     {
                         _Result.Message = ex.msg;
                     }
+                    catch (Exception ex)
+                    {
+                        _Result.Message = ex.Message;
+                    }
                     finally
                     {
                         // Always cleared, whether the pass succeeds, hits the null-image path or
-                        // throws DetectionToolException, so the waiting run can return. Any other
-                        // exception type escapes the task without this loop continuing.
+                        // throws, so the waiting run can return and the loop continues.
                         _isRunning = false;
                     }
                 }
