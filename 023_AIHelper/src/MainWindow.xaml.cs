@@ -103,6 +103,8 @@ namespace AIHelper
         /// </summary>
         private async Task InitializeWebView2Async()
         {
+            try
+            {
             string tempFolder = Path.Combine(Path.GetTempPath(), "WebView2Data");
             var options = new CoreWebView2EnvironmentOptions();
             // The user data folder sits under the user's temp path and is shared by every instance
@@ -117,6 +119,11 @@ namespace AIHelper
 
             // 插件里用到了setTimeout，浏览器环境不会自动触发，但页面首次加载完成后，手动刷新`webView`有助于解决第一次进入界面或者视图切换后`setTimeout`无效用的问题
             this.webView.CoreWebView2.NavigationCompleted += CoreWebView2_NavigationCompleted;
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
 
         /// <summary>
@@ -225,8 +232,13 @@ namespace AIHelper
             if (msg == WM_NCHITTEST)
             {
                 // lParam holds screen coordinates in physical pixels, while RestoreBounds is in
-                // device-independent units, so the two match only at 100% scaling.
+                // device-independent units, so the point is converted before comparing.
                 Point mousePoint = PointFromLParam(lParam);
+                HwndSource hwndSource = HwndSource.FromHwnd(hwnd);
+                if (hwndSource?.CompositionTarget != null)
+                {
+                    mousePoint = hwndSource.CompositionTarget.TransformFromDevice.Transform(mousePoint);
+                }
                 int x = (int)mousePoint.X;
                 int y = (int)mousePoint.Y;
 
