@@ -44,9 +44,9 @@ namespace DALMELIO.RVC
         private System.Threading.Timer _timer;
 
         /// <summary>
-        /// Static, so every instance shares the handle opened by the most recent Connect.
+        /// Handle opened by this instance's Connect.
         /// </summary>
-        private static X2 camera;
+        private X2 camera;
 
         private DateTime _lastHealthTime = DateTime.MinValue;
 
@@ -67,6 +67,10 @@ namespace DALMELIO.RVC
         /// Written by the capture thread and read by ReadZMap after the wait, hence volatile.
         /// </summary>
         private volatile bool _isCaptureSuccess = true;
+
+        private volatile bool _isDestroyed;
+
+        private int _captureRequest;
 
         public bool IsConnected { get; private set; }
 
@@ -291,9 +295,9 @@ namespace DALMELIO.RVC
             // Created stopped (due time and period -1); Connect starts it once the camera is open.
             _timer = new System.Threading.Timer(OnTimerCallBack, null, -1, -1);
             Logger.ForceWriteLine("Create Thread [RVC3DDevice] {0}, {1}  >>>> started", "ZMapCaptureCallBackFunc", "RVC3DDevice");
-            // The capture thread loops forever and is never stopped, so it lives as long as the
-            // process.
+            // The capture thread loops until Destroy and does not keep the process alive.
             System.Threading.Thread thread = new System.Threading.Thread(ZMapCaptureCallBackFunc);
+            thread.IsBackground = true;
             thread.Start();
             Logger.ForceWriteLine("Create Thread [RVC3DDevice] {0}, {1}  >>>> done", "ZMapCaptureCallBackFunc", "RVC3DDevice");
         }
@@ -405,7 +409,10 @@ namespace DALMELIO.RVC
 
         public void Destroy()
         {
+            _isDestroyed = true;
             DisConnect();
+            _snapImageTrigWaitEvent.Set();
+            _timer?.Dispose();
         }
 
         public void DisConnect()
@@ -416,13 +423,21 @@ namespace DALMELIO.RVC
             }
             // Stop the heartbeat before closing so a tick cannot probe a closed camera.
             _timer?.Change(-1, -1);
+            if (!IsConnected)
+            {
+                return;
+            }
             camera.Close();
             camera.Destroy();
-            RVC_CSharp.System.Shutdown();
             IsConnected = false;
             if (_connectedCameras.Contains(_info.SN))
             {
                 _connectedCameras.Remove(_info.SN);
+            }
+            // The SDK is shared by every camera, so it is shut down only once none is connected.
+            if (_connectedCameras.Count == 0)
+            {
+                RVC_CSharp.System.Shutdown();
             }
         }
 
@@ -449,6 +464,7 @@ namespace DALMELIO.RVC
                 RunningLog.WriteDebug(Enums.VPModule.Common, "RVC", $"ReadZMap start height={height} of camera {_info.IP}.");
             }
             _isCaptureSuccess = true;
+            System.Threading.Interlocked.Increment(ref _captureRequest);
             // Reset before triggering so a completion signal left from an earlier capture cannot
             // satisfy this wait.
             _snapImageWaitEvent.Reset();
@@ -512,14 +528,22 @@ namespace DALMELIO.RVC
         }
 
         /// <summary>
-        /// Worker loop: waits for a trigger, captures once, then always signals completion, even on
-        /// failure or exception, so ReadZMap is not left waiting.
+        /// Worker loop: waits for a trigger, captures once, then signals completion for the latest
+        /// request, even on failure or exception, so ReadZMap is not left waiting.
         /// </summary>
         private void ZMapCaptureCallBackFunc()
         {
             while (true)
             {
                 _snapImageTrigWaitEvent.WaitOne();
+                if (_isDestroyed)
+                {
+                    break;
+                }
+                // Reset here so the loop blocks until the next ReadZMap instead of capturing
+                // again.
+                _snapImageTrigWaitEvent.Reset();
+                int request = System.Threading.Volatile.Read(ref _captureRequest);
                 if (Core.Log.InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(Enums.VPModule.Common, "RVC", "ZMapCaptureCallBackFunc is triggered, camera " + _info.IP + ".");
@@ -539,10 +563,11 @@ namespace DALMELIO.RVC
                 }
                 finally
                 {
-                    // Reset here so the loop blocks until the next ReadZMap instead of capturing
-                    // again.
-                    _snapImageTrigWaitEvent.Reset();
-                    _snapImageWaitEvent.Set();
+                    // Only the capture started for the latest ReadZMap signals completion.
+                    if (request == System.Threading.Volatile.Read(ref _captureRequest))
+                    {
+                        _snapImageWaitEvent.Set();
+                    }
                     if (Core.Log.InstanceLogBase.IsDebugEnable)
                     {
                         RunningLog.WriteDebug(Enums.VPModule.Common, "RVC", "ZMapCaptureCallBackFunc done, camera " + _info.IP + ".");
