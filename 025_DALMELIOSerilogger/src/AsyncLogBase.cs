@@ -5,6 +5,7 @@ using Serilog.Events;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -75,6 +76,7 @@ namespace DALMELIO.Serilogger
         /// </summary>
         public bool Initialize()
         {
+            DeleteExpiredDayFolders(Path.GetDirectoryName(Path.GetDirectoryName(FullPath)), _retainedFileTimeLimit, Name);
             _logger = new LoggerConfiguration()
                .WriteTo.File(path: FullPath,
                        restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Verbose,
@@ -88,6 +90,35 @@ namespace DALMELIO.Serilogger
                .CreateLogger();
 
             return true;
+        }
+
+        internal static void DeleteExpiredDayFolders(string root, int retainedDays, string name)
+        {
+            try
+            {
+                if (string.IsNullOrEmpty(root) || !Directory.Exists(root))
+                    return;
+                var cutoff = DateTime.Today.AddDays(-retainedDays);
+                foreach (var dir in Directory.GetDirectories(root))
+                {
+                    if (DateTime.TryParseExact(Path.GetFileName(dir), "yyyyMMdd", CultureInfo.InvariantCulture,
+                            DateTimeStyles.None, out var day) && day < cutoff)
+                    {
+                        try
+                        {
+                            Directory.Delete(dir, true);
+                        }
+                        catch (Exception ex)
+                        {
+                            DALMELIO.Core.Logger.WriteLineError(name, $"Delete folder error: {ex.Message}\n{ex.StackTrace}");
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                DALMELIO.Core.Logger.WriteLineError(name, $"Delete folder error: {ex.Message}\n{ex.StackTrace}");
+            }
         }
 
         public LogLevel Level => _config.Level;
