@@ -324,6 +324,13 @@ namespace DALMELIO.Serilogger
         {
             _oldZalnovioFolder = null;
             _serilogConfig?.Clean();
+            if (_userLogs != null)
+            {
+                foreach (var log in _userLogs)
+                {
+                    log.Dispose();
+                }
+            }
             _userLogs?.Clear();
             // The operation log is disposed but not set to null, so GetUserLog can still return it
             // until it is recreated.
