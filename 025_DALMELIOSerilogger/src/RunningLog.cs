@@ -40,6 +40,7 @@ namespace DALMELIO.Serilogger
         protected override StringBuilder CreateLogContent(List<RunningLogInfo> logInfoList)
         {
             StringBuilder itemResult = new StringBuilder();
+            var processMap = _atomDisplayNameAndProcessDic;
             foreach (var info in logInfoList)
             {
                 string moduleName = info.Module.ToString();
@@ -48,9 +49,9 @@ namespace DALMELIO.Serilogger
                 // and name "Atom.Grab"; all others keep the plain module name.
                 if (info.Module == VPModule.Atom && !string.IsNullOrEmpty(info.Name))
                 {
-                    if (_atomDisplayNameAndProcessDic.ContainsKey(name))
+                    if (processMap.ContainsKey(name))
                     {
-                        moduleName = _atomDisplayNameAndProcessDic[name];
+                        moduleName = processMap[name];
                         name = $"{VPModule.Atom}.{name}";
                     }
                 }
@@ -68,7 +69,7 @@ namespace DALMELIO.Serilogger
         {
             if (_zalnovioService.Status == RunningStatus.Running)
             {
-                _atomDisplayNameAndProcessDic.Clear();
+                var newMap = new Dictionary<string, string>();
                 foreach (ProcessUnit process in ProcessSetService.Instance.ProcessSet.ProcessUnits)
                 {
                     var moduleProcessName = $"{VPModule.Process}.{process.Signal?.DisplayName}";
@@ -78,10 +79,11 @@ namespace DALMELIO.Serilogger
                         {
                             // Branch nodes are skipped; if two atoms share a display name the
                             // later process wins.
-                            _atomDisplayNameAndProcessDic[desc.DisplayName] = moduleProcessName;
+                            newMap[desc.DisplayName] = moduleProcessName;
                         }
                     }
                 }
+                _atomDisplayNameAndProcessDic = newMap;
             }
         }
     }
