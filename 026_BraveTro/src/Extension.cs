@@ -11,6 +11,7 @@ namespace BraveTro
         /// at a time.
         /// </summary>
         private static System.IO.BinaryReader m_BinReader = null;
+        private static unsafe CustomStreamReadImpl m_ReadImpl = FileStreamReadImpl;
 
        [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
         public unsafe delegate void CustomStreamReadImpl(byte* Dest, uint Len);
@@ -32,7 +33,7 @@ namespace BraveTro
         unsafe private static void FileStreamReadImpl(byte* Dest, UInt32 Len)
         {
             if (m_BinReader == null) return; byte[] Data = m_BinReader.ReadBytes((int)Len);
-            System.Runtime.InteropServices.Marshal.Copy(Data, 0, (IntPtr)Dest, (int)Len);
+            System.Runtime.InteropServices.Marshal.Copy(Data, 0, (IntPtr)Dest, Data.Length);
 
         }
         /// <summary>
@@ -50,7 +51,7 @@ namespace BraveTro
                 m_BinReader = new System.IO.BinaryReader(fs);
                 long Len = fs.Length;
 
-                IntPtr Stream = ObvoToS_Ext_CreateCustomStream(FileStreamReadImpl, (int)Len);
+                IntPtr Stream = ObvoToS_Ext_CreateCustomStream(m_ReadImpl, (int)Len);
 
                 IntPtr dataframe = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(DataFrame));
                 // Zero the buffer so any field the native loader leaves unset reads back as zero.
