@@ -481,7 +481,7 @@ namespace BraveTro
                         if (distSquare < deltaSquare) {
                             for (int k = -n + i; k <= n + i; k++)
                                 for (int l = -n + j; l < n + j; l++) {
-                                    if (k < 0 || k >= m_Width || l < 0 || l >= m_Height) break;
+                                    if (k < 0 || k >= m_Width || l < 0 || l >= m_Height) continue;
                                     index = k + l * m_Width;
                                     if (m_PointMask[index]) {
                                         p = m_PointCloud[index];
