@@ -382,7 +382,7 @@ namespace BraveTro
                 bool hasAuxiliaryRGB = LastDisplayDataInfo.HasAuxiliaryRGBImage;
                 // This is the inverse of GetTextureImageChannel's shift. An index beyond the list
                 // falls back to the first channel.
-                if (!hasAuxiliaryWhite && hasAuxiliaryRGB && TextureImageChannelCbx.SelectedIndex > 0)
+                if (!hasAuxiliaryWhite && hasAuxiliaryRGB && texChann > 0)
                 {
                     forceIndex -= 1;
                 }
