@@ -86,6 +86,7 @@ namespace BraveTro
             Parallel.For(0, TempLen, (Idx) =>
             {
                 s.TargetPtr[Idx].Gray = (s.SourcePtr[Idx].Gray);
+                s.TargetPtr[Idx].Mask = (s.SourcePtr[Idx].Mask);
                 // Values at or below the origin clamp to 0, and values at or above the maximum
                 // clamp to 65535, with mask bit 4 set in both cases.
                 if (s.SourcePtr[Idx].X <= s.X0Pos)
@@ -100,10 +101,9 @@ namespace BraveTro
                 }
                 else
                 {
-                    // An in-range axis assigns the source mask, which overwrites any bit 4 set by
-                    // an earlier axis. Because Z is checked last, the Z result decides whether bit
-                    // 4 stays set.
-                    s.TargetPtr[Idx].Mask = (s.SourcePtr[Idx].Mask);
+                    // The source mask is copied before the axes are checked, and an in-range axis
+                    // keeps any bit 4 set by another axis.
+                    s.TargetPtr[Idx].Mask |= (s.SourcePtr[Idx].Mask);
                     // The cast truncates toward zero, so the value is rounded down to the step
                     // below.
                     s.TargetPtr[Idx].X = (ushort)((s.SourcePtr[Idx].X - s.X0Pos) / (s.XIncrement));
@@ -120,7 +120,7 @@ namespace BraveTro
                 }
                 else
                 {
-                    s.TargetPtr[Idx].Mask = (s.SourcePtr[Idx].Mask);
+                    s.TargetPtr[Idx].Mask |= (s.SourcePtr[Idx].Mask);
                     s.TargetPtr[Idx].Y = (ushort)((s.SourcePtr[Idx].Y - s.Y0Pos) / (s.YIncrement));
                 }
                 if (s.SourcePtr[Idx].Z <= s.Z0Pos)
@@ -135,7 +135,7 @@ namespace BraveTro
                 }
                 else
                 {
-                    s.TargetPtr[Idx].Mask = (s.SourcePtr[Idx].Mask);
+                    s.TargetPtr[Idx].Mask |= (s.SourcePtr[Idx].Mask);
                     s.TargetPtr[Idx].Z = (ushort)((s.SourcePtr[Idx].Z - s.Z0Pos) / (s.ZIncrement));
                 }
             });
