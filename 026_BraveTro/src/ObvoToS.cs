@@ -2373,8 +2373,9 @@ namespace BraveTro
             if (ExposureIntensity2D == 0) ExposureIntensity2D = 2;
             while (SuccessFind == false)
             {
-                // The snap result is not checked. Image is converted whatever the snap returned.
+                // A failed snap ends the search and falls through to the restore below.
                 bool result = SnapUnmanaged(true, out DataFormat, out Image, 5000);
+                if (!result) break;
                 var TempImage = Image.ToManaged2D();
                 Int64 TempGray = 0;
                 var CenterWidth = TempImage.FrameInfo.DataInfo.XPixResolution;
@@ -2422,6 +2423,7 @@ namespace BraveTro
                 // Proportional step that assumes gray scales linearly with intensity. For example,
                 // a target of 128 and a measured average of 64 give a gain of 2, so the next snap
                 // uses twice the intensity.
+                if (AvgGray == 0) break;
                 float ProportionalGain = (float)TargerGrayValue / AvgGray;
                 ExposureIntensity2D *= ProportionalGain;
             }
@@ -2746,9 +2748,10 @@ namespace BraveTro
                 bool result = SnapUnmanaged(true, out DataFormatType Format, out UnmanagedDataFrameUndefinedStruct Image, 10000);
                 if (!result)
                 {
-                    // A failed snap returns immediately, before the restore block, so the device
-                    // keeps the calibration-time settings.
-                    return false;
+                    // A failed snap fails the calibration and leaves the loop, so the restore
+                    // block below still runs.
+                    Success = false;
+                    break;
                 }
                 var Temp3DImage = Image.ToManagedFloat3D();
                 var XYL = new List<double[]>();
@@ -2788,6 +2791,7 @@ namespace BraveTro
                 {
                     Catched = true;
                     CatchStr = e.ToString();
+                    Success = false;
                     break;
                 }
                 HeadIndex2++;
@@ -2811,8 +2815,8 @@ namespace BraveTro
 
                 if (!result) Success = false;
 
-                // Saving happens even if a write above failed.
-                if (EnableSaveToDevice)
+                // Saving happens only if every write above succeeded.
+                if (EnableSaveToDevice && Success)
                 {
                     SaveCorrectionParams();
                 }
