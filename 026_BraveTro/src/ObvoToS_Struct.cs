@@ -131,7 +131,7 @@ namespace BraveTro
             /// Padding bytes bring this block to 8 bytes in total, six parameter bytes plus two
             /// reserved.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2, ArraySubType = UnmanagedType.ByValArray)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 2, ArraySubType = UnmanagedType.U1)]
             private Byte[] Reserved;
         }
 
@@ -167,7 +167,7 @@ namespace BraveTro
             /// <summary>
             /// Reserved bytes pad this block to 4 bytes, one window size plus three.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.ByValArray)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3, ArraySubType = UnmanagedType.U1)]
             private Byte[] Reserved;
         }
     };
