@@ -807,7 +807,7 @@ namespace BraveTro
                         // The height is the solder z minus the mean of its surroundings, re-based
                         // on ushortZ0. The Max clamps lower results to ushortZ0. For example,
                         // ushortZ0 1000, mean 1500 and surroundings 1200 give 1300.
-                        ushortZPtr[pixelIndex] = (ushort)Math.Max(ushortZ0, (ushort)(ushortZ0 + mean - totalValue2 / nbrCount2));
+                        ushortZPtr[pixelIndex] = (ushort)Math.Max((long)ushortZ0, ushortZ0 + mean - totalValue2 / nbrCount2);
 
                         // In mode 0, the height above ushortZ0 is scaled by solderOffsetParam1 and
                         // shifted by ushortSolderOffsetParam2. Otherwise it is mapped by
@@ -1051,7 +1051,7 @@ namespace BraveTro
             int gridYY = (int)Math.Floor(y * 1.0 / planeRegionGridSize);
             int gridIndexYOffset = gridYY * gridSizeX;
             int gridIndex = 0;
-            int lastGridIndex = 0;
+            int lastGridIndex = -1;
             float mod = 1.0f;
             for (int x = 0; x < imageWidth; x++)
             {
