@@ -6,6 +6,9 @@ namespace BraveTro
     public unsafe partial class Process
     {
         #region suppress burrs
+        // Mask stride the persistent burr buffers were last allocated for.
+        private static int maskStrideRemoveBurrs_global;
+
         /// <summary>
         /// Removes isolated spike points in place, on the GPU through the MarkBurrs kernel or on
         /// the CPU through PostProcessRemoveBurrs_Cpu. A removed point gets its Z set to 0 and, for
@@ -99,8 +102,8 @@ namespace BraveTro
                 if (useGlobalBuffer)
                 {
                     // Persistent device buffers are reused across calls. They are freed and
-                    // reallocated only when the point count changes or none exist yet.
-                    if (markArr_dev_global_removeBurrs == null || sizeRemoveBurrs_global != nTotalPoint)
+                    // reallocated only when the point count or stride changes or none exist yet.
+                    if (markArr_dev_global_removeBurrs == null || sizeRemoveBurrs_global != nTotalPoint || maskStrideRemoveBurrs_global != maskStride)
                     {
                         if (markArr_dev_global_removeBurrs != null)
                             FreePostProcessRemoveBurrs();
@@ -118,6 +121,7 @@ namespace BraveTro
                     // Records the size the persistent buffers were allocated for. The check above
                     // compares against this value.
                     sizeRemoveBurrs_global = nTotalPoint;
+                    maskStrideRemoveBurrs_global = maskStride;
                 }
                 else
                 {
@@ -331,11 +335,11 @@ namespace BraveTro
                 // winSize 5 offset -5 is bit 0 and offset 5 is bit 10.
                 for (int yOffset = -winSize; yOffset < winSize; yOffset++)
                 {
-                    confirmY = (ulong)(1 << (yOffset + winSize));
+                    confirmY = 1UL << (yOffset + winSize);
                     if (yOffset == 0) { continue; };
                     for (int zOffset2 = yOffset + 1; zOffset2 < yOffset + 1 + winSize2 && zOffset2 <= winSize; zOffset2++)
                     {
-                        ulong confirmZ = (ulong)(1 << (zOffset2 + winSize));
+                        ulong confirmZ = 1UL << (zOffset2 + winSize);
                         if (zOffset2 == 0) { continue; };
 
                         // Both neighbours are already confirmed by an earlier pair, so testing
@@ -394,8 +398,8 @@ namespace BraveTro
                 // 2*winSize are the right neighbours 1 to winSize.
                 for (int i2 = 0; i2 < winSize; i2++)
                 {
-                    ulong neiborBitindex1 = (ulong)(1 << i2);
-                    ulong neiborBitindex2 = (ulong)(1 << (i2 + 1 + winSize));
+                    ulong neiborBitindex1 = 1UL << i2;
+                    ulong neiborBitindex2 = 1UL << (i2 + 1 + winSize);
                     if ((markArea & neiborBitindex1) != 0) { sselfy++; }
                     if ((markArea & neiborBitindex2) != 0) { sselfz++; }
                 }
@@ -405,12 +409,12 @@ namespace BraveTro
                 // offsets stepping whole rows.
                 for (int yOffset = -winSize; yOffset < winSize; yOffset++)
                 {
-                    confirmY = (ulong)(1 << (yOffset + winSize));
+                    confirmY = 1UL << (yOffset + winSize);
 
                     if (yOffset == 0) { continue; };
                     for (int zOffset2 = yOffset + 1; zOffset2 < yOffset + 1 + winSize2 && zOffset2 <= winSize; zOffset2++)
                     {
-                        ulong confirmZ = (ulong)(1 << (zOffset2 + winSize));
+                        ulong confirmZ = 1UL << (zOffset2 + winSize);
                         if (zOffset2 == 0) { continue; };
 
                         if (((markArea & confirmY) != 0) && ((markArea & confirmZ) != 0)) { /*Together*/ continue; }
@@ -458,8 +462,8 @@ namespace BraveTro
                 }
                 for (int i2 = 0; i2 < winSize; i2++)
                 {
-                    ulong neiborBitindex1 = (ulong)(1 << i2);
-                    ulong neiborBitindex2 = (ulong)(1 << (i2 + 1 + winSize));
+                    ulong neiborBitindex1 = 1UL << i2;
+                    ulong neiborBitindex2 = 1UL << (i2 + 1 + winSize);
                     if ((markArea & neiborBitindex1) != 0) { ssidey++; }
                     if ((markArea & neiborBitindex2) != 0) { ssidez++; }
                 }
