@@ -273,7 +273,7 @@ namespace BraveTro
                             d1Value[0] = (curY - absMeanSize) >= 0 && (curX - absMeanSize) >= 0 && *(maskPtr + pLeftTop) == targetMaskValue ? *(ushortZClonePtr + leftTopDiagOffset) : default(ushort);
                             d1Value[1] = (curY - absMeanSize) >= 0 && (curX + absMeanSize) < imageWidth && *(maskPtr + pRightTop) == targetMaskValue ? *(ushortZClonePtr + rightTopDiagOffset) : default(ushort);
                             d1Value[2] = (endY + 1) < imageHeight && (curX - absMeanSize) >= 0 && *(maskPtr + pLeftDown) == targetMaskValue ? *(ushortZClonePtr + leftDownDiagOffset) : default(ushort);
-                            d1Value[3] = (curY + absMeanSize) < imageHeight && (curX + absMeanSize) < imageWidth && (*(maskPtr + pRightDown) == targetMaskValue) ? *(ushortZClonePtr + rightDownDiagOffset) : default(ushort);
+                            d1Value[3] = (endY + 1) < imageHeight && (curX + absMeanSize) < imageWidth && (*(maskPtr + pRightDown) == targetMaskValue) ? *(ushortZClonePtr + rightDownDiagOffset) : default(ushort);
 
                             //Condition difference of d1
                             int diffD1Count = 0, accumDiagValue = 0;
@@ -285,8 +285,8 @@ namespace BraveTro
                             // left unchanged.
                             if (diffD1Count < lenQuarterWidth_Up) continue;
 
-                            int diagOffsetStart = (curY - absMeanSize) * imageWidth + curX;
-                            int lastCalculateOffset = (curY + absMeanSize) * imageWidth + (curX + absMeanSize);
+                            int diagOffsetStart = startY * imageWidth + curX;
+                            int lastCalculateOffset = endY * imageWidth + endX;
                             ushort localMean = (ushort)(accumDiagValue / diffD1Count);
                             // Steps by imageWidth + 1, which walks the down-right diagonal through
                             // the window.
@@ -311,7 +311,7 @@ namespace BraveTro
                         {
                             // Sums the heights on the top and bottom border rows of the window,
                             // skipping pixels whose mask differs from the target.
-                            int startOffsetX = curX - absMeanSize >= 0 ? startX : curX + absMeanSize, step = endX - startX, normalStepY = (curY - absMeanSize) * imageWidth, lastStepY = ((curY + absMeanSize) >= 0 ? endY : curY - absMeanSize) * imageWidth;
+                            int startOffsetX = startX, step = 1, normalStepY = startY * imageWidth, lastStepY = endY * imageWidth;
                             for (int i = startOffsetX; d1Count < widthInRange; i += step, ++d1Count)
                             {
                                 int y1 = normalStepY + i, y2 = lastStepY + i;
