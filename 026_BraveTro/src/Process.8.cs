@@ -97,8 +97,8 @@ namespace BraveTro
                 double angle = boundingBox.Angle / 180d * Math.PI;
 
                 // These are the half-extents of the rotated rectangle projected onto x and y.
-                double boundingBox2XSize = Math.Abs(boundingBox.Width * 0.5 * Math.Cos(angle) - boundingBox.Height * 0.5 * Math.Sin(angle));
-                double boundingBox2YSize = Math.Abs(boundingBox.Width * 0.5 * Math.Sin(angle) + boundingBox.Height * 0.5 * Math.Cos(angle));
+                double boundingBox2XSize = Math.Abs(boundingBox.Width * 0.5 * Math.Cos(angle)) + Math.Abs(boundingBox.Height * 0.5 * Math.Sin(angle));
+                double boundingBox2YSize = Math.Abs(boundingBox.Width * 0.5 * Math.Sin(angle)) + Math.Abs(boundingBox.Height * 0.5 * Math.Cos(angle));
                 // The neighbour test passes when the cell centre lies within the rectangle's
                 // projected extent plus crossDistance. The default ratio of float.MaxValue makes
                 // foundNeighborMarkGrid start true, which skips this test.
@@ -127,8 +127,8 @@ namespace BraveTro
 
                     double angle = boundingBox.Angle / 180d * Math.PI;
 
-                    double boundingBox2XSize = Math.Abs(boundingBox.Width * 0.5 * Math.Cos(angle) - boundingBox.Height * 0.5 * Math.Sin(angle));
-                    double boundingBox2YSize = Math.Abs(boundingBox.Width * 0.5 * Math.Sin(angle) + boundingBox.Height * 0.5 * Math.Cos(angle));
+                    double boundingBox2XSize = Math.Abs(boundingBox.Width * 0.5 * Math.Cos(angle)) + Math.Abs(boundingBox.Height * 0.5 * Math.Sin(angle));
+                    double boundingBox2YSize = Math.Abs(boundingBox.Width * 0.5 * Math.Sin(angle)) + Math.Abs(boundingBox.Height * 0.5 * Math.Cos(angle));
                     if (foundNeighborMarkGrid == false && Math.Abs(dx - boundingBox.X) <= boundingBox2XSize + crossDistance
                         && Math.Abs(dy - boundingBox.Y) <= boundingBox2YSize + crossDistance)
                     {
