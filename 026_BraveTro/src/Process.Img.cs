@@ -838,7 +838,7 @@ namespace BraveTro
         {
             // Returns -1 for an empty or out-of-range rectangle. The right and bottom edges are
             // exclusive.
-            if (topLeftX < 0 || topLeftY >= imageHeight || bottomRightX < 0 || bottoomRightY >= imageHeight || bottomRightX <= topLeftX || bottoomRightY <= topLeftY)
+            if (topLeftX < 0 || topLeftY < 0 || bottomRightX > imageWidth || bottoomRightY >= imageHeight || bottomRightX <= topLeftX || bottoomRightY <= topLeftY)
                 return -1;
 
             System.Threading.Tasks.Parallel.For(topLeftY, bottoomRightY, row =>
