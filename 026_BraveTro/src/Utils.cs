@@ -2079,11 +2079,10 @@ namespace BraveTro
 				int Size;
 				// FileMode.Create replaces any existing file.
 				fs = new FileStream(FileName, FileMode.Create);
-				// The result of the inner save is ignored. It already catches its own errors, so
-				// true is returned once the stream opens.
-				SaveDataFrame_FileStream(fs, FrameInfo, Data, out Size, ColorDepthMin, ColorDepthMax);
+				// The inner save catches its own errors, so its result is returned as is.
+				bool saved = SaveDataFrame_FileStream(fs, FrameInfo, Data, out Size, ColorDepthMin, ColorDepthMax);
                 fs.Close();
-                return true;
+                return saved;
             } catch {
 				if (bw != null) bw.Close();
 				if (fs != null) fs.Close();
