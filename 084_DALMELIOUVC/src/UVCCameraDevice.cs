@@ -293,6 +293,8 @@ namespace DALMELIO.UVC
 
         protected ManualResetEvent _snapImageWaitEvent = new ManualResetEvent(false);
         protected ManualResetEvent _snapImageTrigWaitEvent = new ManualResetEvent(false);
+        private volatile bool _isDestroyed;
+        private int _grabRequest;
 
         [System.Runtime.InteropServices.DllImport("Kernel32.dll")]
         public static extern void CopyMemory(IntPtr dest, IntPtr src, uint count);
@@ -313,7 +315,8 @@ namespace DALMELIO.UVC
             Logger.ForceWriteLine("Create Thread [UVCCameraDevice] {0}, {1}  >>>> started", "ImageGrabFunc", "UVCCameraDevice");
             var t = new Thread(ImageGrabFunc);
             Logger.ForceWriteLine("Create Thread [UVCCameraDevice] {0}, {1}  >>>> done", "ImageGrabFunc", "UVCCameraDevice");
-            // The thread is not a background thread, and its loop never exits.
+            // The loop runs until Destroy and does not keep the process alive.
+            t.IsBackground = true;
             t.Start();
         }
 
@@ -451,14 +454,17 @@ namespace DALMELIO.UVC
         }
 
         /// <summary>
-        /// Unlike Close and DisConnect, this does not remove the camera from the shared list, and
-        /// it does not stop the heartbeat.
+        /// Unlike Close and DisConnect, this does not remove the camera from the shared list. It
+        /// ends the grab thread and releases the heartbeat timer.
         /// </summary>
         public void Destroy()
         {
             _videoCapture?.Dispose();
             _videoCapture = null;
             _isConnected = false;
+            _isDestroyed = true;
+            _snapImageTrigWaitEvent.Set();
+            _timer?.Dispose();
         }
 
         protected virtual void OnConnectionLost()
@@ -947,6 +953,7 @@ namespace DALMELIO.UVC
                 _firstGrabbing = false;
             }
             //开始取图
+            Interlocked.Increment(ref _grabRequest);
             _snapImageWaitEvent.Reset();
             _snapImageTrigWaitEvent.Set();
             if (!_snapImageWaitEvent.WaitOne(timeout))
@@ -971,14 +978,22 @@ namespace DALMELIO.UVC
 
         /// <summary>
         /// Sleeps until a trigger, reads exactly one frame, publishes it and raises ImageArrived.
-        /// The finally block always clears the trigger and sets the done event, so a caller waiting
-        /// in OnGrabImage is released even after a read failure or an exception.
+        /// The finally block sets the done event for the latest request, so a caller waiting in
+        /// OnGrabImage is released even after a read failure or an exception.
         /// </summary>
         private void ImageGrabFunc()
         {
             while (true)
             {
                 _snapImageTrigWaitEvent.WaitOne();
+                if (_isDestroyed)
+                {
+                    break;
+                }
+                // The trigger is reset before the read, so that a request made during the read
+                // starts another one.
+                _snapImageTrigWaitEvent.Reset();
+                int request = Volatile.Read(ref _grabRequest);
                 DateTime t1 = DateTime.Now;
                 if (InstanceLogBase.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.COMMON, "UVC", $"ImageGrabFunc trigger, SN={CameraInfo.SN}, Index={CameraInfo.Index}.");
@@ -1049,10 +1064,11 @@ namespace DALMELIO.UVC
                 }
                 finally
                 {
-                    // The trigger is reset before done is set, so that the next loop waits for a
-                    // new request.
-                    _snapImageTrigWaitEvent.Reset();
-                    _snapImageWaitEvent.Set();
+                    // Only the read started for the latest request sets done.
+                    if (request == Volatile.Read(ref _grabRequest))
+                    {
+                        _snapImageWaitEvent.Set();
+                    }
                     _frame.SetTo(Scalar.All(0));
                     if (InstanceLogBase.IsDebugEnable)
                     {
