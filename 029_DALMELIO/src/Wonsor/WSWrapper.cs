@@ -798,11 +798,21 @@ namespace Wonsor
         [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
         public static extern CAMERROR_CODE LS_ERA_ReleaseImageBuffer(int hCamera, IntPtr pBuf);
 
-        [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
-        public static extern string LS_GET_Version();
+        [DllImport(DLL_FILE_NAME, EntryPoint = "LS_GET_Version", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr LS_GET_VersionPtr();
 
-        [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
-        public static extern string LS_GET_SdkVersion();
+        public static string LS_GET_Version()
+        {
+            return Marshal.PtrToStringAnsi(LS_GET_VersionPtr());
+        }
+
+        [DllImport(DLL_FILE_NAME, EntryPoint = "LS_GET_SdkVersion", CallingConvention = CallingConvention.Cdecl)]
+        private static extern IntPtr LS_GET_SdkVersionPtr();
+
+        public static string LS_GET_SdkVersion()
+        {
+            return Marshal.PtrToStringAnsi(LS_GET_SdkVersionPtr());
+        }
 
         [DllImport(DLL_FILE_NAME, CallingConvention = CallingConvention.Cdecl)]
         public static extern CAMERROR_CODE LS_GET_SaveLastGrayData(int hCamera, StringBuilder pFullPath);
