@@ -65,5 +65,19 @@ namespace DALMELIO.RVC.Tests
             Assert.Equal(ParamResultEnum.ParameterDeviceNotConnected, camera.Visitor.SetParamValue(DeviceParameterEnum.Camera3DExposureNumber, 2));
             Assert.Equal(ParamResultEnum.ParameterDeviceNotConnected, camera.Visitor.GetParamValue(DeviceParameterEnum.Camera3DGain3D3D1, out object _));
         }
+
+        /// <summary>
+        /// A camera whose open failed is closed as the visitor closes it: disconnect, then destroy.
+        /// </summary>
+        [Fact]
+        public void Device_WhoseOpenFailed_IsDisconnectedAndDestroyedWithoutError()
+        {
+            var device = new RVC3DDevice(new RVC3DDeviceInfo { IP = "127.0.0.1", SN = "SN1", _device = new RVC_CSharp.Device() });
+            device.Connect();
+            Assert.False(device.IsConnected);
+
+            device.DisConnect();
+            device.Destroy();
+        }
     }
 }
