@@ -43,6 +43,14 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Tests
                  .Callback<string, IEnumerable<Uri>>((name, uris) => Resources.AddRange(uris));
             Register(theme.Object);
             Register<IAtomFactoryManager>(Atoms);
+            // The collection views of the setting view model's data lists, WPF's in the program.
+            Register(new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+            Register(new Mock<IZalnovioService>().Object);
+            // The variables and recipes whose changes the settings' reference items follow.
+            Register(new Mock<IVariableService>().Object);
+            Register(new Mock<IRecipeService>().Object);
+            // The page an atom stands on, which its reference items offer the outputs of.
+            Register(new Mock<IFlowPageService> { DefaultValue = DefaultValue.Mock }.Object);
 
             new FourSidesSeekCenterPlugin().Initialize();
         }

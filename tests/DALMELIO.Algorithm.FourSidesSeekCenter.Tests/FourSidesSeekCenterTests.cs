@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.FourSidesSeekCenter.Models;
+using DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Core.Image;
@@ -95,6 +96,20 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.Tests
             Assert.Equal(92.5, loadedSetting.UpperLimitOfAngle);
             Assert.False(loadedSetting.ShowLine);
             Assert.True(loadedSetting.ShowCenter);
+        }
+
+        [Fact]
+        public void ParameterPage_OfAStepThatChecksRightAngles_ShowsThatModeAndTheAngleLimits()
+        {
+            var atom = NewAtom();
+            ((AtomFourSidesSeekCenterSetting)atom.Setting).Vertical = VerticalControlType.RefVertical;
+
+            var settingVM = (AtomFourSidesSeekCenterSettingViewModel)Engine.Instance.Atoms.AtomSettingVMCreatorFactory.CreateViewModel(atom);
+            var page = settingVM.ParamterPageViewModel;
+
+            Assert.Equal(VerticalControlType.RefVertical, (VerticalControlType)page.VerticalControl.SelectedItem.Value);
+            Assert.True(page.LowLimitOfAngle.IsVisible);
+            Assert.True(page.UpperLimitOfAngle.IsVisible);
         }
     }
 }
