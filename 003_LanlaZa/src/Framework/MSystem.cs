@@ -725,8 +725,14 @@ namespace LanlaZa.Framework
 
             XmlNode root = doc.CreateElement(ConfFileRootName);
             root = doc.SelectSingleNode(ConfFileRootName);
-            int rootMj = int.Parse(root.Attributes[MajorVersionAttrName].Value);
-            int rootMi = int.Parse(root.Attributes[MinorVersionAttrName].Value);
+            int rootMj;
+            int rootMi;
+            if (root == null || root.Attributes[MajorVersionAttrName] == null || root.Attributes[MinorVersionAttrName] == null
+                || !int.TryParse(root.Attributes[MajorVersionAttrName].Value, out rootMj)
+                || !int.TryParse(root.Attributes[MinorVersionAttrName].Value, out rootMi))
+            {
+                return false;
+            }
             if (rootMj != GlobalConfigurationFileMajorVersion || rootMi > GlobalConfigurationFileMinorVersion)
             {
                 return false;
