@@ -170,6 +170,20 @@ namespace LanlaZa.Tests
         }
 
         [Fact]
+        public void HorizontalCrossSectionFitsTheHeightsAlongY()
+        {
+            // Height rises along Y; the region reaches past the right edge and down to the last row.
+            var section = Add<CrossSectionRectangle>(new CrossSectionRectangleFactory());
+            section.IsHorizontal = true;
+            Rect(section.Region, 20, 5, 20, 24);
+
+            Run(Frame(30, 30, (i, j) => 0.05f * j));
+
+            Assert.Equal(0.25, section.z1, 3);
+            Assert.Equal(1.45, section.z2, 3);
+        }
+
+        [Fact]
         public void SettingPanelWritesAnEditedToleranceToTheMeasure()
         {
             var measure = Add<FlatnessMeasure>(new FlatnessMeasureFactory());
