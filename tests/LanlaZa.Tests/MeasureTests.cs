@@ -184,6 +184,30 @@ namespace LanlaZa.Tests
         }
 
         [Fact]
+        public void ReportRecordsResultsThatShareAName()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "LanlaZaReport" + Guid.NewGuid().ToString("N"));
+            var plane = Add<PlaneFeature>(new PlaneFeatureFactory());
+            Rect(plane.MultipleRegion[0], 2, 2, 10, 10);
+            plane.Model3D = sys.Model3Ds[0];
+            foreach (var flatness in new[] { Add<FlatnessMeasure>(new FlatnessMeasureFactory()), Add<FlatnessMeasure>(new FlatnessMeasureFactory()) })
+            {
+                flatness.Name = "Gap";
+                flatness.Plane = plane.Plane;
+            }
+            var report = Add<Report>(new ReportFactory());
+            report.Directory = dir;
+            report.MaxRecords = 1;
+
+            Run(Frame(20, 20, (i, j) => 0));
+
+            var file = Directory.GetFiles(dir, "*.xlsx", SearchOption.AllDirectories).Single();
+            using (var xlsx = new ExcelPackage(new FileInfo(file)))
+                Assert.Equal((double)MSystem.FrameNumber, Convert.ToDouble(xlsx.Workbook.Worksheets["Gap"].Cells[2, 1].Value));
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
         public void SettingPanelWritesAnEditedToleranceToTheMeasure()
         {
             var measure = Add<FlatnessMeasure>(new FlatnessMeasureFactory());
