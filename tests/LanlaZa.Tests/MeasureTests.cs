@@ -208,6 +208,18 @@ namespace LanlaZa.Tests
         }
 
         [Fact]
+        public void LoadingAFileWithoutAVersionFailsAndKeepsTheSource()
+        {
+            var source = sys.Model3Ds[0];
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "<?xml version=\"1.0\"?><Configuration />");
+
+            Assert.False(sys.LoadConfiguration(file));
+            Assert.Same(source, sys.Model3Ds.Single());
+            File.Delete(file);
+        }
+
+        [Fact]
         public void SettingPanelWritesAnEditedToleranceToTheMeasure()
         {
             var measure = Add<FlatnessMeasure>(new FlatnessMeasureFactory());
