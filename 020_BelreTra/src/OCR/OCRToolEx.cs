@@ -33,6 +33,8 @@ namespace BelreTra.OCR
         private bool _IsDisposed = false;
         private int detModellen = 0;
         private int recModellen = 0;
+        private IntPtr _recModelCopy = IntPtr.Zero;
+        private IntPtr _detModelCopy = IntPtr.Zero;
         /// <summary>
         /// Maps model handles returned by bradadexOCRReadModel to their file names. A non-empty map is
         /// what makes bradadexOCRProcess copy model data when it rebuilds the channel.
@@ -170,13 +172,21 @@ namespace BelreTra.OCR
                         cfgParam.modelTextDetData = originalModelDet;
                     }
                 }
-                // Order matters here: create the new channel, configure it, free the temporary
-                // model copies, then release the old handle.
+                // Order matters here: create the new channel, configure it, release the old
+                // handle, then free the copies the old handle used.
                 this.bradadexOCRCreate(ref param);
                 this.bradadexOCRSetConfig(ref cfgParam);
-                Marshal.FreeHGlobal(originalModelrec);
-                Marshal.FreeHGlobal(originalModelDet);
                 OCRApi.bradadexOCRRelease(ref orghandle);
+                if (originalModelrec != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(_recModelCopy);
+                    _recModelCopy = originalModelrec;
+                }
+                if (originalModelDet != IntPtr.Zero)
+                {
+                    Marshal.FreeHGlobal(_detModelCopy);
+                    _detModelCopy = originalModelDet;
+                }
 
             }          
             BradadexOCRProcessParam procParam = new BradadexOCRProcessParam();
@@ -364,6 +374,10 @@ namespace BelreTra.OCR
         {
             int ret = OCRApi.bradadexOCRRelease(ref handle);
             _ModelDic.Clear();
+            Marshal.FreeHGlobal(_recModelCopy);
+            _recModelCopy = IntPtr.Zero;
+            Marshal.FreeHGlobal(_detModelCopy);
+            _detModelCopy = IntPtr.Zero;
             _IsDisposed = true;
             handle = IntPtr.Zero;
             return (ErrorInfoEnum)ret;
