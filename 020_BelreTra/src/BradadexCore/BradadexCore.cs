@@ -344,9 +344,18 @@ namespace BradadexCore
             }
             else if (this is BradadexRegions)
             {
-                // The tuple is converted to a single int, so only one index is removed per call.
-                int[] _nRegion = new int[1] { (int)index };
-                return (this as BradadexRegions).RemoveObj((BradadexTuple)_nRegion);
+                // The tuple is converted to a single int, so only one index is removed per call:
+                // all the other regions are selected (indices count from 1).
+                BradadexRegions regions = this as BradadexRegions;
+                System.Collections.Generic.List<int> _nRegion = new System.Collections.Generic.List<int>();
+                for (int i = 1; i <= regions.BradadexCountRegion(); i++)
+                {
+                    if (i != (int)index)
+                        _nRegion.Add(i);
+                }
+                if (_nRegion.Count == 0)
+                    return new BradadexRegions();
+                return regions.BradadexSelectRegion(_nRegion.ToArray());
             }
             else if (this is BradadexContours)
             {
