@@ -71,7 +71,7 @@ namespace DALMELIO.Models.Base.Specific.DLSetPin
         }
 
         /// <summary>
-        /// Yields NG if any pin is NG or NotFound, otherwise None.
+        /// Yields NG if any pin is NG or NotFound, OK if all pins are OK, otherwise None.
         /// </summary>
         public RowResult Status
         {
@@ -87,7 +87,7 @@ namespace DALMELIO.Models.Base.Specific.DLSetPin
                 }
                 else if (Pins.All(x => x.Status == PinResult.OK))
                 {
-                    return RowResult.None;
+                    return RowResult.OK;
                 }
                 else
                 {

@@ -7,5 +7,6 @@ namespace DALMELIO.Models.Base.Specific.DLSetPin
     {
         None = 0,
         NG,
+        OK,
     }
 }
