@@ -80,8 +80,10 @@ namespace DALMELIO.CognexExt.Tests
 
             Assert.True(atom.Run(false), atom.CommonResultItems.GetValueByName(AtomBase.SegErrorMessage) as string);
             var bitmap = (Bitmap)((IBitmap)atom.OutputItems.GetValueByName("Image")).Control;
-            Assert.Equal(new Size(256, 2), bitmap.Size);
-            Assert.Equal(Color.FromArgb(0, 255, 0).ToArgb(), bitmap.GetPixel(128, 1).ToArgb());
+            // The atom asks for no colour map, so the range image is drawn grey into the default
+            // 800 x 600 box.
+            Assert.Equal(new Size(800, 6), bitmap.Size);
+            Assert.Equal(Color.FromArgb(128, 128, 128).ToArgb(), bitmap.GetPixel(400, 3).ToArgb());
 
             setting.Record.CustomValue = null;
             Assert.False(atom.Run(false));
