@@ -220,7 +220,8 @@ namespace DALMELIO.Algorithm.Models
             }
             catch
             {
-
+                b.UnlockBits(destBd);
+                throw;
             }
             b.UnlockBits(destBd);
             return b;
