@@ -706,9 +706,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
             {
                 var gc = g.BeginContainer();
                 g.TranslateTransform((float)rect.CenterX, (float)rect.CenterY);
-                // Every child is assumed to be a CogGraphicLabel. A child of any other type makes
-                // the cast in this loop throw.
-                foreach (CogGraphicLabel label in rect.Children)
+                // Only CogGraphicLabel children are drawn; a child of any other type is skipped.
+                foreach (CogGraphicLabel label in rect.Children.OfType<CogGraphicLabel>())
                 {
                     SizeF size = g.MeasureString(label.Text, label.Font);
                     float x = -size.Width / 2;
