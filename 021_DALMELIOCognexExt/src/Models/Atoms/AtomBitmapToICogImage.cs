@@ -93,6 +93,10 @@ namespace DALMELIO.CognexExt.Models.Atoms
 
             //在AtomBase中的方法，如果要修改状态，设置了错误信息，一般情况下都会直接返回Error状态，因此如果调用了，就直接Return调用的返回结果，不再判断状态是否已经成功。
             AtomStatus result = base.DoRun();
+            if (result != AtomStatus.Succeeded)
+            {
+                return result;
+            }
             AtomBitmapToICogImageSetting settingData = this.Setting as AtomBitmapToICogImageSetting;
             IBitmap bitmap = settingData.GetReferencedData<IBitmap>(settingData.Image);
 
