@@ -540,6 +540,10 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
             {
                 return PMAlignPatterns[name];
             }
+            if (!Directory.Exists(PMAlignPatternFolder))
+            {
+                return new CogPMAlignPattern();
+            }
             // Files are looked up only on a cache miss; a file that does not load as a pattern
             // returns null and is not cached, so it is read again next time.
             string file = Directory.GetFiles(PMAlignPatternFolder, "*.evrinex").FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == name) ?? "";
@@ -567,6 +571,10 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
             if (SearchMaxPatterns.ContainsKey(name))
             {
                 return SearchMaxPatterns[name];
+            }
+            if (!Directory.Exists(SearchMaxPatternFolder))
+            {
+                return new CogSearchMaxPattern();
             }
             string file = Directory.GetFiles(SearchMaxPatternFolder, "*.evrinex").FirstOrDefault(x => Path.GetFileNameWithoutExtension(x) == name) ?? "";
             if (!string.IsNullOrWhiteSpace(file))
