@@ -27,8 +27,8 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
                 var c = Checkerboard as CheckerboardData;
                 var n = NPoint as NPointData;
                 // With the checkerboard in use both parts must be calibrated; without it only the
-                // checkerboard flag is checked, not the N-point one.
-                return (UseCheckerboard && c.Calibrated && n.Calibrated) || (!UseCheckerboard && c.Calibrated);
+                // N-point part, the one TransformToPixel then uses, is checked.
+                return (UseCheckerboard && c.Calibrated && n.Calibrated) || (!UseCheckerboard && n.Calibrated);
             }
         }
 
