@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
@@ -348,12 +349,12 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
                 return;
             }
             record = checkboard.CreateRecord();
-            // P, X, Y and R are parsed with the current culture and throw on bad text; this
+            // P, X, Y and R are parsed with the invariant culture and throw on bad text; this
             // happens after the board has calibrated.
-            var points = int.Parse(command.P);
-            var xpos = double.Parse(command.X);
-            var ypos = double.Parse(command.Y);
-            var rpos = double.Parse(command.R);
+            var points = int.Parse(command.P, CultureInfo.InvariantCulture);
+            var xpos = double.Parse(command.X, CultureInfo.InvariantCulture);
+            var ypos = double.Parse(command.Y, CultureInfo.InvariantCulture);
+            var rpos = double.Parse(command.R, CultureInfo.InvariantCulture);
             robotX = xpos;
             robotY = ypos;
             robotR = rpos;
