@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -576,10 +577,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                     }
 
                     // P, X, Y and R must parse as numbers, otherwise a FormatException is thrown.
-                    int stepIndex = int.Parse(command.P);
-                    var tempPointX = double.Parse(command.X);
-                    var tempPointY = double.Parse(command.Y);
-                    var tempPointR = double.Parse(command.R);
+                    int stepIndex = int.Parse(command.P, CultureInfo.InvariantCulture);
+                    var tempPointX = double.Parse(command.X, CultureInfo.InvariantCulture);
+                    var tempPointY = double.Parse(command.Y, CultureInfo.InvariantCulture);
+                    var tempPointR = double.Parse(command.R, CultureInfo.InvariantCulture);
                     tempRobotX = tempPointX;
                     tempRobotY = tempPointY;
                     tempRobotR = tempPointR;
