@@ -22,6 +22,8 @@ namespace DALMELIO.CognexExt
                 return graphics;
 
             CogFindCornerResult results = findCorner.Result;
+            if (results == null)
+                return graphics;
 
             int total = TotalFlag;
 
