@@ -22,6 +22,8 @@ namespace DALMELIO.CognexExt
                 return lines;
 
             CogFindCircleResults results = findCircle.Results;
+            if (results == null)
+                return lines;
 
             int total = TotalFlag;
 
