@@ -88,6 +88,21 @@ namespace DALMELIO.CognexExt.Tests
         }
 
         [Fact]
+        public void ReimportedBlock_WhoseOutputChangedType_LeavesOneOutputOfTheNewType()
+        {
+            var atom = (AtomToolBlock)Factory.Value.Create(Engine.Tool("Cognex.ToolBlock"));
+            atom.ImportToolBlock(Save(MeasuringBlock(0, 0, 1, 1)));
+            var block = MeasuringBlock(0, 0, 1, 1);
+            block.Outputs.Remove("Distance");
+            block.Outputs.Add(new CogToolBlockTerminal("Distance", typeof(int)));
+            atom.ImportToolBlock(Save(block));
+
+            var distance = atom.OutputItems.Items.Where(i => i.Name == "Distance").ToList();
+            Assert.Single(distance);
+            Assert.Equal(typeof(int), distance[0].Type);
+        }
+
+        [Fact]
         public void Run_MeasuresTheDistanceBetweenTheGivenPoints_AndFitsTheLineThroughTheGivenPoints()
         {
             var atom = (AtomToolBlock)Factory.Value.Create(Engine.Tool("Cognex.ToolBlock"));
