@@ -507,7 +507,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         newRowVM.PinSelectionChanged += Vm_PinSelectionChanged;
                         newRowVM.RowSelectionChanged += Vm_RowSelectionChanged;
                         RowVMs.Insert(index, newRowVM);
+                        UpdateSelection();
                         RaisePropertyChanged(nameof(RowNames));
+                        RaisePropertyChanged(nameof(EditPinVMs));
                         break;
                     }
                 case PinRowChangeMode.SelectionChanged:
