@@ -135,6 +135,26 @@ namespace DALMELIO.CognexExt.Tests
         }
 
         [Fact]
+        public void MiddleLineStep_OfLinesAt0And120Degrees_OutputsTheBisectorAtMinus30()
+        {
+            var lines = new Mock<IAtom>();
+            lines.Setup(a => a.Id).Returns("Lines");
+            Publish(lines.Object, "A", new CogLine { X = 0, Y = 0, Rotation = 0 });
+            Publish(lines.Object, "B", new CogLine { X = 0, Y = 0, Rotation = 2 * System.Math.PI / 3 });
+            var atom = new InnerAtom_MiddleLine();
+            atom.InitAtom(null, 0);
+            atom.ManagerBlongTo = _manager;
+            atom.StepBlongTo = _step;
+            atom.Setting.Segment1 = "Lines_A";
+            atom.Setting.Segment2 = "Lines_B";
+
+            atom.Run(false);
+
+            // The line at 120 degrees is the line at -60; the two meet at 60 degrees, halved at -30.
+            Assert.Equal(-30.0, (double)atom.OutputItems.GetValueByName("Angle"), 9);
+        }
+
+        [Fact]
         public void FixtureResultStep_ShownAgain_OffersTheLinesEarlierStepsNowGive()
         {
             // A package of its own: lines that step 1 gives, the fixture result in step 2.
