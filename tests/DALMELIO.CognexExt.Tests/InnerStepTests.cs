@@ -155,6 +155,29 @@ namespace DALMELIO.CognexExt.Tests
         }
 
         [Fact]
+        public void FixtureResultStep_RunWithoutItsPoint_ClearsTheLastRunsTransform()
+        {
+            var found = new Mock<IAtom>();
+            found.Setup(a => a.Id).Returns("Found");
+            Publish(found.Object, "Line", new CogLine { X = 0, Y = 0, Rotation = 0 });
+            var atom = new InnerAtom_SetFixtureResult();
+            atom.InitAtom(null, 0);
+            atom.ManagerBlongTo = _manager;
+            atom.StepBlongTo = _step;
+            var setting = (InnerAtomSetting_SetFixtureResult)atom.Setting;
+            setting.PointOutputRefID = "Finder_P1";
+            setting.LineOutputRefID = "Found_Line";
+            atom.Run(false);
+            Assert.NotNull(atom.OutputItems.GetValueByName(InnerAtom_SetFixtureResult.SegResult));
+
+            // The point is no longer given: the step fails and must not hand on the old transform.
+            setting.PointOutputRefID = "Finder_P3";
+            atom.Run(false);
+
+            Assert.Null(atom.OutputItems.GetValueByName(InnerAtom_SetFixtureResult.SegResult));
+        }
+
+        [Fact]
         public void FixtureResultStep_ShownAgain_OffersTheLinesEarlierStepsNowGive()
         {
             // A package of its own: lines that step 1 gives, the fixture result in step 2.
