@@ -38,7 +38,7 @@ namespace BraveTro
         /// The 128-byte array is part of the marshalled size even though it is private and unused
         /// in managed code.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128, ArraySubType = UnmanagedType.ByValArray)] 
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 128, ArraySubType = UnmanagedType.U1)] 
         byte[] Reserve;
         /// <summary>
         /// These read-only wrappers expose the fields to the property grid under their field names.
@@ -221,7 +221,7 @@ namespace BraveTro
         /// <summary>
         /// This reserved array must stay exactly 56 bytes for the native layout.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 56, ArraySubType = UnmanagedType.ByValArray)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 56, ArraySubType = UnmanagedType.U1)]
         public byte[] Reserved1;
         public float SettingsVersion;
         public CalibParamStructType CalibParam;
@@ -234,7 +234,7 @@ namespace BraveTro
         /// <summary>
         /// This reserved array must stay exactly 416 bytes for the native layout.
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 416, ArraySubType = UnmanagedType.ByValArray)] 
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 416, ArraySubType = UnmanagedType.U1)] 
         public byte[] Reserved2;
         // Factory Used. Invisible to customer
         public PartialFactorySettingsStructType PartialFactorySettings;//size = 128
