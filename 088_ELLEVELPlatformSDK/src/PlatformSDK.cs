@@ -258,7 +258,7 @@ namespace ELLEVEL.PlatformSDK
                 {
                     string keyPath = @"ZALNOVIOFileTypeV4\shell\Edit\command";
                     Microsoft.Win32.RegistryKey regKey;
-                    regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyPath, true);
+                    regKey = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(keyPath, false);
                     if (regKey != null)
                     {
                         string[] valueNames = regKey.GetValueNames();
