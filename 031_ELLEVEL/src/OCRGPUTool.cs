@@ -247,11 +247,13 @@ namespace ELLEVEL
 					{
 						_Result.Message = ex.msg;
 					}
+					catch (Exception ex)
+					{
+						_Result.Message = ex.Message;
+					}
 					finally
 					{
-						// This must run on every path, or InternalRun would spin forever. Only
-						// OCRToolException is caught; any other exception still reaches this
-						// finally block and ends the current run.
+						// This must run on every path, or InternalRun would spin forever.
 						_isRunning = false;
 					}
 				}
