@@ -248,6 +248,10 @@ namespace ELLEVEL
                     {
                         _Result.Message = ex.msg;
                     }
+                    catch (Exception ex)
+                    {
+                        _Result.Message = ex.Message;
+                    }
                     finally
                     {
                         _isRunning = false;//运行结束需改变任务执行状态
