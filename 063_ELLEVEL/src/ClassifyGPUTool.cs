@@ -134,6 +134,10 @@ namespace ELLEVEL
                         // non-null message as an Error result.
                         _Result.Message = e.msg;
                     }
+                    catch (Exception e)
+                    {
+                        _Result.Message = e.Message;
+                    }
                     finally
                     {
                         // Always cleared, even when the classifier throws, because InternalRun
