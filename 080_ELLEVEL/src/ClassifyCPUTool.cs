@@ -169,6 +169,10 @@ namespace ELLEVEL
                         // object.
                         _Result.Message = ex.msg;
                     }
+                    catch (Exception ex)
+                    {
+                        _Result.Message = ex.Message;
+                    }
                     finally
                     {
                         // Always cleared, which releases InternalRun's wait even after a failure.
