@@ -86,6 +86,7 @@ namespace DALMELIO.Serilogger
         /// </summary>
         public bool Initialize()
         {
+            AsyncLogBase.DeleteExpiredDayFolders(Path.Combine(_logConfig.FolderPath, _typeName), _logConfig.RetainedFileTimeLimit, _typeName);
             _logger = new LoggerConfiguration().Enrich.With<ThreadIdEnricher>()
                 .WriteTo.File(path: FullPath,
                         restrictedToMinimumLevel: Serilog.Events.LogEventLevel.Verbose,
