@@ -1,3 +1,4 @@
+using System;
 using Cognex.VisionPro;
 using Xunit;
 
@@ -25,6 +26,20 @@ namespace ELLEVEL.Tests
             Assert.Equal(new[] { 10.0, 20.0 }, new[] { segment.StartX, segment.EndX });
             // 3 markers, 3 labels and 2 segments over the image.
             Assert.Equal(8, tool.LastRunRecord.SubRecords["InputImage"].SubRecords.Count);
+        }
+
+        [Fact]
+        public void ACopyRunsOnTheImageAndModelPointsOfItsSource()
+        {
+            var image = new CogImage8Grey(100, 100);
+            var tool = new CompensationOffsetTool { InputImage = image };
+            tool.ModelPoints.Add(new CogPointMarker { X = 10, Y = 5, TipText = "P0" });
+
+            var copy = (CompensationOffsetTool)((ICloneable)tool).Clone();
+            copy.Run();
+
+            Assert.Equal(CogToolResultConstants.Accept, copy.RunStatus.Result);
+            Assert.Same(image, copy.OutputImage);
         }
     }
 }
