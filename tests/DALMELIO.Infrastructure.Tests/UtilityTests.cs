@@ -144,5 +144,32 @@ namespace DALMELIO.Infrastructure.Tests
             Assert.True(File.Exists(Path.Combine(target, "inside.txt")));
             Assert.False(File.Exists(Path.Combine(folder, "outside.txt")));
         }
+
+        [Fact]
+        public void PasswordZipEncryptsTheTopLevelFilesToo()
+        {
+            string source = NewFolder();
+            File.WriteAllText(Path.Combine(source, "top.txt"), "top");
+            string zip = Path.Combine(NewFolder(), "project.zip");
+
+            ZipHelper.CompressFolder(source, zip, "secret");
+
+            using (var archive = new ZipFile(zip))
+                Assert.True(archive.GetEntry("top.txt").IsCrypted);
+        }
+
+        [Fact]
+        public void ZippedFolderKeepsItsSubFolders()
+        {
+            string source = NewFolder();
+            Directory.CreateDirectory(Path.Combine(source, "sub"));
+            File.WriteAllText(Path.Combine(source, "sub", "inner.txt"), "inner");
+            string zip = Path.Combine(NewFolder(), "images.zip");
+
+            Assert.True(ZipHelper.Zip(source, zip));
+
+            Assert.Equal(new[] { "sub/inner.txt" }, ZipHelper.ListZipFile(zip, null));
+        }
+
     }
 }
