@@ -171,5 +171,11 @@ namespace DALMELIO.Infrastructure.Tests
             Assert.Equal(new[] { "sub/inner.txt" }, ZipHelper.ListZipFile(zip, null));
         }
 
+        [Fact]
+        public void AFunctionMayBeFollowedBySpaces()
+        {
+            Assert.Equal(1.5f, MathCalculator.Instance.Calculate("sin(30) + 1", new float[0]), 4);
+        }
+
     }
 }
