@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
+using System.Xml;
 using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Persistence;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
@@ -175,6 +179,25 @@ namespace DALMELIO.Infrastructure.Tests
         public void AFunctionMayBeFollowedBySpaces()
         {
             Assert.Equal(1.5f, MathCalculator.Instance.Calculate("sin(30) + 1", new float[0]), 4);
+        }
+
+        [Fact]
+        public void StoredDecimalsReadBackUnderACommaCulture()
+        {
+            var document = new XmlDocument();
+            var element = document.CreateElement("Item");
+            element.Attributes.Append(SerializeHelper.CreateAttribute(document, "Gain", 1.5));
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5, SerializeHelper.ParseAttributeValue(element, "Gain", 0.0));
+                Assert.Equal(1.5f, SerializeHelper.ParseAttributeValue(element, "Gain", 0f));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
     }
