@@ -10,6 +10,7 @@ using System.Xml;
 using DALMELIO.Infrastructure.Extensions;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Persistence;
+using UtilityService;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
@@ -200,5 +201,17 @@ namespace DALMELIO.Infrastructure.Tests
             }
         }
 
+        [Fact]
+        public void ASecondRunThatOverrunsStillTimesOut()
+        {
+            int runs = 0;
+            bool timedOut = false;
+            var executor = new TimeoutableExecutor("Overrun", () => { if (runs++ > 0) Thread.Sleep(5000); }, () => timedOut = true);
+
+            executor.ExecuteAction(2000);
+            executor.ExecuteAction(100);
+
+            Assert.True(timedOut);
+        }
     }
 }
