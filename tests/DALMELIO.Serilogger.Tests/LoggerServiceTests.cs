@@ -91,6 +91,20 @@ namespace DALMELIO.Serilogger.Tests
         }
 
         [Fact]
+        public void DayFoldersPastTheRetentionLimitAreRemovedWhenTheLogsStart()
+        {
+            var old = Path.Combine(_folder, "Logs", "RunningLog", DateTime.Today.AddDays(-31).ToString("yyyyMMdd"));
+            var today = Path.Combine(_folder, "Logs", "RunningLog", _day);
+            Directory.CreateDirectory(old);
+            Directory.CreateDirectory(today);
+
+            Service.Load(_folder, null);
+
+            Assert.False(Directory.Exists(old));
+            Assert.True(Directory.Exists(today));
+        }
+
+        [Fact]
         public void OperationLogRecordsWhoChangedWhatWithOldAndNewValues()
         {
             var log = Service.OperationLog;
