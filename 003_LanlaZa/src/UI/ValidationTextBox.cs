@@ -56,6 +56,13 @@ namespace LanlaZa.UI
                     ReadBindingValue();
                 }
             }
+            else if (e.Action == CollectionChangeAction.Refresh && BindingDataSource != null)
+            {
+                // DataBindings.Clear() also lets go of the source taken over above.
+                BindingDataSource.PropertyChanged -= BindingDataSource_PropertyChanged;
+                BindingDataSource = null;
+                BindingMember = null;
+            }
         }
 
         /// <summary>
