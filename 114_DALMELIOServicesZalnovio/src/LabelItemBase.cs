@@ -213,8 +213,8 @@ namespace DALMELIO.Services.Zalnovio
             this.OKColor = XmlHelper.GetAttributeValue<string>(ele, SegOKColor);
             this.NGColor = XmlHelper.GetAttributeValue<string>(ele, SegNGColor);
             this.Description = XmlHelper.GetAttributeValue<string>(ele, SegDescription);
-            this.OKVisible = XmlHelper.GetAttributeValue<bool>(ele, SegOKVisible);
-            this.NGVisible = XmlHelper.GetAttributeValue<bool>(ele, SegNGVisible);
+            this.OKVisible = XmlHelper.GetAttributeValue<bool>(ele, SegOKVisible, true);
+            this.NGVisible = XmlHelper.GetAttributeValue<bool>(ele, SegNGVisible, true);
             var ctsEle = ele.Element(SegContents);
             this.Contents.Clear();
             foreach (var item in ctsEle.Elements(SegContent))
@@ -281,6 +281,7 @@ namespace DALMELIO.Services.Zalnovio
 
         protected void Dispose(bool disposing)
         {
+            if (!disposing) return;
             _atom.Setting.RemoveReference(this.BoolResult);
             foreach (var item in this.Contents)
             {
