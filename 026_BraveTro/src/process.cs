@@ -561,14 +561,16 @@ namespace BraveTro
             temp_frame.FrameInfo = src_frame.FrameInfo;
             // Auxiliary channels are optional. When a channel is null its pointer stays null, and
             // native code must treat it as absent.
+            GCHandle pinnedArray_src_w = new GCHandle();
+            GCHandle pinnedArray_src_rgb = new GCHandle();
             if (src_frame.AuxiliaryWhite != null)
             {
-                GCHandle pinnedArray_src_w = GCHandle.Alloc(src_frame.AuxiliaryWhite, GCHandleType.Pinned);
+                pinnedArray_src_w = GCHandle.Alloc(src_frame.AuxiliaryWhite, GCHandleType.Pinned);
                 temp_frame.AuxiliaryWhite = (byte*)pinnedArray_src_w.AddrOfPinnedObject();
             }
             if (src_frame.AuxiliaryRGB != null)
             {
-                GCHandle pinnedArray_src_rgb = GCHandle.Alloc(src_frame.AuxiliaryRGB, GCHandleType.Pinned);
+                pinnedArray_src_rgb = GCHandle.Alloc(src_frame.AuxiliaryRGB, GCHandleType.Pinned);
                 temp_frame.AuxiliaryRGB = (byte*)pinnedArray_src_rgb.AddrOfPinnedObject();
             }
             // The frame is copied into unmanaged memory because the native entry point takes a
@@ -610,6 +612,8 @@ namespace BraveTro
             // Every pinned handle and the HGlobal block must stay alive until this call returns,
             // because native code reads and writes through the raw pointers.
             ObvoToS_Process_ConvertToRangeImage_Float3D(local_temp_frame, pointer_dst_data);
+            if (pinnedArray_src_w.IsAllocated) pinnedArray_src_w.Free();
+            if (pinnedArray_src_rgb.IsAllocated) pinnedArray_src_rgb.Free();
 
             // Handles are freed only after the native call. Freeing one earlier would let the GC
             // move an array that native code still points into.
@@ -643,14 +647,16 @@ namespace BraveTro
             UnmanagedDataFrameFix3DStruct temp_frame = new UnmanagedDataFrameFix3DStruct();
             temp_frame.Data = (DataPointFix3DStruct*)pointer_src_data;
             temp_frame.FrameInfo = src_frame.FrameInfo;
+            GCHandle pinnedArray_src_rgb = new GCHandle();
+            GCHandle pinnedArray_src_w = new GCHandle();
             if (src_frame.AuxiliaryRGB != null)
             {
-                GCHandle pinnedArray_src_rgb = GCHandle.Alloc(src_frame.AuxiliaryRGB, GCHandleType.Pinned);
+                pinnedArray_src_rgb = GCHandle.Alloc(src_frame.AuxiliaryRGB, GCHandleType.Pinned);
                 temp_frame.AuxiliaryRGB = (byte*)pinnedArray_src_rgb.AddrOfPinnedObject();
             }
             if (src_frame.AuxiliaryWhite != null)
             {
-                GCHandle pinnedArray_src_w = GCHandle.Alloc(src_frame.AuxiliaryWhite, GCHandleType.Pinned);
+                pinnedArray_src_w = GCHandle.Alloc(src_frame.AuxiliaryWhite, GCHandleType.Pinned);
                 temp_frame.AuxiliaryWhite = (byte*)pinnedArray_src_w.AddrOfPinnedObject();
             }
             RangeImageUnmanaged temp_image = new RangeImageUnmanaged();
@@ -681,6 +687,8 @@ namespace BraveTro
             IntPtr local_temp_frame = Marshal.AllocHGlobal(Marshal.SizeOf(temp_frame));
             Marshal.StructureToPtr(temp_frame, local_temp_frame, true);
             ObvoToS_Process_ConvertToRangeImage_Fix3D(local_temp_frame, pointer_dst_data);
+            if (pinnedArray_src_rgb.IsAllocated) pinnedArray_src_rgb.Free();
+            if (pinnedArray_src_w.IsAllocated) pinnedArray_src_w.Free();
 
             pinnedArray_src_data.Free();
             pinnedArray_pointer_dst.Free();
