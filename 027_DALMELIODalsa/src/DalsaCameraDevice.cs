@@ -782,6 +782,8 @@ namespace DALMELIO.Dalsa
                     RunningLog.WriteDebug(VPModule.Camera, "Dalsa", $"Set Width {value}.");
 
                 TrySetIntValue(ref _width, "Width", value);
+                if (!IsOpen)
+                    return;
                 LoadIntFeature(_device, "OffsetX", Features.CropX, out _x);
                 LoadIntFeature(_device, "Width", Features.CropWidth, out _width);
                 // The buffers must be rebuilt at the new size before the next frame is acquired.
@@ -949,12 +951,12 @@ namespace DALMELIO.Dalsa
         public void Connect()
         {
             // On the first connect, parameters are written and read back only if the objects were
-            // created. _isDeviceCreated is set to true even when creation failed.
+            // created. _isDeviceCreated is set only when creation worked.
             bool loadParam = true;
             if (!_isDeviceCreated)
             {
                 loadParam = CreateNewObjects();
-                _isDeviceCreated = true;
+                _isDeviceCreated = loadParam;
             }
             if (loadParam)
             {
@@ -1613,9 +1615,11 @@ namespace DALMELIO.Dalsa
         private unsafe void m_Xfer_XferNotify(object sender, SapXferNotifyEventArgs argsNotify)
         {
             DateTime tt0 = DateTime.Now;
+            bool burstPartial = false;
 
             // Any exception is swallowed so the SDK callback thread never sees it. The finally
-            // block always releases the waiter, even after a failure.
+            // block releases the waiter, even after a failure, but not after the earlier frames
+            // of a burst.
             try
             {
                 // Frames that land in the trash buffer are skipped. The finally block still sets
@@ -1651,12 +1655,15 @@ namespace DALMELIO.Dalsa
                     isWHswith = true;
                     int imgSize = m_Buffers.Pitch * m_Buffers.Height;
                     // 1. 拷贝数据
-                    if (_finalImagePtr == IntPtr.Zero)
+                    if (_finalImagePtr == IntPtr.Zero || _frameIndex == 0)
                     {
-                        // This allocation is sized from the buffer pitch, while the setters and
-                        // Open size the block as frame count * width * height. The two agree only
-                        // when pitch equals width, which holds for 8-bit mono rows with no
-                        // padding.
+                        // At the start of each burst the block is sized again from the buffer
+                        // pitch, since the setters and Open size it as frame count * width *
+                        // height, which is too small when pitch exceeds width.
+                        if (_finalImagePtr != IntPtr.Zero)
+                        {
+                            Marshal.FreeHGlobal(_finalImagePtr);
+                        }
                         _finalImagePtr = Marshal.AllocHGlobal(imgSize * _dalsaFrameCount);
                     }
                     // Each frame of a burst lands at offset imgSize * _frameIndex, so frame 2 of a
@@ -1667,9 +1674,9 @@ namespace DALMELIO.Dalsa
                     imgSize, imgSize);
 
                     _frameIndex++;
+                    burstPartial = _frameIndex < _dalsaFrameCount;
                     // The image is emitted only when the last frame of the burst arrives. Earlier
-                    // frames just fill the block and still set the wait event in the finally
-                    // block.
+                    // frames just fill the block and leave the wait event unset.
                     if (_frameIndex == _dalsaFrameCount)
                     {
 
@@ -1770,10 +1777,16 @@ namespace DALMELIO.Dalsa
                         bitmap = bitmap = GetBitmap(lWidth, lHeight, pxFormat, false);
                         var bmpBits = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height),
                             ImageLockMode.ReadWrite, bitmap.PixelFormat);
-                        // Setting Scan0 on the locked data here does not copy the frame buffer
-                        // into the bitmap. What UnlockBits writes back depends on how GDI+ treats
-                        // the changed pointer.
-                        bmpBits.Scan0 = pAddress;
+                        // The frame buffer is copied into the bitmap row by row, taking the
+                        // shorter of the two row lengths.
+                        var rowLength = Math.Min(m_Buffers.Pitch, bmpBits.Stride);
+                        for (int i = 0; i < bmpBits.Height; i++)
+                        {
+                            Buffer.MemoryCopy(
+                                (void*)(pAddress + i * m_Buffers.Pitch),
+                                (void*)(bmpBits.Scan0 + i * bmpBits.Stride),
+                                rowLength, rowLength);
+                        }
                         bitmap.UnlockBits(bmpBits);
                     }
 
@@ -1802,9 +1815,10 @@ namespace DALMELIO.Dalsa
                 }
 
                 // This releases OnGrabImage and OnGrabingImage, which wait on this event after a
-                // soft trigger. If it were skipped on some path, each grab would run to its full
-                // timeout.
-                _snapImageWaitEvent.Set();
+                // soft trigger. It is left unset for the earlier frames of a burst, so a grab
+                // waits for the stitched image.
+                if (!burstPartial)
+                    _snapImageWaitEvent.Set();
             }
         }
 
@@ -1888,11 +1902,9 @@ namespace DALMELIO.Dalsa
                 DALMELIO.Models.Base.Specific.Log.RunningLog.WriteDebug(VPModule.Camera, "Dalsa", $"Close camera Sn={this.CameraInfo.SN}.");
             }
 
-            // The field is cleared before teardown, and that makes the later null checks in
-            // DestroyObjects and DisposeObjects skip the device itself. Only the buffers are
-            // released here.
+            // The field is cleared only after teardown, so DestroyObjects and DisposeObjects
+            // release the device as well as the buffers.
             SapAcqDevice device = _device;
-            _device = null;
             if (device == null)
             {
                 return;
@@ -1901,6 +1913,7 @@ namespace DALMELIO.Dalsa
             _isDeviceCreated = false;
             DestroyObjects();
             DisposeObjects();
+            _device = null;
         }
 
         /// <summary>
