@@ -69,9 +69,9 @@ namespace DALMELIO.Wonsor
             this._info = info;
             this._timer = new Timer(OnTimerCallBack, null, Timeout.Infinite, Timeout.Infinite);
             this._timerDelayRecover = new Timer(OnTimerDelayRecoverCallBack, null, Timeout.Infinite, Timeout.Infinite);
-            // A handle is created only when the dictionary is empty, so the first device gets a
-            // new handle and a later device with a different IP keeps handle 0.
-            if (resisteredHandle.Count == 0 && !resisteredHandle.ContainsKey(_info.IP))
+            // A handle is created for each IP not yet in the dictionary; a known IP reuses its
+            // handle.
+            if (!resisteredHandle.ContainsKey(_info.IP))
             {
                 Handle[0] = WSDevice.LS_INIT_CreateCam();
                 resisteredHandle.Add(_info.IP, Handle[0]);
@@ -247,10 +247,12 @@ namespace DALMELIO.Wonsor
             {
                 RunningLog.WriteDebug(VPModule.None, "Wonsor", "Depth callback triggered start.");
             }
-            // Releasing the waiter on a null buffer lets ReadZMap return success without waiting
-            // for the timeout, with the arrays left as they were.
+            // Releasing the waiter on a null buffer lets ReadZMap return without waiting for the
+            // timeout; the arrays are cleared so the read reports failure.
             if (pBuf == null || param == null)
             {
+                dataDepthMapTemp = null;
+                dataIntensityTemp = null;
                 this._snapImageWaitEvent.Set();
                 return;
             }
@@ -346,10 +348,14 @@ namespace DALMELIO.Wonsor
                 pos += OffsetSize;
             }
 
-            // The copy holds the stride-padded byte image, widened to ushort, in an array of width
-            // times height; when the stride is wider than width, values is longer and CopyTo
-            // throws.
-            values.CopyTo(dataDepthMapTemp, 0);
+            // Each row copies width bytes out of the stride-padded byte image, widened to ushort,
+            // into an array of width times height.
+            for (int y = 0; y < height; y++)
+            {
+                Array.Copy(values, y * PitchSize, dataDepthMapTemp, y * width, width);
+            }
+            bitMap.UnlockBits(bitData);
+            bitMap.Dispose();
         }
         /// <summary>
         /// Linear mapping onto 0..255; for example, with min 10 and max 20 a value of 15 gives 127.
@@ -416,7 +422,7 @@ namespace DALMELIO.Wonsor
             int usedTimeout = timeout;
             // Only the default timeout is raised for long scans: more than 20000 lines get 100000
             // ms, while a timeout given by the caller is kept as it is.
-            if(usedTimeout == 20000 && BatchPoint > 20000)
+            if(usedTimeout == 20000 && height > 20000)
             {
                 usedTimeout = 100000;
             }
@@ -483,6 +489,13 @@ namespace DALMELIO.Wonsor
                     return new OperationResult<IZMapData>() { Result = data, IsSuccess = false };
                 }
                 WSDevice.LS_ERA_StopCapture(this.Handle[0]);
+                if (dataDepthMapTemp == null)
+                {
+                    RunningLog.WriteError(VPModule.None, "Camera3D", "Wonsor", "0x00700017", "ReadZmap failed due to empty frame");
+                    _lastHealthTime = DateTime.Now;
+                    _timer?.Change(1000, 1000);
+                    return new OperationResult<IZMapData>() { Result = data, IsSuccess = false };
+                }
                 ZMapData zMapData = new ZMapData();
                 zMapData.DataHeight = ImageHeight;
                 zMapData.DataWidth = Imagewidth;
@@ -497,7 +510,12 @@ namespace DALMELIO.Wonsor
                 var usedTime = CpuClock.Current - second;
                 RunningLog.WriteInfo(VPModule.None, "Camera3D", "Wonsor", "ReadZmap time used " + usedTime.ToString("f2"));
             }
-            // When the device is not connected, the method still reports success with null data.
+            else
+            {
+                RunningLog.WriteError(VPModule.None, "Camera3D", "Wonsor", "0x00700017", "ReadZmap failed due to camera not connected");
+                return new OperationResult<IZMapData>() { Result = data, IsSuccess = false };
+            }
+            // Only a connected device with a finished capture reaches this point.
             _timerDelayRecover.Change(Wonsor3DHelper.DelayofRecoverLostConectionCheck, Wonsor3DHelper.DelayofRecoverLostConectionCheck);
             if (InstanceLogBase.IsDebugEnable)
             {
