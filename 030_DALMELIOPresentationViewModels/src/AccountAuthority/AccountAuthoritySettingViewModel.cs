@@ -1027,7 +1027,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
 
                     break;
                 case SelectedPage.SystemAuthoritiesPage:
-                    if (this.accountService != null)
+                    if (this.accountService != null && this.SelectedVPRole != null)
                     {
                         // Only the selected role is saved from the authorities page, and its
                         // wrapper then refreshes its bound properties.
