@@ -130,7 +130,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
             _account.Enabled = Enabled;
             _account.Forbidden = Forbidden;
             _account.UseExternalID = UseExternalID;
-            _account.CreateTime = DateTime.Now;
+            if (_account.CreateTime == default(DateTime)) _account.CreateTime = DateTime.Now;
 
             var accountAuthorityService = ServiceManager.Instance.GetService<IAccountAuthorityService>();
             if (accountAuthorityService != null)
