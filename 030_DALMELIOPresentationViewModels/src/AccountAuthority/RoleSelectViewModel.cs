@@ -208,8 +208,8 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
                 SelectedRoleNames = TranslateHelper.Translate("HMI.Role.Everyone");
             }
             // The highest selected level number becomes the minimum level. With Everyone selected
-            // this is 100. Max throws if nothing is selected.
-            InputRole.HMIMinimumRoleLevel = AllRoles.Where(x => x.IsSelected).Select(x => x.CurrentLevel).ToList().Max();
+            // this is 100. If nothing is selected the current minimum level is kept.
+            InputRole.HMIMinimumRoleLevel = AllRoles.Where(x => x.IsSelected).Select(x => x.CurrentLevel).DefaultIfEmpty(InputRole.HMIMinimumRoleLevel).Max();
             ignoreEnableUpdate = false;
         }
 
