@@ -74,9 +74,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
 
         protected override void OnClean()
         {
-            // Assumes initialization created the choice item; a setting of another type leaves it
-            // null.
-            _avaliableDevicesVM.SelectItemChanged -= OnDeviceSelectedItemChanged;
+            // Initialization creates the choice item only for the expected setting type; otherwise
+            // it stays null.
+            if (_avaliableDevicesVM != null)
+                _avaliableDevicesVM.SelectItemChanged -= OnDeviceSelectedItemChanged;
             base.OnClean();
         }
 
