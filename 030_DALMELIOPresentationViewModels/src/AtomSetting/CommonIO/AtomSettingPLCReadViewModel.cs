@@ -126,10 +126,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
         protected override void UpdateControlStatus()
         {
             base.UpdateControlStatus();
-            // Match value and timeout are shown only when MatchBoolValue is False, and hidden when
-            // it is True.
-            _matchValueVM.IsVisible = _setting.MatchBoolValue == TrueFalseEnum.False;
-            _timeoutVM.IsVisible = _setting.MatchBoolValue == TrueFalseEnum.False;
+            // Match value and timeout are shown only when MatchBoolValue is True, and hidden when
+            // it is False.
+            _matchValueVM.IsVisible = _setting.MatchBoolValue == TrueFalseEnum.True;
+            _timeoutVM.IsVisible = _setting.MatchBoolValue == TrueFalseEnum.True;
 
             _matchValueVM.IsEnabled = true;
             _timeoutVM.IsEnabled = true;
