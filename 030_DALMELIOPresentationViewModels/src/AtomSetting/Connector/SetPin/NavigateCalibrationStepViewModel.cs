@@ -104,6 +104,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
             CalibrationExecutorVM?.Clean();
             CalibrationExecutorVM = null;
             CalibrationExecutorVM = _atom.DLSetPinService.CreateCalibrationSettingVM(_atom.CalibrationExecutor) as DLCalibrationExecutorViewModelBase;
+            RaisePropertyChanged(nameof(CalibrationExecutorVM));
         }
     }
 }
