@@ -132,6 +132,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
             PMAlignExecutorVM?.Clean();
             PMAlignExecutorVM = null;
             PMAlignExecutorVM = _atom.DLSetPinService.CreatePMAlignSettingVM(_atom.PMAlignExecutor);
+            RaisePropertyChanged(nameof(PMAlignExecutorVM));
         }
     }
 }
