@@ -125,19 +125,22 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Flow
 					_items.Add(new SummaryDataInfoViewModel(this, this.Atom, data));
 			}
 
-			// This runs even when the setting is not a summary setting, and reads
-			// _setting.ResetStatusTrigger below without a null check.
+			// This runs even when the setting is not a summary setting; the trigger reference
+			// below is read only when it is one.
 			EnableResetStatusVM = new CheckBoxHeaderViewModel(
 				"Atom.Summary.EnableResetStatus",
 				SetEnableResetStatus, GetEnableResetStatus);
-			ResetStatusTriggerVM = new AtomRefItemControlViewModel(Atom, InputSetting,
-				_setting.ResetStatusTrigger, null)
+			if (_setting != null)
 			{
-				Description = "Atom.Summary.ResetStatusTrigger"
-			};
-			// Changing the trigger reference must refresh the atom's trigger data registration so
-			// the new trigger takes effect.
-			ResetStatusTriggerVM.RefItemChanged += ResetStatusTriggerVMOnRefItemChanged;
+				ResetStatusTriggerVM = new AtomRefItemControlViewModel(Atom, InputSetting,
+					_setting.ResetStatusTrigger, null)
+				{
+					Description = "Atom.Summary.ResetStatusTrigger"
+				};
+				// Changing the trigger reference must refresh the atom's trigger data registration so
+				// the new trigger takes effect.
+				ResetStatusTriggerVM.RefItemChanged += ResetStatusTriggerVMOnRefItemChanged;
+			}
 
 			UpdateControlStatus();
 		}
@@ -167,9 +170,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Flow
 		{
 			base.OnClean();
 
-			this._setting.DatasChanged -= OnDatasChanged;
+			if (this._setting != null)
+				this._setting.DatasChanged -= OnDatasChanged;
 
-			ResetStatusTriggerVM.RefItemChanged -= ResetStatusTriggerVMOnRefItemChanged;
+			if (ResetStatusTriggerVM != null)
+				ResetStatusTriggerVM.RefItemChanged -= ResetStatusTriggerVMOnRefItemChanged;
 
 			foreach (var item in _items)
 				item.Clean();
