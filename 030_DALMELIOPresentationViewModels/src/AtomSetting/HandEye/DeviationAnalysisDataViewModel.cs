@@ -17,6 +17,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         public DeviationAnalysisDataViewModel(IAtom atom, IDeviationAnalysisData deviationAnalysisData)
         {
             DeviationAnalysisData = deviationAnalysisData;
+            Atom = atom;
             // The final true is passed to every record view model this class builds, here and in
             // the setters.
             TranslateRecordVM = new VPRecordViewModel(atom, deviationAnalysisData.CreateTranslateRecord() as VPRecord, true);
@@ -24,8 +25,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         }
         public IDeviationAnalysisData DeviationAnalysisData { get; }
         /// <summary>
-        /// Atom has no setter and the constructor never assigns it, so the records rebuilt by the
-        /// setters get this property's value, not the atom the constructor was given.
+        /// Atom has no setter and is assigned by the constructor, so the records rebuilt by the
+        /// setters get the atom the constructor was given.
         /// </summary>
         public IAtom Atom { get;  }
         public string Name { get; set; }
