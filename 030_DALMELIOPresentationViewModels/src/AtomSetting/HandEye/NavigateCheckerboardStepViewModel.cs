@@ -99,9 +99,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
 
         private void CalibManager_CameraStandChanged(object sender, CalibrationEventArgs<ICameraStand> e)
         {
-            // Old stand view models are cleaned and the list is rebuilt from the manager;
-            // CurrentCameraStandVM may still point at a cleaned view model, and no change is
-            // raised for CameraStandVMs.
+            // Old stand view models are cleaned and the list is rebuilt from the manager; the
+            // first stand is then selected again.
             foreach (var cameraStandViewModel in CameraStandVMs)
             {
                 cameraStandViewModel.Clean();
@@ -115,6 +114,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 }
                 return new SubCameraStandViewModel(x);
             }));
+            RaisePropertyChanged(nameof(CameraStandVMs));
+            CurrentCameraStandVM = CameraStandVMs.FirstOrDefault();
         }
       
         protected override void OnClean()
@@ -247,6 +248,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 {
                     command = new CalibCommand(CalibCommandBuilderHelper.GenerateSubCameraCommand("1", cameraStand.Index.ToString(), cameraStand.StandX.ToString(), cameraStand.StandY.ToString(), cameraStand.StandR.ToString()));
                     checkerboardStep = CalibManager.CalibSteps.FirstOrDefault(x => x.ReceivedCommand.Control == "HBF" && x.ReceivedCommand.Index == cameraStand.Index.ToString());
+                    if (checkerboardStep is null)
+                    {
+                        RunningLog.ShowError("0x0041030C", CalibManager?.Atom.Name, $"{Translate("CameraStandIndex")}={cameraStand.Index}; {Translate("Command")}={command}");
+                        return;
+                    }
                     checkerboardStep.SetReceivedCommand(command);
                     checkerboardStep.Calibrate(command);
                 }
