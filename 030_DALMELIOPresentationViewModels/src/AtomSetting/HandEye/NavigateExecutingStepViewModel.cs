@@ -174,9 +174,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         protected override void OnCalibStepChanged()
         {
             base.OnCalibStepChanged();
-            // Replaces the collection instead of changing it, so views bound to the old instance
-            // keep showing it.
+            // Replaces the collection instead of changing it, and raises a change so views bind
+            // to the new instance.
             this.ManualCalibStepVMs = new ObservableCollection<CalibStepViewModel>(this.CalibStepVMs.Where<CalibStepViewModel>((Func<CalibStepViewModel, bool>)(x => x.CommandFormat.IsNPointCommand)));
+            this.RaisePropertyChanged("ManualCalibStepVMs");
         }
 
         private void OnCalculateSingleStepCommandExecuted(object obj)
