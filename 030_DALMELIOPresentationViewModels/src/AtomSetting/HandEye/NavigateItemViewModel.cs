@@ -115,6 +115,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             CalibStepVMs.Clear();
 
             CalibStepVMs = new ObservableCollection<CalibStepViewModel>(CalibManager.CalibSteps.Select(x => new CalibStepViewModel(CalibManager.Atom, x)));
+            RaisePropertyChanged(nameof(CalibStepVMs));
             OnCurrentStepChanged(CalibManager.CurrentStep);
         }
         protected virtual void OnCurrentStepChanged(ICalibStep e)
