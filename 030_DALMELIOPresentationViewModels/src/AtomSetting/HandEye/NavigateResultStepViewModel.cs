@@ -205,6 +205,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             {
                 return x is MainCameraStand ? new MainCameraStandViewModel(x as MainCameraStand) : new SubCameraStandViewModel(x) as CameraStandViewModel;
             }));
+            RaisePropertyChanged("CameraStandVMs");
         }
     }
 }
