@@ -440,6 +440,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             {
                 // Wraps to the first image: from 4 with 5 images it goes to 0, and from -1 it goes
                 // to 0.
+                if (ImageCollection.Count == 0) return;
                 int index = (SelectImageIndex + 1) % ImageCollection.Count;
                 SelectImageIndex = index;
             }
