@@ -45,8 +45,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             SelectAllCommand = new ButtonCommand("Atom.Setting.LightSetup.SelectAll",
                 new System.Action<object>(SelectAll));
 
-            // This command is built with the same text key as SelectAllCommand.
-            SelectNoneCommand = new ButtonCommand("Atom.Setting.LightSetup.SelectAll",
+            // This command is built with its own text key, distinct from SelectAllCommand.
+            SelectNoneCommand = new ButtonCommand("Atom.Setting.LightSetup.SelectNone",
                new System.Action<object>(SelectNone));
         }
 
