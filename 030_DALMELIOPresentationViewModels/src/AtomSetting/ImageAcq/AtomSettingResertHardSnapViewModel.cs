@@ -127,14 +127,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         }
 
         /// <summary>
-        /// Runs on the UI thread. Every call appends all cameras with no ID check and never removes
-        /// anything, so each DevicesChanged adds the full set again (for example, 2 cameras after
-        /// two changes become 6 items), and removed cameras stay in the list.
+        /// Runs on the UI thread. Every call clears the list and then adds all current cameras, so
+        /// each DevicesChanged rebuilds the full set and removed cameras leave the list. The choice
+        /// control holds its own copy of the items, so it is refilled too and the saved camera is
+        /// selected again.
         /// </summary>
         public void UpdateCameraList(IDeviceService deviceService)
         {
             ServiceManager.MainDispatcher.Invoke(new Action(() =>
             {
+                CameraCollection.Clear();
                 foreach (var device in deviceService.Devices)
                 {
 
@@ -154,6 +156,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
 
                 }
 
+                if (CeameraSelectViewModel != null)
+                {
+                    CeameraSelectViewModel.UpdateItems(CameraCollection);
+                    CeameraSelectViewModel.SelectedIndex = CameraCollection.IndexOf(CameraCollection.FirstOrDefault(x => x.ID == _setting.CameraId));
+                }
+
             }));
 
 
@@ -162,8 +170,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         protected override void OnClean()
         {
             deviceService.DevicesChanged -= DeviceService_DevicesChanged;
-            // Clearing the list removes the items from the choice control too, because it was
-            // built over this same collection.
+            // Clears the camera list; the choice control holds its own copy of the items.
             CameraCollection.Clear();
             base.OnClean();
         }
