@@ -353,7 +353,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 inputSetting.AdaptionMode == ColorRangeSelfAdaptionMode.None) return;
             // Automatic adaptation needs a Cog record. IVPRecord images still count as records for
             // IsRecord, but they are not adapted here.
-            if (!cogService.IsICogRecord(inputSetting.GetReferencedType(inputSetting.Image))) return;
+            if (cogService == null || !cogService.IsICogRecord(inputSetting.GetReferencedType(inputSetting.Image))) return;
             var record = inputSetting.GetReferencedData(inputSetting.Image);
             if (record != null)
             {
