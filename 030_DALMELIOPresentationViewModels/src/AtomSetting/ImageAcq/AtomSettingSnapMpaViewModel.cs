@@ -247,12 +247,14 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             {
                 StringBuilder sb = new StringBuilder();
 
-                // CameraSettings is dereferenced without a null check here, unlike the camera id
-                // update.
-                sb.Append(Translate("Camera")).Append(":").Append(_setting.SelectedMpa.CameraSettings.DisplayName).Append("\n");
-                sb.Append(Translate("Exporsure")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Exposure.ToString("F2")).Append("\n");
-                sb.Append(Translate("Gain")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Gain.ToString("F2")).Append("\n");
-                sb.Append(Translate("Gamma")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Gamma.ToString("F2")).Append("\n");
+                // CameraSettings is checked for null here, like the camera id update.
+                if (_setting.SelectedMpa.CameraSettings != null)
+                {
+                    sb.Append(Translate("Camera")).Append(":").Append(_setting.SelectedMpa.CameraSettings.DisplayName).Append("\n");
+                    sb.Append(Translate("Exporsure")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Exposure.ToString("F2")).Append("\n");
+                    sb.Append(Translate("Gain")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Gain.ToString("F2")).Append("\n");
+                    sb.Append(Translate("Gamma")).Append(":").Append(_setting.SelectedMpa.CameraSettings.Gamma.ToString("F2")).Append("\n");
+                }
                 foreach (var item in _setting.SelectedMpa.LightSettings)
                 {
                     for (int i = 0; i < item.ChannelInfos.Count; i++)
