@@ -79,8 +79,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             {
                 lock (_lockThumbnailImageSource)
                 {
-                    _bitmap?.Dispose();
-                    _bitmap = null;
+                    lock (mBitmapLock)
+                    {
+                        _bitmap?.Dispose();
+                        _bitmap = null;
+                    }
                 }
             }
         }
