@@ -148,6 +148,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
 
         private object InitItemsLocker = new object();
 
+        private int _initItemsVersion;
+
         public override AtomSettingWindowSize WindowSize { get; } = AtomSettingWindowSize.ExtraLarge;
 
         public AtomSettingResultDataAnalyseViewModel(IAtom atom) : base(atom)
@@ -248,6 +250,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
 
         private void ClearDataItems()
         {
+            _initItemsVersion++;
             foreach (var dataItem in DataItems)
             {
                 // Each row is detached before Clean so a discarded row no longer drives
@@ -353,6 +356,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
         {
             // Runs off the UI thread; the lock keeps two rebuilds from adding their pages to
             // DataItems interleaved.
+            var version = _initItemsVersion;
             Task.Run(() =>
             {
                 lock (InitItemsLocker)
@@ -385,6 +389,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ResultDataAnalysis
                     {
                         ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, new Action(() =>
                         {
+                            if (version != _initItemsVersion)
+                                return;
                             foreach (var item in part)
                             {
                                 DataItems.Add(CreateItemViewModel(item));
