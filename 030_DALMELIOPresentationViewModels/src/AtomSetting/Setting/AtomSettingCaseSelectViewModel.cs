@@ -120,15 +120,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
                 }
 
                 MyAtom.ChangeOutputValueByName(oldName, null);
+                var nameIndex = 0;
                 foreach (var caseSelectCompareItem in MySetting.CaseSelectCompareItems)
                 {
                     // The triggering compare item keeps its reference, while all others get a new
-                    // one. Ticks make each new name distinct.
+                    // one. Ticks plus a running index make each new name distinct.
                     if (changeTypeTiggerVm==null || caseSelectCompareItem != changeTypeTiggerVm.CurrentItem)
                     {
                         MySetting.RemoveReference(caseSelectCompareItem.CompareToValueRef.Item);
                         caseSelectCompareItem.CompareToValueRef = MySetting.CreateRefInputItem(
-                            $"Item{DateTime.Now.Ticks}", value);
+                            $"Item{DateTime.Now.Ticks + nameIndex++}", value);
                     }
                 }
 
@@ -322,6 +323,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
         protected override void OnClean()
         {
             base.OnClean();
+            ServiceManager.Instance.GetService<IZalnovioService>().StatusChanged
+                -= AtomSettingCaseSelectViewModel_StatusChanged;
             DefaultOutputValueRefViewModel.RefItemChanged -= DefaultOutputValueRefViewModel_RefItemChanged;
             InputValueRefViewModel.Clean();
             DefaultOutputValueRefViewModel.Clean();
