@@ -427,6 +427,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
         {
             base.OnClean();
 
+            AtomCollectionToolSetting.OperationItemsChanged -= AtomCollectionToolSetting_OperationItemsChanged;
+
             foreach (var vm in MethodsVm.Items)
             {
                 vm.Clean();
