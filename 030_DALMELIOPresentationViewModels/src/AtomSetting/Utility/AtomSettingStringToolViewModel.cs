@@ -179,8 +179,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
         private void Atom_StatusChanged(object sender, EventArgs e)
         {
             // Any status other than Idle runs the preview, so the displayed results refresh
-            // whenever the atom's run state changes.
-            if (((IRunAtom)Atom).Status != AtomStatus.Idle)
+            // whenever the atom's run state changes; like the Preview command, this happens only
+            // while the service is idle, so a real run's outputs are left alone.
+            if (((IRunAtom)Atom).Status != AtomStatus.Idle
+                && ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Idle)
             {
                 OnPreviewExecuted(null);
             }
