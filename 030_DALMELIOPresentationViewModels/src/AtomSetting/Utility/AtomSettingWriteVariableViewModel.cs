@@ -214,10 +214,15 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                     if (_setting.GetReference(vm.VarItem.Var) == oldItem.Id)
                     {
                         vm.VarItem.ResetVar();
+                        vm.VarViewModel.RefItemChanged -= VarViewModel_OnRefItemChanged;
                         vm.VarViewModel.Clean();
                         // ResetVar replaces the stored reference, so a fresh editor is built over
                         // the reset Var.
-                        vm.VarViewModel = new AtomRefItemControlViewModel(Atom, _setting, vm.VarItem.Var);
+                        vm.VarViewModel = new AtomRefItemControlViewModel(Atom, _setting, vm.VarItem.Var)
+                        {
+                            DataSourceFilter = DataSource.Variable,
+                        };
+                        vm.VarViewModel.RefItemChanged += VarViewModel_OnRefItemChanged;
                     }
                 }
             }
