@@ -72,10 +72,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 					{
 						CollectiveOperationItem.Name = value;
 					}
-					// UpdateInputNames still runs for any non-null value, even when the rename was
-					// rejected. Listeners are notified either way, so the view rereads the model
+					// UpdateInputNames runs only when the rename was accepted. Listeners are
+					// notified either way, so the view rereads the model
 					// name.
-					if (value != null)
+					if (value != null && result == NameValidResultEnum.Ok)
 					{
 						// Steps whose input text equals the old name are switched to the new name.
 						Parent.UpdateInputNames(value, oldName);
