@@ -22,7 +22,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
         {
             var constList = constValues.Select(x => new ConstStringValueViewModel(x)).ToList<ElementViewModelBase>();
             Choices.AddRange(constList);
-            Choices.SelectedItem = constList.FirstOrDefault(x => x.GetValue() == parameterItem.Value) ?? constList.FirstOrDefault();
+            Choices.SelectedItem = constList.FirstOrDefault(x => object.Equals(x.GetValue(), parameterItem.Value)) ?? constList.FirstOrDefault();
         }
     }
 
