@@ -71,8 +71,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                     var item = Choices.Items.FirstOrDefault(x => x.Description == value);
                     if (item == null)
                         item = Choices.Items.FirstOrDefault(x => x.GetValue().ToString() == value);
-                    // A null value changes nothing. Free text is stored on the model but
-                    // _inputText is not updated and no change is raised.
+                    // A null value changes nothing. Free text is stored on the model and
+                    // kept in _inputText as typed.
                     if (value != null && item != null)
                     {
                         // 输入值在可选值列表中
@@ -84,6 +84,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                     {
                         // 输入值不在可选值列表中
                         ParameterItem.Value = value;
+                        _inputText = value;
+                        RaisePropertyChanged(nameof(InputText));
                     }
                 }
             }
