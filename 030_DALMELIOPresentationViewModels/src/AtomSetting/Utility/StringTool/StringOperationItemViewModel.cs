@@ -42,9 +42,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
             {
                 return StringOperationItem.Name;
             }
-            // An invalid name is reported and not stored, yet NameChanged and the property change
-            // still fire with the requested name, so listeners get that name even when the rename
-            // was rejected.
+            // An invalid name is reported and not stored; NameChanged fires only for a stored name,
+            // while the property change still fires so the view shows the current name.
             set
             {
                 if (value != StringOperationItem.Name)
@@ -59,7 +58,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.StringTool
                     {
                         StringOperationItem.Name = value;
                     }
-                    if(value != null)
+                    if(value != null && nameValidResult == NameValidResultEnum.Ok)
                     {
                         this.NameChanged?.Invoke(this, new NameChangeArgs { NewName = value, OldName = oldName });
                     }
