@@ -210,8 +210,8 @@ namespace DALMELIO.Presentation.ViewModels.Common
         }
 
         /// <summary>
-        /// Null items and the NotDisplayOutputItem mode hide everything. Any other item is
-        /// accepted.
+        /// Null items and the NotDisplayOutputItem mode hide everything. Output and common result
+        /// items are accepted only in the modes that display them; any other item is accepted.
         /// </summary>
         protected virtual bool OnItemFilter(DataItemViewModel item)
         {
@@ -227,6 +227,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
                 {
                     return true;
                 }
+                return false;
             }
             if (itemData is ICommonResultItem)
             {
@@ -235,6 +236,8 @@ namespace DALMELIO.Presentation.ViewModels.Common
                     case AtomDataItemDisplayMode.OnlyDisplayCommonResultItems:
                     case AtomDataItemDisplayMode.DisplayAll:
                         return true;
+                    default:
+                        return false;
                 }
             }
             return true;
