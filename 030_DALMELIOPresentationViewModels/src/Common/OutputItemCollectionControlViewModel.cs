@@ -81,7 +81,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
                 IsShowText = false,
                 Icon = IconEnum.Delete,
                 Description = Translate("Remove"),
-                IsEnabled = zalnovioService.Status == RunningStatus.Run
+                IsEnabled = zalnovioService?.Status == RunningStatus.Run
             };
 
             this.MoveForewardCommand = new ButtonCommand("MoveForeward", OnMoveForewardExecuted)
