@@ -62,10 +62,14 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         {
             var parentRootFullPath = Path.GetFullPath(root);
             var childFullPath = Path.GetFullPath(fullPath);
+            var rootPrefix = parentRootFullPath.EndsWith(Path.DirectorySeparatorChar.ToString())
+                ? parentRootFullPath
+                : parentRootFullPath + Path.DirectorySeparatorChar;
 
-            // The prefix test is textual and ignores case, so a sibling such as C:\project2 also
-            // matches root C:\proj.
-            if (childFullPath.StartsWith(parentRootFullPath, StringComparison.OrdinalIgnoreCase))
+            // The prefix test is textual and ignores case; the root is compared with a trailing
+            // separator so a sibling such as C:\project2 does not match root C:\proj.
+            if (childFullPath.Equals(parentRootFullPath, StringComparison.OrdinalIgnoreCase)
+                || childFullPath.StartsWith(rootPrefix, StringComparison.OrdinalIgnoreCase))
                 return childFullPath.Substring(parentRootFullPath.Length).TrimStart(Path.DirectorySeparatorChar);
 
             return childFullPath;
