@@ -198,9 +198,8 @@ public class RefCaliperLineSegmentViewModel : RefLineSegmentViewModel
             RefCaliperLineSegment.RectHeight.CustomValue = CaliperLineSegmentVM!.RectHeight;
         }
 
-        // Mirror is always copied because it cannot be linked; the getter reads the same stored
-        // value, so this write leaves it unchanged.
-        RefCaliperLineSegment.CaliperMirror = CaliperMirror;
+        // Mirror is always copied because it cannot be linked; the value is read from the shape.
+        RefCaliperLineSegment.CaliperMirror = CaliperLineSegmentVM!.CaliperMirror;
 
         _isGeometryChanging = false;
     }
