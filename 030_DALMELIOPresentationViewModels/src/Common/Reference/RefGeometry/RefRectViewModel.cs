@@ -186,7 +186,7 @@ public class RefRectViewModel:RefGeometryViewModel
     {
         // The shape is built from the stored settings, and its drag lock is taken from the same
         // link check the handlers use.
-        return new VPRectAffineViewModel((RefGeometry.ToGeometry() as VPRectAffine)!)
+        return new VPRectViewModel((RefGeometry.ToGeometry() as VPRect)!)
         {
             EnableEditROI = !HasReference()
         };
