@@ -399,6 +399,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 IsNameEditable = _isNameEditable,
             };
 
+            refOutputItemViewModel.RefItemControlViewModel.DataSourceFilter = DataSourceFilter;
             OutputViewModels.Insert(index, refOutputItemViewModel);
             refOutputItemViewModel.RefInputItemChanged += OnRefOutputItemChanged;
 
