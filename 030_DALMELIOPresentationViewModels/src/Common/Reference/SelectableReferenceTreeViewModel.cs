@@ -205,11 +205,11 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 }
                 else
                 {
-                    // In AtomName mode, steps are filtered here case-sensitively by display name;
+                    // In AtomName mode, steps are filtered here case-insensitively by display name;
                     // AddChildNode later checks the same name again, case-insensitively.
                     if (keyWord != string.Empty && keyWord != null && searchType == SearchType.AtomName)
                     {
-                        if (!preAtom.DisplayName.Contains(keyWord))
+                        if (!preAtom.DisplayName.ToLower().Contains(keyWord.ToLower()))
                             continue;
                     }
                     var atomNode = new SelectableReferenceTreeData(preAtom.Id, preAtom.DisplayName, atomsNode, ReferenceTreeNode.Atom, IconEnum.Atom, null, null, ref checkedItems) { CheckboxVisible = false };
