@@ -762,17 +762,20 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
         private void UpdateColumnNames(DataTable dataTable, ITable managerTable)
         {
             var names = new List<string>();
-            foreach (var item in dataTable.Columns)
+            if (dataTable != null)
             {
-                var colName = item.ToString();
-                var info = managerTable.ColumnInfos.FirstOrDefault(m => m.Name == colName);
-                if (info != null)
+                foreach (var item in dataTable.Columns)
                 {
-                    names.Add(info.DisplayName);
-                }
-                else
-                {
-                    names.Add(colName);
+                    var colName = item.ToString();
+                    var info = managerTable.ColumnInfos.FirstOrDefault(m => m.Name == colName);
+                    if (info != null)
+                    {
+                        names.Add(info.DisplayName);
+                    }
+                    else
+                    {
+                        names.Add(colName);
+                    }
                 }
             }
 
