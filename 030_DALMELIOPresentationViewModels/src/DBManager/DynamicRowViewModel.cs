@@ -85,9 +85,9 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
         public override bool TryGetMember(GetMemberBinder binder, out object result)
         {
             result = GetPropertyValue(binder.Name);
-            // A member holding null reports failure, so dynamic access to it throws just as it
-            // would for an unknown name.
-            return result != null;
+            // A member holding null reports success with a null result; only an unknown name
+            // reports failure.
+            return ContainsProperty(binder.Name);
         }
 
         public override bool TrySetMember(SetMemberBinder binder, object value)
