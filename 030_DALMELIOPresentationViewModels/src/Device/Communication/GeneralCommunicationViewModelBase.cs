@@ -323,7 +323,15 @@ public class GeneralCommunicationViewModelBase : CommunicationViewModelBase
         // never overlap with the next tick. The loop also ends by itself once the message becomes
         // empty, for example through auto-clear.
         _timer.Stop();
-        SendData();
+        try
+        {
+            SendData();
+        }
+        catch (Exception ex)
+        {
+            RunningLog.WriteError(VPModule.Communication, "Communication", "0x00450057", "Data send failed with ex: " + ex.Message + ".");
+            IsLoopSend = false;
+        }
         if (IsLoopSend && !string.IsNullOrEmpty(_sendMessage))
         {
             _timer.Start();
@@ -407,8 +415,8 @@ public class GeneralCommunicationViewModelBase : CommunicationViewModelBase
         try
         {
             // In loop mode the first message goes out immediately, and the timer sends the next
-            // one after Interval. An exception here is caught, but later sends from the timer run
-            // outside this try block.
+            // one after Interval. An exception here is caught; later sends from the timer are
+            // caught in the tick handler, which logs them and ends the loop.
             SendData();
         }
         catch (Exception ex)
