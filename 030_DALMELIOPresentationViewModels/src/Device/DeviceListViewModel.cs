@@ -184,6 +184,13 @@ namespace DALMELIO.Presentation.ViewModels.Device
                         }
                     case CollectionChangedMode.Replace:
                         {
+                            SelectedItem = null;
+                            Items.ToArray().Foreach(RemoveDeviceVm);
+                            foreach (IClean viewModel in DeviceVms)
+                            {
+                                viewModel.Clean();
+                            }
+                            DeviceVms.Clear();
                             Clear();
                             break;
                         }
