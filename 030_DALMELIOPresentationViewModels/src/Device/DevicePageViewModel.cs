@@ -300,12 +300,12 @@ namespace DALMELIO.Presentation.ViewModels.Device
             windowPopupService.ShowWindow(WindowType.DeviceManager);
         }
         /// <summary>
-        /// Called when the popup window closes: unmounts the current view model and clears the
+        /// Called when the popup window closes: unmounts the popped-up view models and clears the
         /// popped-up flag on every cached one, so the next selection mounts them again.
         /// </summary>
         public void OnWindowClose()
         {
-            if (CurrentDeviceViewModel != null)
+            if (CurrentDeviceViewModel != null && CurrentDeviceViewModel.IsPoppedUp)
             {
                 CurrentDeviceViewModel.Unmount();
             }
@@ -313,6 +313,10 @@ namespace DALMELIO.Presentation.ViewModels.Device
             {
                 if (itm.IsPoppedUp)
                 {
+                    if (itm != CurrentDeviceViewModel)
+                    {
+                        itm.Unmount();
+                    }
                     itm.IsPoppedUp = false;
                 }
             }
