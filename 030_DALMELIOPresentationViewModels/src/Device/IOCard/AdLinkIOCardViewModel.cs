@@ -23,9 +23,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
 
         public override void UpdateControlState()
         {
-            // Card number can only be edited while the device is Closed, despite the variable
-            // name.
-            bool isDisconnected = Device.Status != DeviceStatus.Closed;
+            // Card number can only be edited while the device is Closed.
+            bool isDisconnected = Device.Status == DeviceStatus.Closed;
             CardNo.IsEnabled = isDisconnected;
             base.UpdateControlState();
         }
