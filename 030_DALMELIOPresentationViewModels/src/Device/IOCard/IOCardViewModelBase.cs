@@ -148,7 +148,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
         /// </summary>
         public override void UpdateControlState()
         {
-            bool isDisconnected = Device.Status != DeviceStatus.Closed;
+            bool isDisconnected = Device.Status == DeviceStatus.Closed;
             Model.IsEnabled = isDisconnected;
             ScanInterval.IsEnabled = isDisconnected;
             IsOffline.IsEnabled = isDisconnected;
