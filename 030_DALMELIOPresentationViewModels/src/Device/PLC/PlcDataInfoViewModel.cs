@@ -205,7 +205,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         /// Does nothing without a model or when the area is "None". The handler is detached while
         /// the list is rebuilt so the refill itself does not fire it, then it is called once by
         /// hand. The old type stays selected if the new area supports it, otherwise the first type
-        /// is taken. If the area is not in the model's list, areaInfo is null.
+        /// is taken. The area is looked up by key or by description; if neither matches, the list
+        /// is left as it is.
         /// </summary>
         public void UpdateDataTypes(string dataArea)
         {
@@ -217,7 +218,12 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
             DataTypeChoice.SelectItemChanged -= DataTypeChoice_SelectItemChanged;
             var getDataArea = dataArea;
             var getDataType = PlcInfo.DataType;
-            var areaInfo = GetSupportAreas().FirstOrDefault(x => x.Area == getDataArea);
+            var areaInfo = GetSupportAreas().FirstOrDefault(x => x.Area == getDataArea || x.Description == getDataArea);
+            if (areaInfo == null)
+            {
+                DataTypeChoice.SelectItemChanged += DataTypeChoice_SelectItemChanged;
+                return;
+            }
             DataTypeChoice.UpdateItems(areaInfo.DataTypes.Select(x => new System.Collections.Generic.KeyValuePair<Enum, string>(x.DataType, x.Description)));
             DataTypeChoice.SelectedItem = DataTypeChoice.Items.FirstOrDefault(x => x.Value.Equals(getDataType)) ?? DataTypeChoice.Items.FirstOrDefault();
             DataTypeChoice.SelectItemChanged += DataTypeChoice_SelectItemChanged;
