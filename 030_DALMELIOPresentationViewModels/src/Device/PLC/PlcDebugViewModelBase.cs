@@ -168,8 +168,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                     }
                 }
 
-                // The fixed 20 ms pause is what runs here, not the configured read interval.
-                Thread.Sleep(20);
+                // Pause for the configured read interval.
+                Thread.Sleep(_readInterval);
             }
 
             // The first thread to finish its count while the test is still running stops the whole
@@ -224,7 +224,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
                     }
                 }
 
-                Thread.Sleep(20);
+                Thread.Sleep(_writeInterval);
             }
 
             if (IsTesting)
