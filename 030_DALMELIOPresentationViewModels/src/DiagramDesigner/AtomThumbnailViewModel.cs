@@ -374,9 +374,9 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 					_status = value;
 					RaisePropertyChanged(nameof(Status));
 
-					// The message is read from the step's "ErrorMessage" result for every status
-					// except Failed; a Failed status clears it.
-					if (value != AtomStatus.Failed)
+					// The message is read from the step's "ErrorMessage" result when the status is
+					// Failed; every other status clears it.
+					if (value == AtomStatus.Failed)
 					{
 						if (_atom != null) Message = ((IRunAtom)_atom).CommonResultItems.GetValueByName("ErrorMessage") as string;
 					}
