@@ -23,7 +23,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             // and is never written anywhere.
             if (_connectorSignal != null)
             {
-                SignalType = _connectorSignal.SignalType;
+                _signalType = _connectorSignal.SignalType;
             }
         }
 
