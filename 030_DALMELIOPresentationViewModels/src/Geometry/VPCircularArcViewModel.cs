@@ -147,6 +147,7 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
         public override void FitToRect(VPRect rect,VPTransform transformFormPixel)
         {
             CircularArc.FitToRect(rect,transformFormPixel);
+            _endAngle = StartAngle + AngleSpan;
             RaisePropertyChanged("CenterX");
             RaisePropertyChanged("CenterY");
             RaisePropertyChanged("Radius");
