@@ -185,6 +185,13 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
             if (Polygon.Points[index].X == x && Polygon.Points[index].Y == y)
                 return;
 
+            // Without a matching point view model the polygon is written directly.
+            if (index >= _pointVMs.Count)
+            {
+                Polygon.SetPoint(index, x, y);
+                return;
+            }
+
             //更改ViewModel后会自动通知底层Geometry
             _pointVMs[index].X = x;
             // This relies on PointVMs being aligned index for index with Polygon.Points.
@@ -208,6 +215,13 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
 
             if (Polygon.ResamplePoints[index].X == x && Polygon.ResamplePoints[index].Y == y)
                 return;
+
+            // Without a matching resample point view model the polygon is written directly.
+            if (index >= _resamplePointVMs.Count)
+            {
+                Polygon.SetResamplePoint(index, x, y);
+                return;
+            }
 
             //更改ViewModel后会自动通知底层Geometry
             _resamplePointVMs[index].X = x;
