@@ -143,7 +143,9 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             foreach (var camera in cameraList)
             {
                 // Cameras are numbered from 1 in list order for their header labels.
-                CameraItems.Add(new CameraOpInfo(snArray,camera, CameraItems.Count+1));
+                var cameraOpInfo = new CameraOpInfo(snArray,camera, CameraItems.Count+1);
+                CameraItems.Add(cameraOpInfo);
+                Add(cameraOpInfo);
             }
         }
 
