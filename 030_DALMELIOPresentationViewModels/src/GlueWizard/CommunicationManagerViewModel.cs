@@ -123,6 +123,8 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
         /// </summary>
         void SetCurrentTcp(Tcp tcp)
         {
+            if (tcp == null)
+                return;
             _currentTcp = tcp;
             TcpConnectVM.CurrentTcp = _currentTcp;
             IpTextBoxHeaderVM.Value = _currentTcp.InnerSettings.IP;
