@@ -13,8 +13,8 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
 {
     /// <summary>
     /// Sorts the devices the device service reports into camera, light and TCP buckets for the last
-    /// two wizard pages. Collections only grow, so calling Initialize twice adds every device a
-    /// second time.
+    /// two wizard pages. Each Initialize empties the collections first, so they hold the devices
+    /// the service lists now, each once.
     /// </summary>
     public class GlueDeviceManager
     {
@@ -68,6 +68,11 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
         /// </summary>
         public void Initialize()
         {
+            TcpServiceList.Clear();
+            TcpClientList.Clear();
+            CameraSettings.Clear();
+            CameraTypeSNDictionary.Clear();
+            LightSettings.Clear();
             if(_deviceService.Devices == null) return;
 
             foreach (var device in _deviceService.Devices)
