@@ -18,26 +18,32 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Advance
                 {
                     continue;
                 }
+                var removedItems = new List<ToolInfo>();
+                var removedIndexes = new List<int>();
                 if (toolInfo.Name.Equals("Logic"))
                 {
                     // Matches are collected first and removed afterwards because removing while
                     // enumerating Items would throw.
-                    var removedItems = new List<ToolInfo>();
                     foreach (var logic in toolInfo.Items)
                     {
                         if (loopAtoms.Contains(logic.Name))
                         {
                             removedItems.Add(logic);
+                            removedIndexes.Add(toolInfo.Items.IndexOf(logic));
                         }
                     }
                     foreach (var removedItem in removedItems)
                     {
-                        // This removes the items from the service's own Logic entry, so the change
-                        // persists for that shared list.
+                        // This removes the items from the service's own Logic entry; they are put
+                        // back once the group has been built so the shared list stays intact.
                         toolInfo.Items.Remove(removedItem);
                     }
                 }
                 Add(new GroupToolViewModel(toolInfo, $"AtomsGroup.{toolInfo.Name}"));
+                for (var i = 0; i < removedItems.Count; i++)
+                {
+                    toolInfo.Items.Insert(removedIndexes[i], removedItems[i]);
+                }
             }
         }
     }
