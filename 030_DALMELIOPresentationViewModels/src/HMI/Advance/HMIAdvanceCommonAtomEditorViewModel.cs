@@ -174,7 +174,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Advance
             string nameStart = "Atom";
             // Numbers are taken from names starting with "Atom" followed by digits, so the next
             // default name can reuse a free number.
-            var nameIndexList = _setting.HMIAtomEditorItems.Where(x => Regex.Match(x.ItemName, nameStart + @"\d+").Success).Select(x => int.Parse(x.ItemName.Replace(nameStart, ""))).ToList();
+            var nameIndexList = _setting.HMIAtomEditorItems.Where(x => Regex.Match(x.ItemName, "^" + nameStart + @"\d+$").Success).Select(x => int.Parse(x.ItemName.Replace(nameStart, ""))).ToList();
             string itemName = GetName(nameIndexList, nameStart);
 
             HMIAtomEditorItem item = new HMIAtomEditorItem() { ItemName = itemName };
