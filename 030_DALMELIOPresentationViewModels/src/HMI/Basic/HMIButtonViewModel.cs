@@ -271,7 +271,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             {
                 foreach (var item in e.AddedItems)
                 {
-                    if (item is IAtomSignal signal)
+                    if (item is IAtomSignal signal && item is not IAtomFlow)
                     {
                         // Removing the handler before adding it keeps one subscription per signal,
                         // even when the same atom is added again.
