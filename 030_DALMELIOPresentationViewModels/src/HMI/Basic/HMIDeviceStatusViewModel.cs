@@ -200,6 +200,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             foreach (var item in DeviceItems)
             {
                 item.Device.StatusChanged -= Device_StatusChanged;
+                item.Device.DisplayNameChanged -= Device_DisplayNameChanged;
             }
         }
 
