@@ -164,7 +164,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                     {
                         var messger = ServiceManager.Instance.GetService<IMessengerService>();
                         string displayName = _variableService.Items.FirstOrDefault(a => a.Id == varId)?.DisplayName ?? "";
-                        string msg = string.Format($"{$"\"{value}\""}{TranslateHelper.GetTranslation("HMI.VariableEnum.VariableValue.Invalid")}", TranslateHelper.GetTranslation("Basic.VariableComboBox"));
+                        string msg = $"\"{value}\"" + string.Format(TranslateHelper.GetTranslation("HMI.VariableEnum.VariableValue.Invalid"), TranslateHelper.GetTranslation("Basic.VariableComboBox"));
                         messger.AddMessage(displayName, msg, MessageType.Fault, SenderType.Tools);
                     }
                 }
