@@ -151,7 +151,14 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
         {
             if (mode == RefChangeMode.VariableId || mode == RefChangeMode.Value)
             {
-                SelectedVariableValue = _setting.GetReferencedData<string>(_setting.SourceVar);
+                try
+                {
+                    SelectedVariableValue = _setting.GetReferencedData<string>(_setting.SourceVar);
+                }
+                catch
+                {
+                    SelectedVariableValue = null;
+                }
             }
         }
 
