@@ -463,6 +463,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
         {
             if(sourceCollection.Count == 0)
             {
+                isUpdating = false;
                 return;
             }
 
