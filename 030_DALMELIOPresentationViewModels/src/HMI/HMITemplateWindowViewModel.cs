@@ -261,13 +261,17 @@ namespace DALMELIO.Presentation.ViewModels.HMI
             ItemViewModels.Add(NewHMITemplateItem);
             ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(
                     TranslateHelper.Translate("Info"),
-                    TranslateHelper.Translate("HMITemplateWindowViewModel.AddSystem.Failed") ?? "",
+                    TranslateHelper.Translate("HMITemplateWindowViewModel.AddSystem.Success") ?? "",
                     MessageBoxButtonEnum.OK);
         }
 
         void LeftDoubleClick(object obj)
         {
-            // Throws if nothing is selected when the double click arrives.
+            // Does nothing if nothing is selected when the double click arrives.
+            if (this.SelectedHmiTemplateItem == null)
+            {
+                return;
+            }
             this.OnSelectTemplate?.Invoke(this, this.SelectedHmiTemplateItem.templateItem);
         }
 
