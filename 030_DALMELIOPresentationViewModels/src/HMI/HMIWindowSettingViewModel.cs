@@ -136,7 +136,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
         /// <summary>
         /// 是否為主視窗
         /// </summary>
-        public bool IsMainWindow => _hMIService.CurrentWindow.Id != _hMIService.HMIWindowSet.MainWindow.Id;
+        public bool IsMainWindow => _hMIService.CurrentWindow.Id == _hMIService.HMIWindowSet.MainWindow.Id;
         /// <summary>
         /// 選擇影像指令執行
         /// </summary>
