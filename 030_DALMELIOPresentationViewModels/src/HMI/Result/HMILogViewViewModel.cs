@@ -148,12 +148,11 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Result
                 _setting = HMITool.InputSetting as HMILogViewSetting;
                 DislplayGroupVM = new GroupHeaderControlViewModel("HMI.Button.Show") { IsExpanded = true };
 
-                int selectdex = -1;
-                if (_setting.ZalnovioLog != null)
+                // If the saved log is not in the list, IndexOf returns -1 and the log is treated
+                // as not chosen.
+                int selectdex = _setting.ZalnovioLog != null ? _logList.IndexOf(_setting.ZalnovioLog) : -1;
+                if (selectdex >= 0)
                 {
-                    // If the saved log is not in the list, IndexOf returns -1 and the indexer on
-                    // the next line throws. The catch below logs the error and rethrows it.
-                    selectdex = _logList.IndexOf(_setting.ZalnovioLog);
                     _setting.ZalnovioLog = _logList[selectdex];
                     CreateLogSettingVM(_setting.ZalnovioLog);
                     DislplayGroupVM.IsVisible = true;
