@@ -123,8 +123,10 @@ namespace DALMELIO.Presentation.ViewModels.HMI
 
         private void OnOpenSolutionLocationExecuted(object obj)
         {
-            // With an empty path, Process.Start has nothing to open and can throw. Nothing here
-            // catches that exception.
+            // With an empty path, Process.Start has nothing to open and can throw, so the command
+            // does nothing in that case.
+            if (string.IsNullOrEmpty(SolutionFolderPath))
+                return;
             System.Diagnostics.Process.Start(SolutionFolderPath);
         }
         #endregion
