@@ -121,9 +121,8 @@ namespace DALMELIO.Presentation.ViewModels
             }
             Current = model;
             LostImgNumber = e.LostImgNumber;
-            // Counted after the current row is taken out of the snapshot, so this is the number of
-            // rows that were already listed, not the count of RemainingContexts.
-            RemainImgNumber = models.Count();
+            // Counted from the event's RemainingContexts, so it matches the contexts still queued.
+            RemainImgNumber = otherContext.Count();
 
             foreach (var item in models)
             {
