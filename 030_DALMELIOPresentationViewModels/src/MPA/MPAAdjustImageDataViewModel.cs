@@ -217,18 +217,19 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                 MinValue = 0,
                 MaxValue = 99999999,
             };
-            // Captured once here. The brightness callback below keeps using this visitor, or null,
-            // whatever camera is selected later.
+            // Used for the initial intensity validity below. The brightness callback reads the
+            // currently selected camera each time.
             var vistor = _selectedCamera?.Visitor as ICameraVisitor;
             IntensityVM = new NumbericInputTextBoxHeaderViewModel<double>("Light.IntensityVM",
                 p =>
                 {
                     // Brightness is always stored in the data. It is sent to the camera only when
-                    // the captured visitor reports brightness support.
+                    // the selected camera's visitor reports brightness support.
                     mpaAdjustImageData.CameraSettings.Brightness = p;
-                    if (vistor != null && vistor.CameraFeatures.Brightness.IsSupported)
+                    var currentVisitor = _selectedCamera?.Visitor as ICameraVisitor;
+                    if (currentVisitor != null && currentVisitor.CameraFeatures.Brightness.IsSupported)
                     {
-                        vistor.SetParamValue(DeviceParameterEnum.Brightness, p);
+                        currentVisitor.SetParamValue(DeviceParameterEnum.Brightness, p);
                         DeviceModified = true;
                     }
                 }, () => mpaAdjustImageData.CameraSettings.Brightness)
@@ -352,6 +353,10 @@ namespace DALMELIO.Presentation.ViewModels.MPA
             base.OnClean();
             CamerasVM.SelectItemChanged -= CamerasVM_SelectItemChanged;
             _deviceService.DevicesChanged -= DeviceService_DevicesChanged;
+            if (_selectedCamera != null)
+            {
+                UnregisterCameraEvent(_selectedCamera);
+            }
             _imageViewSetting = null;
             _adjustImageData = null;
             _imageService = null;
@@ -748,7 +753,15 @@ namespace DALMELIO.Presentation.ViewModels.MPA
             {
                 lock (_saveImageLocker)
                 {
-                    OnSnapCommand();
+                    try
+                    {
+                        OnSnapCommand();
+                    }
+                    catch (Exception)
+                    {
+                        // Already logged by OnSnapCommand; the loop ends and video is switched off.
+                        break;
+                    }
                     Thread.Sleep(0);
                 }
             }
