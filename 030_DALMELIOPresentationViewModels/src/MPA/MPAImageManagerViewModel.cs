@@ -112,6 +112,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
         /// </summary>
         private void OnOpenSampleImageCommand(object obj)
         {
+            _currentDataViewModel = SelectedImageData?.CurrentVM;
             if (_currentDataViewModel == null)
             {
                 return;
