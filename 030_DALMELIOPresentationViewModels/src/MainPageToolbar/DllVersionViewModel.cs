@@ -137,7 +137,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
                 }
                 else
                 {
-                    this.DllInfoList = _currentItems;
+                    this.DllInfoList = _currentItems.ToList();
                 }
                
                 RaisePropertyChanged(nameof(Filter));
