@@ -358,9 +358,9 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
             // or Pause, and each is only clickable in the first of its two states, so Stopped
             // shows a greyed Start and Pause a greyed Stop.
             StartRunCommand.IsVisible = _zalnovioService.Status == RunningStatus.Stop || _zalnovioService.Status == RunningStatus.Stopped;
-            StartRunCommand.IsEnabled = _zalnovioService.Status == RunningStatus.Stop;
+            StartRunCommand.IsEnabled = _zalnovioService.Status == RunningStatus.Stop && _accountService.GetSystemAuthorityEnable(SystemAuthorities.Run);
             StopRunCommand.IsVisible = _zalnovioService.Status == RunningStatus.Running || _zalnovioService.Status == RunningStatus.Pause;
-            StopRunCommand.IsEnabled = _zalnovioService.Status == RunningStatus.Running;
+            StopRunCommand.IsEnabled = _zalnovioService.Status == RunningStatus.Running && _accountService.GetSystemAuthorityEnable(SystemAuthorities.Run);
 
             // These commands depend on IsZalnovioStarted in their can-execute checks, so WPF must be
             // told to re-query them whenever the running status changes or the buttons keep their
