@@ -136,7 +136,10 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     // The shared preview tool block is cleared on every selection change and set
                     // again only when the new item's step is an IAtomToolBlock.
                     var rtis = ServiceManager.Instance.GetService<IRealTimeInteropService>();
-                    rtis.PreviewToolBlock = null;
+                    if (rtis != null)
+                    {
+                        rtis.PreviewToolBlock = null;
+                    }
 
                     if (this._selectedItem != null)
                     {
@@ -409,11 +412,12 @@ namespace DALMELIO.Presentation.ViewModels.Preview
 
         /// <summary>
         /// Only one step at a time gets its output-change handler from here; the previous one is
-        /// detached first. A null step leaves the old one stored but unhooked.
+        /// detached first, except a step with dynamic outputs, which keeps the handler hooked when
+        /// it was added. A null step leaves the old one stored but unhooked.
         /// </summary>
         public void OnSelectedAtomChanged(IAtom newAtom)
         {
-            if (this._currentAtom != null)
+            if (this._currentAtom != null && !(this._currentAtom is IDynamicOutputAtom))
             {
                 (this._currentAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
             }
