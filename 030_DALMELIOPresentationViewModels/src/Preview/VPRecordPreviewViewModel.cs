@@ -115,7 +115,10 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     RecordVM = null;
                 }
             }
-            tmp?.Clean();
+            if (!ReferenceEquals(tmp, RecordVM))
+            {
+                tmp?.Clean();
+            }
         }
         /// <summary>
         /// Replaces the record with an empty one instead of null, so bindings keep a view model to
