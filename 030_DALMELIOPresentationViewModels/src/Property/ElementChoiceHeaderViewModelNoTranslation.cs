@@ -6,8 +6,8 @@ using DALMELIO.Presentation.ViewModels.Common;
 namespace DALMELIO.Presentation.ViewModels.Property;
 
 /// <summary>
-/// Element choice list; both this class and ElementChoiceHeaderViewModel leave IsNeedTranslateItem
-/// at true unless it is changed.
+/// Element choice list that sets IsNeedTranslateItem to false; ElementChoiceHeaderViewModel leaves
+/// IsNeedTranslateItem at true unless it is changed.
 /// </summary>
 public class ElementChoiceHeaderViewModelNoTranslation : ChoiceHeaderViewModel<ElementViewModelBase>
 {
@@ -16,6 +16,7 @@ public class ElementChoiceHeaderViewModelNoTranslation : ChoiceHeaderViewModel<E
     /// </summary>
     public ElementChoiceHeaderViewModelNoTranslation(string description, int defaultSelectedItem, IEnumerable<ElementViewModelBase>? items) : base(description, defaultSelectedItem, items)
     {
+        IsNeedTranslateItem = false;
     }
     /// <summary>
     /// Starts empty with no selection.
