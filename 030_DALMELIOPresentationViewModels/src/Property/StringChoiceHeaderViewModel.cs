@@ -13,10 +13,10 @@ public class StringChoiceHeaderViewModel : ChoiceHeaderViewModel<string>
     public string InputValue
     {
         // Only the constructor that takes the callbacks sets them; with the others they stay null.
-        get => _getAction();
+        get => _getAction?.Invoke() ?? string.Empty;
         set
         {
-            _setAction(value);
+            _setAction?.Invoke(value);
             RaisePropertyChanged(nameof(InputValue));
         }
     }
