@@ -285,9 +285,18 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                 bool overwrite = msgService.ShowMessageBox(TranslateHelper.Translate("Recipe.Confirm"), TranslateHelper.Translate("Recipe.ImportAndOverwriteExistingRecipe"),
                     MessageBoxButtonEnum.YesNo) == MessageBoxResultExtend.Yes;
                 // The file is parsed only after the overwrite question, so answering No still
-                // imports but keeps existing values. A malformed file throws here before the
+                // imports but keeps existing values. A malformed file is reported here before the
                 // service is touched.
-                var xe = XElement.Load(path);
+                XElement xe;
+                try
+                {
+                    xe = XElement.Load(path);
+                }
+                catch (System.Xml.XmlException ex)
+                {
+                    msgService.ShowMessageBox(TranslateHelper.Translate("Recipe.Info"), ex.Message, MessageBoxButtonEnum.Ok);
+                    return;
+                }
                 _recipeService.Import(xe, overwrite, out List<string> addedTemplates, out List<string> addedInstances, out List<string> skipedInstances, out List<string> addedItems, out List<string> modifiedItems, out List<string> skipedItems);
                 // The collection is rebuilt from the service instead of patched, because an import
                 // can add templates, instances and items at once. The old view models are replaced
@@ -490,7 +499,8 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 
                 // For a move, OldValue and NewValue carry the old and new positions as boxed ints.
                 // Because Templates mirrors the service order, Move keeps the two in step without
-                // building the list again. Forward moves are not handled in this switch.
+                // building the list again. The service reports moves either way as Move.
+                case RecipeTemplateChangeMode.Move:
                 case RecipeTemplateChangeMode.Backward:
                     var oldIndex = (int)e.OldValue;
                     var newIndex = (int)e.NewValue;
