@@ -1,5 +1,6 @@
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Infrastructure.ViewModels;
+using System.Globalization;
 
 namespace DALMELIO.Presentation.ViewModels.Recipe
 {
@@ -43,18 +44,17 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 
         public double CompensationK
         {
-            // Parses with the current culture, and the setter writes with ToString(), so the text
-            // round-trips only under one culture; a comma decimal separator would break the "K,B"
-            // split.
-            get => double.Parse(SinglePinData.Compensation.Split(',')[0]);
+            // Parses and writes with the invariant culture, so the text round-trips under any
+            // culture and the "K,B" split is not broken by a comma decimal separator.
+            get => double.Parse(SinglePinData.Compensation.Split(',')[0], CultureInfo.InvariantCulture);
             set
             {
                 var words = SinglePinData.Compensation.Split(',');
-                if (double.Parse(words[0]) == value)
+                if (double.Parse(words[0], CultureInfo.InvariantCulture) == value)
                     return;
 
                 // Only the edited part is replaced, so setting K to 2 on "1,0" gives "2,0".
-                words[0] = value.ToString();
+                words[0] = value.ToString(CultureInfo.InvariantCulture);
                 SinglePinData.Compensation = string.Join(",", words);
                 RaisePropertyChanged("CompensationK");
             }
@@ -62,14 +62,14 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 
         public double CompensationB
         {
-            get => double.Parse(SinglePinData.Compensation.Split(',')[1]);
+            get => double.Parse(SinglePinData.Compensation.Split(',')[1], CultureInfo.InvariantCulture);
             set
             {
                 var words = SinglePinData.Compensation.Split(',');
-                if (double.Parse(words[1]) == value)
+                if (double.Parse(words[1], CultureInfo.InvariantCulture) == value)
                     return;
 
-                words[1] = value.ToString();
+                words[1] = value.ToString(CultureInfo.InvariantCulture);
                 SinglePinData.Compensation = string.Join(",", words);
                 RaisePropertyChanged("CompensationB");
             }
