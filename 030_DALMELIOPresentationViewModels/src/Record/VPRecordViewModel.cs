@@ -545,6 +545,10 @@ namespace DALMELIO.Presentation.ViewModels.Record
                                 foreach (var graphic in resultGraphics)
                                 {
                                     VPGeometryViewModel vm = VPGeometryViewModelFactory.CreateViewModel(graphic);
+                                    if (vm == null)
+                                    {
+                                        continue;
+                                    }
 
                                     vm.PropertyChanged -= Vm_PropertyChanged;
                                     vm.PropertyChanged += Vm_PropertyChanged;
@@ -629,8 +633,8 @@ namespace DALMELIO.Presentation.ViewModels.Record
                 {
                     vm.PropertyChanged -= Vm_PropertyChanged;
                 }
-                // Runs even when vm is null, where the check above was skipped.
-                vm.Clean();
+                // Skipped when vm is null, like the check above.
+                vm?.Clean();
             }
             ResultGraphicsVMs = new ObservableCollection<VPGeometryViewModel>();
         }
@@ -721,10 +725,12 @@ namespace DALMELIO.Presentation.ViewModels.Record
             foreach (RefGeometryViewModel ROIVM in ROIVMs)
             {
                 // Every ROI is cleared first so that at most one is selected; a null GeometryVM
-                // would throw here.
-                ROIVM.GeometryVM.IsSelected = false;
+                // is skipped.
+                if (ROIVM.GeometryVM != null)
+                    ROIVM.GeometryVM.IsSelected = false;
             }
-            vm.GeometryVM.IsSelected = true;
+            if (vm.GeometryVM != null)
+                vm.GeometryVM.IsSelected = true;
 
             SelectedROIChanged?.Invoke(vm);
         }
@@ -739,7 +745,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
             {
                 // Comparing by ID leaves the target selected, so it raises no extra deselect and
                 // select notifications.
-                if (graphicsVM.ID != vm.ID)
+                if (graphicsVM != null && graphicsVM.ID != vm.ID)
                 {
                     graphicsVM.IsSelected = false;
                 }
