@@ -87,15 +87,15 @@ namespace DALMELIO.Presentation.ViewModels
                 }
                 else
                 {
-                    // Only the item fields are lowered; the filter is used as typed, so a filter
-                    // that contains capitals never matches. A blank or whitespace-only filter
-                    // shows every item.
+                    // Both the item fields and the filter are lowered, so matching ignores case.
+                    // A blank or whitespace-only filter shows every item.
+                    var filter = this._filter.ToLower();
                     return new ObservableCollection<DataItemViewModel>(this.TotalItems.Where(x =>
-                    (x.Name.ToLower().Contains(this._filter))
-                    || (x.DisplayName.ToLower().Contains(this._filter))
-                    || (x.Id.ToLower().Contains(this._filter))
-                    || ((x.Type != null) && (x.Type.Name.ToLower().Contains(this._filter)))
-                    || ((x.Value != null) && (x.Value.ToString().ToLower().Contains(this._filter)))));
+                    (x.Name.ToLower().Contains(filter))
+                    || (x.DisplayName.ToLower().Contains(filter))
+                    || (x.Id.ToLower().Contains(filter))
+                    || ((x.Type != null) && (x.Type.Name.ToLower().Contains(filter)))
+                    || ((x.Value != null) && (x.Value.ToString().ToLower().Contains(filter)))));
                 }
             }
         }
