@@ -25,7 +25,7 @@ namespace DALMELIO.Presentation.ViewModels.Response
                ("Response.ValueSelection", typeof(Value01),
                  (x) =>
                  {
-                     ((IOItemEditViewModel_Boolean)IOItemEditViewModel).Value = (bool)x;
+                     ((IOItemEditViewModel_Boolean)IOItemEditViewModel).Value = (Value01)x == Value01.On;
                  },
                  () =>
                  {
