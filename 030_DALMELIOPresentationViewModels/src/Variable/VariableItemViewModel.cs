@@ -143,7 +143,7 @@ namespace DALMELIO.Presentation.ViewModels.Variable
                 WriteUserOperationLog(
                     TranslateHelper.Translate("Variable", true, false),
                     TranslateHelper.Translate("Variable.SetRevertToDefaultValue", true, false),
-                    this.Name, tempOldValue, this.Value);
+                    this.Name, tempOldValue, value);
             }
         }
         public DataItemEditMode EditMode
@@ -232,7 +232,7 @@ namespace DALMELIO.Presentation.ViewModels.Variable
                 var zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
                 if (zalnovioService == null)
                     return false;
-                return zalnovioService.Status != RunningStatus.Runtime;
+                return zalnovioService.Status == RunningStatus.Runtime;
             }
         }
         /// <summary>
