@@ -46,11 +46,11 @@ namespace DALMELIO.Presentation.ViewModels.View
             else if (obj is MonitorItemViewModel item)
             {
                 var condition = FilterCondition.ToUpper();
-                return item.SourceName.ToUpper().Contains(condition)
+                return (item.SourceName?.ToUpper().Contains(condition) ?? false)
 
-                     || item.PropertyName.ToUpper().Contains(condition)
+                     || (item.PropertyName?.ToUpper().Contains(condition) ?? false)
 
-                     || item.TypeName.ToUpper().Contains(condition);
+                     || (item.TypeName?.ToUpper().Contains(condition) ?? false);
             };
 
             return false;
