@@ -153,9 +153,10 @@ namespace DALMELIO.Algorithm.Models
 
                 if (setting != null)
                 {
-                    // A sync runs only when the counts differ. A renamed output with an equal
-                    // count stays out of sync.
-                    if (setting.OperatorRunResuItConfigs.Count != this.OperatorRunResuItConfigs.Count)
+                    // A sync runs when the counts differ or a declared output has no config of
+                    // the same name.
+                    if (setting.OperatorRunResuItConfigs.Count != this.OperatorRunResuItConfigs.Count
+                        || this.OperatorRunResuItConfigs.Exists(x => !setting.OperatorRunResuItConfigs.Exists(y => y.Name == x.OutputName)))
                     {
                         SyncOperatorRunResultConfigItems();
                     }
@@ -178,9 +179,9 @@ namespace DALMELIO.Algorithm.Models
                             var type = currentResult.GetType();
                             if (type == typeof(short) || type == typeof(int) || type == typeof(long))
                             {
-                                // Integer outputs are stored as long. The double check below then
-                                // fails, so an enabled integer output is judged as a failure.
-                                config.MeasuredValue.CustomValue = Convert.ToInt64(currentResult);
+                                // Integer outputs are stored as double so the tolerance check
+                                // below can judge them.
+                                config.MeasuredValue.CustomValue = Convert.ToDouble(currentResult);
                             }
                             else if (type == typeof(float) || type == typeof(double) || type == typeof(decimal))
                             {
