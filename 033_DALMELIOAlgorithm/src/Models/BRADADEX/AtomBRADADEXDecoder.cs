@@ -98,17 +98,20 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
                 return AtomStatus.Fail;
             }
             BradadexImage curImage = null;
+            BradadexImage inputImage = null;
             try
             {
                 // The image is converted to a Bitmap and then to an BradadexImage; if either step
                 // yields null, the channel check throws and the catch below reports 0x0045001D.
                 curImage = (ServiceManager.Instance.GetService<IImageService>().VPImageToBitmap(image).Control as Bitmap)
                                                                                  ?.ToBradadexImage();
-                // Three-channel images are converted to grayscale before decoding; the converted
-                // image replaces curImage, so only it is disposed in finally.
+                // Three-channel images are converted to grayscale before decoding; the original is
+                // disposed and the converted image replaces curImage, which is disposed in finally.
                 if (curImage.channel == 3)
                 {
-                    curImage = curImage.BradadexBgrToGray();
+                    var grayImage = curImage.BradadexBgrToGray();
+                    curImage.Dispose();
+                    curImage = grayImage;
                 }
                 BradadexDcConfigParam param = new BradadexDcConfigParam();
                 // Reads the tool's current configuration first, so fields not set below keep the
@@ -175,7 +178,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
                 {
                     // Reduces the domain so the decoder only searches inside the region while
                     // pixel coordinates stay relative to the full image.
-                    var inputImage = curImage.BradadexReduceDomain(searchRegion);
+                    inputImage = curImage.BradadexReduceDomain(searchRegion);
                     bradadexDcProcessParam.image = inputImage;
                 }
 
@@ -230,6 +233,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             {
                 // Disposed on every path, including early returns, so the native image buffer is
                 // released.
+                inputImage?.Dispose();
                 curImage?.Dispose();
             }
 
