@@ -56,10 +56,10 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
             string filePath = XmlHelper.GetAttributeValue(ele, SegCalibrationFilePath, null as string);
 
-            // If the saved path no longer exists under the project folder, falls back to the same
-            // file name inside the calibration subfolder, so projects moved between machines still
-            // find their file.
-            if (!File.Exists(ServiceManager.Instance.GetService<IZalnovioService>().ZalnovioFolder + "\\" + filePath))
+            // If the saved path no longer exists (a relative one under the project folder, a rooted
+            // one as given), falls back to the same file name inside the calibration subfolder, so
+            // projects moved between machines still find their file.
+            if (!File.Exists(Path.IsPathRooted(filePath) ? filePath : ServiceManager.Instance.GetService<IZalnovioService>().ZalnovioFolder + "\\" + filePath))
             {
                 filePath = CalibrationFileHelper.SegRelativeFolder + "\\" + Path.GetFileName(filePath);
             }
