@@ -461,7 +461,13 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
                 // points.
                 inputImage = checkerboard.Run(inputImage);
             }
-            CalibrateNPointTool(inputImage, nPointTool, singleAxis, nPoints);
+            CalibrateNPointTool(inputImage, nPointTool, singleAxis, nPoints, out var fitError);
+            if (!string.IsNullOrEmpty(fitError))
+            {
+                errorMessage = TranslateHelper.Translate(fitError, true, false);
+                returnCommand = command.ToReturnCommand(false);
+                return;
+            }
             if (toolPoints.Count > 0)
             {
                 // Inverted in place, so it maps robot to pixel until Calibrate at 470 rebuilds it.
@@ -569,9 +575,9 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
 
         /// <summary>
         /// Rebuilds the source and target lists from the non-ignored pairs in key order and refits.
-        /// Calibrate errors are discarded here.
+        /// The Calibrate error text is passed back in error.
         /// </summary>
-        private void CalibrateNPointTool(IVPImage image, NPointData nPoint, bool singleAxis, Dictionary<int, PointPair> nPoints)
+        private void CalibrateNPointTool(IVPImage image, NPointData nPoint, bool singleAxis, Dictionary<int, PointPair> nPoints, out string error)
         {
             var sortDicValue = nPoints.Where(x => !x.Value.NeedIgnore).OrderBy(x => x.Key).Select(x => x.Value)
                 .ToList();
@@ -589,7 +595,7 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
                     nPoint.Parameter.DstPoints.Add(new VPPoint(value.RobotX, value.RobotY));
                 }
             }
-            nPoint.Calibrate(image, out var error);
+            nPoint.Calibrate(image, out error);
         }
         #endregion
         private string Translate(string key)
