@@ -62,8 +62,8 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
             }
             else
             {
-                // Calibrated is left untouched on failure, so it can still be true from an earlier
-                // success while Result is null.
+                // Calibrated is cleared on failure, matching the null Result.
+                Calibrated = false;
                 errorMessage = TranslateHelper.Translate(result.ErrorCode);
                 return false;
             }
@@ -110,8 +110,12 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
             var resultEle = xml.Element(SegResult);
             if (resultEle != null)
             {
-                // Loads into the existing Result object, which throws if Result was nulled by a
-                // failed Calibrate.
+                // Loads into the existing Result object, creating one if a failed Calibrate
+                // nulled it.
+                if (Result == null)
+                {
+                    Result = new CheckerBoardResult();
+                }
                 Result.Deserialize(resultEle.Element("VPResult"));
             }
         }
