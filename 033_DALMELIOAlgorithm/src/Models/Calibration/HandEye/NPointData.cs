@@ -43,9 +43,10 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
 
         public bool Calibrate(IVPImage image, out string errorCode)
         {
-            // Cleared first so a failed calibration leaves no stale result; Calibrated is not
-            // reset on failure.
+            // Cleared first so a failed calibration leaves no stale result; Calibrated is
+            // reset as well.
             Result = null;
+            Calibrated = false;
 
             // The tool works only from Parameter; the image is just attached to the result
             // afterwards for display and size queries.
@@ -95,7 +96,12 @@ namespace DALMELIO.Algorithm.Models.Calibration.HandEye
             var resultEle = xml.Element(SegResult);
             if (resultEle != null)
             {
-                // Loads into the existing Result, which is null after a failed Calibrate.
+                // Loads into the existing Result, created first if a failed Calibrate cleared it.
+                if (Result == null)
+                {
+                    Result = new NPointResult();
+                }
+
                 Result.Deserialize(resultEle.Element("VPResult"));
             }
         }
