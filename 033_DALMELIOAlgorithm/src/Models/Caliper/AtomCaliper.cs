@@ -84,6 +84,11 @@ namespace DALMELIO.Algorithm.Models.Caliper
                 // The elapsed time is recorded on failure as well, so a failed run still reports
                 // how long it took.
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t0).TotalMilliseconds);
+                this.OutputItems.SetValueByName(SegCount, 0);
+                this.OutputItems.SetValueByName(SegFirstEdge0X, double.NaN);
+                this.OutputItems.SetValueByName(SegFirstEdge0Y, double.NaN);
+                this.OutputItems.SetValueByName(SegFirstEdge0, null);
+                this.OutputItems.SetValueByName(SegResults, null);
                 SetErrorInfo(error, null, null);
                 return AtomStatus.EXECUTED_NG;
             }
