@@ -273,11 +273,10 @@ namespace DALMELIO.Algorithm.Models.Color
 
             if (ALTool.GetAllRegionParams(out IList<ColorExtractRegionParameter> allParams, out errorMessage))
             {
-                // Every tool entry is given the ID of the setting region named paraName, not the
-                // ID of its own name, so all entries end up sharing one ID.
+                // Every tool entry is given the ID of the setting region with its own name.
                 allParams.Foreach(p =>
                 {
-                    var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == paraName);
+                    var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == p.Name);
                     if (para != null)
                     {
                         p.ChangeID(para.ID);
@@ -303,7 +302,7 @@ namespace DALMELIO.Algorithm.Models.Color
                 {
                     allParams.Foreach(p =>
                     {
-                        var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == paraName);
+                        var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == p.Name);
                         if (para != null)
                         {
                             p.ChangeID(para.ID);
