@@ -436,9 +436,9 @@ namespace DALMELIO.Algorithm.Models.Color
             {
                 regionParams.Foreach(p =>
                 {
-                    // Looks up the same parameter by paraName each time, so every region returned
-                    // from the tool gets that parameter's ID.
-                    var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == paraName);
+                    // Looks up the parameter with the same name as each region returned from the
+                    // tool, so every region keeps its own ID.
+                    var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == p.Name);
                     if (para != null)
                     {
                         //确保区域信息里的ID一致，以防出现区域重复添加的问题出现
@@ -463,7 +463,7 @@ namespace DALMELIO.Algorithm.Models.Color
                 {
                     paras.Foreach(p =>
                     {
-                        var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == paraName);
+                        var para = Setting.Parameters.FirstOrDefault(x => x.RegionParameter.Name == p.Name);
                         if (para != null)
                         {
                             //确保区域信息里的ID一致，以防出现区域重复添加的问题出现
