@@ -157,15 +157,15 @@ namespace DALMELIO.Algorithm.Models.Color
         {
             _displayNameCache.Clear();
             base.DoDeserialize(ele);
-            // Missing attributes fall back to 0.0, not the property default of 1, so an old file
-            // without weights loads with all weights at zero.
+            // Missing weight attributes fall back to the property default of 1, so an old file
+            // without weights loads with all weights at one.
             ColorMode = ele.GetAttributeValue<ColorMode>(SegColorMode, default(ColorMode));
-            H = ele.GetAttributeValue(SegH, 0.0);
-            S = ele.GetAttributeValue(SegS, 0.0);
-            I = ele.GetAttributeValue(SegI, 0.0);
-            R = ele.GetAttributeValue(SegR, 0.0);
-            G = ele.GetAttributeValue(SegG, 0.0);
-            B = ele.GetAttributeValue(SegB, 0.0);
+            H = ele.GetAttributeValue(SegH, 1.0);
+            S = ele.GetAttributeValue(SegS, 1.0);
+            I = ele.GetAttributeValue(SegI, 1.0);
+            R = ele.GetAttributeValue(SegR, 1.0);
+            G = ele.GetAttributeValue(SegG, 1.0);
+            B = ele.GetAttributeValue(SegB, 1.0);
             var para = ele.Element(SegParameters);
             // Parameters are only replaced when the file has at least one region element; an empty
             // or missing element leaves the current list in place.
