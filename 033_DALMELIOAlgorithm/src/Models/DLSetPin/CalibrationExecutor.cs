@@ -82,7 +82,7 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
 
         /// <summary>
         /// Returns true whenever a non-null IVPImage is given, even if the perspective correction
-        /// does not succeed. In that case CalibratedImage stays null and SetSpace receives null.
+        /// does not succeed. In that case CalibratedImage stays null and no space is appended.
         /// </summary>
         public bool Calibrate(IImage image, out string errMessage)
         {
@@ -134,7 +134,9 @@ namespace DALMELIO.Algorithm.Models.DLSetPin
                         // the caller's image.
                         CalibratedImage = inputImage.Clone();
                     }
-                    SetSpace(CalibratedImage as IVPImage);
+                    var calibratedVPImage = CalibratedImage as IVPImage;
+                    if (calibratedVPImage != null)
+                        SetSpace(calibratedVPImage);
                 }
                 else
                 {
