@@ -187,10 +187,9 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                             VPRectAffine rectPixel_CurrentSpaceName = new VPRectAffine(item.CenterX, item.CenterY, item.Width, item.Height, item.Angle, 0)
                             { SpaceName = "Pixel" };
                             VPRectAffine rectCurrentSpaceName_CurrentSpaceName = GeometryHelper.TransGeometrySpaceName(rectPixel_CurrentSpaceName, gsrcImage, gsrcImage.CurrentSpaceName) as VPRectAffine;
-                            // Only label, score and centre are copied into the block; Width and
-                            // Height are left at their defaults, so the Widths and Heights outputs
-                            // below carry those defaults and not the tool's box size.
-                            DetBlock tempDBlock = new DetBlock() { Label = item.Label, Score = item.Score, BoxCenterPoint = new DetectionPoint((float)rectCurrentSpaceName_CurrentSpaceName.CenterX, (float)rectCurrentSpaceName_CurrentSpaceName.CenterY) };
+                            // Label, score, centre and the tool's box size are copied into the
+                            // block, so the Widths and Heights outputs below carry the box size.
+                            DetBlock tempDBlock = new DetBlock() { Label = item.Label, Score = item.Score, Width = item.Width, Height = item.Height, BoxCenterPoint = new DetectionPoint((float)rectCurrentSpaceName_CurrentSpaceName.CenterX, (float)rectCurrentSpaceName_CurrentSpaceName.CenterY) };
                             collection_in_pixel.Add(tempDBlock);
 
                         }
@@ -310,9 +309,9 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                                 item.Angle, content) { SpaceName = "Pixel", Alignment = LabelAlignment.BaseLineLeft };
 
                             // Labels and boxes are built in pixel space and then moved with the
-                            // image's transform to CURRENT_RECORD_NAME, and relabelled with the
+                            // image's transform to the current space, and relabelled with the
                             // current space so the display treats them as already converted.
-                            label = label.Transform(graphic.GetTransform("Pixel", CURRENT_RECORD_NAME)) as VPLabel; 
+                            label = label.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName)) as VPLabel; 
                             label.SpaceName = graphic.CurrentSpaceName; 
                             resultLstLabels.Add(label);
                             dLDetectionResult.DetectionLabel = label;
@@ -324,7 +323,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                             VPRectAffine shape = new VPRectAffine(item.BoxCenterPoint.X,
                                 item.BoxCenterPoint.Y, item.Width, item.Height, item.Angle, 0)
                             { SpaceName = "Pixel" };
-                            shape = shape.Transform(graphic.GetTransform("Pixel", CURRENT_RECORD_NAME)) as VPRectAffine;
+                            shape = shape.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName)) as VPRectAffine;
                             shape.SpaceName = graphic.CurrentSpaceName;
                             resultLstShapes.Add(shape);
                             dLDetectionResult.CodeID = shape.CenterX.ToString("0.0") + "_" + shape.CenterY.ToString("0.0");
