@@ -341,7 +341,10 @@ namespace DALMELIO.Algorithm.Models.ELClassify
             _setting.ModelType = GetModelType(_setting.ModelFileName);
 
             string tmpModelPath, tmpMapPath;
-            DecompressFile(out tmpModelPath, out tmpMapPath);
+            if (DecompressFile(out tmpModelPath, out tmpMapPath) == null)
+            {
+                return;
+            }
             XElement xml = XElement.Load(tmpMapPath);
             _setting.DeserializeCategoryMap(xml);
 
@@ -519,9 +522,10 @@ namespace DALMELIO.Algorithm.Models.ELClassify
                 Thread.Sleep(50);
 
                 LoadModel(true);
+                return true;
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
