@@ -349,7 +349,11 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
             // The type is applied last so Active sees loaded settings; a missing attribute selects
             // LineLine.
-            SelectedGemoetryTyp = ele.GetAttributeValue(nameof(SelectedGemoetryTyp), GeometryIntersectionType.LineLine);
+            var loadedType = ele.GetAttributeValue(nameof(SelectedGemoetryTyp), GeometryIntersectionType.LineLine);
+            if (loadedType == SelectedGemoetryTyp)
+                GetCurrentGeometrySetting().Active();
+            else
+                SelectedGemoetryTyp = loadedType;
 
 
         }
