@@ -56,8 +56,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
         }
 
         /// <summary>
-        /// All four coordinates reset to NaN each run. Unlike the segment variants, the published
-        /// outputs are not reset when fewer than two points are found.
+        /// All four coordinates reset to NaN each run. The published outputs of a missing point
+        /// are reset when fewer than two points are found.
         /// </summary>
         public override void GetIntersection(VPImage image)
         {
@@ -99,6 +99,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, resultPoint.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, resultPoint.Y);
             }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, double.NaN);
+            }
 
             // The second point is set only when the tool returns two, for example when the circles
             // cross rather than touch.
@@ -110,6 +116,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, resultPoint2);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, resultPoint2.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, resultPoint2.Y);
+            }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, double.NaN);
             }
         }
 
