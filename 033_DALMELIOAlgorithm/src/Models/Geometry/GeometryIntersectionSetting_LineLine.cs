@@ -130,11 +130,11 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 Angle = line2.Rotation - line1.Rotation;
                 if (Angle > 180)
                 {
-                    Angle = 360 - Angle;
+                    Angle = Angle - 360;
                 }
                 if (Angle < -180)
                 {
-                    Angle = -360 - Angle;
+                    Angle = Angle + 360;
                 }
 
 
@@ -143,11 +143,11 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
                 if (Angle_of_bisector > 180)
                 {
-                    Angle_of_bisector = 360 - Angle;
+                    Angle_of_bisector = Angle_of_bisector - 360;
                 }
                 if (Angle_of_bisector < -180)
                 {
-                    Angle_of_bisector = -360 - Angle;
+                    Angle_of_bisector = Angle_of_bisector + 360;
                 }
 
                 //------------------角平线-----------------------
