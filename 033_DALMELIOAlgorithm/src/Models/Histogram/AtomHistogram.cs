@@ -105,12 +105,14 @@ namespace DALMELIO.Algorithm.Models.Histogram
             if (image == null)
             {
                 SetErrorInfo("0x0046000B");
+                ResetOutputs();
                 return AtomStatus.RunFail;
             }
             // Only 8-bit grayscale images are accepted.
             if(!(image is VPImage8Gray))
             {
                 SetErrorInfo("0x00460008");
+                ResetOutputs();
                 return AtomStatus.RunFail;
             }
             // With no ROI configured, roi is null and is passed to the tool as null.
@@ -160,6 +162,21 @@ namespace DALMELIO.Algorithm.Models.Histogram
         private bool CheckVarianceExists()
         {
             return OutputItems.GetItemByName(SegGrayVariace) != null;
+        }
+
+        private void ResetOutputs()
+        {
+            OutputItems.SetValueByName(SegGrayMinimum, 0);
+            OutputItems.SetValueByName(SegGrayMaximum, 0);
+            OutputItems.SetValueByName(SegGrayMedian, 0);
+            OutputItems.SetValueByName(SegGrayMean, double.NaN);
+            if (CheckVarianceExists())
+                OutputItems.SetValueByName(SegGrayVariace, double.NaN);
+            else
+                OutputItems.SetValueByName("GrayVariace", double.NaN);
+            OutputItems.SetValueByName(SegGraySD, double.NaN);
+            OutputItems.SetValueByName(SegGrayCountList, null);
+            OutputItems.SetValueByName(SegGrayRatioList, null);
         }
 
         /// <summary>
