@@ -61,6 +61,8 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
         private const string SegHardRelativeParam_LowTailPercent = nameof(HardRelativeParam_LowTailPercent);
         private const string SegHardRelativeParam_HighTailPercent = nameof(HardRelativeParam_HighTailPercent);
         private const string SegHardRelativeParam_ThresholdPercent = nameof(HardRelativeParam_ThresholdPercent);
+        private const string SegHardDynamicParam_LowTailPercent = nameof(HardDynamicParam_LowTailPercent);
+        private const string SegHardDynamicParam_HighTailPercent = nameof(HardDynamicParam_HighTailPercent);
 
         private const string SegSoftFixedParam_LowThreshold = nameof(SoftFixedParam_LowThreshold);
         private const string SegSoftFixedParam_HighThreshold = nameof(SoftFixedParam_HighThreshold);
@@ -415,6 +417,8 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
             HardRelativeParam_LowTailPercent = XmlHelper.GetAttributeValue(ele, SegHardRelativeParam_LowTailPercent, 0);
             HardRelativeParam_HighTailPercent = XmlHelper.GetAttributeValue(ele, SegHardRelativeParam_HighTailPercent, 0);
             HardRelativeParam_ThresholdPercent = XmlHelper.GetAttributeValue(ele, SegHardRelativeParam_ThresholdPercent, 0);
+            HardDynamicParam_LowTailPercent = XmlHelper.GetAttributeValue(ele, SegHardDynamicParam_LowTailPercent, HardDynamicParam_LowTailPercent);
+            HardDynamicParam_HighTailPercent = XmlHelper.GetAttributeValue(ele, SegHardDynamicParam_HighTailPercent, HardDynamicParam_HighTailPercent);
             SoftFixedParam_LowThreshold = XmlHelper.GetAttributeValue(ele, SegSoftFixedParam_LowThreshold, (byte)0);
             SoftFixedParam_HighThreshold = XmlHelper.GetAttributeValue(ele, SegSoftFixedParam_HighThreshold, (byte)0);
             SoftFixedParam_Steps = XmlHelper.GetAttributeValue(ele, SegSoftFixedParam_Steps, (byte)0);
@@ -483,6 +487,8 @@ namespace DALMELIO.Algorithm.Models.ImageFilter
             root.SetAttributeValue(SegHardRelativeParam_LowTailPercent, HardRelativeParam_LowTailPercent);
             root.SetAttributeValue(SegHardRelativeParam_HighTailPercent, HardRelativeParam_HighTailPercent);
             root.SetAttributeValue(SegHardRelativeParam_ThresholdPercent, HardRelativeParam_ThresholdPercent);
+            root.SetAttributeValue(SegHardDynamicParam_LowTailPercent, HardDynamicParam_LowTailPercent);
+            root.SetAttributeValue(SegHardDynamicParam_HighTailPercent, HardDynamicParam_HighTailPercent);
 
             // 软阈值参数
             root.SetAttributeValue(SegSoftFixedParam_LowThreshold, SoftFixedParam_LowThreshold);
