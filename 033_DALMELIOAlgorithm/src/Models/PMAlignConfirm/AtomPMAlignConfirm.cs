@@ -83,7 +83,7 @@ namespace DALMELIO.Algorithm.Models.PMAlignConfirm
                     else
                     {
                         // On cancel the original search values are output unchanged, possibly NaN,
-                        // yet the step still returns OK.
+                        // and the step returns an error.
                         OutputItems.SetValueByName(SegCenterX, centerX);
                         OutputItems.SetValueByName(SegCenterY, centerY);
                         OutputItems.SetValueByName(SegAngle, angle);
@@ -91,7 +91,12 @@ namespace DALMELIO.Algorithm.Models.PMAlignConfirm
                 });
                 // Called after the dialog closes so the view model releases its resources even
                 // when the operator cancelled.
+                var confirmed = vm.IsConfirmed;
                 vm.Clean();
+                if (!confirmed)
+                {
+                    return AtomStatus.Error;
+                }
             }
             else
             {
