@@ -120,11 +120,11 @@ namespace DALMELIO.Algorithm.Models.Tools3D.AnglePlanePlane
                 ppAngleTool.DoAnglePlanePlane(inputImage as VPImage, plane1, plane2, out res, out errorInfo);
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t1).TotalMilliseconds);
 
-                // A tool error is recorded, yet the run still stores the result and returns
-                // Success.
+                // A tool error is recorded and the run stops with Error.
                 if (!string.IsNullOrWhiteSpace(errorInfo))
                 {
                     SetErrorInfo(errorInfo);
+                    return AtomStatus.Error;
                 }
 
                 // 4. 更新输出结果
