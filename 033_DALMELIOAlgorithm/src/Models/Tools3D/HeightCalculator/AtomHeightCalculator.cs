@@ -184,6 +184,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.HeightCalculator
                 // The previous native result is released before a new one is produced, so
                 // histogram data from the last run is no longer usable after this call.
                 heightTool.ReleaseResult(LastResult, out errorInfo);
+                LastResult = default(PellaZa.Ellevel3D_Structure_SurfaceHeight_Result);
                 PellaZa.Ellevel3D_Structure_SurfaceHeight_Result res = new PellaZa.Ellevel3D_Structure_SurfaceHeight_Result();
                 heightTool.CalculateHeight(inputImage as VPImage, plane, roi,
                     (float)_setting.LowTailPercent, (float)_setting.HighTailPercent,
@@ -192,8 +193,8 @@ namespace DALMELIO.Algorithm.Models.Tools3D.HeightCalculator
                     out errorInfo);
                 // Elapsed time is recorded even when the tool reports an error.
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - t1).TotalMilliseconds);
-                // Only an empty string counts as success here; LastResult keeps the released
-                // previous result on failure.
+                // Only an empty string counts as success here; LastResult stays empty on
+                // failure.
                 if (errorInfo != string.Empty)
                 {
                     SetErrorInfo(errorInfo);
