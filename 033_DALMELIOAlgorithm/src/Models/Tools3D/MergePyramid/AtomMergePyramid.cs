@@ -61,9 +61,15 @@ namespace DALMELIO.Algorithm.Models.Tools3D.MergePyramid
             List<VPImage16Range> verticalImages = new List<VPImage16Range>();
             List<VPTransform3D> transform3Ds = new List<VPTransform3D>();
             verticalImages.Add(inputImage);
-            // The as cast yields null for a calibration that is not a PyramidCalibrationResult, so
-            // .Transform3D would then throw instead of returning an error status.
-            transform3Ds.Add((mainCameraCalibrationResult.Result as PyramidCalibrationResult).Transform3D);
+            // The as cast yields null for a calibration that is not a PyramidCalibrationResult, and
+            // that case is reported with the same error as a missing calibration file.
+            PyramidCalibrationResult mainPyramidCalibration = mainCameraCalibrationResult.Result as PyramidCalibrationResult;
+            if (mainPyramidCalibration == null)
+            {
+                this.SetErrorInfo("0x00450207", this._setting.MainCameraCalibrationFilePath);
+                return AtomStatus.Error;
+            }
+            transform3Ds.Add(mainPyramidCalibration.Transform3D);
             for (int i = 0; i < _setting.AdditionalInputImage.Count; i++)
             {
                 // Each extra image is checked before its calibration is loaded; the first failure
@@ -81,7 +87,13 @@ namespace DALMELIO.Algorithm.Models.Tools3D.MergePyramid
                     this.SetErrorInfo("0x00450207", this._setting.AdditionalInputImage[i].CalibrationFilePath);
                     return AtomStatus.Error;
                 }
-                transform3Ds.Add((calibration.Result as PyramidCalibrationResult).Transform3D);
+                PyramidCalibrationResult pyramidCalibration = calibration.Result as PyramidCalibrationResult;
+                if (pyramidCalibration == null)
+                {
+                    this.SetErrorInfo("0x00450207", this._setting.AdditionalInputImage[i].CalibrationFilePath);
+                    return AtomStatus.Error;
+                }
+                transform3Ds.Add(pyramidCalibration.Transform3D);
             }
             DateTime startTime = DateTime.Now;
             if(!ALTool.Merge(verticalImages, transform3Ds, _setting.ResolutionX, _setting.ResolutionY, _setting.ResolutionZ, out MergePyramidResult result, out string param))
