@@ -793,18 +793,18 @@ namespace DALMELIO.Algorithm.Models
                     double angle = 30;
                     double length = 8 / _scale;
 
-                    var p1 = new VPVector(geometry.Rotation - 180 + angle);
+                    var p1 = new VPVector(-180 + angle);
                     p1.Normalize();
                     p1 *= length;
-                    var p2 = new VPVector(geometry.Rotation - 180 - angle);
+                    var p2 = new VPVector(-180 - angle);
                     p2.Normalize();
                     p2 *= length;
 
                     // The arrow strokes are drawn in the rectangle's local frame after
                     // MultiplyTransform, so they start from a fixed point on the edge at y =
-                    // -Height/2.
-                    g.DrawLine(pen, 0, (float)(-geometry.Height) / 2, (float)p1.X, (float)((float)(-geometry.Height) / 2 + p1.Y));
-                    g.DrawLine(pen, 0, (float)(-geometry.Height) / 2, (float)p2.X, (float)((float)(-geometry.Height) / 2 + p2.Y));
+                    // 0.
+                    g.DrawLine(pen, 0, 0, (float)p1.X, (float)p1.Y);
+                    g.DrawLine(pen, 0, 0, (float)p2.X, (float)p2.Y);
                 }
                 g.EndContainer(gc);
             }
