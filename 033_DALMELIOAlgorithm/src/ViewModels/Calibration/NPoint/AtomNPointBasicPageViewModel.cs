@@ -155,6 +155,11 @@ namespace DALMELIO.Algorithm.ViewModels.Calibration.NPoint
         {
             // Before the rows are dropped, each pair's link text is saved and the link removed, so
             // it can be restored when linked rows are rebuilt.
+            if (RefPointVMs.Count > 0)
+            {
+                _tempRefPoints.Clear();
+            }
+
             foreach (var refPointVM in RefPointVMs)
             {
                 _tempRefPoints.Add((Setting.GetReference(refPointVM.SrcPoint.RefItem), Setting.GetReference(refPointVM.DstPoint.RefItem)));
