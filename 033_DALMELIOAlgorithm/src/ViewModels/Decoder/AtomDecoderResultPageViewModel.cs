@@ -46,8 +46,9 @@ namespace DALMELIO.Algorithm.ViewModels.Decoder
                 {
                     // A code's geometry is matched by an ID made of its centre coordinates, "X_Y",
                     // so two codes with the same centre cannot be told apart here. If no geometry
-                    // matches, codeResultRect is null and the lines below throw.
+                    // matches, codeResultRect is null and nothing gets selected.
                     var codeResultRect = _atom.CodeResulGoemetrys.FirstOrDefault(x => x.CodeID == $"{value.CenterX}_{value.CenterY}");
+                    if (codeResultRect != null)
                     foreach (var geometry in RecordVM.ResultGraphicsVMs)
                     {
                         // Label, rectangle and centre point are separate graphics, and each one is
