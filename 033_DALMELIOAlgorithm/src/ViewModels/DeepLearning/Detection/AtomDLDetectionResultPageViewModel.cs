@@ -36,9 +36,9 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.Detection
                     foreach (var item in RecordVM.ResultGraphicsVMs)
                     {
                         // Both the label and the rectangle of the matched result are highlighted.
-                        if (value != null && seletedRet.DetectionLabel.ID == item.ID)
+                        if (seletedRet != null && seletedRet.DetectionLabel.ID == item.ID)
                             item.IsSelected = true;
-                        if (value != null && seletedRet.DetectionRect.ID == item.ID)
+                        if (seletedRet != null && seletedRet.DetectionRect.ID == item.ID)
                             item.IsSelected = true;
                     }
                 }
