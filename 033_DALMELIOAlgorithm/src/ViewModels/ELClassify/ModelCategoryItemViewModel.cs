@@ -158,6 +158,10 @@ namespace DALMELIO.Algorithm.ViewModels.ELClassify
             if (null != vm)
             {
                 TrainingItemsVM.Remove(vm);
+                if (null != SelectedTrainingItemVM && SelectedTrainingItemVM.ID == vm.ID)
+                {
+                    SelectedTrainingItemVM = null;
+                }
                 vm.Clean();
             }
             RaisePropertyChanged(nameof(TrainingCount));
