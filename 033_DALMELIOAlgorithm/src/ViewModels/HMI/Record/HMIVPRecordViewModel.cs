@@ -220,12 +220,14 @@ namespace DALMELIO.Algorithm.ViewModels.HMI.Record
 
                     if (mode == RefChangeMode.SetRef)
                     {
-                        RecordVM?.Clean();
+                        UpdateDisplayItems(SelectedDisplayItem?.Id);
 
                         // The image is replaced only when "All" or this same input is displayed,
                         // so rebinding another input leaves the current view alone.
                         if (_selectedDisplayItem == null || _selectedDisplayItem.IsAll || _selectedDisplayItem.SourceVM == vm)
                         {
+                            RecordVM?.Clean();
+
                             // Plain images are wrapped in a new record, records are shown
                             // directly, and any other data clears the view.
                             object data = _setting.GetReferencedData(vm.RefItem);
