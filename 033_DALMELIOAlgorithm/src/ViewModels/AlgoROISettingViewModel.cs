@@ -210,6 +210,11 @@ namespace DALMELIO.Algorithm.ViewModels
 
         public InputSettingBase Setting { get; }
 
+        /// <summary>
+        /// Raised after the user changes the match region, and with it the ROI.
+        /// </summary>
+        public event Action<AlgoROISettingViewModel> ROIChanged;
+
         #endregion
 
         /// <summary>
@@ -239,6 +244,7 @@ namespace DALMELIO.Algorithm.ViewModels
                       FitImageCommand.IsVisible = (roiSetting.MatchRegion != MatchRegion.All);
                       RaisePropertyChanged(nameof(IsSwitchReferenceVisible));
                       OnFitImage(null);
+                      ROIChanged?.Invoke(this);
                   },
                   () => ROISetting.MatchRegion, excludedMatchRegion)
             {

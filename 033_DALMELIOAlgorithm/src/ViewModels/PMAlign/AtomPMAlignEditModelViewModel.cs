@@ -115,9 +115,11 @@ namespace DALMELIO.Algorithm.ViewModels.PMAlign
                 this.OnReset(null);
             }
 
+            this.ROIVM.ROIChanged += this.ROIVM_ROIChanged;
+
             // The origin is only a position and an angle, so the scale and skew controls stay
-            // hidden; the same is done again after training and after a reset, because those steps
-            // rebuild the geometry view model.
+            // hidden; the same is done again after training, after a reset and after an ROI change,
+            // because those steps rebuild the geometry view model.
             if (this.OriginVM.RefGeometryVM is RefCoordinateViewModel vm)
             {
                 vm.ShowScale = false;
@@ -141,6 +143,8 @@ namespace DALMELIO.Algorithm.ViewModels.PMAlign
         {
             this.TrainRecordVM?.Clean();
             this.TrainRecordVM = null;
+            if (this.ROIVM != null)
+                this.ROIVM.ROIChanged -= this.ROIVM_ROIChanged;
             this.ROIVM?.Clean();
             this.ROIVM = null;
             this.OriginVM?.Clean();
@@ -170,6 +174,11 @@ namespace DALMELIO.Algorithm.ViewModels.PMAlign
             this.TrainRecordVM.UpdateRecord(this.Atom.CreateTrainRecord());
             this.OriginVM.UpdateRecordVM(this.TrainRecordVM);
             this.ROIVM.UpdateRecordVM(this.TrainRecordVM);
+            if (this.OriginVM.RefGeometryVM is RefCoordinateViewModel vm)
+            {
+                vm.ShowScale = false;
+                vm.ShowSkew = false;
+            }
             this.IsModelChanged = true;
         }
 
