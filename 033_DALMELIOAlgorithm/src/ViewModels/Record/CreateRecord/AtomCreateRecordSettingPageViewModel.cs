@@ -178,7 +178,7 @@ namespace DALMELIO.Algorithm.ViewModels.Record.CreateRecord
             // the setting stay in step.
             if (IsVPTool)
             {
-                RecordItems.Add(new RecordItemViewModel(_setting.AddItem()));
+                RecordItems.Add(new RecordItemViewModel(_setting.AddItem()) { Atoms = new ObservableCollection<IAtom>(Atom.GetAvailableAtoms()) });
             }
             else
             {
