@@ -314,7 +314,8 @@ namespace DALMELIO.Algorithm.ViewModels.Record.LabelGraphic
             if (Atom.Status == AtomStatus.Ran || Atom.Status == AtomStatus.OperatorRun)
             {
                 UpdateInputRecord();
-                ResultRecordVM?.UpdateRecord(Atom.CreateResultRecord());
+                VPRecord resultRecord = Atom.CreateResultRecord();
+                _context.Post(p => ResultRecordVM?.UpdateRecord(resultRecord), null);
             }
         }
 
