@@ -19,6 +19,7 @@ namespace DALMELIO.Algorithm.Wrapper.Record
         public double CustomWidth { get; set; } = double.NaN;
         public double CustomHeight { get; set; } = double.NaN;
 
+        private ImageSpaceChangedDelegate _imageSpaceChanged;
         private List<RefGeometryBase> _rois = new List<RefGeometryBase>();
         private List<DALMELIO.Core.Geometry.VPGeometry> _resultGraphics = new List<DALMELIO.Core.Geometry.VPGeometry>();
         public VPRecord() { }
@@ -33,7 +34,23 @@ namespace DALMELIO.Algorithm.Wrapper.Record
 
         public string Name { get; set; }
 
-        public IVPImage Image { get; private set; }
+        private IVPImage _image;
+        /// <summary>
+        /// Every way of setting the image (constructor, SetImage, Deserialize) moves the
+        /// image-space listener from the old image to the new one.
+        /// </summary>
+        public IVPImage Image
+        {
+            get => _image;
+            private set
+            {
+                // The image holds its listeners weakly, so the record keeps the delegate alive.
+                _imageSpaceChanged = _imageSpaceChanged ?? Image_ImageSpaceChanged;
+                _image?.RemoveListener(_imageSpaceChanged);
+                _image = value;
+                _image?.AddListener(_imageSpaceChanged);
+            }
+        }
 
         public IReadOnlyList<RefGeometryBase> ROIs { get => _rois; }
 
