@@ -256,7 +256,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             if (ContourPoints != null)
             {
                 XElement segPnts = new XElement(SegContourPoints);
-                for (int i = 0; i < SegContourPoints.Length; i++)
+                for (int i = 0; i < ContourPoints.Length; i++)
                 {
                     segPnts.Add(new XElement(SegPoint,
                         new XAttribute("X", ContourPoints[i].X),
