@@ -407,9 +407,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
             {
                 // A failed release is written to the running log rather than changing the return
                 // value. A detection that succeeded still reports success.
-                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, toolResultPtr), out errorCode))
+                string releaseErrorCode;
+                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, toolResultPtr), out releaseErrorCode))
                 {
-                    RunningLog.WriteError(VPModule.EQMP, GetType().Name, GetType().Name, errorCode, null);
+                    RunningLog.WriteError(VPModule.EQMP, GetType().Name, GetType().Name, releaseErrorCode, null);
                 }
                 // Result images are released on every path through the try block, matching the
                 // release on the fetch-failure path above.
