@@ -2,6 +2,7 @@ using WelmeFen;
 using static WelmeFen.BasicFunctions;
 using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Models.Base.Specific.Log;
@@ -11,6 +12,33 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
     public class CheckerBoardTool : VPToolBase
     {
         protected override DalreNo_Enum_ToolType Type => DalreNo_Enum_ToolType.CheckerboardTool;
+
+        private IntPtr imgPointsBuffer = IntPtr.Zero;
+        private IntPtr boardPointsBuffer = IntPtr.Zero;
+
+        private static unsafe IntPtr CopyPointsToUnmanaged(IntPtr oldBuffer, DalreNo_Structure_Point[] points)
+        {
+            if (oldBuffer != IntPtr.Zero)
+                Marshal.FreeHGlobal(oldBuffer);
+            if (points.Length == 0)
+                return IntPtr.Zero;
+            IntPtr buffer = Marshal.AllocHGlobal(points.Length * sizeof(DalreNo_Structure_Point));
+            DalreNo_Structure_Point* p = (DalreNo_Structure_Point*)buffer;
+            for (int i = 0; i < points.Length; i++)
+                p[i] = points[i];
+            return buffer;
+        }
+
+        /// <summary>
+        /// The point buffers are freed after the native tool is released, since it may still
+        /// refer to them until then. Copying no points frees a buffer and leaves it at zero.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            base.Dispose(disposing);
+            imgPointsBuffer = CopyPointsToUnmanaged(imgPointsBuffer, new DalreNo_Structure_Point[0]);
+            boardPointsBuffer = CopyPointsToUnmanaged(boardPointsBuffer, new DalreNo_Structure_Point[0]);
+        }
 
         /// <summary>
         /// 将参数转换成DCCK2D需要的结构体
@@ -34,16 +62,12 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
             parm.boardType = (DalreNo_Enum_Checkerboard_BoardType)((int)parameter.BoardType);
             parm.CalibFromImage = (byte)(parameter.CalibFromImage ? 1 : 0);
             parm.PointCount = parameter.PointCount;
-            // The pointers are stored after fixed scope ends, so the arrays are no longer pinned
-            // and can be moved or collected before the native call reads them.
-            fixed (DalreNo_Structure_Point* imgPoints = parameter.ImgPoints.Select(p => new DalreNo_Structure_Point() { X = (float)p.X, Y = (float)p.Y }).ToArray())
-            {
-                parm.ImgPoints = imgPoints;
-            }
-            fixed (DalreNo_Structure_Point* boardPoints = parameter.BoardPoints.Select(p => new DalreNo_Structure_Point() { X = (float)p.X, Y = (float)p.Y }).ToArray())
-            {
-                parm.BoardPoints = boardPoints;
-            }
+            // The points are copied to unmanaged buffers that stay valid until the next call, so
+            // the native side can read them safely.
+            imgPointsBuffer = CopyPointsToUnmanaged(imgPointsBuffer, parameter.ImgPoints.Select(p => new DalreNo_Structure_Point() { X = (float)p.X, Y = (float)p.Y }).ToArray());
+            parm.ImgPoints = (DalreNo_Structure_Point*)imgPointsBuffer;
+            boardPointsBuffer = CopyPointsToUnmanaged(boardPointsBuffer, parameter.BoardPoints.Select(p => new DalreNo_Structure_Point() { X = (float)p.X, Y = (float)p.Y }).ToArray());
+            parm.BoardPoints = (DalreNo_Structure_Point*)boardPointsBuffer;
             return parm;
         }
 
