@@ -13,7 +13,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Calibration
         /// The native routine receives the model file path as raw ASCII bytes. They are built once
         /// per instance from the root path.
         /// </summary>
-        private byte[] _rootPathBytes = Encoding.ASCII.GetBytes(ServiceManager.RootPath + "PyramidCodeLocate_onnx.bin");
+        private byte[] _rootPathBytes = Encoding.ASCII.GetBytes(ServiceManager.RootPath + "PyramidCodeLocate_onnx.bin" + "\0");
         /// <summary>
         /// 金字塔标定
         /// </summary>
