@@ -51,6 +51,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     {
                         result.Mask = DALRENOHelper.StructureToVPImage(outputImage);
                     }
+                    else
+                    {
+                        return false;
+                    }
 
                     DalreNo_Structure_Image colorImage;
                     colorImage = new DalreNo_Structure_Image();
@@ -58,11 +62,15 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                     {
                         result.OutputColorImage = DALRENOHelper.StructureToVPImage(colorImage);
                     }
+                    else
+                    {
+                        return false;
+                    }
 
                     DalreNo_Structure_TransformMatrix transform;
                     transform = new DalreNo_Structure_TransformMatrix();
-                    // Mask and OutputColorImage are still null if their fetch failed, and
-                    // ConstructSpaceTreeFromImage below is called on them anyway.
+                    // Mask and OutputColorImage are both set here, since a failed fetch returned
+                    // above.
                     if (!Check(BasicFunctions.DalreNo_Function_GetTransform_SrcImg2DstImg(toolPtr.ToolHandle, ref transform, LogFunc), out errorCode))
                     {
                         return false;
