@@ -300,13 +300,14 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
             return matchFeature;
         }
         /// <summary>
-        /// Unlike VPGeometryToRegionParam, this applies no transform and leaves skew and IsAdded at
-        /// their defaults, so the ROI must already be in pixel space.
+        /// Unlike VPGeometryToRegionParam, this applies no transform and leaves skew at its default
+        /// while marking the region as added, so the ROI must already be in pixel space.
         /// </summary>
         public static WelmeFen.DalreNo_Structure_RegionTypeAndParam VPGeometryToRegionTypeAndParam(this VPGeometry vpGeometry)
         {
             WelmeFen.DalreNo_Structure_RegionTypeAndParam regionTypeAndParam;
             regionTypeAndParam = new WelmeFen.DalreNo_Structure_RegionTypeAndParam();
+            regionTypeAndParam.IsAdded = 1;
             if (vpGeometry is VPRectAffine rectAffineGeo)
             {
                 regionTypeAndParam.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
