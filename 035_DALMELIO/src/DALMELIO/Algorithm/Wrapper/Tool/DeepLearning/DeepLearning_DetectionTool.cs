@@ -157,19 +157,22 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.DeepLearning
             // The type must be set before the native initialize call so the engine builds the
             // right kind of tool.
             dlToolPtr.type = DLToolType;
-            // currentDomain has 5 bytes, but Size below says 6. The address comes from
-            // UnsafeAddrOfPinnedArrayElement, which does not pin the array itself.
-            var currentDomain = new byte[5] { 0, 0, 0, 0, 0 };
-            DalreNo_Structure_String DllDomain = new DalreNo_Structure_String
+            // currentDomain has 6 bytes to match Size below, and the array stays pinned while the
+            // native call runs.
+            var currentDomain = new byte[6] { 0, 0, 0, 0, 0, 0 };
+            fixed (byte* pDomain = currentDomain)
             {
-                Size = 6,
-                Data = (byte*)System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(currentDomain, 0).ToPointer(),
-            };
-            // If native initialization fails, an exception is thrown, so construction or setup of
-            // the tool fails with it.
-            if (!Check(BasicFunctions_advanced.DalreNo_Function_InitializeDL_Gpu_Tool_Advanced(DllDomain, ref dlToolPtr, LogFunc), out string res))
-            {
-                throw new Exception(res);
+                DalreNo_Structure_String DllDomain = new DalreNo_Structure_String
+                {
+                    Size = 6,
+                    Data = pDomain,
+                };
+                // If native initialization fails, an exception is thrown, so construction or setup of
+                // the tool fails with it.
+                if (!Check(BasicFunctions_advanced.DalreNo_Function_InitializeDL_Gpu_Tool_Advanced(DllDomain, ref dlToolPtr, LogFunc), out string res))
+                {
+                    throw new Exception(res);
+                }
             }
         }
         public override bool PreLoadModel(string modelPath, int cpuThreads, bool useGpu, out string errorCode)
