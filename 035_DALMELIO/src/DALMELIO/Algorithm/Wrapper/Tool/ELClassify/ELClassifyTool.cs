@@ -103,7 +103,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                     if (Check(BasicFunctions_advanced.DalreNo_Function_GetELToolROIImg_Advanced(ToolPtr, true, ref roiImage, DALRENOHelper.LogFunc), out errorCode))
                     {
                         // If the pixel type is none of Grey8, Grey16 or RGB8, outputImage stays
-                        // null and the next block dereferences it.
+                        // null and ROIImage is left unset.
                         VPImage outputImage = null;
                         if (roiImage.Type == DalreNo_Enum_ImageType.Grey8)
                         {
@@ -116,6 +116,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                         else if (roiImage.Type == DalreNo_Enum_ImageType.RGB8)
                         {
                             outputImage = new VPImage24Color(roiImage.Width, roiImage.Height);
+                        }
+                        if (outputImage == null)
+                        {
+                            return true;
                         }
 
                         // The engine copies the region pixels into a buffer that .NET allocates
@@ -235,8 +239,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
             DalreNo_Structure_Image roiImage = new DalreNo_Structure_Image();
             if (Check(BasicFunctions_advanced.DalreNo_Function_GetELToolROIImg_Advanced(ToolPtr, false, ref roiImage, DALRENOHelper.LogFunc), out errorCode))
             {
-                // Pixel types other than these three leave the image null, and the next block then
-                // dereferences it.
+                // Pixel types other than these three leave the image null, and null is returned
+                // with an error code.
                 VPImage outputImage = null;
                 if (roiImage.Type == DalreNo_Enum_ImageType.Grey8)
                 {
@@ -249,6 +253,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                 else if (roiImage.Type == DalreNo_Enum_ImageType.RGB8)
                 {
                     outputImage = new VPImage24Color(roiImage.Width, roiImage.Height);
+                }
+                if (outputImage == null)
+                {
+                    errorCode = $"Unsupported image type {roiImage.Type}";
+                    return null;
                 }
 
                 DalreNo_Structure_Image outputImageInfor = new DalreNo_Structure_Image();
