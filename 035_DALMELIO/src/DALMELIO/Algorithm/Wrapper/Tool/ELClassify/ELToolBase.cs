@@ -235,7 +235,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                     {
                         ((IDisposable)item.Image)?.Dispose();
                     }
+                    _modelTrainedItems[key].Clear();
                 }
+                _modelTrainedItems.Clear();
             }
 
             HasImageDataSet = false;
