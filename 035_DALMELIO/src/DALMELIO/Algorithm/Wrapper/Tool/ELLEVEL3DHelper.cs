@@ -222,9 +222,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
                     int width = sizes[0];
                     int height = sizes[1];
                     int stride = sizes[2];
-                    // The buffer holds width*height samples, so the stride reported by the file
-                    // must not exceed width*2 bytes.
-                    var imgData = new ushort[width * height];
+                    // The buffer is sized for the stride reported by the file and is packed to
+                    // width*height samples after reading.
+                    var imgData = new ushort[Math.Max(width * height, (stride * height + 1) / 2)];
 
                     var imgStructure = new PellaZa.Ellevel3D_Structure_RangeImage();
                     imgStructure.width = width;
@@ -243,6 +243,13 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
                     }
                     else
                     {
+                        if (stride > width * 2)
+                        {
+                            var packed = new ushort[width * height];
+                            for (int y = 0; y < height; y++)
+                                Buffer.BlockCopy(imgData, y * stride, packed, y * width * 2, width * 2);
+                            imgData = packed;
+                        }
                         var vpSvc = ServiceManager.Instance.GetService<DALMELIO.Models.Base.Specific.IImageService>();
                         zMapData = vpSvc.CreateZMapData(imgData, imgStructure.width, imgStructure.height,
                                                                      imgStructure.scale.X, imgStructure.scale.Y, imgStructure.scale.Z);
@@ -271,10 +278,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
         public static unsafe void InitializeExceptionTable()
         {
             // Each char is narrowed to a single byte, so only characters below 256 survive. The
-            // array has no terminating zero byte.
+            // array ends with a terminating zero byte.
             fixed (byte* rawPtr = (ServiceManager.RootPath
                   + "Dictionary\\ExceptionTable_Chinese.csv").Select((x) =>
-                           { return (byte)x; }).ToArray())
+                           { return (byte)x; }).Concat(new byte[] { 0 }).ToArray())
             {
                 PellaZa.BasicFunctions3D.Ellevel_UNIVERSAL_Function_LoadExceptionTable(rawPtr);
             }
