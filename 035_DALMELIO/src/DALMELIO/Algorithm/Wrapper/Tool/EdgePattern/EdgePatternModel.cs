@@ -281,19 +281,19 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern
 
             XElement fineFieldArrayNode = xml.Element(SegFineFieldArrayLow);
             if (fineFieldArrayNode != null)
-                FineFieldArrayLow = fineFieldArrayNode.Value.Split(',').Select(int.Parse).ToArray();
+                FineFieldArrayLow = fineFieldArrayNode.Value.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 
             XElement fineFieldArrayHighNode = xml.Element(SegFineFieldArrayHigh);
             if (fineFieldArrayHighNode != null)
-                FineFieldArrayHigh = fineFieldArrayHighNode.Value.Split(',').Select(int.Parse).ToArray();
+                FineFieldArrayHigh = fineFieldArrayHighNode.Value.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 
             XElement fineDipoleIndicesNode = xml.Element(SegFineDipoleIndicesLow);
             if (fineDipoleIndicesNode != null)
-                FineDipoleIndicesLow = fineDipoleIndicesNode.Value.Split(',').Select(int.Parse).ToArray();
+                FineDipoleIndicesLow = fineDipoleIndicesNode.Value.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 
             XElement fineDipoleIndicesHighNode = xml.Element(SegFineDipoleIndicesHigh);
             if (fineDipoleIndicesHighNode != null)
-                FineDipoleIndicesHigh = fineDipoleIndicesHighNode.Value.Split(',').Select(int.Parse).ToArray();
+                FineDipoleIndicesHigh = fineDipoleIndicesHighNode.Value.Split(new[] { ',' }, System.StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToArray();
 
             XElement fineDipolesNode = xml.Element(SegFineDipolesLow);
             if (fineDipolesNode != null)
