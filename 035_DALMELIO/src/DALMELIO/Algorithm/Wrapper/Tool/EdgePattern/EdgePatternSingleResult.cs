@@ -39,15 +39,17 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.EdgePattern {
                 xml.Add(new XElement(SegOuterContour, OuterContour.Serialize()));
             }
 
-            // Contours must be non-null here; Search only sets it when the engine returned display
+            // Contours may be null here; Search only sets it when the engine returned display
             // points.
-            var xContours = new XElement(SegContours);
-            for (int i = 0; i < Contours.Length; i++) {
-                xContours.Add(new XElement(SegPoint,
-                    new XAttribute("X", Contours[i].X),
-                    new XAttribute("Y", Contours[i].Y)));
+            if (Contours != null) {
+                var xContours = new XElement(SegContours);
+                for (int i = 0; i < Contours.Length; i++) {
+                    xContours.Add(new XElement(SegPoint,
+                        new XAttribute("X", Contours[i].X),
+                        new XAttribute("Y", Contours[i].Y)));
+                }
+                xml.Add(xContours);
             }
-            xml.Add(xContours);
         }
 
         protected override void DoDeserialize(XElement xml) {
