@@ -79,11 +79,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Geometry
             }
             finally
             {
-                // This reuses errorCode, so a successful release overwrites an earlier failure
-                // code.
-                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out errorCode))
+                // The release uses its own code, so an earlier failure code is kept.
+                string releaseError;
+                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out releaseError))
                 {
-                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, errorCode);
+                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, releaseError);
                 }
             }
         }
