@@ -75,11 +75,16 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Geometry
             }
             finally
             {
-                // Runs on every exit path; like the other tools, a successful release resets
+                // Runs on every exit path; the release result does not replace an earlier
                 // errorCode.
-                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out errorCode))
+                string releaseError;
+                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out releaseError))
                 {
-                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, errorCode);
+                    if (string.IsNullOrEmpty(errorCode))
+                    {
+                        errorCode = releaseError;
+                    }
+                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, releaseError);
                 }
             }
         }
