@@ -75,9 +75,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Geometry
             }
             finally
             {
-                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out errorCode))
+                string releaseErrorCode;
+                if (!Check(BasicFunctions.DalreNo_Function_ReleaseToolResults(Type, resultPtr), out releaseErrorCode))
                 {
-                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, errorCode);
+                    RunningLog.WriteError(Core.Enums.VPModule.EllevelAlgorithm, GetType().Name, GetType().Name, releaseErrorCode);
                 }
             }
         }
