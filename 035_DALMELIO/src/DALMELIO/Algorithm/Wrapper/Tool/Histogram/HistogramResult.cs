@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
@@ -84,11 +85,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Histogram
             // A missing element yields a null array via the null-conditional; a malformed item
             // value makes int.Parse or double.Parse throw.
             Histogram = element.Element(SegHistogram)?.Elements("Item").Select(x => x.Value).Select(int.Parse).ToArray();
-            // double.Parse uses the current culture, so a file written under a comma-decimal
-            // culture may not read back under another.
-            RatioHistogram = element.Element(SegRatioHistogram)?.Elements("Item").Select(x => x.Value).Select(double.Parse).ToArray();
+            // double.Parse uses the invariant culture, matching the culture-independent form in
+            // which the values are written.
+            RatioHistogram = element.Element(SegRatioHistogram)?.Elements("Item").Select(x => x.Value).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             AccumulateHistogram = element.Element(SegAccumulateHistogram)?.Elements("Item").Select(x => x.Value).Select(int.Parse).ToArray();
-            RatioAccumulateHistogram = element.Element(SegRatioAccumulateHistogram)?.Elements("Item").Select(x => x.Value).Select(double.Parse).ToArray();
+            RatioAccumulateHistogram = element.Element(SegRatioAccumulateHistogram)?.Elements("Item").Select(x => x.Value).Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
         }
     }
 }
