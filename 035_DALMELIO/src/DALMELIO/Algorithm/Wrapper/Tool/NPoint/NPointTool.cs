@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core;
@@ -86,7 +87,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.NPoint
             element.SetAttributeValue(SegRMS, RMS);
             // The transform is written as a comma-joined number list and read back with Split and
             // double.Parse.
-            element.Add(new XElement(SegTransform, string.Join(",", Transform.ToArray())));
+            element.Add(new XElement(SegTransform, string.Join(",", Transform.ToArray().Select(v => v.ToString(CultureInfo.InvariantCulture)))));
             if (Image != null)
             {
                 element.Add(new XElement(SegImage, Image.Serialize()));
@@ -109,9 +110,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.NPoint
         {
             RMS = (double)XmlHelper.GetAttributeValue(element, SegRMS, 0.0);
             Transform = new VPTransform();
-            // Throws when the Transform element is missing; double.Parse uses the current culture,
-            // so the text must match the writer's culture.
-            Transform.Parse(element.Element(SegTransform).Value.Split(',').Select(double.Parse).ToArray());
+            // Throws when the Transform element is missing; double.Parse uses the invariant culture,
+            // matching the writer.
+            Transform.Parse(element.Element(SegTransform).Value.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray());
             if (element.Element(SegImage) != null)
             {
                 // The image is stored nested as Image/Image, since Image.Serialize output is
