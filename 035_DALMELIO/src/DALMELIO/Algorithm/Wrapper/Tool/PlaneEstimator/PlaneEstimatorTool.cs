@@ -31,6 +31,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PlaneEstimator
             Ellevel3D_Structure_RangeImage center_grid_image = ELLEVEL3DHelper.VPImage16RangeToStructure(image);
             Ellevel3D_Structure_Roi roiStructure= new Ellevel3D_Structure_Roi();
             result = new Ellevel3D_Structure_FitPlane_Result();
+            System.Runtime.InteropServices.GCHandle pointHandle = default(System.Runtime.InteropServices.GCHandle);
             if (dataSource == EstimatorDataSource.FromROI)
             {
                 // In the shape branch roi is dereferenced here without a null check, so a null ROI
@@ -76,6 +77,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PlaneEstimator
                 }
                 // The native side reads points through this raw pointer, so pointarry must stay
                 // valid until the fit call returns.
+                pointHandle = System.Runtime.InteropServices.GCHandle.Alloc(pointarry, System.Runtime.InteropServices.GCHandleType.Pinned);
                 roiStructure.GridRect.points = (Ellevel3D_Structure_PointXY*)System.Runtime.InteropServices.Marshal.UnsafeAddrOfPinnedArrayElement(pointarry, 0);
             }
 
@@ -95,7 +97,17 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PlaneEstimator
             {
                 paramStructure.outlierRatio = outlierRatio;
             }
-            Check(FitPlaneFunctions.Ellevel3D_Function_FitPlane_Image_Compute(center_grid_image, ref roiStructure, 1, paramStructure, LogFunc, ref result), out errorCode);
+            try
+            {
+                Check(FitPlaneFunctions.Ellevel3D_Function_FitPlane_Image_Compute(center_grid_image, ref roiStructure, 1, paramStructure, LogFunc, ref result), out errorCode);
+            }
+            finally
+            {
+                if (pointHandle.IsAllocated)
+                {
+                    pointHandle.Free();
+                }
+            }
         }
         #endregion
     }
