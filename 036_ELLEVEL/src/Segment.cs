@@ -67,11 +67,12 @@ namespace ELLEVEL
             _IsChangeRegionState = false;
         }
         /// <summary>
-        /// Copies settings only. The engine, model path and class names are left unset, so a clone
+        /// Copies settings and the model path. The engine and class names are left unset, so a clone
         /// loads its model again on its first Execute.
         /// </summary>
         public Segment(Segment other)
         {
+            _SegModelPath = other._SegModelPath;
             _ProcessKernel = other._ProcessKernel;
             _AreaThreshold = other._AreaThreshold;
             _IsDisplayLabel = other._IsDisplayLabel;
@@ -259,6 +260,8 @@ namespace ELLEVEL
                         throw new SegmentToolException("模型不存在请检查路径");
                 }
                 DCCKDL_IMAGE dCCKDLImage;
+                Bitmap srcBitmap = null;
+                BitmapData srcUpdated = null;
                 // The type is matched by its simple name, so a subclass of these image types falls
                 // through to the unsupported branch.
                 Type cogType = roiImage.GetType();
@@ -277,10 +280,10 @@ namespace ELLEVEL
                 }
                 else if (cogType.Name == "CogImage24PlanarColor")
                 {
-                    BitmapData srcUpdated = null;
+                    srcBitmap = roiImage.ToBitmap();
                     // A 24bpp RGB bitmap is locked for reading, and its Scan0 becomes the engine
                     // input.
-                    srcUpdated = roiImage.ToBitmap().LockBits(new Rectangle(0, 0, roiImage.Width, roiImage.Height),
+                    srcUpdated = srcBitmap.LockBits(new Rectangle(0, 0, roiImage.Width, roiImage.Height),
                         ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
                     dCCKDLImage.Width = roiImage.Width;
                     dCCKDLImage.Height = roiImage.Height;
@@ -295,7 +298,18 @@ namespace ELLEVEL
                 }
 
                 SegmentToolResults resultTool = new SegmentToolResults();
-                resultTool.SegmentResult = SegEngine.SegmentFunction(dCCKDLImage, AreaThreshold);
+                try
+                {
+                    resultTool.SegmentResult = SegEngine.SegmentFunction(dCCKDLImage, AreaThreshold);
+                }
+                finally
+                {
+                    if (srcBitmap != null)
+                    {
+                        srcBitmap.UnlockBits(srcUpdated);
+                        srcBitmap.Dispose();
+                    }
+                }
 
                 List<CogPolygon> segmentRegions = new List<CogPolygon>();
                 List<CogRectangle> segmentRectangles = new List<CogRectangle>();
