@@ -165,7 +165,10 @@ namespace ELLEVEL
 
         public void Dispose()
         {
+            if (this.Engine == IntPtr.Zero)
+                return;
             FreeEngine(this.Engine, ThresholdImg);
+            this.Engine = IntPtr.Zero;
         }
     }
 }
