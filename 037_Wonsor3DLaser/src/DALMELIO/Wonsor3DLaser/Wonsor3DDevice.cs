@@ -63,9 +63,9 @@ namespace DALMELIO.Wonsor3DLaser
             _info = info;
             _timer = new Timer(new TimerCallback(OnTimerCallBack), null, Timeout.Infinite, Timeout.Infinite);
             _timerDelayRecover = new Timer(new TimerCallback(OnTimerDelayRecoverCallBack), null, Timeout.Infinite, Timeout.Infinite);
-            // A handle is created only while the dictionary is empty. A later device with an IP
-            // not yet registered leaves Handle[0] at 0.
-            if (resisteredHandle.Count == 0 && !resisteredHandle.ContainsKey(_info.IP))
+            // A handle is created the first time an IP is seen; later devices with the same IP
+            // reuse it.
+            if (!resisteredHandle.ContainsKey(_info.IP))
             {
                 Handle[0] = WSWrapper.LS_INIT_CreateCam();
                 resisteredHandle.Add(_info.IP, Handle[0]);
@@ -190,6 +190,7 @@ namespace DALMELIO.Wonsor3DLaser
                         m_mode._ucUserOperatorMode = 128;
                         WSWrapper.LS_SET_CamMode(Handle[0], m_mode, 500);
                         RunningLog.WriteInfo(VPModule.Camera3D, "Camera3D", "Wonsor", $"Connect Set CamMode");
+                        WSWrapper.LS_GET_CamConfig(Handle[0], ref m_cfg, 500);
                         _timer.Change(Wonsor3DHelper.CameraHeartbeatInterval, Wonsor3DHelper.CameraHeartbeatInterval);
                         CheckCameraLinkState();
                         _connectedIPList.Add(_info.IP);
@@ -310,9 +311,17 @@ namespace DALMELIO.Wonsor3DLaser
                 }
                 pos += skip;
             }
-            // Copies byte-scaled depth (0..255) into the ushort map. The source length is
-            // stride*height, so row padding shifts later rows.
-            depthvalue.CopyTo(dataDepthMapTemp, 0);
+            // Copies byte-scaled depth (0..255) into the ushort map, row by row, leaving out
+            // the row padding.
+            for (int j = 0; j < nMaxY; j++)
+            {
+                for (int i = 0; i < nMaxX; i++)
+                {
+                    dataDepthMapTemp[j * nMaxX + i] = depthvalue[j * lineByteCount + i];
+                }
+            }
+            bitmap.UnlockBits(bd);
+            bitmap.Dispose();
 
         }
         /// <summary>
@@ -373,7 +382,7 @@ namespace DALMELIO.Wonsor3DLaser
             _lastHealthTime = DateTime.Now;
             _timer?.Change(Timeout.Infinite, Timeout.Infinite);
             var timeout2 = timeout;
-            if (timeout2==20000 && this.BatchPoint>20000)
+            if (timeout2==20000 && height>20000)
             {
                 timeout2 = 100000;
             }
@@ -472,14 +481,14 @@ namespace DALMELIO.Wonsor3DLaser
                 RunningLog.WriteInfo(VPModule.Camera3D, "Camera3D", "Wonsor", "ReadZmap time used " + t2.ToString("f2"));
 
             }
-            // Reached even when not connected. In that case the result reports success with null
+            // Reached even when not connected. In that case the result reports failure with null
             // data.
             _timerDelayRecover.Change(Wonsor3DHelper.DelayofRecoverLostConectionCheck, Wonsor3DHelper.DelayofRecoverLostConectionCheck);
             var r2 = new OperationResult<IZMapData>()
             {
                 Result = imagedata,
             };
-            r2.IsSuccess = true;
+            r2.IsSuccess = imagedata != null;
             return r2;
         }
 
@@ -519,7 +528,7 @@ namespace DALMELIO.Wonsor3DLaser
             get
             {
                 // Refreshes m_cfg from the camera. ReadZMap's XYZ scaling comes from whatever
-                // m_cfg was last read here or in SamplingCycle.
+                // m_cfg was last read here, in SamplingCycle or on Connect.
                 var val = WSWrapper.LS_GET_CamConfig(Handle[0], ref m_cfg, 500);
                 return (double)m_cfg._uiExpo;
             }
