@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Globalization;
 using DALMELIO.Core;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Infrastructure;
@@ -709,14 +710,14 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                         var pin = EditPinVMs.FirstOrDefault(x => x.Name == data[0]);
                         if (pin != null)
                         {
-                            // Numbers are parsed with the current culture, the same culture
+                            // Numbers are parsed with the invariant culture, the same culture
                             // string.Format uses on export.
-                            pin.CenterX = double.Parse(data[1]);
-                            pin.CenterY = double.Parse(data[2]);
-                            pin.Width = double.Parse(data[3]);
-                            pin.Height = double.Parse(data[4]);
-                            pin.Rotation = double.Parse(data[5]);
-                            pin.Skew = double.Parse(data[6]);
+                            pin.CenterX = double.Parse(data[1], CultureInfo.InvariantCulture);
+                            pin.CenterY = double.Parse(data[2], CultureInfo.InvariantCulture);
+                            pin.Width = double.Parse(data[3], CultureInfo.InvariantCulture);
+                            pin.Height = double.Parse(data[4], CultureInfo.InvariantCulture);
+                            pin.Rotation = double.Parse(data[5], CultureInfo.InvariantCulture);
+                            pin.Skew = double.Parse(data[6], CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -741,7 +742,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin
                 // selected.
                 foreach (var item in EditPinVMs)
                 {
-                    dataList.Add(string.Format("{0},{1},{2},{3},{4},{5},{6}",
+                    dataList.Add(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6}",
                                                item.Name,
                                                item.CenterX,
                                                item.CenterY,
