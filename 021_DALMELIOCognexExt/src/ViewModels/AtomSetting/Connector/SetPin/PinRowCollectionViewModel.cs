@@ -6,6 +6,7 @@ using Cognex.VisionPro.ToolBlock;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using DALMELIO.CognexExt.Models.Atoms.Connector;
@@ -723,14 +724,14 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                         var vm = EditPinVMs.FirstOrDefault(x => x.Name == data[0]);
                         if (vm != null)
                         {
-                            // double.Parse uses the current culture, so a file written where the
-                            // decimal separator is a comma splits into different fields.
-                            vm.CenterX = double.Parse(data[1]);
-                            vm.CenterY = double.Parse(data[2]);
-                            vm.Width = double.Parse(data[3]);
-                            vm.Height = double.Parse(data[4]);
-                            vm.Rotation = double.Parse(data[5]);
-                            vm.Skew = double.Parse(data[6]);
+                            // Numbers are parsed with the invariant culture, the same culture the
+                            // export writes them in.
+                            vm.CenterX = double.Parse(data[1], CultureInfo.InvariantCulture);
+                            vm.CenterY = double.Parse(data[2], CultureInfo.InvariantCulture);
+                            vm.Width = double.Parse(data[3], CultureInfo.InvariantCulture);
+                            vm.Height = double.Parse(data[4], CultureInfo.InvariantCulture);
+                            vm.Rotation = double.Parse(data[5], CultureInfo.InvariantCulture);
+                            vm.Skew = double.Parse(data[6], CultureInfo.InvariantCulture);
                         }
 
                     }
@@ -757,7 +758,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
                 datas.Add("Name,X,Y,Width,Height,Rotation,Skew");
                 foreach (var vm in EditPinVMs)
                 {
-                    datas.Add($"{vm.Name},{vm.CenterX},{vm.CenterY},{vm.Width},{vm.Height},{vm.Rotation},{vm.Skew}");
+                    datas.Add(FormattableString.Invariant($"{vm.Name},{vm.CenterX},{vm.CenterY},{vm.Width},{vm.Height},{vm.Rotation},{vm.Skew}"));
                 }
                 // WriteAllLines replaces an existing file, so exporting over a file that already
                 // exists keeps only the new header and rows.
