@@ -1,7 +1,10 @@
 using System.Linq;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.MessageService;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Calculator;
 using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Presentation.ViewModels.Tests
@@ -31,6 +34,27 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             preview.SelectImageIndex = 0;
             preview.OnPreviousCommandExecuted(null);
             Assert.Equal(7, preview.SelectImageIndex);
+        }
+
+        [Fact]
+        public void SnapPreview_NextOnAnEmptyListDoesNothing()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                // A failing command reports its exception through the message box service.
+                ServiceManager.Instance.RegisterService(typeof(IMessageBoxService), new Mock<IMessageBoxService>(MockBehavior.Strict).Object);
+                var preview = new AcqPreviewViewModel { SnapMode = SnapMode.Folder };
+
+                preview.NextCommand.Execute(null);
+
+                Assert.Empty(preview.ImageCollection);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
         }
 
         [Fact]
