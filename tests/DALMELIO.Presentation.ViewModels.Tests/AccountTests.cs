@@ -56,5 +56,31 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 ServiceManager.SetServiceManager(services);
             }
         }
+
+        [Fact]
+        public void EditPage_SavingAnAccountKeepsItsCreationTime()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            TranslateHelper.Initialize("English", new[] { "English" });
+            try
+            {
+                var accounts = new Mock<IAccountAuthorityService>();
+                string err;
+                accounts.Setup(s => s.CheckAccountNameAllowabel(It.IsAny<string>(), out err)).Returns(true);
+                ServiceManager.Instance.RegisterService(typeof(IAccountAuthorityService), accounts.Object);
+                var created = new System.DateTime(2020, 1, 2, 3, 4, 5);
+                var account = new VPAccount { Name = "op", Password = "1", AccountRole = new VPRole(), CreateTime = created };
+                var vm = new EditableAccountViewModel();
+                vm.Initialize(account);
+                vm.VPAccountDescription = "edited";
+
+                Assert.Equal(created, vm.ToVPAccount().CreateTime);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
+        }
     }
 }
