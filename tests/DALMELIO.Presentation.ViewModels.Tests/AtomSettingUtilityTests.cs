@@ -40,10 +40,14 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.Equal(StringTrimEnums.End, trim.Value);
             Assert.Equal("StringTool.Trim.TrimType.End", vm.InputText);
 
-            // Text that is no choice goes to the model as typed; the shown choice stays.
+            // Text that is no choice goes to the model and the view as typed.
             vm.InputText = ";";
             Assert.Equal(";", trim.Value);
-            Assert.Equal("StringTool.Trim.TrimType.End", vm.InputText);
+            Assert.Equal(";", vm.InputText);
+
+            // Typing the earlier choice back stores it again.
+            vm.InputText = "StringTool.Trim.TrimType.End";
+            Assert.Equal(StringTrimEnums.End, trim.Value);
         }
     }
 }
