@@ -20,8 +20,9 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         {
             base.OnChoiceSelectedItemChanged();
 
-            // SelectedItem is used without a null check, so clearing the selection throws here.
-            CustomValue = Choice.SelectedItem.Value;
+            // SelectedItem is null while the selection is cleared; CustomValue then keeps its value.
+            if (Choice.SelectedItem != null)
+                CustomValue = Choice.SelectedItem.Value;
         }
 
         /// <summary>
