@@ -58,7 +58,11 @@ namespace DALMELIO.Presentation.ViewModels
             string absoluteRoot = Path.GetFullPath(root);
             string targetPath = Path.GetFullPath(fullPath);
 
-            if (targetPath.StartsWith(absoluteRoot, StringComparison.OrdinalIgnoreCase))
+            // The separator check keeps a sibling such as C:\Zalnovio2 out of root C:\Zalnovio.
+            if (targetPath.StartsWith(absoluteRoot, StringComparison.OrdinalIgnoreCase)
+                && (targetPath.Length == absoluteRoot.Length
+                    || absoluteRoot.EndsWith(Path.DirectorySeparatorChar.ToString())
+                    || targetPath[absoluteRoot.Length] == Path.DirectorySeparatorChar))
             {
                 return targetPath.Substring(absoluteRoot.Length).TrimStart(Path.DirectorySeparatorChar);
             }
