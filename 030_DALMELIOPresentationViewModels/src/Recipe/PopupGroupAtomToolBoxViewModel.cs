@@ -23,21 +23,27 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                     && !toolInfo.Name.Equals("Signal")
                     && !toolInfo.Name.Equals("Module"))
                 {
+                    var removedToolInfs = new List<ToolInfo>();
+                    var removedIndexes = new List<int>();
                     if (toolInfo.Name.Equals("Logic"))
                     {
-                        var removedToolInfs = new List<ToolInfo>();
                         foreach (var tool in toolInfo.Items)
                         {
                             if (_dontAllowLogicKeys.Contains(tool.Name))
+                            {
                                 removedToolInfs.Add(tool);
+                                removedIndexes.Add(toolInfo.Items.IndexOf(tool));
+                            }
                         }
                         // Items are collected first and removed afterwards because removing inside
                         // the foreach would invalidate the enumerator; the removal changes the
-                        // shared ToolInfo item list.
+                        // shared ToolInfo item list, so they are put back once the group is built.
                         foreach (var removedItem in removedToolInfs)
                             toolInfo.Items.Remove(removedItem);
                     }
                     Add(new GroupToolViewModel(toolInfo, "AtomsGroup." + toolInfo.Name));
+                    for (var i = 0; i < removedToolInfs.Count; i++)
+                        toolInfo.Items.Insert(removedIndexes[i], removedToolInfs[i]);
                 }
             }
         }
