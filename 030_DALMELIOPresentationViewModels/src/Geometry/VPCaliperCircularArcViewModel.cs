@@ -94,12 +94,12 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
         }
 
         /// <summary>
-        /// The model refits itself; every property it may have changed is re-announced so bindings
-        /// pick up new values.
+        /// The model refits itself through the base, which also re-syncs the cached end angle;
+        /// every property it may have changed is re-announced so bindings pick up new values.
         /// </summary>
         public override void FitToRect(VPRect rect, VPTransform transformFormPixel)
         {
-            CaliperCircular.FitToRect(rect, transformFormPixel);
+            base.FitToRect(rect, transformFormPixel);
             RaisePropertyChanged(nameof(CenterX));
             RaisePropertyChanged(nameof(CenterY));
             RaisePropertyChanged(nameof(Radius));
