@@ -22,5 +22,17 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.Equal(5, polygon.Points[1].Y);
         }
 
+        [Fact]
+        public void Arc_RefittedToARectangle_TakesTheEndAngleItHadBefore()
+        {
+            var vm = new VPCircularArcViewModel(new VPCircularArc(0, 0, 10, 0, 90));
+            vm.EndAngle = 120;
+
+            // The refit starts the arc at 0 with a span of 180.
+            vm.FitToRect(new VPRect(0, 0, 20, 20), VPTransform.Identity);
+            vm.EndAngle = 120;
+
+            Assert.Equal(120, vm.AngleSpan);
+        }
     }
 }
