@@ -8,6 +8,7 @@ using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.HMI;
+using DALMELIO.Presentation.ViewModels.HMI.Advance;
 using DALMELIO.Presentation.ViewModels.HMI.Basic;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
@@ -18,7 +19,8 @@ using Xunit;
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Operator window report table and device status, and the flow diagram's node shapes.
+    /// Operator window report table, device status and module editor toolbox, and the flow
+    /// diagram's node shapes.
     /// </summary>
     public class HmiTests
     {
@@ -75,6 +77,35 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 // The row's template reads Device.Status, so the row reports Device again.
                 Assert.True(row.IsChecked);
                 Assert.Contains(nameof(DeviceItemViewModel.Device), changed);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
+        }
+
+        [Fact]
+        public void ModuleEditorToolbox_LeavesOutLoopsButKeepsTheSharedLogicGroupWhole()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                var names = new[] { "If", "WhileStart", "WhileEnd", "Queue", "Summary", "Switch" };
+                var logic = new GroupToolInfo { Name = "Logic", Icon = "None" };
+                foreach (var name in names)
+                {
+                    logic.Add(new ToolInfo { Name = name, GroupName = "Logic", Icon = "None" });
+                }
+                var toolBoxService = new Mock<IToolBoxService>();
+                toolBoxService.SetupGet(s => s.AtomTools).Returns(new List<GroupToolInfo> { logic });
+                ServiceManager.Instance.RegisterService(typeof(IToolBoxService), toolBoxService.Object);
+
+                var toolBox = new EditModuleToolBoxViewModel();
+
+                Assert.Equal(new[] { "If", "Switch" }, toolBox.Items.Single().Items.Select(t => t.Info.Name));
+                // The normal toolbox reads the same list afterwards.
+                Assert.Equal(names, logic.Items.Select(t => t.Name));
             }
             finally
             {
