@@ -11,7 +11,8 @@ using Xunit;
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Common view models: sliders, the reference source filter, numeric input fields and message boxes.
+    /// Common view models: sliders, the reference source filter and picked paths, numeric input
+    /// fields and message boxes.
     /// </summary>
     public class CommonTests
     {
@@ -43,6 +44,23 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.True(all.HasFlag(DataSource.Manual | DataSource.SystemVariable | DataSource.AlgoCntrFlowVariable));
             Assert.False(noManual.HasFlag(DataSource.Manual));
             Assert.Equal(all, noManual | DataSource.Manual);
+        }
+
+        private class PathPicker : OpenFileDialogRefItemManualContentViewModel
+        {
+            public string Stored(string root, string picked) => GetRelativeOrAbsolutePath(root, picked);
+        }
+
+        [Fact]
+        public void PickedPath_IsRelativeOnlyUnderTheProjectFolder()
+        {
+            var root = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "proj");
+            var picker = new PathPicker();
+
+            Assert.Equal(System.IO.Path.Combine("img", "a.bmp"), picker.Stored(root, System.IO.Path.Combine(root, "img", "a.bmp")));
+            // A sibling folder whose name begins with the project folder's name stays absolute.
+            var sibling = System.IO.Path.Combine(root + "2", "a.bmp");
+            Assert.Equal(sibling, picker.Stored(root, sibling));
         }
 
         [Fact]
