@@ -612,6 +612,8 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
 				case RecipeInstanceChangeMode.Foreward:
 					break;
 
+				// The template reports moves either way as Move.
+				case RecipeInstanceChangeMode.Move:
 				case RecipeInstanceChangeMode.Backward:
 					{
 						var instanceVM = Instances.FirstOrDefault(x => x.Id == e.Source.Id);
