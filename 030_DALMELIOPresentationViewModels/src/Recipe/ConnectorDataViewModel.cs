@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Input;
@@ -168,14 +169,14 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                         // applied stay applied, so a bad line leaves the pins partly imported.
                         pinVM.CalcFunc = (ConnectorCalcFunc)Enum.Parse(typeof(ConnectorCalcFunc), words[2]);
                         pinVM.ToleranceMode = (ConnectorToleranceMode)Enum.Parse(typeof(ConnectorToleranceMode), words[3]);
-                        pinVM.XVM.Standard = double.Parse(words[4]);
-                        pinVM.XVM.Tolerance = double.Parse(words[5]);
-                        pinVM.XVM.CompensationK = double.Parse(words[6]);
-                        pinVM.XVM.CompensationB = double.Parse(words[7]);
-                        pinVM.YVM.Standard = double.Parse(words[8]);
-                        pinVM.YVM.Tolerance = double.Parse(words[9]);
-                        pinVM.YVM.CompensationK = double.Parse(words[10]);
-                        pinVM.YVM.CompensationB = double.Parse(words[11]);
+                        pinVM.XVM.Standard = double.Parse(words[4], CultureInfo.InvariantCulture);
+                        pinVM.XVM.Tolerance = double.Parse(words[5], CultureInfo.InvariantCulture);
+                        pinVM.XVM.CompensationK = double.Parse(words[6], CultureInfo.InvariantCulture);
+                        pinVM.XVM.CompensationB = double.Parse(words[7], CultureInfo.InvariantCulture);
+                        pinVM.YVM.Standard = double.Parse(words[8], CultureInfo.InvariantCulture);
+                        pinVM.YVM.Tolerance = double.Parse(words[9], CultureInfo.InvariantCulture);
+                        pinVM.YVM.CompensationK = double.Parse(words[10], CultureInfo.InvariantCulture);
+                        pinVM.YVM.CompensationB = double.Parse(words[11], CultureInfo.InvariantCulture);
                     }
                 }
             }
@@ -194,8 +195,8 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                 {
                     // Compensation is stored as a "K,B" string and exported as two columns, e.g.
                     // "1,0" becomes CompensationXK=1 and CompensationXB=0.
-                    lines.Add($"{pd.Name},{pd.Index},{pd.CalcFunc},{pd.ToleranceMode},{pd.X.Standard},{pd.X.Tolerance}," +
-                              $"{pd.X.Compensation.Split(',')[0]},{pd.X.Compensation.Split(',')[1]},{pd.Y.Standard},{pd.Y.Tolerance}," +
+                    lines.Add(FormattableString.Invariant($"{pd.Name},{pd.Index},{pd.CalcFunc},{pd.ToleranceMode},{pd.X.Standard},{pd.X.Tolerance},") +
+                              FormattableString.Invariant($"{pd.X.Compensation.Split(',')[0]},{pd.X.Compensation.Split(',')[1]},{pd.Y.Standard},{pd.Y.Tolerance},") +
                               $"{pd.Y.Compensation.Split(',')[0]},{pd.Y.Compensation.Split(',')[1]}");
                 }
 
