@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Cognex.VisionPro;
 using DALMELIO.Algorithm.Wrapper.Record;
@@ -340,7 +341,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
             string[] parametersPart = parameters.Replace('(', ' ').Replace(')', ' ').Split(',');
             if (parametersPart.Length == 1)
             {
-                offsetValue = rawValue + double.Parse(parametersPart[0].Trim());
+                offsetValue = rawValue + double.Parse(parametersPart[0].Trim(), CultureInfo.InvariantCulture);
             }
             else
             {
@@ -348,7 +349,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
                 {
                     // With n coefficients, the coefficient at index i multiplies raw to the power
                     // n-1-i.
-                    offsetValue += double.Parse(parametersPart[i].Trim()) * Math.Pow(rawValue, parametersPart.Length - 1 - i);
+                    offsetValue += double.Parse(parametersPart[i].Trim(), CultureInfo.InvariantCulture) * Math.Pow(rawValue, parametersPart.Length - 1 - i);
                 }
             }
             return Math.Round(offsetValue, decimalPlaces);
