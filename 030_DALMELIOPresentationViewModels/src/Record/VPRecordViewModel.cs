@@ -568,7 +568,7 @@ namespace DALMELIO.Presentation.ViewModels.Record
                             {
                                 foreach (var graphic in removeResultGraphics)
                                 {
-                                    var removeVM = ResultGraphicsVMs.FirstOrDefault(x => x.Geometry.ID == graphic.ID);
+                                    var removeVM = ResultGraphicsVMs.FirstOrDefault(x => x != null && x.Geometry.ID == graphic.ID);
                                     if (removeVM != null)
                                     {
                                         removeVM.PropertyChanged -= Vm_PropertyChanged;
