@@ -50,7 +50,7 @@ namespace DALMELIO.Presentation.ViewModels.View
                 string condition = this.FilterCondition.ToUpper();
                 return item.SourceName.ToUpper().Contains(condition) ||
                        item.PropertyName.ToUpper().Contains(condition) ||
-                       item.TypeName.ToUpper().Contains(condition);
+                       (item.TypeName?.ToUpper().Contains(condition) ?? false);
             }
 
             return false;
