@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;
@@ -32,6 +33,30 @@ namespace DALMELIO.Presentation.ViewModels.Tests
 
                 Assert.False(monitor.IsMatchCondition(new MonitorItemViewModel { PropertyName = "Score" }));
                 Assert.True(monitor.IsMatchCondition(new MonitorItemViewModel { PropertyName = "Result" }));
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
+        }
+
+        [Fact]
+        public void ReferencedData_AFilterWithCapitalsMatchesIgnoringCase()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                var item = new Mock<IDataItem>();
+                item.SetupGet(i => i.Name).Returns("result1");
+                item.SetupGet(i => i.DisplayName).Returns("Result1");
+                item.SetupGet(i => i.Id).Returns("ATOM_1.Out");
+                var service = new Mock<IReferencedDataService>();
+                service.SetupGet(s => s.Items).Returns(new List<IDataItem> { item.Object });
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), service.Object);
+                var vm = new ReferencedDataServiceViewModel { Filter = "Result" };
+
+                Assert.Single(vm.Items);
             }
             finally
             {
