@@ -97,10 +97,14 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             //转换算法可用图片
             Bitmap bitmap = ServiceManager.Instance.GetService<IImageService>().VPImageToBitmap(vimg).Control as Bitmap;
             BradadexImage img = bitmap?.ToBradadexImage();
-            // Three-channel images are converted to grey before decoding; other channel counts are
-            // passed through unchanged.
+            // Three-channel images are converted to grey before decoding, and the colour image is
+            // disposed; other channel counts are passed through unchanged.
             if (img.channel == 3)
-                img = img.BradadexBgrToGray();
+            {
+                var grayImg = img.BradadexBgrToGray();
+                img.Dispose();
+                img = grayImg;
+            }
 
             var param = new BradadexBcConfigParam();
             // The current config is read back first so that only the five fields below change and
