@@ -54,6 +54,8 @@ int32_t DalreNo_Function_SetToolParameter(ToolPtr tool, int64_t paramHandle, Log
 int32_t DalreNo_Function_Compute(ToolPtr tool, int64_t paramHandle, LogFunction log) { (void)tool; (void)paramHandle; (void)log; return ENGINE_FAILED; }
 /* Results are released after a failed compute too, when there are none. */
 int32_t DalreNo_Function_ReleaseToolResults(int32_t toolType, int64_t resultHandle) { (void)toolType; (void)resultHandle; return 0; }
+/* The calibration tools (the N-point fit) fail the same way. */
+int32_t DalreNo_Function_CalibrationAndCreateNode(ToolPtr tool, LogFunction log) { (void)tool; (void)log; return ENGINE_FAILED; }
 
 /* The advanced tools (039's PowerLine, the engine's line tool EasyLine): created and released like
    the others; the training and run regions, the training parameters and a saved model are
