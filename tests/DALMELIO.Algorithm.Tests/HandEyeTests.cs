@@ -33,5 +33,19 @@ namespace DALMELIO.Algorithm.Tests
             Assert.Equal("rCalib,1,HNME,NG", reply);
             Assert.NotEmpty(error);
         }
+
+        [Fact]
+        public void NPointData_IsNoLongerCalibratedAfterAFailedCalibration_AndStillLoadsASavedOne()
+        {
+            var saved = new NPointData { Calibrated = true }.Serialize();
+            var nPoint = new NPointData();
+            nPoint.Deserialize(saved);
+
+            Assert.False(nPoint.Calibrate(new VPImage8Gray(16, 16), out _));
+            Assert.False(nPoint.Calibrated);
+            nPoint.Deserialize(saved);
+            Assert.True(nPoint.Calibrated);
+            Assert.NotNull(nPoint.Result);
+        }
     }
 }
