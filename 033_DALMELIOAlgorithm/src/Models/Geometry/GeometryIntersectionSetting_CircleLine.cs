@@ -91,9 +91,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // real points. A tangent line gives one point and a missed circle gives zero.
             this.ResultPoints = points2.Where(x => x != null).ToList();
             ResultPoints.Foreach(x => x.SpaceName = image.CurrentSpaceName);
-            // The count is always published, even when it is zero. The point outputs below are
-            // only written when a point exists, so they keep whatever value the framework already
-            // holds.
+            // The count is always published, even when it is zero. The outputs of a point that
+            // does not exist are reset to null and NaN.
             _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_COUNT, ResultPoints.Count);
             if (ResultPoints.Count > 0)
             {
@@ -104,6 +103,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, p.Y);
             }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, double.NaN);
+            }
             if (ResultPoints.Count > 1)
             {
                 var p = ResultPoints[1];
@@ -112,6 +117,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, p);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, p.Y);
+            }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, double.NaN);
             }
         }
         public override void Active()
