@@ -87,8 +87,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // from the last run remains in it.
             this.ResultPoints = points2.Where(x => x != null).ToList();
             ResultPoints.Foreach(x => x.SpaceName = image.CurrentSpaceName);
-            // The count goes out on every run. The point outputs are only overwritten when the
-            // corresponding index exists.
+            // The count goes out on every run. The outputs of a missing point are reset to null
+            // and NaN.
             _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_COUNT, ResultPoints.Count);
             if (ResultPoints.Count > 0)
             {
@@ -99,6 +99,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, p.Y);
             }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, double.NaN);
+            }
             if (ResultPoints.Count > 1)
             {
                 var p = ResultPoints[1];
@@ -107,6 +113,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, p);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, p.Y);
+            }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, double.NaN);
             }
         }
         public override void Active()
