@@ -87,8 +87,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
             // segment against an ellipse.
             this.ResultPoints = points2.Where(x => x != null).ToList();
             ResultPoints.Foreach(x => x.SpaceName = image.CurrentSpaceName);
-            // The count is published every time. The first and second point outputs are only
-            // updated when that many points exist.
+            // The count is published every time. The first and second point outputs are reset
+            // to null and NaN when that many points do not exist.
             _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_COUNT, ResultPoints.Count);
             if (ResultPoints.Count > 0)
             {
@@ -99,6 +99,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, p.Y);
             }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION1Y, double.NaN);
+            }
             if (ResultPoints.Count > 1)
             {
                 var p = ResultPoints[1];
@@ -107,6 +113,12 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, p);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, p.X);
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, p.Y);
+            }
+            else
+            {
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2, null);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2X, double.NaN);
+                _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_INTERSECTION2Y, double.NaN);
             }
         }
         public override void Active()
