@@ -123,16 +123,16 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 // The angle is the segment's rotation minus the line's rotation. The sign depends
                 // on that order, so swapping the operands flips it.
                 Angle = (double) (segment.ToLine().Rotation - line.Rotation);
-                // This folds differences beyond ±180 back. For example, 350 becomes 10, and -300
-                // becomes -60.
+                // This folds differences beyond ±180 back. For example, 350 becomes -10, and -300
+                // becomes 60.
                 if (Angle > 180)
                 {
-                    Angle = 360 - Angle;
+                    Angle = Angle - 360;
                 }
 
                 if (Angle < -180)
                 {
-                    Angle = -360 - Angle;
+                    Angle = Angle + 360;
                 }
 
                 _atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_X, PX);
