@@ -116,16 +116,16 @@ namespace DALMELIO.Algorithm.Models.Geometry
 				PX = ResultPoints[0].X;
 				PY = ResultPoints[0].Y;
 				// This is A's rotation minus B's rotation, folded into about ±180. For example,
-				// 200 becomes 160, and -190 becomes -170.
+				// 200 becomes -160, and -190 becomes 170.
 				Angle = (double)(segment1.ToLine().Rotation - segment2.ToLine().Rotation);
 				if (Angle > 180)
 				{
-					Angle = 360 - Angle;
+					Angle = Angle - 360;
 				}
 
 				if (Angle < -180)
 				{
-					Angle = -360 - Angle;
+					Angle = Angle + 360;
 				}
 
 				_atomAlgo.ChangeOutputValueByName(CONST_OUTPUT_NAME_X, PX);
