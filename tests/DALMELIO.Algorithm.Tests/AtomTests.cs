@@ -9,6 +9,7 @@ using DALMELIO.Algorithm.Models.Decoder;
 using DALMELIO.Algorithm.Models.Fixture;
 using DALMELIO.Algorithm.Models.Geometry;
 using DALMELIO.Algorithm.Models.Histogram;
+using DALMELIO.Algorithm.Models.ImageFilter;
 using DALMELIO.Algorithm.Models.InvertSpace;
 using DALMELIO.Algorithm.Models.Tools3D.VolumeCalculator;
 using DALMELIO.Algorithm.ViewModels;
@@ -212,6 +213,17 @@ namespace DALMELIO.Algorithm.Tests
             other.ImportMask(XDocument.Parse(atom.ExportMask().ToString()).Root);
             Assert.Equal(2, ((AtomBlobExSetting)other.Setting).MaskROISettings.Count);
             Assert.Equal(7.0, ((RefCircle)((AtomBlobExSetting)other.Setting).MaskROISettings[0].ROI).Radius.CustomValue);
+        }
+
+        [Fact]
+        public void ImageFilterSetting_SavesAndLoadsBackTheDynamicTailPercents()
+        {
+            var setting = new ImageFilterSetting(1) { HardDynamicParam_LowTailPercent = 12, HardDynamicParam_HighTailPercent = 34 };
+
+            var loaded = new ImageFilterSetting(2);
+            loaded.Deserialize(XElement.Parse(setting.Serialize().ToString()));
+            Assert.Equal(12, loaded.HardDynamicParam_LowTailPercent);
+            Assert.Equal(34, loaded.HardDynamicParam_HighTailPercent);
         }
     }
 }
