@@ -225,5 +225,29 @@ namespace DALMELIO.Algorithm.Tests
             Assert.Equal(12, loaded.HardDynamicParam_LowTailPercent);
             Assert.Equal(34, loaded.HardDynamicParam_HighTailPercent);
         }
+
+        [Fact]
+        public void CircleCircleIntersection_ClearsThePointsOfAnEarlierRun_WhenTheCirclesDoNotMeet()
+        {
+            var atom = NewAtom<AtomGeometryIntersection>("Algorithm2D_VPGeometry.GeometryIntersection");
+            var setting = (AtomSettingGeometryIntersection)atom.Setting;
+            SetInput(atom, setting.InputImage, new VPImage8Gray(100, 100));
+            setting.SelectedGemoetryTyp = GeometryIntersectionType.CircleCircle;
+            foreach (var (input, circle) in new[] { (setting.CircleCircleSetting.RefCircle, new VPCircle(20, 20, 5)), (setting.CircleCircleSetting.RefCircleB, new VPCircle(80, 80, 5)) })
+            {
+                var source = new OutputItem($"ATOM_{Guid.NewGuid():N}_Output_1", "Circle", true, typeof(VPCircle), circle);
+                ServiceManager.Instance.GetService<IReferencedDataService>().AddItem(source);
+                setting.SetReference(input, source.Id, "Circle");
+                input.IsReferenceMode = true;
+            }
+            // What an earlier run that found two crossings left.
+            atom.OutputItems.SetValueByName("Intersection1X", 30.0);
+            atom.OutputItems.SetValueByName("Intersection2", new VPPoint(30, 40));
+
+            atom.Run(false);
+            Assert.Equal(0, atom.OutputItems.GetValueByName("IntersectionCount"));
+            Assert.True(double.IsNaN((double)atom.OutputItems.GetValueByName("Intersection1X")));
+            Assert.Null(atom.OutputItems.GetValueByName("Intersection2"));
+        }
     }
 }
