@@ -1,9 +1,12 @@
+using System;
 using System.Collections.Generic;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Record;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Algorithm.Wrapper.Tool.DeepLearning;
 using DALMELIO.Core.Geometry;
+using DALMELIO.Core.Image;
+using DALMELIO.Models.Base.Specific.Procedure.RefGeometry;
 using WelmeFen;
 using Xunit;
 
@@ -76,6 +79,24 @@ namespace DALMELIO.Algorithm.Wrapper.Tests
             Assert.Equal(new[] { RecordChangeMode.AddResultGraphic }, changes.ToArray());
             var loadedCircle = Assert.IsType<VPCircle>(Assert.Single(loaded.ResultGraphics));
             Assert.Equal(3, loadedCircle.Radius);
+        }
+
+        [Fact]
+        public void RecordPassesOnASpaceChangeOfItsImage()
+        {
+            var image = new VPImage8Gray(4, 4);
+            var set = new VPRecord();
+            set.SetImage(image);
+            var built = new VPRecord(image, new List<RefGeometryBase>(), new List<VPGeometry>());
+            var changes = new List<RecordChangeMode>();
+            set.RecordChanged += (r, mode, oldValue, newValue) => changes.Add(mode);
+            built.RecordChanged += (r, mode, oldValue, newValue) => changes.Add(mode);
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            image.SetPixelToRootTransform(new VPTransform(1, 0, 0, 1, 5, 0));
+
+            Assert.Equal(new[] { RecordChangeMode.ImageSpace, RecordChangeMode.ImageSpace }, changes.ToArray());
         }
 
         [Fact]
