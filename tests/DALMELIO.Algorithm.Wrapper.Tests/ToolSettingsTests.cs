@@ -2,6 +2,7 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.Blob;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
+using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Geometry;
 using WelmeFen;
 using Xunit;
@@ -70,6 +71,22 @@ namespace DALMELIO.Algorithm.Wrapper.Tests
             Assert.Equal(-2, y, 9);
             Assert.Equal(200, loaded.ImgPoints.Single().Y);
             Assert.Equal(1, loaded.BoardPoints.Single().X);
+        }
+
+        [Fact]
+        public void BlobContourKeepsAllItsPointsWhenSaved()
+        {
+            var blob = new BlobSingleResult { ContourPoints = new UnmanagedArray<DPoint>(3) };
+            blob.ContourPoints[2] = new DPoint(7, 8);
+            var result = new BlobResult();
+            result.Items.Add(blob);
+
+            var loaded = new BlobResult();
+            loaded.Deserialize(ThroughText(result.Serialize()));
+
+            var points = loaded.Items.Single().ContourPoints;
+            Assert.Equal(3, points.Length);
+            Assert.Equal(8, points[2].Y);
         }
     }
 }
