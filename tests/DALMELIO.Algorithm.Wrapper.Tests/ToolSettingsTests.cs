@@ -1,7 +1,9 @@
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.Blob;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
+using DALMELIO.Algorithm.Wrapper.Tool.NPoint;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Geometry;
 using WelmeFen;
@@ -87,6 +89,28 @@ namespace DALMELIO.Algorithm.Wrapper.Tests
             var points = loaded.Items.Single().ContourPoints;
             Assert.Equal(3, points.Length);
             Assert.Equal(8, points[2].Y);
+        }
+
+        [Fact]
+        public void NPointTransformReloadsUnderACommaDecimalCulture()
+        {
+            var saved = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                var result = new NPointResult { Transform = new VPTransform(0.5, 0, 0, 1.5, 10.25, -3) };
+
+                var loaded = new NPointResult();
+                loaded.Deserialize(ThroughText(result.Serialize()));
+
+                loaded.Transform.Transform(2, 2, out double x, out double y);
+                Assert.Equal(11.25, x, 9);
+                Assert.Equal(0, y, 9);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
     }
 }
