@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Algorithm.Wrapper.Tool.Blob;
 using DALMELIO.Algorithm.Wrapper.Tool.Calibration;
+using DALMELIO.Algorithm.Wrapper.Tool.EdgePattern;
 using DALMELIO.Algorithm.Wrapper.Tool.NPoint;
 using DALMELIO.Core.DataTypes;
 using DALMELIO.Core.Geometry;
@@ -111,6 +112,29 @@ namespace DALMELIO.Algorithm.Wrapper.Tests
             {
                 CultureInfo.CurrentCulture = saved;
             }
+        }
+
+        [Fact]
+        public void EdgePatternModelWithAnEmptyFineArrayLoadsAgain()
+        {
+            var model = new EdgePatternModel
+            {
+                CoarseProbes = new DalreNo_Structure_EdgePatternNewTool_Probe[0],
+                CoarseDisplayPoints = new VPPoint[0],
+                FineFieldArrayLow = new int[0],
+                FineFieldArrayHigh = new[] { 4, 5 },
+                FineDipoleIndicesLow = new int[0],
+                FineDipoleIndicesHigh = new int[0],
+                FineDipolesLow = new DalreNo_Structure_EdgePatternNewTool_Dipole[0],
+                FineDipolesHigh = new DalreNo_Structure_EdgePatternNewTool_Dipole[0],
+                FineDisplayPoints = new VPPoint[0],
+            };
+
+            var loaded = new EdgePatternModel();
+            loaded.Deserialize(ThroughText(model.Serialize()));
+
+            Assert.Empty(loaded.FineFieldArrayLow);
+            Assert.Equal(new[] { 4, 5 }, loaded.FineFieldArrayHigh);
         }
     }
 }
