@@ -146,10 +146,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                 {
                     // An address of zero means the results call never filled the buffer, so there
                     // is nothing to release. A failed release is only logged and never changes the
-                    // return value.
-                    if (resultDataAddress != 0 && !Check(BasicFunctions_advanced.DalreNo_Function_ReleaseELToolResults_Advanced(ELType, resultDataAddress), out errorCode))
+                    // return value or the error code.
+                    string releaseErrorCode;
+                    if (resultDataAddress != 0 && !Check(BasicFunctions_advanced.DalreNo_Function_ReleaseELToolResults_Advanced(ELType, resultDataAddress), out releaseErrorCode))
                     {
-                        RunningLog.WriteError(Core.Enums.VPModule.Calibration, GetType().Name, GetType().Name, errorCode, null);
+                        RunningLog.WriteError(Core.Enums.VPModule.Calibration, GetType().Name, GetType().Name, releaseErrorCode, null);
                     }
                 }
                 catch (Exception ex)
