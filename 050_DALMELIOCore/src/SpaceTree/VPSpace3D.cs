@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Core.Geometry;
@@ -43,7 +44,7 @@ namespace DALMELIO.Core.SpaceTree
             XElement el = new XElement(SegSpace);
             el.SetAttributeValue(SegAtomID, this.AtomID);
             el.SetAttributeValue(SegName, this.Name);
-            el.Add(new XElement(SegTransform, string.Join(",",this.Transform.ToArray())));
+            el.Add(new XElement(SegTransform, string.Join(",",this.Transform.ToArray().Select(v => v.ToString(CultureInfo.InvariantCulture)))));
             
             XElement children = new XElement(SegChildren);
             el.Add(children);
@@ -64,7 +65,7 @@ namespace DALMELIO.Core.SpaceTree
             this.AtomID = xml.GetAttributeValue<string>(SegAtomID, string.Empty);
             this.Name = xml.GetAttributeValue<string>(SegName, string.Empty);
             this.Transform = new VPTransform3D();
-            this.Transform.Parse(xml.Element(SegTransform).Value.Split(',').Select(double.Parse).ToArray());
+            this.Transform.Parse(xml.Element(SegTransform).Value.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray());
 
             foreach (XElement child in xml.Element(SegChildren).Elements())
             {
