@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -196,12 +197,12 @@ namespace DALMELIO.Core.Geometry
 
         public XElement Serialize()
         {
-            return new XElement(SegVPTransform3D, string.Join(",", _m));
+            return new XElement(SegVPTransform3D, string.Join(",", _m.Select(v => v.ToString(CultureInfo.InvariantCulture))));
         }
 
         public void Deserialize(XElement xml)
         {
-            Parse(xml.Value.Split(',').Select(double.Parse).ToArray());
+            Parse(xml.Value.Split(',').Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray());
         }
 
         private static void Swap(double[] values, int i, int j)
