@@ -766,6 +766,8 @@ namespace DALMELIO.Dalsa
             set
             {
                 TrySetIntValue(ref _x, "OffsetX", value);
+                if (!IsOpen)
+                    return;
                 // Offset and width limit each other, so both are read again after a change in
                 // either one.
                 LoadIntFeature(_device, "OffsetX", Features.CropX, out _x);
@@ -816,6 +818,8 @@ namespace DALMELIO.Dalsa
                     RunningLog.WriteDebug(VPModule.Camera, "Dalsa", $"Set Height {value}.");
 
                 TrySetIntValue(ref _height, "Height", value);
+                if (!IsOpen)
+                    return;
                 LoadIntFeature(_device, "Height", Features.CropHeight, out _height);
                 RefreshBuffers();
 
