@@ -211,6 +211,7 @@ namespace DALMELIO.Wonsor
                         m_mode._ucUserOperatorMode = 128;
                         WSDevice.LS_SET_CamMode(Handle[0], m_mode, 500);
                         RunningLog.WriteInfo(VPModule.None, "Camera3D", "Wonsor", "Connect Set CamMode");
+                        WSDevice.LS_GET_CamConfig(Handle[0], ref m_cfg, 500);
                         _timer.Change(Wonsor3DHelper.CameraHeartbeatInterval, Wonsor3DHelper.CameraHeartbeatInterval);
                         // Refreshes the last health time so the first heartbeat tick does not see
                         // the MinValue start time as a timeout.
@@ -499,8 +500,8 @@ namespace DALMELIO.Wonsor
                 ZMapData zMapData = new ZMapData();
                 zMapData.DataHeight = ImageHeight;
                 zMapData.DataWidth = Imagewidth;
-                // The scalings come from the last config read, filled only by the Exposure or
-                // SamplingCycle getter; until one of those runs they are zero.
+                // The scalings come from the last config read, on Connect or by the Exposure or
+                // SamplingCycle getter.
                 zMapData.XResolution = m_cfg._fXScaling;     // X向分辨率（单位：MM）
                 zMapData.YResolution = m_cfg._fYScaling;    // Y向分辨率（单位：MM）
                 zMapData.ZResolution = m_cfg._fZScaling;    // Z向分辨率（单位：MM）
