@@ -216,12 +216,15 @@ namespace DALMELIO.Wonsor3DLaser
         }
         /// <summary>
         /// Native capture callback. It always signals the wait event, even when the buffers are
-        /// null, so ReadZMap wakes up instead of waiting for the full timeout.
+        /// null, so ReadZMap wakes up instead of waiting for the full timeout; for null buffers the
+        /// arrays are cleared so the read reports failure.
         /// </summary>
         private unsafe void Depth(void* pBuf, void* pGrayBuf, WSWrapper.CAM_DEPTHDATA_PARAM* param, IntPtr pOwner)
         {
             if (((IntPtr)pBuf) == IntPtr.Zero || ((IntPtr)param) == IntPtr.Zero)
             {
+                dataDepthMapTemp = null;
+                dataIntensityTemp = null;
                 _snapImageWaitEvent.Set();
                 return;
             }
@@ -467,6 +470,19 @@ namespace DALMELIO.Wonsor3DLaser
                     return r;
                 }
                 WSWrapper.LS_ERA_StopCapture(Handle[0]);
+                if (dataDepthMapTemp == null)
+                {
+                    RunningLog.WriteError(VPModule.Camera3D, "Camera3D", "Wonsor", "0004", $"ReadZmap failed due to empty frame");
+
+                    _lastHealthTime = DateTime.Now;
+                    _timer?.Change(1000, 1000);
+                    var r = new OperationResult<IZMapData>()
+                    {
+                        Result = imagedata,
+                    };
+                    r.IsSuccess = false;
+                    return r;
+                }
                 imagedata = new ZMapData
                 {
                     DataHeight = ImageHeight,
