@@ -498,8 +498,9 @@ namespace DALMELIO.Wonsor3DLaser
 
             }
             // Reached even when not connected. In that case the result reports failure with null
-            // data.
-            _timerDelayRecover.Change(Wonsor3DHelper.DelayofRecoverLostConectionCheck, Wonsor3DHelper.DelayofRecoverLostConectionCheck);
+            // data and the heartbeat is not re-armed.
+            if (imagedata != null)
+                _timerDelayRecover.Change(Wonsor3DHelper.DelayofRecoverLostConectionCheck, Wonsor3DHelper.DelayofRecoverLostConectionCheck);
             var r2 = new OperationResult<IZMapData>()
             {
                 Result = imagedata,
