@@ -75,13 +75,14 @@ namespace ELLEVEL
         }
 
         /// <summary>
-        /// Copies only the value settings. The engine, model path and class names are not copied,
-        /// so the clone builds its own engine on its first run, and only after a model path is set.
+        /// Copies the value settings and the model path. The engine and class names are not
+        /// copied, so the clone builds its own engine on its first run.
         /// </summary>
         public Segment(
         Segment other
         )
         {
+            _SegModelPath = other._SegModelPath;
             _ProcessKernel = other._ProcessKernel;
             _AreaThreshold = other._AreaThreshold;
             _IsDisplayLabel = other._IsDisplayLabel;

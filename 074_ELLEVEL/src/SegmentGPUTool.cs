@@ -90,7 +90,7 @@ namespace ELLEVEL
           : base(otherTool)
         {
             // Deep copies the image and region. The result is only shallow-cloned, and the
-            // operator clone has no engine or model path.
+            // operator clone has the model path but no engine.
             if (otherTool._InputImage != null)
                 _InputImage = otherTool._InputImage.CopyBase(CogImageCopyModeConstants.CopyPixels);
             if (otherTool._Region != null)
