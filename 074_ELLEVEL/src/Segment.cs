@@ -350,6 +350,8 @@ namespace ELLEVEL
                     SegEngine = new SegmentEngine(SegModelPath, segmentParameter); // 初始化分割引擎
                 }
                 DCCKDL_IMAGE dCCKDL_IMAGE;
+                Bitmap srcBitmap = null;
+                System.Drawing.Imaging.BitmapData iLDrawimgData = null;
                 Type h_type = RoiImage.GetType();
                 // The type is checked by its runtime class name, so other image classes, including
                 // subclasses, get the "not supported" message.
@@ -367,10 +369,10 @@ namespace ELLEVEL
                 }
                 else if (h_type.Name == "CogImage24PlanarColor" )
                 {
-                    System.Drawing.Imaging.BitmapData iLDrawimgData = null;
+                    srcBitmap = RoiImage.ToBitmap();
                     // Takes the address from the bitmap locked here. The engine call below reads
-                    // from that address.
-                    iLDrawimgData = RoiImage.ToBitmap().LockBits(new Rectangle(0, 0, RoiImage.Width, RoiImage.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                    // from that address; the bitmap is released after that call.
+                    iLDrawimgData = srcBitmap.LockBits(new Rectangle(0, 0, RoiImage.Width, RoiImage.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
                     dCCKDL_IMAGE.Width = RoiImage.Width;
                     dCCKDL_IMAGE.Height = RoiImage.Height;
                     dCCKDL_IMAGE.Stride = iLDrawimgData.Stride;
@@ -383,7 +385,18 @@ namespace ELLEVEL
                     return results;
                 }
                 // 输入图像并进行推理
-                results.SegmentResult =SegEngine.SegmentFunction(dCCKDL_IMAGE, AreaThreshold);
+                try
+                {
+                    results.SegmentResult =SegEngine.SegmentFunction(dCCKDL_IMAGE, AreaThreshold);
+                }
+                finally
+                {
+                    if (srcBitmap != null)
+                    {
+                        srcBitmap.UnlockBits(iLDrawimgData);
+                        srcBitmap.Dispose();
+                    }
+                }
 
                 // The class names file is expected inside the model path folder. Its absence
                 // throws past the CogException catch.
