@@ -154,7 +154,10 @@ namespace ELLEVEL
 
         public void Dispose()
         {
+            if (Engine == IntPtr.Zero)
+                return;
             FreeEngine(Engine);
+            Engine = IntPtr.Zero;
         }
     }
 }
