@@ -82,5 +82,27 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 ServiceManager.SetServiceManager(services);
             }
         }
+
+        [Fact]
+        public void RoleSelect_ClearingEveryoneWithNoRoleLeftSelectedKeepsTheLevel()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            TranslateHelper.Initialize("English", new[] { "English" });
+            try
+            {
+                var role = new DALMELIO.Services.Zalnovio.HMI.HMIMiniumRole { Everyone = true, HMIMinimumRoleLevel = 100 };
+                var vm = new RoleSelectViewModel("Role", role, ModeOfRoleSelectViewModel.Edit, "Tool");
+
+                vm.AllRoles[0].IsSelected = false;
+
+                Assert.False(role.Everyone);
+                Assert.Equal(100, role.HMIMinimumRoleLevel);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
+        }
     }
 }
