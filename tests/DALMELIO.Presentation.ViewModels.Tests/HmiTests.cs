@@ -6,10 +6,12 @@ using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.HMI;
 using DALMELIO.Presentation.ViewModels.HMI.Advance;
 using DALMELIO.Presentation.ViewModels.HMI.Basic;
+using DALMELIO.Services.Zalnovio.HMI.Tools.Advance;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
@@ -19,8 +21,8 @@ using Xunit;
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Operator window report table, device status and module editor toolbox, and the flow
-    /// diagram's node shapes.
+    /// Operator window report table, device status, atom editor and module editor toolbox, and
+    /// the flow diagram's node shapes.
     /// </summary>
     public class HmiTests
     {
@@ -106,6 +108,30 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 Assert.Equal(new[] { "If", "Switch" }, toolBox.Items.Single().Items.Select(t => t.Info.Name));
                 // The normal toolbox reads the same list afterwards.
                 Assert.Equal(names, logic.Items.Select(t => t.Name));
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
+        }
+
+        [Fact]
+        public void AtomEditor_AddsAnItemBesideOneRenamedAfterTheDefaultName()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                var flowPageService = new Mock<IFlowPageService>();
+                flowPageService.SetupGet(s => s.FlowPageSet.ChildPages).Returns(new NotificationList<IFlowPage>());
+                ServiceManager.Instance.RegisterService(typeof(IFlowPageService), flowPageService.Object);
+                var tool = new HMIAdvanceCommonAtomEditor();
+                var items = ((HMIAdvanceCommonAtomEditorSetting)tool.InputSetting).HMIAtomEditorItems;
+                items.Add(new HMIAtomEditorItem { ItemName = "Atom1 copy" });
+
+                new HMIAdvanceCommonAtomEditorViewModel(tool).AddCommand.Execute(null);
+
+                Assert.Equal("Atom1", items.Last().ItemName);
             }
             finally
             {
