@@ -249,5 +249,19 @@ namespace DALMELIO.Algorithm.Tests
             Assert.True(double.IsNaN((double)atom.OutputItems.GetValueByName("Intersection1X")));
             Assert.Null(atom.OutputItems.GetValueByName("Intersection2"));
         }
+
+        [Fact]
+        public void Histogram_ClearsTheStatisticsOfAnEarlierRun_WhenTheImageIsNotGray()
+        {
+            var atom = NewAtom<AtomHistogram>("Algorithm2D_VPImage.Histogram");
+            SetInput(atom, ((AtomAlgoSettingBase)atom.Setting).InputImage, new VPImage32Color(16, 16));
+            // What an earlier run on a gray image left.
+            atom.OutputItems.SetValueByName(AtomHistogram.SegGrayMaximum, 200);
+            atom.OutputItems.SetValueByName(AtomHistogram.SegGrayMean, 100.0);
+
+            Assert.False(atom.Run(false));
+            Assert.Equal(0, atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMaximum));
+            Assert.True(double.IsNaN((double)atom.OutputItems.GetValueByName(AtomHistogram.SegGrayMean)));
+        }
     }
 }
