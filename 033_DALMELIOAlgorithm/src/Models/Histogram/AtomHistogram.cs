@@ -122,19 +122,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
             {
                 CommonResultItems.SetValueByName(SegInnerTimeUsed, (DateTime.Now - baseTime).TotalMilliseconds);
                 SetErrorInfo(errCode);
-                OutputItems.SetValueByName(SegGrayMinimum, 0);
-                OutputItems.SetValueByName(SegGrayMaximum, 0);
-                OutputItems.SetValueByName(SegGrayMedian, 0);
-                OutputItems.SetValueByName(SegGrayMean, double.NaN);
-                // Older configurations may register the variance item under the name
-                // "GrayVariace", so the value goes to whichever name exists.
-                if (CheckVarianceExists())
-                    OutputItems.SetValueByName(SegGrayVariace, double.NaN);
-                else
-                    OutputItems.SetValueByName("GrayVariace", double.NaN);
-                OutputItems.SetValueByName(SegGraySD, double.NaN);
-                OutputItems.SetValueByName(SegGrayCountList, null);
-                OutputItems.SetValueByName(SegGrayRatioList, null);
+                ResetOutputs();
                 return AtomStatus.RunFail;
             }
             else
@@ -170,6 +158,8 @@ namespace DALMELIO.Algorithm.Models.Histogram
             OutputItems.SetValueByName(SegGrayMaximum, 0);
             OutputItems.SetValueByName(SegGrayMedian, 0);
             OutputItems.SetValueByName(SegGrayMean, double.NaN);
+            // Older configurations may register the variance item under the name
+            // "GrayVariace", so the value goes to whichever name exists.
             if (CheckVarianceExists())
                 OutputItems.SetValueByName(SegGrayVariace, double.NaN);
             else
