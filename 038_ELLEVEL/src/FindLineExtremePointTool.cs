@@ -374,9 +374,9 @@ namespace ELLEVEL
                             double MinimumXGetTransform, MinimumYGetTransform;
                             // Result points come from LineResults in the space of the found line;
                             // they are mapped back into the image's selected space so the marker
-                            // lands on the pixels. The as-cast gives null for a non-linear
-                            // transform, and the next line then throws.
-                            CogTransform2DLinear m_Lin2DSpace = this.InputImage.GetTransform(this.InputImage.SelectedSpaceName, this.LineResults.GetLine().SelectedSpaceName) as CogTransform2DLinear;
+                            // lands on the pixels, through the general transform interface so
+                            // linear and non-linear calibrations both map.
+                            ICogTransform2D m_Lin2DSpace = this.InputImage.GetTransform(this.InputImage.SelectedSpaceName, this.LineResults.GetLine().SelectedSpaceName);
 
                             m_Lin2DSpace.MapPoint(this._Result.MinimumX, this._Result.MinimumY, out MinimumXGetTransform, out MinimumYGetTransform);
 
@@ -400,7 +400,7 @@ namespace ELLEVEL
                             CogPointMarker pmLocMarker = new CogPointMarker();
 
                             double MaximumXGetTransform, MaximumYGetTransform;
-                            CogTransform2DLinear m_Lin2DSpace = this.InputImage.GetTransform(this.InputImage.SelectedSpaceName, this.LineResults.GetLine().SelectedSpaceName) as CogTransform2DLinear;
+                            ICogTransform2D m_Lin2DSpace = this.InputImage.GetTransform(this.InputImage.SelectedSpaceName, this.LineResults.GetLine().SelectedSpaceName);
 
                             m_Lin2DSpace.MapPoint(this._Result.MaximumX, this._Result.MaximumY, out MaximumXGetTransform, out MaximumYGetTransform);
 
