@@ -10,8 +10,8 @@ namespace DALMELIO.PowerLine
         #region 序列化与反序列化
 
         /// <summary>
-        /// Both weights start at 0.5 for a new tool, but a file missing the attributes loads them
-        /// as 0.0.
+        /// Both weights start at 0.5 for a new tool, and a file missing the attributes loads them
+        /// as 0.5 as well.
         /// </summary>
         private Double _distanceWeight = 0.5;
         private Double _contrastWeight = 0.5;
@@ -25,10 +25,10 @@ namespace DALMELIO.PowerLine
 
         protected override void DoDeserialize(XElement element)
         {
-            // Defaults here are 0.0 rather than the 0.5 field initialisers, so an element without
-            // these attributes turns both weights off.
-            _distanceWeight = XmlHelper.GetAttributeValue(element, SegDistWeight, 0.0);
-            _contrastWeight = XmlHelper.GetAttributeValue(element, SegContrastWeight, 0.0);
+            // Defaults here match the 0.5 field initialisers, so an element without
+            // these attributes keeps both weights at 0.5.
+            _distanceWeight = XmlHelper.GetAttributeValue(element, SegDistWeight, 0.5);
+            _contrastWeight = XmlHelper.GetAttributeValue(element, SegContrastWeight, 0.5);
         }
 
         #endregion
