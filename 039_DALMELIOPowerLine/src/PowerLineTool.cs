@@ -117,23 +117,43 @@ namespace DALMELIO.PowerLine
 
             // Each list is copied to a fresh array, and the address of its first element is what
             // the native call receives.
-            long transformDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._transformData.ToArray(), 0);
+            GCHandle transformDataH = GCHandle.Alloc(model._transformData.ToArray(), GCHandleType.Pinned);
+            GCHandle valueDataH = GCHandle.Alloc(model._valueData.ToArray(), GCHandleType.Pinned);
+            GCHandle profileDataH = GCHandle.Alloc(model._profileData.ToArray(), GCHandleType.Pinned);
+            GCHandle derivateDataH = GCHandle.Alloc(model._derivateData.ToArray(), GCHandleType.Pinned);
+            GCHandle distDataH = GCHandle.Alloc(model._distData.ToArray(), GCHandleType.Pinned);
+            GCHandle pointsDataH = GCHandle.Alloc(model._pointsInModelLineData.ToArray(), GCHandleType.Pinned);
+            GCHandle calipFlagDataH = GCHandle.Alloc(model._caliperFlagData.ToArray(), GCHandleType.Pinned);
+            try
+            {
+            long transformDataP = (long)transformDataH.AddrOfPinnedObject();
             int transformDataLength = model._transformData.Count;
-            long valueDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._valueData.ToArray(), 0);
-            long profileDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._profileData.ToArray(), 0);
-            long derivateDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._derivateData.ToArray(), 0);
+            long valueDataP = (long)valueDataH.AddrOfPinnedObject();
+            long profileDataP = (long)profileDataH.AddrOfPinnedObject();
+            long derivateDataP = (long)derivateDataH.AddrOfPinnedObject();
             int derivateDataLength = model._derivateData.Count;
-            long distDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._distData.ToArray(), 0);
+            long distDataP = (long)distDataH.AddrOfPinnedObject();
             int distDataLength = model._distData.Count;
-            long pointsDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._pointsInModelLineData.ToArray(), 0);
+            long pointsDataP = (long)pointsDataH.AddrOfPinnedObject();
             int pointsDataLength = model._pointsInModelLineData.Count;
-            long calipFlagDataP = (long)Marshal.UnsafeAddrOfPinnedArrayElement(model._caliperFlagData.ToArray(), 0);
+            long calipFlagDataP = (long)calipFlagDataH.AddrOfPinnedObject();
             int calipFlagDataLength = model._caliperFlagData.Count;
 
             CheckFunction("SetModel error, errorCode = ", DalreNo_Function_EasyLine_SetModel(_toolHandle, model._roiCenterX, model._roiCenterY, model._roiWidth, model._roiHeight, model._roiAngle, model._caliperHeight, model._numberOfCaliper, model._smoothSize, model._edgeTransation, transformDataP,
                   valueDataP, model._innerValueVecSize, model._middleValueVecSize, model._outerValueVecSize, profileDataP, model._innerProfileVecSize, model._outerProfileVecSize, derivateDataP, derivateDataLength, distDataP, distDataLength,
                   model._modelLineA, model._modelLineB, model._modelLineC, model._modelLineAngle, model._modelLineStartPointX, model._modelLineStartPointY, model._modelLineEndPointX, model._modelLineEndPointY, model._modelLineCenterPointX, model._modelLineCenterPointY,
                   pointsDataP, pointsDataLength, calipFlagDataP, calipFlagDataLength, logFunction));
+            }
+            finally
+            {
+                transformDataH.Free();
+                valueDataH.Free();
+                profileDataH.Free();
+                derivateDataH.Free();
+                distDataH.Free();
+                pointsDataH.Free();
+                calipFlagDataH.Free();
+            }
         }
 
         /// <summary>
