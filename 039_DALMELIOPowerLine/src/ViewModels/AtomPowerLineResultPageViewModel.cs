@@ -115,8 +115,8 @@ namespace DALMELIO.PowerLine.ViewModels
             Result.CenterPoint = r.CenterPoint;
             Result.StartPoint = r.StartPoint;
             Result.EndPoint = r.EndPoint;
-            // Points is not raised, so bindings to Points keep showing the earlier list until
-            // refreshed elsewhere.
+            // Points is raised so bindings to Points show the new list.
+            RaisePropertyChanged("Points");
             RaisePropertyChanged("Line");
             RaisePropertyChanged("LineSegment");
             RaisePropertyChanged("MidPoint");
