@@ -36,6 +36,8 @@ namespace DALMELIO.Phoskey
 		//单次回调等待信号需要初始化ManualResetEvent（保证触发后通过WaitOne等待数据返回）
 		protected ManualResetEvent _snapImageWaitEvent = new ManualResetEvent(false);
 
+		private volatile bool _batchFailed;
+
 
 		public bool IsConnected { get; set; }
 
@@ -201,6 +203,7 @@ namespace DALMELIO.Phoskey
 			}
 
 			//单次回调重置信号量
+			_batchFailed = false;
 			_snapImageWaitEvent.Reset();
 
 
@@ -226,7 +229,7 @@ namespace DALMELIO.Phoskey
 			}
 
 			//数据处理完毕信号等待Deal函数消除信号
-			if (!_snapImageWaitEvent.WaitOne(timeout))
+			if (!_snapImageWaitEvent.WaitOne(timeout) || _batchFailed)
 			{
 				ret = phoskey_ss.GLX8_2_StopMeasure(_deviceId);//设备关闭
 				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，批处理超时.Ret={2}", _info.IP, _deviceId, ret));
@@ -272,6 +275,7 @@ namespace DALMELIO.Phoskey
 			//轮廓数据收信息验证
 			if (returnInfo.returnStatus != 0)
 			{
+				_batchFailed = true;
 				this._snapImageWaitEvent.Set();
 				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，回调异常失败.Ret={2}", _info.IP, _deviceId, returnInfo));
 				return;
@@ -288,9 +292,9 @@ namespace DALMELIO.Phoskey
 
 			#region 获取高度与亮度数据
 			//获取轮廓数据指针
-			IntPtr[] ret = new IntPtr[2];
-			IntPtr[] intensityRet = new IntPtr[2];
-			// Only two head slots are allocated, so HeadNumber above 2 overflows. With two heads
+			IntPtr[] ret = new IntPtr[headNum];
+			IntPtr[] intensityRet = new IntPtr[headNum];
+			// One slot is allocated per head. With two heads
 			// each head overwrites the same buffers, and the last head wins.
 			for (int num = 0; num < returnInfo.HeadNumber; num++)
 			{
@@ -309,6 +313,7 @@ namespace DALMELIO.Phoskey
 				}
 				else
 				{
+					_batchFailed = true;
 					_snapImageWaitEvent.Set();
 					RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，高度数据获取失败.{2}", _info.IP, _deviceId, num));
 					return;
@@ -335,6 +340,7 @@ namespace DALMELIO.Phoskey
 					}
 					else
 					{
+						_batchFailed = true;
 						_snapImageWaitEvent.Set();
 						RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，亮度数据获取失败.{2}", _info.IP, _deviceId, num));
 						return;
