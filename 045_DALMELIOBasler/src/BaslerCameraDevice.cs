@@ -1510,9 +1510,9 @@ namespace DALMELIO.Basler
 			{
 				DALMELIO.Models.Base.Specific.Log.RunningLog.WriteDebug(DALMELIO.Core.Enums.VPModule.ALG, "Basler", "Retrieve image.");
 			}
-			// With ThrowException, a timeout raises an exception out of this method rather than
-			// returning an error image.
-			var grabResult = _device.StreamGrabber.RetrieveResult(timeout, global::Basler.Pylon.TimeoutHandling.ThrowException);
+			// With Return, a timeout gives a null result, which is reported below as an error
+			// image.
+			var grabResult = _device.StreamGrabber.RetrieveResult(timeout, global::Basler.Pylon.TimeoutHandling.Return);
 			if (grabResult == null)
 			{
 				return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl("Grab Image Timeout");

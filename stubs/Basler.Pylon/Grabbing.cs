@@ -9,7 +9,7 @@ namespace Basler.Pylon
 
     public enum GrabLoop { ProvidedByStreamGrabber, ProvidedByUser }
 
-    public enum TimeoutHandling { ThrowException }
+    public enum TimeoutHandling { ThrowException, Return }
 
     public enum PixelType
     {
