@@ -35,9 +35,10 @@ internal class CommandSourceModeToIsCheckedConvertor : IValueConverter
 
         if ((bool)value)
         {
-            // Write-back uses the short parameter "tcp", while reading compares the full enum
-            // name; any other parameter writes XYUPH.
-            if (parameter.ToString().ToLower() == "tcp")
+            // Write-back accepts the full enum name "tcpclient" (or the short "tcp"), matching
+            // reading; any other parameter writes XYUPH.
+            if (parameter.ToString().ToLower() == "tcp"
+                || parameter.ToString().ToLower() == nameof(CommandSourceMode.TcpClient).ToLower())
             {
                 return CommandSourceMode.TcpClient;
             }
