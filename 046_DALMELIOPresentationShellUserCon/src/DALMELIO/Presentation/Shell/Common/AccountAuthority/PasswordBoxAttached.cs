@@ -25,14 +25,14 @@ namespace DALMELIO.Presentation.Shell.Common.AccountAuthority
 
         /// <summary>
         /// Setting the password puts the caret at the start, so the non-public Select method is
-        /// called by reflection to move it to the end. A null new value throws on ToString.
+        /// called by reflection to move it to the end. A null new value clears the box.
         /// </summary>
         private static void PasswordPropertyChangedCallback(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             PasswordBox passwordBox = d as PasswordBox;
             if (passwordBox != null)
             {
-                passwordBox.Password = e.NewValue.ToString();
+                passwordBox.Password = e.NewValue == null ? "" : e.NewValue.ToString();
                 passwordBox.GetType()
                     .GetMethod("Select", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
                     .Invoke(passwordBox, new object[] { passwordBox.Password.Length, 0 });
