@@ -41,7 +41,7 @@ namespace DALMELIO.Presentation.Shell.Windows
             : base(null, false)
         {
             InitializeComponent();
-            // The window can be dragged by pressing the left button anywhere in it.
+            // The window can be dragged by pressing the left button anywhere in it but on a button.
             PreviewMouseLeftButtonDown += WizardWindow_PreviewMouseLeftButtonDown;
             _timer = new DispatcherTimer
             {
@@ -69,8 +69,21 @@ namespace DALMELIO.Presentation.Shell.Windows
 
         private void WizardWindow_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (e.ButtonState == MouseButtonState.Pressed)
+            if (e.ButtonState == MouseButtonState.Pressed && !IsInsideButton(e.OriginalSource as DependencyObject))
                 DragMove();
+        }
+
+        private static bool IsInsideButton(DependencyObject element)
+        {
+            while (element != null)
+            {
+                if (element is System.Windows.Controls.Primitives.ButtonBase)
+                    return true;
+                element = element is System.Windows.Media.Visual || element is System.Windows.Media.Media3D.Visual3D
+                    ? System.Windows.Media.VisualTreeHelper.GetParent(element)
+                    : LogicalTreeHelper.GetParent(element);
+            }
+            return false;
         }
 
         /// <summary>
