@@ -132,6 +132,10 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC
                                 {
                                     return new ValidationResult(false, $"({v}) InputValueShoulbBetween [{start},{end}]");
                                 }
+                                if (start != double.MinValue && datatype != PLCDataTypeEnum.Float && Math.Floor(bl) != bl)
+                                {
+                                    return new ValidationResult(false, $"InputError");
+                                }
                             }
                             else
                             {
