@@ -65,10 +65,9 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
                         break;
                 }
              }
-            // An unchecked button or unknown parameter still returns AllSignal rather than
-            // Binding.DoNothing, so the bound SignalType can be set to AllSignal when another
-            // button is chosen.
-            return SignalTypeEnum.AllSignal;
+            // An unchecked button or unknown parameter returns Binding.DoNothing, so the bound
+            // SignalType is left as the newly chosen button set it.
+            return Binding.DoNothing;
         }
     }
 }
