@@ -20,8 +20,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer
             _realTimeInteropService = Core.ServiceManager.Instance.GetService<IRealTimeInteropService>();
         }
         /// <summary>
-        /// With Ctrl held, the scale changes and then the normal scroll below still runs with the
-        /// same delta.
+        /// With Ctrl held, the scale changes and the normal scroll below is skipped.
         /// </summary>
         private void ScrollViewer_PreviewMouseWheel(object sender, MouseWheelEventArgs e)
         {
@@ -61,7 +60,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer
                 }
 
                 //滚轮与shift一起使用控制横向滚动
-                if (Keyboard.Modifiers == ModifierKeys.Shift)
+                else if (Keyboard.Modifiers == ModifierKeys.Shift)
                 {
                     scrollViewer.ScrollToHorizontalOffset(scrollViewer.HorizontalOffset + e.Delta);
                 }
