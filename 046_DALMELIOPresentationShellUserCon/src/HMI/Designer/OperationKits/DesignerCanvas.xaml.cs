@@ -108,7 +108,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Designer.OperationKits
                         // below.
                         while (tempToolThumbnail != null)
                         {
-                            if (tempToolThumbnail.DataContext == toolThumbnail)
+                            if (tempToolThumbnail == toolThumbnail)
                             {
                                 break;
                             }
