@@ -152,9 +152,9 @@ namespace DALMELIO.Presentation.Shell.UserControls.HMI.Tables.CommonReport
                     {
                         if (item is FAIDataVieModel)
                         {
-                            // Runs on every refresh; because PinRow toggles, an already pinned row
-                            // in the list is unpinned again.
-                            if (setting.PinnedNames.Contains((item as FAIDataVieModel).Name))
+                            // Runs on every refresh; because PinRow toggles, only rows not yet
+                            // pinned are passed to it.
+                            if (setting.PinnedNames.Contains((item as FAIDataVieModel).Name) && !(item as FAIDataVieModel).IsPinned)
                                 RadGridViewHelper.PinRow(this.mView, item);
                         }
                     }
