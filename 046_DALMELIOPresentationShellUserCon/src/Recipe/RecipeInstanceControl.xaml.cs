@@ -58,10 +58,24 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
         /// </summary>
         private void DataGrid_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (e.OriginalSource is DALMELIO.Presentation.Controls.CustomControls.IconButton)
+            if (IsInsideIconButton(e.OriginalSource))
                 return;
 
             (sender as DataGrid)?.BeginEdit();
+        }
+
+        private static bool IsInsideIconButton(object source)
+        {
+            var current = source as DependencyObject;
+            while (current != null)
+            {
+                if (current is DALMELIO.Presentation.Controls.CustomControls.IconButton)
+                    return true;
+                current = current is System.Windows.Media.Visual
+                    ? System.Windows.Media.VisualTreeHelper.GetParent(current)
+                    : LogicalTreeHelper.GetParent(current);
+            }
+            return false;
         }
 
         /// <summary>
