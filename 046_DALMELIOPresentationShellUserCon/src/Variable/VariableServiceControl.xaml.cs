@@ -222,7 +222,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Variable
                     string s = string.Empty;
                     foreach (var v in array)
                     {
-                        s += v.ToString() + ",";
+                        s += v?.ToString() + ",";
                     }
 
                     // This drops the trailing comma; an empty array gives an empty string.
