@@ -138,8 +138,8 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
 		public ICommand RefreshCommand { get; set; }
 
 		/// <summary>
-		/// Rewrites every existing point with the current time window. This assumes each PointsList
-		/// entry already holds at least as many points as GetDateTimes returns.
+		/// Rewrites every point with the current time window. A PointsList entry that holds fewer
+		/// points than GetDateTimes returns is extended to that count.
 		/// </summary>
 		public virtual void UpdateChartXAxis()
 		{
@@ -151,6 +151,10 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
                 var t = times[i];
                 for (int j = 0; j < ChartSeries.Count; j++)
                 {
+                    if (PointsList[j].Count <= i)
+                    {
+                        PointsList[j].Add(new DBChartPointViewModel() { Name = ChartSeries[j].Name, Color = ChartSeries[j].Color });
+                    }
                     PointsList[j][i].FloorTime = t;
                     PointsList[j][i].FloorTimeFormat = t.ToString(format);
                     PointsList[j][i].Value = GetSeriesPointValue(t, ChartSeries[j]);
