@@ -48,6 +48,7 @@ namespace DALMELIO.TelerikExt.ViewModels.HMI
             RemoveCommand = new Command("Remove", OnRemove);
             MoveUpCommand = new Command("MoveUp", OnMoveUp);
             MoveDownCommand = new Command("MoveDown", OnMoveDown);
+            MaximizeCommand = new Command("Maximize", OnMaximize);
         }
 
         public ObservableCollection<InputItemViewModel> DisplayItems
