@@ -20,9 +20,8 @@ namespace DALMELIO.TelerikExt.ViewModels.ObjectViewer
             IRealTimeInteropService realTimeInteropService = ServiceManager.Instance.GetService<IRealTimeInteropService>();
             if (realTimeInteropService.ObjectViewerTarget == null)
                 return;
-            // The constructor loads nodes but leaves _target null, so Referesh does nothing until
-            // Target is set.
-            LoadTarget(realTimeInteropService.ObjectViewerTarget);
+            // The constructor sets Target, which loads nodes, so Referesh rebuilds them later.
+            Target = realTimeInteropService.ObjectViewerTarget;
         }
 
         private List<ObjectNode> _nodes;
