@@ -795,6 +795,7 @@ namespace ELLEVEL
             int pixelImageHeight = pixelImageMem.Height;
             var pixels = new Int16[pixelImageStride * pixelImageHeight];
             Marshal.Copy(pixelImageScan0, pixels, 0, pixels.Length);
+            pixelImageMem.Dispose();
 
             CogImage8Grey maskImage = image.GetMaskData();
             Cognex.VisionPro.ICogImage8PixelMemory maskImageMem = maskImage.Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, maskImage.Width, maskImage.Height);
@@ -804,6 +805,7 @@ namespace ELLEVEL
             int maskImageHeight = maskImageMem.Height;
             var mask = new Byte[maskImageStride * maskImageHeight];
             Marshal.Copy(maskImageScan0, mask, 0, mask.Length);
+            maskImageMem.Dispose();
 
             CogImage16Grey basePixelImage = baseImage.GetPixelData();
             Cognex.VisionPro.ICogImage16PixelMemory basePixelImageMem = basePixelImage.Get16GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, basePixelImage.Width, basePixelImage.Height);
@@ -813,6 +815,7 @@ namespace ELLEVEL
             int basePixelImageHeight = basePixelImageMem.Height;
             var basePixels = new Int16[basePixelImageStride * basePixelImageHeight];
             Marshal.Copy(basePixelImageScan0, basePixels, 0, basePixels.Length);
+            basePixelImageMem.Dispose();
 
             CogImage8Grey baseMaskImage = baseImage.GetMaskData();
             Cognex.VisionPro.ICogImage8PixelMemory baseMaskImageMem = baseMaskImage.Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, baseMaskImage.Width, baseMaskImage.Height);
@@ -822,6 +825,7 @@ namespace ELLEVEL
             int baseMaskImageHeight = baseMaskImageMem.Height;
             var baseMask = new Byte[baseMaskImageStride * baseMaskImageHeight];
             Marshal.Copy(baseMaskImageScan0, baseMask, 0, baseMask.Length);
+            baseMaskImageMem.Dispose();
 
             double x0 = 0, y0 = 0, x1 = 0, y1 = 0;
             image.GetTransform("#", "Root3D");
@@ -1134,13 +1138,13 @@ namespace ELLEVEL
                                 tmpPixelsY[tmpI + j] = yIdxDst1;
                                 tmpPixelsFlag[tmpI + j] = 255;
 
-                                // minHeight and maxHeight bound the warped heights. Because of the
-                                // else-if, a single point can update only one of them.
+                                // minHeight and maxHeight bound the warped heights. A single point
+                                // can update both of them.
                                 if (tempPoint1[2, 0] < minHeight)
                                 {
                                     minHeight = tempPoint1[2, 0];
                                 }
-                                else if (tempPoint1[2, 0] > maxHeight)
+                                if (tempPoint1[2, 0] > maxHeight)
                                 {
                                     maxHeight = tempPoint1[2, 0];
                                 }
@@ -1160,7 +1164,7 @@ namespace ELLEVEL
                 {
                     // The new Z range is the union of the base image's representable range and the
                     // observed warped heights. The 65536 levels are spread across it. For example,
-                    // with bottom −5 and top 60.536 the step is 0.001.
+                    // with bottom −5 and top 60.535 the step is 0.001.
                     double bottom2 = (0) * baseResolZ + baseOriginZ;
                     double top2 = (65535) * baseResolZ + baseOriginZ;
                     if (bottom2 > top2)
@@ -1176,7 +1180,7 @@ namespace ELLEVEL
                     // CenterZ becomes the new Z origin. The base pixels below are re-encoded
                     // against it so that both sources share one scale.
                     CenterZ = bottom2;
-                    mycalibedResX = (top2 - bottom2) / 65536;
+                    mycalibedResX = (top2 - bottom2) / 65535;
                 }
                 for (int i = 0; i < image.Height; i++)
                 {
@@ -1240,6 +1244,8 @@ namespace ELLEVEL
 
                 Marshal.Copy(cogimgPixels, 0, cogimgScan0, cogimgPixels.Length);
                 Marshal.Copy(cogmaskPixels, 0, cogmaskScan0, cogmaskPixels.Length);
+                cogimgMem.Dispose();
+                cogmaskMem.Dispose();
                 // The output height transform copies the base scales, replaces the Z step and
                 // origin with the possibly rescaled values, and is inverted to go from world to
                 // pixel, the direction the CogImage16Range constructor is given here.
