@@ -488,8 +488,7 @@ namespace ELLEVEL
                 throw (new CogOperatorNoInputImageException());
             }
             // Stitching runs only when both transform models are ready. Otherwise the output image
-            // is cleared and the message is set, but Result.Message is not, so the returned status
-            // still depends on whatever message the previous result carried.
+            // is cleared, the message is set and the run reports Error.
             if (Operator.TransModel1 && Operator.TransModel2)
             {
                 OnChanged(SfRunning);
@@ -502,6 +501,7 @@ namespace ELLEVEL
                 OnChanged(SfRunning);
                 Result.OutputStitchImage = null;
                 message = "Imagenulll";
+                return CogToolResultConstants.Error;
             }
             // An empty result message is the sole Accept condition; any text at all, including a
             // warning, makes the run report Error.
