@@ -82,6 +82,7 @@ namespace EvveLin
                     // ignored without error.
                     if (NewDisplayDataType == null)
                     {
+                        InDisplayModeAssign = false;
                         return;
                     }
                     // 2D frames only support DisplayGray; other modes are ignored.
@@ -89,6 +90,7 @@ namespace EvveLin
                     {
                         if ((value == DisplayModeType.Display3DModel || value == DisplayModeType.DisplayDepthImage || value == DisplayModeType.DisplayHDRMask || value == DisplayModeType.DisplayValidMask))
                         {
+                            InDisplayModeAssign = false;
                             return;
                         }
                     }
@@ -97,6 +99,7 @@ namespace EvveLin
                     {
                         if (value == DisplayModeType.DisplayHDRMask)
                         {
+                            InDisplayModeAssign = false;
                             return;
                         }
                     }
@@ -1036,7 +1039,7 @@ namespace EvveLin
                         // SelectedIndex is -1 when the list was cleared and left hidden for 0 or 1
                         // channel, and that case is treated as the first position.
                         if (tempAux2DType < 0) tempAux2DType = 0;
-                        if (DataTypeSimpleFlag)
+                        if (DataTypeSimpleFlag && (whiteFlag || RGBFlag))
                         {
                             tempAux2DType++;
                         }
