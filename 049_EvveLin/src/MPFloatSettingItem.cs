@@ -179,6 +179,10 @@ namespace EvveLin
 
         private void Tkb_ValueChanged(object sender, EventArgs e)
         {
+            if (IsReadOnly && !inUpdateValue)
+            {
+                return;
+            }
             if(!inUpdateValue)
             {
                 Tbx.Value = (float)Math.Round( ((Tkb.Value - 1) * ValueIncrement + MinValue),Digits);
