@@ -99,6 +99,13 @@ namespace EvveLin
 
         private void Tkb_ValueChanged(object sender, EventArgs e)
         {
+            if (IsReadOnly && Tkb.Value != Tbx.Value)
+            {
+                Tkb.ValueChanged -= new System.EventHandler(this.Tkb_ValueChanged);
+                Tbx_ValueChanged(null, null);
+                Tkb.ValueChanged += new System.EventHandler(this.Tkb_ValueChanged);
+                return;
+            }
             Tbx.Value = Tkb.Value;
             // TrackBar raises ValueChanged only on an actual change, so setting the current value
             // notifies nobody.
