@@ -421,7 +421,7 @@ namespace EvveLin
             SuppressExpo3EnableCkb.Checked = m_MirroredSettings.ExpertSettings.SuppressExpParamsEnable.SuppressExpParam3Enable == 1;
             // On firmware below 15.39, or above 100 and below 102.24, the third suppression box is
             // forced off whatever the stored setting is.
-            if(Device.CurrentDeviceInfo.FWVersion < 15.39f || (Device.CurrentDeviceInfo.FWVersion>100f && Device.CurrentDeviceInfo.FWVersion < 102.24f))
+            if(Device != null && (Device.CurrentDeviceInfo.FWVersion < 15.39f || (Device.CurrentDeviceInfo.FWVersion>100f && Device.CurrentDeviceInfo.FWVersion < 102.24f)))
             {
                 SuppressExpo3EnableCkb.Checked = false;
             }
@@ -445,7 +445,7 @@ namespace EvveLin
 
             // The auto HDR advanced panels appear only for firmware from 150 up to, but not
             // including, 200.
-            if (Device.CurrentDeviceInfo.FWVersion >= 150f && Device.CurrentDeviceInfo.FWVersion < 200f)
+            if (Device != null && Device.CurrentDeviceInfo.FWVersion >= 150f && Device.CurrentDeviceInfo.FWVersion < 200f)
             {
                 AutoHDRAdvanceSettingsPnl.Visible = true;
                 DiffPrejudgePatternEnablePnl.Visible = true;
@@ -493,8 +493,11 @@ namespace EvveLin
             Pos3YTb.Text = m_MirroredSettings.ExpertSettings.MonitorPositions[3].MonitorPositionY.ToString();
             // Software preprocessing is switched off and cleared on every refresh, so it never
             // carries over into newly loaded settings.
-            Device.SetSoftwarePreprocessEnable(false);
-            Device.SoftwarePreprocessClear();
+            if (Device != null)
+            {
+                Device.SetSoftwarePreprocessEnable(false);
+                Device.SoftwarePreprocessClear();
+            }
             InUpdateUI = false;
 
         }
