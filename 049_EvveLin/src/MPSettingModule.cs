@@ -111,7 +111,7 @@ namespace EvveLin
                 ZMinMPFloat.Value = ZMaxMPFloat.Value;
             }
             // If either bound is NaN, nothing is sent to the device.
-            if (!float.IsNaN(ZMinMPFloat.Value) && !float.IsNaN(ZMaxMPFloat.Value))
+            if (!float.IsNaN(ZMinMPFloat.Value) && !float.IsNaN(ZMaxMPFloat.Value) && IsDeviceUpdateNeeded())
             {
                 // The device may refuse the mix of anti-noise level and height range. If it does,
                 // the controls are reloaded from what the device reports, so the panel does not
