@@ -52,7 +52,7 @@ namespace EvveLin
                 }
                 else
                 {
-                    Ret += Suffix + GetDisplayName(Prop) + " = " + Prop.GetValue(Target, null).ToString() + "\n";
+                    Ret += Suffix + GetDisplayName(Prop) + " = " + Prop.GetValue(Target, null) + "\n";
                 }
             }
             return Ret;
@@ -262,6 +262,10 @@ namespace EvveLin
                                     {
                                         ArrayTarget.SetValue(UIUtils.GetPrimitiveObject(ItemType, ItemValue), i);
                                     }
+                                    else if (ItemType == typeof(string))
+                                    {
+                                        ArrayTarget.SetValue(ItemValue, i);
+                                    }
                                     else
                                     {
                                         ArrayTarget.SetValue(GetObjectFromXmlElement(ItemsList[i] as XmlElement), i);
@@ -335,7 +339,7 @@ namespace EvveLin
             {
                 if (Field.IsPrivate || Field.IsStatic)
                 {
-                    break;
+                    continue;
                 }
                 UIUtils.GeneralType FDGType = UIUtils.GetGeneralType(Field.FieldType);
                 XmlElement CurElement = Doc.CreateElement(Field.Name);
@@ -380,7 +384,10 @@ namespace EvveLin
                 }
                 else
                 {
-                    UIUtils.AppendFieldXml(Field.GetValue(Target), CurElement, Doc);
+                    if (Field.GetValue(Target) != null)
+                    {
+                        UIUtils.AppendFieldXml(Field.GetValue(Target), CurElement, Doc);
+                    }
                 }
                 ParentElement.AppendChild(CurElement);
             }
