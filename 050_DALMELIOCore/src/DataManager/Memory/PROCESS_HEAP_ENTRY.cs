@@ -7,7 +7,7 @@ namespace DALMELIO.Core.DataManager.Memory
     /// Values must stay equal to the Win32 heap entry flags, so they are not to be renumbered.
     /// </summary>
     [Flags]
-    public enum HeapFlags
+    public enum HeapFlags : ushort
     {
         PROCESS_HEAP_REGION = 0x0001,
         PROCESS_HEAP_UNCOMMITTED_RANGE = 0x0002,
