@@ -73,8 +73,8 @@ namespace DALMELIO.Core.DataTypes
 
             // Surrounding spaces are accepted, so "1, 2" parses; an empty part throws
             // FormatException.
-            return new DPoint(Convert.ToDouble(parts[0]),
-                Convert.ToDouble(parts[1]));
+            return new DPoint(Convert.ToDouble(parts[0], System.Globalization.CultureInfo.InvariantCulture),
+                Convert.ToDouble(parts[1], System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public static bool TryParse(string source, out DPoint point)
@@ -129,9 +129,9 @@ namespace DALMELIO.Core.DataTypes
 
         public override string ToString()
         {
-            // Formats with the current culture, as Parse reads it; where the decimal separator is
-            // a comma the text has more than one comma and Parse rejects it.
-            return string.Format("{0},{1}", _x, _y);
+            // Formats with the invariant culture, as Parse reads it, so the only comma is the one
+            // between the coordinates.
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1}", _x, _y);
         }
         #endregion Structure exposed properties
 
