@@ -74,9 +74,8 @@ namespace DALMELIO.Core.Geometry
         protected override void DoDeserialize(XElement xml)
         {
             base.DoDeserialize(xml);
-            // A missing Count attribute gives 0, not the default of 3, and a FitToRect after that
-            // divides by zero.
-            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 0);
+            // A missing Count attribute gives the default of 3.
+            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 3);
             RectWidth = XmlHelper.GetAttributeValue<Double>(xml, SegRectWidth, 0);
             RectHeight = XmlHelper.GetAttributeValue<Double>(xml, SegRectHeight, 0);
             IsInsideOut = XmlHelper.GetAttributeValue<bool>(xml, SegIsInsideOut, true);
