@@ -73,15 +73,14 @@ namespace DALMELIO.Core.Geometry
         }
 
         /// <summary>
-        /// A missing Count attribute gives 0, not the default of 3; FitToRect then divides by that
-        /// zero.
+        /// A missing Count attribute gives the default of 3.
         /// </summary>
         protected override void DoDeserialize(XElement xml)
         {
             base.DoDeserialize(xml);
             // Each attribute falls back to its default when absent, so files written before a
             // field existed still load.
-            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 0);
+            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 3);
             RectWidth = XmlHelper.GetAttributeValue<Double>(xml, SegRectWidth, 0);
             RectHeight = XmlHelper.GetAttributeValue<Double>(xml, SegRectHeight, 0);
             IsInsideOut = XmlHelper.GetAttributeValue<bool>(xml, SegIsInsideOut, true);
