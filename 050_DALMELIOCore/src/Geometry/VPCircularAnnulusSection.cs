@@ -43,8 +43,8 @@ namespace DALMELIO.Core.Geometry
 
         protected override void DoSerialize(ref XElement xml)
         {
-            // Only RadialScale is written; the base center, radius and angles are not serialized
-            // here.
+            // The base center, radius and angles are written first, then RadialScale.
+            base.DoSerialize(ref xml);
             xml.SetAttributeValue(SegRadialScale, RadialScale);
         }
 
@@ -52,6 +52,7 @@ namespace DALMELIO.Core.Geometry
         {
             // A missing attribute gives the default of 0.5, the same value the parameterless
             // constructor uses.
+            base.DoDeserialize(xml);
             RadialScale = XmlHelper.GetAttributeValue<double>(xml, SegRadialScale, 0.5);
         }
 
