@@ -51,17 +51,18 @@ namespace DALMELIO.Core.Geometry
         #region - Protected Methods -
 
         /// <summary>
-        /// Only the angles are written here; the center and radius are not written by this
-        /// override.
+        /// The center and radius are written by the base class; the angles are written here.
         /// </summary>
         protected override void DoSerialize(ref XElement xml)
         {
+            base.DoSerialize(ref xml);
             xml.SetAttributeValue(SegStartAngle, this.StartAngle);
             xml.SetAttributeValue(SegAngleSpan, this.AngleSpan);
         }
 
         protected override void DoDeserialize(XElement xml)
         {
+            base.DoDeserialize(xml);
             this.StartAngle = XmlHelper.GetAttributeValue<Double>(xml, SegStartAngle, 0);
             this.AngleSpan = XmlHelper.GetAttributeValue<Double>(xml, SegAngleSpan, 0);
         }
