@@ -105,16 +105,16 @@ namespace DALMELIO.Core.Geometry
 			this.CenterX = x0;
 			this.CenterY = y0;
 			this.MajorAxis = transformFormPixel.Transform(new VPVector(rx, 0)).GetLength();
-			// The minor axis uses an x-direction vector too, so both axes get the scale that the
-			// transform applies along x.
-			this.MinorAxis = transformFormPixel.Transform(new VPVector(ry, 0)).GetLength();
+			// The minor axis uses a y-direction vector, so it gets the scale that the
+			// transform applies along y.
+			this.MinorAxis = transformFormPixel.Transform(new VPVector(0, ry)).GetLength();
 			this.Rotation = transformFormPixel.Transform(new VPVector(1, 0)).Rotation;
 		}
 
 		/// <summary>
-		/// Only the four axis end points are rotated and enclosed. For a rotated ellipse this can
-		/// be smaller than the true bounds: with axes 4 and 2 at 45 degrees the corners reach about
-		/// 1.41 from the centre, while the curve reaches about 1.58.
+		/// The box encloses the whole rotated curve, not only the axis end points: with axes 4 and 2
+		/// at 45 degrees the end points reach about 1.41 from the centre, while the box reaches
+		/// about 1.58.
 		/// </summary>
 		public override VPRect GetBoundingBox()
 		{
@@ -136,10 +136,14 @@ namespace DALMELIO.Core.Geometry
 				yArray[i] = CenterY + (x - CenterX) * Math.Sin(rotationRadians) + (y - CenterY) * Math.Cos(rotationRadians);
 			}
 
-			double minX = Math.Min(Math.Min(xArray[0], xArray[1]), Math.Min(xArray[2], xArray[3]));
-			double maxX = Math.Max(Math.Max(xArray[0], xArray[1]), Math.Max(xArray[2], xArray[3]));
-			double minY = Math.Min(Math.Min(yArray[0], yArray[1]), Math.Min(yArray[2], yArray[3]));
-			double maxY = Math.Max(Math.Max(yArray[0], yArray[1]), Math.Max(yArray[2], yArray[3]));
+			double cos = Math.Cos(rotationRadians);
+			double sin = Math.Sin(rotationRadians);
+			double halfWidth = Math.Sqrt(Math.Pow(halfMajorAxis * cos, 2) + Math.Pow(halfMinorAxis * sin, 2));
+			double halfHeight = Math.Sqrt(Math.Pow(halfMajorAxis * sin, 2) + Math.Pow(halfMinorAxis * cos, 2));
+			double minX = CenterX - halfWidth;
+			double maxX = CenterX + halfWidth;
+			double minY = CenterY - halfHeight;
+			double maxY = CenterY + halfHeight;
 
 			return new VPRect(minX, minY, maxX - minX, maxY - minY);
 		}
