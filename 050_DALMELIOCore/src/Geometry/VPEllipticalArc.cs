@@ -119,11 +119,15 @@ namespace DALMELIO.Core.Geometry
 			double minY = Math.Min(y2, y3);
 			double maxY = Math.Max(y2, y3);
 
-			// Only the extreme points at 0 and 90 degrees are added, and always, whether or not
-			// they lie on the arc. The 180 and 270 degree extremes are never added.
-			double[] cardinalAngles = { 0, 90 };
+			// The extreme points at 0, 90, 180 and 270 degrees are added only when they lie on the arc.
+			double arcStart = Math.Min(this.StartAngle, this.StartAngle + this.AngleSpan);
+			double arcSpan = Math.Abs(this.AngleSpan);
+			double[] cardinalAngles = { 0, 90, 180, 270 };
 			foreach (var cardinalAngle in cardinalAngles)
 			{
+				double offset = ((cardinalAngle - arcStart) % 360 + 360) % 360;
+				if (arcSpan < 360 && offset > arcSpan)
+					continue;
 				double cardinalRadians = cardinalAngle * Math.PI / 180.0;
 				double cardinalX = CenterX + halfMajorAxis * Math.Cos(cardinalRadians);
 				double cardinalY = CenterY + halfMinorAxis * Math.Sin(cardinalRadians);
