@@ -92,8 +92,8 @@ namespace DALMELIO.Core.Geometry
             VPRectAffine rect = this.Clone() as VPRectAffine;
             rect.CenterX = x;
             rect.CenterY = y;
-            rect.Width = transform.Transform(new VPVector(Width, 0)).GetLength();
-            rect.Height = transform.Transform(new VPVector(0, Height)).GetLength();
+            rect.Width = transform.Transform(new VPVector(Rotation)).GetLength() * Math.Abs(Width);
+            rect.Height = transform.Transform(new VPVector(Rotation + Skew + 90)).GetLength() * Math.Abs(Height);
             // The rotation is the angle of the transformed direction vector for the old rotation.
             rect.Rotation = transform.Transform(new VPVector(Rotation)).Rotation;
             // The height side is the direction Rotation plus Skew plus 90. Mapping it and then
