@@ -174,9 +174,9 @@ namespace DALMELIO.Core.Image
             }
             else
             {
-                // This asks SpaceTree for a route to "Pixel" and then also appends the inverse of
+                // This asks SpaceTree for a route to "Root" and then appends the inverse of
                 // pixel-to-root.
-                var trans = SpaceTree.GetTransform(CurrentSpaceName, "Pixel");
+                var trans = SpaceTree.GetTransform(CurrentSpaceName, "Root");
                 var inverso = PixelToRootSpace.Transform.Clone();
                 inverso.Invert();
                 trans.Append(inverso);
@@ -195,8 +195,11 @@ namespace DALMELIO.Core.Image
                 parentFullPath = CurrentSpaceName;
             }
             SpaceTree.AppendSpace(parentFullPath, atomID, name, transform);
-            // The new space always becomes current, whatever setAsCurrentSpace is.
-            CurrentSpaceName = parentFullPath + "/" + name;
+            // The new space becomes current only when setAsCurrentSpace is true.
+            if (setAsCurrentSpace)
+            {
+                CurrentSpaceName = parentFullPath + "/" + name;
+            }
         }
 
         public void SetSpaceTree(VPSpaceTree spaceTree)
@@ -440,9 +443,9 @@ namespace DALMELIO.Core.Image
                 newTransform.Translate(regX, regY);
                 copiedImage.PixelToRootSpace.SetTransform(newTransform);
 
-                // The tree is assigned directly, so the copy's listener stays on the tree made in
-                // its constructor and is never registered on the shared one.
-                copiedImage.SpaceTree = this.SpaceTree;
+                // The tree is set through SetSpaceTree, so the copy's listener moves to the
+                // shared tree.
+                copiedImage.SetSpaceTree(this.SpaceTree);
                 copiedImage.CurrentSpaceName = CurrentSpaceName;
             }
             else if (spaceTreeCloneMode == VPImageSpaceTreeCloneMode.Clone)
