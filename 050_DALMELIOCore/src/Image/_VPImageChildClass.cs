@@ -254,8 +254,11 @@ namespace DALMELIO.Core.Image
                 parentFullPath = CurrentSpaceName3D;
             }
             SpaceTree3D.AppendSpace(parentFullPath, atomID, name, transform);
-            // The new space always becomes current 3D space, whatever setAsCurrentSpace is.
-            CurrentSpaceName3D = parentFullPath + "/" + name;
+            // The new space becomes current 3D space when setAsCurrentSpace is true.
+            if (setAsCurrentSpace)
+            {
+                CurrentSpaceName3D = parentFullPath + "/" + name;
+            }
         }
 
         public void SetSpaceTree3D(VPSpaceTree3D spaceTree)
@@ -440,9 +443,9 @@ namespace DALMELIO.Core.Image
             unsafe
             {
                 var ptr = (byte*)DataPtr;
-                // Reads the bytes at offsets 1..3 as b, g, r, but SetPixel writes b, g, r, a at
-                // offsets 0..3.
-                return (ptr[Stride * y + x * 4 + 1], ptr[Stride * y + x * 4 + 2], ptr[Stride * y + x * 4 + 3]);
+                // Reads the bytes at offsets 0..2 as b, g, r, matching SetPixel, which writes
+                // b, g, r, a at offsets 0..3.
+                return (ptr[Stride * y + x * 4], ptr[Stride * y + x * 4 + 1], ptr[Stride * y + x * 4 + 2]);
             }
 
 
