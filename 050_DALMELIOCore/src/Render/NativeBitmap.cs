@@ -30,8 +30,8 @@ namespace DALMELIO.Core.Render
             _format = format;
             _bitsPerPel = BitsPerPixelFromFormat(format);
             _stride = StrideFromPixelFormat(format, width);
-            // Computed in int before widening, so very large images overflow here.
-            _length = _stride * height;
+            // Computed in long so that very large images do not overflow.
+            _length = (long)_stride * height;
 
             if (allocateData)
             {
