@@ -138,6 +138,10 @@ namespace DALMELIO.Core.Serialization
             // The temp name drops the extension, so "a.xml" and "a.cfg" in one folder share
             // "a.bak".
             string tempPath = Path.Combine(Path.GetDirectoryName(path), Path.GetFileNameWithoutExtension(path) + ".bak");
+            if (string.Equals(Path.GetExtension(path), ".bak", StringComparison.OrdinalIgnoreCase))
+            {
+                tempPath = path + ".bak";
+            }
             try
             {
                 // Round-tripping through XmlDocument serializes with its own writer into the
