@@ -227,18 +227,31 @@ namespace DALMELIO.Core.SpaceTree
         }
 
         /// <summary>
-        /// Only weak references are kept, so the tree does not keep listeners alive. Collected
-        /// entries are pruned in RaiseChanged.
+        /// Each delegate lives as long as its target, so the tree does not keep listeners alive.
+        /// Collected entries are pruned in RaiseChanged.
         /// </summary>
         List<WeakReference<SpaceTreeChangedDelegate>> _weakListeners = new List<WeakReference<SpaceTreeChangedDelegate>>();
+        System.Runtime.CompilerServices.ConditionalWeakTable<object, List<SpaceTreeChangedDelegate>> _listenerOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<object, List<SpaceTreeChangedDelegate>>();
+        List<SpaceTreeChangedDelegate> _staticListeners = new List<SpaceTreeChangedDelegate>();
         public void AddListener(SpaceTreeChangedDelegate listener)
         {
             _weakListeners.Add(new WeakReference<SpaceTreeChangedDelegate>(listener));
+            if (listener != null)
+            {
+                if (listener.Target == null) { _staticListeners.Add(listener); }
+                else { _listenerOwners.GetOrCreateValue(listener.Target).Add(listener); }
+            }
         }
         public void RemoveListener(SpaceTreeChangedDelegate listener)
         {
             try
             {
+                if (listener != null)
+                {
+                    List<SpaceTreeChangedDelegate> owned;
+                    if (listener.Target == null) { _staticListeners.Remove(listener); }
+                    else if (_listenerOwners.TryGetValue(listener.Target, out owned)) { owned.Remove(listener); }
+                }
                 if (_weakListeners != null)
                 {
                     // Delegate == compares target and method, so an equal delegate removes the
