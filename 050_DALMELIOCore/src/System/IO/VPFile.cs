@@ -111,20 +111,21 @@ namespace System.IO
 			try
 			{
 				newline = newline ?? Environment.NewLine;
-				// Negative counts become zero, which skips the backward scan.
+				// Negative counts become zero, which yields an empty string.
 				lastLineCount = Math.Max(0, lastLineCount);
+				if (lastLineCount == 0)
+					return result;
 				encoding = encoding ?? Encoding.UTF8;
 				var byteLength = encoding.GetByteCount("\n");
 				var newLinebytes = encoding.GetBytes(newline);
 
 				using (var stream = OpenRead(path))
 				{
-					// Counts positions in units of one encoded "\n", e.g. 2 bytes per step in
-					// UTF-16.
-					var maxLine = stream.Length / byteLength;
+					// Upper bound of the backward scan, in bytes from the end of the file.
+					var maxLine = stream.Length;
 					byte[] buffer;
 					Int64 startPos = byteLength, lineCount = 0;
-					while (startPos < maxLine && lineCount < lastLineCount)
+					while (startPos <= maxLine && lineCount < lastLineCount)
 					{
 						// Walks backward from the end one character width at a time, counting
 						// newline sequences until enough are found.
@@ -134,6 +135,8 @@ namespace System.IO
 							lineCount++;
 						startPos += byteLength;
 					}
+					if (lineCount < lastLineCount)
+						stream.Seek(0, SeekOrigin.Begin);
 					// The text from the final scan position to the end of the file becomes the
 					// result.
 					buffer = new Byte[stream.Length - stream.Position];
