@@ -109,10 +109,13 @@ public class BitmapContainer : IBitmap, IContainer<Bitmap>
         var imageService = ServiceManager.Instance.GetService<IImageService>();
         lock (_control)
         {
-            // Formats not matched below fall back to Gray, unlike GetFormat, which falls back to
-            // RGB24.
-            PixelFormat format = PixelFormat.Gray;
-            if (_control.PixelFormat == System.Drawing.Imaging.PixelFormat.Format24bppRgb)
+            // Formats not matched below fall back to RGB24, as in GetFormat.
+            PixelFormat format = PixelFormat.RGB24;
+            if (_control.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed)
+            {
+                format = PixelFormat.Gray;
+            }
+            else if (_control.PixelFormat == System.Drawing.Imaging.PixelFormat.Format24bppRgb)
             {
                 format = PixelFormat.RGB24;
             }
@@ -131,7 +134,7 @@ public class BitmapContainer : IBitmap, IContainer<Bitmap>
                 ImageLockMode.WriteOnly, copyBitmap.PixelFormat);
 
             var src = _control.LockBits(new Rectangle(0, 0, _control.Width, _control.Height),
-                ImageLockMode.ReadOnly, _control.PixelFormat);
+                ImageLockMode.ReadOnly, copyBitmap.PixelFormat);
             try
             {
                 // Copies stride times height bytes in one block, so the rows line up only when
