@@ -223,7 +223,10 @@ namespace DALMELIO.Windows.Infrastructure.Dispatcher
                 if (mas != null && !mas.IsInModalAction)
                 {
                     Logger.WriteLineError("UnsafeWait must be called in scope of DoModelAction to avoid user input.");
-                    System.Diagnostics.Debugger.Break(); 
+                    if (System.Diagnostics.Debugger.IsAttached)
+                    {
+                        System.Diagnostics.Debugger.Break();
+                    }
                 }
             }
             
