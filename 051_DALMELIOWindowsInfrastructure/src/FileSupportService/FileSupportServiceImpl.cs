@@ -220,7 +220,7 @@ namespace DALMELIO.Windows.Infrastructure.FileSupportService
             string name = Path.GetFileNameWithoutExtension(fileFullPath);
             string path = Path.GetDirectoryName(fileFullPath);
             string ext = newExtension ?? Path.GetExtension(fileFullPath);
-            string newPath = fileFullPath;
+            string newPath = newExtension == null ? fileFullPath : Path.Combine(path, name + ext);
             int num = 1;
 
             // Only files are checked, so a directory with the candidate name does not count as a
