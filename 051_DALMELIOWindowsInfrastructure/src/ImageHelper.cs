@@ -10,13 +10,12 @@ namespace DALMELIO.Windows.Infrastructure;
 public static class ImageHelper
 {
     /// <summary>
-    /// The output file is opened with OpenOrCreate and not truncated, so a longer existing file
-    /// keeps its trailing bytes.
+    /// The output file is opened with Create, so an existing file is truncated before writing.
     /// </summary>
     public static bool ConvertPNGToIcon(string inputPath, string outputPath, int size = 256, bool preserveAspectRatio = true)
     {
-        using (var inputStream = new FileStream(inputPath, FileMode.Open))
-        using (var outputStream = new FileStream(outputPath, FileMode.OpenOrCreate))
+        using (var inputStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read))
+        using (var outputStream = new FileStream(outputPath, FileMode.Create))
         {
            return ConvertPNGToIcon(inputStream, outputStream, size, preserveAspectRatio);
         }
@@ -31,10 +30,18 @@ public static class ImageHelper
             int finalHeight;
             if (preserveAspectRatio)
             {
-                finalWidth = size;
-                // Height is scaled to the width, never below 1. For example, 300×150 at size 256
-                // gives 256×128.
-                finalHeight = Math.Max(1, (int)((double)inputBitmap.Height * size / inputBitmap.Width));
+                // The longer side is set to size and the other is scaled in proportion, never below 1.
+                // For example, 300×150 at size 256 gives 256×128.
+                if (inputBitmap.Width >= inputBitmap.Height)
+                {
+                    finalWidth = size;
+                    finalHeight = Math.Max(1, (int)((double)inputBitmap.Height * size / inputBitmap.Width));
+                }
+                else
+                {
+                    finalHeight = size;
+                    finalWidth = Math.Max(1, (int)((double)inputBitmap.Width * size / inputBitmap.Height));
+                }
             }
             else
             {
@@ -111,7 +118,7 @@ public static class ImageHelper
         BitmapSource bitmapSource = null;
         
         
-        using (var inputStream = new FileStream(inputPath, FileMode.Open))
+        using (var inputStream = new FileStream(inputPath, FileMode.Open, FileAccess.Read))
         {
             using (var outputIco = new MemoryStream())
             {
