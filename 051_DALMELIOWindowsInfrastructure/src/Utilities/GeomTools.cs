@@ -349,7 +349,7 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
 			// Heron's formula gives the area. The height over base d3 is 2*area/d3. For the point
 			// (0,1) and the segment (0,0)-(2,0): d1=1, d2=√5, d3=2, area=1, distance=1.
 			var l = (d3 + d1 + d2) / 2;
-			var s = Math.Sqrt(l * (l - d2) * (l - d1) * (l - d3));
+			var s = Math.Sqrt(Math.Max(0, l * (l - d2) * (l - d1) * (l - d3)));
 			return 2 * s / d3;
 		}
 	}
