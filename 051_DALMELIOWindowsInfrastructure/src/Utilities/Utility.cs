@@ -523,8 +523,8 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
 
             var mainwindow = System.Windows.Application.Current.MainWindow;
             // Before layout, ActualWidth and ActualHeight are 0, not NaN, so an unshown window
-            // yields 0x0 here rather than the configured size.
-            if (mainwindow != null && !double.IsNaN(mainwindow.ActualHeight) && !double.IsNaN(mainwindow.ActualWidth))
+            // keeps the configured size here.
+            if (mainwindow != null && mainwindow.ActualHeight > 0 && mainwindow.ActualWidth > 0)
             {
                 height = (int)mainwindow.ActualHeight;
                 width = (int)mainwindow.ActualWidth;
