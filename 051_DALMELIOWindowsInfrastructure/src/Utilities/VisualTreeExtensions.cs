@@ -22,8 +22,8 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
             "ParentTop", typeof(double), typeof(VisualTreeExtensions), new PropertyMetadata(double.NaN, OnParentPositionPropertyChanged));
 
         /// <summary>
-        /// int.MinValue is a "not set" sentinel. The callback only fires on change, so the sentinel
-        /// itself is never pushed to the host.
+        /// int.MinValue is a "not set" sentinel. The sentinel itself is never pushed to the host;
+        /// returning to it clears the host's ZIndex.
         /// </summary>
         public static readonly DependencyProperty ParentZIndexProperty = DependencyProperty.RegisterAttached(
             "ParentZIndex", typeof(int), typeof(VisualTreeExtensions), new PropertyMetadata(int.MinValue, OnParentZIndexPropertyChanged));
@@ -74,7 +74,7 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
 
         /// <summary>
         /// The accessor names omit "Parent", but they read and write ParentZIndexProperty. XAML
-        /// attached syntax resolves by the registered name, not by these accessors.
+        /// attached syntax uses the GetParentZIndex/SetParentZIndex accessors below.
         /// </summary>
         public static int GetZIndex(DependencyObject obj)
         {
@@ -82,6 +82,16 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
         }
 
         public static void SetZIndex(DependencyObject obj, int value)
+        {
+            obj.SetValue(ParentZIndexProperty, value);
+        }
+
+        public static int GetParentZIndex(DependencyObject obj)
+        {
+            return (int)obj.GetValue(ParentZIndexProperty);
+        }
+
+        public static void SetParentZIndex(DependencyObject obj, int value)
         {
             obj.SetValue(ParentZIndexProperty, value);
         }
@@ -122,6 +132,11 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
             var element = ((FrameworkElement)sender).TemplatedParent as UIElement;
             if (element == null)
             {
+                return;
+            }
+            if ((int)e.NewValue == int.MinValue)
+            {
+                element.ClearValue(Panel.ZIndexProperty);
                 return;
             }
             Panel.SetZIndex(element, (int)e.NewValue);
