@@ -7,7 +7,6 @@ using System.Windows.Threading;
 using DALMELIO.Core.Interfaces;
 using DALMELIO.Infrastructure.Interfaces;
 using DALMELIO.Windows.Infrastructure.Dispatcher;
-using IDispatcher = System.Windows.Threading.IDispatcher;
 
 namespace DALMELIO.Windows.Infrastructure.WPFContainers
 {
