@@ -1147,10 +1147,10 @@ namespace DALMELIO.DorderixRobotPCIe
                 else
                     TriggerSelector = CameraTiggerSelectorEnum.LineStart;
 
-                var result = _cStream.StartAcquisition();
-                // Acquisition mode is set after the stream has started. IsGrabbing reflects only
+                // Acquisition mode is set before the stream starts. IsGrabbing reflects only
                 // whether StartAcquisition succeeded.
                 AcquisitionMode = CameraAcquisitionModeEnum.Continuous;
+                var result = _cStream.StartAcquisition();
                 IsGrabbing = IsOK(result);
 
             }
@@ -1415,7 +1415,7 @@ namespace DALMELIO.DorderixRobotPCIe
         public double AutoTargetValue { get; set; }
         public bool AutoAOIUsageWhiteBalance { get; set; } = false;
 
-        public double LineDebouncerTime { get => _lineDebouncerTime; set => TrySetFloatValue(ref _lineDebouncerTime, "LineDebouncerTime", value); }
+        public double LineDebouncerTime { get => _lineDebouncerTime; set { int v = (int)_lineDebouncerTime; TrySetIntValue(ref v, "LineDebouncerTime", (int)value); _lineDebouncerTime = v; } }
         public int X { get => _x; set {
                 TrySetIntValue(ref _x, "OffsetX", value);
                 // Setting an offset can change the allowed width, and the device may adjust
