@@ -113,9 +113,9 @@ namespace DALMELIO.DorderixRobotPCIe
 
                     for (uint i = 0; i < infoNum; i++)
                     {
-                        // A new info object is created for each card. FindDevice adds this same
-                        // object once for every camera it finds, so several entries in the list
-                        // can point to one instance.
+                        // A new info object is created for each card. FindDevice adds a copy of
+                        // this object for every camera it finds, so each entry is its own
+                        // instance.
                         DorderixCameraPCIeCameraInfo info = new DorderixCameraPCIeCameraInfo();
                         nRet = s_cSystem.GetInterfaceInfo(i, ref stInterface);
                         switch (stInterface.nTLayerType)
@@ -250,8 +250,8 @@ namespace DALMELIO.DorderixRobotPCIe
             return infos;
         }
         /// <summary>
-        /// Lists the cameras on an open card and adds one entry per camera to infos, using the
-        /// shared info object. Returns true if at least one camera was added. The last SDK status
+        /// Lists the cameras on an open card and adds one entry per camera to infos, each a copy
+        /// of the shared info object. Returns true if at least one camera was added. The last SDK status
         /// is written back through status.
         /// </summary>
         private static bool FindDevice(CInterface cInterface, uint interfaceIndex, string cardSerialNo, ref List<DorderixCameraPCIeCameraInfo> infos, ref DorderixCameraPCIeCameraInfo info, ref bool bChanged, ref int status)
@@ -304,9 +304,9 @@ namespace DALMELIO.DorderixRobotPCIe
                                 info.CameraModelName = stGigEDev.chModelName;
                                 info.CameraSerialNo = stGigEDev.chSerialNumber;
                                 info.CameraUserDefineName = stGigEDev.chUserDefinedName;
-                                // The same reference is added on every match, so with two cameras
-                                // on one card both list entries show the second camera's fields.
-                                infos.Add(info);
+                                // A copy is added on every match, so each camera on one card
+                                // keeps its own fields in the list.
+                                infos.Add(new DorderixCameraPCIeCameraInfo(info));
                                 haveFind = true;
                                 break;
                             }
@@ -319,7 +319,7 @@ namespace DALMELIO.DorderixRobotPCIe
                                 info.CameraModelName = stCXPDev.chModelName;
                                 info.CameraSerialNo = stCXPDev.chSerialNumber;
                                 info.CameraUserDefineName = stCXPDev.chUserDefinedName;
-                                infos.Add(info);
+                                infos.Add(new DorderixCameraPCIeCameraInfo(info));
                                 haveFind = true;
                                 break;
                             }
@@ -332,7 +332,7 @@ namespace DALMELIO.DorderixRobotPCIe
                                 info.CameraModelName = stCMLDev.chModelName;
                                 info.CameraSerialNo = stCMLDev.chSerialNumber;
                                 info.CameraUserDefineName = stCMLDev.chUserDefinedName;
-                                infos.Add(info);
+                                infos.Add(new DorderixCameraPCIeCameraInfo(info));
                                 haveFind = true;
                                 break;
                             }
@@ -345,7 +345,7 @@ namespace DALMELIO.DorderixRobotPCIe
                                 info.CameraModelName = stXoFDev.chModelName;
                                 info.CameraSerialNo = stXoFDev.chSerialNumber;
                                 info.CameraUserDefineName = stXoFDev.chUserDefinedName;
-                                infos.Add(info);
+                                infos.Add(new DorderixCameraPCIeCameraInfo(info));
                                 haveFind = true;
                                 break;
                             }
