@@ -33,6 +33,8 @@ namespace DALMELIO.DorderixRobotPCIe
             IP = "";
             ManufacturerName = cCameraInfo.VendorName;
             DeviceVersion = cCameraInfo.DeviceVersion;
+            ModelName = cCameraInfo.CameraModelName;
+            UserDefineName = cCameraInfo.CameraUserDefineName;
             // Only CXP, GEV, U3V and CameraLink are listed; UnKnown, XoF and any other value leave
             // DeviceType as it came in.
             switch ((int)cCameraInfo.DeviceType)
