@@ -42,6 +42,7 @@ namespace ELLEVEL
                 // sits at x + y * stride.
                 short[] image1Array = new short[stride * height];
                 System.Runtime.InteropServices.Marshal.Copy(image1Ptr, image1Array, 0, image1Array.Length);
+                image1pixelData.Dispose();
 
                 CogImage8Grey image1MaskData = image1.GetMaskData() as CogImage8Grey;
                 ICogImage8PixelMemory image1MaskpixelData = image1MaskData.Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, image1MaskData.Width, image1MaskData.Height);
@@ -53,6 +54,7 @@ namespace ELLEVEL
                 // indexed with stride3.
                 byte[] image1MaskArray = new byte[stride3 * height3];
                 System.Runtime.InteropServices.Marshal.Copy(image1MaskPtr, image1MaskArray, 0, image1MaskArray.Length);
+                image1MaskpixelData.Dispose();
 
                 /*
                  * Image transform calculation
@@ -81,11 +83,11 @@ namespace ELLEVEL
 
                 ICogTransform2D image1ToRawTransform = image1.GetTransform(CogImageCoordinateSpaceConstants.Raw, "Raw");
 
-                // Maps from the region's own space into root, so the four corners below become a
-                // polygon in root coordinates.
-                ICogTransform2D image1ToRegionTransform = image1.GetTransform(CogCoordinateAxesConstants.Root, region.SelectedSpaceName);
+                // Maps from the region's own space into pixel space, so the four corners below become a
+                // polygon in pixel coordinates.
+                ICogTransform2D image1ToRegionTransform = image1.GetTransform("#", region.SelectedSpaceName);
                 CogPolygon polygonRegion = new CogPolygon();
-                polygonRegion.SelectedSpaceName = CogCoordinateAxesConstants.Root;
+                polygonRegion.SelectedSpaceName = "#";
                 double resultW = 0.0;
                 double resultH = 0.0;
                 image1ToRegionTransform.MapPoint(region.X, region.Y, out resultW, out resultH);
