@@ -230,10 +230,13 @@ namespace ELLEVEL
                 // Add Input image and Region subRecords...
                 CogRecord subInputImageRecord = new CogRecord("InputImage", typeof(ICogImage), CogRecordUsageConstants.Input, false, _InputImage, "InputImage");
                 newRecord.SubRecords.Add(subInputImageRecord);
-                // The change handler is attached each time a record is built, so repeated rebuilds
-                // can attach it more than once.
+                // The change handler is detached before being attached each time a record is built,
+                // so repeated rebuilds keep a single subscription.
                 if ((CurrentRunRecordEnable & HeightCalculatorCurrentRunRecordConstants.Region) > 0)
+                {
+                    _Region.Changed -= new CogChangedEventHandler(this.RegionChange);
                     _Region.Changed += new CogChangedEventHandler(this.RegionChange);
+                }
 
                 subInputImageRecord.SubRecords.Add(new CogRecord("Region", typeof(CogRectangle), CogRecordUsageConstants.View, true, _Region, "Region"));
             }
