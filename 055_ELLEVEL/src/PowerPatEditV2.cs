@@ -621,9 +621,9 @@ namespace ELLEVEL
                 this.textBox_region_rotRectangle_height.TextChanged += this.textBox_region_rotRectangle_height_TextChanged;
 
                 this.textBox_region_rotRectangle_angle.TextChanged -= this.textBox_region_rotRectangle_angle_TextChanged;
-                // The caption test here is the reverse of the model and origin angles: the caption
-                // "角度°" shows Rotation in degrees, and any other caption shows it in radians.
-                if (this.button_search_rotRect_angle.Text == "角度°")
+                // Same caption test as the model and origin angles: the caption "角度°" shows
+                // Rotation in radians, and any other caption shows it in degrees.
+                if (this.button_search_rotRect_angle.Text != "角度°")
                 {
                     this.textBox_region_rotRectangle_angle.Text = (Subject.SearchRoi_RotRectangle.Rotation * 180.0 / Math.PI).ToString();
                 }
@@ -1367,9 +1367,18 @@ namespace ELLEVEL
             {
                 this.textBox_run_maxNumber.Text = 1.ToString();
             }
-            // int.Parse is not caught here. The key filter allows digits only, but a number too
-            // large for an int still throws.
-            int maxNum = int.Parse(this.textBox_run_maxNumber.Text);
+            // Text that does not parse as an int, such as a number too large for an int, is
+            // rejected and the stored value is shown again.
+            int maxNum;
+            if (!int.TryParse(this.textBox_run_maxNumber.Text, out maxNum))
+            {
+                MessageBox.Show("请输入正确的参数！");
+                if (Subject != null)
+                {
+                    this.textBox_run_maxNumber.Text = Subject.RunParam_SearchNumberMax.ToString();
+                }
+                return;
+            }
             // The number of matches is clamped to 1..20.
             if (maxNum < 1)
             {
@@ -1609,7 +1618,7 @@ namespace ELLEVEL
             catch
             {
                 MessageBox.Show("请输入正确的参数！");
-                if (this.button_train_roi_angle.Text == "角度°")
+                if (this.button_train_roi_angle.Text == "弧度rad")
                 {
                     this.textBox_train_roi_angle.Text = (Subject.ModelParam_Roi_CogRotRectangle_Angle * 180.0 / Math.PI).ToString("0.000");
                 }
@@ -2213,7 +2222,7 @@ namespace ELLEVEL
         private void textBox_run_overlapRatio_KeyPress(object sender, KeyPressEventArgs e)
         {
             // Only allow:  '0' .. '9'.
-            if ((e.KeyChar != 8))
+            if ((e.KeyChar != 8) && (e.KeyChar != '.'))
             {
                 if ((e.KeyChar < '0') || (e.KeyChar > '9'))
                 {
