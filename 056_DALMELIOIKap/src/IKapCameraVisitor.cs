@@ -486,22 +486,21 @@ namespace DALMELIO.IKap
             }
             else
             {
-                // The mode is written before the selector, so it applies to whichever selector was
-                // active beforehand.
-                camera.IKapTriggerMode = setting.IKapTriggerMode;
+                // The selector is written before the mode, so the mode applies to the configured
+                // selector.
                 camera.IKapTriggerSelector = setting.IKapTriggerSelector;
+                camera.IKapTriggerMode = setting.IKapTriggerMode;
                 camera.IKapTriggerSource = setting.IKapTriggerSource;
 
-                // Flags are only ever raised here, never cleared. A flag that is already true
-                // stays true.
-                if (camera.IKapTriggerMode == IKapEnumTriggerMode.On && camera.IKapTriggerSelector == IKapEnumTriggerSelector.LineStart)
+                // The flag of the active selector follows its mode. The other flag is kept.
+                if (camera.IKapTriggerSelector == IKapEnumTriggerSelector.LineStart)
                 {
-                    _isLineStart = true;
+                    _isLineStart = camera.IKapTriggerMode == IKapEnumTriggerMode.On;
                 }
 
-                if (camera.IKapTriggerMode == IKapEnumTriggerMode.On && camera.IKapTriggerSelector == IKapEnumTriggerSelector.FrameStart)
+                if (camera.IKapTriggerSelector == IKapEnumTriggerSelector.FrameStart)
                 {
-                    _isFrameStart = true;
+                    _isFrameStart = camera.IKapTriggerMode == IKapEnumTriggerMode.On;
                 }
 
             }
