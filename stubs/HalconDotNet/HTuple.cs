@@ -194,6 +194,8 @@ namespace HalconDotNet
 
         public string S => Value as string ?? throw new HTupleAccessException($"Element {this} is not a string");
 
+        public object O => Value;
+
         public static explicit operator int(HTupleElement e) => e.I;
         public static explicit operator long(HTupleElement e) => e.L;
         public static explicit operator double(HTupleElement e) => e.D;

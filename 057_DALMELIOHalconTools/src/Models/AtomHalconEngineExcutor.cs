@@ -411,7 +411,7 @@ namespace DALMELIO.HalconTools.Models
                 {
                     try
                     {
-                        ChangeOutputValueByName(oc.ProcedureOutputName, data[0]);
+                        ChangeOutputValueByName(oc.ProcedureOutputName, data[0].O);
                     }
                     catch (Exception ex)
                     {
@@ -423,7 +423,7 @@ namespace DALMELIO.HalconTools.Models
                     object[] results = new object[data.Length];
                     for (int i = 0; i < data.Length; i++)
                     {
-                        results[i] = data[i];
+                        results[i] = data[i].O;
                     }
                     ChangeOutputValueByName(oc.ProcedureOutputName, results);
                 }
@@ -541,7 +541,8 @@ namespace DALMELIO.HalconTools.Models
         /// <returns></returns>
         public override IHalconRecord CreateCurrentRecord()
         {
-            // Unlike CreateResultRecord, the previous record is dropped without Dispose.
+            // As in CreateResultRecord, the previous record is released before a new one is built.
+            CurrentHRecord?.Dispose();
             CurrentHRecord = null;
             CurrentHRecord = new HalconRecord();
             // 寻找原始图像中第一个图像作为输入
