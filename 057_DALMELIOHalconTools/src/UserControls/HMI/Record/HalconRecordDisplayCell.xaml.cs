@@ -27,6 +27,7 @@ namespace DALMELIO.HalconTools.UserControls.HMI.Record
                 HalconRecordWindow win = new HalconRecordWindow();
                 win.Content = viewModel.HalconDisplayHost;
                 win.ShowDialog();
+                win.Content = null;
                 decorator.Content = viewModel.HalconDisplayHost;
             }
         }
