@@ -140,8 +140,8 @@ namespace ELLEVEL
             Assembly[] asems = AppDomain.CurrentDomain.GetAssemblies();
             for (int i = 0; i < asems.Length; i++)
             {
-                if (asems[i].ToString().Contains("Version"))
-                    CogTBVersion = asems[i].ToString();
+                if (asems[i].GetName().Name == "Cognex.VisionPro.ToolBlock")
+                    CogTBVersion = asems[i].ToString().Substring(asems[i].ToString().IndexOf(','));
             }
 
             Type unknownType = Type.GetType("Cognex.VisionPro.ToolBlock.CogToolBlockEditV2, Cognex.VisionPro.ToolBlock.Editing" + CogTBVersion);
@@ -154,7 +154,7 @@ namespace ELLEVEL
             if (((CogUserTool)Subject).Script.Source != "")
             {
                 MethodInfo UpdateTool = typeof(Cognex.VisionPro.ToolBlock.CogToolBlockEditV2).GetMethod("RecreateAndReinitTool", BindingFlags.Instance | BindingFlags.NonPublic);
-                UpdateTool.Invoke(this.Subject, new object[] { true });
+                UpdateTool.Invoke(this, new object[] { true });
             }
             else
             {
