@@ -419,7 +419,7 @@ namespace DALMELIO.AtomSaveImageDemo
                 var imgType = setting.GetReferencedType(setting!.Image!);
                 // The range calculation takes a Cog record, so an IVPRecord reference that is not
                 // a Cog record returns here without recomputing.
-                if(!cogSvc.IsICogRecord(imgType))
+                if(cogSvc == null || !cogSvc.IsICogRecord(imgType))
                 {
                     return;
                 }
