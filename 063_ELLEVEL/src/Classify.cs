@@ -272,6 +272,8 @@ namespace ELLEVEL
                 // 转换矩阵类型
                 Type type = srcImage.GetType();
                 DCCKDL_IMAGE img;
+                Bitmap bitmap = null;
+                BitmapData srcData = null;
                 // Matching is on the exact runtime class name, so any other image class, including
                 // a derived one, is rejected as unsupported.
                 if (type.Name == "CogImage8Grey")
@@ -289,9 +291,7 @@ namespace ELLEVEL
                 }
                 else if (type.Name == "CogImage24PlanarColor")
                 {
-                    BitmapData srcData = null;
-
-                    Bitmap bitmap = srcImage.ToBitmap();
+                    bitmap = srcImage.ToBitmap();
                     // LockBits gives 24 bits per pixel with rows padded to four bytes. For
                     // example, a width of 101 gives 303 bytes of pixels and a stride of 304.
                     srcData = bitmap.LockBits(new Rectangle(0, 0, srcImage.Width, srcImage.Height),
@@ -310,7 +310,20 @@ namespace ELLEVEL
                 }
 
 
-                ClassifyResult result = this.ClassifyEngine.ClassifyFunction(img);
+                ClassifyResult result;
+                try
+                {
+                    result = this.ClassifyEngine.ClassifyFunction(img);
+                }
+                finally
+                {
+                    if (null != bitmap)
+                    {
+                        if (null != srcData)
+                            bitmap.UnlockBits(srcData);
+                        bitmap.Dispose();
+                    }
+                }
                 float score = result.Score;
                 CogGraphicLabel label = new CogGraphicLabel();
                 label.Font = new Font("Microsoft Sans Serif", 14F);
