@@ -137,7 +137,10 @@ namespace ELLEVEL
         /// </summary>
         public void Dispose()
         {
+            if (this.Engine == IntPtr.Zero)
+                return;
             FreeEngine(this.Engine);
+            this.Engine = IntPtr.Zero;
         }
     }
 
