@@ -3,6 +3,7 @@ namespace ELLEVEL
 	using Cognex.VisionPro;
 	using System;
 	using System.ComponentModel;
+	using System.Globalization;
 	using System.Drawing;
 	using System.Windows.Forms;
 
@@ -100,19 +101,19 @@ namespace ELLEVEL
 			this.textBox_input_offsetX1.Leave -= new System.EventHandler(this.textBox_input_offsetX1_Leave);
 			// Offsets are shown with three decimals, so 1.23456 displays as "1.235". The subject
 			// keeps the full value until the user edits and leaves the box.
-			this.textBox_input_offsetX1.Text = Subject.OffsetX1.ToString("f3");
+			this.textBox_input_offsetX1.Text = Subject.OffsetX1.ToString("f3", CultureInfo.InvariantCulture);
 			this.textBox_input_offsetX1.Leave += new System.EventHandler(this.textBox_input_offsetX1_Leave);
 
 			this.textBox_input_offsetY1.Leave -= new System.EventHandler(this.textBox_input_offsetY1_Leave);
-			this.textBox_input_offsetY1.Text = Subject.OffsetY1.ToString("f3");
+			this.textBox_input_offsetY1.Text = Subject.OffsetY1.ToString("f3", CultureInfo.InvariantCulture);
 			this.textBox_input_offsetY1.Leave += new System.EventHandler(this.textBox_input_offsetY1_Leave);
 
 			this.textBox_input_offsetX2.Leave -= new System.EventHandler(this.textBox_input_offsetX2_Leave);
-			this.textBox_input_offsetX2.Text = Subject.OffsetX2.ToString("f3");
+			this.textBox_input_offsetX2.Text = Subject.OffsetX2.ToString("f3", CultureInfo.InvariantCulture);
 			this.textBox_input_offsetX2.Leave += new System.EventHandler(this.textBox_input_offsetX2_Leave);
 
 			this.textBox_input_offsetY2.Leave -= new System.EventHandler(this.textBox_input_offsetY2_Leave);
-			this.textBox_input_offsetY2.Text = Subject.OffsetY2.ToString("f3");
+			this.textBox_input_offsetY2.Text = Subject.OffsetY2.ToString("f3", CultureInfo.InvariantCulture);
 			this.textBox_input_offsetY2.Leave += new System.EventHandler(this.textBox_input_offsetY2_Leave);
 
 			// The same detach-set-reattach pattern applies to each checkbox. Setting Checked would
@@ -296,17 +297,17 @@ namespace ELLEVEL
 			double value = 0;
 			try
 			{
-				// Parsing uses the current culture, so the decimal separator depends on the
-				// machine. Text that does not parse, including an empty box, goes to the catch
+				// Parsing uses the invariant culture, so the decimal separator is always a dot.
+				// Text that does not parse, including an empty box, goes to the catch
 				// block.
-				value = double.Parse(textBox_input_offsetX1.Text);
+				value = double.Parse(textBox_input_offsetX1.Text, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
 				// On bad input the box is restored from the subject's current value and the
 				// subject is left unchanged.
 				System.Windows.Forms.MessageBox.Show("Please input number");
-				textBox_input_offsetX1.Text = Subject.OffsetX1.ToString("f3");
+				textBox_input_offsetX1.Text = Subject.OffsetX1.ToString("f3", CultureInfo.InvariantCulture);
 
 				return;
 			}
@@ -327,12 +328,12 @@ namespace ELLEVEL
 			double value = 0;
 			try
 			{
-				value = double.Parse(textBox_input_offsetY1.Text);
+				value = double.Parse(textBox_input_offsetY1.Text, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
 				System.Windows.Forms.MessageBox.Show("Please input number");
-				textBox_input_offsetY1.Text = Subject.OffsetY1.ToString("f3");
+				textBox_input_offsetY1.Text = Subject.OffsetY1.ToString("f3", CultureInfo.InvariantCulture);
 
 				return;
 			}
@@ -351,12 +352,12 @@ namespace ELLEVEL
 			double value = 0;
 			try
 			{
-				value = double.Parse(textBox_input_offsetX2.Text);
+				value = double.Parse(textBox_input_offsetX2.Text, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
 				System.Windows.Forms.MessageBox.Show("Please input number");
-				textBox_input_offsetX2.Text = Subject.OffsetX2.ToString("f3");
+				textBox_input_offsetX2.Text = Subject.OffsetX2.ToString("f3", CultureInfo.InvariantCulture);
 
 				return;
 			}
@@ -375,12 +376,12 @@ namespace ELLEVEL
 			double value = 0;
 			try
 			{
-				value = double.Parse(textBox_input_offsetY2.Text);
+				value = double.Parse(textBox_input_offsetY2.Text, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
 				System.Windows.Forms.MessageBox.Show("Please input number");
-				textBox_input_offsetY2.Text = Subject.OffsetY2.ToString("f3");
+				textBox_input_offsetY2.Text = Subject.OffsetY2.ToString("f3", CultureInfo.InvariantCulture);
 
 				return;
 			}
