@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
@@ -25,7 +26,7 @@ namespace DALMELIO.LMI.Models.Device
     internal class LMI3DDevice : IVPCamera3DDevice
     {
         private readonly LmiDeviceInfo _info;
-        private readonly GoSystem _system;
+        private GoSystem _system;
         private GoSensor _sensor;
         private string _jobName;
         private IZMapData _zMapData;
@@ -48,6 +49,7 @@ namespace DALMELIO.LMI.Models.Device
         /// Converts a line count into the fixed scan length and clamps it to the sensor's limits.
         /// It does nothing while running and for any trigger source other than Encoder or Time.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void SetHeight(int height)
         {
             if (RunningLog.IsDebugEnable)
@@ -122,6 +124,7 @@ namespace DALMELIO.LMI.Models.Device
         public double SamplingCycle
         {
             get => _sensor.Setup.FrameRate;
+            [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
                 if (RunningLog.IsDebugEnable)
@@ -151,6 +154,7 @@ namespace DALMELIO.LMI.Models.Device
         public int TriggerMode
         {
             get => (int)TriggerSource;
+            [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
                 if (RunningLog.IsDebugEnable)
@@ -166,6 +170,7 @@ namespace DALMELIO.LMI.Models.Device
         public double Exposure
         {
             get => _sensor.Setup.GetExposure(GoRole.Main);
+            [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
                 if (RunningLog.IsDebugEnable)
@@ -187,6 +192,7 @@ namespace DALMELIO.LMI.Models.Device
         public LMITriggerSource TriggerSource
         {
             get => (LMITriggerSource)_sensor.Setup.TriggerSource.Value;
+            [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
                 if (RunningLog.IsDebugEnable)
@@ -270,6 +276,7 @@ namespace DALMELIO.LMI.Models.Device
                 {
                     RunningLog.WriteDebug(VPModule.Device, "LMI", $"Connect IP=" + _info.IP + " start.");
                 }
+                _system = _system ?? new GoSystem();
                 var address = KIpAddress.Parse(_info.IP);
                 _sensor = _system.FindSensorByIpAddress(address);
                 _sensor.Connect();
@@ -422,6 +429,7 @@ namespace DALMELIO.LMI.Models.Device
                         break;
                 }
             }
+            dataSet.Dispose();
             if (RunningLog.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.Device, "LMICamera3D", $"IP={_info.IP} OnDataHandle TimeUsed={(CpuClock.Current - start) * 1000} ms");
@@ -445,6 +453,7 @@ namespace DALMELIO.LMI.Models.Device
         /// Reads _sensor into a local and sets the field to null first, so later calls return
         /// early. The SDK teardown is done in a try block so that SDK errors are swallowed.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public void DisConnect()
         {
             if (RunningLog.IsDebugEnable)
@@ -471,8 +480,8 @@ namespace DALMELIO.LMI.Models.Device
                 {
                     _system?.EnableData(false);
                     sensor?.Disconnect();
-                    // The shared GoSystem is disconnected and disposed here, so this instance
-                    // cannot connect again afterwards.
+                    // The GoSystem is disconnected and disposed here, and Connect creates a
+                    // new one.
                     _system?.Disconnect();
                     sensor?.Dispose();
                     _system?.Dispose();
@@ -480,6 +489,7 @@ namespace DALMELIO.LMI.Models.Device
                 catch (Exception)
                 {
                 }
+                _system = null;
                 _sensor = null;
             }
         }
@@ -488,6 +498,7 @@ namespace DALMELIO.LMI.Models.Device
         /// Starts a scan, blocks for up to timeout ms (20000 by default) for OnDataHandle, and then
         /// stops. In emulator mode the sensor is not touched and only the wait is done.
         /// </summary>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public IOperationResult<IZMapData> ReadZMap(int height, int timeout = 20 * 1000)
         {
             var dtStart = DateTime.Now;
@@ -496,6 +507,7 @@ namespace DALMELIO.LMI.Models.Device
                 RunningLog.WriteDebug(VPModule.Device, "LMICamera3D", $"ReadZMap IP=" + _info.IP + " start.");
             }
 
+            _waitData.Reset();
             var timeUsed = CpuClock.Current;
             if (!IsGoEmulator)
             {
@@ -527,9 +539,6 @@ namespace DALMELIO.LMI.Models.Device
            
 
             OnLaserStatusChanged(Camera3DLaserStatusEnum.Started);
-            // The event is reset after the start. Data that arrives between the start and the
-            // reset is therefore lost, and the wait can time out.
-            _waitData.Reset();
             IZMapData retValue = null;
             string failReson = string.Empty;
             timeUsed = CpuClock.Current;
