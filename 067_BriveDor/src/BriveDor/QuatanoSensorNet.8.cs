@@ -288,9 +288,8 @@ namespace BriveDor
                 lvm_capture_param_t capture_param = (lvm_capture_param_t)Marshal.PtrToStructure(dev.capture_param, typeof(lvm_capture_param_t));
                 emTriggerSrc = capture_param.trigger_output_type;
                 unPulseWidth = capture_param.pulse_width;
-                // The divider is taken from output_div_ratio, while SetArrayParam writes
-                // div_ratio.
-                unDivRatio = capture_param.output_div_ratio;
+                // The divider is taken from div_ratio, the field SetArrayParam writes.
+                unDivRatio = capture_param.div_ratio;
             }
             catch(Exception e)
             {
@@ -562,7 +561,7 @@ namespace BriveDor
      
             int ret = 0;
             
-            // An exception here is logged with its message only. ret then keeps its initial 0.
+            // An exception here is logged with its message only. ret is then set to SDK_EXCEPTION.
             try
             {
                 // R and T come from calibration. Their lengths are not checked on the managed
@@ -572,6 +571,7 @@ namespace BriveDor
             catch(Exception e)
             {
                 BriveDor.QuatanoSensorNet.AddLog(string.Format("DepthMapStitch() error_msg:{0}", e.Message));
+                ret = (int)ErrorCodeEnum.SDK_EXCEPTION;
             }
             
             return ret;
@@ -585,13 +585,14 @@ namespace BriveDor
         {//type:0  main 接收， 从 发送.type:1 main发送， 从接收
 
             int ret = 0;
-            // Exceptions are caught without logging, and ret then stays 0.
+            // Exceptions are caught without logging, and ret is then set to SDK_EXCEPTION.
             try
             {
                 ret = lvm_37_depthMap_stitch(dm_main_depthMap, dm_sub_depthMap, dm_stitched_depthMap,  type , flag);
             }
             catch (Exception)
             {
+                ret = (int)ErrorCodeEnum.SDK_EXCEPTION;
             }
 
             return ret;
@@ -616,14 +617,14 @@ namespace BriveDor
             //returnValue:0:ok,other:error
 
             int ret = 0;
-            // Exceptions are caught without logging, and ret then stays 0.
+            // Exceptions are caught without logging, and ret is then set to SDK_EXCEPTION.
             try
             {
                 ret = lvm_depthMap_stitch_headbyhead(dm_main_depthMap, dm_other_depthMap, dm_stitched_depthMap, R1, T1, R2, T2,type, flag);
             }
             catch (Exception)
             {
-
+                ret = (int)ErrorCodeEnum.SDK_EXCEPTION;
             }
 
             return ret;
