@@ -93,10 +93,9 @@ namespace BriveDor
                     int height = (int)imageFrame.head.height;
                     int width = (int)imageFrame.head.width;
 
-                    // Copies array.Length elements, not width*height, so the whole caller buffer
-                    // is filled from the frame data; an oversized array reads past the frame's
-                    // pixel count.
-                    MyCopy(imageFrame.data, array, 0, array.Length);
+                    // Copies width*height elements, so only the frame's pixels are copied; any
+                    // extra elements of an oversized array are left as they were.
+                    MyCopy(imageFrame.data, array, 0, height * width);
 
                     if (!isIntensity)
                     {
@@ -142,7 +141,7 @@ namespace BriveDor
                     int height = (int)depthmapFrame.head.height;
                     int width = (int)depthmapFrame.head.width;
 
-                    MyCopy(depthmapFrame.data, array, 0, array.Length);
+                    MyCopy(depthmapFrame.data, array, 0, height * width);
                 }
             }
             catch (Exception ex)
