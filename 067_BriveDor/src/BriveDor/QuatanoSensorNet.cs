@@ -1065,6 +1065,9 @@ namespace BriveDor
         ///<summary>Frame grab callback</summary>
         private lvm_frame_cb_t cbFrame = null;
 
+        ///<summary>Event callback, held so the delegate stays alive while the SDK uses it</summary>
+        private lvm_event_cb_t cbEvent = null;
+
         ///<summary>Data lock object</summary>
         private object lockdata = new object();
 
@@ -1131,7 +1134,8 @@ namespace BriveDor
             {
                 try
                 {
-                    result = lvm_register_event_cb(this.DevHandle, cb);
+                    cbEvent = cb;
+                    result = lvm_register_event_cb(this.DevHandle, cbEvent);
                     // The result of lvm_register_event_cb is returned as is, but errorCode is
                     // taken from the error_code field the SDK keeps in the device structure behind
                     // DevHandle. The two can differ, so callers must check both the return value
