@@ -43,6 +43,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // The log line includes the serial number and handle, so entries from several
