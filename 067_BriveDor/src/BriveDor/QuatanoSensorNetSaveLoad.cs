@@ -13,7 +13,7 @@ namespace BriveDor
         /// <returns>0 success,other failed</returns>
         public int SavePcld(string pcldPath, lvm_point_cloud_t pc)
         {
-            // nRet stays 0 unless the native call runs. Guard failures return the error code
+            // nRet stays 0 unless the native call runs or an exception is caught. Guard failures return the error code
             // instead, so 0 only means success if the call was made.
             int nRet = 0;
             // The connection is checked before the handle, so a disconnected device reports
@@ -51,6 +51,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // Every call that reached the native layer is logged with the handle, path, return
@@ -144,13 +145,14 @@ namespace BriveDor
             try
             {
                 // Failure is reported through the return value. An exception from the interop
-                // layer leaves nRet at 0 and sets errorCode to SDK_EXCEPTION.
+                // layer sets both nRet and errorCode to SDK_EXCEPTION.
                 nRet = lvm_load_depth_map(dmPath, data);//可能会有失败
             }
             catch (Exception er)
             {
                 errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                 errorMsg = er.ToString();
+                nRet = (int)errorCode;
             }
 
             AddLog(string.Format("lvm_load_depth_map({0}) return_value:{1} error_code:{2} error_msg:{3}", dmPath, errorCode, errorMsg, nRet));
@@ -184,6 +186,7 @@ namespace BriveDor
             }
             else
             {
+                GCHandle pinned = new GCHandle();
                 try
                 {
                     IntPtr addr = IntPtr.Zero;
@@ -203,7 +206,8 @@ namespace BriveDor
                         {
                             data[i] <<= 6;
                         }
-                        addr = Marshal.UnsafeAddrOfPinnedArrayElement(data, 0);
+                        pinned = GCHandle.Alloc(data, GCHandleType.Pinned);
+                        addr = pinned.AddrOfPinnedObject();
                     }
                     else
                     {
@@ -223,6 +227,12 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
+                }
+                finally
+                {
+                    if (pinned.IsAllocated)
+                        pinned.Free();
                 }
 
                 AddLog(string.Format("{0} lvm_save_img({1} 0x{5:x16} {6} {7} {8}) return_value:{4} error_code:{2} error_msg:{3}", SN, imagePath, errorCode, errorMsg,
