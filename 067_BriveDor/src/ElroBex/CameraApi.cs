@@ -246,6 +246,16 @@ namespace ElroBex
             {
                 return (int)CameraModel.lvm_error_code.LVM_ERR_NO_DEVICE;
             }
+            if (GrabDataSync_List.ContainsKey(dev_sn))
+            {
+                GrabDataSync_List[dev_sn].CtrlEnableFlag = false;
+                GrabDataSync_List[dev_sn].ThreadStop = true;
+                if (GrabDataSync_List[dev_sn].GrabDataThread != null)
+                {
+                    GrabDataSync_List[dev_sn].GrabDataThread.Join();
+                    GrabDataSync_List[dev_sn].GrabDataThread = null;
+                }
+            }
             // The flags were read before the worker starts. Changes made by other callers after
             // that point are not seen here.
             ThreadStart threadDel = delegate ()
@@ -684,7 +694,10 @@ namespace ElroBex
                             // The join waits for the polling loop to finish its current pass and
                             // its 100 ms sleep. That can include a blocking grab of up to the
                             // device timeout.
-                            GrabDataSync_List[dev_sn].GrabDataThread.Join();
+                            while (!GrabDataSync_List[dev_sn].GrabDataThread.Join(0))
+                            {
+                                Monitor.Wait(lockobj, 10);
+                            }
                             GrabDataSync_List[dev_sn].GrabDataThread = null;
                         }
                     }
@@ -775,7 +788,10 @@ namespace ElroBex
                         GrabDataSync_List[dev_sn].ThreadStop = true;
                         if (GrabDataSync_List[dev_sn].GrabDataThread != null)
                         {
-                            GrabDataSync_List[dev_sn].GrabDataThread.Join();
+                            while (!GrabDataSync_List[dev_sn].GrabDataThread.Join(0))
+                            {
+                                Monitor.Wait(lockobj, 10);
+                            }
                             GrabDataSync_List[dev_sn].GrabDataThread = null;
                         }
                     }
@@ -1533,6 +1549,7 @@ namespace ElroBex
                 }
                 // j counts columns and i counts rows. When j reaches the width, the row index
                 // moves on and the column restarts.
+                j++;
                 if ((long)j >= width)
                 {
                     i++;
@@ -1542,8 +1559,6 @@ namespace ElroBex
                 {
                     break;
                 }
-
-                j++;
             }
             // The stored address is only meaningful while point_data_t stays at the same place in
             // memory. The caller must keep the array pinned for as long as point_cloud_t.p is
