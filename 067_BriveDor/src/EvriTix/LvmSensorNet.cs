@@ -281,8 +281,10 @@ namespace EvriTix
                     case GrabModeEnum.INTENSITY_DEPTHMAP:
                         handle = sensor.AllocDepthMapBuffer(3, lines, frameNum);//深度图+灰度图buffer
                         break;
+                    default:
+                        handle = sensor.AllocDepthMapBuffer(1, lines, frameNum);//深度图buffer
+                        break;
                 }
-                handle = sensor.AllocDepthMapBuffer(1, lines, frameNum);//深度图buffer
                 // The buffer is bound only when allocation reported no error.
                 if (sensor.ErrorCode != 0)
                     return (int)sensor.ErrorCode;
@@ -419,7 +421,6 @@ namespace EvriTix
                         DepthMapDataTemp = new UInt16[lines, dm.head.width];
                         QuatanoSensorNet.MyCopy(data, DepthMapDataTemp, 0, lines * (int)dm.head.width);
                         lvm_dev_t vt = (lvm_dev_t)Marshal.PtrToStructure(dev, typeof(lvm_dev_t));
-                        DepthMapDataTemp[50, 0] = (UInt16)vt.connect_dev_type;
                         getDepthMapDataEvent?.Invoke(DepthMapDataTemp, (int)dm.head.height, (int)dm.head.width, lines);
                         //灰度
                         if (sensor.DepthMapIntensityEnable)
@@ -447,7 +448,6 @@ namespace EvriTix
                             DepthMapDataTemp = new UInt16[lines, dm.head.width];
                             QuatanoSensorNet.MyCopy(dataTEMP, DepthMapDataTemp, 0, lines * (int)dm.head.width);
                             lvm_dev_t vt = (lvm_dev_t)Marshal.PtrToStructure(dev, typeof(lvm_dev_t));
-                            DepthMapDataTemp[50, 0] = (UInt16)vt.connect_dev_type;
                             getDepthMapDataEvent?.Invoke(DepthMapDataTemp, (int)dm.head.height, (int)dm.head.width, lines);
                         }
                     }
