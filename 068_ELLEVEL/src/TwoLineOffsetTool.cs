@@ -462,7 +462,7 @@ namespace ELLEVEL
                     if (Result.OffsetLineB != null)
                     {
                         Result.OffsetLineB.Color = CogColorConstants.Green;
-                        recordSubject.SubRecords.Add(new CogRecord(Strings.RECORD_OFFSET_LINE, Result.OffsetLineB.GetType(), CogRecordUsageConstants.Diagram, true , Result.OffsetLineB, Strings.RECORD_OFFSET_LINE));
+                        recordSubject.SubRecords.Add(new CogRecord(Strings.RECORD_OFFSET_LINE + "B", Result.OffsetLineB.GetType(), CogRecordUsageConstants.Diagram, true , Result.OffsetLineB, Strings.RECORD_OFFSET_LINE));
                     }
 
                 }
