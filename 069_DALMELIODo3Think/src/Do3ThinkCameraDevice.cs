@@ -422,24 +422,8 @@ namespace DALMELIO.Do3Think
             }
             else
             {
-                _status = DVPCamera.dvpGetStreamState(m_handle, ref _streamState);
-                if (_streamState == dvpStreamState.STATE_STARTED)
-                {
-                    m_dfDisplayCount = 0.0;
-                    _status = DVPCamera.dvpStop(m_handle);
-                    if (_status != dvpStatus.DVP_STATUS_OK)
-                    {
-                        RunningLog.WriteError(VPModule.Null, "Camera", "Do3Think", "0x00700018", "dvpStop failed.");
-                    }
-                }
-
-                _status = DVPCamera.dvpClose(m_handle);
-                if (_status != dvpStatus.DVP_STATUS_OK)
-                {
-                    RunningLog.WriteError(VPModule.Null, "Camera", "Do3Think", "0x00700018", "dvpClose failed.");
-                }
-
-                m_handle = 0u;
+                IsOpen = true;
+                IsConnected = true;
             }
 
             if (InstanceLogBase.IsDebugEnable)
@@ -1292,7 +1276,11 @@ namespace DALMELIO.Do3Think
                     return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl("Get Do3ThinkRobot Image timeout. Error:" + GetErrorMessage(-1000));
                 }
 
-                StopPlay_Click();
+                if (!IsGrabbing)
+                {
+                    StopPlay_Click();
+                }
+
                 if (bitmap1 != null)
                 {
                     return BitmapToImageData(bitmap1);
