@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
+using System.Text.RegularExpressions;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
 using DALMELIO.Core.DataTypes;
@@ -1065,13 +1066,14 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             }
 
             // Only the input data-item ids are rewritten in the text. outputreplaceMap is filled
-            // but never applied here. The replacement is a raw substring replace over the
-            // serialized XML, so an old id that is a prefix of another id also rewrites part of
-            // the longer one.
+            // but never applied here. The replacement is a single pass over the serialized XML
+            // that prefers the longest matching id, so an old id that is a prefix of another id
+            // does not rewrite part of the longer one.
             var flowStr = flowTree.ToString();
-            foreach (var pair in inreplaceMap)
+            if (inreplaceMap.Count > 0)
             {
-                flowStr = flowStr.Replace(pair.Key, pair.Value);
+                var pattern = string.Join("|", inreplaceMap.Keys.OrderByDescending(k => k.Length).Select(k => Regex.Escape(k)));
+                flowStr = Regex.Replace(flowStr, pattern, m => inreplaceMap[m.Value]);
             }
             inreplaceMap.Clear();
             outputreplaceMap.Clear();
