@@ -348,8 +348,8 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                 if (new FileInfo(item).Name.StartsWith(AtomAlgCntrSetting.SegAlgoFlowFileName))
                 {
                     // Up to 3 attempts with a 300 ms pause for files held by another process.
-                    // Every exception, including the duplicate-ID and main-flow ones, is caught
-                    // here and retried, and after three failures the file is skipped silently.
+                    // Only IOException is retried; the third one and other errors, including the
+                    // duplicate-ID and main-flow ones, propagate to the caller.
                     for (int i = 0; i < 3;)
                     {
                         try
@@ -384,7 +384,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                                 i = 3;//当IOException时重复读取3次
                             }
                         }
-                        catch
+                        catch (IOException) when (i < 2)
                         {
                             i++;
                             Thread.Sleep(300);
@@ -501,10 +501,13 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     Directory.CreateDirectory(FlowDir);
                 }
 
-                // Old files are deleted first so flows that were removed or renamed leave no files
-                // behind for DoDeserialize to load. A file that cannot be deleted is only logged.
+                // Old files of flows no longer in the list are deleted first so they leave no files
+                // behind for DoDeserialize to load; files of current flows are overwritten below.
+                // A file that cannot be deleted is only logged.
                 foreach (var item in Directory.GetFiles(FlowDir))
                 {
+                    if (AlgoFlowTreeList.Any(f => string.Equals(FlowName(f), Path.GetFileName(item), StringComparison.OrdinalIgnoreCase)))
+                        continue;
                     try
                     {
                         File.Delete(item);
