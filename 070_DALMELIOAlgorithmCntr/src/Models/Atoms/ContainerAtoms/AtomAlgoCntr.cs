@@ -392,8 +392,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
 		/// <summary>
 		/// The number after the last '_' in each ref input or output id counts, and ids without one
-		/// are ignored. The result comes from the last tree that has numeric ids, not the largest
-		/// across all trees, and is 0 when no tree has any.
+		/// are ignored. The result is the largest across all trees, and is 0 when no tree has any.
 		/// </summary>
 		public int GetRefIDMax()
 		{
@@ -417,7 +416,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 				});
 				if (thisFlow_int_RefID.Count > 0)
 				{
-					result = thisFlow_int_RefID.Max();
+					result = Math.Max(result, thisFlow_int_RefID.Max());
 				}
 			}
 			return result;
