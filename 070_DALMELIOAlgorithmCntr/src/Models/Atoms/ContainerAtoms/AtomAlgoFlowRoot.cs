@@ -44,7 +44,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         public override IAtom Clone()
         {
 
-            var atom = new AtomAlgoLogicIF();
+            var atom = new AtomAlgoFlowRoot();
             DoClone(atom);
 
             return atom;
