@@ -471,7 +471,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                 foreach (IAtom atom in atoms)
                 {
                     // 加入自己的Childs。
-                    obj.Childs.Insert(index, atom);
+                    obj.Childs.Insert(index++, atom);
                     // 加入到Atom的注册信息。
                     regService.RegisterAtom(atom);
                     AlgoFlowTree af = regService.GetOwnerFlow(atom) as AlgoFlowTree;
