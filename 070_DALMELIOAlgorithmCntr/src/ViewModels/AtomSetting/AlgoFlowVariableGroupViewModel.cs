@@ -69,6 +69,13 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             // already holds it.
             hmiService.RuntimeStatusChanged -= HmiService_RuntimeStatusChanged;
             hmiService.RuntimeStatusChanged += HmiService_RuntimeStatusChanged;
+
+            var zalnovioService = ServiceManager.Instance.GetService<IZalnovioService>();
+            if (zalnovioService != null)
+            {
+                zalnovioService.StatusChanged -= ZalnovioService_StatusChanged;
+                zalnovioService.StatusChanged += ZalnovioService_StatusChanged;
+            }
         }
 
         public ICommand AddVariableCommand { get; }
@@ -240,9 +247,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 
         public bool RenameVariable(IVariableItem variable, string newName)
         {
-            // Duplicate check runs against Items, which is the filtered view when a filter is set,
-            // so names hidden by the filter are not compared.
-            if (Items.Any(y => y.Name == newName) || string.IsNullOrWhiteSpace(newName))
+            // Duplicate check runs against all items in the group, including those hidden by the
+            // filter.
+            if (_totalItems.Any(y => y.Name == newName) || string.IsNullOrWhiteSpace(newName))
             {
                 return false;
             }
