@@ -135,9 +135,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                             }
                             else
                             {
-                                // An unknown atom ends the whole handler, so any added items after
-                                // it in this batch are not shown.
-                                return;
+                                // An unknown atom skips only this item; later added items in this
+                                // batch are still shown.
+                                continue;
                             }
                         }
                         else if (item.ItemType is ItemType.Variable)
