@@ -1030,7 +1030,10 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                 // The temporary extraction folder is removed whether the import succeeds or fails.
                 // The import path on the interop service is cleared again, so it only points at
                 // the folder during the import.
-                Directory.Delete(tempDir, true);
+                if (Directory.Exists(tempDir))
+                {
+                    Directory.Delete(tempDir, true);
+                }
                 IRSobj.ModuleImportPath = string.Empty;
                 _isImporting = false;
                 wizardManager.UpdateProgress(TranslateHelper.Translate("GroupModule.ViewModel.Import.Finished"), 100);
@@ -1358,7 +1361,8 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
         private void CloseSelectedChildRunFlowTree(object obj)
         {
             ChildRunFlowTreeList.Remove(SelectedChildRunFlowTree);
-            SelectedChildRunFlowTree = null;
+            slectedChildRunFlowTree = null;
+            RaisePropertyChanged("SelectedChildRunFlowTree");
 
             // When the last tab is closed, the pane is hidden. Otherwise the first remaining tab
             // is reselected.
