@@ -239,6 +239,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 
         private void RemoveCase(object obj)
         {
+            if (SelectedCaseItemVM == null)
+                return;
+
             // The default case can never be removed.
             if(SelectedCaseItemVM.CurrentCaseItem == _setting.DefaultCaseItem)
             {
