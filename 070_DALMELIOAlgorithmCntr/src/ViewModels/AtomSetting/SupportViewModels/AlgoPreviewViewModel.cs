@@ -90,6 +90,17 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.SupportViewModels
 			SelectedPreviewViewModel = PreviewItems.FirstOrDefault();
 		}
 
+		protected override void OnClean()
+		{
+			ServiceManager.Instance.GetService<IAlgoCntrFlowService>().CurrentAlgoAtomChanged -= ToolBoxFlow_OnCurrentAtomChanged;
+			foreach (var item in PreviewItems)
+			{
+				if (item is PreviewViewModelBase vm)
+					currentFlowPage.AtomsChanged -= vm.CurrentPage_OnAtomsChanged;
+			}
+			base.OnClean();
+		}
+
 		private void ToolBoxFlow_OnCurrentAtomChanged(object sender, NotifyEventArgs<IAtom> e)
 		{
 			// Algorithm atoms always prefer the IO preview, unless that view is locked.
