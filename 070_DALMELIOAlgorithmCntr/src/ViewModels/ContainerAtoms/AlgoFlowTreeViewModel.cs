@@ -1270,7 +1270,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                 return;
             }
 
-            if (CurrentFlowTree.FlowStatus == AtomStatus.Running)
+            if (SelectedDisplayItem == null || CurrentFlowTree.FlowStatus == AtomStatus.Running)
             {
                 return;
             }
