@@ -37,6 +37,9 @@ namespace DALMELIO.CSharpScript.ViewModels
         // Private field to hold a reference to the C#-specific setting model.
         // All data is ultimately managed by this model.
         private AtomCSharpScriptSetting _setting;
+
+        // Serialises code text updates with compilation so the state always matches the compiled text.
+        private readonly object _compileLock = new object();
         
         /// <summary>
         /// Gets or sets the ViewModel responsible for managing the script's input parameters.
@@ -168,12 +171,15 @@ namespace DALMELIO.CSharpScript.ViewModels
             get => _scriptCodeText;
             set
             {
-                _scriptCodeText = value;
-                // Every assignment, even of the same text, writes the text through to the model
-                // and resets the state to UnCompiled, so any edit forces a recompile before the
-                // code is reported as normal.
-                _setting.CSharpCodeText = value;
-                CodeState = CodeTextState.UnCompiled;
+                lock (_compileLock)
+                {
+                    _scriptCodeText = value;
+                    // Every assignment, even of the same text, writes the text through to the model
+                    // and resets the state to UnCompiled, so any edit forces a recompile before the
+                    // code is reported as normal.
+                    _setting.CSharpCodeText = value;
+                    CodeState = CodeTextState.UnCompiled;
+                }
                 RaisePropertyChanged(nameof(ScriptCodeText));
             }
         }
@@ -524,8 +530,11 @@ namespace DALMELIO.CSharpScript.ViewModels
             string ErrorMessage;
             // Pushes the editor text into the model first, so the compile always uses what is on
             // screen.
-            _setting.CSharpCodeText = _scriptCodeText;
-            CodeState = _setting.CompileCode(out ErrorMessage);
+            lock (_compileLock)
+            {
+                _setting.CSharpCodeText = _scriptCodeText;
+                CodeState = _setting.CompileCode(out ErrorMessage);
+            }
             ServiceManager.MainDispatcher.Invoke(() =>
             {
                 // If there are error messages, split them out and store them for display in the UI.
