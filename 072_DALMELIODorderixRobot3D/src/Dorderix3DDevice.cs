@@ -462,7 +462,7 @@ namespace DALMELIO.DorderixRobot3D
             {
                 if (InstanceLogBase.IsDebugEnable)
                     RunningLog.WriteDebug(VPModule.VP, "DorderixRobotCamera3D", $"Set Width value={value}.");
-                TrySetIntValue(ref _width, "Height", value);
+                TrySetIntValue(ref _width, "Width", value);
             }
         }
         /// <summary>
