@@ -121,7 +121,8 @@ namespace DALMELIO.Presentation.Shell.Common
                 if (Key.Return == e.Key)
                 {
                     ComboBox tmpCombox = sender as ComboBox;
-                    FontSizeValue = double.Parse(tmpCombox.Text);
+                    FontSizeValue = Math.Max(MinFontSizeValue, double.Parse(tmpCombox.Text));
+                    tmpCombox.Text = FontSizeValue.ToString();
                 }
             }
             catch
@@ -138,7 +139,8 @@ namespace DALMELIO.Presentation.Shell.Common
             try
             {
                 ComboBox tmpCombox = sender as ComboBox;
-                FontSizeValue = double.Parse(tmpCombox.Text);
+                FontSizeValue = Math.Max(MinFontSizeValue, double.Parse(tmpCombox.Text));
+                tmpCombox.Text = FontSizeValue.ToString();
             }
             catch
             {
@@ -203,8 +205,9 @@ namespace DALMELIO.Presentation.Shell.Common
         }
 
         /// <summary>
-        /// Clamps typed numbers into MinFontSizeValue..MaxFontSizeValue as the user types. With Max
-        /// 1000, typing 1500 becomes 1000. Text that does not parse is left untouched.
+        /// Clamps typed numbers to MaxFontSizeValue as the user types. With Max 1000, typing 1500
+        /// becomes 1000. MinFontSizeValue is applied to typed text when it is committed, and to
+        /// other text at once. Text that does not parse is left untouched.
         /// </summary>
         private void cbFontSize_OnTextChanged(object sender, TextChangedEventArgs e)
         {
@@ -226,7 +229,7 @@ namespace DALMELIO.Presentation.Shell.Common
                         if (double.TryParse(textBox.Text, out tmpFontSizeValue))
                         {
                             bool changed = false;
-                            if (tmpFontSizeValue < MinFontSizeValue)
+                            if (!textBox.IsKeyboardFocused && tmpFontSizeValue < MinFontSizeValue)
                             {
                                 changed = true;
                                 tmpFontSizeValue = MinFontSizeValue;
