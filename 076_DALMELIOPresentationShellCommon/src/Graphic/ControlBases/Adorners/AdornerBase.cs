@@ -50,7 +50,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.Adorners
 
         public AdornerBase(ROIBase adornedElement) : base(adornedElement)
         {
-            mVisualCollection = new VisualCollection(adornedElement);
+            mVisualCollection = new VisualCollection(this);
             mROIBase = adornedElement;
             if (mROIBase == null)
             {
