@@ -355,7 +355,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.Helpers
             Point projectivePoint = GeometryHelper.GetProjectivePoint(tempLineAngle, linePoint, pt);
             //直线角度不同 保留小数点方式必须不用 不然会出现计算误差
             projectivePoint.X = Math.Round(projectivePoint.X, GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.X) > 15 ? 15 : GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.X));
-            projectivePoint.Y = Math.Round(projectivePoint.Y, GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.X) > 15 ? 15 : GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.X));
+            projectivePoint.Y = Math.Round(projectivePoint.Y, GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.Y) > 15 ? 15 : GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint.Y));
             double distance = GeometryHelper.GetDistance(pt, projectivePoint);
             // When the projection is linePoint itself the side test would use two equal points and
             // always give 0, so a second point one unit along the line direction is used instead.
@@ -379,8 +379,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.Helpers
             Point projectivePoint = GeometryHelper.GetProjectivePoint(GeometryHelper.GetAngleOfLine(linePoint1, linePoint2), linePoint1, pt);
             projectivePoint.X = Math.Round(projectivePoint.X, GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint1.X) > 15 ? 15 : GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint1.X));
             projectivePoint.Y = Math.Round(projectivePoint.Y, GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint1.Y) > 15 ? 15 : GeometryHelper.LengthAfterDecimalpoint((decimal)linePoint1.Y));
-            // Unlike the overload above there is no fallback when the projection equals
-            // linePoint1, so the sign then comes out as 0.
+            // As in the overload above, when the projection equals linePoint1 a second point one
+            // unit along the line direction is used for the side test.
+            if (projectivePoint == linePoint1)
+            {
+                return GeometryHelper.JudgePointInLine(GeometryHelper.GetPoint2InLine(linePoint1, GeometryHelper.GetAngleOfLine(linePoint1, linePoint2)), projectivePoint, pt) * GeometryHelper.GetDistance(pt, projectivePoint);
+            }
             return GeometryHelper.JudgePointInLine(linePoint1, projectivePoint, pt) * GeometryHelper.GetDistance(pt, projectivePoint);
         }
 
@@ -589,9 +593,13 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.Helpers
                     a = 1 + Math.Pow(B, 2);
                     b = 2 * (p1.X - A) * B - 2 * p1.Y;
                     c = Math.Pow((p1.X - A), 2) + Math.Pow(p1.Y, 2) - Math.Pow(radius, 2);
-                    // When radius is less than half the chord the discriminant is negative;
-                    // Math.Sqrt then returns NaN instead of throwing, so NaN centres are returned
-                    // with true.
+                    // When radius is less than half the chord the discriminant is negative and
+                    // no centre exists, so false is returned.
+                    if (b * b - 4 * a * c < 0)
+                    {
+                        center = new Point();
+                        return false;
+                    }
                     y1 = (-b + Math.Sqrt((b * b - 4 * a * c))) / 2 / a;
                     x1 = A - B * y1;
                     y2 = (-b - Math.Sqrt(b * b - 4 * a * c)) / 2 / a;
@@ -603,6 +611,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.Helpers
                     // and yields NaN rather than an exception.
                     y1 = (Math.Pow(p2.Y, 2) - Math.Pow(p1.Y, 2)) / (2 * (p2.Y - p1.Y));
                     y2 = y1;
+                    // As above, a radius less than half the chord leaves no centre.
+                    if (Math.Pow(radius, 2) - Math.Pow(p1.Y - y1, 2) < 0)
+                    {
+                        center = new Point();
+                        return false;
+                    }
                     x1 = Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(p1.Y - y1, 2));
                     x2 = -Math.Sqrt(Math.Pow(radius, 2) - Math.Pow(p1.Y - y1, 2));
                     x1 = p1.X - x1;
