@@ -27,8 +27,8 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
                 // without its style.
                 if (GeometryResourceManager.Instance.TryGetStyle("ellipseStyle",out var style))
                 {
-                    // UniformToFill makes the ellipse geometry fill ShapeWidth and ShapeHeight.
-                    mPath = new Path { Style = style,Stretch = Stretch.UniformToFill };
+                    // Fill makes the ellipse geometry fill ShapeWidth and ShapeHeight.
+                    mPath = new Path { Style = style,Stretch = Stretch.Fill };
                 }
                 else
                 {
