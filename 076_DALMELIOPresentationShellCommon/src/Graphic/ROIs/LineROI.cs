@@ -282,9 +282,15 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
 
 		private void UpdateAfterCaliperCountChanged()
 		{
-			// The adorner is removed here; if it is still set afterwards, its height thumbs are
-			// regenerated for the new count.
+			// The adorner is removed here and, if it was shown, added again; its height thumbs
+			// are regenerated for the new count.
+			var hadAdorner = mIsAddAdorner;
 			RemoveAdorner();
+
+			if( hadAdorner )
+			{
+				AddAdorner();
+			}
 
 			if( Adorner == null )
 			{
