@@ -107,6 +107,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
     /// </summary>
     public class PolygonROI: RotateROIBase
     {
+        public PolygonROI()
+        {
+            // Each instance gets its own point collection instead of the shared metadata default.
+            SetCurrentValue( PointsProperty, new ObservableCollection<Point>() );
+        }
+
         #region
         /// <summary>
         /// Despite its name, this handler runs for Points changes and moves the collection listener
@@ -115,10 +121,6 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
         private static void OnRotateAnglePropertyChanged( DependencyObject d, DependencyPropertyChangedEventArgs e )
         {
             var polygonROI = ( PolygonROI )d;
-            if( polygonROI.mPolygon == null )
-            {
-                return;
-            }
 
             if( e.OldValue is ObservableCollection<Point> points )
             {
@@ -128,7 +130,10 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
             if( e.NewValue is ObservableCollection<Point> points2 )
             {
                 WeakEventManager<ObservableCollection<Point>, NotifyCollectionChangedEventArgs>.AddHandler( points2, "CollectionChanged", polygonROI.OnPolygonPointsChanged );
-                polygonROI.mPolygon.Points = new PointCollection( points2 );
+                if( polygonROI.mPolygon != null )
+                {
+                    polygonROI.mPolygon.Points = new PointCollection( points2 );
+                }
             }
         }
 
@@ -196,6 +201,10 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
 
         private void OnPolygonPointsChanged( object sender, NotifyCollectionChangedEventArgs e )
         {
+            if( mPolygon == null )
+            {
+                return;
+            }
             // Replace keeps the point count, so the existing thumbs still match; adds or removes
             // need new thumbs.
             if( e.Action != NotifyCollectionChangedAction.Replace )
