@@ -18,8 +18,8 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
             // Throws InvalidCastException unless the value is a boxed double; a null parameter
             // throws NullReferenceException.
             var srcValue = (double)value;
-            // Parameter is parsed with the current culture, e.g. "0.5" halves a width of 20 to 10.
-            var multiple = double.Parse(parameter.ToString());
+            // Parameter is parsed with the invariant culture, e.g. "0.5" halves a width of 20 to 10.
+            var multiple = double.Parse(parameter.ToString(), CultureInfo.InvariantCulture);
             return srcValue * multiple;
         }
 
