@@ -34,7 +34,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
             // IndexOutOfRangeException.
             string[] strs = ((string)parameter).ToLower().Split('_');
             string posStr = strs[0]; //方向
-            double constantValue = double.Parse(strs[1]); //倍数         
+            double constantValue = double.Parse(strs[1], CultureInfo.InvariantCulture); //倍数         
             //默认居中扩展
             if (posStr == "all")
             {
