@@ -54,13 +54,18 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
 
         /// <summary>
         /// Rebuilds the render transform from the pixel transform's matrix each time it changes; a
-        /// null new value throws here.
+        /// null new value clears the render transform.
         /// </summary>
         private static void TransformToPixelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is VPROIBase roi)
             {
                 VPTransform t = (VPTransform)e.NewValue;
+                if (t == null)
+                {
+                    roi.ROIRenderTransform = null;
+                    return;
+                }
                 // Argument order follows WPF Matrix: M11, M12, M21, M22, OffsetX, OffsetY.
                 MatrixTransform mt = new MatrixTransform(t.M11, t.M12, t.M21, t.M22, t.OffsetX, t.OffsetY);
                 // Wrapped in a group so more transforms can be added to the same render transform.
