@@ -80,7 +80,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
             Brush backBrush = null;
             // A null fill color, or one whose alpha starts with "#00", skips the fill, so a fully
             // transparent fill costs no brush parsing.
-            if (Geometry.FillColor != null && !Geometry.FillColor.StartsWith("#00"))
+            if (Geometry.FillColor != null && !(Geometry.FillColor.Length == 9 && Geometry.FillColor.StartsWith("#00")))
             {
                 backBrush = (Brush)Convertor.ConvertFromString(Geometry.FillColor);
                 backBrush.Freeze();
