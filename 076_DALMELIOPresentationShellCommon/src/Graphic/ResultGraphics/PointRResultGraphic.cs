@@ -41,12 +41,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
         }
 
         /// <summary>
-        /// Unlike X and Y, Rotation has no change callback, so changing it alone does not go
+        /// Like X and Y, Rotation has a change callback, so changing it alone goes
         /// through PropertyChanged.
         /// </summary>
         public static readonly DependencyProperty RotationProperty =
             DependencyProperty.Register("Rotation", typeof(double), typeof(PointRResultGraphic),
-                new PropertyMetadata(0.0));
+                new PropertyMetadata(0.0, new PropertyChangedCallback(PropertyChanged)));
 
         public double Rotation
         {
