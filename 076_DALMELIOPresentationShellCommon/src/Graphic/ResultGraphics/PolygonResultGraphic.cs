@@ -54,11 +54,10 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                         thickness = thickness / 2.0;
                         for (int i = 0; i < geometry.Points.Length; i++)
                         {
-                            // The figure starts at the vertex and the first stroke runs to a
-                            // corner. The figure is not closed, so the last edge back to the first
-                            // corner is never stroked.
+                            // The figure starts at the first corner and is closed, so all four
+                            // sides of the square are stroked.
                             context.BeginFigure(
-                            new Point(geometry.Points[i].X, geometry.Points[i].Y), true, false);
+                            new Point(geometry.Points[i].X - thickness, geometry.Points[i].Y - thickness), true, true);
                             context.LineTo(new Point(geometry.Points[i].X - thickness, geometry.Points[i].Y - thickness), true, false);
                             context.LineTo(new Point(geometry.Points[i].X + thickness, geometry.Points[i].Y - thickness), true, false);
                             context.LineTo(new Point(geometry.Points[i].X + thickness, geometry.Points[i].Y + thickness), true, false);
@@ -135,12 +134,11 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                         // drawn at all.
                         for (int i = 0; i < geometry.Points.Length; i++)
                         {
-                            // Each figure begins at the vertex itself, with no stroke from the
-                            // centre, and is left open. Like SmallPlusSquare, only three sides of
-                            // the square are stroked.
+                            // Each figure begins at the first corner, with no stroke from the
+                            // centre, and is closed, so all four sides of the square are stroked.
                             context.BeginFigure(
-                                new Point(geometry.Points[i].X, geometry.Points[i].Y), false, false);
-                            context.LineTo(new Point(geometry.Points[i].X - radius, geometry.Points[i].Y - radius), true, false);
+                                new Point(geometry.Points[i].X - radius, geometry.Points[i].Y - radius), false, true);
+                            context.LineTo(new Point(geometry.Points[i].X - radius, geometry.Points[i].Y - radius), false, false);
                             context.LineTo(new Point(geometry.Points[i].X + radius, geometry.Points[i].Y - radius), true, false);
                             context.LineTo(new Point(geometry.Points[i].X + radius, geometry.Points[i].Y + radius), true, false);
                             context.LineTo(new Point(geometry.Points[i].X - radius, geometry.Points[i].Y + radius), true, false);
