@@ -153,12 +153,18 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
 
         /// <summary>
         /// Turns the new VPTransform into a WPF RenderTransform. Setting the property to null
-        /// throws, because every field of value is read.
+        /// resets the RenderTransform to identity.
         /// </summary>
         private static void TransformToPixelChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var instance = (ResultGraphicBase<T>)d;
             var value = (VPTransform)e.NewValue;
+            if (value == null)
+            {
+                instance.RenderTransform = Transform.Identity;
+                instance.InvalidateVisual();
+                return;
+            }
             var flipY = new MatrixTransform(value.M11, value.M12, value.M21, value.M22, value.OffsetX, value.OffsetY);
             var group = new TransformGroup();
             group.Children.Add(flipY);
