@@ -79,7 +79,8 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
         }
 
         /// <summary>
-        /// Only redraws the existing visuals with the new zoom. The set of visuals stays the same.
+        /// Redraws the existing visuals with the new zoom. When the zoom had no value before, the
+        /// visuals are built instead.
         /// </summary>
         private static void ZoomChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -88,6 +89,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
 
             if (graph.RecordVM == null || double.IsNaN(graph.Zoom))
                 return;
+
+            if (double.IsNaN((double)e.OldValue))
+            {
+                graph.Update();
+                return;
+            }
 
             foreach (VPDrawingVisual visual in graph._visuals)
             {
