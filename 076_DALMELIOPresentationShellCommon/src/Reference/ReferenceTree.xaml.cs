@@ -420,8 +420,8 @@ namespace DALMELIO.Presentation.Shell.Common.Reference
 
             var currentTreeViewItem = targetTreeViewItem.DataContext as ReferenceTreeData;
             // Siblings of the selection are brought into view one after another as they load. Note
-            // that SelectedItem.Parent is dereferenced without a null check.
-            if (currentTreeViewItem != null && currentTreeViewItem.Parent != null && currentTreeViewItem.Parent.Id == SelectedItem.Parent.Id)
+            // that a selection without a parent is skipped here.
+            if (currentTreeViewItem != null && currentTreeViewItem.Parent != null && SelectedItem.Parent != null && currentTreeViewItem.Parent.Id == SelectedItem.Parent.Id)
             {
                 targetTreeViewItem.BringIntoView();
                 if (currentTreeViewItem.IsDataNode && currentTreeViewItem.IsSelected)
