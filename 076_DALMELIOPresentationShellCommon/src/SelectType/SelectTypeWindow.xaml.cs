@@ -142,7 +142,15 @@ namespace DALMELIO.Presentation.Shell.Common.SelectType
                 }
                 // MakeGenericType needs one argument per parameter, in order; GenericTypes is
                 // built in that order from the backtick count.
-                selectedType = selectedType.MakeGenericType(types.ToArray());
+                try
+                {
+                    selectedType = selectedType.MakeGenericType(types.ToArray());
+                }
+                catch (ArgumentException)
+                {
+                    // Arguments that break a parameter constraint leave the dialog open.
+                    return;
+                }
             }
             // Array wrapping comes after generic construction, so the result is e.g. List<int>[]
             // and not a generic of an array.
