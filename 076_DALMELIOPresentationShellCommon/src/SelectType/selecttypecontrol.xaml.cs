@@ -134,9 +134,9 @@ namespace DALMELIO.Presentation.Shell.Common.SelectType
                 this._needResponse = true;
                 return;
             }
-            // Ignores the first selection, which removes nothing, and clearing, which adds
-            // nothing, so neither raises a type change.
-            if (e.RemovedItems.Count == 0 || e.AddedItems.Count == 0)
+            // Ignores clearing, which adds nothing, and a selection whose type already is
+            // SelectedType, as when set in code, so neither raises a type change.
+            if (e.AddedItems.Count == 0 || (e.AddedItems[0] is TypeInfo addedInfo && addedInfo.Type != null && addedInfo.Type.Equals(SelectedType)))
             {
                 return;
             }
