@@ -20,8 +20,8 @@ namespace DALMELIO.Presentation.Shell.Common.Wizard
             int itemIndex = (int)values[0];
             int currIndex = (int)values[1];
             // Any parameter other than "header", including a missing one, falls through to the
-            // index comparison; a null parameter throws here.
-            if (key.ToLower() == "header")
+            // index comparison.
+            if (key?.ToLower() == "header")
             {
                 return itemIndex == 1 ? Visibility.Hidden : Visibility.Visible;
             }
