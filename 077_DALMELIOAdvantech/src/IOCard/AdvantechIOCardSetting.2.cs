@@ -84,9 +84,11 @@ namespace DALMELIO.Advantech.IOCard
         /// <returns></returns>
         public object Clone()
         {
-            // Shallow copy: the clone shares both mode objects, so changing one changes the
-            // original too.
-            return MemberwiseClone();
+            // The clone gets its own mode objects, copied from the current values.
+            AdvantechIOCardSetting clone = new AdvantechIOCardSetting();
+            clone.Advantech1Setting.Deserialize(Advantech1Setting.Serialize());
+            clone.Advantech2Setting.Deserialize(Advantech2Setting.Serialize());
+            return clone;
         }
     }
 }
