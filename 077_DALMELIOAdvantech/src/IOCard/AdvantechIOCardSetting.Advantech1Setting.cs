@@ -72,8 +72,8 @@ namespace DALMELIO.Advantech.IOCard
             DeviceDescription = ele.GetAttributeValue("DeviceDescription", string.Empty);
             IsInputReverse = ele.GetAttributeValue("IsInputReverse", false);
             IsOutputReverse = ele.GetAttributeValue("IsOutputReverse", false);
-            // IsUseProfile is not read or written here, so it returns to false whenever settings
-            // are loaded.
+            // IsUseProfile falls back to false when the attribute is absent.
+            IsUseProfile = ele.GetAttributeValue("IsUseProfile", false);
             Profile = ele.GetAttributeValue("Profile", string.Empty);
         }
 
@@ -91,6 +91,7 @@ namespace DALMELIO.Advantech.IOCard
             // The enum is written by name, so renaming enum members breaks reading of saved
             // settings.
             ele.SetAttributeValue(nameof(ModuleIndex), ModuleIndex);
+            ele.SetAttributeValue(nameof(IsUseProfile), IsUseProfile);
             ele.SetAttributeValue(nameof(Profile), Profile);
 
             return ele;
