@@ -256,10 +256,10 @@ namespace SRAPI_Module
         public static extern int SR_API_LoadLutFromFile(IntPtr cd, IntPtr filepath, IntPtr info);
 
         /// <summary>
-        /// A C# char under the default ANSI marshalling crosses as a single byte, passed by value.
+        /// The info text crosses as a null-terminated ANSI copy, valid only during the call.
         /// </summary>
         [DllImport("SR_API-x64.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int SR_API_LoadLutFromFile(IntPtr cd, string filepath, char info);
+        public static extern int SR_API_LoadLutFromFile(IntPtr cd, string filepath, string info);
 
         [DllImport("SR_API-x64.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int SR_API_SaveLutToFile(IntPtr cd, IntPtr filepath, IntPtr info);
