@@ -1441,7 +1441,7 @@ namespace Zendadex
         [DllImport(DllPath, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi, EntryPoint = "SR_API_MSR_CheckSettings")]
         public static extern int MSRCheckSettings();
         [DllImport(DllPath, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi, EntryPoint = "SR_API_MSR_SetZmapMergeMode")]
-        public static extern int MSRSetZmapMergeMode(out MSRMergeModeType mode);
+        public static extern int MSRSetZmapMergeMode(MSRMergeModeType mode);
         [DllImport(DllPath, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi, EntryPoint = "SR_API_MSR_GetZmapMergeMode")]
         public static extern int MSRGetZmapMergeMode(out MSRMergeModeType mode);
         //SR_API_Filter.h
