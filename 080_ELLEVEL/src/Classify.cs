@@ -128,7 +128,9 @@ namespace ELLEVEL
                     return results;
                 }
                 ICogImage cogImage;
-                ICogImage8PixelMemory cogMemGray;
+                ICogImage8PixelMemory cogMemGray = null;
+                Bitmap bmp = null;
+                BitmapData bitmapData = null;
                 CogImage8Grey cogImage8GrayOut;
                 DCCKDL_IMAGE InputImg;
                 /* 计算感兴趣区域 */
@@ -177,10 +179,10 @@ namespace ELLEVEL
                 else if (t.Name == "CogImage24PlanarColor")
                 {
                     //Planar模式转换
-                    Bitmap bmp = cogImage.ToBitmap();
+                    bmp = cogImage.ToBitmap();
                     // Planar colour is converted to an interleaved 24-bit bitmap, because the
                     // native image is passed as one buffer with a stride.
-                    BitmapData bitmapData = bmp.LockBits(new Rectangle(0, 0, cogImage.Width, cogImage.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+                    bitmapData = bmp.LockBits(new Rectangle(0, 0, cogImage.Width, cogImage.Height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
                     InputImg.Width = cogImage.Width;
                     InputImg.Height = cogImage.Height;
                     InputImg.Stride = bitmapData.Stride;
@@ -193,7 +195,18 @@ namespace ELLEVEL
                     return results;
                 }
 
-                ClassifyResult Result = ClassifyEngine.ClassifyFunction(InputImg);
+                ClassifyResult Result;
+                try
+                {
+                    Result = ClassifyEngine.ClassifyFunction(InputImg);
+                }
+                finally
+                {
+                    cogMemGray?.Dispose();
+                    if (bitmapData != null)
+                        bmp.UnlockBits(bitmapData);
+                    bmp?.Dispose();
+                }
                 float score = Result.Score;
 
                 CogGraphicLabel resultLabel = new CogGraphicLabel
