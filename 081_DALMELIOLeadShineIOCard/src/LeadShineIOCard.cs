@@ -100,8 +100,8 @@ namespace DALMELIO.LeadShine.IOCard
             var leadSetting = Setting as LeadShineIOCardSetting;
             if (leadSetting.IsOffline)
             {
-                // Unlike ReadIO, the simulator is not initialised here, so it must already exist
-                // from an earlier single-line call.
+                // As in ReadIO, the simulator is initialised here before it is used.
+                InitSimulator();
                 return _simulator.ReadIO(groupInfo.GroupIndex, out values);
             }
             EnsureDeviceConnected();
