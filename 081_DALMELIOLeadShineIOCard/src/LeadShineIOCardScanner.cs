@@ -54,9 +54,9 @@ namespace DALMELIO.LeadShine.IOCard
                 if (device != null && count > 0)
                 {
                     // Read as integer division: 32 outputs give 0 and 33 give 1, and the loop uses
-                    // k < groupNum.
+                    // k <= groupNum.
                     var groupNum = (count - 1) / 32; // + 1 - 1;
-                    for (int k = 0; k < groupNum; k++)
+                    for (int k = 0; k <= groupNum; k++)
                     {
                         if (device.ReadIOGroup(new LeadShineIOGroupIOInfo { GroupIndex = k, IsOutput = true }, out bool[] value))//读取组IO-输出
                         {
@@ -89,7 +89,7 @@ namespace DALMELIO.LeadShine.IOCard
             var size = _ioInputs.Count;
             if (device != null && size > 0)
             {
-                // Unlike the output loop, <= is used, so 1–32 inputs read group 0 and 33–64 read
+                // As in the output loop, <= is used, so 1–32 inputs read group 0 and 33–64 read
                 // groups 0 and 1.
                 var groupNum = (size - 1) / 32; // + 1 - 1;
                 for (int k = 0; k <= groupNum; k++)
