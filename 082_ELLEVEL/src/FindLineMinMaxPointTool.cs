@@ -331,9 +331,9 @@ namespace ELLEVEL
                                 double x;
                                 double y;
                                 // Result coordinates are in the line's selected space; this maps
-                                // them back to pixel space so the marker lands on the image. The
-                                // cast yields null if the transform is not linear.
-                                CogTransform2DLinear matrix = InputImage.GetTransform("Pixel", findLineResult.GetLine().SelectedSpaceName ) as CogTransform2DLinear;
+                                // them back to pixel space so the marker lands on the image. Any
+                                // kind of 2D transform is accepted, linear or not.
+                                ICogTransform2D matrix = InputImage.GetTransform("Pixel", findLineResult.GetLine().SelectedSpaceName );
                                 matrix.MapPoint(_Result.MinX, _Result.MinY, out x, out y);
                                 pointCross.SelectedSpaceName = "Pixel";
                                 pointCross.Color = CogColorConstants.Yellow;
@@ -359,8 +359,8 @@ namespace ELLEVEL
 
                                 double x;
                                 double y;
-                                CogTransform2DLinear matrix = InputImage.GetTransform("Pixel",
-                                      findLineResult.GetLine().SelectedSpaceName ) as CogTransform2DLinear;
+                                ICogTransform2D matrix = InputImage.GetTransform("Pixel",
+                                      findLineResult.GetLine().SelectedSpaceName );
                                 matrix.MapPoint(_Result.MaxX, _Result.MaxY, out x, out y);
                                 pointCross.SelectedSpaceName = "Pixel";
                                 // Max is green and min yellow, so the two extremes can be told
@@ -400,8 +400,8 @@ namespace ELLEVEL
                                 double y;
                                 // For PowerLine_Result the source space comes from its Line
                                 // property instead of GetLine().
-                                CogTransform2DLinear matrix = InputImage.GetTransform("Pixel",
-                                       linePLResult.Line.SelectedSpaceName as string) as CogTransform2DLinear;
+                                ICogTransform2D matrix = InputImage.GetTransform("Pixel",
+                                       linePLResult.Line.SelectedSpaceName as string);
                                 matrix.MapPoint(_Result.MinX, _Result.MinY, out x, out y);
                                 pointCross.SelectedSpaceName = "Pixel";
                                 pointCross.Color = CogColorConstants.Yellow;
@@ -423,8 +423,8 @@ namespace ELLEVEL
 
                                 double x;
                                 double y;
-                                CogTransform2DLinear matrix = InputImage.GetTransform("Pixel",
-                                       linePLResult.Line.SelectedSpaceName as string) as CogTransform2DLinear;
+                                ICogTransform2D matrix = InputImage.GetTransform("Pixel",
+                                       linePLResult.Line.SelectedSpaceName as string);
                                 matrix.MapPoint(_Result.MaxX, _Result.MaxY, out x, out y);
                                 pointCross.SelectedSpaceName = "Pixel";
                                 pointCross.Color = CogColorConstants.Green;
