@@ -87,8 +87,8 @@ namespace ELLEVEL
         }
 
         /// <summary>
-        /// Converts the shown text instead of rereading Result, so precision is limited to the
-        /// displayed digits. The caption flips even when parsing fails, leaving the text in the old
+        /// Rereads Result in the new unit after the caption flips. The caption flips even when
+        /// parsing fails, leaving the text in the old
         /// unit.
         /// </summary>
         private void bt_tilt_Click(object sender, EventArgs e)
@@ -101,9 +101,8 @@ namespace ELLEVEL
                 bt_tilt.Text = "弧度";
                 if (succeeded)
                 {
-                    // Radians are written with three decimals here but five in SetupResultTab, so
-                    // the two paths show different precision.
-                    tb_tilt.Text = CogMisc.DegToRad(value).ToString("0.000");
+                    // Radians are written by SetupResultTab with five decimals from Result.
+                    this.SetupResultTab();
                 }
             }
             else
@@ -111,7 +110,7 @@ namespace ELLEVEL
                 bt_tilt.Text = "度";
                 if (succeeded)
                 {
-                    tb_tilt.Text = CogMisc.RadToDeg(value).ToString("0.00000");
+                    this.SetupResultTab();
                 }
             }
         }
