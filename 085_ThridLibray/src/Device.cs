@@ -216,8 +216,8 @@ namespace ThridLibray
 
         /// <summary>
         /// Returns false, or throws in exception mode, for a null camera, an already-open camera or
-        /// a failed connect. Exceptions after connecting are shown by Catcher, and the method still
-        /// returns true.
+        /// a failed connect. Exceptions inside the try block go to Catcher.Show, which rethrows
+        /// them, so Open never reports success after one.
         /// </summary>
         public virtual bool Open()
         {
@@ -305,7 +305,7 @@ namespace ThridLibray
                 Catcher.Show(e);
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
@@ -619,11 +619,14 @@ namespace ThridLibray
         /// <summary>
         /// Close runs first, while the camera still exists. A failed disconnect can throw here in
         /// exception mode and skip the disposals that follow. After m_camera is null, calling
-        /// Dispose again makes Close throw on disconnect.
+        /// Dispose again skips Close.
         /// </summary>
         public void Dispose()
         {
-            Close();
+            if (m_camera != null)
+            {
+                Close();
+            }
 
             if (m_stream != null)
             {
