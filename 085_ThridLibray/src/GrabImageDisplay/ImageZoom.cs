@@ -106,6 +106,12 @@ namespace ThridLibray.GrabImageDisplay {
 			// 3200-wide image gives 1600.
 			this.rgReduce.Width = Convert.ToInt32(this.nDisplayRectWidth * nRateImageVsRect_Width);
 			this.rgReduce.Height = Convert.ToInt32(this.nDisplayRectHeight * nRateImageVsRect_Height);
+			if ((this.rgReduce.X + this.rgReduce.Width) > this.nImageWidth) {
+				this.rgReduce.X = Math.Max(0, this.nImageWidth - this.rgReduce.Width);
+			}
+			if ((this.rgReduce.Y + this.rgReduce.Height) > this.nImageHeight) {
+				this.rgReduce.Y = Math.Max(0, this.nImageHeight - this.rgReduce.Height);
+			}
 			// nZoomRate is cumulative. ZoomIn and ZoomOut read it to stop near 5 and 0.4.
 			this.nZoomRate *= rate;
 		}
@@ -198,6 +204,7 @@ namespace ThridLibray.GrabImageDisplay {
 			this.rgReduce.Y = 0;  // 缩放区域的初始位置
 			this.rgReduce.Width = this.nImageWidth;
 			this.rgReduce.Height = this.nImageHeight;
+			this.nZoomRate = 1;
 		}
 
 		virtual public Bitmap ReduceImage(Bitmap OriBmp)
