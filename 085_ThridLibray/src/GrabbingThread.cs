@@ -137,11 +137,12 @@ namespace ThridLibray
 
                 GrabbedRawData data = null;
                 grabbingQueue.Get(out data);
-                // The null check and the call each read the field, so a concurrent remove between
-                // them could leave it null.
-                if (ImageGrabbedOc != null)
+                // The field is read once into a local, so a concurrent remove cannot leave the
+                // call with a null delegate.
+                EventHandler<GrabbedEventArgs> handler = ImageGrabbedOc;
+                if (handler != null)
                 {
-                    ImageGrabbedOc(null, new GrabbedEventArgs(data));
+                    handler(null, new GrabbedEventArgs(data));
                 }
 
                 Thread.Sleep(1);
