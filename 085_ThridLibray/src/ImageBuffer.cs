@@ -98,9 +98,9 @@ namespace ThridLibray
         {
             if (Buffer != IntPtr.Zero)
             {
-                // Buffer keeps the freed address, so Valid stays true and a second Dispose would
-                // free the same block again.
-                Marshal.FreeHGlobal(Buffer);
+                // Clearing Buffer frees the block through the setter, so Valid turns false and a
+                // second Dispose does nothing.
+                Buffer = IntPtr.Zero;
                 Size = 0;
             }
         }
