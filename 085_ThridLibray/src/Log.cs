@@ -81,6 +81,7 @@ namespace ThridLibray {
                 _Type = type;
                 _Messages = new Queue<Message>();
                 Thread thread = new Thread(new ThreadStart(Work));
+                thread.IsBackground = true;
                 thread.Start();
             }
         }
