@@ -21,9 +21,15 @@ namespace ThridLibray
         public void Get(out GrabbedRawData data)
         {
             mutex_.WaitOne();
-            // If Dequeue throws, ReleaseMutex is skipped and the mutex stays owned by this thread.
-            data = queue_.Dequeue();
-            mutex_.ReleaseMutex();
+            // ReleaseMutex runs even when Dequeue throws, so the mutex is not left owned by this thread.
+            try
+            {
+                data = queue_.Dequeue();
+            }
+            finally
+            {
+                mutex_.ReleaseMutex();
+            }
         }
 
         public void Clear()
