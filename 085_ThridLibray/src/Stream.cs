@@ -362,6 +362,8 @@ namespace ThridLibray
 			}
 			else
 			{
+				this.m_grabbSource.detachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
+				this.m_UsingCacheThread = false;
 				result = false;
 			}
 			return result;
@@ -383,6 +385,10 @@ namespace ThridLibray
 				{
 					this.m_grabbSource.attachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
 					bool flag = this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy);
+					if (!flag)
+					{
+						this.m_grabbSource.detachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
+					}
 					if (flag)
 					{
 						this.m_UsingLoopThreadHandle = true;
