@@ -626,12 +626,17 @@ namespace ThridLibray
                 return;
             }
             int nLen = raw.Length;
-            // The raw copy is freed only when ToRGB returns normally. An exception from the
-            // conversion leaks this block.
+            // The raw copy is freed whether ToRGB returns normally or throws.
             IntPtr pRaw = Marshal.AllocHGlobal(nLen);
-            Marshal.Copy(raw, 0, pRaw, nLen);
-            ToRGB(pRaw, nLen, nWidth, nHeight, color, tPixel, pRGB,nRGBSize);
-            Marshal.FreeHGlobal(pRaw);
+            try
+            {
+                Marshal.Copy(raw, 0, pRaw, nLen);
+                ToRGB(pRaw, nLen, nWidth, nHeight, color, tPixel, pRGB,nRGBSize);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pRaw);
+            }
         }
 
         static public void ToRGB(byte[] raw, int nWidth, int nHeight, bool color, string pixel, IntPtr pRGB, int nRGBSize)
@@ -711,11 +716,17 @@ namespace ThridLibray
                 return;
             }
             int nLen = raw.Length;
-            // As in ToRGB, this block leaks if ToMono8 throws.
+            // As in ToRGB, this block is freed even if ToMono8 throws.
             IntPtr pRaw = Marshal.AllocHGlobal(nLen);
-            Marshal.Copy(raw, 0, pRaw, nLen);
-            ToMono8(pRaw, nLen, nWidth, nHeight, nPaddingX, nPaddingY, tPixel, pMono8, nDstSize);
-            Marshal.FreeHGlobal(pRaw);
+            try
+            {
+                Marshal.Copy(raw, 0, pRaw, nLen);
+                ToMono8(pRaw, nLen, nWidth, nHeight, nPaddingX, nPaddingY, tPixel, pMono8, nDstSize);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pRaw);
+            }
         }
     }
 }
