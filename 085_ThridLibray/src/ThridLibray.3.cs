@@ -695,16 +695,17 @@ namespace ThridLibray
         }
 
         /// <summary>
-        /// Linear search by chunk ID that returns the first match. It walks keys 0 to Count-1, so
-        /// it assumes the indexes are exactly 0..Count-1.
+        /// Linear search by chunk ID that returns the first match. It walks the stored keys in
+        /// ascending order, so the indexes need not be contiguous.
         /// </summary>
         public virtual bool GetChunkDataByChunkID(uint nChunkID, ref List<string> oChunkList)
         {
             bool result = false;
             long count = this.m_oChunDataList.Count;
-            // The indexer throws KeyNotFoundException if a key in that range is missing. For
-            // example, entries at indexes 0 and 5 give Count 2, and the lookup of key 1 throws.
-            for (uint num = 0u; num < count; num += 1u)
+            // Keys are visited in ascending order, so the entry with the lowest index wins.
+            List<uint> keys = new List<uint>(this.m_oChunDataList.Keys);
+            keys.Sort();
+            foreach (uint num in keys)
             {
                 bool flag = this.m_oChunDataList[num].ChunkID == nChunkID;
                 if (flag)
