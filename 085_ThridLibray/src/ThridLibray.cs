@@ -21,7 +21,7 @@ namespace ThridLibray
 		#endregion
 
 		#region Interface
-		static ImageType getFromat(Boolean color) { return color ? ImageType.IT_BMP_8_GAY : ImageType.IT_BMP_32; }
+		static ImageType getFromat(Boolean color) { return color ? ImageType.IT_BMP_32 : ImageType.IT_BMP_8_GAY; }
 		public static bool ToBitmap(IntPtr pSrc, int width, int height, bool color, out Bitmap bitmap)
 		{
 			bitmap = null;
@@ -41,12 +41,16 @@ namespace ThridLibray
 					// The Bitmap is copied from the decoded image so it stays usable after the
 					// stream is disposed. An Image from FromStream needs its stream kept open for
 					// its whole lifetime.
-					bitmap = new Bitmap(System.Drawing.Image.FromStream(stream));
+					using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+					{
+						bitmap = new Bitmap(image);
+					}
 				}
 			}
 			catch (Exception e)
 			{
 				Catcher.Show(e);
+				return false;
 			}
 			return true;
 		}
