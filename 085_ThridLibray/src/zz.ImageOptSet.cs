@@ -1,11 +1,13 @@
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
 
 namespace ThridLibray {
 	internal class ImageOptSet {
 		/// <summary>
-		/// Scales the whole bitmap by rate and keeps the source pixel format. Example: 640x480 at
+		/// Scales the whole bitmap by rate and keeps the source pixel format, except that an indexed
+		/// format becomes 24-bit RGB. Example: 640x480 at
 		/// 1.25 gives 800x600. Returns null for a null source, a rate of zero or less, or a drawing
 		/// failure, which is reported first.
 		/// </summary>
@@ -20,7 +22,8 @@ namespace ThridLibray {
 			Rectangle rgScale = new Rectangle(0, 0, src.Width, src.Height);
 			Rectangle rgDest = new Rectangle(0, 0, NewWidth, NewHeight);
 			try {
-				Bitmap dest = new Bitmap(NewWidth, NewHeight,src.PixelFormat);
+				PixelFormat fmt = (src.PixelFormat & PixelFormat.Indexed) != 0 ? PixelFormat.Format24bppRgb : src.PixelFormat;
+				Bitmap dest = new Bitmap(NewWidth, NewHeight, fmt);
 				using(Graphics grap = Graphics.FromImage(dest)) {
 					grap.Clear(Color.Black);
 					grap.InterpolationMode = InterpolationMode.HighQualityBicubic;
