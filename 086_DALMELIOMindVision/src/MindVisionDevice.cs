@@ -368,6 +368,8 @@ namespace DALMELIO.MindVision
                 }                
                 IsOpen = false;
                 IsConnected = false;
+                OnConnectionLost();
+                DisConnect();
             }
             else
             {
@@ -381,11 +383,8 @@ namespace DALMELIO.MindVision
                 IsOpen = true;
                 IsConnected = true;
             }
-            // Both branches fall through to this point. After any connection message,
-            // ConnectionLost is raised and the handle is released, so the flags always end up
-            // false, even after a reconnect.
-            OnConnectionLost();
-            DisConnect();
+            // Only a lost connection raises ConnectionLost and releases the handle. After a
+            // reconnect the handle stays in use.
             return;
         }
 
@@ -453,6 +452,8 @@ namespace DALMELIO.MindVision
             catch (OperationCanceledException)
             {
                 isCanceled = true;
+                // A handle that the init opens after the wait gave up is released when it finishes.
+                task.ContinueWith(t => DisConnect());
                 // A non-success status is recorded on timeout. The early return below exits before
                 // that status is used.
                 status = (CameraSdkStatus)(-12);
