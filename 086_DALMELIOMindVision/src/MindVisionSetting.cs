@@ -72,9 +72,9 @@ namespace DALMELIO.MindVision
 
         protected override void OnReset()
         {
-            // Calls base.Reset rather than base.OnReset; the plugin defaults below are then
+            // Calls base.OnReset; the plugin defaults below are then
             // applied over whatever the base restores.
-            base.Reset();
+            base.OnReset();
             // 设置为相机自动曝光
             AutoExposureType = CameraExposureAutoEnum.Continuous;
             _triggerMode = MVTriggerModeEnum.Continuous;
