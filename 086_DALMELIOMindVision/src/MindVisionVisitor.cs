@@ -410,6 +410,8 @@ namespace DALMELIO.MindVision
             if (_triggerMode == MVTriggerModeEnum.FrameStart)
                 (_device as MindVisionDevice).TriggerMode = MVTriggerModeEnum.Continuous;
 
+            try
+            {
             var features = CameraFeatures;
             switch (paramName)
             {
@@ -433,9 +435,13 @@ namespace DALMELIO.MindVision
             _cropWidth = _device.Width;
             _cropHeight = _device.Height;
 
-            // Not in a finally block, so if a setter throws, the camera stays in Continuous mode.
+            }
+            finally
+            {
+            // Restored in a finally block, so the camera returns to FrameStart even if a setter throws.
             if (_triggerMode == MVTriggerModeEnum.FrameStart)
                 (_device as MindVisionDevice).TriggerMode = MVTriggerModeEnum.FrameStart;
+            }
         }
     }
 }
