@@ -29,15 +29,20 @@ namespace DALMELIO.Services.DB
             // 如果连接存在则直接返回
             if (SqlLiteHelpers.TryGetValue(dbFileName, out SQLiteHelper helper))
             {
-                // The cached helper is returned even if its connection failed to open, because the
-                // helper constructor only logs open errors. A file whose first open failed stays
-                // broken until CloseConnection removes it.
+                // Only helpers whose connection opened are cached, so a cached helper is returned
+                // as is.
                 return true;
             }
             // 创建连接字符串
             string connectionString = $"Data Source={dbFileName};Version=3;Pooling=False;";
             // 连接SQLite数据库
             SQLiteHelper sqllite = new SQLiteHelper(dbFileName, connectionString);
+            // The helper constructor only logs open errors, so probe the connection before caching it
+            if (sqllite.ExecuteScalar("SELECT 1") == null)
+            {
+                sqllite.Dispose();
+                return false;
+            }
             // 将对象存储在字典中
             SqlLiteHelpers.Add(dbFileName, sqllite);
             return true;
