@@ -161,7 +161,7 @@ namespace ELLEVEL
                         case 1:
                             // Mode 1: -pi/2 becomes 3pi/2. The perpendicular is tested on its own
                             // because adding pi/2 can move it across zero.
-                            if (CogMisc.RadToDeg(rot) >= -180.0 && CogMisc.RadToDeg(rot) < 0.0) 
+                            if (CogMisc.RadToDeg(rot) < 0.0) 
                             {
                                 results.BisectorLineAngle = rot + Math.PI *2;
                                 Bisector.SetXYRotation(intersect.X, intersect.Y, rot + Math.PI * 2);
