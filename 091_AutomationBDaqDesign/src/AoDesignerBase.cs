@@ -71,9 +71,9 @@ namespace  Automation.BDaq.Design
                     ValueRange range = GetValueRange(fileReader.GetAttribute("ValueRange"));
                     channelSettingEntryCount++;
 
-                    // A Number outside the channel array throws IndexOutOfRangeException;
-                    // channelCountMax is not used to bound it.
-                    if(range != channelSettings[channel].ValueRange )
+                    // A Number outside the channel array or beyond channelCountMax is skipped.
+                    if(channel >= 0 && channel < channelCountMax && channel < channelSettings.Length
+                       && range != channelSettings[channel].ValueRange )
                     {
                         channelSettings[channel].ValueRange = range;
                         channelsSettingsChanged = true;
