@@ -197,7 +197,7 @@ namespace Automation.BDaq.Design
                 m_selectChanged = true;
             }
 
-            if (m_selectedDevice.ModuleIndex != (int)this.cmbModuleIndex.SelectedItem)
+            if (this.cmbModuleIndex.SelectedItem != null && m_selectedDevice.ModuleIndex != (int)this.cmbModuleIndex.SelectedItem)
             {
                 m_selectedDevice.ModuleIndex = (int)this.cmbModuleIndex.SelectedItem;
                 m_selectChanged = true;
