@@ -202,7 +202,8 @@ namespace Automation.BDaq.Design
                     int portNumber = Convert.ToInt32(fileReader.GetAttribute("Number"));
                     byte directionValue = Convert.ToByte(fileReader.GetAttribute("DirectionMask"), 16);
                     ++portCount;
-                    if (portDirectionSettings[portNumber].DirectionMask != directionValue)
+                    if (portNumber < portCountMax && portNumber < portDirectionSettings.Length
+                        && portDirectionSettings[portNumber].DirectionMask != directionValue)
                     {
                         portDirectionSettings[portNumber].DirectionMask = directionValue;
                         isPortDirectionChanged = true;
