@@ -3,6 +3,7 @@ using System.Text;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
+using System.Globalization;
 using System.Xml;
 
 using Automation.BDaq;
@@ -101,7 +102,7 @@ namespace Automation.BDaq.Design
             StringBuilder periodString = new StringBuilder(256);
             foreach (FmChannel fmChan in fmCtrl.Channels)    //foreach channel
             {
-                periodString.Append(fmChan.CollectionPeriod.ToString("F03")).Append(",");
+                periodString.Append(fmChan.CollectionPeriod.ToString("F03", CultureInfo.InvariantCulture)).Append(",");
             }
             // Drops the trailing comma; this assumes at least one channel, since an empty list
             // leaves Length 0 and Remove(-1, 1) throws.
@@ -129,7 +130,7 @@ namespace Automation.BDaq.Design
             StringBuilder timeupString = new StringBuilder(256);
             foreach (FmChannel fmChan in fmCtrl.Channels)    //foreach channel
             {
-                timeupString.Append(fmChan.Timeup.ToString()).Append(",");
+                timeupString.Append(fmChan.Timeup.ToString(CultureInfo.InvariantCulture)).Append(",");
             }
             timeupString.Remove(timeupString.Length - 1, 1);
 
@@ -153,7 +154,7 @@ namespace Automation.BDaq.Design
             bool hasChanged = false;
             for (int i = 0; i < values.Length && i < fmCtrl.Channels.Length; i++)
             {
-                double period = Convert.ToDouble(values[i]);
+                double period = Convert.ToDouble(values[i], CultureInfo.InvariantCulture);
                 if (period != fmCtrl.Channels[i].CollectionPeriod)
                 {
                     fmCtrl.Channels[i].CollectionPeriod = period;
@@ -207,7 +208,7 @@ namespace Automation.BDaq.Design
             {
                 // A rejected timeup still sets hasChanged, so the designer may be notified even
                 // when the value was not applied.
-                double timeup = Convert.ToDouble(values[i]);
+                double timeup = Convert.ToDouble(values[i], CultureInfo.InvariantCulture);
                 if (timeup != fmCtrl.Channels[i].Timeup)
                 {
                     try
