@@ -151,5 +151,19 @@ namespace DALMELIO.TelerikExt.Tests
             Assert.Equal(5, points.Count);
             Assert.Equal(3, points[4].Value);
         }
+
+        [Fact]
+        public void RaisingThePointCountThenChangingTheTimeType_FillsTheLongerWindow()
+        {
+            var vm = ChartWithSeries(StatisticTableWithRows(), StatisticType.OK);
+            var points = new ObservableCollection<DBChartPointViewModel>(
+                vm.GetDateTimes().Select(t => new DBChartPointViewModel { FloorTime = t }));
+            vm.PointsList = new List<ObservableCollection<DBChartPointViewModel>> { points };
+            vm.PointCountVM.Value = 8;
+
+            vm.DateTimeTypeVM.SetSelectedItem(DateTimeType.Hour);
+
+            Assert.Equal(vm.GetDateTimes(), points.Select(p => p.FloorTime));
+        }
     }
 }
