@@ -46,6 +46,20 @@ namespace ELLEVEL.Tests
             Assert.Equal("Imagenulll", tool.RunStatus.Message);
         }
 
+        // The result a successful stitch leaves carries an empty message; an uncalibrated run after
+        // it still reports the error.
+        [Fact]
+        public void UncalibratedRunAfterASuccessfulOneIsAnError()
+        {
+            var tool = new RangeImageStitchTool { InputImage = RangeImage(), InputImage2 = RangeImage() };
+            tool.Result = new RangeImageStitchResults { Message = "", OutputStitchImage = RangeImage() };
+
+            tool.Run();
+
+            Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
+            Assert.Null(tool.Result.OutputStitchImage);
+        }
+
         [Fact]
         public void PixelsStrictlyInsideARegionBecomePlaneToolPoints()
         {
