@@ -454,12 +454,12 @@ namespace DALMELIO.Core.Image
                 copiedImage.CurrentSpaceName = CurrentSpaceName;
                 var spaceTree = new VPSpaceTree();
                 spaceTree.Deserialize(SpaceTree.Serialize());
-                copiedImage.SpaceTree = spaceTree;
+                copiedImage.SetSpaceTree(spaceTree);
             }
             else
             {
                 copiedImage.CurrentSpaceName = "Root";
-                copiedImage.SpaceTree = new VPSpaceTree();
+                copiedImage.SetSpaceTree(new VPSpaceTree());
             }
 
             // Subclasses get the clamped offsets, not the requested region, to keep any extra
@@ -498,7 +498,7 @@ namespace DALMELIO.Core.Image
                 if (spaceTreeCloneMode == VPImageSpaceTreeCloneMode.Share)
                 {
                     image.CurrentSpaceName = CurrentSpaceName;
-                    image.SpaceTree = SpaceTree;
+                    image.SetSpaceTree(SpaceTree);
                     // Share also hands over the same PixelToRootSpace object, so
                     // SetPixelToRootTransform on either image changes both.
                     image.PixelToRootSpace = PixelToRootSpace;
@@ -509,12 +509,12 @@ namespace DALMELIO.Core.Image
                     image.CurrentSpaceName = CurrentSpaceName;
                     var spaceTree = new VPSpaceTree();
                     spaceTree.Deserialize(SpaceTree.Serialize());
-                    image.SpaceTree = spaceTree;
+                    image.SetSpaceTree(spaceTree);
                 }
                 else
                 {
                     image.CurrentSpaceName = "Root";
-                    image.SpaceTree = new VPSpaceTree();
+                    image.SetSpaceTree(new VPSpaceTree());
                 }
 
                 OnClone(image, spaceTreeCloneMode);
