@@ -337,7 +337,7 @@ namespace DALMELIO.Core.Image
                 newTransform.Translate(new VPVector3D(offsetX, offsetY, 0));
                 rangeImage.PixelToRootSpace3D.SetTransform(newTransform);
 
-                rangeImage.SpaceTree3D = this.SpaceTree3D;
+                rangeImage.SetSpaceTree3D(this.SpaceTree3D);
                 rangeImage.CurrentSpaceName3D = CurrentSpaceName3D;
             }
             else if (spaceTreeCloneMode == VPImageSpaceTreeCloneMode.Clone)
@@ -360,7 +360,7 @@ namespace DALMELIO.Core.Image
             if (spaceTreeCloneMode == VPImageSpaceTreeCloneMode.Share)
             {
                 rangeImage.CurrentSpaceName3D = CurrentSpaceName3D;
-                rangeImage.SpaceTree3D = SpaceTree3D;
+                rangeImage.SetSpaceTree3D(SpaceTree3D);
                 // Share passes the same 3D space object, so changes to it show in both images.
                 rangeImage.PixelToRootSpace3D = PixelToRootSpace3D;
             }
