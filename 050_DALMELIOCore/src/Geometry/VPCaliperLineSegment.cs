@@ -68,9 +68,8 @@ namespace DALMELIO.Core.Geometry
         protected override void DoDeserialize(XElement xml)
         {
             base.DoDeserialize(xml);
-            // A missing Count attribute gives 0 instead of 3; any later FitToRect would then
-            // divide by it.
-            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 0);
+            // A missing Count attribute gives the default of 3.
+            Count = XmlHelper.GetAttributeValue<Int32>(xml, SegCount, 3);
             RectWidth = XmlHelper.GetAttributeValue<Double>(xml, SegRectWidth, 0);
             RectHeight = XmlHelper.GetAttributeValue<Double>(xml, SegRectHeight, 0);
             CaliperMirror = XmlHelper.GetAttributeValue<bool>(xml, SegCaliperMirror, false);
