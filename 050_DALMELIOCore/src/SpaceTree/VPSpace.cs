@@ -99,7 +99,9 @@ namespace DALMELIO.Core.SpaceTree
 
             foreach (VPSpace child in Children)
             {
-                result.AddChild(child.Clone());
+                VPSpace copy = child.Clone();
+                copy.Parent = result;
+                result.AddChild(copy);
             }
 
             return result;
