@@ -98,7 +98,9 @@ namespace DALMELIO.Core.SpaceTree
 
             foreach (VPSpace3D child in Children)
             {
-                result.AddChild(child.Clone());
+                VPSpace3D clonedChild = child.Clone();
+                clonedChild.Parent = result;
+                result.AddChild(clonedChild);
             }
 
             return result;
