@@ -76,10 +76,10 @@ namespace DALMELIO.Core.Geometry
 			VPEllipse cloned = this.Clone() as VPEllipse;
 			cloned.CenterX = x1;
 			cloned.CenterY = y1;
-			// The axis lengths are the lengths of the transformed axis vectors, so a transform
-			// that scales x and y differently changes each axis by its own factor.
-			cloned.MajorAxis = transform.Transform(new VPVector(this.MajorAxis, 0)).GetLength();
-			cloned.MinorAxis = transform.Transform(new VPVector(0, this.MinorAxis)).GetLength();
+			// The axis lengths are measured along the ellipse's own axes, at Rotation and
+			// Rotation + 90, so a rotated ellipse gets the scale of the direction it lies in.
+			cloned.MajorAxis = transform.Transform(new VPVector(this.Rotation)).GetLength() * Math.Abs(this.MajorAxis);
+			cloned.MinorAxis = transform.Transform(new VPVector(this.Rotation + 90)).GetLength() * Math.Abs(this.MinorAxis);
 			// Rotation is carried through by transforming a unit vector at the old angle and
 			// reading back its angle.
 			cloned.Rotation = transform.Transform(new VPVector(this.Rotation)).Rotation;
