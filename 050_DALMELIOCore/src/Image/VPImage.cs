@@ -62,6 +62,8 @@ namespace DALMELIO.Core.Image
         public bool CanBeDisposedByToolBox { get; set; } = true;
 
         List<WeakReference<ImageSpaceChangedDelegate>> _weakListeners = new List<WeakReference<ImageSpaceChangedDelegate>>();
+        System.Runtime.CompilerServices.ConditionalWeakTable<object, List<ImageSpaceChangedDelegate>> _listenerOwners = new System.Runtime.CompilerServices.ConditionalWeakTable<object, List<ImageSpaceChangedDelegate>>();
+        List<ImageSpaceChangedDelegate> _staticListeners = new List<ImageSpaceChangedDelegate>();
 
 
         protected VPImage()
@@ -622,9 +624,14 @@ namespace DALMELIO.Core.Image
             {
                 return;
             }
-            // Listeners are held weakly, so a caller that keeps no other reference to its delegate
-            // stops getting events once it is collected.
+            // Each delegate lives as long as its target, so the image does not keep listeners
+            // alive.
             this._weakListeners.Add(new WeakReference<ImageSpaceChangedDelegate>(listener));
+            if (listener != null)
+            {
+                if (listener.Target == null) { _staticListeners.Add(listener); }
+                else { _listenerOwners.GetOrCreateValue(listener.Target).Add(listener); }
+            }
         }
 
         public void RemoveListener(ImageSpaceChangedDelegate listener)
@@ -632,6 +639,12 @@ namespace DALMELIO.Core.Image
             if (_disposed)
             {
                 return;
+            }
+            if (listener != null)
+            {
+                List<ImageSpaceChangedDelegate> owned;
+                if (listener.Target == null) { _staticListeners.Remove(listener); }
+                else if (_listenerOwners.TryGetValue(listener.Target, out owned)) { owned.Remove(listener); }
             }
             this._weakListeners.RemoveAll(wr => wr.TryGetTarget(out var wrTarget) && wrTarget == listener);
         }
