@@ -21,5 +21,17 @@ namespace DALMELIO.Core.Tests
             Assert.Equal(7, loaded.Radius, Digits);
             Assert.Equal(90, loaded.AngleSpan, Digits);
         }
+
+        [Fact]
+        public void AnnulusSectionKeepsItsArcThroughSaveAndLoad()
+        {
+            var loaded = new VPCircularAnnulusSection();
+            loaded.Deserialize(new VPCircularAnnulusSection(5, 6, 7, 30, 90, 0.25).Serialize());
+
+            Assert.Equal(5, loaded.CenterX, Digits);
+            Assert.Equal(7, loaded.Radius, Digits);
+            Assert.Equal(30, loaded.StartAngle, Digits);
+            Assert.Equal(0.25, loaded.RadialScale, Digits);
+        }
     }
 }
