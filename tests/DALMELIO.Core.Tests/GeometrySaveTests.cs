@@ -33,5 +33,17 @@ namespace DALMELIO.Core.Tests
             Assert.Equal(30, loaded.StartAngle, Digits);
             Assert.Equal(0.25, loaded.RadialScale, Digits);
         }
+
+        [Fact]
+        public void ArcCaliperSavedWithoutCountGetsThreeCalipers()
+        {
+            var xml = new VPCaliperCircularArc(5, 6, 7, 30, 90, 4, 2, 3, true).Serialize();
+            xml.Attribute(VPCaliperCircularArc.SegCount).Remove();
+
+            var loaded = new VPCaliperCircularArc();
+            loaded.Deserialize(xml);
+
+            Assert.Equal(3, loaded.Count);
+        }
     }
 }
