@@ -45,5 +45,23 @@ namespace DALMELIO.Core.Tests
 
             Assert.Equal(3, loaded.Count);
         }
+
+        [Fact]
+        public void PointTextReadsBackUnderACommaDecimalCulture()
+        {
+            var before = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var text = new DPoint(1.5, -2.25).ToString();
+
+                Assert.True(DPoint.TryParse(text, out var back));
+                Assert.Equal(new DPoint(1.5, -2.25), back);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+        }
     }
 }
