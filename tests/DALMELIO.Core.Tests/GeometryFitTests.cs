@@ -19,5 +19,16 @@ namespace DALMELIO.Core.Tests
             Assert.Equal(10, ellipse.MajorAxis, Digits);
             Assert.Equal(6, ellipse.MinorAxis, Digits);
         }
+
+        [Fact]
+        public void LeftHalfArcBoxReachesTheLeftEndOfTheEllipse()
+        {
+            var box = new VPEllipticalArc(0, 0, 4, 2, 0, 90, 180).GetBoundingBox();
+
+            Assert.Equal(-2, box.X, Digits);
+            Assert.Equal(2, box.Width, Digits);
+            Assert.Equal(-1, box.Y, Digits);
+            Assert.Equal(2, box.Height, Digits);
+        }
     }
 }
