@@ -30,5 +30,14 @@ namespace DALMELIO.Core.Tests
             Assert.Equal(-1, box.Y, Digits);
             Assert.Equal(2, box.Height, Digits);
         }
+
+        [Fact]
+        public void UprightRectangleStretchedAlongXWidensItsHeightSide()
+        {
+            var rect = new VPRectAffine(0, 0, 10, 4, 90).Transform(StretchX);
+
+            Assert.Equal(10, rect.Width, Digits);
+            Assert.Equal(8, rect.Height, Digits);
+        }
     }
 }
