@@ -20,5 +20,22 @@ namespace DALMELIO.Core.Tests
                 Assert.True(image.ContainsSpace("Root/Part"));
             }
         }
+
+        [Fact]
+        public void SharedRegionCopyReportsAChangeOfTheSharedTree()
+        {
+            using (var image = new VPImage8Gray(8, 8))
+            using (var copy = (VPImage)image.CopyRegion(new VPRect(2, 2, 4, 4)))
+            {
+                int changes = 0;
+                ImageSpaceChangedDelegate listener = i => changes++;
+                copy.AddListener(listener);
+
+                image.AppendSpace("Root", "atom", "Part", VPTransform.Identity);
+
+                Assert.Equal(1, changes);
+                GC.KeepAlive(listener);
+            }
+        }
     }
 }
