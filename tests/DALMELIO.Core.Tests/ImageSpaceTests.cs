@@ -37,5 +37,16 @@ namespace DALMELIO.Core.Tests
                 GC.KeepAlive(listener);
             }
         }
+
+        [Fact]
+        public void ColourPixelReadsBackWhatWasWritten()
+        {
+            using (var image = new VPImage32Color(2, 2))
+            {
+                image.SetPixel(1, 1, 10, 20, 30, 40);
+
+                Assert.Equal(((byte)10, (byte)20, (byte)30), image.GetPixel(1, 1));
+            }
+        }
     }
 }
