@@ -48,5 +48,22 @@ namespace DALMELIO.Core.Tests
                 Assert.Equal(((byte)10, (byte)20, (byte)30), image.GetPixel(1, 1));
             }
         }
+
+        [Fact]
+        public void LastLinesOfAShortFileAreTheWholeFileAndNoneForZero()
+        {
+            string path = Path.GetTempFileName();
+            try
+            {
+                File.WriteAllText(path, "ab\ncd", new UTF8Encoding(false));
+
+                Assert.Equal("ab\ncd", VPFile.ReadLastLinesText(path, 5, Encoding.UTF8, "\n"));
+                Assert.Equal(string.Empty, VPFile.ReadLastLinesText(path, 0, Encoding.UTF8, "\n"));
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
     }
 }
