@@ -92,6 +92,14 @@ namespace DALMELIO.Windows.Infrastructure.Tests
         }
 
         [Fact]
+        public void PortraitIconKeepsItsHeightAtTheSize()
+        {
+            var output = new MemoryStream();
+            Assert.True(ImageHelper.ConvertPNGToIcon(new MemoryStream(Png(32, 64)), output, 32, true));
+            Assert.Equal(new byte[] { 16, 32 }, new ArraySegment<byte>(output.ToArray(), 6, 2));
+        }
+
+        [Fact]
         public void RenameCountsPastExistingFiles()
         {
             string folder = NewFolder();
