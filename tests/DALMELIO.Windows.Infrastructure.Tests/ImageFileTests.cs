@@ -112,5 +112,14 @@ namespace DALMELIO.Windows.Infrastructure.Tests
             Assert.Equal(Path.Combine(folder, "shot_2.bmp"), service.Rename(path));
             Directory.Delete(folder, true);
         }
+
+        [Fact]
+        public void RenameGivesTheNewExtension()
+        {
+            string folder = NewFolder();
+            var service = new FileSupportServiceImpl();
+            Assert.Equal(Path.Combine(folder, "shot.png"), service.Rename(Path.Combine(folder, "shot.bmp"), ".png"));
+            Directory.Delete(folder, true);
+        }
     }
 }
