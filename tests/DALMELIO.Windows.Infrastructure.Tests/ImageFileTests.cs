@@ -3,6 +3,8 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using DALMELIO.Core;
+using DALMELIO.Models.Base.Specific;
+using Moq;
 using IBitmap = DALMELIO.Core.IBitmap;
 using DALMELIO.Windows.Infrastructure.FileSupportService;
 using ICSharpCode.SharpZipLib.Zip;
@@ -97,6 +99,24 @@ namespace DALMELIO.Windows.Infrastructure.Tests
             var output = new MemoryStream();
             Assert.True(ImageHelper.ConvertPNGToIcon(new MemoryStream(Png(32, 64)), output, 32, true));
             Assert.Equal(new byte[] { 16, 32 }, new ArraySegment<byte>(output.ToArray(), 6, 2));
+        }
+
+        [Fact]
+        public void Rgb32BitmapIsClonedAsRgb24()
+        {
+            var images = new Mock<IImageService>();
+            images.Setup(s => s.CreateBitmap(It.IsAny<int>(), It.IsAny<int>(), It.IsAny<PixelFormat>()))
+                .Returns((int w, int h, PixelFormat f) => new BitmapContainer(new Bitmap(w, h, f == PixelFormat.Gray8
+                    ? System.Drawing.Imaging.PixelFormat.Format8bppIndexed : System.Drawing.Imaging.PixelFormat.Format24bppRgb)));
+            ServiceManager.Instance.RegisterService(typeof(IImageService), images.Object);
+            var rgb32 = new Bitmap(5, 2, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
+            rgb32.SetPixel(4, 1, Color.FromArgb(10, 20, 30));
+            using (var container = new BitmapContainer(rgb32))
+            using (var clone = (BitmapContainer)container.Clone())
+            {
+                Assert.Equal(PixelFormat.RGB24, clone.Format);
+                Assert.Equal(new VPColor(255, 10, 20, 30), clone.GetPixel(4, 1));
+            }
         }
 
         [Fact]
