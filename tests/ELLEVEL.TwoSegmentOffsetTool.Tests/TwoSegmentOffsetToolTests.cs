@@ -61,5 +61,28 @@ namespace ELLEVEL.Tests
             Assert.Equal("Segment A and Segment B are Parallels", tool.RunStatus.Message);
             Assert.Null(tool.Result.OffsetSegmentA);
         }
+
+        [Fact]
+        public void OffsetTypedWithADotIsReadAsDecimalOnACommaCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var tool = new TwoSegmentOffsetTool();
+                using (var edit = new TwoSegmentOffsetEditV2 { Subject = tool })
+                {
+                    var box = edit.Controls.Find("textBox_input_offsetX1", true)[0];
+                    box.Text = "1.5";
+                    typeof(System.Windows.Forms.Control).GetMethod("OnLeave", System.Reflection.BindingFlags.Instance
+                        | System.Reflection.BindingFlags.NonPublic).Invoke(box, new object[] { System.EventArgs.Empty });
+                }
+                Assert.Equal(1.5, tool.OffsetX1, 9);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }
