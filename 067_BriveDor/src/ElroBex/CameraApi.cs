@@ -2698,7 +2698,9 @@ namespace ElroBex
                 ret = CppApiConverter.lvm_depthMap_stitch(dm_main_depthMap, dm_other_depthMap, dm_stitched_depthMap, R, T, flag);
             }
             catch (Exception)
-            { }
+            {
+                ret = (int)CameraModel.lvm_error_code.LVM_ERR_DEV_EXCEP;
+            }
             return ret;
         }
         /************************************************************
@@ -2721,7 +2723,9 @@ namespace ElroBex
                 ret = CppApiConverter.lvm_depthMap_stitch_headbyhead(dm_main_depthMap, dm_other_depthMap, dm_stitched_depthMap, R1, T1, R2, T2, type, flag);
             }
             catch (Exception)
-            { }
+            {
+                ret = (int)CameraModel.lvm_error_code.LVM_ERR_DEV_EXCEP;
+            }
             return ret;
         }
 
