@@ -459,10 +459,10 @@ namespace BriveDor
             {
                 try
                 {
-                    // The native side stores the callback. The caller has to keep the delegate
-                    // referenced for as long as async mode runs, or the garbage collector may
-                    // reclaim it while native code still calls it.
-                    ret = lvm_enable_async_mode(DevHandle, isHighSpeed == true ? 1 : 0, callBack);
+                    // The native side stores the callback, so it is held in cbFrame to keep the
+                    // delegate alive while native code may still call it.
+                    cbFrame = callBack;
+                    ret = lvm_enable_async_mode(DevHandle, isHighSpeed == true ? 1 : 0, cbFrame);
                     // isHsMode and isAsyncMode are set whenever the call returns without an
                     // exception, whatever dev.error_code says.
                     isHsMode = isHighSpeed;

@@ -29,6 +29,7 @@ namespace ElroBex
         public Dictionary<string, bool> OnlineFlag_List = new Dictionary<string, bool>();
         public Dictionary<string, bool> CacheReadyFlag_List = new Dictionary<string, bool>();
         public Dictionary<string, int> TimeOut_List = new Dictionary<string, int>();
+        private Dictionary<string, CameraModel.lvm_event_cb_t> LogCB_List = new Dictionary<string, CameraModel.lvm_event_cb_t>();
         object lockobj = new object();
         /// <summary>
         /// This stores the native device struct and a managed copy of each of its parameter blocks.
@@ -193,8 +194,8 @@ namespace ElroBex
             return ret;
         }
         /// <summary>
-        /// The log callback is only registered for a connected, online device. The caller must keep
-        /// the delegate alive while the SDK may call it.
+        /// The log callback is only registered for a connected, online device. The delegate is held
+        /// per device so it stays alive while the SDK may call it.
         /// </summary>
         public int RegisterLogCB(string dev_sn, CameraModel.lvm_event_cb_t cb)
         {
@@ -212,6 +213,7 @@ namespace ElroBex
 
             if (OnlineFlag)
             {
+                LogCB_List[dev_sn] = cb;
                 return CppApiConverter.register_event_cb(Dev_Handle, cb);
             }
             else
