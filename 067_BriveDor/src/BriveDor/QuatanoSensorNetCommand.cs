@@ -97,6 +97,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // The state value is logged with the call so an unexpected value can be traced.
@@ -146,6 +147,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_save_dev_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), filePath, nRet,
@@ -193,6 +195,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_load_dev_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), filePath, nRet,
@@ -248,6 +251,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // The scene struct is formatted with its default ToString in the log.
@@ -296,6 +300,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_apply_scene_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), sceneName, nRet,
@@ -343,6 +348,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_delete_scene_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), sceneName, nRet,
@@ -389,6 +395,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_save_scene_param_to_dev(0x{1:x16}) return_value:{2} error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), nRet,
@@ -438,6 +445,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // The callback delegate appears in the log only by its type name.
@@ -485,6 +493,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_activate_dev(0x{1:x16}) return_value:{2} error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), nRet,
@@ -531,6 +540,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 // The log records the outcome, so a reset can be confirmed afterwards.
