@@ -114,6 +114,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_save_depth_map(0x{1:x16} {5}) return_value:{4} error_code:{2} error_msg:{3}", SN, DevHandle.ToInt64(),
@@ -307,6 +308,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_convert_depth_map_to_pcld(0x{1:x16} {5}) return_value:{4} error_code:{2} error_msg:{3}", SN, DevHandle.ToInt64(),
@@ -358,6 +360,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} SavePcld(0x{1:x16} {2} {6} {7} {8} {9}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), filePath, nRet,
@@ -412,6 +415,7 @@ namespace BriveDor
                 {
                     errorCode = ErrorCodeEnum.SDK_EXCEPTION;
                     errorMsg = er.ToString();
+                    nRet = (int)errorCode;
                 }
 
                 AddLog(string.Format("{0} lvm_save_csv_file(0x{1:x16} {2} {6}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), csvPath, nRet,
