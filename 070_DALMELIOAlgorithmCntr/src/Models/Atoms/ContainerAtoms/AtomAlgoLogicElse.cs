@@ -111,6 +111,17 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
         public List<AtomAlgoLogicElseIf> ElseIfAtomBeforElseList { get; set; } = new List<AtomAlgoLogicElseIf>();
 
+        public override IAtom Clone()
+        {
+            (Setting as ContainerAtomSettingBase).isOnClone = true;
+            var atom = new AtomAlgoLogicElseIf();
+            DoClone(atom);
+            var flowObject = ServiceManager.Instance.GetService<IAlgoCntrFlowService>().CurrentPastTargetFlow;
+            this.ExternCopyAtoms(atom, flowObject);
+            (Setting as ContainerAtomSettingBase).isOnClone = false;
+            return atom;
+        }
+
 
         public override bool Validate()
         {
