@@ -125,6 +125,19 @@ namespace DALMELIO.AlgorithmCntr.Tests
         }
 
         [Fact]
+        public void InsertAtoms_PutsABatchInAtTheIndexInItsOwnOrder()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            var root = Root(cntr);
+            var first = E.Create<AtomNumericExpression>("Setting.NumericExpression", cntr.MainFlowTree);
+            var second = E.Create<AtomNumericExpression>("Setting.NumericExpression", cntr.MainFlowTree);
+
+            root.InsertAtoms(0, new List<IAtom> { first, second });
+
+            Assert.Equal(new[] { first.Id, second.Id }, root.Childs.Select(a => a.Id));
+        }
+
+        [Fact]
         public void WriteVariable_InAFlowRunByAChildFlowRunner_WritesThatFlowsVariable()
         {
             var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
