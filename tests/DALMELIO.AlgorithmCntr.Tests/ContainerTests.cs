@@ -138,6 +138,14 @@ namespace DALMELIO.AlgorithmCntr.Tests
         }
 
         [Fact]
+        public void FlowRoot_ClonesAsAFlowRoot()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+
+            Assert.IsType<AtomAlgoFlowRoot>(Root(cntr).Clone());
+        }
+
+        [Fact]
         public void WriteVariable_InAFlowRunByAChildFlowRunner_WritesThatFlowsVariable()
         {
             var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
