@@ -146,6 +146,17 @@ namespace DALMELIO.AlgorithmCntr.Tests
         }
 
         [Fact]
+        public void GetRefIDMax_IsTheLargestOverAllFlows()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            cntr.MainFlowTree.FlowTreeRefInputItems.Add(cntr.MySetting.CreateRefInputItem("REF_7", "A", typeof(double)));
+            var child = cntr.MySetting.AddFlowTree("Child");
+            child.FlowTreeRefInputItems.Add(cntr.MySetting.CreateRefInputItem("REF_2", "B", typeof(double)));
+
+            Assert.Equal(7, cntr.GetRefIDMax());
+        }
+
+        [Fact]
         public void WriteVariable_InAFlowRunByAChildFlowRunner_WritesThatFlowsVariable()
         {
             var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
