@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using DALMELIO.AlgorithmCntr.Models.Atoms;
 using DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms;
 using DALMELIO.Models.Base.Specific;
@@ -154,6 +155,24 @@ namespace DALMELIO.AlgorithmCntr.Tests
             child.FlowTreeRefInputItems.Add(cntr.MySetting.CreateRefInputItem("REF_2", "B", typeof(double)));
 
             Assert.Equal(7, cntr.GetRefIDMax());
+        }
+
+        /// <summary>A pasted flow with ten inputs: REF_1 is a prefix of REF_10, whose use must still follow it to its new id.</summary>
+        [Fact]
+        public void PastedFlowWithTenInputs_KeepsTheUseOfTheTenthInput()
+        {
+            var cntr = E.Create<AtomAlgoCntr>("Algorithm.AlgorithmGroup");
+            cntr.MainFlowTree.FlowTreeRefInputItems.Add(cntr.MySetting.CreateRefInputItem("REF_20", "A", typeof(double)));
+            var flow = new XElement("AlgoFlowTree",
+                new XElement(AlgoFlowTree.SegAlgoFlowTreeRefInput, Enumerable.Range(1, 10).Select(i =>
+                    new XElement("Item", new XAttribute("Id", "REF_" + i), new XElement("RefItem", new XAttribute("Id", "REF_" + i))))),
+                new XElement(AlgoFlowTree.SegAlgoFlowTreeRefOutput),
+                new XElement("RefSources"),
+                new XElement("Use", new XAttribute("Source", AlgoFlowTree.GetDataItemID(cntr.Id, "REF_10"))));
+
+            var pasted = AlgoFlowTree.ReplaceInputOutputRefId(cntr.MainFlowTree, flow);
+
+            Assert.Equal(AlgoFlowTree.GetDataItemID(cntr.Id, "REF_30"), pasted.Element("Use").Attribute("Source").Value);
         }
 
         [Fact]
