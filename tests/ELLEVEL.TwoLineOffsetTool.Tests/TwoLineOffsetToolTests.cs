@@ -40,6 +40,24 @@ namespace ELLEVEL.Tests
         }
 
         [Fact]
+        public void BothOffsetLinesAreFoundByTheirOwnKeys()
+        {
+            var tool = new TwoLineOffsetTool
+            {
+                InputImage = new CogImage8Grey(50, 50),
+                LineA = Line(0, 0, 0),
+                LineB = Line(0, 0, Math.PI / 2),
+            };
+
+            tool.Run();
+
+            var subs = tool.LastRunRecord.SubRecords["InputImage"].SubRecords;
+            Assert.Contains(subs, r => r.Content == tool.Result.OffsetLineB);
+            foreach (ICogRecord r in subs)
+                Assert.Same(r, subs[r.RecordKey]);
+        }
+
+        [Fact]
         public void RunWithoutInputImageIsAnError()
         {
             var tool = new TwoLineOffsetTool();
