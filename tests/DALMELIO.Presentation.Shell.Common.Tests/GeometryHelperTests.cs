@@ -94,6 +94,18 @@ namespace DALMELIO.Presentation.Shell.Common.Tests
         }
 
         [Fact]
+        public void APointBesideALinesStartOrOnAFractionalLineKeepsItsDistance()
+        {
+            // A caliper arc's middle point straight above its start point.
+            Assert.Equal(3, System.Math.Abs(GeometryHelper.GetSignedDistance(new Point(0, 0), new Point(10, 0), new Point(0, 3))), 6);
+            // A horizontal line through Y 0.5: the point at Y 2 is 1.5 away.
+            Assert.Equal(1.5, System.Math.Abs(GeometryHelper.GetSignedDistance(new Point(0, 0.5), 0, new Point(3, 2))), 6);
+            // A radius shorter than half the chord has no centre.
+            Assert.False(GeometryHelper.TryGetCircleCenter(new Point(0, 0), new Point(10, 0), 2, false, out _));
+            Assert.False(GeometryHelper.TryGetCircleCenter(new Point(0, 0), new Point(0, 10), 2, false, out _));
+        }
+
+        [Fact]
         public void LinesMeetWhereTheirEquationsAgree()
         {
             Assert.True(GeometryHelper.TryGetIntersection(new Point(0, 0), new Point(10, 10), new Point(0, 10), new Point(10, 0), out var p));
