@@ -347,9 +347,12 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
         }
         private void UpdateAfterCaliperCountChanged()
         {
-            // After RemoveAdorner the adorner is normally null, so the thumb update runs only if
-            // one is still attached.
+            // The adorner is removed and, if it was shown, added again; its thumbs are then
+            // regenerated for the new count.
+            var hadAdorner = mIsAddAdorner;
             RemoveAdorner();
+            if (hadAdorner)
+                AddAdorner();
             if (null == this.Adorner)
                 return;
             ((CaliperLineAdorner)this.Adorner).UpdateResizeHeightThumbs();
