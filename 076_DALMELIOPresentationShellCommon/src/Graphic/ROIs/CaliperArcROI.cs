@@ -480,12 +480,17 @@ public class CaliperArcROI : ROIBase
     }
 
     /// <summary>
-    /// The adorner is removed first. The box thumbs are rebuilt only when an adorner is still
-    /// attached afterwards.
+    /// The adorner is removed first and, if it was shown, added again. The box thumbs are then
+    /// rebuilt for the new count.
     /// </summary>
     private void UpdateAfterCaliperCountChanged()
     {
+        var hadAdorner = mIsAddAdorner;
         this.RemoveAdorner();
+        if (hadAdorner)
+        {
+            this.AddAdorner();
+        }
 
         if (Adorner == null)
         {
