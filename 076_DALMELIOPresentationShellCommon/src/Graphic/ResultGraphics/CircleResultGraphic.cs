@@ -79,7 +79,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
             // A color string starting with "#00" has an alpha of zero in #AARRGGBB form, so it
             // would be fully clear. No brush is built for it, and the circle is drawn unfilled. A
             // null FillColor is also drawn unfilled.
-            if (Geometry.FillColor != null && !Geometry.FillColor.StartsWith("#00"))
+            if (Geometry.FillColor != null && !(Geometry.FillColor.Length == 9 && Geometry.FillColor.StartsWith("#00")))
             {
                 backBrush = (System.Windows.Media.Brush)Convertor.ConvertFromString(Geometry.FillColor);
                 // The converted brush is frozen, like the pens, before it is handed to the drawing
