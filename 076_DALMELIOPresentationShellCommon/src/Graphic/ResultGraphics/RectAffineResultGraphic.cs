@@ -98,7 +98,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
             Brush backBrush = null;
             // A colour string starting with "#00" has zero alpha in #AARRGGBB form. For that value
             // no brush is created and the rectangle is left unfilled.
-            if (Geometry.FillColor != null && !Geometry.FillColor.StartsWith("#00"))
+            if (Geometry.FillColor != null && !(Geometry.FillColor.Length == 9 && Geometry.FillColor.StartsWith("#00")))
             {
                 backBrush = (Brush)Convertor.ConvertFromString(Geometry.FillColor);
                 backBrush.Freeze();
