@@ -340,7 +340,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                 Brush brushInner = null;
                 // A fill string starting with "#00" has alpha 00 in #AARRGGBB form, so no fill
                 // brush is built and the inside stays unfilled and not hit-testable.
-                if (vm.FillColor != null && !vm.FillColor.StartsWith("#00"))
+                if (vm.FillColor != null && !(vm.FillColor.Length == 9 && vm.FillColor.StartsWith("#00")))
                 {
                     brushInner = (Brush)_convertor.ConvertFromString(vm.FillColor);
                     brushInner.Freeze();
@@ -366,7 +366,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                 pen2.Freeze();
 
                 Brush brushInner = null;
-                if (vm.FillColor != null && !vm.FillColor.StartsWith("#00"))
+                if (vm.FillColor != null && !(vm.FillColor.Length == 9 && vm.FillColor.StartsWith("#00")))
                 {
                     brushInner = (Brush)_convertor.ConvertFromString(vm.FillColor);
                     brushInner.Freeze();
@@ -391,7 +391,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                 pen2.Freeze();
 
                 Brush brushInner = null;
-                if (vm.FillColor != null && !vm.FillColor.StartsWith("#00"))
+                if (vm.FillColor != null && !(vm.FillColor.Length == 9 && vm.FillColor.StartsWith("#00")))
                 {
                     brushInner = (Brush)_convertor.ConvertFromString(vm.FillColor);
                     brushInner.Freeze();
