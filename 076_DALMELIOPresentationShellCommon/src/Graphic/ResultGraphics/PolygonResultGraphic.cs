@@ -148,8 +148,9 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ResultGraphics
                     {
                         for (int i = 0; i < geometry.Points.Length; i++)
                         {
+                            // As for PlusSquare, the closed figure starts at the first corner.
                             context.BeginFigure(
-                                new Point(geometry.Points[i].X, geometry.Points[i].Y), true, false);
+                                new Point(geometry.Points[i].X - radius, geometry.Points[i].Y - radius), true, true);
                             context.LineTo(new Point(geometry.Points[i].X - radius, geometry.Points[i].Y - radius), true, false);
                             context.LineTo(new Point(geometry.Points[i].X + radius, geometry.Points[i].Y - radius), true, false);
                             context.LineTo(new Point(geometry.Points[i].X + radius, geometry.Points[i].Y + radius), true, false);
