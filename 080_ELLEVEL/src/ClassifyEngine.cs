@@ -130,8 +130,11 @@ namespace ELLEVEL
 
         public void Dispose()
         {
-            // Releases the handle created by Initialize.
+            // Releases the handle created by Initialize; a second call does nothing.
+            if (Engine == IntPtr.Zero)
+                return;
             FreeEngine(Engine);
+            Engine = IntPtr.Zero;
         }
     }
 
