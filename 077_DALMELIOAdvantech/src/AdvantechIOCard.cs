@@ -155,8 +155,8 @@ namespace DALMELIO.Advantech
             var advS = Setting as AdvantechIOCardSetting;
             if (advS.IsOffline)
             {
-                // Unlike ReadIO, the offline path here does not call InitSimulator first, so the
-                // simulator must already exist.
+                // As in ReadIO, the simulator is initialised here before it is used.
+                InitSimulator();
                 return _simulator.ReadIO(groupInfo.GroupIndex, out values);
             }
 
