@@ -48,5 +48,19 @@ namespace DALMELIO.LeadShine.Tests
             Assert.False(started);
             Assert.Equal(ParamResultEnum.DeviceNotConnected, card.Visitor.GetParamValue(DeviceParameterEnum.ReadData, new IOInfo("X0", 0), out object _));
         }
+
+        // Offline, the scanner's first group read comes before any single-line read or write.
+        [Fact]
+        public void Offline_GroupReadBeforeAnySingleLineCall_Succeeds()
+        {
+            var card = new LeadShineIOCard();
+            var setting = (LeadShineIOCardSetting)card.Setting;
+            setting.IsOffline = true;
+            for (int i = 0; i < 8; i++)
+                setting.Inputs.Add(new IOInfo("X" + i, i));
+
+            Assert.True(card.ReadIOGroup(new LeadShineIOGroupIOInfo { GroupIndex = 0 }, out bool[] values));
+            Assert.Equal(8, values.Length);
+        }
     }
 }
