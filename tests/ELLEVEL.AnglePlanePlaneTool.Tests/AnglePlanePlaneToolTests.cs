@@ -1,6 +1,9 @@
 using Cognex.VisionPro;
 using Cognex.VisionPro.Exceptions;
 using Cognex.VisionPro3D;
+using System;
+using System.Reflection;
+using System.Windows.Forms;
 using Xunit;
 
 namespace ELLEVEL.Tests
@@ -36,6 +39,25 @@ namespace ELLEVEL.Tests
 
             Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
             Assert.IsType<CogOperatorNoInputImageException>(tool.RunStatus.Exception);
+        }
+
+        // The unit button, pressed twice, shows the result in degrees again as first shown.
+        [Fact]
+        public void UnitButtonToggledTwiceShowsTheSameDegrees()
+        {
+            var tool = new AnglePlanePlaneTool { Result = new AnglePlanePlaneResults(Math.PI / 18, 10, "") };
+            using (var edit = new AnglePlanePlaneEditV2 { Subject = tool })
+            {
+                var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+                var text = (TextBox)typeof(AnglePlanePlaneEditV2).GetField("tb_tilt", flags).GetValue(edit);
+                var click = typeof(AnglePlanePlaneEditV2).GetMethod("bt_tilt_Click", flags);
+                Assert.Equal("10.000", text.Text);
+
+                click.Invoke(edit, new object[] { null, EventArgs.Empty });
+                click.Invoke(edit, new object[] { null, EventArgs.Empty });
+
+                Assert.Equal("10.000", text.Text);
+            }
         }
     }
 }
