@@ -942,8 +942,9 @@ namespace DALMELIO.UVC
                 RunningLog.WriteDebug(VPModule.COMMON, "UVC", $"OnGrabImage start, SN={CameraInfo.SN}, Index={CameraInfo.Index}.");
             _hasGrabbed = true;
             // The same one-step gamma nudge used in the Exposure setter is applied before the
-            // first read of a session.
-            if (_firstGrabbing)
+            // first read of a session. Without a capture (not connected) the grab below fails and
+            // returns the error image.
+            if (_firstGrabbing && _videoCapture != null)
             {
                 if (Gamma == Features.Gamma.MaxValue)
                     _videoCapture.Set(CaptureProperty.Gamma, _gamma - 1);
