@@ -70,5 +70,22 @@ namespace DALMELIO.UVC.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A grab on a camera that is not connected gives the error image, not an exception.
+        /// </summary>
+        [Fact]
+        public void Grab_BeforeConnect_ReturnsTheErrorImage()
+        {
+            var device = new UVCCameraDevice(new CameraFeatures(), new UVCCameraInfo { SN = "USB Camera" });
+            try
+            {
+                Assert.Equal("SnapImageFailed", device.GrabImage(2000).ErrorMsg);
+            }
+            finally
+            {
+                device.Destroy();
+            }
+        }
     }
 }
