@@ -185,7 +185,7 @@ namespace ELLEVEL
                         case 2:
                             // Mode 2: pi/4 becomes -7pi/4. An angle of exactly 0 is left
                             // unchanged.
-                            if (CogMisc.RadToDeg(rot) > 0.0 && CogMisc.RadToDeg(rot) <= 180.0)
+                            if (CogMisc.RadToDeg(rot) > 0.0)
                             { 
                                 results.BisectorLineAngle = rot -Math.PI*2;
                                 Bisector.SetXYRotation(intersect.X, intersect.Y, rot - Math.PI * 2);
@@ -196,7 +196,7 @@ namespace ELLEVEL
                                 Bisector.SetXYRotation(intersect.X, intersect.Y, rot);
                             }
 
-                            if (CogMisc.RadToDeg(rot + Math.PI / 2) > 0.0 && CogMisc.RadToDeg(rot + Math.PI / 2) <= 180.0)
+                            if (CogMisc.RadToDeg(rot + Math.PI / 2) > 0.0)
                             {
                                 results.VerticalBisectorLineAngle = rot + Math.PI / 2 - Math.PI*2;
                                
