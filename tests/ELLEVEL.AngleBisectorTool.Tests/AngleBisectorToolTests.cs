@@ -69,5 +69,16 @@ namespace ELLEVEL.Tests
             Assert.Equal(-Math.PI / 4 + 2 * Math.PI, result.BisectorLineAngle, 9);
             Assert.Equal(Math.PI / 4, result.VerticalBisectorLineAngle, 9);
         }
+
+        // Line A at -170 and line B at 100 degrees: the bisector at -215 degrees becomes 145.
+        [Fact]
+        public void RotationControlWrapsBisectorBelowMinus180()
+        {
+            var avg = new SegmentAvgLines { RotationControl = 1 };
+
+            var result = avg.Execute(new CogImage8Grey(10, 10), Line(0, 0, CogMisc.DegToRad(-170)), Line(0, 0, CogMisc.DegToRad(100)));
+
+            Assert.Equal(CogMisc.DegToRad(145), result.BisectorLineAngle, 9);
+        }
     }
 }
