@@ -80,5 +80,18 @@ namespace ELLEVEL.Tests
 
             Assert.Equal(CogMisc.DegToRad(145), result.BisectorLineAngle, 9);
         }
+
+        // Line A at 170 and line B at -100 degrees: the bisector at 215 degrees becomes -145, and
+        // its perpendicular at 305 degrees becomes -55.
+        [Fact]
+        public void RotationControlTwoWrapsBisectorAbove180()
+        {
+            var avg = new SegmentAvgLines { RotationControl = 2 };
+
+            var result = avg.Execute(new CogImage8Grey(10, 10), Line(0, 0, CogMisc.DegToRad(170)), Line(0, 0, CogMisc.DegToRad(-100)));
+
+            Assert.Equal(CogMisc.DegToRad(-145), result.BisectorLineAngle, 9);
+            Assert.Equal(CogMisc.DegToRad(-55), result.VerticalBisectorLineAngle, 9);
+        }
     }
 }
