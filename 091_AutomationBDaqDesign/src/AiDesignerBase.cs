@@ -92,7 +92,8 @@ namespace Automation.BDaq.Design
                 if (fileReader.IsStartElement( "Channel" ))
                 {
                     // The Number attribute indexes chanSettings directly. A number outside the
-                    // array's bounds throws, and duplicate numbers mean the last one wins.
+                    // array or beyond chanCountMax is skipped, and duplicate numbers mean the last
+                    // one wins.
                     int chanNum = Convert.ToInt32( fileReader.GetAttribute( "Number" ) );
                     ValueRange valueRange = GetValueRange( fileReader.GetAttribute( "ValueRange" ) );
                     AiSignalType signalType = GetSignalType( fileReader.GetAttribute( "SignalType" ) );
@@ -100,6 +101,10 @@ namespace Automation.BDaq.Design
 
 
                     importedChanCount = importedChanCount + 1;
+                    if( chanNum < 0 || chanNum >= chanCountMax || chanNum >= chanSettings.Length )
+                    {
+                        continue;
+                    }
                     if( valueRange != ( ( AnalogInputChannel )chanSettings[chanNum] ).ValueRange )
                     {
                         ( ( AnalogInputChannel )chanSettings[chanNum] ).ValueRange = valueRange;
