@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Reflection;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml;
 using System.Windows.Forms;
 using Automation.BDaq;
@@ -68,7 +69,7 @@ namespace  Automation.BDaq.Design
 
              StringBuilder sb = new StringBuilder(256);
              foreach (PiChannel ch in component.Channels)
-                 sb.Append(ch.Timeup.ToString()).Append(",");
+                 sb.Append(ch.Timeup.ToString(CultureInfo.InvariantCulture)).Append(",");
              sb.Remove(sb.Length-1, 1);
              fileWriter.WriteElementString("Timeup", sb.ToString());             
         }
@@ -85,7 +86,7 @@ namespace  Automation.BDaq.Design
             {
                 // Timeup values get no explicit range check here, unlike delay counts and
                 // frequencies.
-                double f = Convert.ToDouble(strArray[i]);
+                double f = Convert.ToDouble(strArray[i], CultureInfo.InvariantCulture);
                 if(f != component.Channels[i].Timeup)
                 {
                     // If the setter throws, the exception is swallowed; the change flag is still
