@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Reflection;
 using System.ComponentModel;
+using System.Globalization;
 using System.Xml;
 using System.Windows.Forms;
 using Automation.BDaq;
@@ -68,7 +69,7 @@ namespace  Automation.BDaq.Design
 
              StringBuilder sb = new StringBuilder(256);
              foreach (TmrChannel ch in component.Channels)
-                 sb.Append(ch.Frequency.ToString("F03")).Append(",");
+                 sb.Append(ch.Frequency.ToString("F03", CultureInfo.InvariantCulture)).Append(",");
              sb.Remove(sb.Length-1, 1);
              fileWriter.WriteElementString("Frequency", sb.ToString());             
         }
@@ -83,7 +84,7 @@ namespace  Automation.BDaq.Design
             bool freqChanged = false;
             for (int i = 0, n = strArray.Length; i < n && i < component.Channels.Length; i++)
             {
-                double f = Convert.ToDouble(strArray[i]);
+                double f = Convert.ToDouble(strArray[i], CultureInfo.InvariantCulture);
                 // Each frequency is range-checked before assignment; a failing value stops the
                 // remaining channels from loading.
                 VerifyNumericValueInRange(component.Features.TmrFrequencyRange, f);
