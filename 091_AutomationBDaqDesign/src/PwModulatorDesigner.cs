@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -108,8 +109,8 @@ namespace Automation.BDaq.Design
             foreach (PoChannel channel in pwModulatorCtrl.Channels)
             {
                 pulseWidth = channel.PulseWidth;
-                hiPeriodText.Append(pulseWidth.HiPeriod.ToString("F03")).Append(",");
-                loPeriodText.Append(pulseWidth.LoPeriod.ToString("F03")).Append(",");
+                hiPeriodText.Append(pulseWidth.HiPeriod.ToString("F03", CultureInfo.InvariantCulture)).Append(",");
+                loPeriodText.Append(pulseWidth.LoPeriod.ToString("F03", CultureInfo.InvariantCulture)).Append(",");
             }
             // Drops the trailing comma; with no channels the length is zero and Remove throws.
             hiPeriodText.Remove(hiPeriodText.Length - 1, 1);
@@ -148,8 +149,8 @@ namespace Automation.BDaq.Design
             // loop throw.
             for (int i = 0; i < hiPeriods.Length && i < loPeriods.Length && i < pwModulatorCtrl.Channels.Length; ++i)
             {
-                double hiPeriodValue = System.Convert.ToDouble(hiPeriods[i]);
-                double loPeroidValue = System.Convert.ToDouble(loPeriods[i]);
+                double hiPeriodValue = System.Convert.ToDouble(hiPeriods[i], CultureInfo.InvariantCulture);
+                double loPeroidValue = System.Convert.ToDouble(loPeriods[i], CultureInfo.InvariantCulture);
                 // Range checks use the pulse-output limits, which differ from the counter limits
                 // used by the up-down counter.
                 VerifyNumericValueInRange(pwModulatorCtrl.Features.PoHiPeriodRange, hiPeriodValue);
@@ -226,7 +227,7 @@ namespace Automation.BDaq.Design
             StringBuilder triggerDelayCountText = new StringBuilder(256);
             foreach (PoChannel channel in pwModulatorCtrl.Channels)
             {
-                triggerDelayCountText.Append(channel.TriggerDelayCount.ToString("F03")).Append(",");
+                triggerDelayCountText.Append(channel.TriggerDelayCount.ToString("F03", CultureInfo.InvariantCulture)).Append(",");
             }
             triggerDelayCountText.Remove(triggerDelayCountText.Length - 1, 1);
 
@@ -321,7 +322,7 @@ namespace Automation.BDaq.Design
             Boolean changed = false;
             for (int i = 0; i < triggerDelayCount.Length && i < pwModulatorCtrl.Channels.Length; i++)
             {
-                double triggerDelayCountValue = System.Convert.ToDouble(triggerDelayCount[i]);
+                double triggerDelayCountValue = System.Convert.ToDouble(triggerDelayCount[i], CultureInfo.InvariantCulture);
                 if (triggerDelayCountValue != pwModulatorCtrl.Channels[i].TriggerDelayCount)
                 {
                     pwModulatorCtrl.Channels[i].TriggerDelayCount = triggerDelayCountValue;
