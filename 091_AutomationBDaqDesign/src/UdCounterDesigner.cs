@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
+using System.Globalization;
 using System.Text;
 using System.Xml;
 
@@ -167,8 +168,8 @@ namespace Automation.BDaq.Design
             foreach (UdChannel channel in udCounterCtrl.Channels)
             {
                 pulseWidth = channel.PulseWidth;
-                hiPeriodText.Append(pulseWidth.HiPeriod.ToString("F09")).Append(",");
-                loPeriodText.Append(pulseWidth.LoPeriod.ToString("F09")).Append(",");
+                hiPeriodText.Append(pulseWidth.HiPeriod.ToString("F09", CultureInfo.InvariantCulture)).Append(",");
+                loPeriodText.Append(pulseWidth.LoPeriod.ToString("F09", CultureInfo.InvariantCulture)).Append(",");
             }
             hiPeriodText.Remove(hiPeriodText.Length - 1, 1);
             loPeriodText.Remove(loPeriodText.Length - 1, 1);
@@ -294,8 +295,8 @@ namespace Automation.BDaq.Design
             // loop throws.
             for (int i = 0; i < hiPeriods.Length && i < loPeriods.Length && i < udcntrCtrl.Channels.Length; ++i)
             {
-                double hiPeriodValue = System.Convert.ToDouble(hiPeriods[i]);
-                double loPeroidValue = System.Convert.ToDouble(loPeriods[i]);
+                double hiPeriodValue = System.Convert.ToDouble(hiPeriods[i], CultureInfo.InvariantCulture);
+                double loPeroidValue = System.Convert.ToDouble(loPeriods[i], CultureInfo.InvariantCulture);
                 // Each period is checked against the device's allowed range before any channel is
                 // changed.
                 VerifyNumericValueInRange(udcntrCtrl.Features.CcpHiPeriodRange, hiPeriodValue);
