@@ -29,6 +29,20 @@ namespace ThridLibray.Tests
         }
     }
 
+    public class ImageBufferTests
+    {
+        // A disposed buffer no longer holds its block, so a second Dispose frees nothing.
+        [Fact]
+        public void DisposeReleasesTheBlock()
+        {
+            var buffer = new ImageBuffer();
+            buffer.PrepareBuffer(64);
+            buffer.Dispose();
+            Assert.False(buffer.Valid);
+            buffer.Dispose();
+        }
+    }
+
     public class CameraPixelFormatTests
     {
         // Pixel format names as the camera's PixelFormat feature gives them pick the format that
