@@ -28,6 +28,16 @@ namespace DALMELIO.MindVision.Tests
             Assert.Equal(MVTriggerActivationEnum.FallingEdge, loaded.TriggerActivation);
         }
 
+        // Resetting the camera setting brings back the plugin's trigger defaults.
+        [Fact]
+        public void SettingReset_RestoresContinuousTrigger()
+        {
+            var setting = (MindVisionSetting)new MindVisionCamera().Setting;
+            setting.TriggerMode = MVTriggerModeEnum.FrameStart;
+            setting.Reset();
+            Assert.Equal(MVTriggerModeEnum.Continuous, setting.TriggerMode);
+        }
+
         // The plugin registers its camera under "Camera.MindVision" and the device factory
         // creates it from that key: with no camera attached, opening by serial fails, stays closed
         // and names the serial.
