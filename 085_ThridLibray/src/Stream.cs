@@ -842,6 +842,8 @@ namespace ThridLibray
 		/// </summary>
 		private unsafe void onGrabbing(ref Melnonex.LConv.CLC_Frame frame)
 		{
+			// The handlers are read once, so a concurrent remove cannot leave the call below null.
+			EventHandler<GrabbedEventArgs> imageGrabbed = this.ImageGrabbed_I;
 			try
 			{
 				if (this.m_ImageGrabDelegate != null)
@@ -854,7 +856,7 @@ namespace ThridLibray
 				{
 					this.m_grabbThread.Schedule(ref frame);
 				}
-				else if (this.ImageGrabbed_I != null)
+				else if (imageGrabbed != null)
 				{
 					ChunkData chunkData = new ChunkData();
 					uint chunkCount = frame.getChunkCount();
@@ -884,7 +886,7 @@ namespace ThridLibray
 							try
 							{
 								intPtr = imageRotate(this.m_RotationAngle, dstImageSize, srcRaw_Height, srcRaw_Width, frame.getImage(), out dstRaw_Height, out dstRaw_Width);
-								this.ImageGrabbed_I(this, new GrabbedEventArgs(new GrabbedRawData(intPtr, dstImageSize, dstRaw_Width, dstRaw_Height, imagePixelFormat, System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
+								imageGrabbed(this, new GrabbedEventArgs(new GrabbedRawData(intPtr, dstImageSize, dstRaw_Width, dstRaw_Height, imagePixelFormat, System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
 							}
 							finally
 							{
@@ -900,7 +902,7 @@ namespace ThridLibray
 					}
 					else
 					{
-						this.ImageGrabbed_I(this, new GrabbedEventArgs(new GrabbedRawData(frame.getImage(), System.Convert.ToInt32(frame.getImageSize()), System.Convert.ToInt32(frame.getImageWidth()), System.Convert.ToInt32(frame.getImageHeight()), (GvspPixelFormatType)frame.getImagePixelFormat(), System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
+						imageGrabbed(this, new GrabbedEventArgs(new GrabbedRawData(frame.getImage(), System.Convert.ToInt32(frame.getImageSize()), System.Convert.ToInt32(frame.getImageWidth()), System.Convert.ToInt32(frame.getImageHeight()), (GvspPixelFormatType)frame.getImagePixelFormat(), System.Convert.ToInt64(frame.getBlockId()), System.Convert.ToInt64(frame.getImageTimeStamp()), frame.getImagePaddingX(), frame.getImagePaddingY(), frame.getImageRecvFrameTime(), chunkData)));
 					}
 				}
 			}
@@ -949,9 +951,10 @@ namespace ThridLibray
 
 		private void OnImageGrabbed(object sender, GrabbedEventArgs e)
 		{
-			if (this.ImageGrabbed_I != null)
+			EventHandler<GrabbedEventArgs> imageGrabbed = this.ImageGrabbed_I;
+			if (imageGrabbed != null)
 			{
-				this.ImageGrabbed_I(this, e);
+				imageGrabbed(this, e);
 			}
 		}
 
