@@ -155,7 +155,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.Variable
         /// </summary>
         private void DataGrid_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (e.OriginalSource is IconButton)
+            if (e.OriginalSource is IconButton
+                || e.OriginalSource is FrameworkElement hit && DALMELIO.Windows.Infrastructure.Utilities.Utility.GetParentObject<IconButton>(hit) != null)
                 return;
 
             (sender as System.Windows.Controls.DataGrid).BeginEdit();
