@@ -56,7 +56,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
         /// </summary>
         private void DataGrid_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (e.OriginalSource is IconButton)
+            if (e.OriginalSource is IconButton
+                || e.OriginalSource is FrameworkElement hit && DALMELIO.Windows.Infrastructure.Utilities.Utility.GetParentObject<IconButton>(hit) != null)
             {
                 return;
             }
