@@ -111,7 +111,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC
             // 如果点击的是控制按钮，不进入编辑状态
             if (e.OriginalSource is DALMELIO.Presentation.Controls.CustomControls.IconButton
                 || e.OriginalSource is CheckBox
-                || e.OriginalSource is System.Windows.Controls.Primitives.ButtonBase)
+                || e.OriginalSource is System.Windows.Controls.Primitives.ButtonBase
+                || e.OriginalSource is FrameworkElement hit && Utility.GetParentObject<System.Windows.Controls.Primitives.ButtonBase>(hit) != null)
             {
                 return;
             }
