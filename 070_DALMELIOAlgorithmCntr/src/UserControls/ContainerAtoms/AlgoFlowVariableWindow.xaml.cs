@@ -140,7 +140,8 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
         private void DataGrid_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (e.OriginalSource is DALMELIO.Presentation.Controls.CustomControls.IconButton)
+            if (e.OriginalSource is DALMELIO.Presentation.Controls.CustomControls.IconButton
+                || e.OriginalSource is FrameworkElement hit && DALMELIO.Windows.Infrastructure.Utilities.Utility.GetParentObject<DALMELIO.Presentation.Controls.CustomControls.IconButton>(hit) != null)
                 return;
             var dataGrid = sender as DataGrid;
             // A single click starts editing right away, so the editing template loads and
