@@ -21,7 +21,8 @@ namespace DALMELIO.Algorithm.UserControls.Calibration.NPoint
         /// </summary>
         private void DataGrid_PreviewMouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            if (e.OriginalSource is IconButton)
+            if (e.OriginalSource is IconButton
+                || e.OriginalSource is FrameworkElement hit && DALMELIO.Windows.Infrastructure.Utilities.Utility.GetParentObject<IconButton>(hit) != null)
                 return;
             ((DataGrid)sender).BeginEdit();
         }
