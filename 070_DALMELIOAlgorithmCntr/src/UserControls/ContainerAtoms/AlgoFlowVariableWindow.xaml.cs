@@ -204,7 +204,7 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
                     string newValue = string.Empty;
                     foreach (var item in arry)
                     {
-                        newValue += item.ToString() + ",";
+                        newValue += item?.ToString() + ",";
                     }
                     textBox.Text = string.IsNullOrEmpty(newValue) ? newValue : newValue.Substring(0, newValue.Length - 1);
                     return;
