@@ -100,7 +100,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
                         var arr = value as System.Array;
                         string strVal = string.Empty;
                         foreach (var data in arr)
-                            strVal += data.ToString() + ",";
+                            strVal += data?.ToString() + ",";
 
                         // Removes the trailing comma that the loop leaves behind.
                         textBox.Text = string.IsNullOrEmpty(strVal) ? strVal : strVal.Substring(0, strVal.Length - 1);
