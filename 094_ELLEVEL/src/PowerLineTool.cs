@@ -1202,18 +1202,25 @@ namespace ELLEVEL
             WelmeFen.DalreNo_Structure_ToolPtr_Advanced toolPtr = new WelmeFen.DalreNo_Structure_ToolPtr_Advanced();
             toolPtr.Type = DalreNo_Enum_ToolType_Advanced.EasyLine;
             toolPtr.ToolHandle = _easyLineToolPtr;
-            long transformDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_transformData.ToArray(), 0);
-            long valueDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_valueData.ToArray(), 0);
-            long profileDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_profileData.ToArray(), 0);
-            long derivateDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_derivateData.ToArray(), 0);
+            // The copies are pinned until the native call returns, so a collection cannot move them.
+            GCHandle[] pins = { GCHandle.Alloc(_transformData.ToArray(), GCHandleType.Pinned), GCHandle.Alloc(_valueData.ToArray(), GCHandleType.Pinned),
+                GCHandle.Alloc(_profileData.ToArray(), GCHandleType.Pinned), GCHandle.Alloc(_derivateData.ToArray(), GCHandleType.Pinned),
+                GCHandle.Alloc(_distData.ToArray(), GCHandleType.Pinned), GCHandle.Alloc(_pointsInModelLineData.ToArray(), GCHandleType.Pinned),
+                GCHandle.Alloc(_caliperFlagData.ToArray(), GCHandleType.Pinned) };
+            try
+            {
+            long transformDataPtr = (long)pins[0].AddrOfPinnedObject();
+            long valueDataPtr = (long)pins[1].AddrOfPinnedObject();
+            long profileDataPtr = (long)pins[2].AddrOfPinnedObject();
+            long derivateDataPtr = (long)pins[3].AddrOfPinnedObject();
             // Each native buffer is passed with its element count. The value and profile sizes
             // come from the dimension fields instead.
             int derivateDataLen = _derivateData.Count;
-            long distDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_distData.ToArray(), 0);
+            long distDataPtr = (long)pins[4].AddrOfPinnedObject();
             int distDataLen = _distData.Count;
-            long pointsInModelLineDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_pointsInModelLineData.ToArray(), 0);
+            long pointsInModelLineDataPtr = (long)pins[5].AddrOfPinnedObject();
             int pointsInModelLineDataLen = _pointsInModelLineData.Count;
-            long caliperFlagDataPtr = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_caliperFlagData.ToArray(), 0);
+            long caliperFlagDataPtr = (long)pins[6].AddrOfPinnedObject();
             int caliperFlagDataLen = _caliperFlagData.Count;
             CheckFunction(WelmeFen.EasyLineFunctions.DalreNo_Function_EasyLine_SetModel(toolPtr, _roiCenterX, _roiCenterY, _roiWidth, _roiHeight,
                 _roiAngle, _caliperHeight, _numberOfCaliper, _smoothSize, _edgeTransation,
@@ -1226,6 +1233,12 @@ namespace ELLEVEL
                 _modelLineCenterPointX, _modelLineCenterPointY,
                 pointsInModelLineDataPtr, pointsInModelLineDataLen,
                 caliperFlagDataPtr, caliperFlagDataLen, myLog));
+            }
+            finally
+            {
+                foreach (GCHandle pin in pins)
+                    pin.Free();
+            }
         }
         /// <summary>
         /// 训练完成
