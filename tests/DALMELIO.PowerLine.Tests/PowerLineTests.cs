@@ -159,5 +159,14 @@ namespace DALMELIO.PowerLine.Tests
             Assert.False(loadedSetting.ShowLine);
             Assert.True(loadedSetting.ShowSearchROI);
         }
+
+        [Fact]
+        public void Parameter_LoadedFromAnElementWithoutWeights_KeepsBothWeightsAtTheirDefaults()
+        {
+            var parameter = new PowerLineParameter();
+            parameter.Deserialize(new XElement(PowerLineParameter.SegVPParameter));
+            Assert.Equal(0.5, parameter.DistanceWeight);
+            Assert.Equal(0.5, parameter.ContrastWeight);
+        }
     }
 }
