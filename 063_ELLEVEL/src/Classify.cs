@@ -274,12 +274,13 @@ namespace ELLEVEL
                 DCCKDL_IMAGE img;
                 Bitmap bitmap = null;
                 BitmapData srcData = null;
+                ICogImage8PixelMemory srcMenmory = null;
                 // Matching is on the exact runtime class name, so any other image class, including
                 // a derived one, is rejected as unsupported.
                 if (type.Name == "CogImage8Grey")
                 {
                     CogImage8Grey grey = (CogImage8Grey)(srcImage);
-                    ICogImage8PixelMemory srcMenmory = grey.Get8GreyPixelMemory(CogImageDataModeConstants.Read,0,0,srcImage.Width,srcImage.Height);
+                    srcMenmory = grey.Get8GreyPixelMemory(CogImageDataModeConstants.Read,0,0,srcImage.Width,srcImage.Height);
                     img.Width = srcImage.Width;
                     img.Height = srcImage.Height;
                     // Stride is the row pitch reported for the pixel memory and may exceed the
@@ -317,6 +318,8 @@ namespace ELLEVEL
                 }
                 finally
                 {
+                    if (null != srcMenmory)
+                        srcMenmory.Dispose();
                     if (null != bitmap)
                     {
                         if (null != srcData)
