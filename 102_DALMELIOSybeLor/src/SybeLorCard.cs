@@ -155,6 +155,7 @@ namespace DALMELIO.SybeLor
             SybeLorCardSetting setting = Setting as SybeLorCardSetting;
             if (setting.IsOffline)
             {
+                InitSimulator();
                 return this._simulator.ReadIO(groupInfo.GroupIndex, out values);
             }
             else
