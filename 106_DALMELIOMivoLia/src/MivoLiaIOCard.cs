@@ -102,8 +102,8 @@ namespace DALMELIO.MivoLia
             MivoLiaIOCardSetting ioCardSetting = Setting as MivoLiaIOCardSetting;
             if (ioCardSetting.IsOffline)
             {
-                // Unlike ReadIO and WriteIO, this path does not call InitSimulator first, so it
-                // relies on the simulator already existing.
+                // As in ReadIO and WriteIO, the simulator is initialised here before it is used.
+                InitSimulator();
                 return _simulator.ReadIO(groupInfo.GroupIndex, out values);
             }
             EnsureDeviceConnected();
