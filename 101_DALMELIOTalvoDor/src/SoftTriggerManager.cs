@@ -10,22 +10,32 @@ namespace DALMELIO.TalvoDor
     internal class SoftTriggerManager : IVpCameraSoftTriggerManager
     {
         /// <summary>
-        /// True until the first triggered snap since the last Reset, which saves the trigger
-        /// settings and switches them to software.
+        /// True until the first triggered snap since the last Reset or Disable, which saves the
+        /// trigger settings and switches them to software.
         /// </summary>
         private bool _isFirstSnap = true;
         private bool _isSoftTrigger;
         private CameraTiggerSelectorEnum? _firstSnapTriggerSelector;
         private CameraTriggerSourceEnum? _firstSnapTriggerSource;
+        private TalvoDorCameraDevice _firstSnapCamera;
 
         public void Enable()
         {
             _isSoftTrigger = true;
         }
 
+        /// <summary>
+        /// A snap taken since the last Reset left the camera on the software source; the saved
+        /// source is put back here, as Reset restores only while soft trigger is on.
+        /// </summary>
         public void Disable()
         {
             _isSoftTrigger = false;
+            if (!_isFirstSnap && _firstSnapCamera != null && _firstSnapTriggerSource.HasValue)
+            {
+                _firstSnapCamera.TriggerSource = _firstSnapTriggerSource.Value;
+                _isFirstSnap = true;
+            }
         }
 
         public void SoftTrigger(TalvoDorCameraDevice camera)
@@ -34,6 +44,7 @@ namespace DALMELIO.TalvoDor
             {
                 if (_isFirstSnap)
                 {
+                    _firstSnapCamera = camera;
                     _firstSnapTriggerSelector = camera.TriggerSelector;
                     _firstSnapTriggerSource = camera.TriggerSource;
                     if (camera.TriggerSelector != CameraTiggerSelectorEnum.FrameStart)
