@@ -5,7 +5,8 @@ namespace DALMELIO.DorderixRobot
 {
     /// <summary>
     /// Switches a camera to software triggering on the first shot and puts its trigger settings
-    /// back on Reset; without software triggering the frame comes from the camera's own trigger.
+    /// back on Reset (its source also on Disable); without software triggering the frame comes
+    /// from the camera's own trigger.
     /// </summary>
     internal class SoftTriggerManager : IVpCameraSoftTriggerManager
     {
@@ -13,15 +14,25 @@ namespace DALMELIO.DorderixRobot
         private bool _isSoftTrigger;
         private CameraTiggerSelectorEnum? _firstSnapTriggerSelector;
         private DorderixCameraTriggerSourceEnum? _firstSnapTriggerSource;
+        private DorderixCameraDevice _firstSnapCamera;
 
         public void Enable()
         {
             _isSoftTrigger = true;
         }
 
+        /// <summary>
+        /// A shot taken since the last Reset left the camera on the software source; the saved
+        /// source is put back here, as Reset restores only while soft trigger is on.
+        /// </summary>
         public void Disable()
         {
             _isSoftTrigger = false;
+            if (!_isFirstSnap && _firstSnapCamera != null && _firstSnapTriggerSource.HasValue)
+            {
+                _firstSnapCamera.DorderixTriggerSource = _firstSnapTriggerSource.Value;
+                _isFirstSnap = true;
+            }
         }
 
         public void SoftTrigger(DorderixCameraDevice camera)
@@ -34,6 +45,7 @@ namespace DALMELIO.DorderixRobot
             if (_isFirstSnap)
             {
                 // Saved once per cycle so Reset can put them back.
+                _firstSnapCamera = camera;
                 _firstSnapTriggerSelector = camera.TriggerSelector;
                 _firstSnapTriggerSource = camera.DorderixTriggerSource;
                 if (camera.TriggerSelector != CameraTiggerSelectorEnum.FrameStart)
