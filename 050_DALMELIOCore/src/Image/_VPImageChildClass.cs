@@ -345,12 +345,12 @@ namespace DALMELIO.Core.Image
                 rangeImage.CurrentSpaceName3D = CurrentSpaceName3D;
                 var spaceTree = new VPSpaceTree3D();
                 spaceTree.Deserialize(SpaceTree3D.Serialize());
-                rangeImage.SpaceTree3D = spaceTree;
+                rangeImage.SetSpaceTree3D(spaceTree);
             }
             else
             {
                 rangeImage.CurrentSpaceName3D = "Root";
-                rangeImage.SpaceTree3D = new VPSpaceTree3D();
+                rangeImage.SetSpaceTree3D(new VPSpaceTree3D());
             }
         }
 
@@ -369,12 +369,12 @@ namespace DALMELIO.Core.Image
                 rangeImage.CurrentSpaceName3D = CurrentSpaceName3D;
                 var spaceTree = new VPSpaceTree3D();
                 spaceTree.Deserialize(SpaceTree3D.Serialize());
-                rangeImage.SpaceTree3D = spaceTree;
+                rangeImage.SetSpaceTree3D(spaceTree);
             }
             else
             {
                 rangeImage.CurrentSpaceName3D = "Root";
-                rangeImage.SpaceTree3D = new VPSpaceTree3D();
+                rangeImage.SetSpaceTree3D(new VPSpaceTree3D());
             }
         }
     }
