@@ -283,12 +283,12 @@ namespace ELLEVEL
                     {
                         CogPointMarker point = new CogPointMarker();
                         double x, y;
-                        CogTransform2DLinear from2dTransform;
+                        ICogTransform2D from2dTransform;
                         // The result coordinates are taken to be in the circle's selected space.
                         // They are mapped from that space into root space "#" and the marker is
-                        // placed in "#". The cast yields null if the transform is not linear, and
-                        // MapPoint would then throw.
-                        from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName) as CogTransform2DLinear;
+                        // placed in "#", through the general transform interface so linear and
+                        // non-linear calibrations both map.
+                        from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName);
                         from2dTransform.MapPoint(_Result.MinX, _Result.MinY, out x, out y);
                         point.SelectedSpaceName = "#";
                         point.Color = CogColorConstants.Yellow;
@@ -308,8 +308,8 @@ namespace ELLEVEL
                     {
                         CogPointMarker point = new CogPointMarker();
                         double x, y;
-                        CogTransform2DLinear from2dTransform;
-                        from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName) as CogTransform2DLinear;
+                        ICogTransform2D from2dTransform;
+                        from2dTransform = InputImage.GetTransform("#", CircleResult.GetCircle().SelectedSpaceName);
                         from2dTransform.MapPoint(_Result.MaxX, _Result.MaxY, out x, out y);
                         point.SelectedSpaceName = "#";
                         point.Color = CogColorConstants.Green;
