@@ -1054,25 +1054,30 @@ namespace ELLEVEL
 
             tempToolPtr.ToolHandle = _easyCircleHandle;
 
-            // Format inputs
-            long tempTransformDataPointer = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_model_transformData.ToArray(), 0);
+            // Format inputs; the copies are pinned until the native call returns, so a collection cannot move them.
+            GCHandle[] pins = { GCHandle.Alloc(_model_transformData.ToArray(), GCHandleType.Pinned), GCHandle.Alloc(_model_derivates.ToArray(), GCHandleType.Pinned),
+                GCHandle.Alloc(_model_distances.ToArray(), GCHandleType.Pinned), GCHandle.Alloc(_model_pointsInModelCircle.ToArray(), GCHandleType.Pinned),
+                GCHandle.Alloc(_model_caliperFlags.ToArray(), GCHandleType.Pinned) };
+            try
+            {
+            long tempTransformDataPointer = (long)pins[0].AddrOfPinnedObject();
 
             int tempLengthOfTransformData = _model_transformData.Count;
 
-            long tempDerivatePointer = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_model_derivates.ToArray(), 0);
+            long tempDerivatePointer = (long)pins[1].AddrOfPinnedObject();
 
             int tempLengthOfDerivates = _model_derivates.Count;
 
-            long tempDistancesPointer = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_model_distances.ToArray(), 0);
+            long tempDistancesPointer = (long)pins[2].AddrOfPinnedObject();
 
             int tempLengthOfDistances = _model_distances.Count;
 
-            long tempPointsPointer = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_model_pointsInModelCircle.ToArray(), 0);
+            long tempPointsPointer = (long)pins[3].AddrOfPinnedObject();
 
             // Converts the interleaved float count back into a point count.
             int tempSizeOfPoints = _model_pointsInModelCircle.Count / 2;
 
-            long tempCaliperFlagPointer = (long)Marshal.UnsafeAddrOfPinnedArrayElement(_model_caliperFlags.ToArray(), 0);
+            long tempCaliperFlagPointer = (long)pins[4].AddrOfPinnedObject();
 
             int tempLengthOfCaliperFlags = _model_caliperFlags.Count;
 
@@ -1090,6 +1095,12 @@ namespace ELLEVEL
                 tempCaliperFlagPointer, tempLengthOfCaliperFlags,
                 (float)_model_circle.CenterX, (float)_model_circle.CenterY, (float)_model_circle.Radius,
                 logFuncs));
+            }
+            finally
+            {
+                foreach (GCHandle pin in pins)
+                    pin.Free();
+            }
 
         }
 
