@@ -351,6 +351,7 @@ namespace ELLEVEL
                 }
                 DCCKDL_IMAGE dCCKDL_IMAGE;
                 Bitmap srcBitmap = null;
+                ICogImage8PixelMemory cogImage8PixelMemory = null;
                 System.Drawing.Imaging.BitmapData iLDrawimgData = null;
                 Type h_type = RoiImage.GetType();
                 // The type is checked by its runtime class name, so other image classes, including
@@ -360,7 +361,7 @@ namespace ELLEVEL
                     CogImage8Grey cogGrayImage = (CogImage8Grey)RoiImage;
                    // The descriptor holds a raw address into this pixel memory. It is only read by
                    // the engine call below.
-                   ICogImage8PixelMemory cogImage8PixelMemory = cogGrayImage.Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, RoiImage.Width, RoiImage.Height);
+                   cogImage8PixelMemory = cogGrayImage.Get8GreyPixelMemory(CogImageDataModeConstants.Read, 0, 0, RoiImage.Width, RoiImage.Height);
                     dCCKDL_IMAGE.Width = RoiImage.Width;
                     dCCKDL_IMAGE.Height = RoiImage.Height;
                     dCCKDL_IMAGE.Stride = cogImage8PixelMemory.Stride;
@@ -391,6 +392,7 @@ namespace ELLEVEL
                 }
                 finally
                 {
+                    cogImage8PixelMemory?.Dispose();
                     if (srcBitmap != null)
                     {
                         srcBitmap.UnlockBits(iLDrawimgData);
