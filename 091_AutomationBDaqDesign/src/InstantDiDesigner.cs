@@ -185,8 +185,11 @@ namespace  Automation.BDaq.Design
             bool interruptSettingsChanged = false;
             
             // The do/while starts with a Read, so the Interrupts start tag itself is skipped. An
-            // empty <Interrupts/> element has no separate end tag, so this loop would read on past
-            // it.
+            // empty <Interrupts/> element has no separate end tag, so it is left before the loop.
+            if(fileReader.IsEmptyElement)
+            {
+                return;
+            }
             do
             {   
                 fileReader.Read();
