@@ -26,9 +26,9 @@ namespace Automation.BDaq.Design
             {
                 string s = (string)value;
                 // Text with fewer than two comma-separated parts throws; parts after the second
-                // are ignored. Parsing uses the current culture, not the culture argument.
+                // are ignored. Parsing uses the invariant culture, not the culture argument.
                 string[] v = s.Split(new char[] { ',' });
-                return new PulseWidth(Double.Parse(v[0]),Double.Parse(v[1]));
+                return new PulseWidth(Double.Parse(v[0], System.Globalization.CultureInfo.InvariantCulture),Double.Parse(v[1], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             return base.ConvertFrom(context, culture, value);
@@ -38,7 +38,7 @@ namespace Automation.BDaq.Design
         {
             if (destinationType == typeof(string))
             {
-                return ((PulseWidth)value).HiPeriod + " , " + ((PulseWidth)value).LoPeriod;
+                return ((PulseWidth)value).HiPeriod.ToString(System.Globalization.CultureInfo.InvariantCulture) + " , " + ((PulseWidth)value).LoPeriod.ToString(System.Globalization.CultureInfo.InvariantCulture);
             }
 
             return base.ConvertTo(context, culture, value, destinationType);
