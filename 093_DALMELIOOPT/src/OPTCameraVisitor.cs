@@ -281,16 +281,23 @@ namespace DALMELIO.OPT
                         if ((bool)paramValue)
                         {
                             //启动触发源 如果上一次之前的触发源是None（通透模式）则设置为Line1， 如果上一次的触发源是情提模式之前的触发源则使用上一次的
-                            device.TriggerSource = device.TriggerSource == CameraTriggerSourceEnum.None ? CameraTriggerSourceEnum.Line1 : device.TriggerSource;
+                            device.TriggerSource = device.TriggerSource != CameraTriggerSourceEnum.None ? device.TriggerSource : (_triggerSource != CameraTriggerSourceEnum.None ? _triggerSource : CameraTriggerSourceEnum.Line1);
                         }
                         else
                         {
                             //关闭时记录触发源 并设置为None
+                            if (device.TriggerSource != CameraTriggerSourceEnum.None)
+                            {
+                                _triggerSource = device.TriggerSource;
+                            }
                             device.TriggerSource = CameraTriggerSourceEnum.None;
                         }
-                        // The source is stored after the change so that a later enable can restore
-                        // it.
-                        _triggerSource = device.TriggerSource;
+                        // The last source other than None is kept so that a later enable can
+                        // restore it.
+                        if (device.TriggerSource != CameraTriggerSourceEnum.None)
+                        {
+                            _triggerSource = device.TriggerSource;
+                        }
                     }
                     break;
                 default:
