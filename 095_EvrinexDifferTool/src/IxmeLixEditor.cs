@@ -55,15 +55,15 @@ namespace EvrinexDifferTool
         }
 
         /// <summary>
-        /// Unloaded removes itself, so after one unload and reload the handlers are not detached a
-        /// second time.
+        /// Unloaded detaches the handlers and attaches Loaded again, so they are restored on the next load.
         /// </summary>
         private void IxmeLixEditor_Unloaded(object sender, RoutedEventArgs e)
         {
             this.TextChanged -= OnTextChanged;
+            this.KeyUp -= OnKeyUp;
             AssemblyList?.Clear();
             AssemblyList = null;
-            this.Unloaded -= IxmeLixEditor_Unloaded;
+            this.Loaded += IxmeLixEditor_Loaded;
             this.Completion = null;
             this.PreviewMouseDown -= IxmeLixEditor_PreviewMouseDown;
         }
@@ -71,7 +71,7 @@ namespace EvrinexDifferTool
         private void IxmeLixEditor_Loaded(object sender, RoutedEventArgs e)
         {
             this.UpdateCompletion();
-            // Loaded also removes itself, so these handlers are attached only on the first load.
+            // Loaded removes itself and Unloaded attaches it again, so these handlers are attached once per load.
             this.Loaded -= IxmeLixEditor_Loaded;
             this.TextChanged += OnTextChanged;
             this.KeyUp += OnKeyUp;
