@@ -256,6 +256,8 @@ namespace EvrinexDifferTool
             }
             if (selectItem.Name == "Script")
             {
+                // With the other file not loaded, or without this node, there is nothing to diff.
+                if (rrCurrentParentGhost == null || rrOtherParentGhost == null) return;
                 var differentScript = new Dictionary<string, string>();
                 var leftMethods = new Dictionary<string, List<CodeLine>>();
                 var rightMethods = new Dictionary<string,List<CodeLine>>();
