@@ -134,8 +134,12 @@ namespace DALMELIO.PythonScript
             if (!string.IsNullOrEmpty(currentWord))
             {
                 // 计算要替换的区域
-                int startOffset = textArea.Caret.Offset - currentWord.Length;
-                var replacementSegment = new CustomSegment(startOffset, textArea.Caret.Offset - startOffset);
+                int startOffset = textArea.Caret.Offset;
+                while (startOffset > 0 && IsWordChar(textArea.Document.GetCharAt(startOffset - 1)))
+                {
+                    startOffset--;
+                }
+                var replacementSegment = new CustomSegment(startOffset, currentWord.Length);
 
                 // 进行替换
                 textArea.Document.Replace(replacementSegment, Text);

@@ -65,6 +65,8 @@ namespace DALMELIO.AvalonEdit.Document
         /// <summary>The name of the file the text is edited as.</summary>
         public string FileName { get; set; }
 
+        public char GetCharAt(int offset) => mText[offset];
+
         public string GetText(ISegment segment) => mText.Substring(segment.Offset, segment.Length);
 
         public void Replace(ISegment segment, string text) => Replace(segment.Offset, segment.Length, text);
