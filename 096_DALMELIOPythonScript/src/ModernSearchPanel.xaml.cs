@@ -292,8 +292,8 @@ namespace DALMELIO.PythonScript
                     }
 
                     matches.Add(new SearchMatch(foundIndex, searchPattern.Length));
-                    // Advancing by one lets matches overlap; in "aaa", "aa" is found at 0 and 1.
-                    index = foundIndex + 1;
+                    // Advancing past the whole match keeps matches apart; in "aaa", "aa" is found only at 0.
+                    index = foundIndex + searchPattern.Length;
                 }
 
                 // 处理搜索结果
