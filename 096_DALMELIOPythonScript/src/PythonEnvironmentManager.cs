@@ -83,7 +83,7 @@ namespace DALMELIO.PythonScript
                     Path.GetDirectoryName(Path.GetDirectoryName(baseDir)), "Enviroment", "PythonScript", "PyUser", "UserVirtualEnvs");
                 // The project folder is preferred. The release folder is used only if creating the
                 // project folder throws.
-                if (Directory.Exists(zalnovioVenvFolder))
+                if (Directory.Exists(zalnovioVenvFolder) || !Directory.Exists(Path.GetDirectoryName(zalnovioVenvFolder)))
                 {
                     _userVirtualEnvDir = zalnovioVenvFolder;
                 }
@@ -242,7 +242,7 @@ namespace DALMELIO.PythonScript
                     }
                 }
 
-                // 优先使用 ZALNOVIO 中的 UserVirtualEnvs，如果不存在则使用软件自带的 PyUser
+                // 使用 ZALNOVIO 中的 UserVirtualEnvs，如果不存在则创建
                 string zalnovioVenvFolder = Path.Combine(zalnovioPyUserDir, "UserVirtualEnvs");
                 if (Directory.Exists(zalnovioVenvFolder))
                 {
@@ -250,7 +250,8 @@ namespace DALMELIO.PythonScript
                 }
                 else
                 {
-                    _userVirtualEnvDir = releaseBaseDir;
+                    Directory.CreateDirectory(zalnovioVenvFolder);
+                    _userVirtualEnvDir = zalnovioVenvFolder;
                 }
 
                 return true;
