@@ -311,6 +311,7 @@ def DoProcess(input_data, output_data, python_log):
         print('Output Data:', output_data)
         print('日志信息:', python_log)
         print('Log Information:', python_log)
+        return python_log
     except Exception as e:
         output_data['status'] = 'error'
         output_data['message'] = f'处理失败: {{str(e)}}'
