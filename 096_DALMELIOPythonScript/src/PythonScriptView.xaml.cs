@@ -1253,7 +1253,7 @@ namespace DALMELIO.PythonScript
                 if (highlightedMarkers.Count == 0)
                     return;
 
-                int currentOffset = PythonScriptEditor.CaretOffset;
+                int currentOffset = PythonScriptEditor.SelectionLength > 0 ? PythonScriptEditor.SelectionStart : PythonScriptEditor.CaretOffset;
                 TextHighlightMarker? prevMarker = null;
 
                 // Markers strictly before the caret; if there are none, the search wraps to the

@@ -83,6 +83,10 @@ namespace DALMELIO.AvalonEdit
 
         public string SelectedText => TextArea.Selection.GetText();
 
+        public int SelectionStart => TextArea.Selection.IsEmpty ? CaretOffset : TextArea.Selection.StartOffset;
+
+        public int SelectionLength => TextArea.Selection.EndOffset - TextArea.Selection.StartOffset;
+
         public void Select(int start, int length) =>
             TextArea.Selection = Selection.Create(TextArea, start, start + length);
 
