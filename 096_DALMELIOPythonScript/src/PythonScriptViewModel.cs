@@ -149,7 +149,7 @@ namespace DALMELIO.PythonScript
                     // 如果当前选择的是自定义环境，刷新环境路径
                     if (SelectedEnvironmentType == PythonEnvironmentType.Custom)
                     {
-                        RefreshEnvironmentPaths();
+                        SwitchEnvironment();
                     }
                 }
             }
