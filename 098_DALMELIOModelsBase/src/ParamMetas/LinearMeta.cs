@@ -161,7 +161,7 @@ namespace DALMELIO.Models.Base.ParamMetas
             {
                 // Both endpoints are included. Example: min 0, max 10, steps 5 give 0, 2.5, 5, 7.5
                 // and 10.
-                float value = min + i * (max - min) / (steps - 1);
+                float value = steps == 1 ? min : min + i * (max - min) / (steps - 1);
                 Values[i] = value;
             }
         }
