@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
@@ -131,7 +132,7 @@ namespace DALMELIO.Models.Base.ParamMetas
             float[] values = new float[arrayValue.Length];
             for (int i = 0; i < arrayValue.Length; ++i)
             {
-                values[i] = float.Parse(arrayValue[i]);
+                values[i] = float.Parse(arrayValue[i], CultureInfo.InvariantCulture);
             }
 
             var meta = new ArrayMeta(name, values);
@@ -197,9 +198,9 @@ namespace DALMELIO.Models.Base.ParamMetas
             {
                 throw new FormatException(string.Format("Invalid data format: {0}, {1}", name, substring));
             }
-            var begin = float.Parse(values[0]);
-            var end = float.Parse(values[1]);
-            var step = int.Parse(values[2]);
+            var begin = float.Parse(values[0], CultureInfo.InvariantCulture);
+            var end = float.Parse(values[1], CultureInfo.InvariantCulture);
+            var step = int.Parse(values[2], CultureInfo.InvariantCulture);
             var meta = new LinearMeta(name, begin, end, step);
             meta.RawValue = textToBeParsed;
             meta.Section = Name;
@@ -221,8 +222,8 @@ namespace DALMELIO.Models.Base.ParamMetas
             {
                 throw new FormatException(string.Format("Invalid data format: {0}, {1}", name, substring));
             }
-            float min = float.Parse(values[0]);
-            var max = float.Parse(values[1]);
+            float min = float.Parse(values[0], CultureInfo.InvariantCulture);
+            var max = float.Parse(values[1], CultureInfo.InvariantCulture);
 
             var meta = new RangeMeta(name, min, max);
             meta.RawValue = textToBeParsed;
