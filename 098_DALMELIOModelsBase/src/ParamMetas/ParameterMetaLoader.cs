@@ -90,7 +90,7 @@ namespace DALMELIO.Models.Base.ParamMetas
                     var idxOfAbstractPos = line.IndexOf('#');
                     if (idxOfAbstractPos > 0)
                     {
-                        line = line.Substring(0, idxOfAbstractPos);
+                        line = line.Substring(0, idxOfAbstractPos).Trim(new[] {' ', '\t'});
                     }
                 }
 
