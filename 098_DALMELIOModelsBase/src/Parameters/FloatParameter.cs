@@ -122,9 +122,8 @@ namespace DALMELIO.Models.Base.Parameters
                 return;
             }
 
-            // Parses with the current culture, while GetAsString writes with the invariant
-            // culture. The two can disagree on the decimal separator.
-            Value = float.Parse(textValue);
+            // Parses with the invariant culture, the same culture GetAsString writes with.
+            Value = float.Parse(textValue, CultureInfo.InvariantCulture);
         }
 
         public override void SetFromObject(object value)
