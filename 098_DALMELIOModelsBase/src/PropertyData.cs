@@ -52,7 +52,7 @@ namespace DALMELIO.Models.Base
     {
         public PropertyData()
         {
-
+            Value = default(T);
         }
         public PropertyData(string propertyName) : base(propertyName)
         {
