@@ -223,6 +223,8 @@ namespace DALMELIO.Models.Base.Specific.DLSetPin
             param.Status = Status;
             param.Row = Row;
             param.SpaceName = SpaceName;
+            param.Locked = Locked;
+            param.Combined = Combined;
             if (withParams)
             {
                 param.Params = Params.Copy();
