@@ -65,6 +65,8 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             foreach (var subkey in software.GetSubKeyNames())
                             {
+                                try
+                                {
                                 var soft = software.OpenSubKey(subkey);
                                 if (soft != null)
                                 {
@@ -78,6 +80,8 @@ namespace DALMELIO.Models.Base.Specific.Device
                                             _programPath.Add(obj.ToString(), installPath.ToString());
                                     }
                                 }
+                                }
+                                catch { }
                             }
                         }
                         // If OpenSubKey returned null, this line throws and the empty catch skips
