@@ -488,8 +488,17 @@ namespace DALMELIO.Models.Base.Specific.Device
             {
                 case PLCDataTypeEnum.Boolean:
                     {
-                        // Even or odd draw gives a roughly even split between true and false.
-                        return _random.Next(0, 100000) % 2 == 0 ? true : false;
+                        if (len == 1)
+                        {
+                            // Even or odd draw gives a roughly even split between true and false.
+                            return _random.Next(0, 100000) % 2 == 0 ? true : false;
+                        }
+                        var bools = new bool[len];
+                        for (int i = 0; i < len; i++)
+                        {
+                            bools[i] = _random.Next(0, 100000) % 2 == 0;
+                        }
+                        return bools;
                     }
                 case PLCDataTypeEnum.Byte:
                     {
