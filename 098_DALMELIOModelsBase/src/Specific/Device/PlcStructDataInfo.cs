@@ -212,9 +212,9 @@ namespace DALMELIO.Models.Base.Specific.Device
                     continue;
                 }
 
-                // Stops at the last unit, so items past the block length are left without a new
-                // position and are only counted in the trailing error.
-                if (currentIndex >= Length - 1)
+                // Stops once every unit is used, so items past the block length are left without a
+                // new position and are only counted in the trailing error.
+                if (currentIndex >= Length)
                 {
                     break;
                 }
@@ -270,17 +270,18 @@ namespace DALMELIO.Models.Base.Specific.Device
                 compileItemCount++;
                 preItem = item;
             }
-            // currentIndex is the next free unit, so Length - 1 is the highest value allowed
+            // currentIndex is the next free unit, so Length is the highest value allowed
             // without an error.
-            if (currentIndex > Length - 1)
+            if (currentIndex > Length)
             {
-                errors.Add($"Data length:({currentIndex + 1}) is greater than setting value:({Length})");
+                errors.Add($"Data length:({currentIndex}) is greater than setting value:({Length})");
             }
             else
             {
-                if (_items.Count > compileItemCount + 1)
+                var skippedCount = _items.Count(x => x.DataType != PLCDataTypeEnum.Empty) - compileItemCount;
+                if (skippedCount > 0)
                 {
-                    errors.Add($"Complie data length:({currentIndex + 1}) match setting value:({Length}), but more address {_items.Count - compileItemCount - 1} not over length.");
+                    errors.Add($"Complie data length:({currentIndex}) match setting value:({Length}), but more address {skippedCount} not over length.");
                 }
             }
 
