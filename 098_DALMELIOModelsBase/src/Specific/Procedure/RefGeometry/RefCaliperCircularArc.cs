@@ -67,6 +67,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             RectHeight = Referencable.CreateRefItem(xml.Element(SegRectHeight).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             RectHeight.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
             IsInsideOut = Referencable.CreateRefItem(xml.Element(SegIsInsideOut).Element(RefItemBase.SegRefItem), null) as RefItem<bool>;
+            IsInsideOut.CompatibleTypes = new List<System.Type> { typeof(bool) };
         }
         protected override VPGeometry DoToGeometry()
         {
