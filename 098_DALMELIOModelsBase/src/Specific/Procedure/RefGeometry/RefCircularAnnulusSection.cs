@@ -37,7 +37,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             base.DoDeserialize(xml);
             // This element must be present in the XML, or Element(...) returns null and the next
             // call throws.
-            RadialScale = Referencable.CreateRefItem(xml.Element(SegRadialScale).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
+            RadialScale = Referencable.CreateRefItem(xml.Element(SegRadialScale).Element(RefItemBase.SegRefItem), new List<System.Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) }) as RefItem<double>;
         }
         protected override VPGeometry DoToGeometry()
         {
