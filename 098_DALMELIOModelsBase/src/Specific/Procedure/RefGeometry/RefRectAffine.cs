@@ -87,12 +87,12 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 
             // The compatible types are set again after loading, so whatever list was stored does
             // not carry over.
-            CenterX.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            CenterY.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Width.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Height.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Rotation.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Skew.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
+            CenterX.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            CenterY.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Width.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Height.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Rotation.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Skew.CompatibleTypes = new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
         }
 
         /// <summary>
