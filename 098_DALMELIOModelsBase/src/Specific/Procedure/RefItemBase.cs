@@ -2,6 +2,7 @@ using DALMELIO.Core;
 using DALMELIO.Core.Serialization;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml.Linq;
 
 
@@ -169,7 +170,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure
             // If no CustomValue attribute is present, the value set at construction stays.
             if (custom != null && custom.Value != null && IsBasicType(typeof(T)))
             {
-                CustomValue = (T)Convert.ChangeType(custom.Value, typeof(T));
+                CustomValue = (T)Convert.ChangeType(custom.Value, typeof(T), CultureInfo.InvariantCulture);
             }
         }
 
