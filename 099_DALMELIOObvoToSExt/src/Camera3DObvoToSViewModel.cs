@@ -181,13 +181,13 @@ namespace DALMELIO.ObvoToSExt
         }
 
         /// <summary>
-        /// Camera parameters are editable only while unconnected, and the serial selector only
-        /// while connected; the base class then updates the shared controls.
+        /// Camera parameters and the serial selector are editable only while unconnected; the
+        /// base class then updates the shared controls.
         /// </summary>
         public override void UpdateControlState()
         {
             bool isUnconn = Device.Status == DeviceStatus.Closed;
-            IP.IsEnabled = !isUnconn;
+            IP.IsEnabled = isUnconn;
             bool isRun = IsRuntime;
             TriggerSource.IsEnabled = isUnconn;
             ExposureMode.IsEnabled = isUnconn;
