@@ -103,9 +103,14 @@ namespace DALMELIO.ObvoToSExt
                 case DeviceParameterEnum.Camera3DExposure2D:
                     if (IsConnected && _3DDevice != null)
                     {
-                        // Only a boxed float is accepted here; a boxed double throws. The three 3D
-                        // intensity cases below also accept double and int.
-                        _3DDevice.ExposureIntensity2D = (float)paramValue;
+                        // Accepts a boxed double, float or int, like the three 3D intensity cases
+                        // below.
+                        if (paramValue is double)
+                            _3DDevice.ExposureIntensity2D = (float)(double)paramValue;
+                        else if (paramValue is float)
+                            _3DDevice.ExposureIntensity2D = (float)paramValue;
+                        else
+                            _3DDevice.ExposureIntensity2D = (int)paramValue;
                     }
                     else
                     {
