@@ -306,12 +306,12 @@ namespace DALMELIO.ObvoToSExt
             }
             double time;
             time = CpuClock.Current;
+            _waitData.Reset();
             _sensor.FireSoftwareTrigger();
             if (InstanceLogBase.IsDebugEnable)
             {
                 RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} FireSoftwareTrigger TimeUsed={(CpuClock.Current - time) * 1000} ms");
             }
-            _waitData.Reset();
             // Laser Opened/Closed are raised as a pair around the wait. Closed is raised on
             // timeout and on unsupported formats as well.
             OnLaserStatusChanged(Camera3DLaserStatusEnum.Opened);
@@ -536,8 +536,8 @@ namespace DALMELIO.ObvoToSExt
                             }
                             Parallel.For(0, num, delegate (int idx)
                             {
-                                // Entries that IsValid reports true for are replaced with 0.
-                                if (ManagedDataFrameFixZMapSimpleStruct.IsValid(heightData2[idx]))
+                                // Entries that IsValid reports false for are replaced with 0.
+                                if (!ManagedDataFrameFixZMapSimpleStruct.IsValid(heightData2[idx]))
                                 {
                                     heightData2[idx] = 0;
                                 }
