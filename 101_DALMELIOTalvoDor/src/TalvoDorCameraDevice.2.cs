@@ -574,7 +574,8 @@ namespace DALMELIO.TalvoDor
                 string lowerPixelFormat = _pixelFormat?.ToLower();
                 return lowerPixelFormat?.Contains("color") == true ||
                        lowerPixelFormat?.Contains("yuv") == true ||
-                       lowerPixelFormat?.Contains("rg") == true;
+                       lowerPixelFormat?.Contains("rg") == true ||
+                       lowerPixelFormat?.Contains("bayer") == true;
             }
         }
 
