@@ -721,6 +721,7 @@ namespace DALMELIO.TalvoDor
                 RunningLog.WriteDebug(VPModule.VC, nameof(TalvoDor), $"StopGrabbing camera {Info.DeviceInfo.Key}.");
             StopGrabber(_device);
             IsGrabbing = false;
+            RegisterImageCallback();
         }
 
         private void StopGrabber(IDevice camera)
@@ -1012,6 +1013,10 @@ namespace DALMELIO.TalvoDor
             {
                 destination = isexchangWidthHeight ? new Bitmap(source.Height, source.Width, source.PixelFormat) :
                     new Bitmap(source.Width, source.Height, source.PixelFormat);
+                var palette = destination.Palette;
+                for (int i = 0; i < 256; i++)
+                    palette.Entries[i] = Color.FromArgb(i, i, i);
+                destination.Palette = palette;
             }
             else if (source.PixelFormat == PixelFormat.Format24bppRgb)
             {
