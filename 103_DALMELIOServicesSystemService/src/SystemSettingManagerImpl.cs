@@ -162,7 +162,7 @@ namespace DALMELIO.Services.SystemService
                 var strDefaultLanguage = ResourceManager.GetValue("Product-GeneralSpecification", "DefaultLanguage", value);
                 // If the configured default is not among the remaining languages, it falls back to
                 // the first one. With an empty list that gives null.
-                if (!languageMeta.Values.Contains(strDefaultLanguage))
+                if (languageMeta != null && !languageMeta.Values.Contains(strDefaultLanguage))
                 {
                     strDefaultLanguage = languageMeta.Values.FirstOrDefault();
                 }
