@@ -117,19 +117,21 @@ namespace ELLEVEL
                     {
                         CogFindLineResults ResultOfCaliperA = (CogFindLineResults)LineResultsA;
 
-                        // Only the first NumPointsUsed entries are read; the same zero check is
+                        // Only entries marked Used are read; the same zero check is
                         // repeated for every input.
                         if (ResultOfCaliperA.NumPointsUsed == 0)
                         {
                             fitLineResults.Message = "输入线A点数为0";
                             return fitLineResults;
                         }
-                        for (int index = 0; index < ResultOfCaliperA.NumPointsUsed; index++)
+                        for (int index = 0; index < ResultOfCaliperA.Count; index++)
                         {
                             // A point that throws when read is dropped without notice, so fewer
                             // points may reach the fit than NumPointsUsed reports.
                             try
                             {
+                                if (!ResultOfCaliperA[index].Used)
+                                    continue;
                                 px.Add(ResultOfCaliperA[index].X);
                                 py.Add(ResultOfCaliperA[index].Y);
                             }
