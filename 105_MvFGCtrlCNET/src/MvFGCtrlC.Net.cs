@@ -735,8 +735,14 @@ namespace MvFGCtrlC.NET
 
             byte[] byArr = new byte[1024];
 
-            Marshal.Copy(pReturn, byArr, 0, 1024);
-            return System.Text.Encoding.UTF8.GetString(byArr);
+            int nLen = 0;
+            while (nLen < byArr.Length && Marshal.ReadByte(pReturn, nLen) != 0)
+            {
+                nLen++;
+            }
+
+            Marshal.Copy(pReturn, byArr, 0, nLen);
+            return System.Text.Encoding.UTF8.GetString(byArr, 0, nLen);
         }
 
         /// <summary>
@@ -1019,7 +1025,7 @@ namespace MvFGCtrlC.NET
         /// 功能不可用
         /// ．Capability is currently not available
         /// </summary>
-        public const Int32 MV_FG_ERR_NOT_AVAILABLE = unchecked((Int32)(0x01900014));
+        public const Int32 MV_FG_ERR_NOT_AVAILABLE = unchecked((Int32)(0x80190014));
         /// <summary>
         /// 地址无效
         /// ．Invalid address
