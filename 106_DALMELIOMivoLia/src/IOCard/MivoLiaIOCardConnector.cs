@@ -231,7 +231,7 @@ namespace DALMELIO.MivoLia.IOCard
             if (!_isInit || _hDevice == -1) return false;
 
             int onOff = value ? 1 : 0;
-            int result = CC1616_DO_Bit(_hDevice, ioInfo.BitIndex, onOff);
+            int result = CC1616_DO_Bit(_hDevice, onOff, ioInfo.BitIndex);
 
             // A negative native return is treated as failure.
             return result >= 0;
