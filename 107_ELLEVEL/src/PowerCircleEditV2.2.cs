@@ -108,6 +108,13 @@ namespace ELLEVEL
 
         protected override void OnSubjectChanged(object sender, CogChangedEventArgs e)
         {
+            if (this.InvokeRequired)
+            {
+                // Defer processing to the UI thread before any control is touched.
+                this.BeginInvoke(new CogChangedEventHandler(OnSubjectChanged), sender, e);
+
+                return;
+            }
             // Only an exact single flag matches. Combined values such as SfNeedTrain|1 skip this
             // block.
             if (e.StateFlags == (PowerCircleTool.SfNeedTrain) || e.StateFlags == (PowerCircleTool.SfResults))
