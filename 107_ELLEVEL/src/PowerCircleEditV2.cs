@@ -976,7 +976,10 @@ namespace ELLEVEL
                 // SelectedIndexChanged. Without it the handler would call SetRoiSpace and clear
                 // TrainFlag.
                 this.comboBox_spaceName.SelectedIndexChanged -= new System.EventHandler(this.comboBox_spaceName_SelectedIndexChanged);
-                this.comboBox_spaceName.SelectedIndex = 0;
+                if (this.comboBox_spaceName.Items.Count > 0)
+                {
+                    this.comboBox_spaceName.SelectedIndex = 0;
+                }
                 this.comboBox_spaceName.SelectedIndexChanged += new System.EventHandler(this.comboBox_spaceName_SelectedIndexChanged);
             }				  
         }
