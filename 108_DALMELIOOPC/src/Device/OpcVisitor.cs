@@ -87,9 +87,9 @@ namespace DALMELIO.OPC.Device
 			// passOn flags a parameter this class does not own, so the base class answers it
 			// instead.
 			bool passOn = false;
-			// Handled parameters return this initial NG even after paramValue is filled in;
-			// callers should not read the result as failure for the OPC-specific cases.
-			ParamResultEnum rslt = ParamResultEnum.NG;
+			// Handled parameters return OK once paramValue is filled in;
+			// unknown ones are answered by the base class.
+			ParamResultEnum rslt = ParamResultEnum.OK;
 			paramValue = null;
 
 			switch (paramName)
@@ -158,7 +158,7 @@ namespace DALMELIO.OPC.Device
 			// Same routing rule as the getter: OPC fields are stored locally, everything else goes
 			// to the base.
 			bool passOn = false;
-			ParamResultEnum rslt = ParamResultEnum.NG;
+			ParamResultEnum rslt = ParamResultEnum.OK;
 
 			switch (paramName)
 			{
