@@ -90,6 +90,7 @@ namespace DALMELIO.OPC.ViewModels
 
             DeviceId.SelectItemChanged += OnDeviceSelectItemChanged;
             AddressId.SelectItemChanged += OnAddressSelectItemChanged;
+            MatchBoolValue.SelectItemChanged += OnMatchBoolSelectItemChanged;
         }
 
         protected override void UpdateControlStatus()
@@ -140,6 +141,11 @@ namespace DALMELIO.OPC.ViewModels
                 MatchStringValue.IsVisible = false;
                 _setting.AddressId = "-1";
             }
+        }
+
+        private void OnMatchBoolSelectItemChanged(object sender, EventArgs e)
+        {
+            _setting.MatchBoolValue = (TrueFalseEnum)MatchBoolValue.SelectedItem.Value;
         }
 
         private void OnDeviceSelectItemChanged(object sender, EventArgs e)
