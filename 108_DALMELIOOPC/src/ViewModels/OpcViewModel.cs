@@ -125,6 +125,7 @@ namespace DALMELIO.OPC.ViewModels
 
             ReConnectGroup.Add(ReConnectTimes);
             ReConnectGroup.Add(ReConnectInterval);
+            Items.Add(ReConnectGroup);
 
             UpdateToolTips(ScanReadInterval);
             UpdateToolTips(ScanWriteInterval);
