@@ -173,9 +173,8 @@ namespace ELLEVEL
             this._Points.Add(newPoint3);
         }
         /// <summary>
-        /// Copies the look method, the neighbourhood size, the image, the result and the operator,
-        /// but the point list starts empty and the point space name is reset rather than copied, so
-        /// a clone has no markers.
+        /// Copies the look method, the neighbourhood size, the image, the result, the operator and
+        /// the markers, but the point space name is reset rather than copied.
         /// </summary>
         public PlaneEstimatorTool(PlaneEstimatorTool otherTool) : base(otherTool)
         {
@@ -190,6 +189,14 @@ namespace ELLEVEL
             this._zlookmethod = otherTool._zlookmethod;
             this._neighthoodx = otherTool._neighthoodx;
             this._neighthoody = otherTool._neighthoody;
+
+            if (otherTool._Points != null)
+                foreach (CogPointMarker p in otherTool._Points)
+                {
+                    CogPointMarker copy = new CogPointMarker(p);
+                    copy.Changed += new CogChangedEventHandler(PointChange);
+                    this._Points.Add(copy);
+                }
 
             // The image is copied so the clone does not share pixel data with the source tool.
             if (otherTool._InputImage != null)
