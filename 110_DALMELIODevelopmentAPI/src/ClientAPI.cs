@@ -360,7 +360,7 @@ namespace DALMELIO.DevelopmentAPI
                 if (vpWindowHandle != IntPtr.Zero)
                 {
                     //设置窗口样式
-                    control.Invoke(new Action(() =>
+                    Action embed = () =>
                     {
                         // This block runs on the control's UI thread through Invoke, because
                         // SetParent and the style changes use control.Handle and must run on the
@@ -380,7 +380,31 @@ namespace DALMELIO.DevelopmentAPI
                         // it is at embed time. Later resizes of the control are not passed on
                         // here.
                         MoveWindow(vpWindowHandle, 0, 0, control.Width, control.Height, true);
-                    }));
+                    };
+
+                    if (control.IsHandleCreated)
+                    {
+                        control.Invoke(embed);
+                    }
+                    else
+                    {
+                        // The control may not have a handle yet, so embedding waits until it is created.
+                        int done = 0;
+                        EventHandler onCreated = null;
+                        onCreated = (s, e) =>
+                        {
+                            control.HandleCreated -= onCreated;
+                            if (Interlocked.Exchange(ref done, 1) == 0)
+                            {
+                                embed();
+                            }
+                        };
+                        control.HandleCreated += onCreated;
+                        if (control.IsHandleCreated)
+                        {
+                            control.Invoke(new Action(() => onCreated(control, EventArgs.Empty)));
+                        }
+                    }
                 }
             }
         }
