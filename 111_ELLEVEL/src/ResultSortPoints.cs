@@ -5,6 +5,7 @@ using Cognex.VisionPro.PMAlign;
 using System;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
+using System.Globalization;
 using System.Security.Policy;
 
 namespace ELLEVEL
@@ -286,14 +287,15 @@ namespace ELLEVEL
                         x = x + item.Item1.ToString() + ";";
                         y = y + item.Item2.ToString() + ";";
                         w = w + item.Item3.ToString() + ";";
-                        z = z + item.Item1.ToString() + ",";
-                        z = z + item.Item2.ToString() + ",";
-                        z = z + item.Item3.ToString() + ";";
+                        z = z + item.Item1.ToString(CultureInfo.InvariantCulture) + ",";
+                        z = z + item.Item2.ToString(CultureInfo.InvariantCulture) + ",";
+                        z = z + item.Item3.ToString(CultureInfo.InvariantCulture) + ";";
                     }
 
                     // Each string ends with one separator, which is removed here. This is safe
                     // because the count check guarantees at least one point. ToString uses the
-                    // current culture, so the decimal mark can differ between machines.
+                    // current culture for X, Y and R; the combined string uses the invariant
+                    // culture, so its decimal marks cannot collide with the comma separator.
                     result.PointsStringX = x.Substring(0, x.Length - 1);
                     result.PointsStringY = y.Substring(0, y.Length - 1);
                     result.PointsStringR = w.Substring(0, w.Length - 1);
