@@ -506,8 +506,9 @@ namespace ImitateImage
         private bool ConnectTcpClient()
         {
             // 对于new不出来的也就是创建不出来的成员可以先初始化成null方便后面使用
-            if (_tcpClient == null)
+            if (_tcpClient == null || !_tcpClient.Connected)
             {
+                _tcpClient?.Close();
                 _tcpClient = new TcpClient();
             }
 
