@@ -294,7 +294,7 @@ namespace ELLEVEL
             this.label7.Name = "label7";
             this.label7.Size = new System.Drawing.Size(62, 18);
             this.label7.TabIndex = 4;
-            this.label7.Text = "Width : ";
+            this.label7.Text = "X : ";
             // 
             // label6
             // 
@@ -303,7 +303,7 @@ namespace ELLEVEL
             this.label6.Name = "label6";
             this.label6.Size = new System.Drawing.Size(62, 18);
             this.label6.TabIndex = 3;
-            this.label6.Text = "Height : ";
+            this.label6.Text = "Y : ";
             // 
             // label5
             // 
@@ -312,7 +312,7 @@ namespace ELLEVEL
             this.label5.Name = "label5";
             this.label5.Size = new System.Drawing.Size(44, 18);
             this.label5.TabIndex = 2;
-            this.label5.Text = "Y : ";
+            this.label5.Text = "Width : ";
             // 
             // label4
             // 
@@ -321,7 +321,7 @@ namespace ELLEVEL
             this.label4.Name = "label4";
             this.label4.Size = new System.Drawing.Size(44, 18);
             this.label4.TabIndex = 1;
-            this.label4.Text = "X : ";
+            this.label4.Text = "Height : ";
             // 
             // comboBox_selectedSpaceName
             // 
