@@ -125,6 +125,7 @@ namespace ELLEVEL
 
                     // The three fixed names map to indices 0 to 2. Any other name is shown through
                     // Text, which selects a matching item if one exists.
+                    if (Subject.ROI != null)
                     switch (Subject.ROI.SelectedSpaceName)
                     {
                         case "Source":
