@@ -219,13 +219,14 @@ namespace ELLEVEL
 
                 int pxlCntsStride = 0;
                 IntPtr pxlCntScan0 = IntPtr.Zero;
+                ICogImage8PixelMemory pixelCountsDiagImg = null;
 
                 //分配诊断图片
                 if ((xRight > x0) && (yLeft > y0))
                 {
                     result.PixelCountsDiagImage = new CogImage8Grey(xRight - x0, yLeft - y0);
 
-                    ICogImage8PixelMemory pixelCountsDiagImg = result.PixelCountsDiagImage.Get8GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, result.PixelCountsDiagImage.Width, result.PixelCountsDiagImage.Height);
+                    pixelCountsDiagImg = result.PixelCountsDiagImage.Get8GreyPixelMemory(CogImageDataModeConstants.ReadWrite, 0, 0, result.PixelCountsDiagImage.Width, result.PixelCountsDiagImage.Height);
 
                     pxlCntsStride = pixelCountsDiagImg.Stride;
                     int pxlCntsHeight = pixelCountsDiagImg.Height;
@@ -252,6 +253,8 @@ namespace ELLEVEL
                     if (norm == 0)
                     {
                         result.Message = "Input normal is null!";
+                        if (pixelCountsDiagImg != null)
+                            pixelCountsDiagImg.Dispose();
                         return result;
                     }
                     // With a unit normal, n·p + d is the signed distance from the plane. For
@@ -261,7 +264,7 @@ namespace ELLEVEL
                     normZ /= norm;
 
                     //得到平面公式中的d
-                    double d = -basePlane.Offset;
+                    double d = -basePlane.Offset / norm;
                     double z1 = 0;
                     unsafe
                     {
@@ -330,6 +333,9 @@ namespace ELLEVEL
                         }
                     }//$unsafe
                 }
+
+                if (pixelCountsDiagImg != null)
+                    pixelCountsDiagImg.Dispose();
 
                 // The offsets place the diagnostic image within the input image for the overlay.
                 result.OffsetX = x0;
