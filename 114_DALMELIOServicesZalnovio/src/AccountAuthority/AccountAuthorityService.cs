@@ -487,8 +487,8 @@ VALUES
         {
             if (LoggerService == null)
                 return;
-            LoggerService.OperationLog.WriteLog($"用户已登出 : {CurrentAccount.Name}");
-            Log.RunningLog.WriteInfo(VPModule.HMI, GetType().Name, CurrentAccount.Name, $"用户已登出 : {CurrentAccount.Name}");
+            LoggerService.OperationLog.WriteLog($"用户已登出 : {CurrentAccount?.Name}");
+            Log.RunningLog.WriteInfo(VPModule.HMI, GetType().Name, CurrentAccount?.Name, $"用户已登出 : {CurrentAccount?.Name}");
             CurrentAccount = null;
             RaiseLoginAccountChanged();
             var screenRecordService = ServiceManager.Instance.GetService<IScreenRecordService>();
