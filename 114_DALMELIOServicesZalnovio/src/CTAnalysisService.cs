@@ -144,7 +144,7 @@ namespace DALMELIO.Services.Zalnovio
 
         private void GetCTInfo()
         {
-            while (_isRunning)
+            while (_isRunning && this.mDisplayThread == Thread.CurrentThread)
             {
                 try
                 {
