@@ -287,19 +287,32 @@ namespace DALMELIO.Services.Zalnovio.DBManager
                     tableNamePrefix = _acquisitionTableNamePrefix;
                 else if (tbl.TableType == TableType.Statistic)
                     tableNamePrefix = _statisticTableNamePrefix;
-                var sequence = GenerateTableSequence(tbl.SourceId, TableType.DataAcquisition);
+                var sequence = GenerateTableSequence(tbl.SourceId, tbl.TableType);
                 var tableName = GenerateTableName(tableNamePrefix, tbl.SourceId, sequence);
                 if(SQLiteDBService.CopyTableWithoutDatas(DBPath, tableName, tbl.Name))
                 {
-                    var newTbl = new DataAcquisitionTable(GenerateTableId(TableType.DataAcquisition))
-                    {
-                        SourceId = tbl.SourceId,
-                        Name = tableName,
-                        DisplayName = tbl.DisplayName,
-                        Sequence = sequence,
-                        Version = GenerateTableVersion(tbl.SourceId, TableType.DataAcquisition),
-                        ColumnInfos = tbl.ColumnInfos
-                    };
+                    ITable newTbl;
+                    if (tbl.TableType == TableType.Statistic)
+                        newTbl = new StatisticTable(GenerateTableId(TableType.Statistic))
+                        {
+                            SourceId = tbl.SourceId,
+                            Name = tableName,
+                            DisplayName = tbl.DisplayName,
+                            Sequence = sequence,
+                            Version = GenerateTableVersion(tbl.SourceId, TableType.Statistic),
+                            ColumnInfos = tbl.ColumnInfos,
+                            ColumnSettings = InitStatisticColumnSettings()
+                        };
+                    else
+                        newTbl = new DataAcquisitionTable(GenerateTableId(TableType.DataAcquisition))
+                        {
+                            SourceId = tbl.SourceId,
+                            Name = tableName,
+                            DisplayName = tbl.DisplayName,
+                            Sequence = sequence,
+                            Version = GenerateTableVersion(tbl.SourceId, TableType.DataAcquisition),
+                            ColumnInfos = tbl.ColumnInfos
+                        };
                     _tables.Add(newTbl);
                     TablesChanged?.Invoke(this, new CollectionChangedArgs<ITable>(null, new List<ITable> { newTbl }));
                     TableUpgraded?.Invoke(this, new ValueChangedEventArgs<ITable>(tbl, newTbl));
