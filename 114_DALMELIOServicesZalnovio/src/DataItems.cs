@@ -272,12 +272,14 @@ namespace DALMELIO.Services.Zalnovio
 
         /// <summary>
         /// GetItemById returns default for an unknown oldId, and item.Id then throws. A newId that
-        /// is already in use makes _itemsDic.Add throw after the old key has been removed. No
+        /// is already used by another item throws before anything is changed. No
         /// change event is raised.
         /// </summary>
         public void UpdateItemId(string oldId, string newId)
         {
             var item = GetItemById(oldId);
+            if (newId != oldId && _itemsDic.ContainsKey(newId))
+                throw new ArgumentException("An item with the same id already exists.", nameof(newId));
             // The old key has to be removed before SetId, because the lookup key is taken from
             // item.Id.
             _itemsDic.Remove(item.Id);
