@@ -376,6 +376,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
             root.SetAttributeValue(SegGrabberInterval, GrabberInterval);
             root.SetAttributeValue(SegHardTriggerDelay, HardTriggerDelay);
             root.SetAttributeValue(SegIsFirstConnect, IsFirstConnect);
+            root.SetAttributeValue(SegIsWhiteBalance, IsWhiteBalance);
             root.SetAttributeValue(SegLineDebouncerTime, LineDebouncerTime);
             root.SetAttributeValue(SegAcquisitionFrequency, AcquisitionFrequency);
             root.SetAttributeValue(SegAutoExposureType, AutoExposureType);
