@@ -619,11 +619,11 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 						_device.AutoExposureType = type;
 					}
 					_autoExposure = _device.AutoExposureType;
-					// After a one-shot auto exposure, the cached exposure is written back to the
-					// device.
+					// After a one-shot auto exposure, the exposure the device computed is read back
+					// into the cache.
 					if (_autoExposure == CameraExposureAutoEnum.Once)
 					{
-						_device.Exposure = _exposure;
+						_exposure = _device.Exposure;
 					}
 					break;
 				}
