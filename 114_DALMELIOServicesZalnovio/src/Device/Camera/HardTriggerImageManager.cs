@@ -100,8 +100,8 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera
             cache.ManualResetEvent.Reset(); 
             // Reset just before waiting drops any earlier signal, so only an Update or Reset after
             // this point wakes the wait; an image stored between the null check and this Reset
-            // still leaves the wait to time out.
-            if ( cache.ManualResetEvent.WaitOne( timeout ) )
+            // is picked up by the second check before waiting.
+            if ( cache.ImageData != null || cache.ManualResetEvent.WaitOne( timeout ) )
             {
                 data = cache.ImageData;
                 // Reset also sets the event with no image, so a wake-up after ClearCache or a
