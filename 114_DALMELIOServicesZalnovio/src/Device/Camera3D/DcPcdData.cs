@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 
 namespace DALMELIO.Services.Zalnovio.Device.Camera3D;
@@ -64,7 +65,7 @@ public class DcPcdData : PcdData
         {
             // Resolution headers are converted to float so the float casts in the properties hold
             // after a load.
-            return Convert.ToSingle(val);
+            return Convert.ToSingle(val, CultureInfo.InvariantCulture);
         }
 
         return base.ParseExtraHeader(key, val);
@@ -78,9 +79,9 @@ public class DcPcdData : PcdData
         var headers = base.GetFormatHeaders();
         // Each line is inserted before the last base header, so the resolution lines land ahead of
         // that final header line.
-        headers.Insert(headers.Count - 1, $"{SegXResolution} {XResolution}");
-        headers.Insert(headers.Count - 1, $"{SegYResolution} {YResolution}");
-        headers.Insert(headers.Count - 1, $"{SegZResolution} {ZResolution}");
+        headers.Insert(headers.Count - 1, $"{SegXResolution} {XResolution.ToString(CultureInfo.InvariantCulture)}");
+        headers.Insert(headers.Count - 1, $"{SegYResolution} {YResolution.ToString(CultureInfo.InvariantCulture)}");
+        headers.Insert(headers.Count - 1, $"{SegZResolution} {ZResolution.ToString(CultureInfo.InvariantCulture)}");
         return headers;
     }
 
