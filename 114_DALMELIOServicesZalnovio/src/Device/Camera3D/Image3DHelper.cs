@@ -81,7 +81,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                 {
                     int index = irow * width + icol;
                     var p = pcd.Points[index];
-                    data[index] = (ushort)(p.Z / zRes * ushort.MaxValue);
+                    data[index] = (ushort)(p.Z / zRes);
 
                     // For clouds without resolutions, the coordinates of the point at row 1,
                     // column 1 become the X/Y resolution. With Width == 1 that point never exists,
