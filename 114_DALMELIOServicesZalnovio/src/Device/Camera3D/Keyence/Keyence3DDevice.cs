@@ -1041,7 +1041,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.Keyence
         private static byte[] TransIntToByte(int intValue, int size)
         {
             var retValue = new byte[size];
-            for (var i = 0; i < size; i++)
+            for (var i = 0; i < Math.Min(size, 4); i++)
             {
                 // Little-endian. For example, 0x01020304 with size 4 gives bytes 04 03 02 01. For
                 // size 8, the upper four bytes are 0.
