@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -283,10 +284,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
         {
             if (size == 4)
             {
-                return string.Format("{0} {1} {2} {3}", point.X, point.Y, point.Z, point.Color);
+                return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} {3}", point.X, point.Y, point.Z, point.Color);
             }
 
-            return string.Format("{0} {1} {2}", point.X, point.Y, point.Z);
+            return string.Format(CultureInfo.InvariantCulture, "{0} {1} {2}", point.X, point.Y, point.Z);
         }
 
 
@@ -438,9 +439,9 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                     var splits = line.Split(new[] { '\r', '\n', ' ' }, StringSplitOptions.RemoveEmptyEntries);
                     var point = new PcdPoint3D()
                     {
-                        X = Convert.ToSingle(splits[0]),
-                        Y = Convert.ToSingle(splits[1]),
-                        Z = Convert.ToSingle(splits[2])
+                        X = Convert.ToSingle(splits[0], CultureInfo.InvariantCulture),
+                        Y = Convert.ToSingle(splits[1], CultureInfo.InvariantCulture),
+                        Z = Convert.ToSingle(splits[2], CultureInfo.InvariantCulture)
                     };
 
                     if (Size.Count == 4 && splits.Length == 4)
@@ -681,11 +682,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                 c = stream.ReadByte();
             }
 
-            if (c == '\n' || c == '\r')
+            if (c == '\r')
             {
                 c = stream.ReadByte();
 
-                if (c != '\n' && c != '\r')
+                if (c != '\n')
                 {
                     if (c != -1)
                     {
