@@ -92,7 +92,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             // long as the native library may call it.
             _connectFunc = OnConnectFuncCallBack;
         }
-        private object _lock = new object();
+        private static object _lock = new object();
 
         public bool IsConnected { get; private set; }
         public event EventHandler ConnectionLost;
@@ -193,6 +193,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             {
                 this.DisConnect();
                 IsConnected = false;
+                OnConnectionLost();
             }
         }
 
@@ -394,6 +395,8 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             }
             else if (!IsOK(sr7Ret))
             {
+                SR7LinkFunc.SR7IF_StopMeasure(_deviceId);
+                OnLaserStatusChanged(Camera3DLaserStatusEnum.EndSampling);
                 RunningLog.WriteError(VPModule.CAMERA_3D, "Camera3D", "Sszn", "0x00700017", $" IP={_info.IP} SR7IF_ReceiveData Failed.Ret=" + GetErrorMessage(sr7Ret));
                 return new OperationResult<IZMapData>("ReceiveData Failed.Ret=" + GetErrorMessage(sr7Ret));
             }
@@ -554,7 +557,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
                 }
                 else
                 {
-                    result[i] = (ushort)Math.Min(UInt16.MaxValue, (data[i] - min) * factor + 1);
+                    result[i] = (ushort)Math.Max(1f, Math.Min(UInt16.MaxValue, (data[i] - min) * factor + 1));
                 }
             });
             // Meters per output step. Example: 2,000,000 / 100000 / 65534 is about 0.000305 m.
