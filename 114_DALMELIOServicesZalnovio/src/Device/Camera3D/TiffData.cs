@@ -254,7 +254,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         Buffer.BlockCopy(byteArray, 0, tiffdata.Data, 0, byteArray.Length);
                     }
                 }
-                catch { }
+                catch { throw; }
             }
             return tiffdata;
         }
