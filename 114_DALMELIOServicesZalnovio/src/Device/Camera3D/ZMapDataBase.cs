@@ -163,7 +163,7 @@ public class ZMapDataBase : IZMapData
         {
             // The header order is width;height;x;z;y; and LoadFromFile parses the fields in that
             // same order.
-            sw.WriteLine($"{w};{h};{x};{z};{y};");
+            sw.WriteLine(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
 
             SaveData(sw, Data, w, h);
         }
@@ -174,7 +174,7 @@ public class ZMapDataBase : IZMapData
             // Only the intensity and thickness blocks get a marker line; the Z block has no
             // marker, so the loader treats any unmarked header as Z.
             sw.WriteLine("ZmapIntensity");
-            sw.WriteLine($"{w};{h};{x};{z};{y};");
+            sw.WriteLine(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
 
             SaveData(sw, Intensity, w, h);
         }
@@ -183,7 +183,7 @@ public class ZMapDataBase : IZMapData
             LaserLineThickness != null && LaserLineThickness.Length > 0)
         {
             sw.WriteLine("ZmapLaserLineThickness");
-            sw.WriteLine($"{w};{h};{x};{z};{y};");
+            sw.WriteLine(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
 
             SaveData(sw, LaserLineThickness, w, h);
         }
@@ -245,7 +245,7 @@ public class ZMapDataBase : IZMapData
 
         if ((mode & ZMapDataSaveMode.Z) == ZMapDataSaveMode.Z && Data != null && Data.Length > 0)
         {
-            await sw.WriteLineAsync($"{w};{h};{x};{z};{y};");
+            await sw.WriteLineAsync(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
             await SaveDataSpeed(sw, Data, w, h);
         }
 
@@ -253,7 +253,7 @@ public class ZMapDataBase : IZMapData
             Intensity.Length > 0)
         {
             await sw.WriteLineAsync("ZmapIntensity");
-            await sw.WriteLineAsync($"{w};{h};{x};{z};{y};");
+            await sw.WriteLineAsync(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
             await SaveDataSpeed(sw, Intensity, w, h);
         }
 
@@ -261,7 +261,7 @@ public class ZMapDataBase : IZMapData
             LaserLineThickness != null && LaserLineThickness.Length > 0)
         {
             await sw.WriteLineAsync("ZmapLaserLineThickness");
-            await sw.WriteLineAsync($"{w};{h};{x};{z};{y};");
+            await sw.WriteLineAsync(FormattableString.Invariant($"{w};{h};{x};{z};{y};"));
             await SaveDataSpeed(sw, LaserLineThickness, w, h);
         }
 
