@@ -486,12 +486,13 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                 mLastReadTime = DateTime.Now;
             }
 
-            // A read that returns data but submits nothing leaves a 50 ms receive timeout, so
+            // Data still left in the buffer after submitting leaves a 50 ms receive timeout, so
             // SafeRead wakes up and TrySubmitData can flush the partial buffer once
             // CONST_RECEIVE_TIMEOUT ms have passed since the last read. Once the buffer is
             // submitted or empty, the timeout goes back to 0, which makes reads block until data
             // arrives.
-            if (!SafeTrySubmitData() && mBufferEndPtr != 0) Handler.ReceiveTimeout = 50;
+            SafeTrySubmitData();
+            if (mBufferEndPtr != 0) Handler.ReceiveTimeout = 50;
             else Handler.ReceiveTimeout = 0;
 
             if (InstanceLogBase.IsDebugEnable)
@@ -578,6 +579,8 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
 
                         mCurrentScanPtr = 0;
+                        mCrPos = -1;
+                        mStxPos = -1;
                         mBufferEndPtr -= prevScan;
                     }
                 }
