@@ -103,7 +103,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         }
                         var dataStartIndex = 4 + _dataLengthByte.Length;
                         var dataEndIndex = size + dataStartIndex;
-                        Array.Copy(buffer, 0, _sendData, dataStartIndex, size);
+                        Array.Copy(buffer, offset, _sendData, dataStartIndex, size);
                         // The start marker is four bytes of 0xA5 and the end marker is four bytes
                         // of 0xE6. ReadData looks for these exact values.
                         _sendData[0] = (byte)165;
