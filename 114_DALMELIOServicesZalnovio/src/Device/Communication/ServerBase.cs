@@ -441,17 +441,20 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
 
                     handler.UpdateMultiLineData(this._multiLineData);
                     handler.UpdateEnterToSeparator(this._enterToSeparator);
-                    handler.Start();
+                    lock (this._clients)
+                    {
+                        handler.Start();
 
-                    handler.EnableKeepAlive(this.KeepAliveTimeMilliseconds, this.KeepAliveIntervalMilliseconds);
+                        handler.EnableKeepAlive(this.KeepAliveTimeMilliseconds, this.KeepAliveIntervalMilliseconds);
 
 
-                    // Reads the endpoint once while the socket is fresh; the value is discarded.
-                    _ = handler.RemoteEndPoint;
+                        // Reads the endpoint once while the socket is fresh; the value is discarded.
+                        _ = handler.RemoteEndPoint;
 
-                    // Added to the set only after the handler is started, so sends never reach a
-                    // client that has not started.
-                    this.AddClient(handler);
+                        // Added to the set only after the handler is started, so sends never reach a
+                        // client that has not started.
+                        this.AddClient(handler);
+                    }
                 }
                 catch (SocketException ex)
                 {
