@@ -257,8 +257,12 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                             // and get no reply.
                             if (_globalSignalService.OnLineStatus == OnLineStatus.Online)
                             {
-                                // A non-numeric second field throws FormatException here.
-                                int recipeId = Convert.ToInt32(parts[1]);
+                                // A non-numeric second field is logged and dropped here.
+                                if (!int.TryParse(parts[1], out int recipeId))
+                                {
+                                    RunningLog.WriteError(VPModule.Services, "TCP", Name, "0x00700025", $"  command{trimedData} received, but recipe ID is not a number.");
+                                    return;
+                                }
                                 if (!_recipeService.CheckIsInstanceIndexExist(recipeId))
                                 {
                                     RunningLog.WriteError(VPModule.Services, "TCP", Name, "0x00700025", $"  command{trimedData} received, but recipe ID={recipeId} is not exist.");
@@ -330,7 +334,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         {
                             _tcpDevice.SendTo(_popupWindowSetting.TCPResponseTypeSetting.SendData, 200, FilterClient);
                         }
-                        int uniqueIndex = Convert.ToInt32(parts[1]);
+                        if (!int.TryParse(parts[1], out int uniqueIndex))
+                        {
+                            RunningLog.WriteError(VPModule.Services, "TCP", Name, "", $"  Popup window failed (command={trimedData}, UniqueIndex is not a number).");
+                            return;
+                        }
                         // This requires the popup setting to implement ISubToolInputSetting.
                         var subTool = (_popupWindowSetting as ISubToolInputSetting).SubTools.FirstOrDefault(x => x.UniqueIndex == uniqueIndex);
                         if (subTool != null)
