@@ -554,6 +554,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
         #region Constructor
         Dictionary<string, int> _nameSequence = new Dictionary<string, int>();
+        private readonly HashSet<string> _generatingIds = new HashSet<string>();
         private DeviceNameGenerator()
         {
             _deviceService = ServiceManager.Instance.GetService<IDeviceService>();
@@ -580,16 +581,27 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                 int seq = _nameSequence[moduleName];
                 name = string.Format("{0}_{1}", moduleName, seq);
+                bool added = _generatingIds.Add(deviceID);
+                try
+                {
 
                 // Skips numbers whose name is already used by another device. The device being
-                // named is excluded so that it does not clash with its own name.
+                // named, and any device whose name is still being generated, is excluded.
                 while (_deviceService != null && _deviceService.Devices.Any(
-                    p => p.Id != deviceID && p.DisplayName == name))
+                    p => p.Id != deviceID && !_generatingIds.Contains(p.Id) && p.DisplayName == name))
                 {
                     // Example: counter at 2 with "Camera_2" and "Camera_3" taken by others returns
                     // 4 and leaves the counter at 5.
                     seq++;
                     name = $"{moduleName}_{seq}";
+                }
+                }
+                finally
+                {
+                    if (added)
+                    {
+                        _generatingIds.Remove(deviceID);
+                    }
                 }
 
                 resultSequence = seq;
