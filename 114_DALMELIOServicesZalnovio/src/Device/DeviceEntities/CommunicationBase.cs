@@ -56,18 +56,21 @@ namespace DALMELIO.Services.Zalnovio.Device.DeviceEntities
             var handler = DataReceivedEvent;
             if (handler != null)
             {
-                // Assumes StartThreads has created the queue and event; SyncRead's setter does
-                // that when it switches on.
-                if (_syncRead)
+                // Falls back to the thread pool until StartThreads has created the queue and event;
+                // SyncRead's setter does that when it switches on.
+                lock (_lock)
                 {
-                    _dataReceivedQueue.Enqueue(e);
-                    _dataReceivedEvent.Set();
-                }
-                else
-                {
-                    foreach (EventHandler<DataReceivedEventArgs> invoker in handler.GetInvocationList())
+                    if (_syncRead && _dataReceivedQueue != null && _dataReceivedEvent != null)
                     {
-                        invoker.BeginInvoke(this, e, null, null);
+                        _dataReceivedQueue.Enqueue(e);
+                        _dataReceivedEvent.Set();
+                    }
+                    else
+                    {
+                        foreach (EventHandler<DataReceivedEventArgs> invoker in handler.GetInvocationList())
+                        {
+                            invoker.BeginInvoke(this, e, null, null);
+                        }
                     }
                 }
             }
@@ -90,16 +93,19 @@ namespace DALMELIO.Services.Zalnovio.Device.DeviceEntities
             var handler = DataArrived;
             if (handler != null)
             {
-                if (_syncRead)
+                lock (_lock)
                 {
-                    _dataArrivedQueue.Enqueue(e);
-                    _dataArrivedEvent.Set();
-                }
-                else
-                {
-                    foreach (EventHandler<DataArrivedEventArgs> invoker in handler.GetInvocationList())
+                    if (_syncRead && _dataArrivedQueue != null && _dataArrivedEvent != null)
                     {
-                        invoker.BeginInvoke(this, e, null, null);
+                        _dataArrivedQueue.Enqueue(e);
+                        _dataArrivedEvent.Set();
+                    }
+                    else
+                    {
+                        foreach (EventHandler<DataArrivedEventArgs> invoker in handler.GetInvocationList())
+                        {
+                            invoker.BeginInvoke(this, e, null, null);
+                        }
                     }
                 }
             }
@@ -300,7 +306,7 @@ namespace DALMELIO.Services.Zalnovio.Device.DeviceEntities
 
         /// <summary>
         /// Handlers run one after another on this thread, so a slow handler delays every queued
-        /// event. An exception from a handler ends the loop and the thread.
+        /// event. An exception from a handler is caught, so the other handlers and events still run.
         /// </summary>
         protected virtual void DataArrivedProcess()
         {
@@ -313,7 +319,14 @@ namespace DALMELIO.Services.Zalnovio.Device.DeviceEntities
                     {
                         foreach (EventHandler<DataArrivedEventArgs> invoker in handler.GetInvocationList())
                         {
-                            invoker.Invoke(this, e);
+                            try
+                            {
+                                invoker.Invoke(this, e);
+                            }
+                            catch (Exception)
+                            {
+                                // Handler errors are not observed, as on the thread-pool path.
+                            }
                         }
                     }
                 }
@@ -340,7 +353,14 @@ namespace DALMELIO.Services.Zalnovio.Device.DeviceEntities
                     {
                         foreach (EventHandler<DataReceivedEventArgs> invoker in handler.GetInvocationList())
                         {
-                            invoker.Invoke(this, e);
+                            try
+                            {
+                                invoker.Invoke(this, e);
+                            }
+                            catch (Exception)
+                            {
+                                // Handler errors are not observed, as on the thread-pool path.
+                            }
                         }
                     }
                 }
