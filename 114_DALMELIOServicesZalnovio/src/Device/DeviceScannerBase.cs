@@ -56,15 +56,17 @@ namespace DALMELIO.Services.Zalnovio.Device
             // The flag is set before the thread exists, so a second Start returns early.
             _isRunning = true;
             this.OnStarted();
-            // The event is reset before the thread starts, so a Set left over from an earlier Stop
-            // does not cut short the first wait.
-            _manualResetEvent.Reset();
-            _scanThread = ThreadManager.Create(this.Device.DisplayName + "_Scanner", OnThreadRunning, null, ApartmentState.MTA, true);
+            // Each run gets its own event, so a Set left over from an earlier Stop does not cut
+            // short the first wait, and an earlier thread still sees its own signal.
+            var stopEvent = new ManualResetEvent(false);
+            _manualResetEvent = stopEvent;
+            _scanThread = ThreadManager.Create(this.Device.DisplayName + "_Scanner", o => OnThreadRunning(stopEvent), null, ApartmentState.MTA, true);
         }
 
         private uint OnThreadRunning(object o)
         {
-            while (_isRunning)
+            var stopEvent = (ManualResetEvent)o;
+            while (_isRunning && !stopEvent.WaitOne(0))
             {
                 // Scanning runs only while the device is offline; once it is online the loop ends
                 // by itself without calling OnStopped.
@@ -75,7 +77,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     int interval = System.Math.Max(1, ScanInterval);
                     // A signalled event means Stop was called, so the scan is skipped and the loop
                     // exits.
-                    if (!_manualResetEvent.WaitOne(interval))
+                    if (!stopEvent.WaitOne(interval))
                     {
                         this.OnScanning();
                     }
