@@ -482,7 +482,13 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                     {
                         var connector = CreateConnetor();
                         _lightConnector = connector;
-                        connector.Connect();
+                        if (connector.Connect())
+                        {
+                            connector.ConnectionLostEvent -= OnConnectionLost;
+                            connector.ConnectionLostEvent += OnConnectionLost;
+                            connector.ConnectionLostEventSync -= OnConnectionLostSync;
+                            connector.ConnectionLostEventSync += OnConnectionLostSync;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -508,7 +514,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                     result = lightResult != null && lightResult.IsSuccess;
                     if (!result)
                     {
-                        errorMsg = lightResult.ErrorMsg;
+                        errorMsg = lightResult?.ErrorMsg ?? errorMsg;
                     }
                 }
             }
