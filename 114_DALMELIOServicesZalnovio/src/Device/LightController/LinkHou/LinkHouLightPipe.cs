@@ -98,11 +98,11 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
         /// <returns></returns>
         public ILightRunResult SetLight(int value, int channel)
         {
-            // Seven-byte frame; the channel goes into byte 5 and the value into byte 6, replacing
+            // Seven-byte frame; the channel goes into byte 4 and the value into byte 5, replacing
             // the template bytes there.
             var cmd = new byte[] { 0x02, 0xAA, 0x03, 0x00, /*arg1 ch*/0x55, /*arg2 intensity*/ 0x00, 0x0A };
-            cmd[5] = (byte)channel;
-            cmd[6] = (byte)value;
+            cmd[4] = (byte)channel;
+            cmd[5] = (byte)value;
             return Execute8(cmd);
         }
     }
@@ -232,9 +232,9 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
                     bool isOk = false;
                     if(comRet.data.Length >= 11)
                     {
-                        // Scans start offsets 0 to 9 for the 0xAA 0x0B header; the frame must end
-                        // with 0x0A at offset 9.
-                        for(int i = 0; i < 10; i++)
+                        // Scans start offsets 0 to 9 that leave room for a full frame for the
+                        // 0xAA 0x0B header; the frame must end with 0x0A at offset 9.
+                        for(int i = 0; i < 10 && i + 9 < comRet.data.Length; i++)
                         {
                             if(comRet.data[i] == 0xAA && comRet.data[i + 1] == 0x0B  )
                             {
