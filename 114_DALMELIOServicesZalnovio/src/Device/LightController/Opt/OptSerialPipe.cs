@@ -85,9 +85,9 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
                              break;
                          }
                      }
-                     // Requires at least seven bytes from the start index, one more than the
-                     // six-byte frame, before reading the value.
-                     if (startIdx >= 0 && startIdx + 6 < data.Length)
+                     // Requires the full six-byte frame from the start index before reading the
+                     // value.
+                     if (startIdx >= 0 && startIdx + 5 < data.Length)
                      {
                          // Only the low byte (offset 4) is read, so intensity is limited to 0 to
                          // 255.
