@@ -30,8 +30,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
                 Write(cmd);
                 int startIdx = -1;
                 byte value = 0;
-                // Asks for six bytes, but the predicate needs seven from the start index, as in
-                // the serial pipe.
+                // Asks for six bytes, and the predicate needs six from the start index.
                 var ret = CheckReceivedResult(6 /*lenght*/, data =>
                 {
                     for (int i = 0; i < data.Length; i++)
@@ -42,7 +41,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.Opt
                             break;
                         }
                     }
-                    if (startIdx >= 0 && startIdx + 6 < data.Length)
+                    if (startIdx >= 0 && startIdx + 5 < data.Length)
                     {
                         value = data[startIdx + 4];
                         return true;
