@@ -214,13 +214,13 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.AllenBradley
                         Content = result
                     };
                     SetResult(ret, sbytesRet);
-                    // Result is overwritten with the first sbyte even when len is greater than 1.
-                    // The array is kept only in whatever SetResult stored.
-                    if (hslret.IsSuccess)
+                    // Result is overwritten with the first sbyte only when len is 1.
+                    // Otherwise the array stored by SetResult is kept.
+                    if (hslret.IsSuccess && len == 1)
                     {
                         ret.Result = result[0];
                     }
-                    else
+                    else if (!hslret.IsSuccess)
                     {
                         ret.Result = null;
                     }
