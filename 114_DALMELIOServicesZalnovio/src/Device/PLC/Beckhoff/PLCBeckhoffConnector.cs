@@ -168,11 +168,14 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     };
                     SetResult(result, op2);
 
-                    // A successful read always sets a scalar (the first element), even when len is
-                    // greater than 1, so the array placed by SetResult is overwritten.
+                    // A successful read of a single value sets a scalar (the first element); for
+                    // len greater than 1 the array placed by SetResult is kept.
                     if (opRead2.IsSuccess)
                     {
-                        result.Result = v2[0];
+                        if (len == 1)
+                        {
+                            result.Result = v2[0];
+                        }
                     }
                     else
                     {
