@@ -71,6 +71,20 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Ormron
         }
 
         /// <summary>
+        /// The FINS source node is this machine's node: the last octet of its own address on the
+        /// route to the PLC. The PLC's last octet is the destination node, so it cannot be used.
+        /// </summary>
+        private static byte GetLocalNode(string ip)
+        {
+            using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp))
+            {
+                // A UDP connect sends nothing; it only picks the local address.
+                socket.Connect(System.Net.IPAddress.Parse(ip), 9600);
+                return ((System.Net.IPEndPoint)socket.LocalEndPoint).Address.GetAddressBytes()[3];
+            }
+        }
+
+        /// <summary>
         /// The order of the type checks matters only if one Omron class derives from another; the
         /// first match wins and the remaining branches are skipped.
         /// </summary>
@@ -93,13 +107,13 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Ormron
             {
                 omronFinsTcp.ByteTransform.DataFormat = dataFormat;
                 omronFinsTcp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
-                omronFinsTcp.SA1 = Convert.ToByte(Ip.Split('.')[0]);
+                omronFinsTcp.SA1 = GetLocalNode(Ip);
             }
             else if (Device is OmronFinsUdp omronFinsUdp)
             {
                 omronFinsUdp.ByteTransform.DataFormat = dataFormat;
                 omronFinsUdp.ByteTransform.IsStringReverseByteWord = IsStringReverseByteWord;
-                omronFinsUdp.SA1 = Convert.ToByte(Ip.Split('.')[0]);
+                omronFinsUdp.SA1 = GetLocalNode(Ip);
             }
             else if (Device is OmronHostLink omronHostLink)
             {
