@@ -76,7 +76,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     PlcDataAreaInfo plcAreaInfo = model.Areas.FirstOrDefault(x => x.Area == plcStructDataInfo.DataArea);
                     PlcDataTypeInfo plcDateTypeDescriptionInfo = plcAreaInfo.DataTypes.FirstOrDefault(x => x.DataType == dataType);
                     string realAddress = setting.GetRealAddress(plcStructDataInfo.Address, plcStructItemInfo);
-                    return $"{plcDataInfo.Name}_{plcAreaInfo.Description}{realAddress}_{plcDataInfo.Length}_{plcDateTypeDescriptionInfo.Description}";
+                    return $"{plcDataInfo.Name}_{plcAreaInfo.Description}{realAddress}_{plcDataInfo.Length}_{plcDateTypeDescriptionInfo?.Description ?? dataType.ToString()}";
                 }
             }
             return $"{plcDataInfo.Name}_{plcDataInfo.Length}_{type.Name}";
