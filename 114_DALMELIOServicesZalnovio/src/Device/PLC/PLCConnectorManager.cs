@@ -55,7 +55,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         /// </summary>
         public void Enqueue(IPlcConnetor connector)
         {
-            if (IsConnected)
+            if (IsConnected && _listPlcs.Contains(connector))
             {
                 _plcs.Enqueue(connector);
             }
