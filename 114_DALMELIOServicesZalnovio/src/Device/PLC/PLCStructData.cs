@@ -50,6 +50,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         public void SetStructData(byte[] data)
         {
             lock (_readlocker)
+            lock (_writelocker)
             {
                 _data = data;
                 _lastUpdateTime = DateTime.Now;
@@ -57,13 +58,13 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 foreach (var item in _plcStructData.Items)
                 {
                     // Siemens strings take 2 extra bytes besides their text length, so the running
-                    // total counts them. Once the total reaches or passes the block length, that
+                    // total counts them. Once the total passes the block length, that
                     // item and all later ones are left undecoded and keep their previous cached
                     // values.
                     length += _plc.Profinet == PLCProfinetEnum.Siemens && item.DataType == PLCDataTypeEnum.String
                         ? item.Length + 2
                         : item.Length;
-                    if (length >= _plcStructData.Length)
+                    if (length > _plcStructData.Length)
                     {
                         break;
                     }
