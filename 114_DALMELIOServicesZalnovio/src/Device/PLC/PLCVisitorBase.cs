@@ -527,6 +527,8 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                             }
                             catch (Exception e)
                             {
+                                this._lastErrorMsg = e.Message;
+                                ret = ParamResultEnum.Failure;
                                 var error = $"Plc Write Failed Model={this._model},Protocol={this._communicationProtocol} Num={infos.Length}. Ex:{e}";
                                 RunningLog.WriteError(VPModule.None, "PLCVistor", this.Name, "0x0070001E", error);
                             }
@@ -704,13 +706,20 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                             {
                                 foreach (var item in this._multiConnections)
                                 {
-                                    IPlcConnetor cchelper1 = this.CreateAndConfigPlcConnetor();
-                                    cchelper1.Ip = item.IP;
-                                    cchelper1.Port = item.Port;
-                                    cchelper1.Slot = item.Slot;
-                                    if (cchelper1.Connect())
+                                    try
                                     {
-                                        cchelpers.Add(cchelper1);
+                                        IPlcConnetor cchelper1 = this.CreateAndConfigPlcConnetor();
+                                        cchelper1.Ip = item.IP;
+                                        cchelper1.Port = item.Port;
+                                        cchelper1.Slot = item.Slot;
+                                        if (cchelper1.Connect())
+                                        {
+                                            cchelpers.Add(cchelper1);
+                                        }
+                                    }
+                                    catch (Exception ex)
+                                    {
+                                        RunningLog.WriteWarning(VPModule.None, this.Name, $"Plc extra connection failed Ip={item.IP},Port={item.Port}.Ex:{ex}");
                                     }
                                 }
                             }
