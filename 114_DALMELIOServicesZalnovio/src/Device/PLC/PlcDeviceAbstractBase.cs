@@ -242,13 +242,13 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     var Desc = string.Join(";", infos.Select(GetIPlcDataInfoDescription).ToArray());
                     // The read result is cast to object[] for logging, so the visitor must return
                     // an array for multi-point reads when logging is on.
-                    var values_less = string.Join(";", ((object[])value).Select(x => DataHelper.FormatToString(x, ",")).ToArray());
+                    var values_less = string.Join(";", ((object[])value ?? new object[0]).Select(x => DataHelper.FormatToString(x, ",")).ToArray());
                     Logger.ForceWriteLine($"[Plc] [{this.DisplayName}] MultipleReadPlc Num='{infos.Length}'. Desc='({Desc})', TimeUsed:{readTimeConsume} ms. Result:{result}.ReadData:({values_less})");
                 }
                 if (InstanceLogBase.IsDebugEnable)
                 {
                     var Desc = string.Join(";", infos.Select(GetIPlcDataInfoDescription).ToArray());
-                    var values_less = string.Join(";", ((object[])value).Select(x => DataHelper.FormatToString(x, ",")).ToArray());
+                    var values_less = string.Join(";", ((object[])value ?? new object[0]).Select(x => DataHelper.FormatToString(x, ",")).ToArray());
                     RunningLog.WriteDebug(VPModule.System, DisplayName, $"MultipleReadPlc Num='{infos.Length}'. Desc='({Desc})', TimeUsed:{readTimeConsume} ms. Result:{result}.ReadData:({values_less})");
                 }
                 if (result == ParamResultEnum.Ok) { values = (object[])value; }
