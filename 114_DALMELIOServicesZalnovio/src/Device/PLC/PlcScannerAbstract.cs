@@ -50,6 +50,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
         private string _lastHeartBeatReceivedCmd = string.Empty;
         private string _lastOnlineReceivedCmd = string.Empty;
         private string _lastOfflineReceivedCmd = string.Empty;
+        private string _lastPopupWindowReceivedCmd = string.Empty;
         /// <summary>
         /// Starts at "0", so a PLC value of 0 at startup is treated as a repeat and switches no
         /// recipe.
@@ -124,6 +125,11 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
             if (_heartBeatSetting.IsOpened)
             {
                 var writeAddress = _plc.AddressInfos.FirstOrDefault(x => x.Address == _heartBeatSetting.PLCResponseTypeSetting.WriteAddress);
+                if (writeAddress == null)
+                {
+                    _timer.Change(Timeout.Infinite, Timeout.Infinite);
+                    return;
+                }
                 string writeDataString = _heartBeatSetting.PLCResponseTypeSetting.WriteData;
                 // For BOOL addresses the setting's "1"/"0" is turned into "True"/"False" before
                 // parsing; any other text is passed on unchanged.
@@ -398,14 +404,20 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                 }
             }
 
-            // Unlike the other checks, this one has no interval or change test and writes the
-            // reply on every scan cycle.
+            // Unlike the other checks, this one has no interval and writes the reply whenever the
+            // read value changes.
             if (_popupWindowSetting.IsOpened && _popupWindowSetting.Match(_popupWindowSetting.ResponseType, _plc.Id).Status == ResponseStatus.Normal)
             {
                 var readAddress = _plc.AddressInfos.FirstOrDefault(x => x.Address == _popupWindowSetting.PLCResponseTypeSetting.ReadAddress);
                 if (readAddress != null)
                 {
                     object res = _plc.Read(readAddress);
+                    string popupData = Convert.ToString(Convert.ToInt32(res));
+                    if (_lastPopupWindowReceivedCmd == popupData)
+                    {
+                        return;
+                    }
+                    _lastPopupWindowReceivedCmd = popupData;
 
                     var writeAddress = _plc.AddressInfos.FirstOrDefault(x => x.Address == _popupWindowSetting.PLCResponseTypeSetting.WriteAddress);
                     string writeDataString = _popupWindowSetting.PLCResponseTypeSetting.WriteData;
