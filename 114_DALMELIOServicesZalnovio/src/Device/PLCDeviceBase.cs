@@ -351,7 +351,7 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                     string realAddress = setting.GetRealAddress(((IPlcDataInfo)structInfo).Address, structItemInfo);
 
-                    return $"{plcDataInfo.Name}_{area.Description}{realAddress}_{plcDataInfo.Length}_{dataTypeInfo.Description}";
+                    return $"{plcDataInfo.Name}_{area.Description}{realAddress}_{plcDataInfo.Length}_{dataTypeInfo?.Description ?? dataType.ToString()}";
                 }
             }
 
