@@ -16,8 +16,8 @@ namespace DALMELIO.Services.Zalnovio.Device
     public class TcpPipe : IReadWritePipe
     {
         /// <summary>
-        /// Created lazily by Open and reused afterwards; stays null until the first Open, so Write
-        /// returns silently and Read fails into its catch before that.
+        /// Created lazily by Open and reused until Close; stays null before the first Open and after
+        /// Close, so Write returns silently and Read fails into its catch then.
         /// </summary>
         TcpClient _tcpClient;
         string _ip;
@@ -169,10 +169,10 @@ namespace DALMELIO.Services.Zalnovio.Device
                 // A read returns whatever arrived, up to len bytes; it does not wait for the full
                 // length.
                 NetworkStream ns = this._tcpClient.GetStream();
-                // The buffer is always len long, so when fewer bytes arrive the tail stays zero
-                // and the caller cannot see the real count.
+                // The buffer is trimmed to the bytes actually read, so its length is the real count.
                 byte[] readData = new byte[len];
                 int countRead = ns.Read(readData, 0, len);
+                if (countRead < len) { Array.Resize(ref readData, countRead); }
                 if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.Device, nameof(TcpPipe), $"Read data len={len}.");
@@ -216,9 +216,10 @@ namespace DALMELIO.Services.Zalnovio.Device
                     var  ar= _tcpClient.BeginConnect(_ip, _port, null, null);
                     if (!ar.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(3)))
                     {
-                        // EndConnect is called on a connect that has not finished, so it blocks
-                        // until the attempt completes or fails.
-                        _tcpClient.EndConnect(ar);
+                        // The unfinished connect is abandoned by closing the client, so the next
+                        // Open starts with a new one.
+                        _tcpClient.Close();
+                        _tcpClient = null;
                         return false;
                     }
                 }
@@ -253,9 +254,10 @@ namespace DALMELIO.Services.Zalnovio.Device
             }
             try
             {
-                // Close disposes the client but keeps the reference, so Open afterwards reuses a
-                // disposed client instead of creating a new one.
+                // Close disposes the client and drops the reference, so Open afterwards creates a
+                // new one.
                 this._tcpClient?.Close();
+                this._tcpClient = null;
                 return true;
             }
             catch (Exception ex)
