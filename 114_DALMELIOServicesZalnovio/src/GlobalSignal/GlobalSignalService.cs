@@ -39,6 +39,10 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
         /// lock on this dictionary.
         /// </summary>
         private Dictionary<string, IList<IDisposable>> _atomToBeDisposed = new Dictionary<string, IList<IDisposable>>();
+        /// <summary>
+        /// Result of each queued switch signal, written by the consumer thread before it sets the event.
+        /// </summary>
+        private ConcurrentDictionary<IGlobalSignal, bool> _switchResults = new ConcurrentDictionary<IGlobalSignal, bool>();
 
         /// <summary>
         /// 获取在线状态
@@ -117,9 +121,9 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
                 //4.等待当前资产全部切换完成时      开始后面流程
                 synchTrigger.AutoResetEvent.WaitOne();
 
-                // This returns true even when the queued Trigger failed or threw, because the
-                // consumer sets the event in a finally block either way.
-                return true;
+                // This returns the result recorded by the consumer, or false when no result was
+                // recorded because the trigger failed, threw or was reset.
+                return this._switchResults.TryRemove(switchSignal, out bool switched) && switched;
             }
             else
             {
@@ -183,9 +187,10 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
             // 结束所有阻塞线程
             foreach (var item in this._synchTriggrs)
             {
-                // CompleteAdding and Cancel end each consumer loop, but callers blocked in WaitOne
-                // are not released here.
+                // CompleteAdding and Cancel end each consumer loop, and a caller blocked in WaitOne
+                // is released here.
                 StopSignalBlockings(item.Value);
+                item.Value.AutoResetEvent.Set();
             }
             // 清除所有阻塞信号同步对象
             _synchTriggrs.Clear();
@@ -254,10 +259,11 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
                     // cancellation of the token.
                     foreach (var signal in sTrigger!.SignalBlockings.GetConsumingEnumerable(sTrigger.SignalBlockingsCTS.Token))
                     {
+                        bool triggered = false;
                         try
                         {
                             //配方切换的触发信号
-                            this.Trigger(signal);
+                            triggered = this.Trigger(signal);
                             //当全部配方资产切换完成时        切换开关置为关闭状态
                             if (this._synchTriggrs.All(t => t.Value.SignalBlockings.Count() == 0))
                             {
@@ -273,6 +279,7 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
                         {
                             // Setting the event in finally releases the waiting SignalTrigger
                             // caller even when Trigger throws.
+                            this._switchResults[signal] = triggered;
                             sTrigger.AutoResetEvent.Set();
                         }
                     }
