@@ -50,8 +50,8 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
         /// </summary>
         public void OnTrigger()
         {
-            // This throws if no handler is subscribed, because there is no null check.
-            this.Triggered.Invoke(this, EventArgs.Empty);
+            // Does nothing if no handler is subscribed.
+            this.Triggered?.Invoke(this, EventArgs.Empty);
         }
 
     }
