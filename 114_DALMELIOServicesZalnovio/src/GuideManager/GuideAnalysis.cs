@@ -180,11 +180,11 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                 var name = Path.GetFileNameWithoutExtension(file);
                 var tool = new GuideTool() { Index = Tools.Count + 1, Name = name, Mode = GuideToolMode.Calculate };
                 Tools.Add(tool);
-                // Lines with fewer than 17 comma-separated fields are dropped, so blank lines and
+                // Lines with fewer than 32 comma-separated fields are dropped, so blank lines and
                 // short header lines are skipped. Fields are split on plain commas with no
                 // quoting.
                 var rows = File.ReadAllLines(file).Select(x => x.Split(','))
-                    .Where(x => x.Count() >= 17).ToList();
+                    .Where(x => x.Count() >= 32).ToList();
                 // The tool has already been added, so a CSV with no usable rows still shows up as
                 // a tool with no points.
                 if (rows.Count() == 0)
@@ -196,11 +196,17 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                 // GuideMode is parsed from column 0 of the last row. Enum.Parse throws
                 // ArgumentException when the text names no member, and that aborts the whole load.
                 var mode = (GuideMode)Enum.Parse(typeof(GuideMode), lastRow[0]);
-                // Rows are walked from the last one back to the first. Only the trailing run of
-                // rows that share the mode of the last row is loaded. The first older row with
-                // another mode ends the walk, so rows logged under an earlier mode are ignored.
-                // Every row still in that run creates its own new set of points.
-                for (var i = rows.Count - 1; i >= 0; i--)
+                // Only the trailing run of rows that share the mode of the last row is loaded. The
+                // first older row with another mode ends that run, so rows logged under an earlier
+                // mode are ignored. The run is loaded from oldest to newest, and every row adds one
+                // history entry to the shared points of the tool.
+                var start = rows.Count - 1;
+                while (start > 0 && Enum.TryParse(rows[start - 1][0], out GuideMode rowMode) && rowMode == mode)
+                {
+                    start--;
+                }
+
+                for (var i = start; i < rows.Count; i++)
                 {
                     var row = rows[i];
                     // The last row sets the mode again, and each earlier row is compared with it.
@@ -218,14 +224,14 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                         IsCalibrationPoint = false,
                         FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.ResultPoint}")
                     };
-                    tool.Points.Add(resultPoint);
+                    resultPoint = GetOrAddPoint(tool, resultPoint);
 
                     var safePoint = new GuidePoint()
                     {
                         IsCalibrationPoint = false,
                         FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.SafePoint}")
                     };
-                    tool.Points.Add(safePoint);
+                    safePoint = GetOrAddPoint(tool, safePoint);
 
                     // Each mode adds its own point set after the result and safe points, which
                     // every mode shares. A mode outside these four leaves only those two points,
@@ -237,21 +243,21 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.AssembleModeAssembleProductImagePoint}")
                         };
-                        tool.Points.Add(assembleImagePoint);
+                        assembleImagePoint = GetOrAddPoint(tool, assembleImagePoint);
 
                         var assembleRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.AssembleModeAssembleProductRobotPoint}")
                         };
-                        tool.Points.Add(assembleRobotPoint);
+                        assembleRobotPoint = GetOrAddPoint(tool, assembleRobotPoint);
 
                         var targetImagePoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.AssembleModeTargetProductImagePoint}")
                         };
-                        tool.Points.Add(targetImagePoint);
+                        targetImagePoint = GetOrAddPoint(tool, targetImagePoint);
 
                         // The column layout is: 0 holds the mode, 1 the time, and X, Y, R triples
                         // start at column 2. The result point is always read from columns 26 to 28
@@ -265,21 +271,21 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.GrabModeProductImagePoint}")
                         };
-                        tool.Points.Add(grabImagePoint);
+                        grabImagePoint = GetOrAddPoint(tool, grabImagePoint);
 
                         var trainImagePoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.GrabModeTrainImagePoint}")
                         };
-                        tool.Points.Add(trainImagePoint);
+                        trainImagePoint = GetOrAddPoint(tool, trainImagePoint);
 
                         var trainRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.GrabModeTrainRobotPoint}")
                         };
-                        tool.Points.Add(trainRobotPoint);
+                        trainRobotPoint = GetOrAddPoint(tool, trainRobotPoint);
 
                         LoadGrabPoints(row, ref grabImagePoint, ref trainImagePoint, ref trainRobotPoint, ref resultPoint, ref safePoint);
                     }
@@ -290,28 +296,28 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.CorrectionModeProductImagePoint}")
                         };
-                        tool.Points.Add(productImagePoint);
+                        productImagePoint = GetOrAddPoint(tool, productImagePoint);
 
                         var productRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.CoorectionModeProductRobotPoint}")
                         };
-                        tool.Points.Add(productRobotPoint);
+                        productRobotPoint = GetOrAddPoint(tool, productRobotPoint);
 
                         var trainImagePoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.CorrectionModeTrainImagePoint}")
                         };
-                        tool.Points.Add(trainImagePoint);
+                        trainImagePoint = GetOrAddPoint(tool, trainImagePoint);
 
                         var trainPlaceProductRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.CorrectionModeTrainPlaceProductRobotPoint}")
                         };
-                        tool.Points.Add(trainPlaceProductRobotPoint);
+                        trainPlaceProductRobotPoint = GetOrAddPoint(tool, trainPlaceProductRobotPoint);
 
                         LoadCorrectionPoints(row, ref productImagePoint, ref productRobotPoint, ref trainImagePoint, ref trainPlaceProductRobotPoint, ref resultPoint,
                             ref safePoint);
@@ -323,35 +329,35 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.MobileGrabModeProductImagePoint}")
                         };
-                        tool.Points.Add(productImagePoint);
+                        productImagePoint = GetOrAddPoint(tool, productImagePoint);
 
                         var productRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.MobileGrabModeProductRobotPoint}")
                         };
-                        tool.Points.Add(productRobotPoint);
+                        productRobotPoint = GetOrAddPoint(tool, productRobotPoint);
 
                         var trainImagePoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.MobileGrabModeTrainImagePoint}")
                         };
-                        tool.Points.Add(trainImagePoint);
+                        trainImagePoint = GetOrAddPoint(tool, trainImagePoint);
 
                         var trainGrabProductRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.MobileGrabModeTrainGrabProductRobotPoint}")
                         };
-                        tool.Points.Add(trainGrabProductRobotPoint);
+                        trainGrabProductRobotPoint = GetOrAddPoint(tool, trainGrabProductRobotPoint);
 
                         var calibrationRobotPoint = new GuidePoint()
                         {
                             IsCalibrationPoint = false,
                             FullName = name + "-" + TranslateHelper.Translate($"GuideAnalysis.{CalculatePointMode.MobileGrabModeCalibrationRobotPoint}")
                         };
-                        tool.Points.Add(calibrationRobotPoint);
+                        calibrationRobotPoint = GetOrAddPoint(tool, calibrationRobotPoint);
 
                         LoadMobileGrabPoints(row, ref productImagePoint, ref productRobotPoint, ref trainImagePoint, ref trainGrabProductRobotPoint,
                             ref calibrationRobotPoint, ref resultPoint, ref safePoint);
@@ -360,11 +366,23 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
             }
         }
 
+        private static GuidePoint GetOrAddPoint(GuideTool tool, GuidePoint point)
+        {
+            var existing = tool.Points.FirstOrDefault(p => p.FullName == point.FullName);
+            if (existing != null)
+            {
+                return existing;
+            }
+
+            tool.Points.Add(point);
+            return point;
+        }
+
         void LoadAssemblePoints(string[] strs, ref GuidePoint assembleImagePoint, ref GuidePoint assembleRobotPoint, ref GuidePoint targetImagePoint, ref GuidePoint resultPoint,
             ref GuidePoint safePoint)
         {
-            // Each point here is new for this row, so its History is empty and Index comes out as
-            // 1. Assemble mode reads its triples from columns 2 to 10.
+            // Index continues from each point's existing History, so entries are numbered in load
+            // order. Assemble mode reads its triples from columns 2 to 10.
             var time = DateTime.Parse(strs[1]);
             // Double.Parse and DateTime.Parse use the current culture. Files written under a
             // culture with a comma decimal separator or another date order will parse differently
@@ -681,8 +699,8 @@ namespace DALMELIO.Services.Zalnovio.GuideManager
         public string Name { get; set; }
 
         /// <summary>
-        /// Points are kept in load order. Calculation points with the same name are not merged, so
-        /// one name can appear once per loaded row.
+        /// Points are kept in load order. Calculation points with the same name are merged, and
+        /// each loaded row adds one entry to their history.
         /// </summary>
         public List<GuidePoint> Points { get; set; } = new List<GuidePoint>();
     }
