@@ -172,6 +172,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
         public const string SegInnerToolItem = "InnerToolItem";
         public const string SegItemName = "ItemName";
         public const string SegItemValue = "ItemValue";
+        public const string SegFileName = "FileName";
 
         public string Name { get; set; } = "空白界面";
 
@@ -201,6 +202,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
             ele.SetAttributeValue(SegItemDescription, ItemDescription);
             ele.SetAttributeValue(SegItemLevel, ItemLevel);
             ele.SetAttributeValue(SegWorkScene, WorkScene);
+            ele.SetAttributeValue(SegFileName, System.IO.Path.GetFileName(Path));
             foreach (var innerTool in InnerTools)
             {
                 var toolItem = new XElement(SegInnerToolItem);
@@ -223,9 +225,8 @@ namespace DALMELIO.Services.Zalnovio.HMI
             ItemDescription = node.GetAttributeValue(SegItemDescription, ItemDescription);
             ItemLevel = node.GetAttributeValue(SegItemLevel, ItemLevel);
             WorkScene = node.GetAttributeValue(SegWorkScene, WorkScene);
-            // Path comes from Name and ignores the actual archive name. It holds only if the saved
-            // zip was named after Name.
-            Path = folder + Name + ".VpZip";
+            // Path comes from the saved archive name, or from Name when no archive name was saved.
+            Path = folder + node.GetAttributeValue(SegFileName, Name + ".VpZip");
             foreach (var eleItemLevel in node.Elements())
             {
                 if (eleItemLevel.Name == SegInnerToolItem)
