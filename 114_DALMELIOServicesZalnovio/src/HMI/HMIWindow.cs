@@ -215,6 +215,9 @@ namespace DALMELIO.Services.Zalnovio.HMI
 
         private NotificationList<IHMITool> _hmiTools;
 
+        // Tools taken out of the list are kept alive for undo and redo, and disposed with the window.
+        private readonly HashSet<IHMITool> _removedTools = new HashSet<IHMITool>();
+
         public IReadableList<IHMITool> HMIToolList => _hmiTools;
 
         public bool Importing { get; set; }
@@ -458,12 +461,13 @@ namespace DALMELIO.Services.Zalnovio.HMI
 
         private void InnerAddHMITool(IHMITool hmiTool)
         {
+            _removedTools.Remove(hmiTool);
             _hmiTools.Add(hmiTool);
         }
 
         /// <summary>
-        /// Removes the tool and disposes it. It is also the undo path for adds, so undoing an add
-        /// disposes the tool.
+        /// Removes the tool and keeps it for later disposal with the window. It is also the undo
+        /// path for adds, so an undone add can be redone with the same instance.
         /// </summary>
         private void InnerRemoveHMITool(IHMITool hmiTool)
         {
@@ -472,7 +476,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 RunningLog.WriteDebug(VPModule.HMI, hmiTool.ToolInfo.Key, LogKeyWords.Delete);
             }
             _hmiTools.Remove(hmiTool);
-            hmiTool.Dispose();
+            _removedTools.Add(hmiTool);
         }
 
         public void RemoveTools(IList<IHMITool> tools)
@@ -488,8 +492,8 @@ namespace DALMELIO.Services.Zalnovio.HMI
             if (tools.Count > 0 && CanRecordUndoRedoAction())
             {
                 // For removals, the undo and redo delegates are swapped compared with adds: undo
-                // re-adds and redo removes again. InnerRemoveHMITool disposes each tool, yet undo
-                // re-adds those same instances.
+                // re-adds and redo removes again. InnerRemoveHMITool keeps each tool undisposed, so
+                // undo re-adds those same instances.
                 RecordUndoRedoAction(new HMIsAddRemoveAction(tools, InnerAddHMITool, InnerRemoveHMITool));
             }
         }
@@ -670,6 +674,11 @@ namespace DALMELIO.Services.Zalnovio.HMI
             {
                 hmiTool.Dispose();
             }
+            foreach (IHMITool removedTool in _removedTools)
+            {
+                removedTool.Dispose();
+            }
+            _removedTools.Clear();
             _hmiTools.Clear();
             _HMIFactory = null;
         }
