@@ -145,8 +145,9 @@ namespace DALMELIO.Services.Zalnovio.HMI
                     _childWindows.Add(hmiWindow);
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                Logger.WriteLineError("HMI 加载失败：" + ex.ToString());
             }
             finally
             {
@@ -386,6 +387,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 catch (Exception ex)
                 {
                     Logger.WriteLineError("HMI 导入失败：" + ex.ToString());
+                    throw;
                 }
                 finally
                 {
