@@ -84,8 +84,8 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Advance.CommonReport
         {
             // Cleared first so that a reload replaces the inputs instead of adding to them.
             this.Inputs.Clear();
-            // Guards the inputs block only; the DecimalDigit check below still dereferences ele,
-            // so a null element throws there.
+            // Guards the inputs block only; the DecimalDigit check below repeats the null check,
+            // so a null element keeps the default digits.
             if (ele != null)
             {
                 XElement element = ele.Element("Inputs");
@@ -98,7 +98,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Advance.CommonReport
                     }
                 }
             }
-            if (ele.Attribute(nameof(DecimalDigit)) != null)
+            if (ele != null && ele.Attribute(nameof(DecimalDigit)) != null)
             {
                 // The explicit XAttribute cast to int throws FormatException when the text is not
                 // an integer.
