@@ -56,6 +56,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Advance
 
         protected override void DoDeserialize(XElement ele)
         {
+            HMIAtomEditorItems.Clear();
             // Only children named HMIAtomEditorItem are read; any other element is skipped.
             foreach (XElement itemEle in ele.Elements())
             {
@@ -63,8 +64,8 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Advance
                 {
                     HMIAtomEditorItem hmiAtomEditorItem = new();
                     hmiAtomEditorItem.Deserialize(itemEle);
-                    // The list is not cleared first, so deserializing into an instance that
-                    // already has items appends to them.
+                    // The list is cleared first, so deserializing into an instance that
+                    // already has items replaces them.
                     HMIAtomEditorItems.Add(hmiAtomEditorItem);
                 }
             }
