@@ -197,9 +197,9 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport
             //Equal
             if (StringFilter_Equal_Enabled)
             {
-                // The value passes only when it differs from the Equal constraint, so an enabled
-                // Equal check hides exact matches.
-                result &= !StringFilter_Equal_Constraint.Equals(value);
+                // The value passes only when it equals the Equal constraint, so an enabled
+                // Equal check shows exact matches only.
+                result &= StringFilter_Equal_Constraint.Equals(value);
             }
             if (!result)
                 return result;
