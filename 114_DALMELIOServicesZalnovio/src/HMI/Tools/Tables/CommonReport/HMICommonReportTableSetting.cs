@@ -159,7 +159,10 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport
             var element = new XElement(SegGridColunmSetting);
             // A null ColunmName produces no attribute, since XAttribute rejects a null value and
             // throws.
-            element.Add(new XAttribute(SegColunmName, ColunmName));
+            if (ColunmName != null)
+            {
+                element.Add(new XAttribute(SegColunmName, ColunmName));
+            }
             element.Add(new XAttribute(SegVisible, IsVisible));
             element.Add(new XAttribute(SegFilting, IsFilterEnabled));
             return element;
