@@ -51,14 +51,14 @@ namespace DALMELIO.Services.Zalnovio
         /// </summary>
         public HMIToolBase()
         {
-            // Only this constructor assigns an Id; the positional one leaves Id null.
+            // This constructor assigns the Id; the positional one chains to it.
             Id = IDGenerator.Instance.Generator(IdType.HMI);
         }
 
         /// <summary>
         /// 构造方法
         /// </summary>
-        public HMIToolBase(double left, double top)
+        public HMIToolBase(double left, double top) : this()
         {
             // This constructor does not create DisplayCell, so a subclass must override the
             // property and supply a value, or this line throws.
