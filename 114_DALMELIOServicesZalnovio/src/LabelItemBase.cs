@@ -89,6 +89,8 @@ namespace DALMELIO.Services.Zalnovio
             _atom = atom;
             BoolResult = atom.Setting.CreateRefItem(typeof(bool)) as RefItem<bool>;
             BoolResult.IsReferenceMode = true;
+            X = atom.Setting.CreateRefItem(typeof(double)) as RefItem<double>;
+            Y = atom.Setting.CreateRefItem(typeof(double)) as RefItem<double>;
             AddContent();
         }
 
