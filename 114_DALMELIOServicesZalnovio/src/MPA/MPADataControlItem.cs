@@ -44,6 +44,7 @@ namespace DALMELIO.Services.Zalnovio.MPA
         {
             var element = ele;
             this.DisplayName = XmlHelper.GetAttributeValue<string>(element, "DisplayName", string.Empty) as string;
+            this.No = XmlHelper.GetAttributeValue<string>(element, "No", string.Empty) as string;
             this.Value = XmlHelper.GetAttributeValue<string>(element, "Value", string.Empty) as string;
             this.ControlValid = XmlHelper.GetAttributeValue<bool>(element, "ControlValid", false);
             this.Upper = XmlHelper.GetAttributeValue<double>(element, "Upper", 0.0);
@@ -62,6 +63,7 @@ namespace DALMELIO.Services.Zalnovio.MPA
         {
             XElement xElement = new XElement(SegItem);
             xElement.SetAttributeValue("DisplayName", DisplayName);
+            xElement.SetAttributeValue("No", No);
             xElement.SetAttributeValue("Value", Value);
             xElement.SetAttributeValue("ControlValid", ControlValid);
             xElement.SetAttributeValue("Upper", Upper);
