@@ -146,6 +146,11 @@ namespace DALMELIO.Services.Zalnovio.MPA
                         label2 = new VPLabel(rect.CenterX, rect.CenterY, 0, "NA") { EnableEditROI = false, FontSize = 14, BackColor = "#00ffffff", SelectedColor = "#ff00ff00" };
                         label1 = new VPLabel(rect.CenterX - rect.Width / 2.0, rect.CenterY - rect.Height / 2.0, 0, $"{labelNo}") { EnableEditROI = false, FontSize = 14, Color = labelColor, BackColor = "#00ffffff", SelectedColor = labelColor };
                     }
+                    else if (roi is VPLineSegment)
+                    {
+                        label2 = new VPLabel(imgWidth / 2.0, imgHeight / 2.0, 0, "NA") { EnableEditROI = false, FontSize = 14, BackColor = "#00ffffff", SelectedColor = "#ff00ff00" };
+                        label1 = new VPLabel(3 * imgWidth / 8.0, imgHeight / 2.0, 0, $"{labelNo}") { EnableEditROI = false, FontSize = 14, Color = labelColor, BackColor = "#00ffffff", SelectedColor = labelColor };
+                    }
                     LabelItem item = new LabelItem(label2, label1, groupType);
                     if (!this.Labels.ContainsKey(roi.ID))
                     {
