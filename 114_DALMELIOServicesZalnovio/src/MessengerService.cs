@@ -63,18 +63,23 @@ namespace DALMELIO.Services.Zalnovio
                 Text = message
             };
 
-            // The count is read under a separate read lock before the write lock is taken, so it
-            // can be outdated by the time the write lock is held.
-            var messageCount = this.MessageCount;
             this._locker.EnterWriteLock();
-            if (messageCount >= this._maxMessageCount)
+            try
             {
-                // Drops the oldest message, which sits at the end because new messages are
-                // inserted at index 0.
-                this._messages.RemoveAt(messageCount - 1);
+                // The count is read while the write lock is held, so it is current.
+                var messageCount = this._messages.Count;
+                if (messageCount >= this._maxMessageCount)
+                {
+                    // Drops the oldest message, which sits at the end because new messages are
+                    // inserted at index 0.
+                    this._messages.RemoveAt(messageCount - 1);
+                }
+                this._messages.Insert(0, mgs);
             }
-            this._messages.Insert(0, mgs);
-            this._locker.ExitWriteLock();
+            finally
+            {
+                this._locker.ExitWriteLock();
+            }
             // Change events are raised after the lock is released, so handlers may call back into
             // this service.
             this.MessagesChanged?.Invoke(this, new CollectionChangedArgs<IMessage>(new List<IMessage>(), new List<IMessage> {
