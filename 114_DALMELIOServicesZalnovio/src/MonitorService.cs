@@ -71,8 +71,8 @@ namespace DALMELIO.Services.Zalnovio
             _flowPageSet = ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet;
             _variableService = ServiceManager.Instance.GetService<IVariableService>();
             MonitoredItems = _monitoredItems.AsReadOnly();
-            // Subscriptions are made once here; Reset detaches them and nothing in this class
-            // attaches them again.
+            // Subscriptions are made here; Reset detaches them and attaches them again, and Load
+            // attaches them to the pages present at load time.
             RegisterEvents();
         }
 
@@ -205,6 +205,7 @@ namespace DALMELIO.Services.Zalnovio
             // The list is cleared before the file check, so a missing file leaves the list empty
             // and raises no event.
             _monitoredItems.Clear();
+            RegisterEvents();
             // Throws if the element has no SubFolder attribute.
             var fileName = Path.Combine(dir, ele.Attribute(SegSubFolder).Value, FileName);
 
@@ -298,6 +299,7 @@ namespace DALMELIO.Services.Zalnovio
                     new List<IMonitorItem>(),
                     -1));
             _monitoredItems.Clear();
+            RegisterEvents();
         }
         #endregion
 
