@@ -101,8 +101,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms
 
         protected bool MatchDeviceName(String condition)
         {
-            // GetDevice may return null, so this assumes a device is configured for the atom.
-            return GetDevice().MatchName(condition);
+            // GetDevice may return null, in which case there is no match.
+            return GetDevice()?.MatchName(condition) == true;
         }
 
         /// <summary>
