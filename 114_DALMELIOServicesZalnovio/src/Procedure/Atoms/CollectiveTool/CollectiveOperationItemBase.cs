@@ -247,8 +247,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
 
         /// <summary>
         /// Name and IsOutput are assigned through their setters, so loading renames, adds or
-        /// removes the atom output item as a side effect. Loading calls OnSerialize, not
-        /// OnDeserialize, at the end.
+        /// removes the atom output item as a side effect. Loading calls OnDeserialize at
+        /// the end.
         /// </summary>
         public void Deserialize(XElement ele)
         {
@@ -258,7 +258,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
             Description = ele.GetAttributeValue("Description", string.Empty);
             var parentEle = ele.Element(CollectiveOperationParameterBase.SegCollectiveOperationParameter);
             OperationParameter.Deserialize(parentEle);
-            OnSerialize(ele);
+            OnDeserialize(ele);
         }
         /// <summary>
         /// Only the description and parameters are loaded. Name, Sequence and IsOutput are left for
@@ -269,7 +269,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
             Description = ele.GetAttributeValue("Description", string.Empty);
             var parentEle = ele.Element(CollectiveOperationParameterBase.SegCollectiveOperationParameter);
             OperationParameter.Deserialize(parentEle);
-            OnSerialize(ele);
+            OnDeserialize(ele);
         }
 
         /// <summary>
