@@ -24,7 +24,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
     {
         /// <summary>
         /// Signalled by the worker thread when the write finishes, whether it succeeds or fails. It
-        /// is reset before every run so a signal from an earlier run cannot end the wait early.
+        /// is replaced before every run so a signal from an earlier run cannot end the wait early.
         /// </summary>
         private ManualResetEvent _writeCompletedEvent = new ManualResetEvent(false);
 
@@ -263,7 +263,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
             bool hasTimeout = timeout > 0;
 
             Exception threadException = null;
-            _writeCompletedEvent.Reset(); // 重置事件
+            _writeCompletedEvent = new ManualResetEvent(false); // 重置事件
+            ManualResetEvent writeCompletedEvent = _writeCompletedEvent;
 
             // The write runs on its own thread so a device that hangs cannot block the caller past
             // the timeout. After a timeout the thread keeps running, and it can still update the
@@ -370,11 +371,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                 {
                     // Set in finally so the waiting thread is released even when an exception
                     // escapes the lock.
-                    _writeCompletedEvent.Set();
+                    writeCompletedEvent.Set();
                 }
             }));
             thread.Start();
-            bool isWaitSuccess = _writeCompletedEvent.WaitOne(hasTimeout ?timeout : Timeout.Infinite);
+            bool isWaitSuccess = writeCompletedEvent.WaitOne(hasTimeout ?timeout : Timeout.Infinite);
             if (!isWaitSuccess)
             {
                 isTimeout = true;
