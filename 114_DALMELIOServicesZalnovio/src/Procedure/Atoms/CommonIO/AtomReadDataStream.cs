@@ -161,9 +161,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                                     Array.Resize(ref _dataArray, validLen);
                                 }
                                 Array.Copy(data, headByteArray.Length, _dataArray, 0, validLen);
-                                // The output refers to this instance's reused buffer, so a later
-                                // run of this atom overwrites what earlier steps received.
-                                arrayResult = _dataArray;
+                                // The output is a copy of this instance's reused buffer, so a later
+                                // run of this atom does not overwrite what earlier steps received.
+                                arrayResult = (byte[])_dataArray.Clone();
                             }
                         }
                         else
