@@ -62,7 +62,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                             if (Setting.EnableTimeOut)
                             {
                                 //check out
-                                milliseconds = (int)(Setting.Timeout - cpuClock.TotalMilliSeconds);
+                                milliseconds = Setting.Timeout > 0 ? Math.Max(1, (int)(Setting.Timeout - cpuClock.TotalMilliSeconds)) : Setting.Timeout;
                             }
 
                             result = WaitValue(ioCard, ioInfo, true, milliseconds, out errorMsg) ? AtomStatus.PASS : AtomStatus.FAILED;
@@ -77,7 +77,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                             if (Setting.EnableTimeOut)
                             {
                                 //check out
-                                milliseconds = (int)(Setting.Timeout - cpuClock.TotalMilliSeconds);
+                                milliseconds = Setting.Timeout > 0 ? Math.Max(1, (int)(Setting.Timeout - cpuClock.TotalMilliSeconds)) : Setting.Timeout;
                             }
 
                             result = WaitValue(ioCard, ioInfo, false, milliseconds, out errorMsg) ? AtomStatus.PASS : AtomStatus.FAILED;
