@@ -81,11 +81,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
             {
                 RunningLog.WriteDebug((VPModule)(int)VPModule.PROCEDURE, this.Name, this.Owner, $"Device={(device as IDevice).DisplayName} WriteData Length={sendByteArray.Length}, Header={this.Setting.Header.CustomValue}");
             }
-            // This checks the fixed CustomValue, but the bytes sent come from the referenced
-            // value. A header given only by reference is skipped when CustomValue is empty.
-            if (this.Setting.Header.CustomValue != null && this.Setting.Header.CustomValue.Length > 0)
+            // This checks the resolved header value, which is also the source of the bytes sent.
+            string headerValue = this.Setting.GetReferencedData<string>(this.Setting.Header);
+            if (!string.IsNullOrEmpty(headerValue))
             {
-                byte[] headbyteArray = System.Text.Encoding.ASCII.GetBytes(this.Setting.GetReferencedData<string>(this.Setting.Header));
+                byte[] headbyteArray = System.Text.Encoding.ASCII.GetBytes(headerValue);
                     
 
                 // The total length includes the header, e.g. header "AB" plus 5 data bytes gives
