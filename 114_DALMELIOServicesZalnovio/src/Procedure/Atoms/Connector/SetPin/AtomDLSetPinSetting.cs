@@ -602,6 +602,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			NeedPMAlign = XmlHelper.GetAttributeValue(ele, "NeedPMAlign", defaultValue: false);
 			PMAlignSpaceName = XmlHelper.GetAttributeValue(ele, "PMAlignSpaceName", string.Empty);
 			SearchMode = XmlHelper.GetAttributeValue(ele, "SearchMode", SearchPinMode.Normal);
+			ModelPath = XmlHelper.GetAttributeValue(ele, "ModelPath", ModelPath);
 			CPUThreadsCount = XmlHelper.GetAttributeValue(ele, "CPUThreadsCount", 4);
 			ScoreThreshold = XmlHelper.GetAttributeValue(ele, "ScoreTHreshold", 0.6);
 			NeedCreateROIGraphic = XmlHelper.GetAttributeValue(ele, "NeedCreateROIGraphic", defaultValue: false);
@@ -662,8 +663,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			xElement.SetAttributeValue("NeedPMAlign", NeedPMAlign);
 			xElement.SetAttributeValue("PMAlignSpaceName", PMAlignSpaceName);
 			xElement.SetAttributeValue("SearchMode", SearchMode);
-			// ModelPath is written as an attribute but is never read back in DoDeserialize. Only
-			// the ModelPath element from ModelFilePath is restored.
+			// ModelPath is written as an attribute and read back in DoDeserialize, alongside the
+			// ModelPath element from ModelFilePath.
 			xElement.SetAttributeValue("ModelPath", ModelPath);
 			xElement.SetAttributeValue("CPUThreadsCount", CPUThreadsCount);
 			// The attribute name "ScoreTHreshold" must match the one read in DoDeserialize, or
