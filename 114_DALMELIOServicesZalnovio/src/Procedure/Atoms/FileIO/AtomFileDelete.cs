@@ -87,7 +87,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
                 List<FileInfo> fis = dirInfo.GetFiles(filter, opt).OrderBy(x => x.CreationTime).ToList();
                 // Keeps the newest maxNum files. With 12 files and maxNum 10, the two oldest by
                 // creation time are deleted; a negative maxNum deletes all.
-                int deleteNum = fis.Count - maxNum;
+                int deleteNum = maxNum < 0 ? fis.Count : fis.Count - maxNum;
                 if (deleteNum > 0)
                 {
                     deleteFile = fis.GetRange(0, deleteNum);
