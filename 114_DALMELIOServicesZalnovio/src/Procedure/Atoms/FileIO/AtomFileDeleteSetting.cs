@@ -98,6 +98,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             // saved without them still load.
             DeleteRule = XmlHelper.GetAttributeValue<DeleteRuleEnum>(ele, "DeleteRule",DeleteRuleEnum.Time);
             DeleteTime = XmlHelper.GetAttributeValue<DeleteTimeEnum>(ele, "DeleteTime",DeleteTimeEnum.Day);
+            DiskName = XmlHelper.GetAttributeValue<string>(ele, "DiskName", DiskName);
             // MaxNum and AvailableSize are read only when present, so XML saved without them loads
             // and keeps the constructor defaults.
             var maxn = ele.Element("MaxNum")?.Element(RefItemBase.SegRefItem);
@@ -123,6 +124,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             ele.SetAttributeValue( SegIsInludeSubDirectory, IsInludeSubDirectory );
             ele.SetAttributeValue("DeleteRule",DeleteRule );
             ele.SetAttributeValue("DeleteTime",DeleteTime);
+            ele.SetAttributeValue("DiskName", DiskName);
             ele.Add(new XElement("MaxNum", MaxNum.Serialize()));
             ele.Add(new XElement("AvailableSize", AvailableSize.Serialize()));
             return ele;
