@@ -90,6 +90,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO
             {
                 string message = string.Format(Translate("WriteFailed"), path, ex.Message);
                 this.SetErrorInfo("0x0045008D", message);
+                return AtomStatus.IoErr;
             }
 
             return AtomStatus.Done;
