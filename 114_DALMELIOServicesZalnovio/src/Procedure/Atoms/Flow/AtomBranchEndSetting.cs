@@ -125,6 +125,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                         {
                             branch.UpdateName(node.ConditionInfo.Case);
                             branch.Register();
+                            foreach (var data in branch.Datas)
+                            {
+                                data.Data.RefItemChanged -= Data_RefItemChanged;
+                                data.Data.NameChanged -= Data_NameChanged;
+                                data.Data.RefItemChanged += Data_RefItemChanged;
+                                data.Data.NameChanged += Data_NameChanged;
+                            }
                             Branches.Add(branch);
                         }
                         else
