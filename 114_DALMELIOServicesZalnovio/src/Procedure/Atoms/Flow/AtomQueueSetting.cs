@@ -75,6 +75,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                 {
                     f.Atom = node.Atom;
                     f.Register();
+                    foreach (var data in f.Datas)
+                    {
+                        data.Data.RefItemChanged -= Data_RefItemChanged;
+                        data.Data.NameChanged -= Data_NameChanged;
+                        data.Data.RefItemChanged += Data_RefItemChanged;
+                        data.Data.NameChanged += Data_NameChanged;
+                    }
                     Flows.Add(f);
                     _cacheFlowInfos.Remove(f);
                     continue;
