@@ -250,38 +250,47 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                     }
                 }
 
-                // A step counts as done when it finishes or is skipped; both are recorded as
-                // Finish in the wait table.
-                if (atom.Status is AtomStatus.Finish or AtomStatus.Skip)
+                var allFinished = false;
+                lock (_lock)
                 {
-                    // A while-loop end only counts once its start is no longer matched, so
-                    // intermediate loop iterations do not complete the wait.
-                    if (atom is AtomWhileEnd endAtom)
+                    // A step counts as done when it finishes or is skipped; both are recorded as
+                    // Finish in the wait table.
+                    if (atom.Status is AtomStatus.Finish or AtomStatus.Skip)
                     {
-                        if (endAtom.Start is not null)
+                        // A while-loop end only counts once its start is no longer matched, so
+                        // intermediate loop iterations do not complete the wait.
+                        if (atom is AtomWhileEnd endAtom)
                         {
-                            if (!endAtom.Start.IsMatched)
+                            if (endAtom.Start is not null)
                             {
-                                _atomStatuses[atom] = AtomStatus.Finish;
+                                if (!endAtom.Start.IsMatched)
+                                {
+                                    _atomStatuses[atom] = AtomStatus.Finish;
+                                }
+                            }
+                        }
+                        else
+                        {
+                            _atomStatuses[atom] = AtomStatus.Finish;
+                        }
+
+                        // 如果所有源原子状态都为Finish
+                        if (_atomStatuses.Values.All(x => x == AtomStatus.Finish))
+                        {
+                            allFinished = true;
+
+                            // 重新计算状态
+                            foreach (var atom1 in _sourceAtoms)
+                            {
+                                _atomStatuses[atom1] = AtomStatus.Unknown;
                             }
                         }
                     }
-                    else
-                    {
-                        _atomStatuses[atom] = AtomStatus.Finish;
-                    }
+                }
 
-                    // 如果所有源原子状态都为Finish
-                    if (_atomStatuses.Values.All(x => x == AtomStatus.Finish))
-                    {
-                        Trigger();
-
-                        // 重新计算状态
-                        foreach (var atom1 in _sourceAtoms)
-                        {
-                            _atomStatuses[atom1] = AtomStatus.Unknown;
-                        }
-                    }
+                if (allFinished)
+                {
+                    Trigger();
                 }
             }
             catch (Exception ex)
