@@ -470,9 +470,16 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                 // over the Train reference.
                 if (trainData == null)
                 {
-                    // Unlike the workpiece reference, this result is not checked for null before
-                    // its fields are read.
+                    // As with the workpiece reference, a missing train reference sets the error
+                    // code and returns zero points.
                     TrainData refTrainData = _setting.GetReferencedData(_train);
+
+                    if (refTrainData == null)
+                    {
+                        errorCode = "0x004112D0";
+                        relativePoint = new Point();
+                        return new Point();
+                    }
 
                     dataTrainFeature.X = refTrainData.ImageX;
                     dataTrainFeature.Y = refTrainData.ImageY;
