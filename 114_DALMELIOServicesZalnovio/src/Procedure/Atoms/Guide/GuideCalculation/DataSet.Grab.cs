@@ -121,7 +121,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
         /// <summary>
         /// Returns the absolute grab target and, through relativePoint, the difference from the
         /// taught robot pose. errorCode stays empty on success. It is set only when the Simple-mode
-        /// workpiece data cannot be resolved, and then both results are default.
+        /// workpiece or train data cannot be resolved, and then both results are default.
         /// </summary>
         public Point Calculate(SourceMode sourceMode, TrainData trainData, DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point offset, RotateDirection rotateDirection, out DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point relativePoint, out string errorCode)
         {
@@ -148,8 +148,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                 var dataWorkpiece = _setting.GetReferencedData(_workpiece);
                 if (dataWorkpiece == null)
                 {
-                    // This is the only failure that is reported. A missing train reference in the
-                    // same branch is not checked before its members are read.
+                    // A missing train reference in the same branch is reported the same way below.
                     errorCode = "0x004112D0";
                     relativePoint = default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
                     return default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
@@ -162,6 +161,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                 if (trainData == null)
                 {
                     var dataTrain = _setting.GetReferencedData(_train);
+                    if (dataTrain == null)
+                    {
+                        errorCode = "0x004112D0";
+                        relativePoint = default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
+                        return default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
+                    }
                     temp2.X = dataTrain.ImageX;
                     temp2.Y = dataTrain.ImageY;
                     temp2.Rotation = dataTrain.ImageR;
