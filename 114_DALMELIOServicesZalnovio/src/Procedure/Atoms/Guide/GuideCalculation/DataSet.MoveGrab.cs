@@ -200,6 +200,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                 if (trainData == null)
                 {
                     var dataTrain = _setting.GetReferencedData(_train);
+                    if (dataTrain == null)
+                    {
+                        errorCode = "0x004112D0";
+                        relativePoint = default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
+                        return default(DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation.Point);
+                    }
                     temp4.X = dataTrain.ImageX;
                     temp4.Y = dataTrain.ImageY;
                     temp4.Rotation = dataTrain.ImageR;
