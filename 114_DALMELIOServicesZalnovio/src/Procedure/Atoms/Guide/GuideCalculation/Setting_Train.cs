@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Xml.Linq;
 using DALMELIO.Core;
@@ -113,20 +114,21 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation
                         if (values.Length >= 6)
                         {
                             result = new TrainData();
-                            // Parsing follows the current culture, so a comma decimal separator
-                            // would conflict with the comma field separator.
-                            result.RobotX = double.Parse(values[0]);
-                            result.RobotY = double.Parse(values[1]);
-                            result.RobotR = double.Parse(values[2]);
-                            result.ImageX = double.Parse(values[3]);
-                            result.ImageY = double.Parse(values[4]);
-                            result.ImageR = double.Parse(values[5]);
+                            // Parsing uses the invariant culture, so the decimal separator is a dot
+                            // and does not conflict with the comma field separator.
+                            result.RobotX = double.Parse(values[0], CultureInfo.InvariantCulture);
+                            result.RobotY = double.Parse(values[1], CultureInfo.InvariantCulture);
+                            result.RobotR = double.Parse(values[2], CultureInfo.InvariantCulture);
+                            result.ImageX = double.Parse(values[3], CultureInfo.InvariantCulture);
+                            result.ImageY = double.Parse(values[4], CultureInfo.InvariantCulture);
+                            result.ImageR = double.Parse(values[5], CultureInfo.InvariantCulture);
                         }
                     }
                 }
             }
             catch
             {
+                result = null;
             }
             return result;
         }
