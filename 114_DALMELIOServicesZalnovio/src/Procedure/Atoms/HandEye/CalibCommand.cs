@@ -91,7 +91,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                                    Control == MainCameraXYRNPointControl ||
                                    Control == MainCameraMotionNPointControl;
 
-        public bool NeedMirrorR => Control == MainCameraMotionNPointControl;
+        public bool NeedMirrorR => Control == MainCameraRNPointControl ||
+                                   Control == MainCameraXRNPointControl ||
+                                   Control == MainCameraYRNPointControl ||
+                                   Control == MainCameraXYRNPointControl ||
+                                   Control == MainCameraMotionNPointControl;
 
         /// <summary>
         /// HNME, the N-point end word, is not counted as an N-point command.
