@@ -520,6 +520,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         /// <param name="xml"></param>
         public void Deserialize(XElement xml)
         {
+            bool stepsGenerated = false;
             try
             {
                 // Every attribute has a fallback default, so older XML lacking an attribute still
@@ -578,6 +579,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                 // position, so the XML step order must match the generated order. Extra XML steps
                 // index past the end and throw into the catch.
                 this.GenerateCommands();
+                stepsGenerated = true;
                 var stepXmls = xml.Element(SegCalibStepInfos).Elements();
                 int i = 0;
                 foreach (var xmlItem in stepXmls)
@@ -597,7 +599,22 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
 
             }
             catch (Exception)
-            { }
+            {
+                // A load that fails before the step list is rebuilt still leaves a main stand and
+                // a step list generated from the loaded stands, so later calls can run. A failure
+                // after that keeps the steps already read.
+                if (!stepsGenerated)
+                {
+                    if (this.MainCameraStand == null)
+                    {
+                        this._cameraStands.Insert(0, new MainCameraStand(GenerateCameraStandId(), 1, this, this._atom.Setting as AtomHandEyeSetting));
+                        for (int k = 0; k < _cameraStands.Count; ++k)
+                            _cameraStands[k].Index = k + 1;
+                    }
+                    this.GenerateCommands();
+                    this.UpdateCalibResults();
+                }
+            }
         }
 
         /// <summary>
@@ -674,16 +691,17 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         /// </summary>
         public void ClearCameraStandExceptMain()
         {
-            // This query is deferred. It must be enumerated after _cameraStands is reassigned, and
-            // it still reads the old collection, which is what lets the removed stands be
-            // disposed.
-            var stands = from stand in _cameraStands where stand is ISubCameraStand select stand;
-            // The field gets a new collection instance. Anyone holding the old CameraStands
-            // collection stops seeing changes, no CameraStandChanged event fires, and the sub
-            // stands' image-source references are not removed from Setting.
-            _cameraStands = new ObservableCollection<ICameraStand>(from stand in _cameraStands where stand is IMainCameraStand select stand);
+            // The sub stands are copied to a list first, then removed from the same collection
+            // instance, so anyone holding CameraStands sees the change.
+            var stands = (from stand in _cameraStands where stand is ISubCameraStand select stand).ToList();
             foreach (var stand in stands)
+            {
+                _cameraStands.Remove(stand);
+                this.Setting.RemoveReference(stand.ImageSource as RefItemBase);
                 stand.Dispose();
+                CameraStandChanged?.Invoke(this, new CalibrationEventArgs<ICameraStand>(stand, CalibrationItemChangeMode.Removed,
+                    stand, null));
+            }
             this.MainCameraStand.Index = 1;
             GenerateCommands();
             UpdateCalibResults();
