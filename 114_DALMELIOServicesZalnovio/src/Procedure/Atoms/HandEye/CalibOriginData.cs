@@ -225,9 +225,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
 
             // 反序列化ToolPoints
             this.ToolPoints = new Dictionary<int, PointData>();
-            // Unlike the other sections, ToolPoints has no null guard, so XML without a ToolPoints
-            // element throws here.
-            var toolPoints = xml.Element(SegToolPoints).Elements(SegToolPoint);
+            // Like the other sections, a missing ToolPoints element gives an empty collection.
+            var toolPoints = xml.Element(SegToolPoints)?.Elements(SegToolPoint) ?? Enumerable.Empty<XElement>();
             foreach (var tool in toolPoints)
             {
                 var key = tool.GetAttributeValue(SegKey, 0);
