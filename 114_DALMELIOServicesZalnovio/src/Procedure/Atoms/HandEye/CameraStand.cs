@@ -930,10 +930,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                 }
             }
             // Divided by the count of all commands, including the ones the filter above skips.
-            // MaxRotateDeviation keeps the squared value, with no square root.
+            // MaxRotateDeviation takes the square root, like the translation maximum.
             data.RotateRMS = Math.Sqrt(mix / data.OriginData.Commands.Count);
             data.RotateTolerance = data.RotateRMS;
-            data.MaxRotateDeviation = max;
+            data.MaxRotateDeviation = Math.Sqrt(max);
 
             data.UpdateDefaultValue();
             return data;
