@@ -60,8 +60,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
         private const string SegNeedDistortionCorrection = "NeedDistortionCorrection";
 
         /// <summary>
-        /// The rotation mode and rotation center are written by Serialize; Deserialize reads only
-        /// the center back, so RotationMode keeps its default after loading.
+        /// The rotation mode and rotation center are written by Serialize and read back by
+        /// Deserialize.
         /// </summary>
         private const string SegRotationMode = "RotationMode";
         private const string SegCenterX = "CenterX";
@@ -315,6 +315,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             xml.SetAttributeValue(SegToolY, ToolY);
             xml.SetAttributeValue(SegCenterX, CenterX);
             xml.SetAttributeValue(SegCenterY, CenterY);
+            xml.SetAttributeValue(SegRotationMode, RotationMode);
             xml.SetAttributeValue(SegCompensationX, CompensationX);
             xml.SetAttributeValue(SegCompensationY, CompensationY);
             xml.SetAttributeValue(SegNeedCompensation, NeedCompensation);
@@ -384,6 +385,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             ToolY = xml.GetAttributeValue(SegToolY, 0.0);
             CenterX = xml.GetAttributeValue(SegCenterX, 0.0);
             CenterY = xml.GetAttributeValue(SegCenterY, 0.0);
+            RotationMode = xml.GetAttributeValue(SegRotationMode, default(RotatingModeConstants));
             CompensationX = xml.GetAttributeValue(SegCompensationX, 0.0);
             CompensationY = xml.GetAttributeValue(SegCompensationY, 0.0);
             NeedCompensation = xml.GetAttributeValue(SegNeedCompensation, false);
