@@ -153,6 +153,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 }
                 Save(ctx);
             }
+            else if (disposeAfterSave)
+            {
+                bm.Dispose();
+            }
 
             return file;
         }
