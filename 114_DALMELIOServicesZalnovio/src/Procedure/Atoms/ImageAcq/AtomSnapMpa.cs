@@ -33,6 +33,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
         private List<LampChannelInfo> _lampChannelInfoList = new List<LampChannelInfo>();
         private List<byte> _lampChannelValueList = new List<byte>();
         private Dictionary<string, List<LampChannelInfo>> _lampChannelResetDict = new Dictionary<string, List<LampChannelInfo>>();
+        private Task _closeLightTask;
 
         static AtomSnapMpa()
         {
@@ -73,7 +74,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             var isSuccess = true;
             // The reset map is rebuilt on every run. Each light controller Id may be added only
             // once per run, because Dictionary.Add throws if the same Id appears in two enabled
-            // light settings.
+            // light settings. A pending asynchronous close from the previous run is awaited first;
+            // it is taken off first, so a close that failed is reported once and not on every run.
+            var closeLightTask = _closeLightTask;
+            _closeLightTask = null;
+            closeLightTask?.Wait();
             _lampChannelResetDict.Clear();
             var result = "Success";
             //光源的操作
@@ -255,7 +260,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             // switch off. CloseLight then runs on a pool thread and reads _lampChannelResetDict.
             if (this._setting.IsAsyncCloseLight)
             {
-                Task.Run(() => { CloseLight(); });
+                _closeLightTask = Task.Run(() => { CloseLight(); });
             }
             else
             {
