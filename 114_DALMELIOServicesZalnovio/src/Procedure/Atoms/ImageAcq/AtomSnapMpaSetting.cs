@@ -29,7 +29,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 _mpaDisplayName = value;
                 // Assigning the display name re-resolves the preset through the preset service by
                 // its custom value.
-                _selectedMpa = _mpaService.GetMPAData(value.CustomValue);
+                SelectedMpa = _mpaService.GetMPAData(value.CustomValue);
             }
         }
         public RefItem<int> LightDelay
