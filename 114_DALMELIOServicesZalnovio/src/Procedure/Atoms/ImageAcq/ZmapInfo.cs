@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using DALMELIO.Algorithm.Wrapper;
 using DALMELIO.Algorithm.Wrapper.Tool;
 using DALMELIO.Infrastructure.Utilities;
@@ -33,7 +34,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
         /// Picks the writer from the file extension; an unlisted or missing extension writes
         /// nothing. isSpeed chooses each format's fast writer over its normal one.
         /// </summary>
-        public async void DoSave(bool isSpeed)
+        public void DoSave(bool isSpeed)
         {
             var image = Image3DData;
 
@@ -110,7 +111,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     {
                         // The normal writer reports failure through its return value and message,
                         // and that becomes an exception with the message translated. Only the fast
-                        // writer is awaited.
+                        // writer is waited on.
                         var ret = ELLEVEL3DHelper.SavePCD(image, this.FilePath, out string msg);
                         if (!ret)
                         {
@@ -119,7 +120,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     }
                     else
                     {
-                        await Image3DHelper.SavePCDSpeed(this.FilePath, image);
+                        Task.Run(() => Image3DHelper.SavePCDSpeed(this.FilePath, image)).GetAwaiter().GetResult();
                     }
 
                     break;
