@@ -160,8 +160,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 {
                     Directory.CreateDirectory(removedFolder);
                 }
-                // The flow file is moved, not deleted, so OnAdded can restore it. File.Move throws
-                // if a backup with the same name is already there.
+                // The flow file is moved, not deleted, so OnAdded can restore it. An older backup
+                // with the same name is replaced.
+                if (File.Exists(removedPath))
+                {
+                    File.Delete(removedPath);
+                }
                 File.Move(MySetting.FlowPageFilePath, removedPath);
             }
 
@@ -258,7 +262,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             CleanValidateResult();
             bool success = base.Validate();
 
-            success = ValidateRefItems(MySetting.RefItemsInputs, true);
+            success &= ValidateRefItems(MySetting.RefItemsInputs, true);
             success &= ValidateRefItems(MySetting.RefItemOutputs, false);
 
             if (!MySetting.ValidateRefItem(MySetting.EnableLoop))
@@ -329,8 +333,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 
             foreach (RefInputItem item in items)
             {
-                success = MySetting.ValidateRefItem(item.Item);
-                if (!success)
+                if (!MySetting.ValidateRefItem(item.Item))
                 {
                     string itemName = string.IsNullOrEmpty(item.Name) ? "<Null>" : TranslateHelper.Translate(item.Name);
                     string existsMessage = TranslateHelper.GetTranslation("ErrorList.Build.AtomRefError", this.DisplayName, itemName);
