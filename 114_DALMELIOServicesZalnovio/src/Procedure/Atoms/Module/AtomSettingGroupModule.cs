@@ -230,6 +230,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 
             // The replacement runs on the whole serialized XML text, not on Id attributes alone.
             // Any value that holds the old prefix or "GroupInput_n" text is rewritten too.
+            if (string.IsNullOrEmpty(importId))
+            {
+                return newNode;
+            }
             var newNodeStr = newNode.ToString().Replace(importId, newId).Replace(savedInterId, newValueId);
 
             return XDocument.Parse(newNodeStr).Root;
@@ -843,7 +847,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
                 var newFlowPageEle = ReplaceFlowPageChildAtomsId(_atom, flowPageEle,out var importId);
                 setting.Element("FlowPage").ReplaceWith(newFlowPageEle);
 
-                ReplaceRefSourcesAndOutputsId(setting,importId,_atom.Id);
+                if (!string.IsNullOrEmpty(importId))
+                {
+                    ReplaceRefSourcesAndOutputsId(setting,importId,_atom.Id);
+                }
 
                 var serialService = ServiceManager.Instance.GetService<ITypeService>();
                 foreach (var eleInput in setting.Element(segInputs).Elements())
