@@ -42,8 +42,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Others
         {
             try
             {
-                // Errors are only logged. If base deserialization throws, SourceXelement stays
-                // null, and Serialize then returns null.
+                // Errors are only logged. If base deserialization throws, the raw XML is still
+                // kept in SourceXelement so Serialize can write it back.
                 base.Deserialize(ele);
                 //这种方式要在派生的类重新new出来，不能直接引用父类的引用
                 mySetting.SourceXelement = XElement.Parse(ele.ToString());
@@ -51,6 +51,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Others
             catch (Exception ex)
             {
                 Logger.WriteLineError(ex.ToString());
+                mySetting.SourceXelement = XElement.Parse(ele.ToString());
             }
         }
 
