@@ -89,6 +89,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
                     result_FAI = null;
                     OutputItems.SetValueByName(OutputName_FAI, new List<FAIData>());
                 }
+                OutputItems.SetValueByName(OutputName_Result, false);
+                OutputItems.SetValueByName(OutputName_Results, new Dictionary<string, bool>());
 
                 // Local mode judges the configured items as they are; input mode takes measured
                 // values from an upstream FAI list.
