@@ -167,6 +167,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
                                     item.MeasuredValue = setting.CreateRefItem(typeof(String));
                                     //基准项初始化
                                     item.StandardValue = setting.CreateRefItem(typeof(String));
+                                    item.StandardValue.CustomValue = standardStr;
                                 }
 
                                 //上方公差项初始化
