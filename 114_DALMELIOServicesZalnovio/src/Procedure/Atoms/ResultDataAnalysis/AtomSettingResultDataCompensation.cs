@@ -78,9 +78,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
         public AtomResultDataCompensationConfigItem AddDataItem()
         {
             var nameStart = "data_";
-            // Regex.Match is not anchored, so a name like "xdata_5" matches too and int.Parse then
-            // throws on the remaining text.
-            var nameIndexList = ConfigItems.Where(x => Regex.Match(x.Name, nameStart + "\\d+").Success).Select(x => int.Parse(x.Name.Replace(nameStart, ""))).ToList();
+            // Regex.Match is anchored, so only names of the exact form "data_N" are counted and
+            // int.Parse sees digits only.
+            var nameIndexList = ConfigItems.Where(x => Regex.Match(x.Name, "^" + nameStart + "\\d+$").Success).Select(x => int.Parse(x.Name.Replace(nameStart, ""))).ToList();
             var item = new AtomResultDataCompensationConfigItem(GetName(nameIndexList, nameStart), this)
             {
                 MeasuredValue = CreateRefItem(typeof(ValueType)),
@@ -114,7 +114,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
         public AtomResultDataCompensationConfigItem CopyDataItem(AtomResultDataCompensationConfigItem item)
         {
             var nameStart = "data_";
-            var nameIndexList = ConfigItems.Where(x => Regex.Match(x.Name, nameStart + "\\d+").Success).Select(x => int.Parse(x.Name.Replace(nameStart, ""))).ToList();
+            var nameIndexList = ConfigItems.Where(x => Regex.Match(x.Name, "^" + nameStart + "\\d+$").Success).Select(x => int.Parse(x.Name.Replace(nameStart, ""))).ToList();
             var name = GetName(nameIndexList, nameStart);
             // The clone takes the source's name first; the fresh "data_N" name then replaces it.
             var copyItem = new AtomResultDataCompensationConfigItem(item.Name, this);
