@@ -83,7 +83,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
         #region Props
         private string constValue = "";
         /// <summary> 常量值 </summary>
-        public string ConstValue { get => constValue; set { constValue = value; } }
+        public string ConstValue { get => constValue; set { constValue = value; constValueObj = null; } }
         /// <summary> 条件 </summary>
         public RefInputItem CompareToValueRef { get; set; }
         private AtomSettingCaseSelect _Setting;
