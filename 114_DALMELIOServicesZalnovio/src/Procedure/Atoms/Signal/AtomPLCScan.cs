@@ -65,6 +65,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
             _isPlcSerial = ResourceManager.GetValue("FactoryDebug", "IsPLCSerial", 0) == 1;
         }
 
+        private static long GetTick()
+        {
+            return (long)(System.Diagnostics.Stopwatch.GetTimestamp() * 1000.0 / System.Diagnostics.Stopwatch.Frequency);
+        }
+
         protected override void CreateSetting()
         {
             _setting = new AtomPLCScanSetting();
@@ -105,9 +110,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 plc?.AddToScan(dataInfo, interval);
             }
 
-            // Environment.TickCount is an int that wraps after about 24.9 days; the tick
-            // arithmetic below assumes no wrap happens between readings.
-            _lastTriggerTick = Environment.TickCount;
+            // Ticks are 64-bit milliseconds from the high-resolution timer, so they do not wrap
+            // while the atom runs.
+            _lastTriggerTick = GetTick();
             _isPause = false;
             _pauseEvent.Reset();
             var thread = ThreadManager.Create($"ExecutePLCScan:{Id}", ExecutePLCScan, null);
@@ -169,14 +174,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
         }
 
         /// <summary>
-        /// Thread body; any exception ends the loop silently.
+        /// Thread body; an exception is logged and the loop goes on with the next pass.
         /// </summary>
         private uint ExecutePLCScan(object args)
         {
             var setting = Setting as AtomPLCScanSetting;
-            try
+            while (IsRunning)
             {
-                while (IsRunning)
+                try
                 {
                     if (_isPlcSerial && _isPause)
                     {
@@ -198,7 +203,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     {
                         if (IsUseSequentialReadInAThread && !(plcInfo is IPlcStructItemInfo))
                         {
-                            var tick = Environment.TickCount;
+                            var tick = GetTick();
                             // The window of cached values runs from _lastTriggerTick up to
                             // endTick, which is at least now.
                             long endTick = _lastTriggerTick + interval;
@@ -242,9 +247,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                         }
                     }
                 }
-            }
-            catch
-            {
+                catch (Exception ex)
+                {
+                    RunningLog.WriteInfo(VPModule.Process, DisplayName, $"ExecutePLCScan Exception: {ex}");
+                }
             }
             return 0;
         }
@@ -265,7 +271,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 if (triggerOK)
                 {
                     Trigger();
-                    _lastTriggerTick = Environment.TickCount;
+                    _lastTriggerTick = GetTick();
                     _lastTriggerTime = DateTime.Now;
                     if (Core.Log.InstanceLogBase.IsDebugEnable)
                     {
@@ -300,7 +306,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     if (readValue != null)
                     {
                         // Assumes the value is a boxed bool for BOOL items; any other type throws,
-                        // which ends the scan thread.
+                        // which the scan thread logs before going on.
                         var plcBol = (bool)readValue;
                         switch (tt)
                         {
@@ -512,7 +518,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                 Time = DateTime.Now;
                 Value = value;
                 StringValue = DataHelper.FormatToString(value, ",");
-                Tick = Environment.TickCount;
+                Tick = (long)(System.Diagnostics.Stopwatch.GetTimestamp() * 1000.0 / System.Diagnostics.Stopwatch.Frequency);
             }
             public string StringValue { get; }
             public DateTime Time { get; }
