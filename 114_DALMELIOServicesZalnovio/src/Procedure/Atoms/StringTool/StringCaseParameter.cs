@@ -40,11 +40,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
         protected override void OnDeserialize(System.Xml.Linq.XElement ele)
         {
             base.OnDeserialize(ele);
-            // Takes the first Parameter element, which assumes the base class writes its own input
-            // elsewhere or that the order matches.
+            // Takes the last Parameter element, since Case is added after the base parameters.
             var eles = ele.Element(SegParameters).Elements(ParameterItem.SegParameterItem).ToList();
 
-            this.Case.Deserialize(eles[0]);
+            this.Case.Deserialize(eles.Last());
         }
 
         public override IStringOperationParameter CloneParammeter()
