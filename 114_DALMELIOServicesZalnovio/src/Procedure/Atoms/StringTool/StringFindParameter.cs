@@ -25,8 +25,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
         }
 
         /// <summary>
-        /// SearchPattern and Find are added to Parameters in that order, and OnDeserialize depends
-        /// on that order.
+        /// SearchPattern and Find are added to Parameters in that order.
         /// </summary>
         public StringFindParameter(StringToolAtomSetting atomSetting, IStringOperationItem owner) : base(atomSetting, owner)
         {
@@ -57,15 +56,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
             foreach (var parameter in parameters)
             {
                 var name = XmlHelper.GetAttributeValue(parameter, "PropertyName", "");
-                // The element is matched by name but read by position: SearchPattern from the
-                // first element and Find from the second, as the constructor adds them.
+                // The element is matched and read by name, whatever its position.
                 if (name == nameof(this.SearchPattern))
                 {
-                    this.SearchPattern.Deserialize(parameters[0]);
+                    this.SearchPattern.Deserialize(parameter);
                 }
                 else if (name == nameof(this.Find))
                 {
-                    this.Find.Deserialize(parameters[1]);
+                    this.Find.Deserialize(parameter);
                 }
             }
         }
@@ -83,7 +81,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
             parameter.Input = new RefParameterItem<string>(AtomSetting, oldRefItem);
             var reSearchRefItem = AtomSetting.CloneRefItem(this.SearchPattern.RefItem, true);
             parameter.Parameters.Remove(parameter.SearchPattern);
-            parameter.SearchPattern = new RefParameterItem<string>(AtomSetting, reSearchRefItem);
+            parameter.SearchPattern = new RefParameterItem<string>(AtomSetting, reSearchRefItem) { PropertyName = "SearchPattern" };
             parameter.Parameters.Add(parameter.SearchPattern);
             return parameter;
         }
