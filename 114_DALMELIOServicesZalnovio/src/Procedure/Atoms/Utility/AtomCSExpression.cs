@@ -36,8 +36,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
         {
             var res = base.Validate();
             var setting = Setting as AtomSettingCSExpression;
-            // Recompilation is skipped only for the UnCompiled state.
-            if (setting.CodeState != ExpressionTextState.UnCompiled)
+            // The code is compiled at every validation, so a compile error is reported whatever
+            // the state, and the parameter types compiled in follow the current references.
             {
                 string complieOutInfo;
                 var result = setting.CompileCode(out complieOutInfo);
@@ -68,9 +68,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
             var setting = Setting as AtomSettingCSExpression;
             try
             {
-                // The code is recompiled on every run unless its state is UnCompiled, which keeps
-                // ScriptType in step with the current text.
-                if (setting.CodeState != ExpressionTextState.UnCompiled)
+                // The code is compiled before the run unless its last compile succeeded, which
+                // keeps ScriptType in step with the current text.
+                if (setting.CodeState != ExpressionTextState.Normal)
                 {
                     string complieOutInfo;
                     var result = setting.CompileCode(out complieOutInfo);
