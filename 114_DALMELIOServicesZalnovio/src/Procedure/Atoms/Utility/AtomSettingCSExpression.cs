@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Xml.Linq;
 using DALMELIO.Core.Serialization;
@@ -228,9 +229,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
                 if (item.Value != null)
                 {
                     // Each parameter becomes a typed local cast from the dictionary. For example,
-                    // a float Fx becomes "System.Single @Fx = (System.Single)parameters["Fx"];".
+                    // a float Fx becomes "float @Fx = (float)parameters["Fx"];".
                     // The @ prefix allows names that are keywords.
-                    tmpCode += string.Format("{0} @{1} = ({2})parameters[\"{3}\"]; \n", item.Value, item.Key, item.Value, item.Key);
+                    string typeName = new CSharpCodeProvider().GetTypeOutput(new CodeTypeReference(item.Value));
+                    tmpCode += string.Format("{0} @{1} = ({2})parameters[\"{3}\"]; \n", typeName, item.Key, typeName, item.Key);
                 }
                 else
                 {
