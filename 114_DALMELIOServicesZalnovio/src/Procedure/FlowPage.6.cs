@@ -190,6 +190,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 AddConnectorWithCleanup(connector.SourceAtom, connector.TargetAtom, out var tmplstToBeRemovedConnectors);
                 foreach (var removedConneror in tmplstToBeRemovedConnectors)
                 {
+                    if (removedConneror == connector)
+                        continue;
                     // The same connector can be reported both by validation and by cleanup.
                     // Checking first keeps it from appearing twice in the undo record, where undo
                     // would add it back twice.
@@ -236,9 +238,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure
         /// </summary>
         private void AddConnectorWithCleanup(IAtom source, IAtom target, out IList<IConnector> toBeRemovedConnectors)
         {
-            // The graph is built once before the loop. Connectors removed later by the caller are
-            // still in it, so each result is judged against the page as it was when the new
-            // connector went in.
+            // The graph is built once before the loop. Each connector judged redundant is left out
+            // of it, so later checks see the page without that connector.
             var graph = BuildGraph();
             toBeRemovedConnectors = new List<IConnector>();
 
@@ -247,16 +248,17 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 var existingFrom = existingConnector.SourceAtom;
                 var existingTo = existingConnector.TargetAtom;
 
-                // The edge is taken out of the graph only for this check and put back below, so
-                // every connector is tested against the full graph. Removing it for good would let
-                // one test change the result of the next.
+                // The edge is taken out of the graph for this check and put back below only when no
+                // other path covers it, so two connectors cannot each be judged redundant because
+                // of the other.
                 graph[existingFrom].Remove(existingTo);
                 if (HasPath(graph, existingFrom, existingTo, new HashSet<IAtom>()))
                 {
                     if (!toBeRemovedConnectors.Contains(existingConnector))
                         toBeRemovedConnectors.Add(existingConnector);
                 }
-                graph[existingFrom].Add(existingTo);
+                else
+                    graph[existingFrom].Add(existingTo);
 
             }
 
