@@ -27,6 +27,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
     public class ProcessUnit : ProcessUnitBase, ITimeConsuming, IProcessUnit
     {
         private object _triggerLockObj = new object();
+        private readonly object _workerLockObj = new object();
+        private int _workerGeneration;
         private readonly ConcurrentQueue<List<SignalDataInfo>> _queueSignal = new ConcurrentQueue<List<SignalDataInfo>>();
         private readonly ISignalOutputItemsService _signalOutputItemsService;
         private ICTAnalysisService _analysisService;
@@ -220,12 +222,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
         private uint ExecutionThreadCacheSignal(object args)
         {
             var connectorSignalType = ConnectorSignal.SignalType;
+            var generation = (int)args;
 
-            while (IsRunning)
+            lock (_workerLockObj)
+            while (IsRunning && generation == Volatile.Read(ref _workerGeneration))
             {
                 if (_cacheEvent.WaitOne(TimeOutMs))
                 {
-                    while (QueueSignal.TryDequeue(out var items))
+                    while (generation == Volatile.Read(ref _workerGeneration) && QueueSignal.TryDequeue(out var items))
                     {
                         try
                         {
@@ -330,6 +334,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                 }
             }
 
+            // Passes any pending wake-up on to a worker started after this one.
+            _cacheEvent.Set();
             return 0;
         }
 
@@ -463,21 +469,20 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
             ThreadManager.Create(
                 $"Start Process<{Name}> Cache Signal",
                 ExecutionThreadCacheSignal,
-                null,
+                Interlocked.Increment(ref _workerGeneration),
                 ThreadPriority.Normal);
 
             return true;
         }
 
         /// <summary>
-        /// IsEmpty is checked before each dequeue. A concurrent dequeue by the worker between the
-        /// check and TryDequeue would leave items null, and Clear would then throw.
+        /// Dequeues until the queue is empty and releases the image hashes of each dropped entry.
         /// </summary>
         protected void ClearConcurrentQueue()
         {
-            while (!QueueSignal.IsEmpty)
+            while (this._queueSignal.TryDequeue(out var items))
             {
-                this._queueSignal.TryDequeue(out var items);
+                this.RemoveImageInUse(this.GetImageHashCodes(items));
                 items.Clear();
             }
         }
