@@ -176,10 +176,12 @@ namespace ELLEVEL
                             fitLineResults.Message = "输入线B点数为0";
                             return fitLineResults;
                         }
-                        for (int index = 0; index < ResultOfCaliperB.NumPointsUsed; index++)
+                        for (int index = 0; index < ResultOfCaliperB.Count; index++)
                         {
                             try
                             {
+                                if (!ResultOfCaliperB[index].Used)
+                                    continue;
                                 px.Add(ResultOfCaliperB[index].X);
                                 py.Add(ResultOfCaliperB[index].Y);
                             }
@@ -230,10 +232,12 @@ namespace ELLEVEL
                                     fitLineResults.Message = "输入线C点数为0";
                                     return fitLineResults;
                                 }
-                                for (int index = 0; index < ResultOfCaliperC.NumPointsUsed; index++)
+                                for (int index = 0; index < ResultOfCaliperC.Count; index++)
                                 {
                                     try
                                     {
+                                        if (!ResultOfCaliperC[index].Used)
+                                            continue;
                                         px.Add(ResultOfCaliperC[index].X);
                                         py.Add(ResultOfCaliperC[index].Y);
                                     }
@@ -278,10 +282,12 @@ namespace ELLEVEL
                                     fitLineResults.Message = "输入线C点数为0";
                                     return fitLineResults;
                                 }
-                                for (int index = 0; index < ResultOfCaliperC.NumPointsUsed; index++)
+                                for (int index = 0; index < ResultOfCaliperC.Count; index++)
                                 {
                                     try
                                     {
+                                        if (!ResultOfCaliperC[index].Used)
+                                            continue;
                                         px.Add(ResultOfCaliperC[index].X);
                                         py.Add(ResultOfCaliperC[index].Y);
                                     }
@@ -325,10 +331,12 @@ namespace ELLEVEL
                                     fitLineResults.Message = "输入线D点数为0";
                                     return fitLineResults;
                                 }
-                                for (int index = 0; index < ResultOfCaliperD.NumPointsUsed; index++)
+                                for (int index = 0; index < ResultOfCaliperD.Count; index++)
                                 {
                                     try
                                     {
+                                        if (!ResultOfCaliperD[index].Used)
+                                            continue;
                                         px.Add(ResultOfCaliperD[index].X);
                                         py.Add(ResultOfCaliperD[index].Y);
                                     }
