@@ -268,6 +268,11 @@ namespace  Automation.BDaq.Design
             bool statusChangeInterruptSettingsChanged = false;
             
             
+            // An empty element has no separate end tag, so it is left before the loop.
+            if(fileReader.IsEmptyElement)
+            {
+                return;
+            }
             do
             {   
                 fileReader.Read();
@@ -324,6 +329,11 @@ namespace  Automation.BDaq.Design
             int patternMatchInterruptSettingEntryCount = 0;
             bool patternMatchInterruptSettingsChanged = false;
             
+            // An empty element has no separate end tag, so it is left before the loop.
+            if(fileReader.IsEmptyElement)
+            {
+                return;
+            }
             do
             {   
                 fileReader.Read();
