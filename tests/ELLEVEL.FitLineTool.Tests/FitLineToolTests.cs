@@ -39,6 +39,25 @@ namespace ELLEVEL.Tests
             }
         }
 
+        // A caliper rejected as an outlier comes first in the find-line result; only the used
+        // points reach the fit.
+        [Fact]
+        public void RunFitsOnlyThePointsTheFindLineResultUsed()
+        {
+            var tool = new FitLineTool
+            {
+                InputImage = new CogImage8Grey(50, 50),
+                LineAResult = new CogFindLineResults(new[] { new CogFindLineResult(0, 40, true, false), new CogFindLineResult(1, 3, true, true), new CogFindLineResult(2, 5, true, true) }, new CogLineSegment()),
+                LineBResult = PowerLine(3, 7, 4, 9),
+            };
+
+            tool.Run();
+
+            Assert.Equal(CogToolResultConstants.Accept, tool.RunStatus.Result);
+            CogLine line = tool.Result.FitLine;
+            Assert.Equal(0, -(10 - line.X) * Math.Sin(line.Rotation) + (21 - line.Y) * Math.Cos(line.Rotation), 9);
+        }
+
         [Fact]
         public void RunWithoutInputImageIsAnError()
         {
