@@ -158,6 +158,21 @@ def DoProcess(input_data, output_data, tool):
         }
 
         /// <summary>
+        /// A new atom starts with the built-in template; run on an input, its log reaches the
+        /// PythonLog output.
+        /// </summary>
+        [Fact]
+        public void DefaultTemplate_Run_PublishesItsLogAsPythonLog()
+        {
+            var template = new PythonScript();
+            template.InitAtom(null, 0);
+            var atom = NewAtom(template.ScriptCode, 1);
+
+            Assert.True(atom.Run(true), atom.CommonResultItems.GetValueByName(AtomBase.SegErrorMessage) as string);
+            Assert.Contains("Processing completed, status: success", atom.OutputItems.GetValueByName("PythonLog") as string);
+        }
+
+        /// <summary>
         /// A loaded atom takes back its saved id, its inputs, outputs and script, and runs the
         /// script as it is edited after loading.
         /// </summary>
