@@ -49,11 +49,10 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             CenterX = Referencable.CreateRefItem(xml.Element(SegCenterX).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             CenterY = Referencable.CreateRefItem(xml.Element(SegCenterY).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             Radius = Referencable.CreateRefItem(xml.Element(SegRadius).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
-            // The lists set here leave out ulong, which CreateRefItem allows, so a loaded shape
-            // accepts one fewer type than a new one.
-            CenterX.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            CenterY.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Radius.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
+            // The same lists that CreateRefItem gives new items.
+            CenterX.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            CenterY.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Radius.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
         }
         protected override VPGeometry DoToGeometry()
         {
