@@ -45,8 +45,8 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             StartAngle = Referencable.CreateRefItem(xml.Element(SegStartAngle).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             AngleSpan = Referencable.CreateRefItem(xml.Element(SegAngleSpan).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             // CompatibleTypes are restored after loading because Serialize never writes them.
-            StartAngle.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort)  };
-            AngleSpan.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
+            StartAngle.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            AngleSpan.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
         }
 
         protected override VPGeometry DoToGeometry()
