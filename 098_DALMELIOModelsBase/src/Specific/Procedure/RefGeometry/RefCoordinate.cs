@@ -50,9 +50,9 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             ScaleX = Referencable.CreateRefItem(xml.Element(SegScaleX).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             ScaleY = Referencable.CreateRefItem(xml.Element(SegScaleY).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
             Skew = Referencable.CreateRefItem(xml.Element(SegSkew).Element(RefItemBase.SegRefItem), null) as RefItem<double>;
-            ScaleX.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            ScaleY.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
-            Skew.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort) };
+            ScaleX.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            ScaleY.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
+            Skew.CompatibleTypes = new List<System.Type> { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) };
         }
         protected override VPGeometry DoToGeometry()
         {
