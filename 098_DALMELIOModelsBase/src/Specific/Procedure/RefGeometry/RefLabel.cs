@@ -57,8 +57,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 
         protected override void CreateRefItem()
         {
-            // New items accept ulong, but DoDeserialize leaves ulong out of the compatible types,
-            // so reloaded items accept one type fewer.
+            // New items and reloaded X and Y accept the same types, ulong included.
             X = Referencable.CreateRefItem<double>(new List<Type>()
             {
                  typeof(int), typeof(double), typeof(short), typeof(long),
@@ -126,12 +125,12 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             X.CompatibleTypes = new List<Type>()
             {
               typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
             Y.CompatibleTypes = new List<Type>()
             {
               typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
 
             XElement xmlContents = xml.Element(SegContents);
