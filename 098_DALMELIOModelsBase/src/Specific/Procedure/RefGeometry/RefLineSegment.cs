@@ -78,28 +78,27 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             EndX = Referencable.CreateRefItem(xml.Element(SegEndX).Element("RefItem"), null) as RefItem<double>;
             EndY = Referencable.CreateRefItem(xml.Element(SegEndY).Element("RefItem"), null) as RefItem<double>;
 
-            // Compatible types are reset after loading and exclude ulong, which new items created
-            // in CreateRefItem accept.
+            // The same lists that CreateRefItem gives new items.
             StartX.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
             StartY.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
 
             EndX.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
             EndY.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
         }
 
