@@ -57,17 +57,16 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             Y = Referencable.CreateRefItem(xml.Element("Y").Element("RefItem"), null) as RefItem<double>;
 
 
-            // The compatible types after loading exclude ulong, unlike items created in
-            // CreateRefItem.
+            // The same lists that CreateRefItem gives new items.
             X.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
             Y.CompatibleTypes = new System.Collections.Generic.List<Type>()
             {
                 typeof(int), typeof(double), typeof(short), typeof(long),
-                  typeof(uint), typeof(float), typeof(ushort)
+                  typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
             };
         }
 
