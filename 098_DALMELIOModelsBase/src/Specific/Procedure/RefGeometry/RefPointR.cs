@@ -52,7 +52,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             Rotation.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
         }
 
