@@ -91,28 +91,27 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 
             Height = Referencable.CreateRefItem(xml.Element(SegHeight).Element("RefItem"), null) as RefItem<double>;
 
-            // After loading, the compatible types exclude ulong, although new items in
-            // CreateRefItem accept it.
+            // The same lists that CreateRefItem gives new items.
             X.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
             Y.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
 
             Width.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
             Height.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
 
             XElement xmlMode = xml.Element(SegMode);
