@@ -87,28 +87,27 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 
             Height = Referencable.CreateRefItem(xml.Element(SegHeight).Element("RefItem"), null) as RefItem<double>;
 
-            // The compatible types are reset after loading and exclude ulong, unlike items created
-            // in CreateRefItem.
+            // The same lists that CreateRefItem gives new items.
             X.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
             Y.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
 
             Width.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
             Height.CompatibleTypes = new System.Collections.Generic.List<Type>()
                         {
                             typeof(int), typeof(double), typeof(short), typeof(long),
-                              typeof(uint), typeof(float), typeof(ushort)
+                              typeof(uint), typeof(float), typeof(ushort), typeof(ulong)
                         };
         }
 
