@@ -120,7 +120,7 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
 
             Y = Referencable.CreateRefItem(xml.Element(SegCenterY).Element("RefItem"), null) as RefItem<double>;
 
-            Text = Referencable.CreateRefItem(xml.Element(SegText).Element("RefItem"), null) as RefItem<string>;
+            Text = Referencable.CreateRefItem(xml.Element(SegText).Element("RefItem"), new List<Type>() { typeof(string) }) as RefItem<string>;
 
             X.CompatibleTypes = new List<Type>()
             {
@@ -148,9 +148,8 @@ namespace DALMELIO.Models.Base.Specific.Procedure.RefGeometry
             }
             this.Contents = refContents;
 
-            // Rotation gets no CompatibleTypes reset here, unlike X and Y, so it keeps whatever
-            // CreateRefItem set from the XML.
-            Rotation = Referencable.CreateRefItem(xml.Element(SegRotation).Element("RefItem"), null) as RefItem<double>;
+            // Rotation gets the same compatible types as a new item.
+            Rotation = Referencable.CreateRefItem(xml.Element(SegRotation).Element("RefItem"), new List<Type>() { typeof(int), typeof(double), typeof(short), typeof(long), typeof(uint), typeof(float), typeof(ushort), typeof(ulong) }) as RefItem<double>;
 
             IsShowArrow = xml.GetAttributeValue(SegIsShowArrow, false);
         }
