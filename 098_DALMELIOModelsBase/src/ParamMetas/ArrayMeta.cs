@@ -61,9 +61,9 @@ namespace DALMELIO.Models.Base.ParamMetas
         public override object GetDefault(string defaultValue)
         {
             float item;
-            // Parsing follows the current culture. Text that does not parse, including null,
+            // Parsing uses the invariant culture. Text that does not parse, including null,
             // yields null instead of a float.
-            if (float.TryParse(defaultValue, out item))
+            if (float.TryParse(defaultValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out item))
                 return item;
 
             return null;
