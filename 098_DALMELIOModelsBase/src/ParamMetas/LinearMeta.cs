@@ -38,7 +38,7 @@ namespace DALMELIO.Models.Base.ParamMetas
         public override object GetDefault(string defaultValue)
         {
             float item;
-            if (float.TryParse(defaultValue, out item))
+            if (float.TryParse(defaultValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out item))
                 return item;
 
             return null;
