@@ -34,7 +34,7 @@ namespace DALMELIO.Models.Base.ParamMetas
         public override object GetDefault(string defaultValue)
         {
             float value = 0;
-            if(float.TryParse(defaultValue, out value))
+            if(float.TryParse(defaultValue, System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, System.Globalization.CultureInfo.InvariantCulture, out value))
             {
                 return value;
             }
