@@ -189,7 +189,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
         /// <summary>
         /// ROI is always duplicated; Params is shared with the source unless withParams is set, so
         /// edits to a shallow copy's search parameters also change the original. Locked and
-        /// Combined are not carried over.
+        /// Combined are carried over.
         /// </summary>
         public PinParameter Copy(bool withParams = false)
         {
@@ -200,6 +200,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
             pinParameter.Status = Status;
             pinParameter.Row = Row;
             pinParameter.SpaceName = SpaceName;
+            pinParameter.Locked = Locked;
+            pinParameter.Combined = Combined;
 
             if (withParams)
                 pinParameter.Params = Params.Copy();
