@@ -1161,7 +1161,8 @@ namespace DALMELIO.TalvoDorCamera
                 string fmt = _pixelFormat?.ToLower();
                 return (fmt?.Contains("color") == true)
                     || (fmt?.Contains("yuv") == true)
-                    || (fmt?.Contains("rg") == true);
+                    || (fmt?.Contains("rg") == true)
+                    || (fmt?.Contains("bayer") == true);
             }
         }
 
