@@ -906,7 +906,8 @@ namespace DALMELIO.Dalsa
                 var format = _pixelFormat?.ToLower();
                 return format?.Contains("color") == true ||
                        format?.Contains("yuv") == true ||
-                       format?.Contains("rg") == true;
+                       format?.Contains("rg") == true ||
+                       format?.Contains("bayer") == true;
             }
         }
 
