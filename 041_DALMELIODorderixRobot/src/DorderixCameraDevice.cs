@@ -2017,7 +2017,7 @@ namespace DALMELIO.DorderixRobot
                 {
                     return true;
                 }
-                if (imageFormat?.Contains("rg") == true)
+                if (imageFormat?.Contains("rg") == true || imageFormat?.Contains("bayer") == true)
                 {
                     return true;
                 }
