@@ -1562,7 +1562,7 @@ namespace DALMELIO.DorderixRobotPCIe
                 var formatLower = _pixelFormat?.ToLower();
                 // Colour is detected by substring, so any format name containing "rg", such as
                 // RGB8, counts as colour.
-                return formatLower?.Contains("color") == true || formatLower?.Contains("yuv") == true || formatLower?.Contains("rg") == true;
+                return formatLower?.Contains("color") == true || formatLower?.Contains("yuv") == true || formatLower?.Contains("rg") == true || formatLower?.Contains("bayer") == true;
             }
         }
 
