@@ -1438,7 +1438,7 @@ namespace DALMELIO.Do3Think
                 {
                     if (!(text?.Contains("yur") == true))
                     {
-                        return text?.Contains("rg") ?? false;
+                        return (text?.Contains("rg") ?? false) || (text?.Contains("bayer") ?? false);
                     }
 
                     return true;
