@@ -1305,6 +1305,7 @@ namespace DALMELIO.TalvoDorCamera
                 RunningLog.WriteDebug(VPModule.APPLICATION, "TalvoDor", "StopGrabbing camera " + Info.DeviceInfo.Key + ".");
             StopGrabber(_device);
             IsGrabbing = false;
+            RegisterImageCallback();
         }
         private void StopGrabber(IDevice camera)
         {
@@ -1541,6 +1542,10 @@ namespace DALMELIO.TalvoDorCamera
                 destination = shouldSwap
                     ? new System.Drawing.Bitmap(source.Height, source.Width, source.PixelFormat)
                     : new System.Drawing.Bitmap(source.Width, source.Height, source.PixelFormat);
+                var palette = destination.Palette;
+                for (int i = 0; i < 256; i++)
+                    palette.Entries[i] = System.Drawing.Color.FromArgb(i, i, i);
+                destination.Palette = palette;
             }
             else if (source.PixelFormat == PixelFormat.Format24bppRgb)
             {
