@@ -1456,6 +1456,10 @@ namespace DALMELIO.DorderixRobot
                 else
                 {
                     destinationBitmap = reverseLength ? new Bitmap(source.Height, source.Width, source.PixelFormat) : new Bitmap(source.Width, source.Height, source.PixelFormat);
+                    var palette = destinationBitmap.Palette;
+                    for (int i = 0; i < 256; i++)
+                        palette.Entries[i] = Color.FromArgb(i, i, i);
+                    destinationBitmap.Palette = palette;
                 }
             }
             else if (source.PixelFormat == PixelFormat.Format24bppRgb)
