@@ -1132,8 +1132,14 @@ namespace DALMELIO.UVC
                     transformedBitmap = (isRotate ? BitmapPool.Rent(source.Height, source.Width, DALMELIO.Core.PixelFormat.Gray8).Control :
                                                                                 BitmapPool.Rent(source.Width, source.Height, DALMELIO.Core.PixelFormat.Gray8).Control) as Bitmap;
                 else
+                {
                     transformedBitmap = isRotate ? new Bitmap(source.Height, source.Width, source.PixelFormat) :
                                                                     new Bitmap(source.Width, source.Height, source.PixelFormat);
+                    var palette = transformedBitmap.Palette;
+                    for (int i = 0; i < 256; i++)
+                        palette.Entries[i] = Color.FromArgb(i, i, i);
+                    transformedBitmap.Palette = palette;
+                }
             }
             else if (source.PixelFormat == PixelFormat.Format24bppRgb)
             {
