@@ -582,7 +582,7 @@ namespace DALMELIO.Services.SystemService
 
                     // Conversion failures return defaultValue rather than throwing. A missing
                     // parameter also returns defaultValue.
-                    return (T)Convert.ChangeType(strParamValue, type);
+                    return (T)Convert.ChangeType(strParamValue, type, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 catch
                 {
