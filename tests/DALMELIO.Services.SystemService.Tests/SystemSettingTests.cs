@@ -140,6 +140,16 @@ namespace DALMELIO.Services.SystemService.Tests
             Assert.False(m.RaiseForceSaveModified());
         }
 
+        [Fact]
+        public void LanguageDefinedAsPlainTextStillLoads()
+        {
+            Write("systemsetting.tbl", "[General]\nLanguage = string\nSimpleUI = boolean\nZoom = [0:10]\nTitle = string # free text\n");
+
+            var m = new SystemSettingManagerImpl();
+
+            Assert.Equal("Chinese", m.GetParameterValue("Language", ""));
+        }
+
         private class ProductTranslations : ISpecifiedSystemSettingManager
         {
             public IDictionary<string, IDictionary<string, string>> LoadSpecifiedTranslations(string[] languageNames)
