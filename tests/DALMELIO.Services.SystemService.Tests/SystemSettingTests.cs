@@ -150,6 +150,26 @@ namespace DALMELIO.Services.SystemService.Tests
             Assert.Equal("Chinese", m.GetParameterValue("Language", ""));
         }
 
+        [Fact]
+        public void DecimalValuesReadBackTheSameUnderACommaCulture()
+        {
+            var saved = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var first = new SystemSettingManagerImpl();
+                Assert.Equal(2.5f, first.GetParameterValue("Zoom", 0f));
+                Param<FloatParameter>(first, "Zoom").Value = 7.5f;
+                first.SaveModifiedParameters();
+
+                Assert.Equal(7.5f, new SystemSettingManagerImpl().GetParameterValue("Zoom", 0f));
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = saved;
+            }
+        }
+
         private class ProductTranslations : ISpecifiedSystemSettingManager
         {
             public IDictionary<string, IDictionary<string, string>> LoadSpecifiedTranslations(string[] languageNames)
