@@ -499,8 +499,8 @@ namespace ELLEVEL
         }
 
         /// <summary>
-        /// Copy constructor. The model lists are shared by reference, not copied, so the clone and
-        /// the source point at the same list objects.
+        /// Copy constructor. The model lists are copied, so the clone and the source own separate
+        /// list objects.
         /// </summary>
         public PowerCircleTool(PowerCircleTool otherTool)
             : base((CogToolBase)otherTool)
@@ -536,15 +536,15 @@ namespace ELLEVEL
             _model_smoothSize = otherTool._model_smoothSize;
             _model_edgeTranslation = otherTool._model_edgeTranslation;
 
-            _model_transformData = otherTool._model_transformData;
+            _model_transformData = new List<double>(otherTool._model_transformData);
 
             _model_autoRoi = otherTool._model_autoRoi;
             _model_autoCaliper = otherTool._model_autoCaliper;
 
-            _model_pointsInModelCircle = otherTool._model_pointsInModelCircle;
-            _model_distances = otherTool._model_distances;
-            _model_derivates = otherTool._model_derivates;
-            _model_caliperFlags = otherTool._model_caliperFlags;
+            _model_pointsInModelCircle = new List<float>(otherTool._model_pointsInModelCircle);
+            _model_distances = new List<float>(otherTool._model_distances);
+            _model_derivates = new List<float>(otherTool._model_derivates);
+            _model_caliperFlags = new List<int>(otherTool._model_caliperFlags);
 
             // Assumes the source tool has a non-null model circle.
             _model_circle = otherTool._model_circle.Copy(CogCopyShapeConstants.All);
@@ -1243,6 +1243,7 @@ namespace ELLEVEL
             }
             catch (Exception)
             {
+                throw;
             }
         }
         #endregion
