@@ -707,10 +707,11 @@ namespace ImitateImage
 
         private bool ConnectTcpClient()
         {
-            // One client is reused across calls. After a failed Connect it stays non-null and is
-            // tried again on the next call.
-            if (_tcpClient == null)
+            // One client is reused while it stays connected. After a failed Connect or a dropped
+            // connection it is closed and a new one is tried on the next call.
+            if (_tcpClient == null || !_tcpClient.Connected)
             {
+                _tcpClient?.Close();
                 _tcpClient = new System.Net.Sockets.TcpClient();
             }
 
