@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Cognex.VisionPro;
 using Cognex.VisionPro.Blob;
 using Xunit;
@@ -29,6 +30,27 @@ namespace ELLEVEL.Tests
             using (var edit = new ResultSortToolEditV2 { Subject = tool })
             {
                 Assert.Same(tool, edit.Subject);
+            }
+        }
+
+        // On a machine whose decimal mark is a comma, each point still reads back as X, Y and R.
+        [Fact]
+        public void PointsStringKeepsThreeFieldsPerPointWhereTheDecimalMarkIsAComma()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var tool = new ResultSortTool { PowerPatResults = PowerPat(3.5, 1.25, 0.5, 1.5, 2, 1) };
+                tool.Operator.InputType = 2;
+
+                tool.Run();
+
+                Assert.Equal("1.5,2,1;3.5,1.25,0.5", tool.Result.PointsString);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
         }
 
