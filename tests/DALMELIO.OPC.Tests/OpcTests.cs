@@ -1,10 +1,14 @@
 using System.Collections.Generic;
+using System.Linq;
 using DALMELIO.Core;
+using DALMELIO.Core.Collections;
+using DALMELIO.Infrastructure.Enums;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Factory;
 using DALMELIO.OPC.Atom;
 using DALMELIO.OPC.Device;
+using DALMELIO.OPC.ViewModels;
 using DALMELIO.Services.Zalnovio.Device;
 using DALMELIO.Services.Zalnovio.Device.PLC;
 using DALMELIO.Services.Zalnovio.Procedure;
@@ -91,6 +95,30 @@ namespace DALMELIO.OPC.Tests
             var info = Assert.IsType<OpcDataInfo>(Assert.Single(loaded.AddressInfos));
             Assert.True(info.IsSubscribed);
             Assert.Equal("ns=4;s=Addr_0", info.Address);
+        }
+
+        /// <summary>
+        /// In a new step's editor the user turns the true/false match to False; the step's setting,
+        /// which is what gets saved, holds False.
+        /// </summary>
+        [Fact]
+        public void SubscriptionEditor_BoolMatchChoiceIsStoredInTheStepSetting()
+        {
+            if (ServiceManager.Instance.GetService<IDeviceService>() == null)
+            {
+                var deviceService = new Mock<IDeviceService>();
+                deviceService.SetupGet(s => s.Devices).Returns(new VPList<IDevice>());
+                ServiceManager.Instance.RegisterService(typeof(IDeviceService), deviceService.Object);
+            }
+            var atom = new AtomOpcSubscription();
+            atom.InitAtom(null, 1);
+            var setting = (AtomOpcSubscriptionSetting)atom.Setting;
+            Assert.Equal(TrueFalseEnum.True, setting.MatchBoolValue);
+            var editor = new AtomSettingOpcSubscriptionViewModel(atom);
+
+            editor.MatchBoolValue.SelectedItem = editor.MatchBoolValue.Items.Single(x => x.Value.Equals(TrueFalseEnum.False));
+
+            Assert.Equal(TrueFalseEnum.False, setting.MatchBoolValue);
         }
 
         /// <summary>
