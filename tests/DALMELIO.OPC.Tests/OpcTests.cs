@@ -122,6 +122,19 @@ namespace DALMELIO.OPC.Tests
         }
 
         /// <summary>
+        /// An OPC setting handed to the device's visitor is taken and read back as a success.
+        /// </summary>
+        [Fact]
+        public void Visitor_OpcSettingIsAcceptedAndReadBack()
+        {
+            var visitor = new OpcDevice().Visitor;
+
+            Assert.Equal(ParamResultEnum.Success, visitor.SetParamValue(DeviceParameterEnum.OpcScanInterval, 20));
+            Assert.Equal(ParamResultEnum.Success, visitor.GetParamValue(DeviceParameterEnum.OpcScanInterval, out int interval));
+            Assert.Equal(20, interval);
+        }
+
+        /// <summary>
         /// Addresses are node ids; the scanner reads only those that pass.
         /// </summary>
         [Fact]
