@@ -38,12 +38,15 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                     // The handlers are attached before Start so that no event raised by the new
                     // client is missed.
                     handler.DataReceivedDataStream += this.ClientHandler_DataReceivedDataStream;
-                    handler.Start();
+                    lock (this._clients)
+                    {
+                        handler.Start();
 
-                    handler.EnableKeepAlive(this.KeepAliveTimeMilliseconds, this.KeepAliveIntervalMilliseconds);
+                        handler.EnableKeepAlive(this.KeepAliveTimeMilliseconds, this.KeepAliveIntervalMilliseconds);
 
-                    var endpoint = handler.RemoteEndPoint;
-                    this.AddClient(handler);
+                        var endpoint = handler.RemoteEndPoint;
+                        this.AddClient(handler);
+                    }
                 }
                 catch (Exception ex)
                 {
