@@ -30,6 +30,12 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal(new[] { "T1,OK\r\n", "T2,NG\r\n" }, SendOverLoopback("T1,OK\r\nT2,NG\r\n", server => server.UpdateMultiLineData(false), 2));
         }
 
+        [Fact]
+        public void TcpServer_WithMultiLineOff_DeliversTheTextAfterTheLastLineOnceThePeerPauses()
+        {
+            Assert.Equal(new[] { "T1,OK\r\n", "T2" }, SendOverLoopback("T1,OK\r\nT2", server => server.UpdateMultiLineData(false), 2));
+        }
+
         private static string[] SendOverLoopback(string text, Action<ServerBase> configure, int count)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
