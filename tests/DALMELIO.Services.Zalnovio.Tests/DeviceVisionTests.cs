@@ -1,4 +1,8 @@
+using System;
+using System.Globalization;
 using System.IO;
+using System.Text;
+using System.Threading;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Device.Camera3D;
 using DALMELIO.Services.Zalnovio.Device.LightController;
@@ -65,6 +69,20 @@ namespace DALMELIO.Services.Zalnovio.Tests
             {
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void PointCloud_ConvertedToHeightMap_GivesTheHeightsInResolutionSteps()
+        {
+            var pcd = new DcPcdData { Width = 2, Height = 2, PointCount = 4, XResolution = 0.1f, YResolution = 0.1f, ZResolution = 0.5f };
+            foreach (var z in new[] { 1f, 2f, 0f, 3.5f })
+            {
+                pcd.Points.Add(new PcdPoint3D { Z = z });
+            }
+
+            var zmap = Image3DHelper.ConvertPcdToZmap(pcd);
+
+            Assert.Equal(new ushort[] { 2, 4, 0, 7 }, zmap.Data);
         }
 
         [Fact]
