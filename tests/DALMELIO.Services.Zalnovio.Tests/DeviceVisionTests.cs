@@ -86,6 +86,55 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void BinaryPointCloud_WhoseFirstDataByteIsALineFeed_LoadsTheSamePoints()
+        {
+            var floats = new[] { BitConverter.ToSingle(new byte[] { 10, 0, 0x80, 0x3F }, 0), 2f, 3f };
+            var path = Path.GetTempFileName();
+            try
+            {
+                using (var fs = File.Create(path))
+                {
+                    var header = Encoding.ASCII.GetBytes("VERSION 0.7\nFIELDS x y z\nSIZE 4 4 4\nTYPE F F F\nCOUNT 1 1 1\nWIDTH 1\nHEIGHT 1\nVIEWPOINT 0 0 0 1 0 0 0\nPOINTS 1\nDATA binary\n");
+                    fs.Write(header, 0, header.Length);
+                    foreach (var f in floats)
+                    {
+                        fs.Write(BitConverter.GetBytes(f), 0, 4);
+                    }
+                }
+
+                var loaded = new PcdData();
+                loaded.LoadFromFile(path);
+                Assert.Single(loaded.Points);
+                Assert.Equal(floats, new[] { loaded.Points[0].X, loaded.Points[0].Y, loaded.Points[0].Z });
+            }
+            finally
+            {
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
+        public void AsciiPointCloud_LoadedWhereTheDecimalSeparatorIsAComma_ReadsTheDotDecimals()
+        {
+            var path = Path.GetTempFileName();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                File.WriteAllText(path, "VERSION 0.7\nFIELDS x y z\nSIZE 4 4 4\nTYPE F F F\nCOUNT 1 1 1\nWIDTH 1\nHEIGHT 1\nVIEWPOINT 0 0 0 1 0 0 0\nPOINTS 1\nDATA ascii\n1.5 -2 0.25\n");
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                var loaded = new PcdData();
+                loaded.LoadFromFile(path);
+                Assert.Equal(1.5f, loaded.Points[0].X);
+                Assert.Equal(0.25f, loaded.Points[0].Z);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void LightProtocol_TcpRange_TellsTcpFromSerial()
         {
             Assert.True(LightCommunicationProtocolEnum.TCP.IsTcpProtocol());
