@@ -135,6 +135,30 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void HeightMap_SavedWhereTheDecimalSeparatorIsAComma_LoadsItsResolutions()
+        {
+            var zmap = new ZMapData { DataWidth = 2, DataHeight = 1, XResolution = 0.25f, ZResolution = 0.5f, YResolution = 1.5f, Data = new ushort[] { 3, 4 } };
+            var path = Path.GetTempFileName();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                zmap.Save(path, ZMapDataSaveMode.Z);
+                var loaded = new ZMapData();
+                loaded.LoadFromFile(path);
+                Assert.Equal(0.25f, loaded.XResolution);
+                Assert.Equal(0.5f, loaded.ZResolution);
+                Assert.Equal(1.5f, loaded.YResolution);
+                Assert.Equal(new ushort[] { 3, 4 }, loaded.Data);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+        }
+
+        [Fact]
         public void LightProtocol_TcpRange_TellsTcpFromSerial()
         {
             Assert.True(LightCommunicationProtocolEnum.TCP.IsTcpProtocol());
