@@ -26,6 +26,15 @@ namespace DALMELIO.Basler.Tests
             Assert.Contains("Sn:24101234", (string)message);
         }
 
+        [Fact]
+        public void CameraSetting_WithWhiteBalanceOn_KeepsItThroughSaveAndLoad()
+        {
+            var setting = new BaslerCameraSetting { IsWhiteBalance = true };
+            var loaded = new BaslerCameraSetting();
+            loaded.Deserialize(setting.Serialize());
+            Assert.True(loaded.IsWhiteBalance);
+        }
+
         // The plugin registers its camera, its view model (with no template selector) and its
         // driver check; the device factory then creates the camera from its key.
         [Fact]
