@@ -36,6 +36,32 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal(new[] { "T1,OK\r\n", "T2" }, SendOverLoopback("T1,OK\r\nT2", server => server.UpdateMultiLineData(false), 2));
         }
 
+        [Fact]
+        public void TcpStreamServer_ReceivesTheSliceAClientSendsFromAnOffset()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var server = new ServerStream { IP = "127.0.0.1", Port = port };
+            var received = new BlockingCollection<byte[]>();
+            server.DataReceivedDataStream += (sender, data) => received.Add(data);
+            server.Start();
+            var client = new ClientStream("127.0.0.1", port);
+            try
+            {
+                client.Send(new byte[] { 1, 2, 3, 4, 5, 6 }, 2, 3, 1000);
+                Assert.True(received.TryTake(out var payload, 5000));
+                Assert.Equal(new byte[] { 3, 4, 5 }, payload);
+            }
+            finally
+            {
+                client.Stop();
+                server.Stop();
+            }
+        }
+
         private static string[] SendOverLoopback(string text, Action<ServerBase> configure, int count)
         {
             var probe = new TcpListener(IPAddress.Loopback, 0);
