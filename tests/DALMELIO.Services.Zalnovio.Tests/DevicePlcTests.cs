@@ -123,6 +123,30 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.NotEqual(first, second);
         }
 
+        /// <summary>
+        /// A TCP pipe (the link of the TCP light controllers) closed and opened again, as a
+        /// reconnect does, connects again.
+        /// </summary>
+        [Fact]
+        public void TcpPipe_OpenedAgainAfterClose_Connects()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var pipe = new TcpPipe();
+                pipe.NetInni("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                Assert.True(pipe.Open());
+                pipe.Close();
+                Assert.True(pipe.Open());
+                pipe.Close();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
         [Fact]
         public void PlcWriteValue_ParsesCommaSeparatedValuesIntoTheTypedValue()
         {
