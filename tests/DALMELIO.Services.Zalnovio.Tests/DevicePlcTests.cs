@@ -147,6 +147,34 @@ namespace DALMELIO.Services.Zalnovio.Tests
             }
         }
 
+        /// <summary>
+        /// A reply shorter than the length asked for comes back with its own length, not padded.
+        /// </summary>
+        [Fact]
+        public void TcpPipe_ShortReply_IsReturnedWithItsOwnLength()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                var pipe = new TcpPipe();
+                pipe.NetInni("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port);
+                Assert.True(pipe.Open());
+                using (var device = listener.AcceptTcpClient())
+                {
+                    device.GetStream().Write(new byte[] { 0xFF, 0x11 }, 0, 2);
+                    var (result, data) = pipe.Read(6);
+                    Assert.Equal(SpResult.Success, result);
+                    Assert.Equal(new byte[] { 0xFF, 0x11 }, data);
+                }
+                pipe.Close();
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
         [Fact]
         public void PlcWriteValue_ParsesCommaSeparatedValuesIntoTheTypedValue()
         {
