@@ -175,6 +175,29 @@ namespace DALMELIO.Services.Zalnovio.Tests
             }
         }
 
+        /// <summary>
+        /// A read-only block whose items fill it exactly: the block data a scan delivers decodes
+        /// every item, the last one too.
+        /// </summary>
+        [Fact]
+        public void PlcStructBlock_ItemsFillingTheBlock_AllDecodeFromTheScannedData()
+        {
+            if (ServiceManager.Instance.GetService<IZalnovioService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+            var block = new PlcStructDataInfo(PlcDataReadWriteModeEnum.ReadOnly) { DataType = PLCDataTypeEnum.Byte, Length = 2 };
+            var first = new PlcStructItemInfo { Name = "RAddr_1", DataType = PLCDataTypeEnum.Byte, Length = 1 };
+            var last = new PlcStructItemInfo { Name = "RAddr_2", DataType = PLCDataTypeEnum.Byte, Length = 1 };
+            block.AddRange(new IPlcStructItemInfo[] { first, last });
+            var data = new PlcStructData(new PLCOrmron(), block);
+            // The connectors' resolver (internal), over the byte order of the PC.
+            var resolverType = typeof(PlcStructData).Assembly.GetType("DALMELIO.Services.Zalnovio.Device.PLC.Hsl.HslStructDataResolver");
+            data.SetStructDataResolver((IPlcStructDataResolver)Activator.CreateInstance(resolverType, new HslCommunication.Core.RegularByteTransform()));
+
+            data.SetStructData(new byte[] { 7, 9 });
+            Assert.Equal((byte)7, data.GetReadValue(first));
+            Assert.Equal((byte)9, data.GetReadValue(last));
+        }
+
         [Fact]
         public void PlcWriteValue_ParsesCommaSeparatedValuesIntoTheTypedValue()
         {
