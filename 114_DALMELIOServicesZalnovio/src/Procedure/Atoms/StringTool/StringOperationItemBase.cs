@@ -245,9 +245,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
             Description = ele.GetAttributeValue("Description", string.Empty);
             var operParamEle = ele.Element(StringOperationParameterBase.SegStringOperationParameter);
             OperationParameter.Deserialize(operParamEle);
-            // Calls OnSerialize, not OnDeserialize, so an OnDeserialize override is never reached
-            // from here.
-            OnSerialize(ele);
+            OnDeserialize(ele);
         }
 
         protected virtual void OnDeserialize(XElement ele)
