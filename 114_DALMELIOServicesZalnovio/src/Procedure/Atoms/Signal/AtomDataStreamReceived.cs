@@ -139,7 +139,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                                     }
                                     Array.Copy(buff, header.Length, _dataArray, 0, len);
                                     this.OutputItems.SetValueByName(SegReceiveDataArray, buff);
-                                    this.OutputItems.SetValueByName(SegDataArray, _dataArray);
+                                    this.OutputItems.SetValueByName(SegDataArray, (byte[])_dataArray.Clone());
 
                                     Trigger();
                                     if (InstanceLogBase.IsDebugEnable)
