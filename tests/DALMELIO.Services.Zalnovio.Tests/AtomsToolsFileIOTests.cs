@@ -1,10 +1,16 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.FileIO;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
+using DALMELIO.Windows.Infrastructure;
 using Xunit;
 
 namespace DALMELIO.Services.Zalnovio.Tests
@@ -15,6 +21,15 @@ namespace DALMELIO.Services.Zalnovio.Tests
     /// </summary>
     public class AtomsToolsFileIOTests
     {
+        static AtomsToolsFileIOTests()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            if (ServiceManager.Instance.GetService<ITypeService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(ITypeService), new TypeService());
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+        }
+
         [Fact]
         public void StringTool_SplitsTextAndPublishesThePieceAsItsOutput()
         {
@@ -43,6 +58,29 @@ namespace DALMELIO.Services.Zalnovio.Tests
         {
             Assert.Same(Encoding.Unicode, TextCodeHelper.GetEncoding("Unicode"));
             Assert.Same(Encoding.UTF8, TextCodeHelper.GetEncoding("utf8"));
+        }
+
+        [Fact]
+        public void WriteText_FileCannotBeWritten_StepFails()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "out.txt"));
+            try
+            {
+                var atom = new AtomWriteText();
+                atom.InitAtom(null, 0);
+                var setting = (AtomWriteTextSetting)atom.Setting;
+                setting.Folder.CustomValue = folder;
+                setting.FileName.CustomValue = "out.txt";
+                setting.Content.CustomValue = "text";
+
+                Assert.False(atom.Run(false));
+                Assert.Equal(0x0045008D, atom.CommonResultItems.GetValueByName(AtomBase.SegErrorCode));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
         }
 
         [Fact]
