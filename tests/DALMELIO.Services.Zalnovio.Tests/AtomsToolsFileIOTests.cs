@@ -84,6 +84,32 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void FileDelete_CountRuleWithNegativeMax_DeletesAllFiles()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                File.WriteAllText(Path.Combine(folder, "a.txt"), "a");
+                File.WriteAllText(Path.Combine(folder, "b.txt"), "b");
+                var atom = new AtomFileDelete();
+                atom.InitAtom(null, 0);
+                var setting = (AtomFileDeleteSetting)atom.Setting;
+                setting.Folder.CustomValue = folder;
+                setting.Filter.CustomValue = "*.txt";
+                setting.DeleteRule = DeleteRuleEnum.Num;
+                setting.MaxNum.CustomValue = -1;
+
+                Assert.True(atom.Run(false));
+                Assert.Empty(Directory.GetFiles(folder));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ListElementType_OnlyListedElementTypesAreOutputTypes()
         {
             Assert.Equal(typeof(int), CollectiveOperationItemBase.GetListElementType(typeof(List<int>)));
