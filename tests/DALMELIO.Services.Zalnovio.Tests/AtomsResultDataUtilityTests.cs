@@ -1,0 +1,47 @@
+using System.Collections.Generic;
+using System.IO;
+using DALMELIO.Core;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility;
+using DALMELIO.Windows.Infrastructure;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Result-data steps (judging items read from a CSV, compensation items) and the C# expression
+    /// step.
+    /// </summary>
+    public class AtomsResultDataUtilityTests
+    {
+        private static readonly IReferencedDataService RefData;
+
+        static AtomsResultDataUtilityTests()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            if (ServiceManager.Instance.GetService<ITypeService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(ITypeService), new TypeService());
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+            RefData = ServiceManager.Instance.GetService<IReferencedDataService>();
+        }
+
+        [Fact]
+        public void CompensationItems_CanBeAddedAndCopied_AfterOneIsRenamedPastItsNumber()
+        {
+            var setting = new AtomSettingResultDataCompensation();
+            setting.AddDataItem().Name = "data_1 left";
+
+            var added = setting.AddDataItem();
+            var copy = setting.CopyDataItem(added);
+
+            Assert.Equal("data_1", added.Name);
+            Assert.Equal("data_2", copy.Name);
+        }
+    }
+}
