@@ -43,5 +43,16 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal("data_1", added.Name);
             Assert.Equal("data_2", copy.Name);
         }
+
+        [Fact]
+        public void ACSharpExpression_RunsWithoutBeingCompiledInTheEditorFirst()
+        {
+            var atom = new AtomCSExpression();
+            atom.InitAtom(null, 0);
+            ((AtomSettingCSExpression)atom.Setting).ExpressionCodeText = "1 + 2";
+
+            Assert.True(atom.Run(false));
+            Assert.Equal(3, atom.OutputItems.GetValueByName("Value"));
+        }
     }
 }
