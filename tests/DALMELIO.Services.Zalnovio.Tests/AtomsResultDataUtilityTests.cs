@@ -54,5 +54,23 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.True(atom.Run(false));
             Assert.Equal(3, atom.OutputItems.GetValueByName("Value"));
         }
+
+        [Fact]
+        public void ACSharpExpression_ReadsAListParameter()
+        {
+            var source = new OutputItem("ATOM_902_Output_1", "Value", true, typeof(List<double>), new List<double> { 1.5, 2.5 });
+            RefData.AddItem(source);
+            var atom = new AtomCSExpression();
+            atom.InitAtom(null, 0);
+            var setting = (AtomSettingCSExpression)atom.Setting;
+            var arg = setting.CreateRefInputItem("values", typeof(List<double>));
+            setting.SetReference(arg.Item, source.Id, "Value");
+            setting.CSExpressionParameterItems.Add(arg);
+            setting.ExpressionCodeText = "values.Count + values[1]";
+
+            Assert.True(atom.Validate());
+            Assert.True(atom.Run(false));
+            Assert.Equal(4.5, atom.OutputItems.GetValueByName("Value"));
+        }
     }
 }
