@@ -149,9 +149,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                     }
                 }
 
-                try
+                while (IsRunning)
                 {
-                    while (IsRunning)
+                    try
                     {
                         // An Interval of 0 makes this return at once, so the loop then polls
                         // without pausing.
@@ -237,12 +237,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Signal
                         // reported only once.
                         _lastBol = readBol;
                     }
-                }
-                catch (Exception ex)
-                {
-                    // Any exception ends the loop and the thread; the atom does not scan again
-                    // until it is restarted.
-                    RunningLog.WriteError(VPModule.Module, SegAtom, DisplayName, "0x00400038", $"DeviceID={plc.Id} DeviceName={plc.DisplayName}, ex={ex.ToString()}");
+                    catch (Exception ex)
+                    {
+                        // An exception is logged and the loop goes on with the next pass.
+                        RunningLog.WriteError(VPModule.Module, SegAtom, DisplayName, "0x00400038", $"DeviceID={plc.Id} DeviceName={plc.DisplayName}, ex={ex.ToString()}");
+                    }
                 }
             }
 
