@@ -154,6 +154,10 @@ namespace DALMELIO.AtomSaveImageDemo
                 };
                 Save(storageContext);
             }
+            else if (disposeAfterSave)
+            {
+                bm.Dispose();
+            }
 
             return filePath;
         }
