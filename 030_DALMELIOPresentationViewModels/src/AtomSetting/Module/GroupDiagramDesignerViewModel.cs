@@ -728,7 +728,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Module
             // The package's own group Id is stored with its dashes removed, so the dashes are
             // stripped here before it is matched against the text of RefSources and OutputItems
             // and replaced with this atom's Id.
-            atomEle = ReplaceOutputRefSourceId(atomEle, origId.Replace("-", ""), currentID);
+            if (!string.IsNullOrEmpty(origId))
+            {
+                atomEle = ReplaceOutputRefSourceId(atomEle, origId.Replace("-", ""), currentID);
+            }
             // Import can overwrite IsEnabled with the value stored in the file. Saving it here and
             // putting it back afterwards keeps a disabled module disabled after the import.
             bool lastEnableState = MyAtom.IsEnabled;
