@@ -59,7 +59,10 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
             var newFlowPageChild = AtomSettingGroupModule.ReplaceFlowPageChildAtomsId(vGroup,
                 flowPageChild, out var dictionary);
             doc.Root.Element("Setting").Element("FlowPage").ReplaceWith(newFlowPageChild);
-            AtomSettingGroupModule.ReplaceRefSourcesAndOutputsId(settingChild, dictionary, "ATOM_2147483647");
+            if (!string.IsNullOrEmpty(dictionary))
+            {
+                AtomSettingGroupModule.ReplaceRefSourcesAndOutputsId(settingChild, dictionary, "ATOM_2147483647");
+            }
             // Import mutates the shared main group, so OnClean resets its flow page to undo this.
             vGroup.Import(doc.Root);
 
