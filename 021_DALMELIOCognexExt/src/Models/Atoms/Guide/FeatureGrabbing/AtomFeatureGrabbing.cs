@@ -416,7 +416,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
                             using (System.IO.StreamWriter file = new System.IO.StreamWriter(shotFilePath + DisplayName + ".txt"))
                             {
                                 file.WriteLine("RobotX,RobotY,RobotR,ImageX,ImageY,ImageR");
-                                file.WriteLine(string.Format("{0},{1},{2},{3},{4},{5}", data.RobotX, data.RobotY, data.RobotR, data.ImageX, data.ImageY, data.ImageR));
+                                file.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", data.RobotX, data.RobotY, data.RobotR, data.ImageX, data.ImageY, data.ImageR));
                             }
                             if (DALMELIO.Core.Log.InstanceLogBase.IsInfoEnable)
                             {
