@@ -1,4 +1,7 @@
 using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
@@ -101,6 +104,30 @@ namespace DALMELIO.Services.Zalnovio.Tests
         public void CommandWithTooFewFields_IsRefused()
         {
             Assert.Throws<Exception>(() => new CalibCommand("Calib,1,SC,0"));
+        }
+
+        [Fact]
+        public void TrainFile_WithDotDecimals_ReadsTheSameNumbersUnderACommaDecimalCulture()
+        {
+            var path = Path.GetTempFileName();
+            var culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                File.WriteAllLines(path, new[] { "RobotX,RobotY,RobotR,ImageX,ImageY,ImageR", "100.5,200.25,30,640.5,480,1.5" });
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+
+                var data = new Setting_Train(null).ReadFile(path);
+
+                Assert.Equal(100.5, data.RobotX);
+                Assert.Equal(200.25, data.RobotY);
+                Assert.Equal(640.5, data.ImageX);
+                Assert.Equal(1.5, data.ImageR);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
         }
     }
 }
