@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Threading;
+using System.Xml.Linq;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
@@ -128,6 +129,26 @@ namespace DALMELIO.Services.Zalnovio.Tests
                 Thread.CurrentThread.CurrentCulture = culture;
                 File.Delete(path);
             }
+        }
+
+        [Fact]
+        public void CalibOriginData_SavedWithoutToolPoints_LoadsItsCommandsAndPoints()
+        {
+            var saved = new CalibOriginData { ToolX = 1.5 };
+            saved.Commands.Add(new CalibCommand("Calib,1,HNM,1,1,10,20,0"));
+            saved.ImagePoints.Add((5, 6));
+            saved.RobotPoints.Add((10, 20));
+            var xml = saved.Serialize();
+            xml.Element("ToolPoints").Remove();
+
+            var loaded = new CalibOriginData();
+            loaded.Deserialize(xml);
+
+            Assert.Equal("Calib,1,HNM,1,1,10,20,0", loaded.Commands[0].Command);
+            Assert.Equal((5.0, 6.0), loaded.ImagePoints[0]);
+            Assert.Equal((10.0, 20.0), loaded.RobotPoints[0]);
+            Assert.Empty(loaded.ToolPoints);
+            Assert.Equal(1.5, loaded.ToolX);
         }
     }
 }
