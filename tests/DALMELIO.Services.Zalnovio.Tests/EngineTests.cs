@@ -8,8 +8,10 @@ using DALMELIO.Models.Base.Specific.Enums;
 using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Calculator;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Module;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting;
 using DALMELIO.Windows.Infrastructure;
+using Moq;
 using Xunit;
 
 // The engine's services and translations are process-wide, so the test classes run one at a time.
@@ -165,6 +167,18 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.False(atom.Run(false));
             Assert.Equal(AtomStatus.Failed, atom.Status);
             Assert.Equal(TranslateHelper.GetTranslation("Atom.Calculator.ExpressionError"), atom.CommonResultItems.GetValueByName(AtomBase.SegErrorMessage));
+        }
+
+        [Fact]
+        public void GroupSubFlowWithoutAtoms_IsTakenOverUnchangedByAnotherGroup()
+        {
+            var group = Mock.Of<IAtom>(a => a.Id == "ATOM_5" && a.Sequence == 5);
+            var flowPage = XElement.Parse("<FlowPage><Atoms /><Connectors /></FlowPage>");
+
+            var mapped = AtomSettingGroupModule.ReplaceFlowPageChildAtomsId(group, flowPage, out var importId);
+
+            Assert.Equal("", importId);
+            Assert.True(XNode.DeepEquals(XElement.Parse("<FlowPage><Atoms /><Connectors /></FlowPage>"), mapped));
         }
     }
 }
