@@ -3,7 +3,11 @@ using System.Globalization;
 using System.IO;
 using System.Threading;
 using System.Xml.Linq;
+using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuidCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.Guide.GuideCalculation;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation;
@@ -149,6 +153,21 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal((10.0, 20.0), loaded.RobotPoints[0]);
             Assert.Empty(loaded.ToolPoints);
             Assert.Equal(1.5, loaded.ToolX);
+        }
+
+        [Fact]
+        public void MoveGrab_SimpleModeWithoutTrainItem_ReportsMissingDataInsteadOfFailing()
+        {
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+            var data = new DataSet_MoveGrab(new AtomGuideCalculationSetting());
+            data.Workpiece.IsReferenceMode = false;
+            data.Workpiece.CustomValue = new WorkpieceData();
+            data.Train.IsReferenceMode = true;
+
+            data.Calculate(SourceMode.Simple, null, P(0, 0, 0), RotateDirection.CCW, out _, out var errorCode);
+
+            Assert.Equal("0x004112D0", errorCode);
         }
     }
 }
