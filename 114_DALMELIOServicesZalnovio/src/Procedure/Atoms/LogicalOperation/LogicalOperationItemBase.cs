@@ -253,7 +253,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
             Not = ele.GetAttributeValue<bool>("Not", false);
             var paraEle = ele.Element("OperationParameter");
             OperationParameter.Deserialize(paraEle);
-            OnSerialize(ele);
+            OnDeserialize(ele);
         }
 
         /// <summary>
@@ -266,7 +266,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
             Not = ele.GetAttributeValue<bool>("Not", false);
             var paraEle = ele.Element("OperationParameter");
             OperationParameter.Deserialize(paraEle);
-            OnSerialize(ele);
+            OnDeserialize(ele);
         }
         public virtual bool CheckValid()
         {
