@@ -58,5 +58,14 @@ namespace DALMELIO.Services.Zalnovio.Tests
                     Directory.Delete(root, true);
             }
         }
+
+        [Fact]
+        public void ReportNameFilter_Equal_ShowsOnlyTheMatchingName()
+        {
+            var filter = new StringFilter { StringFilter_Equal_Enabled = true, StringFilter_Equal_Constraint = "Width" };
+
+            Assert.True(filter.Execute("Width"));
+            Assert.False(filter.Execute("Height"));
+        }
     }
 }
