@@ -67,5 +67,18 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.True(filter.Execute("Width"));
             Assert.False(filter.Execute("Height"));
         }
+
+        [Fact]
+        public void MpaDataControl_SaveAndLoad_KeepsTheRegionNumber()
+        {
+            var data = new MPADataControl();
+            data.GrayList.Add(new MPADataControlItem { DisplayName = "Gray2", No = "2", Value = "128" });
+
+            var loaded = new MPADataControl();
+            // Saved inside a DataControl element, as MPAAdjustImageData writes it.
+            loaded.Deserialize(new XElement("DataControl", data.Serialize()));
+
+            Assert.Equal("2", loaded.GrayList.Single().No);
+        }
     }
 }
