@@ -80,5 +80,18 @@ namespace DALMELIO.Services.Zalnovio.Tests
 
             Assert.Equal("2", loaded.GrayList.Single().No);
         }
+
+        [Fact]
+        public void OutputItems_IdTakenByAnotherItem_LeavesBothItemsFindable()
+        {
+            var items = new OutputItems();
+            var a = items.Add("Atom_1_1", "a", false, typeof(int), 1);
+            var b = items.Add("Atom_1_2", "b", false, typeof(int), 2);
+
+            Assert.ThrowsAny<ArgumentException>(() => items.UpdateItemId(a.Id, b.Id));
+
+            Assert.Same(a, items.GetItemById("Atom_1_1"));
+            Assert.Same(b, items.GetItemById("Atom_1_2"));
+        }
     }
 }
