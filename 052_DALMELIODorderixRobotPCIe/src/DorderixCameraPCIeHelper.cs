@@ -496,9 +496,7 @@ namespace DALMELIO.DorderixRobotPCIe
                 case 0x80190013:
                     errorMsg = " Invalid buffer ";
                     break;
-                // This label does not have the 0x8019 prefix that the other codes share, so a
-                // returned 0x80190014 falls through to the plain "ErrorCode" text.
-                case 0x01900014:
+                case 0x80190014:
                     errorMsg = " Not avaliable ";
                     break;
                 case 0x80190015:
