@@ -106,6 +106,14 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void NPointCommandNamingR_MirrorsTheRotation()
+        {
+            Assert.True(new CalibCommand("Calib,1,HNMR,1,12,10,20,5").NeedMirrorR);
+            Assert.True(new CalibCommand("Calib,1,HNMXYR,1,12,10,20,5").NeedMirrorR);
+            Assert.False(new CalibCommand("Calib,1,HNMXY,1,12,10,20,5").NeedMirrorR);
+        }
+
+        [Fact]
         public void CommandWithTooFewFields_IsRefused()
         {
             Assert.Throws<Exception>(() => new CalibCommand("Calib,1,SC,0"));
