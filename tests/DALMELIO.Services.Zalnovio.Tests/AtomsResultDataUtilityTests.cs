@@ -32,6 +32,30 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void ATextItemFromACsv_IsJudgedAgainstTheStandardTextOfItsRow()
+        {
+            var csv = Path.Combine(Path.GetTempPath(), "FAI" + System.Guid.NewGuid().ToString("N") + ".csv");
+            File.WriteAllLines(csv, new[]
+            {
+                AtomSettingResultDataAnalyse.Header,
+                "1,Code,Code_Value$Value$,Code_Standard$Value$A1,Code_Lower$Value$0,Code_Upper$Value$0,0,1",
+            });
+            var setting = new AtomSettingResultDataAnalyse();
+            try
+            {
+                var item = AtomResultDataAnalyseConfigItem.GenerateResultDataListByCsv(csv, setting)[0];
+                item.MeasuredValue.CustomValue = "A1";
+                item.Caculate(setting.GetReferencedData);
+
+                Assert.True(item.JudgementResult);
+            }
+            finally
+            {
+                File.Delete(csv);
+            }
+        }
+
+        [Fact]
         public void CompensationItems_CanBeAddedAndCopied_AfterOneIsRenamedPastItsNumber()
         {
             var setting = new AtomSettingResultDataCompensation();
