@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Services.Zalnovio.GuideManager;
+using DALMELIO.Services.Zalnovio.HMI;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
 using DALMELIO.Services.Zalnovio.MPA;
 using Xunit;
@@ -11,7 +12,7 @@ using Xunit;
 namespace DALMELIO.Services.Zalnovio.Tests
 {
     /// <summary>
-    /// Guide point history, report name filter and MPA data control: what the user reads back
+    /// Guide point history, report name filter, MPA data control and HMI templates: what the user reads back
     /// after the program has written or loaded it.
     /// </summary>
     public class GuideReportMpaTests
@@ -79,6 +80,20 @@ namespace DALMELIO.Services.Zalnovio.Tests
             loaded.Deserialize(new XElement("DataControl", data.Serialize()));
 
             Assert.Equal("2", loaded.GrayList.Single().No);
+        }
+
+        [Fact]
+        public void HmiTemplate_SavedAndLoaded_KeepsItsArchiveName()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "Templates", "HMI") + Path.DirectorySeparatorChar;
+            // Named as AddTemplate names it: the archive keeps the imported file's name, and the
+            // user gave the template another name.
+            var item = new HMITemplateItem { Name = "Line A", ItemLevel = HMITemplateItemLevel.Custom, Path = folder + "Line1.VpZip" };
+
+            var loaded = new HMITemplateItem();
+            loaded.DoDeSerialize(item.DoSerialize(), folder);
+
+            Assert.Equal(folder + "Line1.VpZip", loaded.Path);
         }
 
         [Fact]
