@@ -99,8 +99,9 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport
             var gridColunmSettings = ele.Element("GridColunmSettings");
             if (gridColunmSettings != null)
             {
-                // Loaded columns are appended, not replacing the list, so a second load on the
-                // same object duplicates them.
+                // Loaded columns replace the list, so a second load on the same object does not
+                // duplicate them.
+                GridColunmSettings.Clear();
                 foreach (var item in gridColunmSettings.Elements())
                 {
                     var ce = new GridColunmSetting();
