@@ -80,7 +80,8 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.TabControl
         /// <param name="ele">节点</param>
         protected override void DoDeserialize(XElement ele)
         {
-            // Loaded tabs are appended to whatever is already in the list and do not replace it.
+            // Loaded tabs replace whatever is already in the list.
+            _tabItem.Clear();
             var tabItems = ele.Elements(SegTabItem);
             if (tabItems != null)
             {
