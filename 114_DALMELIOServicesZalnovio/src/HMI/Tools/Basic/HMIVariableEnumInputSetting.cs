@@ -88,10 +88,11 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
                 SetReference(_sourceVar, refItem);
             }
 
-            // Conditions are appended to the existing list rather than replacing it, so loading
-            // into an instance that already has conditions keeps the old ones. The Conditions
-            // element must be present, or the loop throws.
+            // Conditions replace the existing list, so loading into an instance that already has
+            // conditions drops the old ones. The Conditions element must be present, or the loop
+            // throws.
             var elConditions = ele.Element(SegConditions);
+            _conditions.Clear();
             foreach (var elEvent in elConditions.Elements())
             {
                 _conditions.Add(elEvent.GetAttributeValue<string>(SegCondition));
