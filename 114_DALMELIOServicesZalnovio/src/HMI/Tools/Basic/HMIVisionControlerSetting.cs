@@ -80,9 +80,10 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
             _gainVariableID = ele.GetAttributeValue<string>("GainVariableID");
             _lightID = ele.GetAttributeValue<string>("LightID");
             _lightVariableID = ele.GetAttributeValue<string>("LightVariableID");
-            // The ChannelSet element must be present, or the loop throws. Loaded channels are
-            // appended to the existing list rather than replacing it.
+            // The ChannelSet element must be present, or the loop throws. Loaded channels
+            // replace the existing list.
             var elChannelSet = ele.Element("ChannelSet");
+            _channelSet.Clear();
             foreach (var item in elChannelSet.Elements())
             {
                 _channelSet.Add(item.GetAttributeValue<string>(SegChannel));
