@@ -194,6 +194,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 foreach (IConnector conn in connectors)
                 {
                     IAtom avibleAtom = conn.TargetAtom;
+                    // A second signal connector into an already registered start atom adds no new unit.
+                    if (_dicProcessUnits.ContainsKey(avibleAtom))
+                    {
+                        index++;
+                        continue;
+                    }
                     ProcessUnit processUnit = new ProcessUnit
                     {
                         Name = string.Format("{0}_{1}", atom.DisplayName, index),
@@ -204,8 +210,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                     processUnit.Connectors = ((IFlowPageRetrival)fpr).GetRelevantConnectors(conn.TargetAtom);
                     processUnit.PreBuild(fpr);
                     index++;
-                    // Add throws if two signal connectors lead into the same target atom, since
-                    // that atom is already a key.
+                    // Start atoms already keyed were skipped above, so Add sees each atom once.
                     _dicProcessUnits.Add(avibleAtom,new ProcessUnitInfo(_index, processUnit));
                     conn.TargetAtom.BackgroundEnum = _index;
                     foreach (IConnector item in processUnit.Connectors)
