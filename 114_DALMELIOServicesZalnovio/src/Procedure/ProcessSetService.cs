@@ -81,6 +81,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
         }
 
         private List<IAtomSignal> _signals = new List<IAtomSignal>();
+        private int _startCount;
 
         /// <summary>
         /// Prebuild
@@ -162,6 +163,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                 RunningLog.WriteInfo(Core.Enums.VPModule.None, nameof(ProcessSetService), $"ZalnovioStart.2-Starting zalnovio.");
                 // Clearing the container before Prebuild means Reset's loop sees no task managers
                 // on a start, only on a stop.
+                _startCount++;
                 TaskManagerContainer.Instance.Clear();
                 Prebuild();
                 bool isSuccess = true;
@@ -445,9 +447,16 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                         // Reset and finishAction are queued behind the teardown tasks on the same
                         // manager, so they run after those cycles end. Stop itself returns before
                         // then.
+                        var startCount = _startCount;
                         taskManager.StartNewTaskProxy("Reset", () =>
                         {
-                            Reset();
+                            lock (_runLockObj)
+                            {
+                                if (startCount == _startCount)
+                                {
+                                    Reset();
+                                }
+                            }
 
                             finishAction.Invoke();
                         });
