@@ -15,6 +15,7 @@ using DALMELIO.Infrastructure;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.Enums;
 using System.Reflection;
+using System.Globalization;
 
 namespace DALMELIO.Services.Zalnovio.Recipe
 {
@@ -69,7 +70,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                             // Every element is followed by a comma and the last one is trimmed
                             // below, so {1,2,3} becomes "1,2,3" and a null element leaves an empty
                             // slot, as in "1,,3".
-                            resultStr += (item != null ? item.ToString() : "") + ",";
+                            resultStr += (item != null ? Convert.ToString(item, CultureInfo.InvariantCulture) : "") + ",";
                         }
                         if (!string.IsNullOrEmpty(resultStr))
                         {
@@ -143,7 +144,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
             {
                 // A missing attribute passes null to ChangeType, which fails for value types; that
                 // exception is not caught here and leaves the caller to handle it.
-                Value = Convert.ChangeType(value, Type);
+                Value = Convert.ChangeType(value, Type, CultureInfo.InvariantCulture);
             }
             else if(Type.IsArray && (Type.GetElementType().IsPrimitive || Type.GetElementType() == typeof(string)))
             {
@@ -166,7 +167,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                         // discard the whole array.
                         try
                         {
-                            setMethod.Invoke(array, new object[] { Convert.ChangeType(valueArr[i], innerType), i });
+                            setMethod.Invoke(array, new object[] { Convert.ChangeType(valueArr[i], innerType, CultureInfo.InvariantCulture), i });
                         }
                         catch
                         {
