@@ -1504,6 +1504,7 @@ namespace DALMELIO.Services.Zalnovio {
                             $"Failed to clean up pre-existing temp file {tempFile}: {cleanupEx.Message}");
                     }
                 }
+                throw;
             } finally {
                 // 成功成功才清理备份
                 if (success) {
