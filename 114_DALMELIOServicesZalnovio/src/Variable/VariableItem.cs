@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Xml.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 
 using DALMELIO.Core;
 using DALMELIO.Core.Enums;
@@ -125,7 +126,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                         {
                             foreach (var item in valueArray)
                             {
-                                valueStr += (item != null ? item.ToString() : "") + ",";
+                                valueStr += (item != null ? System.Convert.ToString(item, CultureInfo.InvariantCulture) : "") + ",";
                             }
                             if (!string.IsNullOrEmpty(valueStr))
                             {
@@ -140,7 +141,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                             valueStr = string.Empty;
                             foreach (var item in valueDefaultArray)
                             {
-                                valueStr += (item != null ? item.ToString() : "") + ",";
+                                valueStr += (item != null ? System.Convert.ToString(item, CultureInfo.InvariantCulture) : "") + ",";
                             }
                             if (!string.IsNullOrEmpty(valueStr))
                             {
@@ -198,7 +199,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                     {
                         // An empty or missing default leaves DefaultValue as it is, which for this
                         // constructor is unset (null).
-                        DefaultValue = System.Convert.ChangeType(defaultValue, Type);
+                        DefaultValue = System.Convert.ChangeType(defaultValue, Type, CultureInfo.InvariantCulture);
                     }
 
                     if (RevertToDefaultValue)
@@ -213,7 +214,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                         // only of spaces is not restored.
                         if (!string.IsNullOrWhiteSpace(curValue))
                         {
-                            Value = System.Convert.ChangeType(curValue, Type);
+                            Value = System.Convert.ChangeType(curValue, Type, CultureInfo.InvariantCulture);
                         }
                     }
                 }
@@ -236,7 +237,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                             {
                                 try
                                 {
-                                    Methoddefaut.Invoke(adt, new object[] { System.Convert.ChangeType(adefaultValue[i], typeElementDefault), i });
+                                    Methoddefaut.Invoke(adt, new object[] { System.Convert.ChangeType(adefaultValue[i], typeElementDefault, CultureInfo.InvariantCulture), i });
                                 }
                                 catch
                                 {
@@ -274,7 +275,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                                     // ends the load through the outer catch.
                                     if (!string.IsNullOrEmpty(adefaultValue[i]))
                                     {
-                                        Methoddefaut.Invoke(adt, new object[] { System.Convert.ChangeType(adefaultValue[i], typeElementDefault), i });
+                                        Methoddefaut.Invoke(adt, new object[] { System.Convert.ChangeType(adefaultValue[i], typeElementDefault, CultureInfo.InvariantCulture), i });
                                     }                                    
                                 }
                                 Value = adt;
@@ -297,7 +298,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                                 {
                                     try
                                     {
-                                        Methodcurr.Invoke(adt, new object[] { System.Convert.ChangeType(acurValue[i], typeElementCurr), i });
+                                        Methodcurr.Invoke(adt, new object[] { System.Convert.ChangeType(acurValue[i], typeElementCurr, CultureInfo.InvariantCulture), i });
                                     }
                                     catch
                                     {
