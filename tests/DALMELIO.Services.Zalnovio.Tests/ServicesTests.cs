@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base;
@@ -123,6 +125,40 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal(0, setting.GetReferencedData(limit));
             Assert.Equal(8, setting.GetReferencedDataOrCustomValue(limit));
             Assert.False(setting.ValidateRefItem(limit));
+        }
+
+        [Fact]
+        public void VariablesAndRecipes_SaveAndLoad_KeepDecimals_UnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var vars = new VariableService();
+                AddVariable(vars, "VAR_831", typeof(double)).SetValue(2.5);
+                AddVariable(vars, "VAR_832", typeof(double[])).SetValue(new[] { 0.5, 1.25 });
+                var loadedVars = new VariableService();
+                loadedVars.Deserialize(vars.Serialize());
+                Assert.Equal(2.5, loadedVars.GetValue("VAR_831"));
+                Assert.Equal(new[] { 0.5, 1.25 }, loadedVars.GetValue("VAR_832"));
+
+                var recipes = new RecipeService();
+                var template = recipes.AddRecipeTemplate("Product");
+                var width = template.AddItem("Width", typeof(double));
+                var steps = template.AddItem("Steps", typeof(double[]));
+                var a = template.AddInstance("A");
+                template.SetActivatedInstance(a.Id);
+                Assert.True(recipes.SetValue(width.Id, 2.5));
+                Assert.True(recipes.SetValue(steps.Id, new[] { 0.5, 1.25 }));
+                var loadedRecipes = new RecipeService();
+                loadedRecipes.Deserialize(recipes.Serialize());
+                Assert.Equal(2.5, loadedRecipes.GetValue(width.Id));
+                Assert.Equal(new[] { 0.5, 1.25 }, loadedRecipes.GetValue(steps.Id));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
     }
 }
