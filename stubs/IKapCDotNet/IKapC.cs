@@ -1,5 +1,5 @@
 // Stand-in for the IKapCDotNet camera SDK (IKapC device, feature, stream and buffer API), written from
-// the calls in 056_DALMELIOIKap. No camera is ever found: the device count is 0 and every call that
+// the calls in DALMELIO.IKap. No camera is ever found: the device count is 0 and every call that
 // needs a device answers ITKSTATUS_DEVICE_NOT_FOUND. No images are produced.
 using System;
 using System.Text;

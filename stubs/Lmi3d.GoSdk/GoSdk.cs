@@ -1,5 +1,5 @@
 // Stand-in for the Lmi3d.GoSdk sensor API of the LMI Gocator SDK, written from the calls in
-// 065_DALMELIOLMI. No sensor is ever found: the system lists none and looking one up by address
+// DALMELIO.LMI. No sensor is ever found: the system lists none and looking one up by address
 // throws KException with kERROR_NOT_FOUND, so no GoSensor is ever made and no data arrives.
 using System;
 using Lmi3d.Zen;

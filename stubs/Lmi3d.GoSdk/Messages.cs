@@ -1,5 +1,5 @@
 // Stand-in for the Lmi3d.GoSdk.Messages data messages of the LMI Gocator SDK, written from the calls
-// in 065_DALMELIOLMI. The stand-in system never delivers any of them.
+// in DALMELIO.LMI. The stand-in system never delivers any of them.
 using System;
 using Lmi3d.Zen;
 

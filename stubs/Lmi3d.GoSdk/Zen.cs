@@ -1,5 +1,5 @@
 // Stand-in for the Lmi3d.Zen runtime library of the LMI Gocator SDK, written from the calls in
-// 065_DALMELIOLMI: status codes, the exception that carries them, the object base and IP addresses.
+// DALMELIO.LMI: status codes, the exception that carries them, the object base and IP addresses.
 using System;
 using System.Net;
 

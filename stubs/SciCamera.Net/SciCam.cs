@@ -1,5 +1,5 @@
 // Stand-in for the SciCamera.Net camera SDK (SciCam device, node and payload API), written from the
-// calls in 093_DALMELIOOPT. No camera is ever found: discovery answers an empty list and creating or
+// calls in DALMELIO.OPT. No camera is ever found: discovery answers an empty list and creating or
 // opening a device answers SCI_CAMERA_ERR_NO_DEVICE. No payloads or images are produced.
 using System;
 using System.Runtime.InteropServices;

@@ -47,7 +47,7 @@ namespace DALMELIO.App.Tests
         }
 
         private static readonly HashSet<string> Templates = new HashSet<string>(
-            XDocument.Load(Path.Combine(Folder(), "../../046_DALMELIOPresentationShellUserCon/src/Resources/Specific.xaml")).Root.Elements()
+            XDocument.Load(Path.Combine(Folder(), "../../DALMELIO.Presentation.Shell/src/Resources/Specific.xaml")).Root.Elements()
                 .Select(e => (string)e.Attribute(XName.Get("Key", "http://schemas.microsoft.com/winfx/2006/xaml"))));
 
         private static string Folder([CallerFilePath] string file = null) => Path.GetDirectoryName(file);
