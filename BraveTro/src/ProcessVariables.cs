@@ -8,9 +8,9 @@ namespace BraveTro
 {
     public partial class Process
     {
-        // The CPU pipelines of Process.8.cs keep their per-call state in these holders and hand
+        // The CPU pipelines of Process.PlaneCorrectionAndMedianFilter.cs keep their per-call state in these holders and hand
         // their loop methods to Parallel.For; each loop runs the matching row/column body of
-        // Process.11.cs, Process.Img.cs or the GPU kernel beside it.
+        // Process.CpuLoopBodies.cs, Process.Img.cs or the GPU kernel beside it.
 
         private unsafe class BackgroundRemovalThresholdVariables
         {
