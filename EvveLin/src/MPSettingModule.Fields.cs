@@ -5,7 +5,7 @@ using BraveTro;
 namespace EvveLin
 {
     // The fields of MPSettingModule: the controls that InitializeComponent and its parts
-    // (MPSettingModule.*.Designer.cs, .7.cs, .8.cs) create, and the state the other pieces share.
+    // (MPSettingModule.Designer.*.cs) create, and the state the other pieces share.
     public partial class MPSettingModule
     {
         private System.ComponentModel.IContainer components = null;
