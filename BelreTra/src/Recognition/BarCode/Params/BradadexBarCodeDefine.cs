@@ -34,7 +34,7 @@ namespace BelreTra.Recognition.BarCode.Params
     /// <summary>
     /// Bit flags combined into qualityItemsISO15416 to pick which grading items are computed.
     /// </summary>
-    public enum EBcQEitemType
+    public enum EBcQualityItemType
     {
         BRADADEX_BC_QE_ITEM_ISO15416_DEC = (1 << 0),
         BRADADEX_BC_QE_ITEM_ISO15416_SC = (1 << 1),
@@ -202,9 +202,9 @@ namespace BelreTra.Recognition.BarCode.Params
         public Int32 max1DCodeNum; //1-30
         public ECoderCapacityType decodeMode;
         /// <summary>
-        /// Combination of EBcQEitemType flags; 0 requests no items.
+        /// Combination of EBcQualityItemType flags; 0 requests no items.
         /// </summary>
-        public EBcQEitemType qualityItemsISO15416;
+        public EBcQualityItemType qualityItemsISO15416;
         public EBcSortType sortMode;
         public EBcPolarType signPolarity;
         public Int32 presentationMode; //EPresentationMode
