@@ -1,5 +1,5 @@
 // Stand-in for the DAQ vendor's Automation.BDaq runtime: result codes, the enum/text conversion
-// and the enums that the designer (091) and the IO card plugin (077) use. No device is ever found.
+// and the enums that the designer (Automation.BDaq.Design) and the IO card plugin (DALMELIO.Advantech) use. No device is ever found.
 using System;
 
 namespace Automation.BDaq

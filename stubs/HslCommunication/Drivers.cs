@@ -1,4 +1,4 @@
-// Stand-in for HslCommunication: the PLC drivers that 114's connectors create. Each only picks
+// Stand-in for HslCommunication: the PLC drivers that DALMELIO.Services.Zalnovio's connectors create. Each only picks
 // its transport and byte order; with no device behind it, connecting and all I/O fail. Drivers
 // that the connectors tell apart by type do not derive from one another.
 using HslCommunication.Core;

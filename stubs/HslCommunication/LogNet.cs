@@ -1,4 +1,4 @@
-// Stand-in for HslCommunication: the logger interface that the drivers write to and that 114's
+// Stand-in for HslCommunication: the logger interface that the drivers write to and that DALMELIO.Services.Zalnovio's
 // HslLogger implements, with the types its members name.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for HslCommunication: the operation results and the two byte/string helpers that the
-// PLC connectors and atoms of 114 call.
+// PLC connectors and atoms of DALMELIO.Services.Zalnovio call.
 using System;
 
 namespace HslCommunication

@@ -1,5 +1,5 @@
 // Stand-in for the MVSDK camera SDK .NET layer (namespace MVSDK, class MvApi): only the
-// members 086 calls. No camera is ever found: enumeration answers none, CameraInit fails, and
+// members DALMELIO.MindVision calls. No camera is ever found: enumeration answers none, CameraInit fails, and
 // every call on a camera handle fails, since no handle is ever handed out.
 using System;
 

@@ -1,5 +1,5 @@
 // Stand-in for the camera SDK's image-processing .NET layer (namespace MVSDK_Net: MyCamera and
-// IMVDefine): only the members 101 calls. No camera is ever found, so no handle is created and
+// IMVDefine): only the members DALMELIO.TalvoDor calls. No camera is ever found, so no handle is created and
 // the pixel conversion, which needs one, fails.
 using System;
 

@@ -1,4 +1,4 @@
-// Stand-in for the MVSDK camera SDK .NET layer (namespace MVSDK): the records 086 reads,
+// Stand-in for the MVSDK camera SDK .NET layer (namespace MVSDK): the records DALMELIO.MindVision reads,
 // with only the fields it uses.
 namespace MVSDK
 {

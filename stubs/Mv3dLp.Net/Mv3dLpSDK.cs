@@ -1,5 +1,5 @@
 // Stand-in for the 3D line-laser camera vendor's .NET layer (Mv3dLp.Net.dll): the SDK entry points,
-// written from the calls of 072. No camera can be had here: the library starts, the device count
+// written from the calls of DALMELIO.DorderixRobot3D. No camera can be had here: the library starts, the device count
 // is 0, opening a device fails and every call on a device answers with the SDK's own
 // "invalid handle" error code.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the 3D line-laser camera vendor's .NET layer (Mv3dLp.Net.dll): the device-info,
-// image, exception and parameter holders, written from the calls of 072. With no camera present
+// image, exception and parameter holders, written from the calls of DALMELIO.DorderixRobot3D. With no camera present
 // nothing ever fills them.
 using System;
 using System.Collections.Generic;

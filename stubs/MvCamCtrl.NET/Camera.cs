@@ -1,5 +1,5 @@
 // Stand-in for the camera vendor's .NET layer (MvCamCtrl.NET.dll): device enumeration, the camera
-// handle and the device-info classes, written from the calls of 041. No camera can be had here:
+// handle and the device-info classes, written from the calls of DALMELIO.DorderixRobot. No camera can be had here:
 // enumeration finds none, a handle cannot be created and every call on a camera answers with the
 // SDK's own "invalid handle" error code.
 using System;

@@ -1,6 +1,6 @@
 // Stand-in for the camera vendor's .NET layer (MvCamCtrl.NET.dll, namespace
 // MvCamCtrl.NET.CameraParams): the parameter and frame holders that the camera calls fill in.
-// Written from the calls of 041; with no camera present nothing ever fills them.
+// Written from the calls of DALMELIO.DorderixRobot; with no camera present nothing ever fills them.
 namespace MvCamCtrl.NET.CameraParams
 {
     public enum MV_CAML_BAUDRATE : uint

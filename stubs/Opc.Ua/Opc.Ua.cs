@@ -1,6 +1,6 @@
 // Stand-in for the OPC UA stack's core types (namespace Opc.Ua): node ids, data values, status
 // codes, user identities and the monitored-item notification, holding their values. Only the
-// members 108 uses.
+// members DALMELIO.OPC uses.
 using System;
 
 namespace Opc.Ua

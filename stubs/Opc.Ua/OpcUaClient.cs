@@ -1,5 +1,5 @@
 // Stand-in for the OPC UA client side (namespace Opc.Ua.Client): the monitored item, its
-// notification arguments and the OpcUaClient wrapper 108 connects, reads, writes and subscribes
+// notification arguments and the OpcUaClient wrapper DALMELIO.OPC connects, reads, writes and subscribes
 // through. There is no server: connecting fails with BadNotConnected, Connected stays false, and
 // every call that needs a session fails the same way.
 using System;

@@ -1,5 +1,5 @@
 // Stand-in for the SybeLor IO card driver's .NET layer (namespace sc_io, class scio32): only the
-// members 102 calls. No card is ever found: the search answers none, opening fails, and every
+// members DALMELIO.SybeLor calls. No card is ever found: the search answers none, opening fails, and every
 // call on a device handle fails, since no handle is ever handed out.
 using System;
 

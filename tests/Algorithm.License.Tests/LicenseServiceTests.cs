@@ -5,7 +5,7 @@ namespace Algorithm.License.Tests
 {
     public class LicenseServiceTests
     {
-        // The Classify tools (063, 080) run only when GetFeatureData(2560) answers 1.
+        // The Classify tools (ELLEVEL.ClassifyGPUTool, ELLEVEL.ClassifyCPUTool) run only when GetFeatureData(2560) answers 1.
         private const int ClassifyFeature = 2560;
 
         [Fact]

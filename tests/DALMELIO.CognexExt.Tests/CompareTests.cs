@@ -11,7 +11,7 @@ namespace DALMELIO.CognexExt.Tests
 {
     /// <summary>
     /// The reflection-record diff of saved tool blocks, which the tool-block atom runs before it
-    /// overwrites its saved block and 095's compare tool shows: each block is read into a tree of
+    /// overwrites its saved block and EvrinexDifferTool's compare tool shows: each block is read into a tree of
     /// its members, the trees flattened to paths and compared.
     /// </summary>
     public class CompareTests

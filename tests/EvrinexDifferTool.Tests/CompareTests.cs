@@ -18,11 +18,11 @@ using static DALMELIO.CognexExt.Models.EvrinexCompare.ReflectionRecordDiffAction
 namespace EvrinexDifferTool.Tests
 {
     /// <summary>
-    /// What 095 shows of two saved tool blocks: the records marked for its trees, and the script
+    /// What EvrinexDifferTool shows of two saved tool blocks: the records marked for its trees, and the script
     /// lines its script viewer colours (Add green, Remove red, Change yellow; rows numbered -1 are
-    /// padding it leaves out). Its compare view model and compare tool (021's
+    /// padding it leaves out). Its compare view model and compare tool (DALMELIO.CognexExt's
     /// EvrinexCompareToolExternal) hold WPF controls, which Mono can't load, so the compare runs
-    /// through 021's classes as that tool calls them.
+    /// through DALMELIO.CognexExt's classes as that tool calls them.
     /// </summary>
     public class CompareTests
     {
@@ -36,7 +36,7 @@ namespace EvrinexDifferTool.Tests
         }
 
         /// <summary>
-        /// 095's compare tool without its WPF members: each saved block is read into a record tree
+        /// EvrinexDifferTool's compare tool without its WPF members: each saved block is read into a record tree
         /// with its script (LoadToolBlock1/2) and the two compared for the trees (Compare with
         /// showOnUi, as the compare view model asks).
         /// </summary>
@@ -148,7 +148,7 @@ namespace EvrinexDifferTool.Tests
         public void AFileThatIsNoToolBlock_IsNotCompared()
         {
             // The compare tool reads a side in the same steps (the file, as a tool block, into
-            // records); when they fail its load answers false, and 095 sets the side's LoadError.
+            // records); when they fail its load answers false, and EvrinexDifferTool sets the side's LoadError.
             string tool = Save(new CogDistancePointPointTool { Name = "Distance" });
 
             Assert.Null(new EvrinexCompareTool("Measure").Compare(tool, Block(0)));

@@ -1,8 +1,8 @@
-/* Stand-in for the code-reading libraries of the BRADADEX vision library that 020 (BelreTra)
+/* Stand-in for the code-reading libraries of the BRADADEX vision library that BelreTra
    P/Invokes (Datacode64 and BarCode64; BelreTra.dll.config maps them to this libBradadex.so on
-   Mono), for Linux/Mono runs of 033's BRADADEX decoder and barcode atoms: only what creating and
+   Mono), for Linux/Mono runs of DALMELIO.Algorithm's BRADADEX decoder and barcode atoms: only what creating and
    releasing their tools calls. A channel gets a non-zero handle and release clears it; nothing
-   here reads codes. Signatures follow 020's DllImports (a C# ref is a pointer here). */
+   here reads codes. Signatures follow BelreTra's DllImports (a C# ref is a pointer here). */
 #include <stdint.h>
 
 static intptr_t lastHandle = 0;

@@ -1,8 +1,8 @@
 /* Stand-in for Convert16ToRGB.dll, the library that colours 16-bit gray (range) images for display,
-   called by 033's VPRecordToGDI, 021's CogRecord2GDI and 098's Image3DService
+   called by DALMELIO.Algorithm's VPRecordToGDI, DALMELIO.CognexExt's CogRecord2GDI and DALMELIO.Models.Base's Image3DService
    (DALMELIO.Algorithm.dll.config and DALMELIO.Models.Base.dll.config map it to this
    libConvert16ToRGB.so on Mono). GenerateLUT builds the height colour map of the platform's
-   own range display (076's ImageDisplay.GetHeightPalette): gray values outside min..max are black,
+   own range display (DALMELIO.Presentation.Shell.Common's ImageDisplay.GetHeightPalette): gray values outside min..max are black,
    the rest run through colour bands split at 0.3, 0.5 and 0.7 of the range. A LUT entry holds the
    colour as 0x00RRGGBB; ConvertImage_Gray16ToRGB24 writes it per pixel in the B, G, R byte order of
    a 24-bit GDI+ bitmap. Strides are in bytes. Both return 0 on success. */

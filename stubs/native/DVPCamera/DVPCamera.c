@@ -1,8 +1,8 @@
-/* Stand-in for the Do3Think camera SDK's native library (DVPCamera.dll), which 060 DVPCameraType
+/* Stand-in for the Do3Think camera SDK's native library (DVPCamera.dll), which DVPCameraType
    binds (DVPCameraType.dll.config maps it to this libDVPCamera.so on Mono), for Linux/Mono runs of
-   the 069 Do3Think camera: only what listing and opening a camera calls. No camera is attached:
+   the DALMELIO.Do3Think camera: only what listing and opening a camera calls. No camera is attached:
    a rescan finds none, and opening a camera by its user id fails with the library's failure code
-   (-1; only 0 is success). Signatures follow 060's DllImports (a C# ref is a pointer here). */
+   (-1; only 0 is success). Signatures follow DVPCameraType's DllImports (a C# ref is a pointer here). */
 #include <stdbool.h>
 
 #define DVP_OK 0

@@ -1,10 +1,10 @@
-/* Stand-in for the native 2D vision engine that 040 WelmeFen P/Invokes (Vision2D_Interface_C_VTT.dll,
+/* Stand-in for the native 2D vision engine that WelmeFen P/Invokes (Vision2D_Interface_C_VTT.dll,
    Vision2D_Advanced_Interface_C_VTT.dll, Vision_BasicFunctions_VTT.dll; WelmeFen.dll.config maps all
    three to this libVision2D.so), for Linux/Mono runs of the PowerPat, PowerLine and PowerCircle tools:
    only what creating, running and releasing them calls. A tool gets a handle and its settings are
    taken; there is no engine behind it, so every Compute reports the library's failure code (-1,
    which the tools treat as a failed search) and no result is ever produced. Signatures follow
-   040's DllImports (Cdecl; a C# ref is a pointer here). */
+   WelmeFen's DllImports (Cdecl; a C# ref is a pointer here). */
 #include <stdint.h>
 
 typedef void (*LogFunction)(int64_t c);

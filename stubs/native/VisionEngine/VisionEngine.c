@@ -1,10 +1,10 @@
-/* Stand-in for the platform's native vision engine that 035 (DALMELIO.Algorithm.Wrapper) P/Invokes
+/* Stand-in for the platform's native vision engine that DALMELIO.Algorithm.Wrapper P/Invokes
    (Vision2D_Interface_C.dll and its siblings; DALMELIO.Algorithm.Wrapper.dll.config maps them to
-   this libVisionEngine.so on Mono), for Linux/Mono runs of the algorithm atoms of 033, 039 and
-   002: only what creating, running and releasing the atoms the tests run calls. A tool gets a
+   this libVisionEngine.so on Mono), for Linux/Mono runs of the algorithm atoms of DALMELIO.Algorithm, DALMELIO.PowerLine and
+   DALMELIO.Algorithm.FourSidesSeekCenter: only what creating, running and releasing the atoms the tests run calls. A tool gets a
    handle and its image, regions and settings are accepted; there is no engine behind it, so every
    compute reports the library's failure code (-1), which the wrapper turns into the atom's error. Signatures follow
-   035's DllImports (a C# ref is a pointer here). */
+   DALMELIO.Algorithm.Wrapper's DllImports (a C# ref is a pointer here). */
 #include <stdint.h>
 
 typedef void (*LogFunction)(int64_t c);
@@ -57,7 +57,7 @@ int32_t DalreNo_Function_ReleaseToolResults(int32_t toolType, int64_t resultHand
 /* The calibration tools (the N-point fit) fail the same way. */
 int32_t DalreNo_Function_CalibrationAndCreateNode(ToolPtr tool, LogFunction log) { (void)tool; (void)log; return ENGINE_FAILED; }
 
-/* The advanced tools (039's PowerLine, the engine's line tool EasyLine): created and released like
+/* The advanced tools (DALMELIO.PowerLine's PowerLine, the engine's line tool EasyLine): created and released like
    the others; the training and run regions, the training parameters and a saved model are
    accepted; training and computing fail. */
 typedef struct { float X; float Y; } Point;
