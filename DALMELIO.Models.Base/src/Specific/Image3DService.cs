@@ -12,7 +12,7 @@ namespace DALMELIO.Models.Base.Specific
     /// A 0 marks a pixel with no value: it is left out of the range and comes out black. ToColorImage
     /// and ToGrey8Image stretch the image's own range (its smallest to its largest non-zero value);
     /// the "2" variants use the fixed range 1 to 65535, so shots of one scene compare. Colours come
-    /// from the platform's height colour map (Convert16ToRGB.dll, which 033's record display also
+    /// from the platform's height colour map (Convert16ToRGB.dll, which DALMELIO.Algorithm's record display also
     /// uses): blue at the bottom of the range through cyan, green and yellow to red at the top.
     /// </summary>
     public class Image3DService : IImage3DService
