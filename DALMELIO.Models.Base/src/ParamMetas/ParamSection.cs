@@ -143,9 +143,9 @@ namespace DALMELIO.Models.Base.ParamMetas
 
         private void CreateEnumMeta(string name, string substring, string textToBeParsed)
         {
-            int strIdx = (int) substring.IndexOf('[');
+            int strIdx = substring.IndexOf('[');
             strIdx += 1;
-            int endIdx = (int) substring.LastIndexOf(']');
+            int endIdx = substring.LastIndexOf(']');
             endIdx -= 1;
 
             substring = substring.Substring(strIdx, endIdx - strIdx + 1);

@@ -73,7 +73,7 @@ namespace DALMELIO.Models.Base.ParamMetas
                 || index < 0)
             {
                 // The index is clamped into 0..Steps-1.
-                index = (int) Math.Min(Steps - 1, Math.Max(0, index));
+                index = Math.Min(Steps - 1, Math.Max(0, index));
             }
 
             if (Min < Max)

@@ -23,7 +23,7 @@ namespace DALMELIO.Models.Base.Parameters
                     if (index >= meta.Values.Length
                         || index < 0)
                     {
-                        index = (int) Math.Min(meta.Values.Length - 1, Math.Max(0, index));
+                        index = Math.Min(meta.Values.Length - 1, Math.Max(0, index));
                     }
                     return index;
                 }
@@ -34,7 +34,7 @@ namespace DALMELIO.Models.Base.Parameters
                     if (index >= meta.Values.Length
                         || index < 0)
                     {
-                        index = (int)Math.Min(meta.Values.Length - 1, Math.Max(0, index));
+                        index = Math.Min(meta.Values.Length - 1, Math.Max(0, index));
                     }
                     return index;
                 }
@@ -45,7 +45,7 @@ namespace DALMELIO.Models.Base.Parameters
                     if (index >= meta.Steps
                         || index < 0)
                     {
-                        index = (int)Math.Min(meta.Steps - 1, Math.Max(0, index));
+                        index = Math.Min(meta.Steps - 1, Math.Max(0, index));
                     }
                     return index;
                 }
@@ -75,7 +75,7 @@ namespace DALMELIO.Models.Base.Parameters
                 if (index >= meta.Values.Length
                     || index < 0)
                 {
-                    index = (int) Math.Min(meta.Values.Length - 1, Math.Max(0, index));
+                    index = Math.Min(meta.Values.Length - 1, Math.Max(0, index));
                 }
 
                 output = meta.Values[index];
@@ -86,7 +86,7 @@ namespace DALMELIO.Models.Base.Parameters
                 if (index >= meta.Values.Length
                     || index < 0)
                 {
-                    index = (int)Math.Min(meta.Values.Length - 1, Math.Max(0, index));
+                    index = Math.Min(meta.Values.Length - 1, Math.Max(0, index));
                 }
                 output = meta.Values[index];
             }
@@ -96,7 +96,7 @@ namespace DALMELIO.Models.Base.Parameters
                 if (index >= meta.Steps
                     || index < 0)
                 {
-                    index = (int)Math.Min(meta.Steps - 1, Math.Max(0, index));
+                    index = Math.Min(meta.Steps - 1, Math.Max(0, index));
                 }
                 output = meta.GetValue(index);
             }
