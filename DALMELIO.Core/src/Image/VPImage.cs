@@ -421,7 +421,7 @@ namespace DALMELIO.Core.Image
                 throw new ArgumentOutOfRangeException("Region is out of image bounds.");
             }
 
-            var copiedImage = CreateImage(regW, regH) as VPImage;
+            var copiedImage = CreateImage(regW, regH);
 
             unsafe
             {

@@ -35,7 +35,7 @@ namespace DALMELIO.Core.Render
 
             if (allocateData)
             {
-                _data = new NativeArray((long)_length);
+                _data = new NativeArray(_length);
                 // The counter is shared by all instances; every 50th allocation is logged to track
                 // live buffers.
                 ++_allocCounter;
