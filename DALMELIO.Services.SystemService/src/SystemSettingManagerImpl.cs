@@ -119,7 +119,7 @@ namespace DALMELIO.Services.SystemService
             var language = parameters.TryGetItem("Language") as StringParameter;
             if (language != null)
             {
-                var value = ((Parameter<string>)language).Value;
+                var value = language.Value;
                 var languageMeta = language.Meta as EnumMeta;
                 if (languageMeta != null)
                 {
