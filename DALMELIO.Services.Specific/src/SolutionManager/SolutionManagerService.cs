@@ -556,7 +556,7 @@ namespace DALMELIO.Services.Specific.SolutionManager
             if (!wizardManager.IsOpen && !closeMainWindow && zalnovioService.OpenningZalnovio.Count > 0)
             {
                 ServiceManager.MainDispatcher.Invoke(
-                    (Action)(() =>
+                    () =>
                     {
                         var message = TranslateHelper.Translate(@"ZalnovioService.Closing", true, false);
                         wizardManager.Startup("", message, () =>
@@ -577,7 +577,7 @@ namespace DALMELIO.Services.Specific.SolutionManager
                                           }
                                       });
                           }, double.NaN, isCancelable: true);
-                    }));
+                    });
             }
             else
             {
@@ -645,7 +645,7 @@ namespace DALMELIO.Services.Specific.SolutionManager
                                 // The load task closes the current solution on the main dispatcher
                                 // first, because closing touches HMI and popup windows that belong
                                 // to the UI thread.
-                                ServiceManager.MainDispatcher.Invoke((Action)(() => { Close(false, false); }));
+                                ServiceManager.MainDispatcher.Invoke(() => { Close(false, false); });
 
                                 // Load runs only when PreLoad succeeds; on a false PreLoad the
                                 // path is not added to history or the operation log.
@@ -662,13 +662,13 @@ namespace DALMELIO.Services.Specific.SolutionManager
                             }
                             catch (Exception ex)
                             {
-                                ServiceManager.MainDispatcher.Invoke((Action)(
+                                ServiceManager.MainDispatcher.Invoke(
                                    () =>
                                    {
                                        messageBox.ShowMessageBox(@"Tips", $@"Open '{zalnovioFilePath}' Failed.Ex:{ex}",
                                            MessageBoxButtonEnum.Ok, true);
                                        this.Close(true, false);
-                                   }));
+                                   });
 
                                 result = false;
                                 Logger.WriteLineError($@"Open ex:{ex}");
