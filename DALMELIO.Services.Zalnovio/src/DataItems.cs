@@ -372,7 +372,7 @@ namespace DALMELIO.Services.Zalnovio
             // positions.
             foreach (IOutputItem outputItem in _items)
             {
-                ele.Add(((ISerialize) outputItem).Serialize());
+                ele.Add(outputItem.Serialize());
             }
             return ele;
         }
@@ -410,7 +410,7 @@ namespace DALMELIO.Services.Zalnovio
             System.Xml.Linq.XElement ele = new System.Xml.Linq.XElement(SegCommonResultItems);
             foreach (ICommonResultItem cri in _items)
             {
-              ele.Add(((ISerialize) cri).Serialize());
+              ele.Add(cri.Serialize());
             }
             return ele;
         }

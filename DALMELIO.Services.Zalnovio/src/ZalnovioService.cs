@@ -1087,7 +1087,7 @@ namespace DALMELIO.Services.Zalnovio {
                 {
                     allServices.FirstOrDefault(x => x is DeviceService).Reset();
                     (ServiceManager.Instance.GetService<IAccountAuthorityService>() as IResetService).Reset();
-                    ((IResetService)ServiceManager.Instance.GetService<IHMIService>()).Reset();
+                    ServiceManager.Instance.GetService<IHMIService>().Reset();
                 } else {//关闭vps
 
                     try {

@@ -405,7 +405,7 @@ namespace DALMELIO.Services.Zalnovio.DBManager
                                 tbl = new StatisticTable(id);
                             if (tbl != null)
                             {
-                                ((ISerialize)tbl).Deserialize(tele);
+                                tbl.Deserialize(tele);
                                 _tables.Add(tbl);
                             }
                         }

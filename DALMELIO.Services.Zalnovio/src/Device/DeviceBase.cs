@@ -210,7 +210,7 @@ namespace DALMELIO.Services.Zalnovio.Device
             {
                 // Setting is cast directly here, so a non-null Setting that is not ISerialize
                 // throws; Deserialize skips that case quietly instead.
-                ele.Add(((ISerialize)Setting).Serialize());
+                ele.Add(Setting.Serialize());
             }
 
             if (RunningLog.IsDebugEnable)

@@ -125,7 +125,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                 {
                     wizardManager.UpdateProgress(TranslateHelper.Translate("DeviceService.StartSavingDevice", true) +
                                                  ": " + _devices[i].DisplayName, wizardManager.State.ProgressValue); }
-                xmlRoot.Add(((ISerialize)_devices[i]).Serialize());
+                xmlRoot.Add(_devices[i].Serialize());
                 if (updateWizard)
                 {
                     wizardManager.UpdateProgress(
@@ -192,7 +192,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                         // with whatever settings it holds.
                         try
                         {
-                            ((ISerialize)device).Deserialize(xmlDev);
+                            device.Deserialize(xmlDev);
                         }
                         catch (Exception ex)
                         {
@@ -842,7 +842,7 @@ namespace DALMELIO.Services.Zalnovio.Device
                     {
                         try
                         {
-                            ((ISerialize)device).Deserialize(xmlDev);
+                            device.Deserialize(xmlDev);
                         }
                         catch (Exception ex)
                         {

@@ -317,11 +317,11 @@ namespace DALMELIO.Services.Zalnovio.Device
                 // OPC UA addresses are used as they are, with no area prefix.
                 if (setting.Model == PLCModelEnums.OpcUa)
                 {
-                    return $"{plcDataInfo.Name}_{((IPlcDataInfo)addressInfo).Address}_{plcDataInfo.Length}_{dataTypeDescription}";
+                    return $"{plcDataInfo.Name}_{addressInfo.Address}_{plcDataInfo.Length}_{dataTypeDescription}";
                 }
                 else
                 {
-                    return $"{plcDataInfo.Name}_{area.Description}{((IPlcDataInfo)addressInfo).Address}_{plcDataInfo.Length}_{dataTypeDescription}";
+                    return $"{plcDataInfo.Name}_{area.Description}{addressInfo.Address}_{plcDataInfo.Length}_{dataTypeDescription}";
                 }
             }
 
@@ -345,11 +345,11 @@ namespace DALMELIO.Services.Zalnovio.Device
 
                 if (structInfo != null)
                 {
-                    var area = plcInfo.Areas.FirstOrDefault(x => x.Area == ((IPlcDataAddressInfo)structInfo).DataArea);
+                    var area = plcInfo.Areas.FirstOrDefault(x => x.Area == structInfo.DataArea);
 
                     var dataTypeInfo = area.DataTypes.FirstOrDefault(x => x.DataType == dataType);
 
-                    string realAddress = setting.GetRealAddress(((IPlcDataInfo)structInfo).Address, structItemInfo);
+                    string realAddress = setting.GetRealAddress(structInfo.Address, structItemInfo);
 
                     return $"{plcDataInfo.Name}_{area.Description}{realAddress}_{plcDataInfo.Length}_{dataTypeInfo?.Description ?? dataType.ToString()}";
                 }
@@ -416,10 +416,10 @@ namespace DALMELIO.Services.Zalnovio.Device
                 // Block items are matched on their computed real address, so a search finds them
                 // by the PLC address actually used.
                 case PlcDataReadWriteModeEnum.ReadOnly:
-                    address = setting.GetRealAddress(((IPlcDataInfo)setting.ReadOnlyStructDataInfo).Address, info as IPlcStructItemInfo);
+                    address = setting.GetRealAddress(setting.ReadOnlyStructDataInfo.Address, info as IPlcStructItemInfo);
                     break;
                 case PlcDataReadWriteModeEnum.WriteOnly:
-                    address = setting.GetRealAddress(((IPlcDataInfo)setting.WriteOnlyStructDataInfo).Address, info as IPlcStructItemInfo);
+                    address = setting.GetRealAddress(setting.WriteOnlyStructDataInfo.Address, info as IPlcStructItemInfo);
                     break;
                 case PlcDataReadWriteModeEnum.DirectlyReadWrite:
                     break;

@@ -169,11 +169,11 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
                     //当前原子模块在离线列表中时将原子模块的状态设置为当前系统交互状态
                     if (models.Any(m => m.ModelType == ModelType.Normal && m.ModelID == s.Id))
                     {
-                        (s as IOnlineAtom).OnLineStatus = this.OnLineStatus;
+                        s.OnLineStatus = this.OnLineStatus;
                     }
                     else
                     {
-                        (s as IOnlineAtom).OnLineStatus = OnLineStatus.OFF_REMOTE;
+                        s.OnLineStatus = OnLineStatus.OFF_REMOTE;
                     }
                 }
             }

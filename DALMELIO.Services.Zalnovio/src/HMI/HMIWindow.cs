@@ -338,13 +338,13 @@ namespace DALMELIO.Services.Zalnovio.HMI
                     // Element("Display") may be null. What Deserialize does with null depends on
                     // the cell.
                     XElement ele = info.Key.Value.Element("Display");
-                    (hMITool.DisplayCell as ISerialize).Deserialize(ele);
+                    hMITool.DisplayCell.Deserialize(ele);
                     hMITool.DisplayCell.Left.Value = key.Left.Value + point.X;
                     hMITool.DisplayCell.Top.Value = key.Top.Value + point.Y;
                     XElement ele2 = info.Key.Value.Element("Setting");
                     if (ele2 != null)
                     {
-                        (hMITool.InputSetting as ISerialize).Deserialize(ele2);
+                        hMITool.InputSetting.Deserialize(ele2);
                     }
                     list.Add(hMITool);
                 }
@@ -414,11 +414,11 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 if (hMITool != null)
                 {
                     XElement ele = toolInfo.Value.Element("Display");
-                    (hMITool.DisplayCell as ISerialize).Deserialize(ele);
+                    hMITool.DisplayCell.Deserialize(ele);
                     XElement ele2 = toolInfo.Value.Element("Setting");
                     if (ele2 != null)
                     {
-                        (hMITool.InputSetting as ISerialize).Deserialize(ele2);
+                        hMITool.InputSetting.Deserialize(ele2);
                     }
                     list.Add(hMITool);
                 }
@@ -648,7 +648,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                     }
                     try
                     {
-                        (hMITool.DisplayCell as ISerialize).Deserialize(item.Element("Display"));
+                        hMITool.DisplayCell.Deserialize(item.Element("Display"));
                     }
                     catch (Exception innerException2)
                     {

@@ -120,7 +120,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
         /// </summary>
         public void Load(string folder, XElement ele)
         {
-            var trans = ((IUndoRedoManager)UndoRedoManager).CreateTransation();
+            var trans = UndoRedoManager.CreateTransation();
             try
             {
                 // Sets saved without this attribute load as old ones (false).
@@ -154,7 +154,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 // Loaded windows must not be undoable, so the history is cleared even when loading
                 // fails.
                 trans.Dispose();
-                ((IUndoRedoManager)UndoRedoManager).Clear();
+                UndoRedoManager.Clear();
             }
         }
 
@@ -348,7 +348,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
             // A missing file is ignored without a message.
             if (File.Exists(filePath))
             {
-                var trans = ((IUndoRedoManager)UndoRedoManager).CreateTransation();
+                var trans = UndoRedoManager.CreateTransation();
                 try
                 {
                     var eleRoot = XElement.Load(filePath);
@@ -393,7 +393,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 {
                     MainWindow.Importing = false;
                     trans.Dispose();
-                    ((IUndoRedoManager)UndoRedoManager).Clear();
+                    UndoRedoManager.Clear();
                 }
             }
         }
@@ -442,7 +442,7 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 IsMainWindow = true
             };
 
-            ((IUndoRedoManager)UndoRedoManager).Clear();
+            UndoRedoManager.Clear();
             HMIMoveController.EndMove();
             HMIResizeController.End();
 

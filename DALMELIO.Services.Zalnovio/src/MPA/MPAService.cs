@@ -82,12 +82,12 @@ namespace DALMELIO.Services.Zalnovio.MPA
 
 		public XElement Serialize()
 		{
-			return ((ISerialize)_setting).Serialize();
+			return _setting.Serialize();
 		}
 
 		public void Deserialize(XElement ele)
 		{
-			((ISerialize)_setting).Deserialize(ele);
+			_setting.Deserialize(ele);
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace DALMELIO.Services.Zalnovio.MPA
             if (System.IO.File.Exists(file))
             {
                 var root = XElement.Load(file);
-                ((ISerialize)_setting).Deserialize(root);
+                _setting.Deserialize(root);
             }
         }
 
@@ -136,7 +136,7 @@ namespace DALMELIO.Services.Zalnovio.MPA
             ele.SetAttributeValue(SegSubFolder, SegMPA);
 
             var file = Path.Combine(path, "MPA" + SegMPAFileExtension);
-            XmlHelper.SaveToDiskDirectly(((ISerialize)_setting).Serialize(), file);
+            XmlHelper.SaveToDiskDirectly(_setting.Serialize(), file);
 
             return ele;
         }

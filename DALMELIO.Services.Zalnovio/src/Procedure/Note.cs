@@ -49,7 +49,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             // A new display cell is created before loading, so a previously assigned cell object
             // is replaced, not updated.
             _displayCell = new DisplayCellBase();
-            (_displayCell as ISerialize).Deserialize(ele.Element("Display"));
+            _displayCell.Deserialize(ele.Element("Display"));
         }
 
         public XElement Serialize()
@@ -59,7 +59,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             ele.SetAttributeValue(SegIsExpanded, _isExpanded);
             // The display cell is written as a child element, and Deserialize reads it back from
             // the child named "Display".
-            ele.Add((DisplayCell as ISerialize).Serialize());
+            ele.Add(DisplayCell.Serialize());
             return ele;
         }
     }

@@ -67,7 +67,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 
             foreach (IConnector conn in e.AddedItems)
             {
-                IFlowPageRetrival fpr = (IFlowPageRetrival)_flowPageService.FlowPageSet.MainPage;
+                IFlowPageRetrival fpr = _flowPageService.FlowPageSet.MainPage;
                 IAtom targetAtom = conn.TargetAtom;
                 IAtomSignal atomSignal = conn.SourceAtom as IAtomSignal;
                 if (atomSignal != null)
@@ -143,7 +143,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                         _dicProcessUnits.Remove(conn.TargetAtom);
                     }
 
-                    IFlowPageRetrival fpr = (IFlowPageRetrival)_flowPageService.FlowPageSet.MainPage;
+                    IFlowPageRetrival fpr = _flowPageService.FlowPageSet.MainPage;
                     IAtomSignal aSignal = fpr.GetPreSignal(conn.TargetAtom);
                     // An atom that no longer has a preceding signal loses its colour; -1 marks it
                     // as belonging to no unit.
@@ -182,7 +182,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             Reset();
             foreach (IAtom atom in _flowPageService.FlowPageSet.MainPage.Atoms)
             {
-                (atom as IRunAtom).ResetStatus();
+                atom.ResetStatus();
             }
             IFlowPage fpr = _flowPageService.FlowPageSet.MainPage;
             foreach (IAtomSignal atom in fpr.Signals)
@@ -207,7 +207,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                         StartAtom = avibleAtom,
                         ConnectorSignal = (IConnectorSignal)conn
                     };
-                    processUnit.Connectors = ((IFlowPageRetrival)fpr).GetRelevantConnectors(conn.TargetAtom);
+                    processUnit.Connectors = fpr.GetRelevantConnectors(conn.TargetAtom);
                     processUnit.PreBuild(fpr);
                     index++;
                     // Start atoms already keyed were skipped above, so Add sees each atom once.

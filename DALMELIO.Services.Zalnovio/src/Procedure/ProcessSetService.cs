@@ -97,7 +97,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             //generate specific process
             foreach (var atom in _flowPageService.FlowPageSet.MainPage.Atoms)
             {
-                (atom as IRunAtom).ResetStatus();
+                atom.ResetStatus();
             }
             RunningLog.WriteInfo(Core.Enums.VPModule.None, nameof(ProcessSetService), $"ZalnovioStart.4-Prebuild ResetStatus.");
 
@@ -116,7 +116,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                     int newProcessCount = 0;
                     foreach (var connector in connectors)
                     {
-                        var startAtom = (connector as IConnector).TargetAtom;
+                        var startAtom = connector.TargetAtom;
            
                         ProcessUnit newProcess = new ProcessUnit()
                         {
@@ -125,7 +125,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure
                             StartAtom = startAtom,
                             ConnectorSignal = (IConnectorSignal)connector
                         };
-                        newProcess.Connectors = ((IFlowPageRetrival)page).GetRelevantConnectors(startAtom);
+                        newProcess.Connectors = page.GetRelevantConnectors(startAtom);
                         newProcess.PreBuild(page);
                         ProcessSet.ProcessUnits.Add(newProcess);
                         newProcessCount++;

@@ -110,7 +110,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
             element.Add(itemsElement);
             foreach (var each in _items)
             {
-                itemsElement.Add((each as ISerialize).Serialize());
+                itemsElement.Add(each.Serialize());
             }
 
             return element;

@@ -69,7 +69,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
             xe.Add(varsEle);
             foreach (IVariableItem v in _items)
             {
-                varsEle.Add(((ISerialize)v).Serialize());
+                varsEle.Add(v.Serialize());
             }
             return xe;
         }

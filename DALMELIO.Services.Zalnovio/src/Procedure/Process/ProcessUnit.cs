@@ -508,7 +508,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
 
                 if (atom is IAtomDelay atomDelay)
                 {
-                    ((IAtomStartStop)atomDelay).Stop();
+                    atomDelay.Stop();
                 }
                 atom.ManualResetEvent.Set();
             }

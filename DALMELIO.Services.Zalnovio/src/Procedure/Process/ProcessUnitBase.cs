@@ -172,7 +172,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                 {
                     // A step that follows a branch node inside the block is linked to that node,
                     // so it runs only when that branch is picked.
-                    var branchNode = ((IFlowPageRetrival)flowPage).GetBranchNode(connector.SourceAtom).Item1;
+                    var branchNode = flowPage.GetBranchNode(connector.SourceAtom).Item1;
                     if (branchNode != null)
                     {
                         ProcessUnitBase.AddToSourceDictionary(branchNode, connector.SourceAtom, DicSourceAtom);
@@ -569,7 +569,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Process
                 }
                 //要从signal的后继动作节点开始遍历
                 var firstAtom = Connectors.FirstOrDefault(x => x.SourceAtom.Id == GetSignalAtom().Id)?.TargetAtom;
-                foreach (var atom in ((IFlowPageRetrival)flowPage).GetRelevantAtomsInSameLayer(firstAtom).Where(x => !(x is IAtomSignal)).
+                foreach (var atom in flowPage.GetRelevantAtomsInSameLayer(firstAtom).Where(x => !(x is IAtomSignal)).
                     Where(x => Connectors.Any(y =>
                     {
                         IAtom sourceAtom = y.SourceAtom;

@@ -362,7 +362,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
 
                 foreach (var data in flow.Datas)
                 {
-                    if (!((IReferencable)Setting).ValidateRefItem(data.Data.Item))
+                    if (!Setting.ValidateRefItem(data.Data.Item))
                     {
                         var message = string.Format(TranslateHelper.Translate("ErrorList.Build.AtomError"), DisplayName, data.Name);
                         AppendBuildMessage("0x00450095", message, InfoType.Hardware);
@@ -375,7 +375,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                     }
                     else
                     {
-                        var refId = ((IReferencable)Setting).GetReference(data.Data.Item);
+                        var refId = Setting.GetReference(data.Data.Item);
                         if (string.IsNullOrWhiteSpace(refId))
                         {
                             continue;

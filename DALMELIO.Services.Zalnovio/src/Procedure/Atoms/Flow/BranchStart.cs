@@ -360,7 +360,7 @@ public class AtomBranchNode : AtomBase, IAtomBranchNode
 
     public void RefreshId()
     {
-        SetId($"{((IAtom)Owner).Id}_{ConditionInfo.Id}");
+        SetId($"{Owner.Id}_{ConditionInfo.Id}");
     }
 
     public override IAtom Clone()

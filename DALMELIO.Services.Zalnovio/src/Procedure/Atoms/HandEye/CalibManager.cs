@@ -106,7 +106,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             _atom = atom;
             // ZipFilePath is created as a reference item of the atom's setting, so it is
             // serialized through RefItem rather than as a plain string.
-            this.ZipFilePath = ((IReferencable)atom.Setting).CreateRefItem(typeof(string), null) as RefItem<string>;
+            this.ZipFilePath = atom.Setting.CreateRefItem(typeof(string), null) as RefItem<string>;
             this.CheckerboardParameter = this.CalibrationService.CreateCheckerboardParameter();
             // The constructor always creates a main stand, so MainCameraStand is never null right
             // after construction. Many members read it without a null check.

@@ -89,13 +89,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 // converted here so the output type matches the other modes.
                 image = cog.ICogImageToBitmap(image1);
             }
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName("Image", image);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputFilePath, filePath);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputInfo, info);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputIDBComment, idbComment);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputCounterCurrentValue, currentValue);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputSnapImageTime, time);
-            ((IDataItems<IOutputItem>)OutputItems).SetValueByName(SegOutputSnapMode, uv.SnapMode.ToString());
+            OutputItems.SetValueByName("Image", image);
+            OutputItems.SetValueByName(SegOutputFilePath, filePath);
+            OutputItems.SetValueByName(SegOutputInfo, info);
+            OutputItems.SetValueByName(SegOutputIDBComment, idbComment);
+            OutputItems.SetValueByName(SegOutputCounterCurrentValue, currentValue);
+            OutputItems.SetValueByName(SegOutputSnapImageTime, time);
+            OutputItems.SetValueByName(SegOutputSnapMode, uv.SnapMode.ToString());
             // A null image gives null width and height instead of throwing.
             OutputItems.SetValueByName(SegOutputImageWidth, image?.Width);
             OutputItems.SetValueByName(SegOutputImageHeight, image?.Height);

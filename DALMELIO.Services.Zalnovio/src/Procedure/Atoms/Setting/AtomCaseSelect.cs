@@ -64,12 +64,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
                 AppendBuildMessage("0x00430741", Translate("CollectionEmpty"), InfoType.Error);
                 result = false;
             }
-            if (!(Setting as IReferencable).ValidateRefItem(MySetting.InputValueRef))
+            if (!Setting.ValidateRefItem(MySetting.InputValueRef))
             {
                 result = false;
                 AppendBuildMessage("0x00430742", $"{DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.CaseSelect.Current")} { DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.RefItem.Invalid")}", InfoType.Error);
             }
-            if (!(Setting as IReferencable).ValidateRefItem(MySetting.DefaultOutputValueRef))
+            if (!Setting.ValidateRefItem(MySetting.DefaultOutputValueRef))
             {
                 result = false;
                 AppendBuildMessage("0x00430743", $"{DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.CaseSelect.Default")} { DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.RefItem.Invalid")}", InfoType.Error);
@@ -86,7 +86,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
                     AppendBuildMessage("0x00430744", $"{string.Format(DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.CaseSelect.ConstValueNull"), MySetting.CaseSelectCompareItems.IndexOf(item) + 1)}", InfoType.Error);
                     continue;
                 }
-                if (!(Setting as IReferencable).ValidateRefItem(item.CompareToValueRef.Item))
+                if (!Setting.ValidateRefItem(item.CompareToValueRef.Item))
                 {
                     result = false;
                     AppendBuildMessage("0x00430745", $"{string.Format(DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.CaseSelect.ItemReturnValueNull"), MySetting.CaseSelectCompareItems.IndexOf(item) + 1)}", InfoType.Error);

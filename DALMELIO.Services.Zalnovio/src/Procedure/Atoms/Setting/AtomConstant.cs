@@ -49,7 +49,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
             }
             foreach (var item in MySetting.InputItems)
             {
-                if (!(Setting as IReferencable).ValidateRefItem(item.Item))
+                if (!Setting.ValidateRefItem(item.Item))
                 {
                     result = false;
                     AppendBuildMessage("0x00430035", $"\"{item.Name}\" {DALMELIO.Infrastructure.Utilities.TranslateHelper.Translate("Atom.RefItem.Invalid")}", InfoType.Error);

@@ -21,7 +21,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
         /// </summary>
         public bool HasCog()
         {
-            var refInfo = (Setting as IReferencable).RefSources;
+            var refInfo = Setting.RefSources;
             IReferencedDataService service = ServiceManager.Instance.GetService<IReferencedDataService>();
             ITypeService typeSrv = ServiceManager.Instance.GetService<ITypeService>();
             foreach(var refItem in refInfo)

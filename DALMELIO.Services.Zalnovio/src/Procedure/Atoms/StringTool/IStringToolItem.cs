@@ -327,7 +327,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
             // deserialization reads it without a null check.
             if (this.Setting.FormatContext != null)
             {
-                eleSetting.Add(((ISerialize)this.Setting.FormatContext).Serialize());
+                eleSetting.Add(this.Setting.FormatContext.Serialize());
             }
         }
 
@@ -347,7 +347,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
                 // context.
                 if (formatContext != null)
                 {
-                    ((ISerialize)formatContext).Deserialize(eleSetting);
+                    formatContext.Deserialize(eleSetting);
                 }
                 this.Setting.FormatContext = formatContext;
             }

@@ -64,7 +64,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.StringTool
             eleParam.Add(eleParamPaths);
             foreach (var item in Parameters)
             {
-                eleParamPaths.Add(((ISerialize)item).Serialize());
+                eleParamPaths.Add(item.Serialize());
             }
 
             // Subclass data is added after the Parameters element has been filled.
