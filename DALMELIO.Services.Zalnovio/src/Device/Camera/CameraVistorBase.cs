@@ -1072,9 +1072,9 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 					double totalMilliseconds = (now - _lastGrapperTime).TotalMilliseconds;
 					if (totalMilliseconds >= 0.0)
 					{
-						if (totalMilliseconds < (double)_grabberInterval)
+						if (totalMilliseconds < _grabberInterval)
 						{
-							Thread.Sleep((int)((double)_grabberInterval - totalMilliseconds + 1.0));
+							Thread.Sleep((int)(_grabberInterval - totalMilliseconds + 1.0));
 						}
 					}
 					else

@@ -165,7 +165,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
 
                     // This zero type tag marks the end of the sections. The loader stops at it,
                     // even if bytes follow.
-                    writer.Write((int)0);
+                    writer.Write(0);
                 }
             }
             catch (IOException ioEx) when (ioEx.Message.Contains("正由另一进程使用") || ioEx.Message.Contains("being used by another process"))
@@ -310,7 +310,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                         }
                     }
 
-                    await fs.WriteAsync(BitConverter.GetBytes((int)0), 0, 4);
+                    await fs.WriteAsync(BitConverter.GetBytes(0), 0, 4);
                     // The flush is awaited inside the using block so that buffered bytes reach the
                     // file before the stream closes.
                     await fs.FlushAsync();

@@ -111,7 +111,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
                     // Save always writes the version 2 order, whatever Version holds. Data is
                     // written as it stands even if its length differs from Width*Height, and such
                     // a file fails the size check on load if it is too short.
-                    writer.Write((int)EcdData.LatestVersion);
+                    writer.Write(EcdData.LatestVersion);
                     writer.Write(this.Width);
                     writer.Write(this.Height);
 

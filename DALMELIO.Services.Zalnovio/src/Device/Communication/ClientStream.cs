@@ -106,18 +106,18 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         Array.Copy(buffer, offset, _sendData, dataStartIndex, size);
                         // The start marker is four bytes of 0xA5 and the end marker is four bytes
                         // of 0xE6. ReadData looks for these exact values.
-                        _sendData[0] = (byte)165;
-                        _sendData[1] = (byte)165;
-                        _sendData[2] = (byte)165;
-                        _sendData[3] = (byte)165;
+                        _sendData[0] = 165;
+                        _sendData[1] = 165;
+                        _sendData[2] = 165;
+                        _sendData[3] = 165;
                         for (int i = 0; i < _dataLengthByte.Length; i++)
                         {
                             _sendData[i + 4] = _dataLengthByte[i];
                         }
-                        _sendData[dataEndIndex] = (byte)230;
-                        _sendData[dataEndIndex + 1] = (byte)230;
-                        _sendData[dataEndIndex + 2] = (byte)230;
-                        _sendData[dataEndIndex + 3] = (byte)230;
+                        _sendData[dataEndIndex] = 230;
+                        _sendData[dataEndIndex + 1] = 230;
+                        _sendData[dataEndIndex + 2] = 230;
+                        _sendData[dataEndIndex + 3] = 230;
 
                         // SendTimeout takes the lock wait timeout, and -1 becomes an infinite send
                         // timeout.

@@ -438,7 +438,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             // is raised before returning.
             if (readResult != ReadResult.OK)
             {
-                SR7LinkFunc.SR7IF_StopMeasure((int)_deviceId);
+                SR7LinkFunc.SR7IF_StopMeasure(_deviceId);
                 OnLaserStatusChanged(Camera3DLaserStatusEnum.EndSampling);
                 return new OperationResult<IZMapData>("GetProfileData 获取高度数据 Failed.Ret=" + GetErrorMessage(sr7Ret));
             }

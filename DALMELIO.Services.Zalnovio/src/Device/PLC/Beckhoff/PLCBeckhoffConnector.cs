@@ -124,14 +124,14 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadBool(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadBool(addr, len);
                         SetResult(result, opRead);
                     }
 
 
                     break;
                 case PLCDataTypeEnum.Byte:
-                    var opRead1 = _deviceNet.Read(addr, (ushort)(len));
+                    var opRead1 = _deviceNet.Read(addr, len);
                     SetResult(result, opRead1);
 
                     // For a single byte the array result is replaced by its first element; Content
@@ -192,7 +192,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadInt16(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadInt16(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -206,7 +206,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadUInt16(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadUInt16(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -220,7 +220,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadInt32(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadInt32(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -234,7 +234,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadUInt32(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadUInt32(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -248,7 +248,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadInt64(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadInt64(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -262,7 +262,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadUInt64(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadUInt64(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -277,7 +277,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadFloat(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadFloat(addr, len);
                         SetResult(result, opRead);
                     }
 
@@ -291,7 +291,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC.Beckhoff
                     }
                     else
                     {
-                        var opRead = _deviceNet.ReadDouble(addr, (ushort)len);
+                        var opRead = _deviceNet.ReadDouble(addr, len);
                         SetResult(result, opRead);
                     }
 
