@@ -205,7 +205,7 @@ namespace DALMELIO.Services.Zalnovio.Device
         protected virtual (SpResult, byte[]) SPReceived(bool awaitData)
         {
             // Clears the shared buffer, so calls to this method must not overlap.
-            Array.Clear((Array)_buffer, 0, this._buffer.Length);
+            Array.Clear(_buffer, 0, this._buffer.Length);
             using (MemoryStream temp = new MemoryStream())
             {
                 DateTime dtStart = DateTime.Now;

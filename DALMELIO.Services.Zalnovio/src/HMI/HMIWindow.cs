@@ -370,8 +370,8 @@ namespace DALMELIO.Services.Zalnovio.HMI
                 {
                     for (int j = 0; j < columns; j++)
                     {
-                        double num5 = startPoint.X + (double)((num3 + (double)horizontalGap) * (double)j);
-                        double num6 = startPoint.Y + (double)((num4 + (double)verticalGap) * (double)i);
+                        double num5 = startPoint.X + (num3 + (double)horizontalGap) * j;
+                        double num6 = startPoint.Y + (num4 + (double)verticalGap) * i;
                         // num7 and num8 are how far the tile would stick out past the window's
                         // right or bottom edge. A tile that would overflow is shifted back to sit
                         // flush with that edge, so later tiles may overlap earlier ones. Tiles are

@@ -43,9 +43,9 @@ namespace DALMELIO.Services.Zalnovio.MPA
         public void Deserialize(XElement ele)
         {
             var element = ele;
-            this.DisplayName = XmlHelper.GetAttributeValue<string>(element, "DisplayName", string.Empty) as string;
-            this.No = XmlHelper.GetAttributeValue<string>(element, "No", string.Empty) as string;
-            this.Value = XmlHelper.GetAttributeValue<string>(element, "Value", string.Empty) as string;
+            this.DisplayName = XmlHelper.GetAttributeValue<string>(element, "DisplayName", string.Empty);
+            this.No = XmlHelper.GetAttributeValue<string>(element, "No", string.Empty);
+            this.Value = XmlHelper.GetAttributeValue<string>(element, "Value", string.Empty);
             this.ControlValid = XmlHelper.GetAttributeValue<bool>(element, "ControlValid", false);
             this.Upper = XmlHelper.GetAttributeValue<double>(element, "Upper", 0.0);
             this.Lower = XmlHelper.GetAttributeValue<double>(element, "Lower", 0.0);

@@ -79,7 +79,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
 
             if (InstanceLogBase.IsDebugEnable)
             {
-                RunningLog.WriteDebug((VPModule)(int)VPModule.PROCEDURE, this.Name, this.Owner, $"Device={(device as IDevice).DisplayName} WriteData Length={sendByteArray.Length}, Header={this.Setting.Header.CustomValue}");
+                RunningLog.WriteDebug(VPModule.PROCEDURE, this.Name, this.Owner, $"Device={(device as IDevice).DisplayName} WriteData Length={sendByteArray.Length}, Header={this.Setting.Header.CustomValue}");
             }
             // This checks the resolved header value, which is also the source of the bytes sent.
             string headerValue = this.Setting.GetReferencedData<string>(this.Setting.Header);

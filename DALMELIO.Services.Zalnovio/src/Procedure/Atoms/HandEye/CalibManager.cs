@@ -525,7 +525,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             {
                 // Every attribute has a fallback default, so older XML lacking an attribute still
                 // loads.
-                CameraMode = (CameraMode)XmlHelper.GetAttributeValue(xml, SegCameraMode, CameraMode.Single);
+                CameraMode = XmlHelper.GetAttributeValue(xml, SegCameraMode, CameraMode.Single);
                 MotionDeviceMode = XmlHelper.GetAttributeValue(xml, SegMotionDeviceMode, MotionDeviceMode.Single);
                 ImageSourceMode = XmlHelper.GetAttributeValue(xml, SegImageSourceMode, CalibImageSourceMode.Image);
                 CommandSourceMode = XmlHelper.GetAttributeValue(xml, SegCommandSourceMode, CommandSourceMode.None);
@@ -1637,11 +1637,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                     textresult.Text = "(" + TranslateHelper.Translate("Atom.Calibration.SubCameraStand", true, false) + ")" + standUp.Index.ToString();
                     textresult.SpaceName = "Pixel";
                     textresult.Alignment = LabelAlignment.LeftTop;
-                    textresult = textresult.Transform(transRightToPixel) as VPLabel;
-                    textresult = textresult.Transform(standTransToPixel) as VPLabel;
+                    textresult = textresult.Transform(transRightToPixel);
+                    textresult = textresult.Transform(standTransToPixel);
 
-                    var pixelUpFov = pixelUp.Transform(transRightToPixel) as VPRectAffine;
-                    pixelUpFov = pixelUpFov.Transform(standTransToPixel) as VPRectAffine;
+                    var pixelUpFov = pixelUp.Transform(transRightToPixel);
+                    pixelUpFov = pixelUpFov.Transform(standTransToPixel);
                     pixelUpFov.Color = "#ff00ff00";
                     pixelUpFov.SelectedColor = "#ff00ff00";
                     pixelUpFov.SpaceName = "Pixel";

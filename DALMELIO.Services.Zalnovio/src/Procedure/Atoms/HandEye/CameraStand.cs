@@ -306,7 +306,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
                 _results.Add(new CalibResultItem(childXml));
 
             // ImageSource
-            (_imageSource as RefItemBase).Deserialize((XElement)xml.Element(SegImageSource).Element("RefItem"));
+            (_imageSource as RefItemBase).Deserialize(xml.Element(SegImageSource).Element("RefItem"));
         }
 
         #endregion

@@ -48,7 +48,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         result = Translate("CameraNotFound") + ": " + _settingResertHardSnap.CameraId;
                         this.CommonResultItems.SetValueByName(SegErrorMessage, result);
                         // -1 means the camera was not found. Exceptions are reported as -3.
-                        this.CommonResultItems.SetValueByName(SegErrorCode, (int)(-1));
+                        this.CommonResultItems.SetValueByName(SegErrorCode, -1);
                         return AtomStatus.FAIL;
                     }
                 }
@@ -64,7 +64,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             catch (Exception e)
             {
                 this.CommonResultItems.SetValueByName(SegErrorMessage, e.Message);
-                this.CommonResultItems.SetValueByName(SegErrorCode, (int)(-3));
+                this.CommonResultItems.SetValueByName(SegErrorCode, -3);
                 return AtomStatus.FAIL;
             }
         }
