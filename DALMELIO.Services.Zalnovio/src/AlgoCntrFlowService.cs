@@ -86,7 +86,7 @@ namespace DALMELIO.Services.Zalnovio
 
         public IAtom GetOwnerAlgoCntr(IAtom atom)
         {
-            return this.GetOwnerFlow(atom)?.GetAlgoCntr() as IAtom;
+            return this.GetOwnerFlow(atom)?.GetAlgoCntr();
         }
 
         public IAlgoFlow GetOwnerFlow(IAtom atom)

@@ -209,7 +209,7 @@ namespace DALMELIO.Services.Zalnovio
 
         public IRecipeTemplate CloneRecipeTemplate(IRecipeTemplate recipeTemplate)
         {
-            var cloned = (IRecipeTemplate)recipeTemplate.Clone();
+            var cloned = recipeTemplate.Clone();
             string newId = IDGenerator.Instance.Generator(IdType.Recipe);
             cloned.SetId(newId);
             cloned.Rename(GetClonedTemplateName(cloned.Name));

@@ -79,7 +79,7 @@ namespace DALMELIO.Services.Zalnovio.DBManager
 
         public virtual void Deserialize(XElement ele)
         {
-            this.Id = XmlHelper.GetAttributeValue<string>(ele, SegId, (string)null);
+            this.Id = XmlHelper.GetAttributeValue<string>(ele, SegId, null);
             this.Version = XmlHelper.GetAttributeValue<int>(ele, SegVersion, 0);
             this.Name = XmlHelper.GetAttributeValue(ele, SegName, (string)null);
             this.CreatedTime = XmlHelper.GetAttributeValue(ele, SegCreateTime, default(DateTime));

@@ -34,9 +34,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
             var ele = this.Serialize();
             clone.Deserialize(ele);
 
-            var copiedRefItem = AtomSetting.CloneRefItem(RefItem.RefItem as RefItemBase);
+            var copiedRefItem = AtomSetting.CloneRefItem(RefItem.RefItem);
             clone.Parameters.Remove(clone.RefItem);
-            clone.RefItem = new RefParameterItem<string>(AtomSetting, copiedRefItem as RefItemBase);
+            clone.RefItem = new RefParameterItem<string>(AtomSetting, copiedRefItem);
             clone.Parameters.Add(clone.RefItem);
             return clone;
         }

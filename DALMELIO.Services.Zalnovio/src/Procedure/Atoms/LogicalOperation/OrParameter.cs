@@ -44,8 +44,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
                 var cp = parameterItem as ConvertableParameterItem;
                 if (cp != null)
                 {
-                    var copiedRefItem = AtomSetting.CloneRefItem(cp.RefItem as RefItemBase);
-                    var copiedItem = new ConvertableParameterItem(AtomSetting, copiedRefItem as RefItemBase);
+                    var copiedRefItem = AtomSetting.CloneRefItem(cp.RefItem);
+                    var copiedItem = new ConvertableParameterItem(AtomSetting, copiedRefItem);
                     // Keeps Sequence, because execution orders the inputs by it.
                     copiedItem.Sequence = cp.Sequence;
                     clone.Parameters.Add(copiedItem);

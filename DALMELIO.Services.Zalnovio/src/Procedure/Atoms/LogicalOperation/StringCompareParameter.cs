@@ -56,15 +56,15 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
             clone.Deserialize(ele);
             clone.Parameters.Clear();
 
-            var copiedRefItem = this.AtomSetting.CloneRefItem(this.RefCompareLeft.RefItem as RefItemBase);
-            clone.RefCompareLeft = new RefParameterItem<string>(this.AtomSetting, copiedRefItem as RefItemBase);
+            var copiedRefItem = this.AtomSetting.CloneRefItem(this.RefCompareLeft.RefItem);
+            clone.RefCompareLeft = new RefParameterItem<string>(this.AtomSetting, copiedRefItem);
             clone.Parameters.Add(clone.RefCompareLeft);
 
             clone.CompareSymbol.Deserialize(this.CompareSymbol.Serialize());
             clone.Parameters.Add(clone.CompareSymbol);
 
-            var copiedRefRightItem = this.AtomSetting.CloneRefItem(this.RefCompareRight.RefItem as RefItemBase);
-            clone.RefCompareRight = new RefParameterItem<string>(this.AtomSetting, copiedRefRightItem as RefItemBase);
+            var copiedRefRightItem = this.AtomSetting.CloneRefItem(this.RefCompareRight.RefItem);
+            clone.RefCompareRight = new RefParameterItem<string>(this.AtomSetting, copiedRefRightItem);
             clone.Parameters.Add(clone.RefCompareRight);
             return clone;
         }

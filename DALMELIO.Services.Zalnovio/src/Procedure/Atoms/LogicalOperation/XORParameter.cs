@@ -39,14 +39,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
             var ele = this.Serialize();
             clone.Deserialize(ele);
 
-            var copiedRefItem = AtomSetting.CloneRefItem(RefCompareLeft.RefItem as RefItemBase);
+            var copiedRefItem = AtomSetting.CloneRefItem(RefCompareLeft.RefItem);
             clone.Parameters.Remove(clone.RefCompareLeft);
-            clone.RefCompareLeft = new RefParameterItem<string>(AtomSetting, copiedRefItem as RefItemBase);
+            clone.RefCompareLeft = new RefParameterItem<string>(AtomSetting, copiedRefItem);
             clone.Parameters.Add(clone.RefCompareLeft);
 
-            var copiedRefRightItem = AtomSetting.CloneRefItem(RefCompareRight.RefItem as RefItemBase);
+            var copiedRefRightItem = AtomSetting.CloneRefItem(RefCompareRight.RefItem);
             clone.Parameters.Remove(clone.RefCompareRight);
-            clone.RefCompareRight = new RefParameterItem<string>(AtomSetting, copiedRefRightItem as RefItemBase);
+            clone.RefCompareRight = new RefParameterItem<string>(AtomSetting, copiedRefRightItem);
             clone.Parameters.Add(clone.RefCompareRight);
             return clone;
         }

@@ -104,7 +104,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ResultDataAnalysis
                     if (el.Name == SegInputDataSource)
                     {
                         foreach (XElement item in el.Elements())
-                            InputDataSource = CreateRefItem(XElement.Parse(item.ToString().Replace("ResultDataSystemBase", "FAIData")), (IList<Type>)null);
+                            InputDataSource = CreateRefItem(XElement.Parse(item.ToString().Replace("ResultDataSystemBase", "FAIData")), null);
                     }
 
                     if (el.Name == SegItems)
