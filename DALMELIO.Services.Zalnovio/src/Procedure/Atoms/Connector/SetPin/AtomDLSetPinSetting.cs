@@ -272,13 +272,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				}
 				if (image is IVPImage iVPImage)
 				{
-					num = (double)iVPImage.Width;
+					num = iVPImage.Width;
 					// Height is read but not used. Only the width sets the offset.
 					_ = iVPImage.Height;
 				}
 				else if (image is IICogImage iICogImage)
 				{
-					num = (double)iICogImage.Width;
+					num = iICogImage.Width;
 					_ = iICogImage.Height;
 				}
 				VPTransform transform = Atom.DLSetPinService.GetTransform(image, Atom.DLSetPinService.PixelSpaceName, PMAlignSpaceName);
@@ -505,16 +505,16 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 					// of s/2, so the row spans 1.5*N*s - 0.5*s = s*(3N-1)/2. Setting this to 80%
 					// of the width gives s = 1.6*width/(3N-1). For width 1000 and 4 pins, s =
 					// 1600/11 ≈ 145.5.
-					double num = (double)width * 1.6 / (double)(3 * row.Count - 1);
-					double initX = (double)width * 0.1;
+					double num = width * 1.6 / (3 * row.Count - 1);
+					double initX = width * 0.1;
 					// Centres the row vertically. The row starts at 10% of the width, so with the
 					// 80% span it ends at 90%.
-					double initY = ((double)height - num) * 0.5;
+					double initY = (height - num) * 0.5;
 					for (int i = 0; i < row.Pins.Count; i++)
 					{
 						// Box i starts at initX + i*1.5*s, a box plus half a gap per step, and its
 						// centre is half a box further on.
-						double num2 = initX + (double)i * num * 1.5 + num * 0.5;
+						double num2 = initX + i * num * 1.5 + num * 0.5;
 						double num3 = initY + num * 0.5;
 						transform.Transform(num2, num3, out var trnsfrmX, out var trnsfrmY);
 						row.Pins[i].ROI.CenterX = trnsfrmX;
