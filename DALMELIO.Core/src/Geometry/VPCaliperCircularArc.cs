@@ -83,8 +83,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCaliperCircularArc(CenterX, CenterY, Radius, StartAngle, AngleSpan, Count, RectWidth, RectHeight, IsInsideOut);
-            return obj;
+            return new VPCaliperCircularArc(CenterX, CenterY, Radius, StartAngle, AngleSpan, Count, RectWidth, RectHeight, IsInsideOut);
         }
         #endregion
 

@@ -88,8 +88,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCaliperEllipticalArc(CenterX, CenterY, MajorAxis, MinorAxis, Rotation, StartAngle, AngleSpan, Count, RectWidth, RectHeight, IsInsideOut);
-            return obj;
+            return new VPCaliperEllipticalArc(CenterX, CenterY, MajorAxis, MinorAxis, Rotation, StartAngle, AngleSpan, Count, RectWidth, RectHeight, IsInsideOut);
         }
         #endregion
 

@@ -69,8 +69,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCircle(this.CenterX, this.CenterY, this.Radius);
-            return obj;
+            return new VPCircle(this.CenterX, this.CenterY, this.Radius);
         }
 
         public VPCircle Transform(VPTransform transform)

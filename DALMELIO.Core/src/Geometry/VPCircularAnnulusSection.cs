@@ -58,8 +58,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCircularAnnulusSection(CenterX, CenterY, Radius, StartAngle, AngleSpan, RadialScale);
-            return obj;
+            return new VPCircularAnnulusSection(CenterX, CenterY, Radius, StartAngle, AngleSpan, RadialScale);
         }
         #endregion
 
@@ -67,8 +66,7 @@ namespace DALMELIO.Core.Geometry
         {
             var boud = base.Transform(transform);
             // RadialScale is a ratio and so is copied as is; only the arc geometry is transformed.
-            var obj = new VPCircularAnnulusSection(boud.CenterX, boud.CenterY, boud.Radius, boud.StartAngle, boud.AngleSpan, RadialScale);
-            return obj;
+            return new VPCircularAnnulusSection(boud.CenterX, boud.CenterY, boud.Radius, boud.StartAngle, boud.AngleSpan, RadialScale);
         }
 
         public override void FitToRect(VPRect rect, VPTransform transformFormPixel)

@@ -69,8 +69,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCircularArc(CenterX, CenterY, Radius, StartAngle, AngleSpan);
-            return obj;
+            return new VPCircularArc(CenterX, CenterY, Radius, StartAngle, AngleSpan);
         }
 
         public VPCircularArc Transform(VPTransform transform)

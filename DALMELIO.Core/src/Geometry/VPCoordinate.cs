@@ -75,8 +75,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            var obj = new VPCoordinate(this.X, this.Y, this.Rotation, this.Skew, this.ScaleX, this.ScaleY);
-            return obj;
+            return new VPCoordinate(this.X, this.Y, this.Rotation, this.Skew, this.ScaleX, this.ScaleY);
         }
 
         public override void FitToRect(VPRect rect, VPTransform transformFormPixel)
