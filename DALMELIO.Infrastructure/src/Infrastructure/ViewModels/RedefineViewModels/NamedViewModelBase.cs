@@ -261,8 +261,7 @@ namespace DALMELIO.Infrastructure.ViewModels.RedefineViewModels
         protected override string GetDisplay()
         {
             // The last value passed to UpdateDisplay. It is null until then.
-            var ret = _display;
-            return ret;
+            return _display;
         }
 
         protected override void OnClean()

@@ -136,8 +136,7 @@ namespace DALMELIO.Models.Base.Persistence
         }
         public static string ParseAttributeValue(XmlAttribute attribute, string defaultValue = null)
         {
-            var result = attribute != null ? attribute.Value : defaultValue;
-            return result;
+            return attribute != null ? attribute.Value : defaultValue;
         }
 
 
