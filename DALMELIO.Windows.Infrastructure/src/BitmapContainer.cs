@@ -167,8 +167,7 @@ public class BitmapContainer : IBitmap, IContainer<Bitmap>
     {
         // The callback is never invoked, and the thumbnail is copied into a new Bitmap owned by
         // the returned container.
-        var res = new BitmapContainer(new Bitmap(_control?.GetThumbnailImage(width, height, ThumbnailCallback, IntPtr.Zero)));
-        return res;
+        return new BitmapContainer(new Bitmap(_control?.GetThumbnailImage(width, height, ThumbnailCallback, IntPtr.Zero)));
     }
 
     protected bool ThumbnailCallback()

@@ -307,8 +307,7 @@ namespace DALMELIO.Windows.Infrastructure.Utilities
 
 			public bool Equals(DPoint x, DPoint y)
 			{
-				var result = NumericTools.AlmostEquals(x.X, y.X, _tolerance) && NumericTools.AlmostEquals(x.Y, y.Y, _tolerance);
-				return result;
+				return NumericTools.AlmostEquals(x.X, y.X, _tolerance) && NumericTools.AlmostEquals(x.Y, y.Y, _tolerance);
 			}
 
 			public int GetHashCode(DPoint obj)
