@@ -236,8 +236,7 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
                             if ((param is IOInfo info) && (paramValue is bool))
                             {
                                 bool value = (bool)paramValue;
-                                bool b = _connector.Write(info, value);
-                                if (!b)
+                                if (!_connector.Write(info, value))
                                 {
                                     r = ParamResultEnum.ParamFailed;
                                 }

@@ -958,8 +958,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
         /// </summary>
         private bool TryGetIntValue(SR7IF_SETTING_ITEM ctrlParamItem, ref int paramValue)
         {
-            bool result = GetParam(ctrlParamItem, out int parsedParamValue);
-            if (result)
+            if (GetParam(ctrlParamItem, out int parsedParamValue))
             {
                 paramValue = parsedParamValue;
                 return true;
@@ -990,8 +989,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
 
         private bool TryGetParamBooleanValue(SR7IF_SETTING_ITEM ctrlParamItem, ref bool paramValue)
         {
-            bool result = GetParam(ctrlParamItem, out int parsedParamValue);
-            if (result)
+            if (GetParam(ctrlParamItem, out int parsedParamValue))
             {
                 paramValue = parsedParamValue != 0;
                 return true;

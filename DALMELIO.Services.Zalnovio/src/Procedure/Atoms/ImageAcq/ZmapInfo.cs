@@ -112,8 +112,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         // The normal writer reports failure through its return value and message,
                         // and that becomes an exception with the message translated. Only the fast
                         // writer is waited on.
-                        var ret = ELLEVEL3DHelper.SavePCD(image, this.FilePath, out string msg);
-                        if (!ret)
+                        if (!ELLEVEL3DHelper.SavePCD(image, this.FilePath, out string msg))
                         {
                             throw new Exception(TranslateHelper.Translate(msg));
                         }

@@ -120,8 +120,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
 				// per-source checks below are skipped for them.
 				if (atom is IAtomGroup atomGroup)
 				{
-					var res = atomGroup.ReferenceDataValidata(preAtoms, out var errorTips);
-					if (!res)
+					if (!atomGroup.ReferenceDataValidata(preAtoms, out var errorTips))
 					{
 						atom.Status = AtomStatus.Error;
 						isOk = false;

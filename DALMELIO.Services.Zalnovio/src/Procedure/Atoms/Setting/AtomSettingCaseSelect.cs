@@ -113,8 +113,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
                 {
                     // Equals on the parsed value compares by type and value, so an int 5 never
                     // equals a long 5.
-                    bool result = converter.ConvertFromString(sourValue).Equals(valueCompareTo);
-                    return result;
+                    return converter.ConvertFromString(sourValue).Equals(valueCompareTo);
                 }
                 catch
                 {

@@ -212,8 +212,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
             // The user text becomes the operand of a single return statement, so it must be one
             // expression with no trailing semicolon.
             this.ExpressionDoingFunctionText = GenerateInputParams() + "\nreturn " + cSharpCodeText + ";\n";
-            string res = "using System;\nusing System.Collections.Generic;" + "\nnamespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility\n{\n   public class ExpressionExecute\n   {\n       public object Execute(IDictionary<string, object> parameters)\n       {" + this.ExpressionDoingFunctionText + "       }   }\n}\n";
-            return res;
+            return "using System;\nusing System.Collections.Generic;" + "\nnamespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility\n{\n   public class ExpressionExecute\n   {\n       public object Execute(IDictionary<string, object> parameters)\n       {" + this.ExpressionDoingFunctionText + "       }   }\n}\n";
         }
 
         /// <summary>
