@@ -24,8 +24,7 @@ namespace DALMELIO.Core.Geometry
 
         protected override VPGeometry DoClone()
         {
-            VPArrow obj = new VPArrow(X, Y, Rotation);
-            return obj;
+            return new VPArrow(X, Y, Rotation);
         }
         #endregion
 

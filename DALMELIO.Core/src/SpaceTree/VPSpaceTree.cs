@@ -147,8 +147,7 @@ namespace DALMELIO.Core.SpaceTree
                 }
 
                 fromParent.Invert();
-                VPTransform result = fromParent * toParent;
-                return result;
+                return fromParent * toParent;
             }
             finally 
             { 
