@@ -674,8 +674,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (byte)0;
                         }
-                        var bs = new byte[len];
-                        return bs;
+                        return new byte[len];
                     }
                 case PLCDataTypeEnum.SByte:
                     {
@@ -683,8 +682,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (sbyte)0;
                         }
-                        var bs = new sbyte[len];
-                        return bs;
+                        return new sbyte[len];
                     }
                 case PLCDataTypeEnum.Int16:
                     {
@@ -692,8 +690,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (short)0;
                         }
-                        var bs = new short[len];
-                        return bs;
+                        return new short[len];
                     }
                 case PLCDataTypeEnum.UInt16:
                     {
@@ -701,8 +698,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (ushort)0;
                         }
-                        var bs = new ushort[len];
-                        return bs;
+                        return new ushort[len];
                     }
                 case PLCDataTypeEnum.Int32:
                     {
@@ -710,8 +706,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return 0;
                         }
-                        var bs = new int[len];
-                        return bs;
+                        return new int[len];
                     }
                 case PLCDataTypeEnum.UInt32:
                     {
@@ -719,8 +714,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (uint)0;
                         }
-                        var bs = new uint[len];
-                        return bs;
+                        return new uint[len];
                     }
                 case PLCDataTypeEnum.Int64:
                     {
@@ -728,8 +722,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (long)0;
                         }
-                        var bs = new long[len];
-                        return bs;
+                        return new long[len];
                     }
                 case PLCDataTypeEnum.UInt64:
                     {
@@ -737,8 +730,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return (ulong)0;
                         }
-                        var bs = new ulong[len];
-                        return bs;
+                        return new ulong[len];
                     }
                 case PLCDataTypeEnum.Single:
                     {
@@ -746,8 +738,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return 0f;
                         }
-                        var bs = new float[len];
-                        return bs;
+                        return new float[len];
                     }
                 case PLCDataTypeEnum.Double:
                     {
@@ -755,8 +746,7 @@ namespace DALMELIO.Models.Base.Specific.Device
                         {
                             return 0d;
                         }
-                        var bs = new double[len];
-                        return bs;
+                        return new double[len];
                     }
                 case PLCDataTypeEnum.String:
                     {
