@@ -16,8 +16,7 @@ namespace DALMELIO.Services.Zalnovio.HMI.Tools.Basic
 
         protected override XElement DoSerialize()
         {
-            var ele = new XElement(SegSetting);
-            return ele;
+            return new XElement(SegSetting);
         }
     }
 }

@@ -73,8 +73,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
         /// </summary>
         public override StringOperationResultEnum CheckParametersValid()
         {
-            StringOperationResultEnum result = StringOperationResultEnum.OK;
-            return result;
+            return StringOperationResultEnum.OK;
         }
         protected override void OnDeserialize(XElement ele)
         {
