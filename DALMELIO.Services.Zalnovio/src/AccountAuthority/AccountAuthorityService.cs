@@ -188,7 +188,7 @@ Level INTEGER  NOT NULL DEFAULT 0);";
                         Enabled = Convert.ToBoolean(row["Enabled"]),
                         CanDesign = Convert.ToBoolean(row["CanDesign"]),
                     };
-                    if (r.ID != 0)
+                    if (r.ID != (int)VPRole.ERole.Admin)
                     {
                         r.InitRoleAuthorities(row["RoleAuthorities"].ToString());
                         if (r.Enabled)
@@ -683,7 +683,7 @@ VALUES
         {
             if (CurrentAccount == null)
                 return false;
-            return CurrentAccount.AccountRole.ID == 0 ? true : CurrentAccount.AccountRole.RoleAuthorities.Contains(authorities);
+            return CurrentAccount.AccountRole.ID == (int)VPRole.ERole.Admin ? true : CurrentAccount.AccountRole.RoleAuthorities.Contains(authorities);
         }
 
         public bool GetEnableByRoleIDs(IList<int> roleID)
