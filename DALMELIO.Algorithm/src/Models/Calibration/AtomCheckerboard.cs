@@ -36,7 +36,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
             // to draw.
             _result = null;
             var parameter = Setting as AtomCheckerboardSetting;
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(parameter.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(parameter.InputImage);
             LastInputImage = image;
             if (image == null)
             {
@@ -79,7 +79,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
         public override VPRecord CreateCurrentRecord()
         {
             var parameter = Setting as AtomCheckerboardSetting;
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(parameter.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(parameter.InputImage);
             var record = new VPRecord() { Name = AtomBase.CURRENT_RECORD_NAME };
             record.SetImage(image);
             return record;
@@ -126,7 +126,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
         public VPRecord CreateMiddleRecord()
         {
             var parameter = Setting as AtomCheckerboardSetting;
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(parameter.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(parameter.InputImage);
             var record = new VPRecord() { Name = "CalibrationImage" };
             if (_result != null)
             {

@@ -323,7 +323,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
                         List<VPGeometry> results = new List<VPGeometry>();
 
                         results.Add(new VPCoordinate() { SpaceName = result.Image.CurrentSpaceName, Color = SegCalibrationToolColor });
-                        results.Add(new VPCoordinate() { SpaceName = result.Image.CurrentSpaceName }.Transform(result.Transform) as VPCoordinate);
+                        results.Add(new VPCoordinate() { SpaceName = result.Image.CurrentSpaceName }.Transform(result.Transform));
 
                         foreach (var pointItem in result.SrcPoints)
                         {
@@ -335,7 +335,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
                         foreach (var pointItem in result.DstPoints)
                         {
-                            var point = pointItem.Transform(result.Transform) as VPPoint;
+                            var point = pointItem.Transform(result.Transform);
                             point.SpaceName = result.Image.CurrentSpaceName;
                             point.Mode = PointMode.Corss;
                             results.Add(point);
@@ -360,7 +360,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
                         List<VPGeometry> results = new List<VPGeometry>();
 
                         results.Add(new VPCoordinate() { SpaceName = nPoint.Result.Image.CurrentSpaceName, Color = SegCalibrationToolColor });
-                        results.Add(new VPCoordinate() { SpaceName = nPoint.Result.Image.CurrentSpaceName }.Transform(nPoint.Result.Transform) as VPCoordinate);
+                        results.Add(new VPCoordinate() { SpaceName = nPoint.Result.Image.CurrentSpaceName }.Transform(nPoint.Result.Transform));
 
                         foreach (var pointItem in nPoint.Result.SrcPoints)
                         {
@@ -372,7 +372,7 @@ namespace DALMELIO.Algorithm.Models.Calibration
 
                         foreach (var pointItem in nPoint.Result.DstPoints)
                         {
-                            var point = pointItem.Transform(nPoint.Result.Transform) as VPPoint;
+                            var point = pointItem.Transform(nPoint.Result.Transform);
                             point.SpaceName = nPoint.Result.Image.CurrentSpaceName;
                             point.Mode = PointMode.Corss;
                             results.Add(point);

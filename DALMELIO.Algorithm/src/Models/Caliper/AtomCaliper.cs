@@ -58,7 +58,7 @@ namespace DALMELIO.Algorithm.Models.Caliper
         /// </summary>
         protected override AtomStatus DoRun()
         {
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             LastInputImage = image;
             if (image == null)
             {
@@ -101,8 +101,8 @@ namespace DALMELIO.Algorithm.Models.Caliper
             if (_result.Items.Count > 0)
             {
                 // The first edge is read by casting the result item to VPPoint.
-                this.OutputItems.SetValueByName(SegFirstEdge0X, ((VPPoint)result.Items[0]).X);
-                this.OutputItems.SetValueByName(SegFirstEdge0Y, ((VPPoint)result.Items[0]).Y);
+                this.OutputItems.SetValueByName(SegFirstEdge0X, result.Items[0].X);
+                this.OutputItems.SetValueByName(SegFirstEdge0Y, result.Items[0].Y);
                 this.OutputItems.SetValueByName(SegFirstEdge0, result.Items[0]);
                 this.OutputItems.SetValueByName(SegResults, result.Items);
             }
@@ -138,7 +138,7 @@ namespace DALMELIO.Algorithm.Models.Caliper
 
         public override VPRecord CreateCurrentRecord()
         {
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             var record = new VPRecord() { Name = AtomBase.CURRENT_RECORD_NAME };
             record.SetImage(image);
             // The ROI is added even when it is null.

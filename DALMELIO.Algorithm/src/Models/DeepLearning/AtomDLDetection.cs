@@ -311,7 +311,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                             // Labels and boxes are built in pixel space and then moved with the
                             // image's transform to the current space, and relabelled with the
                             // current space so the display treats them as already converted.
-                            label = label.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName)) as VPLabel; 
+                            label = label.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName)); 
                             label.SpaceName = graphic.CurrentSpaceName; 
                             resultLstLabels.Add(label);
                             dLDetectionResult.DetectionLabel = label;
@@ -323,7 +323,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                             VPRectAffine shape = new VPRectAffine(item.BoxCenterPoint.X,
                                 item.BoxCenterPoint.Y, item.Width, item.Height, item.Angle, 0)
                             { SpaceName = "Pixel" };
-                            shape = shape.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName)) as VPRectAffine;
+                            shape = shape.Transform(graphic.GetTransform("Pixel", graphic.CurrentSpaceName));
                             shape.SpaceName = graphic.CurrentSpaceName;
                             resultLstShapes.Add(shape);
                             dLDetectionResult.CodeID = shape.CenterX.ToString("0.0") + "_" + shape.CenterY.ToString("0.0");

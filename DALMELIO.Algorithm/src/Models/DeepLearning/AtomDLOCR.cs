@@ -361,7 +361,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
                     double length2 = CalculateDistance(textResult.BoxPoints[0].X, textResult.BoxPoints[0].Y, textResult.BoxPoints[3].X, textResult.BoxPoints[3].Y);
                     // Atan of the first edge's slope gives degrees in (-90, 90); a vertical first
                     // edge divides by zero, and Atan of the resulting infinity yields ±90.
-                    double angle = Math.Atan(((double)textResult.BoxPoints[1].Y - (double)textResult.BoxPoints[0].Y) / ((double)textResult.BoxPoints[1].X - (double)textResult.BoxPoints[0].X))*180/Math.PI;
+                    double angle = Math.Atan((textResult.BoxPoints[1].Y - textResult.BoxPoints[0].Y) / (textResult.BoxPoints[1].X - textResult.BoxPoints[0].X))*180/Math.PI;
                     var vpRect = new VPRectAffine(center_x, center_y, length1, length2, angle, 0.0) { SpaceName = "Pixel" };
                     // Boxes come from the tool in pixel coordinates and are moved into the image's
                     // current space so they line up with the drawn image.

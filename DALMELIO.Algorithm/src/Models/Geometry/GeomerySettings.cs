@@ -70,8 +70,8 @@ namespace DALMELIO.Algorithm.Models.Geometry
 
             // Output names here must match those registered in Active, which runs ClearOutputItems
             // first. Create therefore assumes Active has been called for this setting.
-            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_POINT_POINTX, (double)GenPoint.X);
-            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_POINT_POINTY, (double)GenPoint.Y);
+            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_POINT_POINTX, GenPoint.X);
+            _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_POINT_POINTY, GenPoint.Y);
             _atomAlgo.OutputItems.SetValueByName(CONST_OUTPUT_NAME_GEOMETRY, GenPoint);
         }
         #endregion

@@ -122,7 +122,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
                 PY = ResultPoints[0].Y;
                 // The angle is the segment's rotation minus the line's rotation. The sign depends
                 // on that order, so swapping the operands flips it.
-                Angle = (double) (segment.ToLine().Rotation - line.Rotation);
+                Angle = segment.ToLine().Rotation - line.Rotation;
                 // This folds differences beyond ±180 back. For example, 350 becomes -10, and -300
                 // becomes 60.
                 if (Angle > 180)

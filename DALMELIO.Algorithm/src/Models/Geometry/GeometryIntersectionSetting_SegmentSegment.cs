@@ -117,7 +117,7 @@ namespace DALMELIO.Algorithm.Models.Geometry
 				PY = ResultPoints[0].Y;
 				// This is A's rotation minus B's rotation, folded into about ±180. For example,
 				// 200 becomes -160, and -190 becomes 170.
-				Angle = (double)(segment1.ToLine().Rotation - segment2.ToLine().Rotation);
+				Angle = segment1.ToLine().Rotation - segment2.ToLine().Rotation;
 				if (Angle > 180)
 				{
 					Angle = Angle - 360;

@@ -98,7 +98,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
         /// </summary>
         protected override AtomStatus DoRun()
         {
-            IVPImage image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            IVPImage image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             // Stored before the null check, so a failed run still leaves LastInputImage matching
             // this run's input, null included.
             LastInputImage = image;
@@ -189,7 +189,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
 
         public override VPRecord CreateCurrentRecord()
         {
-            var image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            var image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             var records = new VPRecord()
             {
                 Name = CURRENT_RECORD_NAME
@@ -205,7 +205,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
         /// </summary>
         public VPRecord CreateAccumulateHistogramRecord()
         {
-            var image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            var image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             int width = BackgroundImage.Width, height = BackgroundImage.Height;
             // Spreads 256 levels across 95% of the width: 800 * 0.95 / 256 is about 2.97 px per
             // level, so level 255 lands near x = 757.
@@ -377,7 +377,7 @@ namespace DALMELIO.Algorithm.Models.Histogram
 
         public override VPRecord CreateResultRecord()
         {
-            var image = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            var image = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             var records = new VPRecord()
             {
                 Name = RESULT_RECORD_NAME

@@ -100,7 +100,7 @@ namespace DALMELIO.Algorithm.Models.PMAlign
             {
                 // A missing referenced image fails here, before the type check, so it reports its
                 // own error code rather than the wrong-type one.
-                inputImage = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+                inputImage = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
                 LastInputImage = inputImage;
                 if (inputImage == null)
                 {
@@ -245,7 +245,7 @@ namespace DALMELIO.Algorithm.Models.PMAlign
             }
             else
             {
-                inputImage = ((IReferencable)Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+                inputImage = Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             }
 
             var record = new VPRecord

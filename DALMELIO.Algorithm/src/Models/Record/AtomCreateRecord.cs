@@ -295,7 +295,7 @@ namespace DALMELIO.Algorithm.Models.Record
                 }
                 else
                 {
-                    atoms.AddRange(((IFlowPageRetrival)page).GetFlowpageAvailableAtoms(this));
+                    atoms.AddRange(page.GetFlowpageAvailableAtoms(this));
                 }
             }
             return atoms.Where(a => a is AtomAlgoBase).ToList();

@@ -80,7 +80,7 @@ namespace DALMELIO.Algorithm.ViewModels.AlgoToolsPreview
                             {
                                 if (record != null)
                                 {
-                                        var newRecord = record as VPRecord;
+                                        var newRecord = record;
                                         // The colour-map settings are copied in when the view
                                         // model is created, so later changes to ColorMapMode or
                                         // the ranges do not reach this instance.

@@ -43,10 +43,10 @@ namespace DALMELIO.Algorithm.ViewModels.BRADADEX
                 CodeTypes.Add(vm);
             }
 
-            CodePolarityVM = new EnumChoiceHeaderViewModel("Atom.BRADADEXBarcode.Polarity", typeof(EBcPolarType), (System.Enum)_setting.PolarType);
+            CodePolarityVM = new EnumChoiceHeaderViewModel("Atom.BRADADEXBarcode.Polarity", typeof(EBcPolarType), _setting.PolarType);
             CodePolarityVM.SelectItemChanged += CodePolarityVM_SelectItemChanged;
 
-            SortTypeVM = new EnumChoiceHeaderViewModel("Atom.BRADADEXBarcode.SortType", typeof(EBcSortType), (System.Enum)_setting.SortType);
+            SortTypeVM = new EnumChoiceHeaderViewModel("Atom.BRADADEXBarcode.SortType", typeof(EBcSortType), _setting.SortType);
             SortTypeVM.SelectItemChanged += SortTypeVM_SelectItemChanged;
 
             CodeNumVM = new IntTextBoxHeaderViewModel("Atom.BRADADEXBarcode.Num", (v) =>

@@ -32,7 +32,7 @@ namespace DALMELIO.Algorithm.ViewModels.Caliper
 
             // The edge-mode radios are hidden but still drive the visibility of the pair-only
             // fields through their selection event.
-            _edgeModeVM = new EnumRadiosHeaderViewModel("Atom.Algorithm2D.EdgeMode", typeof(DalreNo_Enum_LineLocationTool_EdgeMode), (Enum)parameter.EdgeMode)
+            _edgeModeVM = new EnumRadiosHeaderViewModel("Atom.Algorithm2D.EdgeMode", typeof(DalreNo_Enum_LineLocationTool_EdgeMode), parameter.EdgeMode)
             {
                 IsVisible = false
             };

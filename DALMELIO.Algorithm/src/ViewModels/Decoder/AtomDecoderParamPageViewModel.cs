@@ -53,18 +53,18 @@ namespace DALMELIO.Algorithm.ViewModels.Decoder
             CodeTypeVM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.CodeType"
              , typeof(IDDecodeType)
              , (x) => { _setting.DecoderIDType = (Wrapper.Tool.IDDecoder.IDDecodeType)x; }
-             , () => { return (Enum)_setting.DecoderIDType; }
+             , () => { return _setting.DecoderIDType; }
              );
             PolarityVM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.CodePolarity"
              , typeof(DecodePolarityType)
              , (x) => { _setting.Polarity = (DecodePolarityType)x; }
-             , () => { return (Enum)_setting.Polarity; }
+             , () => { return _setting.Polarity; }
              );
             // The choices come from DecodeMirroType, and the value is stored in IsMirror.
             ISMirrorVM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.ISMirror"
              , typeof(DecodeMirroType)
              , (x) => { _setting.IsMirror = (DecodeMirroType)x; }
-             , () => { return (Enum)_setting.IsMirror; }
+             , () => { return _setting.IsMirror; }
              );
             MaxCountVM = new IntTextBoxHeaderViewModel("Atom.Algorithm2D.MaxCount"
               , (x) => { _setting.MaxCount = x; }

@@ -99,7 +99,7 @@ namespace DALMELIO.Algorithm.ViewModels.ELClassify
                // Changing the model type keeps the base name and swaps the extension, so "A.Smod"
                // becomes "A.Qmod".
                _trainSetting.ModelFileName = Path.GetFileNameWithoutExtension(_trainSetting.ModelFileName) + ModelFileExtension;
-           }, () => { return (Enum)_trainSetting.ModelType; });
+           }, () => { return _trainSetting.ModelType; });
             ModelFileExtension = ModelTypeToExtension();
 
             _oldCategoryItems.Clear();

@@ -341,8 +341,8 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
 
             _GaussVMs.Add(
               new IntTextBoxHeaderViewModel("Atom.Algorithm2D.ImageFilter.KernelHeight"
-                   , (value) => _setting.GaussFilterKernelHeight = (Int32)value
-                   , () => (Int32)_setting.GaussFilterKernelHeight)
+                   , (value) => _setting.GaussFilterKernelHeight = value
+                   , () => _setting.GaussFilterKernelHeight)
               {
                   InputControl = NumbericInputControlEnum.ArrowUpDown,
                   MinValue = 0,
@@ -350,7 +350,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
             _GaussVMs.Add(
               new IntTextBoxHeaderViewModel("Atom.Algorithm2D.ImageFilter.KernelWidth"
                    , (value) => _setting.GaussFilterKernelWidth = value
-                   , () => (Int32)_setting.GaussFilterKernelWidth)
+                   , () => _setting.GaussFilterKernelWidth)
               {
                   InputControl = NumbericInputControlEnum.ArrowUpDown,
                   MinValue = 0,
@@ -378,7 +378,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
             // The addend has no MinValue, so negative offsets can be entered.
             _AddConstantVMs.Add(
               new IntTextBoxHeaderViewModel("Atom.Algorithm2D.ImageFilter.Addend"
-                   , (value) => _setting.AddConstantOffset = (int)value
+                   , (value) => _setting.AddConstantOffset = value
                    , () => _setting.AddConstantOffset)
               {
                   InputControl = NumbericInputControlEnum.ArrowUpDown,
@@ -507,7 +507,7 @@ namespace DALMELIO.Algorithm.ViewModels.ImageFilter
         /// </summary>
         private string GetFilterModeAttribute(DalreNo_Enum_ImageFilterTool_FilterType enumValue)
         {            
-            var description = ((DalreNo_Enum_ImageFilterTool_FilterType)enumValue).GetType().GetField(((DalreNo_Enum_ImageFilterTool_FilterType)enumValue).ToString()).GetCustomAttribute<TranslaterDescriptionAttribute>();
+            var description = enumValue.GetType().GetField(enumValue.ToString()).GetCustomAttribute<TranslaterDescriptionAttribute>();
             if (description != null)
                 return TranslateHelper.Translate(description.TranslaterDescription);
             else

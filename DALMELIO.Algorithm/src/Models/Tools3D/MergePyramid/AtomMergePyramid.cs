@@ -43,7 +43,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.MergePyramid
         {
             // A referenced image that is not a VPImage16Range becomes null through the as cast and
             // is reported with the same error as a missing image.
-            VPImage16Range inputImage = ((IReferencable)this.Setting).GetReferencedData<IVPImage>(_setting.InputImage) as VPImage16Range;
+            VPImage16Range inputImage = this.Setting.GetReferencedData<IVPImage>(_setting.InputImage) as VPImage16Range;
             // LastInputImage is set even when the cast fails, so after a failed run it is null
             // rather than the previous image.
             LastInputImage = inputImage;
@@ -74,7 +74,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.MergePyramid
             {
                 // Each extra image is checked before its calibration is loaded; the first failure
                 // stops the run, so later inputs are not examined.
-                VPImage16Range additionalInputImage = ((IReferencable)this.Setting).GetReferencedData<IVPImage>(_setting.AdditionalInputImage[i].InputImage) as VPImage16Range;
+                VPImage16Range additionalInputImage = this.Setting.GetReferencedData<IVPImage>(_setting.AdditionalInputImage[i].InputImage) as VPImage16Range;
                 if (additionalInputImage == null)
                 {
                     this.SetErrorInfo("0x0045000C", string.Empty);
@@ -132,7 +132,7 @@ namespace DALMELIO.Algorithm.Models.Tools3D.MergePyramid
         }
         public override VPRecord CreateCurrentRecord()
         {
-            var image = ((IReferencable)this.Setting).GetReferencedData<IVPImage>(_setting.InputImage);
+            var image = this.Setting.GetReferencedData<IVPImage>(_setting.InputImage);
             VPRecord record = new VPRecord()
             {
                 Name = CURRENT_RECORD_NAME,

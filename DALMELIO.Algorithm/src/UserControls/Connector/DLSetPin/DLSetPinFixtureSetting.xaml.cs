@@ -27,7 +27,7 @@ namespace DALMELIO.Algorithm.UserControls.Connector.DLSetPin
             if (DataContext is NavigatePMAlignStepViewModel vm)
             {
                 // Assumes the atom behind this step is an AtomDLSetPin.
-                var atom = ((NavigateItemViewModel)vm).Atom as AtomDLSetPin;
+                var atom = vm.Atom as AtomDLSetPin;
 
                 atom.PMAlignExecutor.Match(atom.CalibrationExecutor.CalibratedImage);
                 bool? matchResult = atom.PMAlignExecutor.RunResult;

@@ -148,7 +148,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorExtract
             if(item.RegionParameter.RoiImage != null)
                 _roiImage = imgService.BitmapToWriteableBitmap(imgService.VPImageToBitmap(item.RegionParameter.RoiImage));
 
-            PickModeVM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.ColorPicker.PickMode", typeof(PickMode), v => item.RegionParameter.PickMode = (PickMode)v, () => (Enum)item.RegionParameter.PickMode);
+            PickModeVM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.ColorPicker.PickMode", typeof(PickMode), v => item.RegionParameter.PickMode = (PickMode)v, () => item.RegionParameter.PickMode);
             PickModeVM.SelectItemChanged += PickModeVM_OnSelectItemChanged;
             RefreshImageVM = new EmptyHeaderButtonViewModel("Atom.Algorithm2D.ColorPicker.RefreshImage", new Command("RefreshImage", OnRefreshImageCommand))
             {
@@ -177,7 +177,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorExtract
             // through OnIsEnabledChanged.
             this.IsEnabled = item.RegionParameter.Used;
 
-            InitExtractRecord(((InputSettingBase)_atom.Setting).GetReferencedData<IVPImage>(_atom.Setting.InputImage));
+            InitExtractRecord(_atom.Setting.GetReferencedData<IVPImage>(_atom.Setting.InputImage));
         }        
         protected override void OnClean()
         {

@@ -290,14 +290,14 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorMatch
         {
             // The mode is written to the setting first, then the slider visibility follows the
             // same selected value.
-            _setting.ColorMode = (ColorMode)(_colorModeVM.SelectedItem as EnumElementVM).Value;
+            _setting.ColorMode = (ColorMode)_colorModeVM.SelectedItem.Value;
             OnColorModeChanged();
 
         }
 
         private void OnColorModeChanged()
         {
-            var mode = (ColorMode)(_colorModeVM.SelectedItem as EnumElementVM).Value;
+            var mode = (ColorMode)_colorModeVM.SelectedItem.Value;
             RVM.IsVisible = mode == ColorMode.RGB;
             GVM.IsVisible = mode == ColorMode.RGB;
             BVM.IsVisible = mode == ColorMode.RGB;

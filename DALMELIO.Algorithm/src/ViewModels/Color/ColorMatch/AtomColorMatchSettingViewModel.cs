@@ -66,7 +66,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorMatch
             // "Pixel".
             this.ROIVM = new AlgoROISettingViewModel(this.Setting, this.Setting.ROISetting, this.CurrentRecordVM,null, false)
             {
-                IsVisible = (this.Setting as InputSettingBase).ContainsReference(this.Setting.InputImage),
+                IsVisible = this.Setting.ContainsReference(this.Setting.InputImage),
                 AllowSelectSpaceName = true
             };
         }
@@ -74,7 +74,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorMatch
         {
             // The input image is reloaded on every change. Its error message is stored in _errMsg
             // and not shown here.
-            ROIVM.IsVisible = (this.Setting as InputSettingBase).ContainsReference(this.Setting.InputImage);
+            ROIVM.IsVisible = this.Setting.ContainsReference(this.Setting.InputImage);
             (this.Atom as AtomColorMatch).UpdateInputImage(out _errMsg);
 
         }

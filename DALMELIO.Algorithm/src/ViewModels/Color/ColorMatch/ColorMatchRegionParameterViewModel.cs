@@ -132,7 +132,7 @@ namespace DALMELIO.Algorithm.ViewModels.Color.ColorMatch
                 "Atom.ColorMatch.ColorMode",
                 typeof(ColorMode),
                 v => param.ColorMode = (ColorMode)v,
-                () => (Enum)param.ColorMode,
+                () => param.ColorMode,
                 null);
             // The current record is built from this region's parameter. It is registered and
             // selected in RecordsVM before the ROI view model is created, because the ROI view

@@ -38,8 +38,8 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.OCR
         {
             // The parent's setting and atom are cast with "as", so a tool of another type leaves
             // these null rather than throwing.
-            this._setting = ((AtomAlgoSettingViewModelBase)parent).Setting as AtomDLOCRSetting;
-            this._atom = ((AtomAlgoSettingViewModelBase)parent).Atom as AtomDLOCR;
+            this._setting = parent.Setting as AtomDLOCRSetting;
+            this._atom = parent.Atom as AtomDLOCR;
         }
         #endregion
         #region Event Methods

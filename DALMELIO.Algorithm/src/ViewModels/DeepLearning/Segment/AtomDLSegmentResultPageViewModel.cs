@@ -35,8 +35,8 @@ namespace DALMELIO.Algorithm.ViewModels.DeepLearning.Segment
             : base(parent, resultRecordVM)
         {
             // Cast with "as", so a parent of another tool type leaves these null.
-            this._setting = ((AtomAlgoSettingViewModelBase)parent).Setting as AtomDLSegmentSetting;
-            this._atom = ((AtomAlgoSettingViewModelBase)parent).Atom as AtomDLSegment;
+            this._setting = parent.Setting as AtomDLSegmentSetting;
+            this._atom = parent.Atom as AtomDLSegment;
         }
         #endregion
         #region Event Methods

@@ -42,14 +42,14 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindCircle
                 typeof(DalreNo_Enum_CaliperTool_SingleEdgeTransition), v =>
                 {
                     parameter.EdgeTransation1 = (DalreNo_Enum_CaliperTool_SingleEdgeTransition)v;
-                }, () => (Enum)parameter.EdgeTransation1);
+                }, () => parameter.EdgeTransation1);
             Items.Add(_edgePolarity1VM);
 
             _edgePolarity2VM = new EnumSettableChoiceHeaderViewModel("Atom.Algorithm2D.EdgePolarity2",
                 typeof(DalreNo_Enum_CaliperTool_SingleEdgeTransition), v =>
                 {
                     parameter.EdgeTransation2 = (DalreNo_Enum_CaliperTool_SingleEdgeTransition)v;
-                }, () => (Enum)parameter.EdgeTransation2)
+                }, () => parameter.EdgeTransation2)
             {
                 // Second polarity and pair width apply only to pair mode, so their first
                 // visibility follows the stored mode.
@@ -100,7 +100,7 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindCircle
                     {
                         parameter.SwitchPoint = (DalreNo_Enum_CaliperTool_SwitchPoint)v;
                     },
-                    () => (Enum)parameter.SwitchPoint));
+                    () => parameter.SwitchPoint));
         }
 
         public override string DataTemplateKey => "Atom.Setting.Common.DataTemplate";

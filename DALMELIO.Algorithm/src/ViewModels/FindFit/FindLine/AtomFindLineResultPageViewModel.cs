@@ -57,9 +57,9 @@ namespace DALMELIO.Algorithm.ViewModels.FindFit.FindLine
                 foreach (var item in RecordVM.ResultGraphicsVMs)
                 {
                     if (_selectedPoint != null && _selectedPoint.ID == item.ID)
-                        ((VPGeometryViewModel)item).IsSelected = true;
+                        item.IsSelected = true;
                     else if (_selectedPoint != null)
-                        ((VPGeometryViewModel)item).IsSelected = false;
+                        item.IsSelected = false;
                 }
                 RaisePropertyChanged("SelectedPoint");
             }

@@ -37,7 +37,7 @@ namespace DALMELIO.Algorithm.ViewModels.Geometry.Creation
             this.GeometryTypeSelectorVM = new EnumSettableChoiceHeaderViewModel(
                 TranslateHelper.Translate("Atom.Algorithm2D.GeometryType", true), typeof(GeometryType),
                 x => { InitCreationVM((GeometryType)x); },
-                () => { return (Enum)this.setting.SelectedGemoetryTyp; });
+                () => { return this.setting.SelectedGemoetryTyp; });
 
             // This builds the view model for the stored type during construction. It therefore
             // needs the parent's ShowGraphicPageVM to exist already.

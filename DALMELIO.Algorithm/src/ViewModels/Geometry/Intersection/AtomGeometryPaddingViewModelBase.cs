@@ -36,7 +36,7 @@ namespace DALMELIO.Algorithm.ViewModels.Geometry.Intersection
                     // Selecting a type in the combo box rebuilds the whole type-specific view
                     // model.
                     InitCreationVM((GeometryIntersectionType)x);
-                }, () => (Enum)this.setting.SelectedGemoetryTyp);
+                }, () => this.setting.SelectedGemoetryTyp);
 
             // Runs during construction, so the parent's ShowGraphicPageVM must already exist when
             // this page is created.

@@ -502,10 +502,10 @@ namespace DALMELIO.Algorithm.ViewModels.HMI.Record
                         if (atom != null)
                         {
                             // Output items are searched first, then common result items.
-                            IDataItem item = ((IRunAtom)atom).OutputItems.GetItemById(sourceId);
+                            IDataItem item = atom.OutputItems.GetItemById(sourceId);
                             if (item == null)
                             {
-                                item = ((IRunAtom)atom).CommonResultItems.GetItemById(sourceId);
+                                item = atom.CommonResultItems.GetItemById(sourceId);
                             }
                             if (item != null)
                             {

@@ -74,7 +74,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.MergePyramid
                         (Parent.Atom as AtomMergePyramid).SetOutputType(Setting.OutputType);
                     }
                 },
-                () => (Enum)Setting.OutputType);
+                () => Setting.OutputType);
 
         }
 

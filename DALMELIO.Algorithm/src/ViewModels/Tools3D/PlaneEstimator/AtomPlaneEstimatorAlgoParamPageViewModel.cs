@@ -61,7 +61,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
                  "Atom.Tools3D.PlaneEstimator.AlgoParamPageViewModel.FitMethodVM",
                  typeof(Ellevel3D_Enum_FitPlane_FitMethod),
                   (x) => { MySetting.AlgorithmMethoud = (Ellevel3D_Enum_FitPlane_FitMethod)x; OnAlgorithmMethoudChanged(); },
-                  () => { return (System.Enum)MySetting.AlgorithmMethoud; });
+                  () => { return MySetting.AlgorithmMethoud; });
             this.Items.Add(FitMethodVM);
             this.Items.Add(RmsThresholdVM);
             this.Items.Add(OutlierRatioVM);

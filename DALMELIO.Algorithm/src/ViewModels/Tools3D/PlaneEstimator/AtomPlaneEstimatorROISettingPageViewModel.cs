@@ -55,7 +55,7 @@ namespace DALMELIO.Algorithm.ViewModels.Tools3D.PlaneEstimator
                                  UpdateEstimatorDataSource();
 
                              },
-                             () => { return (System.Enum)MySetting.DataSource; });
+                             () => { return MySetting.DataSource; });
             // Runs here so a mode is selected and shown before the page is first displayed.
             UpdateEstimatorDataSource();
         }
