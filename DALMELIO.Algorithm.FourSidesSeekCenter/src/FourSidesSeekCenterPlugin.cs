@@ -33,7 +33,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter
             // styled.
             var atomFactoryManager = ServiceManager.Instance.GetService<IAtomFactoryManager>();
             ((IValueFactory<string, IAtom>)atomFactoryManager).RegisterCreator("ExternalPlugin.FourSidesSeekCenter", s => new AtomFourSidesSeekCenter());
-            ((ITypeViewModelCreatorFactory<IAtom, IAtomSettingViewModel>)atomFactoryManager.AtomSettingVMCreatorFactory).RegisterViewModelCreator(typeof(AtomFourSidesSeekCenter), atom => new ViewModels.AtomFourSidesSeekCenterSettingViewModel((object)atom as AtomFourSidesSeekCenter), null);
+            atomFactoryManager.AtomSettingVMCreatorFactory.RegisterViewModelCreator(typeof(AtomFourSidesSeekCenter), atom => new ViewModels.AtomFourSidesSeekCenterSettingViewModel((object)atom as AtomFourSidesSeekCenter), null);
             var themeManager = ServiceManager.Instance.GetService<IThemeManager>();
             themeManager.AddPluginResources("AlgorithmFourSidesSeekCenterPlugin", new System.Collections.Generic.List<Uri>
             {

@@ -92,7 +92,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
             // The view model is built over setting.InputImage, so a pick here writes straight into
             // the setting that the step reads at run time.
             var inputImageVM = new AtomRefItemControlViewModel(parent.Atom, (IInputSetting)(object)setting, setting.InputImage, null);
-            inputImageVM.CompatibleTypes = (IList<Type>)CompatibleImageType;
+            inputImageVM.CompatibleTypes = CompatibleImageType;
             inputImageVM.Description = "Atom.Algorithm2D.ImageSource";
             InputImageVM = inputImageVM;
             InputImageVM.RefItemChanged += InputImageVM_RefItemChanged;

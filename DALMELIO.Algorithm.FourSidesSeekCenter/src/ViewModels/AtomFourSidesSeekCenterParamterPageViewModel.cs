@@ -77,7 +77,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
         /// </summary>
         private void Vertical_SelectedChanged(object sender, EventArgs e)
         {
-            var type = (VerticalControlType)((EnumElementVM)VerticalControl.SelectedItem).Value;
+            var type = (VerticalControlType)VerticalControl.SelectedItem.Value;
             switch (type)
             {
                 case VerticalControlType.RefVertical:
@@ -85,9 +85,9 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
                     UpperLimitOfAngle.IsVisible = true;
                     // Checked by name first so that selecting the mode again does not add a second
                     // "AllVertical" output.
-                    if (((IRunAtom)Parent.Atom).OutputItems.Items.FirstOrDefault(x => x.Name == "AllVertical") == null)
+                    if (Parent.Atom.OutputItems.Items.FirstOrDefault(x => x.Name == "AllVertical") == null)
                     {
-                        ((IRunAtom)Parent.Atom).AddOutputItem("AllVertical", true, typeof(bool), "AllVertical");
+                        Parent.Atom.AddOutputItem("AllVertical", true, typeof(bool), "AllVertical");
                     }
                     break;
                 case VerticalControlType.Horizontal:
@@ -95,10 +95,10 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
                     LowLimitOfAngle.IsVisible = false;
                     UpperLimitOfAngle.IsVisible = false;
                     // Any other mode removes the output so later steps can no longer bind to it.
-                    var outPutItem = ((IRunAtom)Parent.Atom).OutputItems.Items.FirstOrDefault(x => x.Name == "AllVertical");
+                    var outPutItem = Parent.Atom.OutputItems.Items.FirstOrDefault(x => x.Name == "AllVertical");
                     if (outPutItem != null)
                     {
-                        ((IRunAtom)Parent.Atom).RemoveOutputItem(outPutItem.Id);
+                        Parent.Atom.RemoveOutputItem(outPutItem.Id);
                     }
                     break;
             }

@@ -53,7 +53,7 @@ namespace DALMELIO.Algorithm.FourSidesSeekCenter.ViewModels
             _atom = atom as AtomFourSidesSeekCenter;
             // _setting and Setting both read the atom's setting; the pages receive _setting, which
             // is null if the atom's setting is of another type.
-            _setting = ((AtomBase)atom).Setting as AtomFourSidesSeekCenterSetting;
+            _setting = atom.Setting as AtomFourSidesSeekCenterSetting;
 
             // 实例化页面
             _roiPageVM = new AtomFourSidesSeekCenterBasePageViewModel(this, _setting);
