@@ -64,7 +64,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
             float offsetZ = imageStruct.offset.Z;
             VPTransform vPTransform = VPTransform.Identity;
             vPTransform.SetMatrixByComponents((double)offsetX, (double)offsetY, (double)scaleX, (double)scaleY, 360.0, 360.0);
-            ((VPImage)vPImage16Range).AppendSpace("Root", "Sensor2D", "Sensor2D", vPTransform, true);
+            vPImage16Range.AppendSpace("Root", "Sensor2D", "Sensor2D", vPTransform, true);
             // A diagonal scale with an offset in the last row, matching the row-vector convention
             // of VPTransform3D.
             VPTransform3D vPTransform2 = new VPTransform3D(scaleX, 0.0, 0.0, 0.0, 0.0, scaleY, 0.0, 0.0, 0.0, 0.0, scaleZ, 0.0, offsetX, offsetY, offsetZ, 1.0);
@@ -134,10 +134,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
         /// </summary>
         public static VPTransform3D StructToVPTransform3D(PellaZa.Ellevel3D_Structure_Transform3D transformStruct)
         {
-            return new VPTransform3D((double)transformStruct.R00, (double)transformStruct.R10, (double)transformStruct.R20, 0.0,
-                (double)transformStruct.R01, (double)transformStruct.R11, (double)transformStruct.R21, 0.0,
-                (double)transformStruct.R02, (double)transformStruct.R12, (double)transformStruct.R22, 0.0,
-                (double)transformStruct.Tx, (double)transformStruct.Ty, (double)transformStruct.Tz, 1.0);
+            return new VPTransform3D(transformStruct.R00, transformStruct.R10, transformStruct.R20, 0.0,
+                transformStruct.R01, transformStruct.R11, transformStruct.R21, 0.0,
+                transformStruct.R02, transformStruct.R12, transformStruct.R22, 0.0,
+                transformStruct.Tx, transformStruct.Ty, transformStruct.Tz, 1.0);
         }
         /// <summary>
         /// A path with no drive colon is treated as relative to the ZALNOVIO folder. The stride assumes
@@ -154,9 +154,9 @@ namespace DALMELIO.Algorithm.Wrapper.Tool
             imgStructure.width = data.Width;
             imgStructure.height = data.Height;
             imgStructure.stride = data.Width * 2;
-            imgStructure.scale.X = (float)(data.XResolution);
-            imgStructure.scale.Y = (float)(data.YResolution);
-            imgStructure.scale.Z = (float)(data.ZResolution);
+            imgStructure.scale.X = data.XResolution;
+            imgStructure.scale.Y = data.YResolution;
+            imgStructure.scale.Z = data.ZResolution;
             imgStructure.offset.X = 0;
             imgStructure.offset.Y = 0;
             imgStructure.offset.Z = 0;

@@ -85,7 +85,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
         public static BlobResultFilter CreateFilter(XElement xml)
         {
             var resultName = XmlHelper.GetAttributeValue(xml, SegFilterType, BlobResultFilterType.Area);
-            Type t = ((BlobResultFilterType)resultName).GetType()
+            Type t = resultName.GetType()
                 .GetField(resultName.ToString()).GetCustomAttribute<BlobResultFilterTypeAttribute>().Type;
             // Enum value types get an exact-value filter. Every other type gets a [Min, Max] range
             // filter.

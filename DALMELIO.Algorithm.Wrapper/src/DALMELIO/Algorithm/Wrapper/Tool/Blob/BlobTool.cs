@@ -359,7 +359,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                         // through the same Pixel-to-current-space transform as the result's
                         // SpaceName, so contours and SpaceName agree. For example, with a pure
                         // translation of (10, 5), pixel point (3, 4) is stored as (13, 9).
-                        matrix.Transform((double)pResultArray[j].ContourPonitsPtr[i].X, (double)pResultArray[j].ContourPonitsPtr[i].Y, out dx, out dy);
+                        matrix.Transform(pResultArray[j].ContourPonitsPtr[i].X, pResultArray[j].ContourPonitsPtr[i].Y, out dx, out dy);
                         singleresult.ContourPoints[i] = new DPoint(dx, dy);
                     }
 
@@ -512,8 +512,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                             tempParameter.FilterParam.PerimeterFilter = new DalreNo_Structure_BlobTool_ResultFilter_Int()
                             {
                                 Include = (byte)(filter.Include ? 1 : 0),
-                                MinThreshold = (int)filter.MinThreshold,
-                                MaxThreshold = (int)filter.MaxThreshold,
+                                MinThreshold = filter.MinThreshold,
+                                MaxThreshold = filter.MaxThreshold,
                                 WhetherFilter = (byte)(filter.WhetherFilter ? 1 : 0),
                                 WhetherDetect = 1
                             };
@@ -555,8 +555,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                             tempParameter.FilterParam.ChildNumberFilter = new DalreNo_Structure_BlobTool_ResultFilter_Int()
                             {
                                 Include = (byte)(filter.Include ? 1 : 0),
-                                MinThreshold = (int)filter.MinThreshold,
-                                MaxThreshold = (int)filter.MaxThreshold,
+                                MinThreshold = filter.MinThreshold,
+                                MaxThreshold = filter.MaxThreshold,
                                 WhetherFilter = (byte)(filter.WhetherFilter ? 1 : 0),
                                 WhetherDetect = 1
                             };
@@ -661,8 +661,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                             tempParameter.FilterParam.MedianXFilter = new DalreNo_Structure_BlobTool_ResultFilter_Int()
                             {
                                 Include = (byte)(filter.Include ? 1 : 0),
-                                MinThreshold = (int)filter.MinThreshold,
-                                MaxThreshold = (int)filter.MaxThreshold,
+                                MinThreshold = filter.MinThreshold,
+                                MaxThreshold = filter.MaxThreshold,
                                 WhetherFilter = (byte)(filter.WhetherFilter ? 1 : 0),
                                 WhetherDetect = 1
                             };
@@ -674,8 +674,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Blob
                             tempParameter.FilterParam.MedianYFilter = new DalreNo_Structure_BlobTool_ResultFilter_Int()
                             {
                                 Include = (byte)(filter.Include ? 1 : 0),
-                                MinThreshold = (int)filter.MinThreshold,
-                                MaxThreshold = (int)filter.MaxThreshold,
+                                MinThreshold = filter.MinThreshold,
+                                MaxThreshold = filter.MaxThreshold,
                                 WhetherFilter = (byte)(filter.WhetherFilter ? 1 : 0),
                                 WhetherDetect = 1
                             };

@@ -49,7 +49,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Caliper
             {
                 // The ROI can be given in any space and is converted into pixels for the native
                 // call.
-                roiLocal = roi.Transform(image.GetTransform(roi.SpaceName, "Pixel")) as VPRectAffine;
+                roiLocal = roi.Transform(image.GetTransform(roi.SpaceName, "Pixel"));
             }
             else
             {

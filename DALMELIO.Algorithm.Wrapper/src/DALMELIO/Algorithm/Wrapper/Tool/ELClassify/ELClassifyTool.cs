@@ -95,7 +95,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                 DalreNo_Structure_ELTool_Result eLTool_result = (DalreNo_Structure_ELTool_Result)Marshal.PtrToStructure(new IntPtr(resultDataAddress), typeof(DalreNo_Structure_ELTool_Result));
                 result.ID = eLTool_result.clsIndex;
                 // The score is rounded to 4 decimal places, so 0.987654 becomes 0.9877.
-                result.Score = Math.Round((float)eLTool_result.clsScore, 4);
+                result.Score = Math.Round(eLTool_result.clsScore, 4);
 
                 if (isOutputROIImage)
                 {
@@ -130,7 +130,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                         outputImageInfor.Width = outputImage.Width;
                         outputImageInfor.Type = roiImage.Type;
                         outputImageInfor.Height = outputImage.Height;
-                        outputImageInfor.Data = ((IntPtr)outputImage.DataPtr).ToInt64();
+                        outputImageInfor.Data = outputImage.DataPtr.ToInt64();
                         if (!Check(BasicFunctions_advanced.DalreNo_Function_AssignELToolImg_Advanced(ToolPtr, ref outputImageInfor, DALRENOHelper.LogFunc), out errorCode))
                         {
                             return false;
@@ -266,7 +266,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.ELClassify
                 outputImageInfor.Width = outputImage.Width;
                 outputImageInfor.Type = roiImage.Type;
                 outputImageInfor.Height = outputImage.Height;
-                outputImageInfor.Data = ((IntPtr)outputImage.DataPtr).ToInt64();
+                outputImageInfor.Data = outputImage.DataPtr.ToInt64();
                 if (!Check(BasicFunctions_advanced.DalreNo_Function_AssignELToolImg_Advanced(ToolPtr, ref outputImageInfor, DALRENOHelper.LogFunc), out errorCode))
                 {
                     return null;

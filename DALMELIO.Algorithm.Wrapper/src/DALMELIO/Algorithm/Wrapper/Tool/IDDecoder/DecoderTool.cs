@@ -171,7 +171,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.IDDecoder
                         };
                         //构造码区
                         var codeRect = new VPRectAffine(codeCenterPoint.X, codeCenterPoint.Y,
-                            line1.GetLength(), line2.GetLength(), angle1, ((double)0))
+                            line1.GetLength(), line2.GetLength(), angle1, 0)
                         {
                             SpaceName = image.CurrentSpaceName
                         };

@@ -44,10 +44,10 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.PixelMap
 
                 // The native tool reports whether the input was taken as 16-bit, which sets the
                 // top grey level for the placeholder inputs.
-                byte isImage16 = (byte)0;
+                byte isImage16 = 0;
                 WelmeFen.PixelMapFunctions.DalreNo_Function_PixelMapTool_UseImage16(toolPtr, ref isImage16, LogFunc);
                 int maxGrey = 255;
-                if (isImage16 == (byte)1)
+                if (isImage16 == 1)
                 {
                     maxGrey = 65535;
                 }

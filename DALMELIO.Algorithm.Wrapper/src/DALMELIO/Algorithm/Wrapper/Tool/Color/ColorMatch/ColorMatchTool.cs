@@ -77,7 +77,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
                         {
                             ColorMatchRegionResult matchRegionResult = new ColorMatchRegionResult()
                             {
-                                ColorMode = (ColorMode)(regionParam[i].ColorSpace == DalreNo_Enum_ColorMatch_ColorSpace.RGB ? ColorMode.RGB : ColorMode.HSI),
+                                ColorMode = regionParam[i].ColorSpace == DalreNo_Enum_ColorMatch_ColorSpace.RGB ? ColorMode.RGB : ColorMode.HSI,
                                 Index = i,
                                 Name = StructToString(regionParam[i].RegionName),
                                 Score = regionParam[i].score,
@@ -220,7 +220,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorMatch
                 var region = new ColorMatchRegionParameter();
                 region.RegionResult = new ColorMatchRegionResult()
                 {
-                    ColorMode = (ColorMode)(regionParam[i].ColorSpace == DalreNo_Enum_ColorMatch_ColorSpace.RGB ? ColorMode.RGB : ColorMode.HSI)
+                    ColorMode = regionParam[i].ColorSpace == DalreNo_Enum_ColorMatch_ColorSpace.RGB ? ColorMode.RGB : ColorMode.HSI
                 };
                 region.Used = regionParam[i].IsUsed == 1;
                 // Only name, used flag, color mode and values are copied; shapes stay at their

@@ -45,11 +45,11 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation
             // the image's current space.
             var toPixel = image.GetTransform(roi.SpaceName, "Pixel");
 
-            var roiPixel = roi.Transform(toPixel) as VPCaliperCircularArc;
+            var roiPixel = roi.Transform(toPixel);
 
             DalreNo_Structure_CircleLocationTool_Parameter para = ConvertParameter(roiPixel, parameter);
 
-            IntPtr i_para = (IntPtr)(DalreNo_Structure_CircleLocationTool_Parameter*)&para;
+            IntPtr i_para = (IntPtr)(&para);
             if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_para.ToInt64(), LogFunc), out errorCode))
             {
                 return false;
@@ -69,7 +69,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation
             try
             {
                 var cptr = (DalreNo_Structure_CircleLocationTool_Result*)ptr;
-                result.Circle = new VPCircle(cptr->Circle.CenterPoint.X, cptr->Circle.CenterPoint.Y, cptr->Circle.Radius).Transform(imageTrans) as VPCircle;
+                result.Circle = new VPCircle(cptr->Circle.CenterPoint.X, cptr->Circle.CenterPoint.Y, cptr->Circle.Radius).Transform(imageTrans);
                 result.Circle.SpaceName = image.CurrentSpaceName;
                 result.Center = new VPPoint(result.Circle.CenterX, result.Circle.CenterY) { Mode = PointMode.Normal };
                 result.Center.SpaceName = image.CurrentSpaceName;
@@ -107,7 +107,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.CircleLocation
 
                 // The arc takes its centre and radius from the fitted circle, but its start angle
                 // and span from the search ROI mapped into the image space.
-                var arcResult = roiPixel.Transform(imageTrans) as VPCaliperCircularArc;
+                var arcResult = roiPixel.Transform(imageTrans);
                 result.Arc = new VPCircularArc(result.Circle.CenterX, result.Circle.CenterY, result.Circle.Radius, arcResult.StartAngle, arcResult.AngleSpan);
                 result.Arc.SpaceName = image.CurrentSpaceName;
             }

@@ -44,7 +44,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitLine
       
             inputParam.OutlierNumber = parameter.OutlierNumber;
 
-            var pi_p = (DalreNo_Structure_FitLineTool_Parameter*)&inputParam;
+            var pi_p = &inputParam;
             var i_p = (IntPtr)pi_p;
             if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_p.ToInt64(), LogFunc), out errorCode))
             {
@@ -85,7 +85,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.FitLine
                     PointCount = parameter.Points.Count,
                     PointSetPtr = ((IntPtr)p).ToInt64()
                 };
-                var pi_is = (DalreNo_Structure_PointSet*)&i_ps;
+                var pi_is = &i_ps;
                 var i_is = (IntPtr)pi_is;
                 if (!Check(BasicFunctions.DalreNo_Function_Compute(toolPtr, i_is.ToInt64(), LogFunc), out errorCode))
                 {

@@ -62,7 +62,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.LineLocation
                 var pixelImageTransform = image.GetTransform("Pixel", image.CurrentSpaceName);
                 var roiTrans = image.GetTransform(roi.SpaceName, "Pixel");
 
-                var roiRun = roi.Transform(roiTrans) as VPCaliperLineSegment;
+                var roiRun = roi.Transform(roiTrans);
 
                 DalreNo_Structure_LineLocationTool_Parameter para = ConvertParameter(roiRun, parameter);
                 // The unit X and Y axes are pushed through the ROI transform. If the angle between
@@ -84,7 +84,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.FindFit.LineLocation
 
                 // para is a stack local, so its address stays valid for the whole call; the native
                 // side receives it as a 64-bit integer.
-                IntPtr i_para = (IntPtr)(DalreNo_Structure_LineLocationTool_Parameter*)&para;
+                IntPtr i_para = (IntPtr)(&para);
                 if (!Check(BasicFunctions.DalreNo_Function_SetToolParameter(toolPtr, i_para.ToInt64(), LogFunc), out errorCode))
                 {
                     return false;
