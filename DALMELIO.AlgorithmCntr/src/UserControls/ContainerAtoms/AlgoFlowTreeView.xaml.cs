@@ -448,13 +448,13 @@ namespace DALMELIO.AlgorithmCntr.UserControls.ContainerAtoms
 
             if (AtomInputList.Any())
             {
-                var childList = AtomInputList.Select(x => GetElementXYPosition(treeView, (UIElement)x));
+                var childList = AtomInputList.Select(x => GetElementXYPosition(treeView, x));
                 Info.AddRange(childList);
             }
 
             if (AtomOutputList.Any())
             {
-                var childList = AtomOutputList.Select(x => GetElementXYPosition(treeView, (UIElement)x));
+                var childList = AtomOutputList.Select(x => GetElementXYPosition(treeView, x));
                 Info.AddRange(childList);
             }
 

@@ -87,7 +87,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
 
             // The input type is looked up once on load so the bool mode matches the current
             // reference.
-            var switchRef = ServiceManager.Instance.GetService<DALMELIO.Models.Base.Specific.Procedure.IReferencedDataService>().Items.FirstOrDefault(x => x.Id == inputSourceId as string);
+            var switchRef = ServiceManager.Instance.GetService<DALMELIO.Models.Base.Specific.Procedure.IReferencedDataService>().Items.FirstOrDefault(x => x.Id == inputSourceId);
 
             if(switchRef != null)
             {

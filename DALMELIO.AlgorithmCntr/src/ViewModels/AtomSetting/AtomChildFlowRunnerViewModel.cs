@@ -218,11 +218,11 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
                 LoopNumverRefItemViewModel.IsEnabled = x;
                 if (x)
                 {
-                    (this.Atom as IRunAtom).AddOutputItem("TotalTimes", true, typeof(int), "Total Times", false);
+                    this.Atom.AddOutputItem("TotalTimes", true, typeof(int), "Total Times", false);
                 }
                 else
                 {
-                    (this.Atom as IRunAtom).RemoveOutputItemByName("TotalTimes");
+                    this.Atom.RemoveOutputItemByName("TotalTimes");
                 }
             }, () =>
             {

@@ -168,7 +168,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             {
                 // Reads the "TimeUsed" result item as a double and shows three decimals, so
                 // 12.3456 becomes "12.346".
-                return ((double)(((AlgoAtom as IRunAtom).CommonResultItems.GetItemByName("TimeUsed") as IDataItem)?.Value)).ToString("0.000");
+                return ((double)((AlgoAtom.CommonResultItems.GetItemByName("TimeUsed") as IDataItem)?.Value)).ToString("0.000");
 
             }
             set { }
@@ -229,8 +229,8 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                 RaisePropertyChanged("CurrentAddMode");
             }
         }
-        public AtomStatus Status { get => (AlgoAtom as IRunAtom).Status; set { } }
-        public string Message { get => (AlgoAtom as IRunAtom).CommonResultItems.GetItemByName("ErrorMessage")?.Value.ToString(); set { } }
+        public AtomStatus Status { get => AlgoAtom.Status; set { } }
+        public string Message { get => AlgoAtom.CommonResultItems.GetItemByName("ErrorMessage")?.Value.ToString(); set { } }
 
         /// <summary>
         /// Gets a value indicating whether the atom has been cut in copy board.
@@ -377,7 +377,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         {
             AlgoAtom = atom;
 
-            (AlgoAtom as IRunAtom).StatusChanged += AlgoAtom_StatusChanged;
+            AlgoAtom.StatusChanged += AlgoAtom_StatusChanged;
 
             FlowTreeViewModel = currentFlowTreeVM;
             AlgoCntrViewModel = algoCntrViewModel;
@@ -922,13 +922,13 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
         private void Reset(object obj)
         {
-            (AlgoAtom as IRunAtom).Reset();
+            AlgoAtom.Reset();
         }
         private void ResetRunningTimes(object obj)
         {
             (AlgoAtom as AtomBase).ResetRunTimes();
-            (AlgoAtom as IRunAtom).Status = AtomStatus.Connected;
-            (AlgoAtom as IRunAtom).Status = AtomStatus.Ready;
+            AlgoAtom.Status = AtomStatus.Connected;
+            AlgoAtom.Status = AtomStatus.Ready;
         }
 
         private void StopAtom(object obj)
@@ -1055,7 +1055,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
                 // Run and Stop swap both enabled state and visibility, so only one of them is
                 // offered at a time.
-                if (AlgoAtom != null && (AlgoAtom as IRunAtom).Status == AtomStatus.Running)
+                if (AlgoAtom != null && AlgoAtom.Status == AtomStatus.Running)
                 {
                     if (StopAtomCommand != null)
                         StopAtomCommand.IsEnabled = true;
@@ -1092,7 +1092,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         {
             if (!this.AlgoAtom.Validate())
             {
-                (AlgoAtom as IRunAtom).Status = AtomStatus.Broken;
+                AlgoAtom.Status = AtomStatus.Broken;
             }
         }
 
@@ -1139,7 +1139,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
         protected override void OnClean()
         {
-            (AlgoAtom as IRunAtom).StatusChanged -= AlgoAtom_StatusChanged;
+            AlgoAtom.StatusChanged -= AlgoAtom_StatusChanged;
             // Both handlers are removed before the references are cleared, since clearing them
             // first would make unsubscribing impossible.
             FlowTreeViewModel.OnUpdateInputOutputLine -= CurrentFlowTreeVM_OnSelecetedAtomChanged;

@@ -136,7 +136,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             {
                 // If no "TimeUsed" item exists, the null-conditional yields null and the cast to
                 // double throws, so the result items must include it.
-                return TranslateHelper.Translate("Auto.FlowRoot.TotalTime") + " " + ((double)((IDataItem)((IRunAtom)AlgoAtom).CommonResultItems.GetItemByName("TimeUsed"))?.Value).ToString("0.000") + " ms";
+                return TranslateHelper.Translate("Auto.FlowRoot.TotalTime") + " " + ((double)((IDataItem)AlgoAtom.CommonResultItems.GetItemByName("TimeUsed"))?.Value).ToString("0.000") + " ms";
             }
             set
             {

@@ -1338,7 +1338,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
 
                             // Reference data is checked against the atoms available on the owning
                             // flow page. An invalid reference stops the run before it starts.
-                            var availableAtoms = (ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.GetOwnerPage(CntrAtom) as IFlowPageRetrival).GetFlowpageAvailableAtoms(CntrAtom);
+                            var availableAtoms = ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.GetOwnerPage(CntrAtom).GetFlowpageAvailableAtoms(CntrAtom);
                             if (!CntrAtom.ReferenceDataValidata(availableAtoms, out string errMessage))
                             {
                                 RunningLog.ShowError("0x00D000012", GetType().Name, errMessage);
@@ -1416,7 +1416,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                     //判断是否为子流程
                     if (CurrentFlowTree.SequenceOfCntr == 0)
                     {
-                        var availableAtoms = (ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.GetOwnerPage(CntrAtom) as IFlowPageRetrival).GetFlowpageAvailableAtoms(CntrAtom);
+                        var availableAtoms = ServiceManager.Instance.GetService<IFlowPageService>().FlowPageSet.GetOwnerPage(CntrAtom).GetFlowpageAvailableAtoms(CntrAtom);
                         if (!CntrAtom.ReferenceDataValidata(availableAtoms, out string errMessage))
                         {
                             RunningLog.ShowError("0x00D000013", GetType().Name, errMessage);
@@ -1653,13 +1653,13 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                 switch (mode)
                 {
                     case RefChangeMode.Add:
-                        runners.Foreach(x => x.AddInput((e as ValueChangedEventArgs<object>).NewValue as RefInputItem));
+                        runners.Foreach(x => x.AddInput(e.NewValue as RefInputItem));
                         break;
                     case RefChangeMode.Remove:
                         runners.Foreach(x => x.RemoveInput(e.Source as RefInputItem));
                         break;
                     case RefChangeMode.Rename:
-                        runners.Foreach(x => x.RenameInput((e as ValueChangedEventArgs<object>).OldValue as string, (e as ValueChangedEventArgs<object>).NewValue as string));
+                        runners.Foreach(x => x.RenameInput(e.OldValue as string, e.NewValue as string));
                         break;
                     case RefChangeMode.Retype:
                         runners.Foreach(x => x.RetypeInput((e.Source as RefInputItem).Name, (e.Source as RefInputItem).Type));
@@ -1719,7 +1719,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
             {
                 case RefChangeMode.Add:
                     {
-                        var item = (e as ValueChangedEventArgs<object>).NewValue as RefInputItem;
+                        var item = e.NewValue as RefInputItem;
 
                         //同步runner
                         if (runners != null)
@@ -1750,9 +1750,9 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                     {
                         if (runners != null)
                         {
-                            runners.Foreach(x => x.RenameOutput((e as ValueChangedEventArgs<object>).OldValue as string, (e as ValueChangedEventArgs<object>).NewValue as string));
+                            runners.Foreach(x => x.RenameOutput(e.OldValue as string, e.NewValue as string));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.Renamed, (e as ValueChangedEventArgs<object>).NewValue as string, (e as ValueChangedEventArgs<object>).OldValue as string, null, null);
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.Renamed, e.NewValue as string, e.OldValue as string, null, null);
                     }
                     break;
                 case RefChangeMode.Retype:
@@ -1762,8 +1762,8 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
                         {
                             runners.Foreach(x => x.RetypeOutput(item.Name, item.Type));
                         }
-                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.TypeChanged, item.Name, item.Name, (e as ValueChangedEventArgs<object>).NewValue as Type,
-                            (e as ValueChangedEventArgs<object>).OldValue as Type)
+                        args = new FlowTreeOutputChangedArgs(DataItemChangeMode.TypeChanged, item.Name, item.Name, e.NewValue as Type,
+                            e.OldValue as Type)
                         {
                             RefItemData = item
                         };

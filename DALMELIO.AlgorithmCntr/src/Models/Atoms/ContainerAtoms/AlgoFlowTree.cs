@@ -279,7 +279,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             {
                 if (item.Item.IsReferenceMode)
                 {
-                    string sourceId = ((IReferencable)AlgoCntr.Setting).GetReference(item.Item);
+                    string sourceId = AlgoCntr.Setting.GetReference(item.Item);
                     if (sourceId == null && item.Item.IsReferenceMode == true)
                     {
 
@@ -296,7 +296,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             var atom = preAtoms.FirstOrDefault(x => x.Id == atomId);
                             if (atom != null)
                             {
-                                if (((IRunAtom)atom).OutputItems.ContainsById(sourceId) || ((IRunAtom)atom).CommonResultItems.ContainsById(sourceId))
+                                if (atom.OutputItems.ContainsById(sourceId) || atom.CommonResultItems.ContainsById(sourceId))
                                 {
 
                                 }
@@ -318,7 +318,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
             foreach (var item in FlowTreeRefOutputItems)
             {
-                string sourceId = ((IReferencable)AlgoCntr.Setting).GetReference(item.Item);
+                string sourceId = AlgoCntr.Setting.GetReference(item.Item);
 
                 if (sourceId == null && item.Item.IsReferenceMode == true)
                 {
@@ -337,7 +337,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                         var atom = Atoms.FirstOrDefault(x => x.Id == atomId);
                         if (atom != null)
                         {
-                            if (((IRunAtom)atom).OutputItems.ContainsById(sourceId) || ((IRunAtom)atom).CommonResultItems.ContainsById(sourceId))
+                            if (atom.OutputItems.ContainsById(sourceId) || atom.CommonResultItems.ContainsById(sourceId))
                             {
 
                             }
@@ -444,7 +444,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                         IAtom atomFind = preAtoms.FirstOrDefault(x => x.Id == atomId);
                         if (atomFind != null)
                         {
-                            if (((IRunAtom)atomFind).OutputItems.ContainsById(info.SourceId) || ((IRunAtom)atomFind).CommonResultItems.ContainsById(info.SourceId))
+                            if (atomFind.OutputItems.ContainsById(info.SourceId) || atomFind.CommonResultItems.ContainsById(info.SourceId))
                             {
 
                             }
@@ -454,7 +454,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                                 errorServise.Add(atom, InfoType.Error, e);
                                 Logger.WriteLineError(e);
                                 r = false;
-                                ((IRunAtom)atom).Status = AtomStatus.Err;
+                                atom.Status = AtomStatus.Err;
                             }
                         }
                         else
@@ -463,7 +463,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             errorServise.Add(atom, InfoType.Error, e);
                             Logger.WriteLineError(e);
                             r = false;
-                            ((IRunAtom)atom).Status = AtomStatus.Err;
+                            atom.Status = AtomStatus.Err;
                         }
                         break;
                     case IdType.Recipe:
@@ -474,7 +474,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             errorServise.Add(atom, InfoType.Error, e);
                             Logger.WriteLineError(e);
                             r = false;
-                            ((IRunAtom)atom).Status = AtomStatus.Err;
+                            atom.Status = AtomStatus.Err;
                         }
                         break;
                     case IdType.AlgoFlow:
@@ -484,7 +484,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             ServiceManager.Instance.GetService<IBuildResultService>().Add(atom, InfoType.Error, e1);
                             Logger.WriteLineError(e1);
                             r = false;
-                            ((IRunAtom)atom).Status = AtomStatus.Err;
+                            atom.Status = AtomStatus.Err;
                         }
 
                         string id = atom.Id;
@@ -509,7 +509,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                                     ServiceManager.Instance.GetService<IBuildResultService>().Add(atom, InfoType.Error, e1);
                                     Logger.WriteLineError(e1);
                                     r = false;
-                                    ((IRunAtom)atom).Status = AtomStatus.Err;
+                                    atom.Status = AtomStatus.Err;
                                 }
                                 else if (!FlowTreeRefInputItems.Any(x => info.SourceId.Contains(x.Id)))
                                 {
@@ -518,7 +518,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                                     ServiceManager.Instance.GetService<IBuildResultService>().Add(atom, InfoType.Error, e1);
                                     Logger.WriteLineError(e1);
                                     r = false;
-                                    ((IRunAtom)atom).Status = AtomStatus.Err;
+                                    atom.Status = AtomStatus.Err;
                                 }
 
                             }
@@ -529,7 +529,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                                 ServiceManager.Instance.GetService<IBuildResultService>().Add(atom, InfoType.Error, e1);
                                 Logger.WriteLineError(e1);
                                 r = false;
-                                ((IRunAtom)atom).Status = AtomStatus.Err;
+                                atom.Status = AtomStatus.Err;
                             }
                         }
                         else
@@ -538,7 +538,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                             ServiceManager.Instance.GetService<IBuildResultService>().Add(atom, InfoType.Error, e1);
                             Logger.WriteLineError(e1);
                             r = false;
-                            ((IRunAtom)atom).Status = AtomStatus.Err;
+                            atom.Status = AtomStatus.Err;
                             break;
                         }
                         break;
@@ -552,15 +552,15 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         private void ResetAtom(IAtom atom)
         {
 
-            ((IRunAtom)atom).ResetStatus();
-            ((IRunAtom)atom).CommonResultItems.SetValueByName("RunResult", false);
-            ((IRunAtom)atom).CommonResultItems.SetValueByName("StartTime", DateTime.MinValue);
-            ((IRunAtom)atom).CommonResultItems.SetValueByName("EndTime", DateTime.MinValue);
-            ((IRunAtom)atom).CommonResultItems.SetValueByName("TimeUsed", 0.0);
-            ((IRunAtom)atom).Status = AtomStatus.Ready;
-            if (((IRunAtom)atom).OutputItems != null)
+            atom.ResetStatus();
+            atom.CommonResultItems.SetValueByName("RunResult", false);
+            atom.CommonResultItems.SetValueByName("StartTime", DateTime.MinValue);
+            atom.CommonResultItems.SetValueByName("EndTime", DateTime.MinValue);
+            atom.CommonResultItems.SetValueByName("TimeUsed", 0.0);
+            atom.Status = AtomStatus.Ready;
+            if (atom.OutputItems != null)
             {
-                foreach (var outItem in ((IRunAtom)atom).OutputItems.Items)
+                foreach (var outItem in atom.OutputItems.Items)
                 {
                     outItem.ResetValue();
                 }
@@ -599,8 +599,8 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                 PreStart();
 
                 FlowStatus = AtomStatus.Running;
-                Atoms.Foreach(x => ((IRunAtom)x).Status = AtomStatus.Ready);
-                Atoms.Foreach(X => ((IRunAtom)X).CommonResultItems.SetValueByName("TimeUsed", 0.0));
+                Atoms.Foreach(x => x.Status = AtomStatus.Ready);
+                Atoms.Foreach(X => X.CommonResultItems.SetValueByName("TimeUsed", 0.0));
 
           
                 System.Diagnostics.Stopwatch watch = new System.Diagnostics.Stopwatch();
@@ -1330,7 +1330,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                 object value = item.Item.CustomValue;
                 if (item.Item.IsReferenceMode)
                 {
-                    value = ((IReferencable)AlgoCntr.Setting).GetReferencedData(item);
+                    value = AlgoCntr.Setting.GetReferencedData(item);
                 }
                 OutputItem input = new OutputItem(GetDataItemID(this.AlgoCntr.Id, item.Id), item.Name, false, item.Type, value);
                 this.InputDataItems.Add(input);

@@ -57,7 +57,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             // Reset to false so later Else/Else-If siblings see false until this If actually runs.
             ConditionPass = false;
 
-            if (!(Setting as IReferencable).ValidateRefItem((Setting as AtomAlgoLogicIFSetting).ConditionRefItem))
+            if (!Setting.ValidateRefItem((Setting as AtomAlgoLogicIFSetting).ConditionRefItem))
             {
                 AppendBuildMessage("0x004301A3", "", InfoType.Error);
                 return false;

@@ -90,7 +90,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
         {
             try
             {
-                var rootFlow = ServiceManager.Instance.GetService<IAlgoCntrFlowService>().GetOwnerFlow(this as IAtom) as AlgoFlowTree;
+                var rootFlow = ServiceManager.Instance.GetService<IAlgoCntrFlowService>().GetOwnerFlow(this) as AlgoFlowTree;
 
                 BreakByStopSingle = false;
 
@@ -296,13 +296,13 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
             var refValidateResult = true;
 
-            if (!(Setting as IReferencable).ValidateRefItem((Setting as AtomAlgoLogicLoopSetting).LoopNumber))
+            if (!Setting.ValidateRefItem((Setting as AtomAlgoLogicLoopSetting).LoopNumber))
             {
                 AppendBuildMessage("0x004301A4", "", InfoType.Error);
                 refValidateResult = false;
             }
 
-            if (!(Setting as IReferencable).ValidateRefItem((Setting as AtomAlgoLogicLoopSetting).LoopContinueFlag))
+            if (!Setting.ValidateRefItem((Setting as AtomAlgoLogicLoopSetting).LoopContinueFlag))
             {
                 AppendBuildMessage("0x004301A5", "", InfoType.Error);
                 refValidateResult = false;

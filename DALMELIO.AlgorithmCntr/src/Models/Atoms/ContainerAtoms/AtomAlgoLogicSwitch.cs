@@ -44,9 +44,9 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 
             // Case items are copied after the child atoms so they can be bound to the cloned case
             // atoms.
-            XElement caseItemsNodes = mysetting.CopyCaseItems((AtomAlgoLogicSwitchSetting)baseClone.mysetting);//可能导致Case前台显示多余条目消失
+            XElement caseItemsNodes = mysetting.CopyCaseItems(baseClone.mysetting);//可能导致Case前台显示多余条目消失
 
-            ((AtomAlgoLogicSwitchSetting)baseClone.mysetting).PaseCaseItems(caseItemsNodes);
+            baseClone.mysetting.PaseCaseItems(caseItemsNodes);
         
             mysetting.isOnClone = false;
             return baseClone;
@@ -225,7 +225,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     //复制输出值到 switch外面的输出值
                     foreach (var output in selectedCaseItem.OutputItems)
                     {
-                        object value = ((IReferencable)selectedCaseItem.MyCaseAtom.Setting).GetReferencedData(output);
+                        object value = selectedCaseItem.MyCaseAtom.Setting.GetReferencedData(output);
                         ChangeOutputValueByName(output.Name, value);
                     }
 

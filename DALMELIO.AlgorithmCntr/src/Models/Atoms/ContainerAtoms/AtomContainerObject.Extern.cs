@@ -681,10 +681,10 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     {
                         break;
                     }
-                    ((IRunAtom)atom).Run(false, false);
+                    atom.Run(false, false);
 
                     // 只要有一個Atom不為Pass，整個流程就返回false。
-                    if (((IRunAtom)atom).Status != AtomStatus.PASSED)
+                    if (atom.Status != AtomStatus.PASSED)
                     {
                         isAllPass = false;
                         string msg = (atom as AtomBase).CommonResultItems.GetValueByName("ErrorMessage") as string;
@@ -866,7 +866,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             foreach (IAtom atom in obj.Childs)
             {
                 // Every child must implement IRunAtom, otherwise this cast throws.
-                IRunAtom checkedAtom = (IRunAtom)atom;
+                IRunAtom checkedAtom = atom;
 
                 checkedAtom.Reset();
 

@@ -82,7 +82,7 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
                     // validated and marked.
                     vResult &= v;
                     if (!v)
-                        ((IRunAtom)subAtom).Status = AtomStatus.Fail;
+                        subAtom.Status = AtomStatus.Fail;
                     SetOwner(subAtom);
                 }
             }

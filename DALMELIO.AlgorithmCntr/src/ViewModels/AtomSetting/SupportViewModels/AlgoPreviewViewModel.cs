@@ -118,7 +118,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting.SupportViewModels
 			{
 				// The first output whose type some preview can show picks that preview, and its
 				// row for this atom becomes the selected item.
-				foreach (var item in (atomInput as IRunAtom).OutputItems.Items)
+				foreach (var item in atomInput.OutputItems.Items)
 				{
 					if (PreviewItems.Any(x => x.IsOutputItemMatch(item.Type)))
 					{
