@@ -14,7 +14,7 @@ namespace DALMELIO.AtomDataUnpack
         {
             // The reference is typed as List<object>, which is the shape DoRun casts the data set
             // to.
-            _dataSet = this.CreateRefItem<List<object>>() as RefItem<List<object>>;
+            _dataSet = this.CreateRefItem<List<object>>();
         }
 
         #region Fields
