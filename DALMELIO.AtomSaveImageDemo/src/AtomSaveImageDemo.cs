@@ -221,7 +221,7 @@ namespace DALMELIO.AtomSaveImageDemo
                         ImageFormat = imageFormat,
                         Image = iCogImage,
                         CompressionRatio = setting.CompressionRatio,
-                        Size = (long)iCogImage.Size
+                        Size = iCogImage.Size
                     };
                 }
                 else//方案二：ICogImage转换成IBitmap，用IBitmap来存图

@@ -295,7 +295,7 @@ namespace DALMELIO.AtomSaveImageDemo
                         setting.SaveMode = (SaveMode)x;
                         RaisePropertyChanged("IsSaveAllMode");
                     },
-                    () => (System.Enum)setting.SaveMode)
+                    () => setting.SaveMode)
                 {
                     // Saving mode and the other run-sensitive options can only be changed while
                     // the ZALNOVIO service is idle; UpdateControlStatus refreshes the same rule when
@@ -351,7 +351,7 @@ namespace DALMELIO.AtomSaveImageDemo
                         // on a later selection, never during construction.
                         WidthVM.IsVisible = HeightVM.IsVisible = setting.Mode == RecordToBitmapMode.ImagePixelSize;
                     },
-                    () => (System.Enum)setting.Mode);
+                    () => setting.Mode);
                 WidthVM = new IntTextBoxHeaderViewModel("Atom.SaveImage.Width", x => setting.Width = x, () => setting.Width);
                 // Initial visibility follows the stored mode, because the mode setter lambda only
                 // fires on a user change.
@@ -361,12 +361,12 @@ namespace DALMELIO.AtomSaveImageDemo
 
                 #region 3DDisply相关属性
                 ThreeDStyleSettingEnabledVM = new CheckBoxHeaderViewModel("Atom.SaveImage.3DStyleSettingEnabled", x => setting.Is3DStyleSettingEnabled = x, () => setting.Is3DStyleSettingEnabled);
-                DisplyStyleModeVM = new EnumSettableRadiosHeaderViewModel("Atom.SaveImage.DisplyStyleMode", typeof(ThreeDDisplayStyleMode), x => setting.DisplyStyleMode = (ThreeDDisplayStyleMode)x, () => (Enum)setting.DisplyStyleMode);
+                DisplyStyleModeVM = new EnumSettableRadiosHeaderViewModel("Atom.SaveImage.DisplyStyleMode", typeof(ThreeDDisplayStyleMode), x => setting.DisplyStyleMode = (ThreeDDisplayStyleMode)x, () => setting.DisplyStyleMode);
                 AdaptionModeVM = new EnumSettableRadiosHeaderViewModel("Atom.SaveImage.AdaptionModeMode", typeof(ColorRangeSelfAdaptionMode), x =>
                 {
                     setting.AdaptionMode = (ColorRangeSelfAdaptionMode)x;
                     OnColorRangeSelfAdaptionModeChanged();
-                }, () => (Enum)setting.AdaptionMode);
+                }, () => setting.AdaptionMode);
                 // The colour range references are bound to the setting object itself rather than
                 // Atom.Setting, unlike the inputs above.
                 ColorRangeMaxValueVM = new AtomRefItemControlViewModel(Atom, setting, setting.ColorRangeMaxValue)
