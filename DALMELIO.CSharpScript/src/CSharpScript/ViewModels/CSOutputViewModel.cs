@@ -143,11 +143,11 @@ namespace DALMELIO.CSharpScript.ViewModels
                     }
                     else if (value == typeof(int))
                     {
-                        DefaultValue = (int)0;
+                        DefaultValue = 0;
                     }
                     else if (value == typeof(bool))
                     {
-                        DefaultValue = (bool)false;
+                        DefaultValue = false;
                     }
                     RaisePropertyChanged(nameof(OutputValueType));
                 }

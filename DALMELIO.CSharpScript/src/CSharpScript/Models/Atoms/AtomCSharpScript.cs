@@ -60,7 +60,7 @@ namespace DALMELIO.CSharpScript.Models.Atoms
             // references are reported together.
             foreach (var item in setting.CSharpScriptParameterItems)
             {
-                if (!((IReferencable)Setting).ValidateRefItem(item.Item))
+                if (!Setting.ValidateRefItem(item.Item))
                 {
                     result = false;
                     AppendBuildMessage("0x00430007", $"\"{item.Name}\" {TranslateHelper.Translate("Atom.RefItem.Invalid")}", InfoType.Error);
@@ -103,7 +103,7 @@ namespace DALMELIO.CSharpScript.Models.Atoms
             // whatever values the script left in its output items.
             foreach (var item in setting.CSharpScriptOutputItems)
             {
-                var outputItem = OutputItems.GetItemByName(item.Name) as IOutputItem;
+                var outputItem = OutputItems.GetItemByName(item.Name);
                 // An output declared in the script but not yet present on the atom is created on
                 // first run, so outputs follow the script's declared list.
                 if (outputItem == null)
@@ -170,7 +170,7 @@ namespace DALMELIO.CSharpScript.Models.Atoms
             {
                 // Dictionary.Add throws on a duplicate name; that ArgumentException lands in the
                 // general catch and becomes error 0x00430001.
-                dict.Add(item.Name, ((InputSettingBase)setting).GetReferencedData(item));
+                dict.Add(item.Name, setting.GetReferencedData(item));
             }
             return dict;
         }
@@ -197,7 +197,7 @@ namespace DALMELIO.CSharpScript.Models.Atoms
 
         public bool HasCog()
         {
-            var refSources = ((IReferencable)Setting).RefSources;
+            var refSources = Setting.RefSources;
             IReferencedDataService refDataService = ServiceManager.Instance.GetService<IReferencedDataService>();
             ITypeService typeSvr = ServiceManager.Instance.GetService<ITypeService>();
 
