@@ -606,7 +606,7 @@ namespace DALMELIO.CognexExt
                 // Old files are matched by the part of the atom's display name before the first
                 // '_'. Any file with that prefix not written in this save is moved to the temp
                 // backup.
-                var filePrefix = (mainStand.Manager.Atom as AtomBase).DisplayName.Split('_').FirstOrDefault();
+                var filePrefix = mainStand.Manager.Atom.DisplayName.Split('_').FirstOrDefault();
                 // newFiles is a lazy query, so it is re-evaluated for every file checked.
                 var oldFiles = Directory.GetFiles(directory, filePrefix + "_*.evrinex").Where(x => !newFiles.Any(y => x == y));
                 foreach (var file in oldFiles)
@@ -964,7 +964,7 @@ namespace DALMELIO.CognexExt
                     //在当前atom中查找
                     if (atom is IAtomGroup atomGroup)
                     {
-                        atom = ((atomGroup.Setting as AtomSettingGroupModule).MyGroupFlowPage as FlowPage).Atoms.FirstOrDefault(x => x.Id == ids[i]);
+                        atom = (atomGroup.Setting as AtomSettingGroupModule).MyGroupFlowPage.Atoms.FirstOrDefault(x => x.Id == ids[i]);
                     }
                     else if (atom is AtomToolBlock toolBlockAtom)
                     {

@@ -560,7 +560,7 @@ namespace DALMELIO.CognexExt
                      });
                 hmiVMVFactory.RegisterViewModelCreator(
                      typeof(HMIConnectorReport),
-                     (hMITool) => { return new HMIConnectorReportViewModel(hMITool) as IHMIToolViewModel; },
+                     (hMITool) => { return new HMIConnectorReportViewModel(hMITool); },
                      (hMITool) => { return "HMI.ConnectorReport.DataTemplate"; },
                      (hMITool) => { return "HMI.Setting.ConnectorReport.DataTemplate"; });
                 var resInfluence = DALMELIO.Core.ServiceManager.Instance.GetService<IThemeManager>();

@@ -127,7 +127,7 @@ namespace DALMELIO.CognexExt.Models
                     }
                     // A true result shows the label only when OKVisible is set, and a false result
                     // only when NGVisible is set.
-                    return (bool)boolResult && OKVisible || !(bool)boolResult && NGVisible;
+                    return boolResult && OKVisible || !boolResult && NGVisible;
                 }
                 else
                 {
@@ -145,7 +145,7 @@ namespace DALMELIO.CognexExt.Models
                 if (this.BindingToBoolResult)
                 {
                     var boolResult = this._atom.Setting.GetReferencedData(this.BoolResult);
-                    if (boolResult != null && (bool)boolResult)
+                    if (boolResult != null && boolResult)
                     {
                         // A colour whose alpha byte is 00 maps to -1 instead of a BGR value, so a
                         // fully transparent setting is passed to the label as -1.
@@ -170,7 +170,7 @@ namespace DALMELIO.CognexExt.Models
                 if (this.BindingToBoolResult)
                 {
                     var boolResult = this._atom.Setting.GetReferencedData(this.BoolResult);
-                    if (boolResult != null && (bool)boolResult)
+                    if (boolResult != null && boolResult)
                     {
                         return OKBackColor.StartsWith("#00")
                             ? (CogColorConstants)(-1) : (CogColorConstants)ARGBToBGR(this.OKBackColor);

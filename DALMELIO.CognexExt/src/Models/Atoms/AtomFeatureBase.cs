@@ -57,7 +57,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                 setting.CalibForRunModeInnerAtom.Setting.InputImage = image;
                 setting.CalibForRunModeInnerAtom.Run(false, false);
 
-                var outputImage = (setting.CalibForRunModeInnerAtom.OutputItems.GetItemByName("OutputImage")as IDataItem).Value as ICogImage ;
+                var outputImage = setting.CalibForRunModeInnerAtom.OutputItems.GetItemByName("OutputImage").Value as ICogImage ;
                 if (outputImage != null)
                 {
                     LoadImageAndRegister(outputImage);

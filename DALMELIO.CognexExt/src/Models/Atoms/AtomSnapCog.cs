@@ -40,7 +40,7 @@ public class AtomSnapCog : AtomSnap, IAtomSnap, IAtom, IRunAtom, ISerialize, IDi
     /// </summary>
     protected override AtomStatus OnDoRun()
     {
-        AtomSnapSetting atomSnapSetting = uv as AtomSnapSetting;
+        AtomSnapSetting atomSnapSetting = uv;
         var cog = ServiceManager.Instance.GetService<ICogService>();
         IICogImage output = null;
         string path = string.Empty;

@@ -228,7 +228,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
             {
                 var innerSegment = new System.Xml.Linq.XElement(SegInnerAtom);
                 innerSegment.SetAttributeValue(SegInnerAtomName, item.Name);
-                innerSegment.Add(((ISerialize)item).Serialize());
+                innerSegment.Add(item.Serialize());
                 innerNode.Add(innerSegment);
             }
             node.Add(innerNode);
@@ -262,7 +262,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                 // when none does.
                 if (StepMode == InnerAtomStepMode.SingleAtom)
                 {
-                    ((ISerialize)InnerAtomsList.Where(x => x.Name == name).FirstOrDefault()).
+                    InnerAtomsList.Where(x => x.Name == name).FirstOrDefault().
                         Deserialize(innerEle.Element(SegAtom));
                 }
                 else
@@ -271,7 +271,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                     // Sequence, is registered with the manager and raises StepInnerAtomChanged
                     // with Add.
                     var tool = AddInnerAtom(name);
-                    ((ISerialize)tool).
+                    tool.
                         Deserialize(innerEle.Element(SegAtom));
                 }
             }
@@ -422,7 +422,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
         {
             foreach (IAtom tool in (List<IAtom>)InnerAtomsList)
             {
-                IRunAtom innerTool = (IRunAtom)tool;
+                IRunAtom innerTool = tool;
                 innerTool.DataItemChanged -= Tool_DataItemChanged;
                 (innerTool as InnerAtomBase).SettingStatusChanged -= InnerAtomStep_SettingStatusChanged;
             }

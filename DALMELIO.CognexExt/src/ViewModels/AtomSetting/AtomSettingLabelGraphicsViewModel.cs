@@ -37,7 +37,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
 
         public AtomSettingLabelGraphicsViewModel(IAtom atom) : base(atom)
         {
-            ((IRunAtom)atom).StatusChanged += Atom_StatusChanged;
+            atom.StatusChanged += Atom_StatusChanged;
 
             AddCommand = new ButtonCommand("Add", OnAddCommandExecuted) { IsShowText = false, Icon = IconEnum.PlusCircle, Description = Infrastructure.Utilities.TranslateHelper.Translate("Atom.LabelGraphics.Add") };
             RemoveCommand = new ButtonCommand("Remove", OnRemoveCommandExecuted) { IsShowText = false, Icon = IconEnum.Delete, Description = Infrastructure.Utilities.TranslateHelper.Translate("Atom.LabelGraphics.Remove") };
@@ -163,7 +163,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         /// </summary>
         protected override void OnClean()
         {
-            ((IRunAtom)Atom).StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
             ClearRecord();
 
             RecordVM.RefItemChanged -= RecordVM_RefItemChanged;
@@ -240,7 +240,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         {
             // Redraws both while the atom runs and when it finishes, so the display follows the
             // latest result.
-            if (((IRunAtom)Atom).Status == AtomStatus.Done || ((IRunAtom)Atom).Status == AtomStatus.Running)
+            if (Atom.Status == AtomStatus.Done || Atom.Status == AtomStatus.Running)
             {
                 UpdateRecord();
             }

@@ -49,10 +49,10 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         public AtomSettingMergeRecordsViewModel(IAtom atom) : base(atom)
         {
             var addCommand = new ButtonCommand("Add", OnAddCommandExecuted) { IsShowText = false, Icon = IconEnum.Add };
-            ((ViewModel)addCommand).Description = Translate("Add");
+            addCommand.Description = Translate("Add");
             AddCommand = addCommand;
             var removeCommand = new ButtonCommand("Remove", OnRemoveCommandExecuted) { IsShowText = false, Icon = IconEnum.Delete };
-            ((ViewModel)removeCommand).Description = Translate("Remove");
+            removeCommand.Description = Translate("Remove");
             RemoveCommand = removeCommand;
             UseImageChangedCommand = new ButtonCommand("UseImageChanged", OnUseImageChangedCommandExecuted);
             RecordDisplayLoadedCommand = new ButtonCommand("RecordDisplayLoaded", OnRecordDisplayLoadedCommandExecuted, null, null);
@@ -149,7 +149,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                 {
                     // Shows the last output on load, so the display is not empty until the next
                     // run; a missing or non-record output gives null.
-                    RecordDisplayHost.RecordDisplay.Record = (Atom as IRunAtom).OutputItems.GetValueByName("Record") as ICogRecord;
+                    RecordDisplayHost.RecordDisplay.Record = Atom.OutputItems.GetValueByName("Record") as ICogRecord;
                 }
                 finally
                 {
@@ -164,8 +164,8 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         /// </summary>
         protected override void InitializeSettingItems()
         {
-            (Atom as IRunAtom).StatusChanged -= Atom_StatusChanged;
-            (Atom as IRunAtom).StatusChanged += Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged += Atom_StatusChanged;
 
             if (InputSetting is AtomMergeRecordsSetting setting)
             {
@@ -203,7 +203,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
         /// </summary>
         protected override void OnClean()
         {
-            (Atom as IRunAtom).StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
 
             Image?.Clean();
 

@@ -656,7 +656,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                         return;
                     }
 
-                    InputItemCollectionViewModel.MoveInputItem((int)oldIndex, (int)newIndex);
+                    InputItemCollectionViewModel.MoveInputItem(oldIndex, newIndex);
                 }
             }
             finally
@@ -774,7 +774,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                         return;
                     }
 
-                    OutputItemCollectionViewModel.MoveOutputItem((int)oldIndex, (int)newIndex);
+                    OutputItemCollectionViewModel.MoveOutputItem(oldIndex, newIndex);
                 }
             }
             finally
@@ -877,7 +877,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting
                         RecordModeViewModel.SelectedItem = RecordModeViewModel.Items.FirstOrDefault(b => (ToolBlockRecordMode)b.Value == RecordMode);
                 }, () =>
                 {
-                    return (Enum)RecordMode;
+                    return RecordMode;
                 });
 
                 var atom = Atom as AtomToolBlock;

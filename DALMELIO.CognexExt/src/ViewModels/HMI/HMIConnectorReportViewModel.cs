@@ -187,7 +187,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                                 // A stored record is either an IICogRecord wrapper or a VPRecord
                                 // that is wrapped here. Any other type gives a null record and no
                                 // display change.
-                                var container = item.Record as IICogRecord;
+                                var container = item.Record;
                                 if (container != null)
                                 {
                                     record = container.Control as ICogRecord;
@@ -436,7 +436,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     if (item != null)
                     {
                         ICogRecord record = null;
-                        var container = item.Record as IICogRecord;
+                        var container = item.Record;
                         if (container != null)
                         {
                             record = container.Control as ICogRecord;
@@ -462,7 +462,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                         if (merge.Records.Count > 0)
                         {
                             ICogRecord record = null;
-                            var container = merge.Records[0].Record as IICogRecord;
+                            var container = merge.Records[0].Record;
                             if (container != null)
                             {
                                 record = container.Control as ICogRecord;
@@ -500,7 +500,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                 if (item.Record != null)
                 {
                     ICogRecord record = null;
-                    var container = item.Record as IICogRecord;
+                    var container = item.Record;
                     if (container != null)
                     {
                         record = container.Control as ICogRecord;
@@ -628,7 +628,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                     if (item != null)
                     {
                         ICogRecord record = null;
-                        var container = item.Record as IICogRecord;
+                        var container = item.Record;
                         if (container != null)
                         {
                             record = container.Control as ICogRecord;

@@ -664,7 +664,7 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
         {
             if (SelectedDisplayItemViewModel?.TBAtom != null)
             {
-                (SelectedDisplayItemViewModel.TBAtom as IRunAtom).Run(false);
+                SelectedDisplayItemViewModel.TBAtom.Run(false);
                 WriteUserOperationLog
                 (
                     TranslateHelper.Translate("RunToolBlock", true), SelectedDisplayItemViewModel.TBAtom.DisplayName

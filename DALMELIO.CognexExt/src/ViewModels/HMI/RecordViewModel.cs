@@ -428,10 +428,10 @@ namespace DALMELIO.CognexExt.ViewModels.HMI
                             {
                                 // Looks in output items first, then in common results. The cast
                                 // assumes every matching atom is an IRunAtom.
-                                IDataItem dataItem = (atom as IRunAtom).OutputItems.GetItemById(sourceId);
+                                IDataItem dataItem = atom.OutputItems.GetItemById(sourceId);
                                 if (dataItem == null)
                                 {
-                                    dataItem = (atom as IRunAtom).CommonResultItems.GetItemById(sourceId);
+                                    dataItem = atom.CommonResultItems.GetItemById(sourceId);
                                 }
 
                                 if (dataItem != null)

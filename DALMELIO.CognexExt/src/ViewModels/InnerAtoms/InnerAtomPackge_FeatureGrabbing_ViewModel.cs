@@ -555,7 +555,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 var fixtureSpace = cogCoordinateSpaceTree.FindNames(fixtureName);
                 foreach (var space in fixtureSpace)
                 {
-                    cogCoordinateSpaceTree.DeleteSubtree((string)space);
+                    cogCoordinateSpaceTree.DeleteSubtree(space);
                 }
             }
         }

@@ -418,7 +418,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 //reset all status
                 foreach (IAtom item in _step.InnerAtomsList)
                 {
-                    ((IRunAtom)item).Status = AtomStatus.None;
+                    item.Status = AtomStatus.None;
                     ((InnerAtomInputSettingBase)item.Setting).ErrorText = "";
                 }
                 // Graphics from the previous run are cleared for both display targets. A sub-tool

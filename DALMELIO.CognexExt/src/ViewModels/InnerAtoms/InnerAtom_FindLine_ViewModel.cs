@@ -251,7 +251,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 // The found segment is mapped from the tool's selected space into the configured
                 // space so the expected segment lines up with how the region is defined.
                 ICogTransform2D trans = tool.InputImage.GetTransform(_settings.UsingSpaceName, tool.InputImage.SelectedSpaceName);
-                if (((DALMELIO.Models.Base.Specific.IDataItems<DALMELIO.Models.Base.Specific.IOutputItem>)_atom.OutputItems).GetValueByName("LineSegment") is CogLineSegment line)
+                if (_atom.OutputItems.GetValueByName("LineSegment") is CogLineSegment line)
                 {
                     trans.MapPoint(line.StartX, line.StartY,
                         out double dX1, out double dY1);

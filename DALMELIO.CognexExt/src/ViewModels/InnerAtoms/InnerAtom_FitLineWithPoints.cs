@@ -165,9 +165,9 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             //获取写在输出区域里面的图形
             //直线图形
             CogGraphicInteractiveCollection gic_line = new CogGraphicInteractiveCollection();
-            if (((DALMELIO.Models.Base.Specific.IDataItems<IOutputItem>)OutputItems).GetValueByName(OUTPUT_LINE) != null)
+            if (OutputItems.GetValueByName(OUTPUT_LINE) != null)
             {
-                CogLine line = ((DALMELIO.Models.Base.Specific.IDataItems<IOutputItem>)OutputItems).GetValueByName(OUTPUT_LINE) as CogLine;
+                CogLine line = OutputItems.GetValueByName(OUTPUT_LINE) as CogLine;
                 // "." draws the line in the image's root space.
                 line.SelectedSpaceName = ".";
                 line.Interactive = true;
@@ -190,9 +190,9 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             gs.Add(gi_graphics1);
             //中间坐标点
             CogGraphicInteractiveCollection gic_mid = new CogGraphicInteractiveCollection();
-            if (((DALMELIO.Models.Base.Specific.IDataItems<IOutputItem>)OutputItems).GetValueByName(OUTPUT_MIDDLE_POINT) != null)
+            if (OutputItems.GetValueByName(OUTPUT_MIDDLE_POINT) != null)
             {
-                Point point = (Point)((DALMELIO.Models.Base.Specific.IDataItems<IOutputItem>)OutputItems).GetValueByName(OUTPUT_MIDDLE_POINT);
+                Point point = (Point)OutputItems.GetValueByName(OUTPUT_MIDDLE_POINT);
                 CogPointMarker cpm = new CogPointMarker();
                 cpm.X = point.X;
                 cpm.Y = point.Y;

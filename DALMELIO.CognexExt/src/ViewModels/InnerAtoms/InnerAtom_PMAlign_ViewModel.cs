@@ -109,7 +109,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
                 // Display text is mapped back to the enum name; an unknown label or the current
                 // value is ignored, so reselecting the same type does not reset a region the user
                 // has already drawn.
-                if (Enum.TryParse(EnumTranslate.ConvertBack(value as string), out TrainRegion result) && _settings.TrainRegionType != result)
+                if (Enum.TryParse(EnumTranslate.ConvertBack(value), out TrainRegion result) && _settings.TrainRegionType != result)
                 {
                     _settings.TrainRegionType = result;
                     switch (result)
@@ -141,7 +141,7 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             }
             set
             {
-                if (Enum.TryParse(EnumTranslate.ConvertBack(value as string), out SearchRegion result) && _settings.SearchRegionType != result)
+                if (Enum.TryParse(EnumTranslate.ConvertBack(value), out SearchRegion result) && _settings.SearchRegionType != result)
                 {
                     _settings.SearchRegionType = result;
                     // An enum value other than these three changes the setting but leaves the

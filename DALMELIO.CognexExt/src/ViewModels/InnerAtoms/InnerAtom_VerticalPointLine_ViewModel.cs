@@ -146,10 +146,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             this.SelectedSegment = this._atom.ManagerBlongTo.GetInnerRefAtomData(this._settings.Segment);
             this.SelectedPoint = this._atom.ManagerBlongTo.GetInnerRefAtomData(this._settings.Point);
 
-            ((InnerAtom_VerticalPointLine)this._atom).TriggerToRemoveGraphic(_atom, false);
-            ((InnerAtom_VerticalPointLine)this._atom).TriggerToRemoveGraphic(_atom, true);
-            ((InnerAtom_VerticalPointLine)this._atom).TriggerToUpdateImage(_atom, this._atom.GetToolImage());
-            ((InnerAtom_VerticalPointLine)this._atom).TriggerToUpdateGraphic(_atom, this._atom.GetSegemtnsGraphics());
+            this._atom.TriggerToRemoveGraphic(_atom, false);
+            this._atom.TriggerToRemoveGraphic(_atom, true);
+            this._atom.TriggerToUpdateImage(_atom, this._atom.GetToolImage());
+            this._atom.TriggerToUpdateGraphic(_atom, this._atom.GetSegemtnsGraphics());
         }
 
         public override void RunAtom()
@@ -158,14 +158,14 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
 
             CogFitLineTool tmpTool = this._atom.CogTool;
 
-            ((InnerAtom_VerticalPointLine)_atom).TriggerToRemoveGraphic(_atom, false);
-            ((InnerAtom_VerticalPointLine)_atom).TriggerToRemoveGraphic(_atom, true);
+            _atom.TriggerToRemoveGraphic(_atom, false);
+            _atom.TriggerToRemoveGraphic(_atom, true);
             // This gate uses the CogFitLineTool's own RunStatus rather than the atom status,
             // unlike the distance step.
             if (tmpTool.RunStatus.Result == CogToolResultConstants.Accept)
             {
-                ((InnerAtom_VerticalPointLine)_atom).TriggerToUpdateImage(_atom, _atom.GetToolImage());
-                ((InnerAtom_VerticalPointLine)_atom).TriggerToUpdateGraphic(_atom, _atom.GetResultGraphics(tmpTool));
+                _atom.TriggerToUpdateImage(_atom, _atom.GetToolImage());
+                _atom.TriggerToUpdateGraphic(_atom, _atom.GetResultGraphics(tmpTool));
             }
 
             AtomStatus = _atom.Status;

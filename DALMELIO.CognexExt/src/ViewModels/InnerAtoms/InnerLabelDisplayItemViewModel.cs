@@ -186,7 +186,7 @@ public class InnerLabelDisplayItemViewModel : ViewModel
         Item= item;
         // The label content can reference only scalar numbers, bool or string outputs of the
         // parent atom.
-        ContentVM = new AtomRefItemControlViewModel(parentAtom, (IInputSetting)parentAtom.Setting, item.Content) {
+        ContentVM = new AtomRefItemControlViewModel(parentAtom, parentAtom.Setting, item.Content) {
             CompatibleTypes=new List<Type> { typeof(short), typeof(ushort), typeof(Int32), typeof(UInt32), typeof(Int64), typeof(UInt64), typeof(float), typeof(double), typeof(bool), typeof(string) } };
         ContentVM.RefItemChanged += ContentVM_RefItemChanged;
     }

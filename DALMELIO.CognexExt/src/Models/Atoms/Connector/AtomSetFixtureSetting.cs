@@ -22,7 +22,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
         #endregion
 
         #region AtomFeatureSettingBase 成员
-        public override string LocalFileName => ((AtomBase)Atom).DisplayName.Split('_')[0] + ".setfixture";
+        public override string LocalFileName => Atom.DisplayName.Split('_')[0] + ".setfixture";
         protected override InnerAtomStep CreateResultStep(InnerAtomStep preStep, ref InnerAtom_FeatureGrabbingResult resultAtom)
         {
             var resultStep = new InnerAtomStep(Atom, Translate("Result"), FeatureGrabbingPackge.StepManager, new[] { "SetFixtureResult" })

@@ -16,7 +16,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Glue
 
         public RefItemBase Command { get; private set; }
 
-        public override string LocalFileName => ((AtomBase)Atom).DisplayName.Split('_')[0] + ".glueguide";
+        public override string LocalFileName => Atom.DisplayName.Split('_')[0] + ".glueguide";
 
         protected override string ResultInnerAtomName => "GlueGuideResult";
 

@@ -5,7 +5,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Glue
     {
         public AtomGlueInspectSetting(AtomGlueInspect atom) : base(atom) { }
 
-        public override string LocalFileName => ((DALMELIO.Services.Zalnovio.Procedure.AtomBase)Atom).DisplayName.Split('_')[0] + ".glueinspect";
+        public override string LocalFileName => Atom.DisplayName.Split('_')[0] + ".glueinspect";
 
         protected override string ResultInnerAtomName => "GlueInspectResult";
 

@@ -104,8 +104,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
                     // One uniform scale keeps the aspect ratio, and the smaller factor makes the
                     // whole image fit. For example, a 1000x500 image fitted to 500x500 gives x 0.5
                     // and y 1.0, so the scale is 0.5 and the output is 500x250.
-                    float x_scale = (float)_width / (float)img.Width;
-                    float y_scale = (float)_height / (float)img.Height;
+                    float x_scale = _width / (float)img.Width;
+                    float y_scale = _height / (float)img.Height;
                     _scale = Math.Min(x_scale, y_scale);
                     // The tool reads the image's coordinate space tree while it runs, so the tree
                     // is locked against other threads changing it during the run.
@@ -686,7 +686,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
             int width = (int)rect.Width;
             int height = (int)rect.Height;
             g.TranslateTransform(centerX, centerY);
-            Pen pen = GetPen(rect.Color, (float)rect.LineWidthInScreenPixels, rect.LineStyle);
+            Pen pen = GetPen(rect.Color, rect.LineWidthInScreenPixels, rect.LineStyle);
             g.DrawRectangle(pen, new Rectangle(-width / 2, -height / 2, width, height));
             g.EndContainer(gc);
             pen?.Dispose();
@@ -700,7 +700,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
             points[2] = new PointF((float)rect.CornerOppositeX, (float)rect.CornerOppositeY);
             points[3] = new PointF((float)rect.CornerYX, (float)rect.CornerYY);
             points[4] = new PointF((float)rect.CornerOriginX, (float)rect.CornerOriginY);
-            Pen pen = GetPen(rect.Color, (float)rect.LineWidthInScreenPixels, rect.LineStyle);
+            Pen pen = GetPen(rect.Color, rect.LineWidthInScreenPixels, rect.LineStyle);
             g.DrawPolygon(pen, points);
             if(rect.Children != null && rect.Children.Count > 0)
             {

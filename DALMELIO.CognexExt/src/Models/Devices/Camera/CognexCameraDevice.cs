@@ -335,7 +335,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                         if (ex.Message.Contains("FeatureError: feature not found"))
                         {
                             int oldValue = (int)value;
-                            TrySetIntValue(ref oldValue, "TriggerDelay", (int)oldValue);
+                            TrySetIntValue(ref oldValue, "TriggerDelay", oldValue);
                         }
                     }
                 }

@@ -366,7 +366,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         protected override void CreateSetting()
         {
             _setting = new InnerAtomSetting_AngularBisector(this);
-            Setting = (IAtomInputSetting)_setting;
+            Setting = _setting;
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// </summary>
         protected override int DoRunCogTool()
         {
-            OutputItems.SetValueByName(SegResult, (object)null);
+            OutputItems.SetValueByName(SegResult, null);
 
             // Check input
             var pointerThings = ManagerBlongTo.GetInnerRefAtomData(_setting.PointOutputRefID);

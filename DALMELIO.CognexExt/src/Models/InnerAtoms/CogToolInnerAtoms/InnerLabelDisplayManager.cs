@@ -223,7 +223,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
         /// </summary>
         public bool Validate()
         {
-            return Items.Where(x => x.Mode == LabelDisplayMode.Custom).All(x => !string.IsNullOrWhiteSpace(x.Content.CustomValue) || (ParentAtom.Setting as IReferencable).ContainsReference(x.Content));
+            return Items.Where(x => x.Mode == LabelDisplayMode.Custom).All(x => !string.IsNullOrWhiteSpace(x.Content.CustomValue) || ParentAtom.Setting.ContainsReference(x.Content));
         }
 
 

@@ -395,7 +395,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
                 var atomSetting = atom.Setting as InnerAtomGlueSettingBase;
                 if (atomSetting.MaxEnabled || atomSetting.MinEnabled)
                 {
-                    IOutputItem resultItem = ((IRunAtom)atom).OutputItems.GetItemByName("Result");
+                    IOutputItem resultItem = atom.OutputItems.GetItemByName("Result");
                     items.Add(new NameIdPair(atom.DisplayName ?? "", atom.Id + "_" + resultItem.Name));
                 }
             }

@@ -44,7 +44,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
             // inputs before any run.
             ICogRecord InputData = (Atom as AtomFitFixture).CreateRecord();
             RecordDisplayHost.InstanceUsedByAtomFitFixture.SetRecord(InputData, Atom as IAtomCog, null);
-            (atom as IRunAtom).StatusChanged += Atom_StatusChanged;
+            atom.StatusChanged += Atom_StatusChanged;
         }
 
         public AtomFitFixtureSetting Setting => Atom.Setting as AtomFitFixtureSetting;
@@ -113,7 +113,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
 
         protected override void OnClean()
         {
-            (Atom as IRunAtom).StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
 
             // Unsubscribing before the null-conditional clean means ImageVM must not be null here.
             ImageVM.RefItemChanged -= ImageVM_RefItemChanged;
@@ -151,8 +151,8 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector
         {
             // Rebuilds the display after a run ends, whether it succeeded or failed. Other
             // statuses are ignored.
-            if ((Atom as IRunAtom).Status == AtomStatus.Done ||
-                (Atom as IRunAtom).Status == AtomStatus.Wrong)
+            if (Atom.Status == AtomStatus.Done ||
+                Atom.Status == AtomStatus.Wrong)
             {
                 ICogRecord InputData = (Atom as AtomFitFixture).CreateRecord();
                 // Unlike the input-change path, no atom is passed here.

@@ -262,7 +262,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                 editor.Dock = DockStyle.Fill;
                 editor.AutoScroll = true;
                 editor.AutoSize = true;
-                ((Control)editor).ForeColor = Color.Black;
+                editor.ForeColor = Color.Black;
 
 
                 // The checkerboard path builds the same modal window as the tool block path, but

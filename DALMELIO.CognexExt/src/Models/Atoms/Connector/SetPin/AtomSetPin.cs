@@ -74,7 +74,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
 
         protected override void CreateSetting()
         {
-            Setting = new AtomSetPinSetting(this) as IAtomInputSetting;
+            Setting = new AtomSetPinSetting(this);
         }
 
         protected override void SetDefaultOutputItems()

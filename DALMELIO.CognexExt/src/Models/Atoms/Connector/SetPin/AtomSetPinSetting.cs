@@ -191,7 +191,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.SetPin
         /// <returns></returns>
         public ICogImage GetInputImage()
         {
-            return GetReferencedData(Image) as ICogImage;
+            return GetReferencedData(Image);
         }
 
         /// <summary>

@@ -95,9 +95,9 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.FeatureGrabbing
             AtomFeatureGrabbing atom = new AtomFeatureGrabbing(_targetResultType);
             // The settings are exported before DoClone and imported into the new atom afterwards,
             // so the clone gets this atom's values.
-            var items = ((InputSettingBase)this._setting).Export();
+            var items = this._setting.Export();
             base.DoClone(atom);
-            ((InputSettingBase)atom._setting).Import(items);
+            atom._setting.Import(items);
             return atom;
         }
 

@@ -286,7 +286,7 @@ namespace DALMELIO.CognexExt.ViewModels.AtomSetting.Connector.SetPin
         {
             // The image is read again through the setting reference rather than taken from the
             // event args. Calibration is rerun so later steps see the new image.
-            var image = Setting.GetReferencedData(Setting.Image) as ICogImage;
+            var image = Setting.GetReferencedData(Setting.Image);
             UpdateImage(image);
             Atom.RunCalibration(image);
         }

@@ -34,12 +34,12 @@ namespace DALMELIO.CognexExt.UserControls.AtomSetting.Cognex.Guide.Calibration
 
         static RecordControl()
         {
-            StepViewModelProperty = DependencyProperty.Register("StepViewModel", typeof(NavigateItemViewModel), typeof(RecordControl), new PropertyMetadata((PropertyChangedCallback)null));
+            StepViewModelProperty = DependencyProperty.Register("StepViewModel", typeof(NavigateItemViewModel), typeof(RecordControl), new PropertyMetadata(null));
             // Defaults to Collapsed, so a combo box stays hidden unless a binding sets it to
             // visible.
-            ComboBoxVisibilityProperty = DependencyProperty.Register("ComboBoxVisibility", typeof(Visibility), typeof(RecordControl), new PropertyMetadata((object)Visibility.Collapsed));
-            ImageProperty = DependencyProperty.Register("Image", typeof(ICogImage), typeof(RecordControl), new PropertyMetadata((object)null, new PropertyChangedCallback(RecordControl.ImageChanged)));
-            RecordProperty = DependencyProperty.Register("Record", typeof(ICogRecord), typeof(RecordControl), new PropertyMetadata((object)null, new PropertyChangedCallback(RecordControl.RecordChanged)));
+            ComboBoxVisibilityProperty = DependencyProperty.Register("ComboBoxVisibility", typeof(Visibility), typeof(RecordControl), new PropertyMetadata(Visibility.Collapsed));
+            ImageProperty = DependencyProperty.Register("Image", typeof(ICogImage), typeof(RecordControl), new PropertyMetadata(null, new PropertyChangedCallback(RecordControl.ImageChanged)));
+            RecordProperty = DependencyProperty.Register("Record", typeof(ICogRecord), typeof(RecordControl), new PropertyMetadata(null, new PropertyChangedCallback(RecordControl.RecordChanged)));
         }
 
         public RecordControl()
