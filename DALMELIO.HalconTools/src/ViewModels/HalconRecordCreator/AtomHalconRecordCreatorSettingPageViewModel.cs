@@ -100,7 +100,7 @@ namespace DALMELIO.HalconTools.ViewModels.HalconRecordCreator
                    },
                   () =>
                   {
-                      return (Enum)mySetting.SelectedBackgroundMode;
+                      return mySetting.SelectedBackgroundMode;
                   });
 
             RefBackgroundHImageViewModel = new AtomRefItemControlViewModel(atom, mySetting, mySetting.RefBackgroundHImage)
