@@ -33,7 +33,7 @@ namespace DALMELIO.Presentation.Shell.UserControls
                     var referenceInfo = item as ReferenceInfo;
                     if (referenceInfo != null)
                     {
-                        ((IReferencable)referenceViewModel.Setting).RemoveReference(referenceInfo.ItemId);
+                        referenceViewModel.Setting.RemoveReference(referenceInfo.ItemId);
                         referenceViewModel.ReferenceInfos.Remove(referenceInfo);
                     }
                 }

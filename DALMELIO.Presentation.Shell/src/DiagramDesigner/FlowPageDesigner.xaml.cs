@@ -1413,7 +1413,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
             {
                 // CroppedBitmap throws if the rectangle falls outside the bitmap or has a width or
                 // height of zero or less. The catch below then saves the full render.
-                var croppedBitmap = new CroppedBitmap((BitmapSource)originalRender,
+                var croppedBitmap = new CroppedBitmap(originalRender,
                  new Int32Rect((int)chunkRect.TopLeft.X, (int)chunkRect.TopLeft.Y, (int)chunkRect.Width, (int)chunkRect.Height));
                 PngBitmapEncoder pngImage = new PngBitmapEncoder();
                 pngImage.Frames.Add(BitmapFrame.Create(croppedBitmap));

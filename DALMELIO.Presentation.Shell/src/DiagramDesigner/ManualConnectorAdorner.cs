@@ -71,7 +71,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
             // Removed before the hit test so the adorner itself is not hit.
             _adorner?.Remove(this);
             System.Windows.Point hitPoint = e.GetPosition(_canvas);
-            VisualTreeHelper.HitTest((Visual)_canvas, new HitTestFilterCallback(HitTestFilterHandler),
+            VisualTreeHelper.HitTest(_canvas, new HitTestFilterCallback(HitTestFilterHandler),
                 new HitTestResultCallback(HitTestResultHandler), new PointHitTestParameters(hitPoint)
             );
         }

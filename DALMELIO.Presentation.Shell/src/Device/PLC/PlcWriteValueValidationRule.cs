@@ -80,42 +80,42 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.PLC
                         switch (datatype)
                         {
                             case PLCDataTypeEnum.Byte:
-                                start = (double)byte.MinValue;
-                                end = (double)byte.MaxValue;
+                                start = byte.MinValue;
+                                end = byte.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Int8:
-                                start = (double)sbyte.MinValue;
-                                end = (double)sbyte.MaxValue;
+                                start = sbyte.MinValue;
+                                end = sbyte.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Int16:
-                                start = (double)short.MinValue;
-                                end = (double)short.MaxValue;
+                                start = short.MinValue;
+                                end = short.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Uint16:
-                                start = (double)ushort.MinValue;
-                                end = (double)ushort.MaxValue;
+                                start = ushort.MinValue;
+                                end = ushort.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Int32:
-                                start = (double)int.MinValue;
-                                end = (double)int.MaxValue;
+                                start = int.MinValue;
+                                end = int.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Uint32:
-                                start = (double)uint.MinValue;
-                                end = (double)uint.MaxValue;
+                                start = uint.MinValue;
+                                end = uint.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Int64:
-                                start = (double)long.MinValue;
-                                end = (double)long.MaxValue;
+                                start = long.MinValue;
+                                end = long.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Uint64:
-                                start = (double)ulong.MinValue;
+                                start = ulong.MinValue;
                                 // Large integer limits become doubles and lose precision, so
                                 // values just past long or ulong limits can still pass.
-                                end = (double)ulong.MaxValue;
+                                end = ulong.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Float:
-                                start = (double)float.MinValue;
-                                end = (double)float.MaxValue;
+                                start = float.MinValue;
+                                end = float.MaxValue;
                                 break;
                             case PLCDataTypeEnum.Double:
                                 start = double.MinValue;

@@ -34,7 +34,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
                 {
                     // Only this branch casts Atom without a type check; an atom of another type
                     // throws here.
-                    serviceMode = ((vm.Atom as AtomDLSetPin).Setting as AtomDLSetPinSetting).ServiceMode;
+                    serviceMode = (vm.Atom.Setting as AtomDLSetPinSetting).ServiceMode;
                 }
                 else if (item is NavigateConfigRowStepViewModel config && config.Atom is AtomDLSetPin atom)
                 {

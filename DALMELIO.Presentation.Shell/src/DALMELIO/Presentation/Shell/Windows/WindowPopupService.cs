@@ -432,7 +432,7 @@ namespace DALMELIO.Presentation.Shell.Windows
                     return HostWindow(windowType, new RecipeTemplateControl(), Interop.RecipeViewModel);
                 case WindowType.VideoPreviewWindow:
                     var preview = Interop.CustomPreviewViewModel;
-                    return HostWindow(windowType, preview is ColorMapCustomPreviewViewModelBase ? new VPRecordPreview() : (object)new BitmapPreview(), preview);
+                    return HostWindow(windowType, preview is ColorMapCustomPreviewViewModelBase ? new VPRecordPreview() : new BitmapPreview(), preview);
                 case WindowType.Rename:
                 case WindowType.RenameWindow:
                 case WindowType.RealTime_RenameWindow:
