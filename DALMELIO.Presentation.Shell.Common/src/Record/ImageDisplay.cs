@@ -193,12 +193,12 @@ namespace DALMELIO.Presentation.Shell.Common.Record
 
             List<Color> list = new List<Color>();
 
-            double range = (double)(maxValue - minValue);
+            double range = maxValue - minValue;
             for (int i = 0; i < 256; i++)
             {
                 // Normalized position of palette index i. Example: min 0 and max 257 put i = 77 at
                 // about 0.30, where the first band ends.
-                double value = (double)(i - minValue) / range;
+                double value = (i - minValue) / range;
                 byte B;
                 byte G;
                 byte R;

@@ -70,7 +70,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ROIs
             {
                 return;
             }
-            int index = polygonPointThumbs.IndexOf( thumb as Thumb );
+            int index = polygonPointThumbs.IndexOf( thumb );
 
             if( index >= 0 )
             {

@@ -183,7 +183,7 @@ namespace DALMELIO.Presentation.Shell.Common.Graphic.ControlBases.ROI
             if (ucRoi.mIsAutoMoveROI)
             {
                 Point p = (Point)e.NewValue;
-                ucRoi.SetCenterPoint((Point)p);
+                ucRoi.SetCenterPoint(p);
             }
 
         }
