@@ -104,7 +104,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting
             }
             else if(_atom is AtomDialogOpen || _atom is AtomDialogConfirm)
             {
-                ((IRunAtom)_atom).Run(true);
+                _atom.Run(true);
                 // Dialog atoms run synchronously on the UI thread, so their items can be refreshed
                 // right away.
                 DataItemsCollectionVm.RefreshItems();
@@ -141,7 +141,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting
                                                 break;
                                             }
                                             default:
-                                                ((IRunAtom)_atom).Run(true);
+                                                _atom.Run(true);
                                                 break;
                                         }
                                         // Pads the run to at least 200 ms so the waiting window
@@ -181,7 +181,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting
                             break;
                         }
                         default:
-                            ((IRunAtom)_atom).Run(true);
+                            _atom.Run(true);
                             break;
                     }
                     int remainTime = (int)(200 - clock.TotalMilliSeconds);

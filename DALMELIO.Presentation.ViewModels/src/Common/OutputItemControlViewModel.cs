@@ -81,7 +81,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
                 // Only the atom renames the item. The getter reads the name straight from the
                 // item, so no local copy has to be kept in sync.
                 if (_outputItem.Name == value) return;
-                ((IRunAtom)_atom).RenameOutputItem(_outputItem.Id, value);
+                _atom.RenameOutputItem(_outputItem.Id, value);
                 RaisePropertyChanged("Name");
             }
         }
@@ -180,7 +180,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
         public void ChangeType(Type type)
         {
             var oldType = _outputItem.Type;
-            ((IRunAtom)_atom).ChangeOutputItemType(_outputItem.Id, type);
+            _atom.ChangeOutputItemType(_outputItem.Id, type);
             // Subscribers get the item, the type read before the change, and the requested type.
             OutputChanged?.Invoke(this, OutputChangeMode.Type, new ExtendedValueChangedEventArgs<object>(_outputItem, oldType, type));
         }

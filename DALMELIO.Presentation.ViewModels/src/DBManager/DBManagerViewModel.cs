@@ -294,7 +294,7 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
         /// </summary>
         private void SetPage(ITable table, PageType type)
         {
-            int newPageCount = (int)(Math.Ceiling((double)(table.GetRowCount()) / (double)PageSize));
+            int newPageCount = (int)(Math.Ceiling(table.GetRowCount() / (double)PageSize));
             PageCount = newPageCount;
             switch (type)
             {
@@ -347,7 +347,7 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
                 var managerTable = _dbManagerService.Tables.FirstOrDefault(t => t.Id.Equals(selecteTableNode.TableId));
                 if (managerTable != null)
                 {
-                    int newPageCount = (int)(Math.Ceiling((double)(managerTable.GetRowCount()) / (double)PageSize));
+                    int newPageCount = (int)(Math.Ceiling(managerTable.GetRowCount() / (double)PageSize));
                     PageCount = newPageCount;
                     if (CurrentPage > newPageCount)
                     {

@@ -96,10 +96,10 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             OnClean();
             // Every step shown here is assumed to implement IRunAtom; the casts in this class
             // throw otherwise.
-            _status = ((IRunAtom)atom).Status;
+            _status = atom.Status;
 			_atom.DisplayCell.Left.ValueChanged += new System.EventHandler(this.OnPropertyDataValueChanged);
 			_atom.DisplayCell.Top.ValueChanged += new System.EventHandler(this.OnPropertyDataValueChanged);
-			((IRunAtom)_atom).StatusChanged += new System.EventHandler(this.OnAtomStatusChanged);
+			_atom.StatusChanged += new System.EventHandler(this.OnAtomStatusChanged);
 			_atom.BackgroundEnumChanged += new System.EventHandler<ValueChangedEventArgs<int>>(this.OnBackgroundEnumChanged);
 			_atom.DisplayNameChanged += this.Atom_OnDisplayNameChanged;
 			_name = atom.DisplayName;
@@ -183,11 +183,11 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 		/// <summary>
 		/// These casts throw if the result item is missing or holds a different type.
 		/// </summary>
-		public DateTime StartTime => (DateTime)((IRunAtom) _atom).CommonResultItems.GetItemByName("StartTime").Value;
+		public DateTime StartTime => (DateTime)_atom.CommonResultItems.GetItemByName("StartTime").Value;
 
-		public DateTime EndTime => (DateTime)((IRunAtom)_atom).CommonResultItems.GetItemByName("EndTime").Value;
+		public DateTime EndTime => (DateTime)_atom.CommonResultItems.GetItemByName("EndTime").Value;
 
-		public double TimeSpan=>(double)((IRunAtom)_atom).CommonResultItems.GetItemByName("TimeUsed").Value;
+		public double TimeSpan=>(double)_atom.CommonResultItems.GetItemByName("TimeUsed").Value;
 
 		public string Content
 		{
@@ -378,7 +378,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 					// Failed; every other status clears it.
 					if (value == AtomStatus.Failed)
 					{
-						if (_atom != null) Message = ((IRunAtom)_atom).CommonResultItems.GetValueByName("ErrorMessage") as string;
+						if (_atom != null) Message = _atom.CommonResultItems.GetValueByName("ErrorMessage") as string;
 					}
 					else
 					{
@@ -529,7 +529,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 
             if (_atom != null)
 			{
-				((IRunAtom)_atom).StatusChanged -= new System.EventHandler(this.OnAtomStatusChanged);
+				_atom.StatusChanged -= new System.EventHandler(this.OnAtomStatusChanged);
 				_atom.BackgroundEnumChanged -= new System.EventHandler<ValueChangedEventArgs<int>>(this.OnBackgroundEnumChanged);
 				_atom.DisplayCell.Left.ValueChanged -= new System.EventHandler(this.OnPropertyDataValueChanged);
 				_atom.DisplayCell.Top.ValueChanged -= new System.EventHandler(this.OnPropertyDataValueChanged);
@@ -642,7 +642,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 
 		private void OnAtomStatusChanged(object sender, System.EventArgs e)
 		{
-			Status = ((IRunAtom)Atom).Status;
+			Status = Atom.Status;
 		}
 
 		protected virtual void SetAtomGeometry()
@@ -692,7 +692,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 			}
 			else if (_atom is AtomDialogOpen || _atom is AtomDialogConfirm) // ->可以弹窗的
 			{
-				((IRunAtom)_atom).Run(true);
+				_atom.Run(true);
 			}
 			else
 			{
@@ -716,7 +716,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
 									}
 									else
 									{
-										((IRunAtom)_atom).Run(true);
+										_atom.Run(true);
 									}
 								}
 								finally

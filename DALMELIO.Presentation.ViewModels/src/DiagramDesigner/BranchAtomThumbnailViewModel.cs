@@ -150,7 +150,7 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
             {
                 // Tiles are matched by atom id, not by reference. A removed node with no tile is
                 // skipped, and its links are left alone.
-                var itemRemove = this.SubAtoms.FirstOrDefault(it => it.Atom.Id == ((IAtom)item).Id);
+                var itemRemove = this.SubAtoms.FirstOrDefault(it => it.Atom.Id == item.Id);
                 if(itemRemove != null)
                 {
                     SubAtoms.Remove(itemRemove);

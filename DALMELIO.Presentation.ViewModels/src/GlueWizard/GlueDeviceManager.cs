@@ -87,7 +87,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
                     // device of that type, since the list does not depend on which instance asks.
                     if(!CameraTypeSNDictionary.ContainsKey(device.DeviceType))
                     {
-                        ((IDeviceVisitor)cameraDvc.Visitor).GetParamValue(DeviceParameterEnum.AllCameraInfo, out IVPCameraInfo[] supported);
+                        cameraDvc.Visitor.GetParamValue(DeviceParameterEnum.AllCameraInfo, out IVPCameraInfo[] supported);
                         // No entry is added when the query gives nothing, so readers must check
                         // the key before indexing.
                         if (supported != null)

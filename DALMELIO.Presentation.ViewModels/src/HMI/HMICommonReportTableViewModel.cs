@@ -411,7 +411,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
             // Set before the dispatch, so value changes that arrive while the work waits in the
             // queue are already rejected.
             isUpdating = true;
-            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, (Action)(() =>
+            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, () =>
             {
                 try
                 {
@@ -452,7 +452,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
                     RunningLog.WriteError(VPModule.MAINPAGE, this.GetType().Name, "通用数据报表", "0x00830003", ex.ToString() ?? "");
                 }
 
-            }));
+            });
 
         }
 
@@ -507,7 +507,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
                                 break;
                             }
 
-                            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, (Action)(() =>
+                            ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Background, () =>
                                      {
                                          foreach (var item in part)
                                          {
@@ -518,7 +518,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
                                              DataItems.Add(item);
                                          }
 
-                                     }));
+                                     });
 
                             // Sleeps on the worker thread, not the UI thread. Background priority
                             // lets rendering and input run between chunks.

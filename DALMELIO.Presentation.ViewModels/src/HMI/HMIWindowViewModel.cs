@@ -717,7 +717,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI
         /// </summary>
         public IHMIWindow HMIWindow
         {
-            get { return _hMIWindow as IHMIWindow; }
+            get { return _hMIWindow; }
         }
 
         /// <summary>

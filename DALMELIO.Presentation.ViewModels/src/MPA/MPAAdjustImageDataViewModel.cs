@@ -837,16 +837,16 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                 if (item is ILightController controller)
                 {
                     IMPALightSetting setting;
-                    if (settings.ContainsKey((controller as IDevice).Id))
+                    if (settings.ContainsKey(controller.Id))
                     {
-                        setting = settings[(controller as IDevice).Id];
+                        setting = settings[controller.Id];
                     }
                     else
                     {
                         setting = new MPALightSetting()
                         {
-                            DisplayName = (controller as IDevice).DisplayName,
-                            Id = (controller as IDevice).Id
+                            DisplayName = controller.DisplayName,
+                            Id = controller.Id
                         };
                     }
                     // The setting is kept in the data even when its view model fails to construct.

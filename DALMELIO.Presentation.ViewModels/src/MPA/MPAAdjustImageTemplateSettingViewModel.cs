@@ -228,7 +228,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                             }
                             GroupTemplates = new ObservableCollection<MPAItemGroupViewModel>(list1);
                             var xml = XElement.Load(fileName);
-                            ((ISerialize)_setting).Deserialize(xml);
+                            _setting.Deserialize(xml);
                         }
                         finally
                         {

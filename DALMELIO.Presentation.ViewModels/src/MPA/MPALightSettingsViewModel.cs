@@ -193,7 +193,7 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                 }
                 // Runs even when the value is unchanged, so setting the same value again still
                 // reports it. The name has the form "<controller name>-<channel name>".
-                _adjustImageDataViewModel.SetData(MPAUpdateDataType.ChannelValueChange, $"{((IDevice)_lightController).DisplayName}-{DisplayName}", value);
+                _adjustImageDataViewModel.SetData(MPAUpdateDataType.ChannelValueChange, $"{_lightController.DisplayName}-{DisplayName}", value);
 
             }
         }

@@ -61,7 +61,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
             {
                 // Unlike the record pane, the atom is always cast to IRunAtom and must be
                 // FINISHED; the cast fails for any atom that does not implement it.
-                if (SelectedItem != null && CurrentPreviewType == PreviewType.BITMAP_VIEW && ((IRunAtom)SelectedItem.Atom).Status == AtomStatus.FINISHED)
+                if (SelectedItem != null && CurrentPreviewType == PreviewType.BITMAP_VIEW && SelectedItem.Atom.Status == AtomStatus.FINISHED)
                 {
                     // A missing output or a value that is not IBitmap gives null and clears the
                     // image.

@@ -128,7 +128,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     //移除
                     if (this._selectedItem != null)
                     {
-                        (this._selectedItem.Atom as IRunAtom).StatusChanged -= this.Atom_OnStatusChanged;
+                        this._selectedItem.Atom.StatusChanged -= this.Atom_OnStatusChanged;
                     }
 
                     this._selectedItem = value;
@@ -143,7 +143,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
 
                     if (this._selectedItem != null)
                     {
-                        (this._selectedItem.Atom as IRunAtom).StatusChanged += this.Atom_OnStatusChanged;
+                        this._selectedItem.Atom.StatusChanged += this.Atom_OnStatusChanged;
                         if (this._selectedItem.Atom != null)
                         {
                             if (this._selectedItem.Atom is IAtomToolBlock block && rtis != null)
@@ -214,7 +214,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
 
             if (this._currentAtom != null)
             {
-                (this._currentAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
+                this._currentAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
             }
 
             this._currentAtom = null;
@@ -247,8 +247,8 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                         {
                             if (childFlowPage.Atoms.Contains(this.ItemsSource[i].Atom))
                             {
-                                (this.ItemsSource[i].Atom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
-                                (this.ItemsSource[i].Atom as IRunAtom).StatusChanged -= this.Atom_OnStatusChanged;
+                                this.ItemsSource[i].Atom.DataItemChanged -= this.Atom_OnOutputItemChanged;
+                                this.ItemsSource[i].Atom.StatusChanged -= this.Atom_OnStatusChanged;
                                 this.ItemsSource.RemoveAt(i);
                             }
                         }
@@ -258,8 +258,8 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     {
                         if (this.ItemsSource[i].Atom.Equals(removedAtom))
                         {
-                            (removedAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
-                            (removedAtom as IRunAtom).StatusChanged -= this.Atom_OnStatusChanged;
+                            removedAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
+                            removedAtom.StatusChanged -= this.Atom_OnStatusChanged;
                             this.ItemsSource.RemoveAt(i);
                         }
                     }
@@ -296,8 +296,8 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     //先移除后添加
                     if (addedAtom is IDynamicOutputAtom)
                     {
-                        (addedAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
-                        (addedAtom as IRunAtom).DataItemChanged += this.Atom_OnOutputItemChanged;
+                        addedAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
+                        addedAtom.DataItemChanged += this.Atom_OnOutputItemChanged;
                     }
 
                     var atomSnaps = this.AddAtomSnaps(addedAtom);
@@ -361,7 +361,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                     var atom = sender as IAtom;
                     // The name is read from the step's current outputs because the event carries
                     // only the new type.
-                    var outputName = ((atom as IRunAtom).OutputItems as IDataItems<IOutputItem>).Items
+                    var outputName = atom.OutputItems.Items
                         .FirstOrDefault(i => i.Id.Equals(e.Source.Id)).Name;
                     this.ItemsSource.Add(new PreviewData(atom, e.Source.Id, outputName));
                 }
@@ -379,7 +379,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
             if (removedAtom != null &&
                 !this.ItemsSource.Any(s => s.Atom.Equals(removedAtom)))
             {
-                (removedAtom as IRunAtom).StatusChanged -= this.Atom_OnStatusChanged;
+                removedAtom.StatusChanged -= this.Atom_OnStatusChanged;
             }
         }
 
@@ -394,13 +394,13 @@ namespace DALMELIO.Presentation.ViewModels.Preview
         /// </summary>
         protected virtual void Atom_OnStatusChanged(object sender, EventArgs e)
         {
-            if ((this.SelectedItem.Atom as IRunAtom).Status == AtomStatus.Done ||
-                (this.SelectedItem.Atom as IRunAtom).Status == AtomStatus.Error)
+            if (this.SelectedItem.Atom.Status == AtomStatus.Done ||
+                this.SelectedItem.Atom.Status == AtomStatus.Error)
             {
                 this.UpdatePreviewSource();
             }
 
-            if (sender is IAtom atom && (atom as IRunAtom).Status == AtomStatus.Done)
+            if (sender is IAtom atom && atom.Status == AtomStatus.Done)
             {
                 this._updateCount++;
             }
@@ -419,13 +419,13 @@ namespace DALMELIO.Presentation.ViewModels.Preview
         {
             if (this._currentAtom != null && !(this._currentAtom is IDynamicOutputAtom))
             {
-                (this._currentAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
+                this._currentAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
             }
 
             if (newAtom != null)
             {
-                (newAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
-                (newAtom as IRunAtom).DataItemChanged += this.Atom_OnOutputItemChanged;
+                newAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
+                newAtom.DataItemChanged += this.Atom_OnOutputItemChanged;
 
                 this._currentAtom = newAtom;
             }
@@ -540,7 +540,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
         {
             var result = new ObservableCollection<PreviewData>();
 
-            foreach (var item in ((atom as IRunAtom).OutputItems as IDataItems<IOutputItem>).Items)
+            foreach (var item in atom.OutputItems.Items)
             {
                 if (this.IsOutputItemMatch(item.Type))
                 {
@@ -561,7 +561,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
 
             if (this._currentAtom != null)
             {
-                (this._currentAtom as IRunAtom).DataItemChanged -= this.Atom_OnOutputItemChanged;
+                this._currentAtom.DataItemChanged -= this.Atom_OnOutputItemChanged;
             }
 
             this._currentAtom = null;
@@ -588,7 +588,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
         public virtual bool IsAtomMatch(IAtom atom)
         {
             // True when at least one output of the step passes IsOutputItemMatch.
-            return ((atom as IRunAtom).OutputItems as IDataItems<IOutputItem>).Items.Any(i => this.IsOutputItemMatch(i.Type));
+            return atom.OutputItems.Items.Any(i => this.IsOutputItemMatch(i.Type));
         }
 
         #endregion Private Methods

@@ -76,7 +76,7 @@ namespace DALMELIO.Presentation.ViewModels.Preview
                 {
                     // Containers are shown whatever their status; other atoms only once FINISHED.
                     // The cast assumes every non-container atom implements IRunAtom.
-                    if (SelectedItem.Atom is IAtomAlgoCntr || ((IRunAtom)SelectedItem.Atom).Status == Models.Base.Specific.Enums.AtomStatus.FINISHED)
+                    if (SelectedItem.Atom is IAtomAlgoCntr || SelectedItem.Atom.Status == Models.Base.Specific.Enums.AtomStatus.FINISHED)
                     {
                         // Takes the first output whose Id equals the selected output Id; null if
                         // none or its value is null.

@@ -133,7 +133,7 @@ namespace DALMELIO.Presentation.ViewModels.Property
         {
             // The new reference is created with object type and no initial value. It is added to
             // the list before Create is raised.
-            var refItem = ((IReferencable)_inputSetting).CreateRefItem(typeof(object), null);
+            var refItem = _inputSetting.CreateRefItem(typeof(object), null);
             Items.Add(CreateItem(refItem));
             RefItemCRUDEvent?.Invoke(RefItemOPType.Create, refItem);
         }
@@ -197,7 +197,7 @@ namespace DALMELIO.Presentation.ViewModels.Property
                     // Unsubscribing first means the removed item no longer forwards updates
                     // through RefItemUpdateEvent.
                     vm.RefItemChanged -= RefItemControlVM_RefItemChanged;
-                    ((IReferencable)vm.Setting).RemoveReference(vm.RefItem);
+                    vm.Setting.RemoveReference(vm.RefItem);
                     Items.Remove(vm);
                     // Remove is raised after the item has left both the setting and the list.
                     RefItemCRUDEvent?.Invoke(RefItemOPType.Remove, vm.RefItem);

@@ -75,9 +75,9 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
             {
                 GroupVM = new AtomSettingGroupModuleViewModel(vGroup);
                 _groupVM.DesignerViewModel.DragDropKey = "DynamicAtom";
-                ((ViewModel)_groupVM.DesignerViewModel.OpenSettingWindowCommand).IsVisible = false;
-                ((ViewModel)_groupVM.DesignerViewModel.StartGroupCommand).IsVisible = false;
-                ((ViewModel)_groupVM.DesignerViewModel.StopGroupCommand).IsVisible = false;
+                _groupVM.DesignerViewModel.OpenSettingWindowCommand.IsVisible = false;
+                _groupVM.DesignerViewModel.StartGroupCommand.IsVisible = false;
+                _groupVM.DesignerViewModel.StopGroupCommand.IsVisible = false;
             });
         }
 

@@ -326,7 +326,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
             switch (mode)
             {
                 case DataItemChangeMode.Added:
-                    var item = (e as ValueChangedEventArgs<object>).NewValue as IRecipeItem;
+                    var item = e.NewValue as IRecipeItem;
                     // Skips ids that are already listed, so an item that is both loaded at start
                     // and reported as Added appears only once.
                     if (item == null || Items.Any(x => x.Id == item.Id))
@@ -339,7 +339,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                     SelectedItem = viewModel;
                     break;
                 case DataItemChangeMode.Removed:
-                    var itemOld = (e as ValueChangedEventArgs<object>).OldValue as IRecipeItem;
+                    var itemOld = e.OldValue as IRecipeItem;
                     // itemOld is used without a null check. A Removed event that has no
                     // IRecipeItem as its old value would throw here.
                     var viewModel2 = Items.FirstOrDefault(x => x.Id == itemOld.Id);
@@ -368,8 +368,8 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
                     string itemId = e.Source.Id;
                     // The event values are boxed ints. NewValue is used directly as the list
                     // position, so it must be between 0 and Count-1 after the remove.
-                    int oldValue = (int)(e as ValueChangedEventArgs<object>).OldValue;
-                    int newValue = (int)(e as ValueChangedEventArgs<object>).NewValue;
+                    int oldValue = (int)e.OldValue;
+                    int newValue = (int)e.NewValue;
                     var instance = Items.FirstOrDefault(x => x.Id == itemId);
                     if (instance != null && Items.IndexOf(instance) != newValue)
                     {

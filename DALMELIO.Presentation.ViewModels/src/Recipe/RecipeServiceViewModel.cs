@@ -373,7 +373,7 @@ namespace DALMELIO.Presentation.ViewModels.Recipe
             string initialPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory), "Recipe.recipe");
             if (DialogUtilities.SaveFile(ref initialPath, filter))
             {
-                ((ISerialize)_recipeService).Serialize().SaveToDiskDirectly(initialPath);
+                _recipeService.Serialize().SaveToDiskDirectly(initialPath);
                 ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(TranslateHelper.Translate("Recipe.Info"),
                     TranslateHelper.Translate("Recipe.ExportCompleted"), MessageBoxButtonEnum.Ok);
 

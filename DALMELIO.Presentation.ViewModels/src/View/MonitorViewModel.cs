@@ -102,8 +102,8 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (atom != null)
             {
-                ((IRunAtom)atom).StatusChanged -= OnAtomStatusChanged;
-                ((IRunAtom)atom).DataItemChanged -= OnAtomOutputItemChanged;
+                atom.StatusChanged -= OnAtomStatusChanged;
+                atom.DataItemChanged -= OnAtomOutputItemChanged;
                 atom.DisplayNameChanged -= OnCurrentAtomRenamed;
             }
         }
@@ -116,11 +116,11 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (atom != null)
             {
-                ((IRunAtom)atom).StatusChanged -= OnAtomStatusChanged;
-                ((IRunAtom)atom).StatusChanged += OnAtomStatusChanged;
+                atom.StatusChanged -= OnAtomStatusChanged;
+                atom.StatusChanged += OnAtomStatusChanged;
 
-                ((IRunAtom)atom).DataItemChanged -= OnAtomOutputItemChanged;
-                ((IRunAtom)atom).DataItemChanged += OnAtomOutputItemChanged;
+                atom.DataItemChanged -= OnAtomOutputItemChanged;
+                atom.DataItemChanged += OnAtomOutputItemChanged;
 
                 atom.DisplayNameChanged -= OnCurrentAtomRenamed;
                 atom.DisplayNameChanged += OnCurrentAtomRenamed;
@@ -322,7 +322,7 @@ namespace DALMELIO.Presentation.ViewModels.View
 
             foreach (MonitorItemViewModel item in Items.Where(it => it.MonitorItemOwnerId.Equals(runAtom.Id)))
             {
-                var status = (runAtom as IRunAtom).Status;
+                var status = runAtom.Status;
 
                 if (status == AtomStatus.Running)
                 {
@@ -336,8 +336,8 @@ namespace DALMELIO.Presentation.ViewModels.View
 
                 // Common results are searched before outputs, so when an id exists in both, the
                 // common result value is shown.
-                var outputItem = (IDataItem)(runAtom as IRunAtom).CommonResultItems.GetItemById(item.MonitorItemId)
-                              ?? (runAtom as IRunAtom).OutputItems.GetItemById(item.MonitorItemId);
+                var outputItem = (IDataItem)runAtom.CommonResultItems.GetItemById(item.MonitorItemId)
+                              ?? runAtom.OutputItems.GetItemById(item.MonitorItemId);
                 if (outputItem != null)
                 {
                     item.Value = outputItem.Value;

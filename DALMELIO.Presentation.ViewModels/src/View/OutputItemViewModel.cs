@@ -166,8 +166,8 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (_atom != null)
             {
-                var dataItem = (IDataItem)((IRunAtom)_atom).CommonResultItems.GetItemById(item.Id)
-                            ?? ((IRunAtom)_atom).OutputItems.GetItemById(item.Id);
+                var dataItem = (IDataItem)_atom.CommonResultItems.GetItemById(item.Id)
+                            ?? _atom.OutputItems.GetItemById(item.Id);
                 if (dataItem != null)
                 {
                     if (isMonitored)

@@ -112,8 +112,8 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (this._currentAtom != null)
             {
-                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
-                ((IRunAtom)this._currentAtom).DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
+                this._currentAtom.StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
+                this._currentAtom.DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
                 this._currentAtom.DisplayNameChanged -= new EventHandler<ValueChangedEventArgs<string>>(this.OnAtomRenamed);
 
             }
@@ -123,10 +123,10 @@ namespace DALMELIO.Presentation.ViewModels.View
         {
             if (this._currentAtom != null)
             {
-                ((IRunAtom)this._currentAtom).StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
-                ((IRunAtom)this._currentAtom).StatusChanged += new EventHandler(this.OnAtomStatusChanged);
-                ((IRunAtom)this._currentAtom).DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
-                ((IRunAtom)this._currentAtom).DataItemChanged += new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
+                this._currentAtom.StatusChanged -= new EventHandler(this.OnAtomStatusChanged);
+                this._currentAtom.StatusChanged += new EventHandler(this.OnAtomStatusChanged);
+                this._currentAtom.DataItemChanged -= new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
+                this._currentAtom.DataItemChanged += new EventHandler<DataItemEventArgs>(this.OnAtomOutputItemChanged);
                 this._currentAtom.DisplayNameChanged -= new EventHandler<ValueChangedEventArgs<string>>(this.OnAtomRenamed);
                 this._currentAtom.DisplayNameChanged += new EventHandler<ValueChangedEventArgs<string>>(this.OnAtomRenamed);
             }
@@ -233,7 +233,7 @@ namespace DALMELIO.Presentation.ViewModels.View
                 this.ResetItems();
                 // Values are copied over only when the atom has finished; rows built by ResetItems
                 // already carry the item values.
-                if (((IRunAtom)e.Instance).Status == AtomStatus.Done)
+                if (e.Instance.Status == AtomStatus.Done)
                 {
                     this.UpdateItemValues();
                 }
@@ -350,13 +350,13 @@ namespace DALMELIO.Presentation.ViewModels.View
                 var items = new System.Collections.Generic.List<OutputItemViewModel>();
                 if (this._currentAtom != null)
                 {
-                    foreach (var it in ((IRunAtom)this._currentAtom).CommonResultItems.Items)
+                    foreach (var it in this._currentAtom.CommonResultItems.Items)
                     {
                         items.Add(this.CreateOutputItemViewModel(it));
                     }
 
 
-                    foreach (var it in ((IRunAtom)this._currentAtom).OutputItems.Items)
+                    foreach (var it in this._currentAtom.OutputItems.Items)
                     {
                         items.Add(this.CreateOutputItemViewModel(it));
                     }

@@ -356,7 +356,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
                 }
                 else
                 {
-                    var eItem = _writeModeChoice.Choice.SelectedItem as EnumElementVM;
+                    var eItem = _writeModeChoice.Choice.SelectedItem;
                     if (eItem != null)
                     {
                         IOInfo.Mode =(WriteMode) eItem.Value;
@@ -377,7 +377,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
         #region 方法
         private void Choice_SelectedItemChanged(object sender, EventArgs e)
         {
-            var eItem = _writeModeChoice.Choice.SelectedItem as EnumElementVM;
+            var eItem = _writeModeChoice.Choice.SelectedItem;
             if (eItem != null)
             {
                 IOInfo.Mode = (WriteMode)eItem.Value;

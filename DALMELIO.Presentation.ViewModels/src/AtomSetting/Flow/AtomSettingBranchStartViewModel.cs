@@ -59,7 +59,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Flow
 			this._setting = this.InputSetting as AtomBranchStartSetting;
 			if (_setting != null)
 			{
-				this.Data = new AtomRefItemControlViewModel(this.Atom, this.Atom.Setting, (RefItem<object>)_setting.Data, null)
+				this.Data = new AtomRefItemControlViewModel(this.Atom, this.Atom.Setting, _setting.Data, null)
 				{
 					CompatibleTypes = new List<Type> { typeof(string), typeof(bool),
 							typeof(int), typeof(uint), typeof(short), typeof(ushort),

@@ -20,7 +20,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         public NavigateCommandStepViewModel(CalibManager calibManager, int index, string header, string tip, bool isVisibility)
           : base(calibManager, index, header, tip, isVisibility)
         {
-            this.DetailCommand = new ButtonCommand("Detail", new Action<object>(this.OnDetailCommandExecuted), (Action<object>)null, (Func<object, bool>)null, (string)null);
+            this.DetailCommand = new ButtonCommand("Detail", new Action<object>(this.OnDetailCommandExecuted), null, null, null);
             this.CommandVM = new AtomRefItemControlViewModel(calibManager.Atom, calibManager.Setting, calibManager.Setting.Command, null)
             {
                 Description = "Atom.Calibration.CommandSource"
@@ -106,11 +106,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         private void OnDetailCommandExecuted(object obj)
         {
             IRealTimeInteropService service1 = ServiceManager.Instance.GetService<IRealTimeInteropService>();
-            service1.CalibrationCommandFormatWindowViewModel = (object)new CommandFormatWindowViewModel(this.CalibManager);
+            service1.CalibrationCommandFormatWindowViewModel = new CommandFormatWindowViewModel(this.CalibManager);
             ServiceManager.Instance.GetService<IWindowPopupService>().ShowWindow(WindowType.CalibrationCommandFormatWindow);
             // This runs once ShowWindow returns; if ShowWindow does not block, the slot is cleared
             // while the window may still read it.
-            service1.CalibrationCommandFormatWindowViewModel = (object)null;
+            service1.CalibrationCommandFormatWindowViewModel = null;
         }
 
         /// <summary>
@@ -121,15 +121,15 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         {
             base.OnClean();
             this.CommandVM?.Clean();
-            this.CommandVM = (RefItemControlViewModel)null;
+            this.CommandVM = null;
             this.IndexVM?.Clean();
-            this.IndexVM = (RefItemControlViewModel)null;
+            this.IndexVM = null;
             this.XVM?.Clean();
-            this.XVM = (RefItemControlViewModel)null;
+            this.XVM = null;
             this.YVM?.Clean();
-            this.YVM = (RefItemControlViewModel)null;
+            this.YVM = null;
             this.RVM?.Clean();
-            this.RVM = (RefItemControlViewModel)null;
+            this.RVM = null;
         }
     }
 }

@@ -35,28 +35,28 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         public NavigateExecutingStepViewModel(CalibManager calibManager, int index, string header, string tip, bool isVisibility)
           : base(calibManager, index, header, tip, isVisibility)
         {
-            this.CalculateSingleStepCommand = new ButtonCommand("CalculateSingleStep", new Action<object>(this.OnCalculateSingleStepCommandExecuted), (Action<object>)null, (Func<object, bool>)null, (string)null);
-            this.CalculateCommand = new ButtonCommand("Calculate", new Action<object>(this.OnCalculateCommandExecuted), (Action<object>)null, (Func<object, bool>)null, (string)null);
-            this.ShowCommandDetailCommand = new ButtonCommand("ShowCommandDetail", new Action<object>(this.OnShowCommandDetailCommandExecuted), (Action<object>)null, (Func<object, bool>)null, (string)null);
-            this.ShowNPointDetailCommand = new ButtonCommand("ShowNPointDetail", new Action<object>(this.OnShowNPointDetailCommandExecuted), (Action<object>)null, (Func<object, bool>)null, (string)null);
+            this.CalculateSingleStepCommand = new ButtonCommand("CalculateSingleStep", new Action<object>(this.OnCalculateSingleStepCommandExecuted), null, null, null);
+            this.CalculateCommand = new ButtonCommand("Calculate", new Action<object>(this.OnCalculateCommandExecuted), null, null, null);
+            this.ShowCommandDetailCommand = new ButtonCommand("ShowCommandDetail", new Action<object>(this.OnShowCommandDetailCommandExecuted), null, null, null);
+            this.ShowNPointDetailCommand = new ButtonCommand("ShowNPointDetail", new Action<object>(this.OnShowNPointDetailCommandExecuted), null, null, null);
             // Only N-point steps can be run one at a time; this filter is rebuilt in
             // OnCalibStepChanged whenever the steps change.
-            this.ManualCalibStepVMs = new ObservableCollection<CalibStepViewModel>(this.CalibStepVMs.Where<CalibStepViewModel>((Func<CalibStepViewModel, bool>)(x => x.CommandFormat.IsNPointCommand)));
-            this.CameraStandVMs = new ObservableCollection<CameraStandViewModel>(this.CalibManager.CameraStands.Select<ICameraStand, CameraStandViewModel>((Func<ICameraStand, CameraStandViewModel>)(x =>
+            this.ManualCalibStepVMs = new ObservableCollection<CalibStepViewModel>(this.CalibStepVMs.Where<CalibStepViewModel>(x => x.CommandFormat.IsNPointCommand));
+            this.CameraStandVMs = new ObservableCollection<CameraStandViewModel>(this.CalibManager.CameraStands.Select<ICameraStand, CameraStandViewModel>(x =>
             {
                 // The main stand gets its own view model type; every other stand is shown as a sub
                 // stand.
                 if (x is MainCameraStand)
-                    return (CameraStandViewModel)new MainCameraStandViewModel(x as MainCameraStand);
-                return (CameraStandViewModel)new SubCameraStandViewModel(x);
-            })));
+                    return new MainCameraStandViewModel(x as MainCameraStand);
+                return new SubCameraStandViewModel(x);
+            }));
             // Starts on the "EC" step once it has calculated successfully; otherwise on the first
             // N-point step, or null when there is none.
-            CalibStepViewModel viewModel = this.CalibStepVMs.FirstOrDefault<CalibStepViewModel>((Func<CalibStepViewModel, bool>)(x => x.CommandFormat.Control == "EC"));
+            CalibStepViewModel viewModel = this.CalibStepVMs.FirstOrDefault<CalibStepViewModel>(x => x.CommandFormat.Control == "EC");
             if (viewModel != null && viewModel.CalibStep.CalculateStatus == CommandStatus.Success)
                 this.CurrentStepVM = viewModel;
             else
-                this.CurrentStepVM = this.CalibStepVMs.FirstOrDefault<CalibStepViewModel>((Func<CalibStepViewModel, bool>)(x => x.CommandFormat.IsNPointCommand));
+                this.CurrentStepVM = this.CalibStepVMs.FirstOrDefault<CalibStepViewModel>(x => x.CommandFormat.IsNPointCommand);
         }
 
         public ButtonCommand CalculateSingleStepCommand { get; set; }
@@ -89,7 +89,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         /// Full calculation is allowed once every N-point step has snapped successfully, or always
         /// when images come from files. With no N-point steps, All is true.
         /// </summary>
-        public bool CanCalculate => this.CalibManager.CalibSteps.Where<ICalibStep>((Func<ICalibStep, bool>)(x => x.CommandFormat.IsNPointCommand)).All<ICalibStep>((Func<ICalibStep, bool>)(x => x.SnapStatus == CommandStatus.Success)) || this.CalibManager.ImageSourceMode == CalibImageSourceMode.File;
+        public bool CanCalculate => this.CalibManager.CalibSteps.Where<ICalibStep>(x => x.CommandFormat.IsNPointCommand).All<ICalibStep>(x => x.SnapStatus == CommandStatus.Success) || this.CalibManager.ImageSourceMode == CalibImageSourceMode.File;
 
         public ObservableCollection<CameraStandNPointViewModel> NPointVMs
         {
@@ -106,10 +106,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 npointVms.Add(nointViewModel1);
                 // The cast gives null if the service returns any other list type, and the next
                 // line then throws.
-                nointViewModel1.Points = this.CalibManager.CalibrationService.GetMainNPointPairs((IList<ICalibStep>)this.CalibManager.CalibSteps, mainCameraStand.CalibrationData) as ObservableCollection<NPointPair>;
+                nointViewModel1.Points = this.CalibManager.CalibrationService.GetMainNPointPairs(this.CalibManager.CalibSteps, mainCameraStand.CalibrationData) as ObservableCollection<NPointPair>;
                 // The main stand's robot R values are passed to every sub stand so that all stands
                 // are paired against the same rotations.
-                List<double> mainNpointRs = nointViewModel1.Points.Select<NPointPair, double>((Func<NPointPair, double>)(x => x.RobotR)).ToList<double>();
+                List<double> mainNpointRs = nointViewModel1.Points.Select<NPointPair, double>(x => x.RobotR).ToList<double>();
                 foreach (ISubCameraStand subCameraStand in this.CalibManager.SubCameraStands)
                 {
                     CameraStandNPointViewModel nointViewModel2 = new CameraStandNPointViewModel()
@@ -117,7 +117,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                         CameraStandName = subCameraStand.Name
                     };
                     npointVms.Add(nointViewModel2);
-                    nointViewModel2.Points = this.CalibManager.CalibrationService.GetSubNPointPairs((IList<ICalibStep>)this.CalibManager.CalibSteps, subCameraStand.CalibrationData, mainCameraStand, (IList<double>)mainNpointRs) as ObservableCollection<NPointPair>;
+                    nointViewModel2.Points = this.CalibManager.CalibrationService.GetSubNPointPairs(this.CalibManager.CalibSteps, subCameraStand.CalibrationData, mainCameraStand, mainNpointRs) as ObservableCollection<NPointPair>;
                 }
                 return npointVms;
             }
@@ -131,21 +131,21 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         {
             base.OnClean();
             this.CalculateSingleStepCommand?.Clean();
-            this.CalculateSingleStepCommand = (ButtonCommand)null;
+            this.CalculateSingleStepCommand = null;
             this.CalculateCommand?.Clean();
-            this.CalculateCommand = (ButtonCommand)null;
+            this.CalculateCommand = null;
             this.ShowCommandDetailCommand?.Clean();
-            this.ShowCommandDetailCommand = (ButtonCommand)null;
+            this.ShowCommandDetailCommand = null;
             this.ShowNPointDetailCommand?.Clean();
-            this.ShowNPointDetailCommand = (ButtonCommand)null;
+            this.ShowNPointDetailCommand = null;
             foreach (CalibStepViewModel manualCalibStepVm in this.ManualCalibStepVMs)
                 manualCalibStepVm?.Clean();
             this.ManualCalibStepVMs.Clear();
-            this.ManualCalibStepVMs = (ObservableCollection<CalibStepViewModel>)null;
+            this.ManualCalibStepVMs = null;
             foreach (CameraStandViewModel cameraStandVm in this.CameraStandVMs)
                 cameraStandVm?.Clean();
             this.CameraStandVMs.Clear();
-            this.CameraStandVMs = (ObservableCollection<CameraStandViewModel>)null;
+            this.CameraStandVMs = null;
         }
 
         protected override void OnCameraStandChanged(CalibrationEventArgs<ICameraStand> e)
@@ -155,7 +155,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 CameraStand cameraStand = e.NewValue as CameraStand;
                 // The new view model is inserted at the stand's index in CalibManager, so both
                 // lists keep the same order.
-                this.CameraStandVMs.Insert(this.CalibManager.CameraStands.IndexOf((ICameraStand)cameraStand), (CameraStandViewModel)new SubCameraStandViewModel(cameraStand));
+                this.CameraStandVMs.Insert(this.CalibManager.CameraStands.IndexOf(cameraStand), new SubCameraStandViewModel(cameraStand));
             }
             else
             {
@@ -164,7 +164,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 CameraStand oldValue = e.OldValue as CameraStand;
                 // Matched by stand Index, not by reference; if no view model matches, nothing is
                 // removed.
-                CameraStandViewModel standViewModel = this.CameraStandVMs.FirstOrDefault<CameraStandViewModel>((Func<CameraStandViewModel, bool>)(x => x.CameraStand.Index == oldValue.Index));
+                CameraStandViewModel standViewModel = this.CameraStandVMs.FirstOrDefault<CameraStandViewModel>(x => x.CameraStand.Index == oldValue.Index);
                 if (standViewModel == null)
                     return;
                 this.CameraStandVMs.Remove(standViewModel);
@@ -176,7 +176,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             base.OnCalibStepChanged();
             // Replaces the collection instead of changing it, and raises a change so views bind
             // to the new instance.
-            this.ManualCalibStepVMs = new ObservableCollection<CalibStepViewModel>(this.CalibStepVMs.Where<CalibStepViewModel>((Func<CalibStepViewModel, bool>)(x => x.CommandFormat.IsNPointCommand)));
+            this.ManualCalibStepVMs = new ObservableCollection<CalibStepViewModel>(this.CalibStepVMs.Where<CalibStepViewModel>(x => x.CommandFormat.IsNPointCommand));
             this.RaisePropertyChanged("ManualCalibStepVMs");
         }
 
@@ -191,19 +191,19 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             {
                 if (this.CalibManager.ImageSourceMode != CalibImageSourceMode.File)
                 {
-                    ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("InputXYRFirst"), MessageBoxButtonEnum.OK, true, (IRootWindow)null);
+                    ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("InputXYRFirst"), MessageBoxButtonEnum.OK, true, null);
                     return;
                 }
             }
-            ICalibStep calibStep1 = this.CalibManager.CalibSteps.FirstOrDefault<ICalibStep>((Func<ICalibStep, bool>)(x => x.CommandFormat.Control == "HBM"));
+            ICalibStep calibStep1 = this.CalibManager.CalibSteps.FirstOrDefault<ICalibStep>(x => x.CommandFormat.Control == "HBM");
             // Earlier steps are found by comparing P as an integer; int.Parse throws when any
             // N-point step has a P that is not a number.
-            IEnumerable<ICalibStep> source = this.CalibManager.CalibSteps.Where<ICalibStep>((Func<ICalibStep, bool>)(x => x.CommandFormat.IsNPointCommand && int.Parse(x.CommandFormat.P) < int.Parse(calibStep.CommandFormat.P)));
+            IEnumerable<ICalibStep> source = this.CalibManager.CalibSteps.Where<ICalibStep>(x => x.CommandFormat.IsNPointCommand && int.Parse(x.CommandFormat.P) < int.Parse(calibStep.CommandFormat.P));
             // A step runs only if the "HBM" step, when there is one, and every earlier N-point
             // step have calculated successfully.
-            if (calibStep1 != null && calibStep1.CalculateStatus != CommandStatus.Success || source.Any<ICalibStep>((Func<ICalibStep, bool>)(x => x.CalculateStatus != CommandStatus.Success)))
+            if (calibStep1 != null && calibStep1.CalculateStatus != CommandStatus.Success || source.Any<ICalibStep>(x => x.CalculateStatus != CommandStatus.Success))
             {
-                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("PreStepNotCompleted"), MessageBoxButtonEnum.OK, true, (IRootWindow)null);
+                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("PreStepNotCompleted"), MessageBoxButtonEnum.OK, true, null);
             }
             else
             {
@@ -227,7 +227,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
             // When images come from files, the enabled state of the command is ignored.
             if (this.CalibManager.ImageSourceMode != CalibImageSourceMode.File && !this.CalculateCommand.IsEnabled)
             {
-                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("PreStepNotCompleted"), MessageBoxButtonEnum.OK, true, (IRootWindow)null);
+                ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox(this.Translate("Warning"), this.Translate("PreStepNotCompleted"), MessageBoxButtonEnum.OK, true, null);
             }
             else
             {
@@ -252,13 +252,13 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         {
             // This view model serves directly as the popup's data context and is not cleared after
             // ShowWindow.
-            ServiceManager.Instance.GetService<IRealTimeInteropService>().CalibrationCommandStatusWindowViewModel = (object)this;
+            ServiceManager.Instance.GetService<IRealTimeInteropService>().CalibrationCommandStatusWindowViewModel = this;
             ServiceManager.Instance.GetService<IWindowPopupService>().ShowWindow(WindowType.CalibrationCommandStatusWindow);
         }
 
         private void OnShowNPointDetailCommandExecuted(object obj)
         {
-            ServiceManager.Instance.GetService<IRealTimeInteropService>().CalibrationNPointDetailWindowViewModel = (object)this;
+            ServiceManager.Instance.GetService<IRealTimeInteropService>().CalibrationNPointDetailWindowViewModel = this;
             ServiceManager.Instance.GetService<IWindowPopupService>().ShowWindow(WindowType.CalibrationNPointDetailWindow);
         }
     }

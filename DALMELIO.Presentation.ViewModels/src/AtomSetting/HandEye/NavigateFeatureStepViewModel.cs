@@ -14,15 +14,15 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
           : base(calibManager, index, header, tip, isVisibility)
         {
             // The custom values are cast to RefItemBase; if the cast fails, the editor gets null.
-            this.XVM = new AtomRefItemControlViewModel(calibManager.Atom, ((AtomBase)calibManager.Atom).Setting, calibManager.MainCameraStand.CustomX as RefItemBase, null)
+            this.XVM = new AtomRefItemControlViewModel(calibManager.Atom, calibManager.Atom.Setting, calibManager.MainCameraStand.CustomX as RefItemBase, null)
             {
                 Description = "Atom.Calibration.X"
             };
-            this.YVM = new AtomRefItemControlViewModel(calibManager.Atom, ((AtomBase)calibManager.Atom).Setting, calibManager.MainCameraStand.CustomY as RefItemBase, null)
+            this.YVM = new AtomRefItemControlViewModel(calibManager.Atom, calibManager.Atom.Setting, calibManager.MainCameraStand.CustomY as RefItemBase, null)
             {
                 Description = "Atom.Calibration.Y"
             };
-            this.RecordVM = new AtomRefItemControlViewModel(calibManager.Atom, ((AtomBase)calibManager.Atom).Setting, calibManager.MainCameraStand.CustomRecord as RefItemBase, null)
+            this.RecordVM = new AtomRefItemControlViewModel(calibManager.Atom, calibManager.Atom.Setting, calibManager.MainCameraStand.CustomRecord as RefItemBase, null)
             {
                 Description = "Atom.Calibration.Record"
             };
@@ -40,11 +40,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
         protected override void OnClean()
         {
             this.XVM?.Clean();
-            this.XVM = (AtomRefItemControlViewModel)null;
+            this.XVM = null;
             this.YVM?.Clean();
-            this.YVM = (AtomRefItemControlViewModel)null;
+            this.YVM = null;
             this.RecordVM?.Clean();
-            this.RecordVM = (AtomRefItemControlViewModel)null;
+            this.RecordVM = null;
             base.OnClean();
         }
     }

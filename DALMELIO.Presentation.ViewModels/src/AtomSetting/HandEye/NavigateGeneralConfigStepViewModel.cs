@@ -135,7 +135,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 },
                 () =>
                 {
-                    return (Enum)CalibManager.CalculateMode;
+                    return CalibManager.CalculateMode;
                 });
             this.SaveImageModeVM = new EnumSettableChoiceHeaderViewModel("Atom.Calibration.SaveImageMode",
                 GetEnumValues(typeof(SaveImageMode)),
@@ -145,7 +145,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 },
                 () =>
                 {
-                    return (Enum)CalibManager.SaveImageMode;
+                    return CalibManager.SaveImageMode;
                 });
 
             this.IsSingleAxisVM = new CheckBoxHeaderViewModel("Atom.Calibration.IsSingleAxis",
@@ -178,7 +178,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.HandEye
                 },
                 () =>
                 {
-                    return (Enum)CalibManager.ImageSourceMode;
+                    return CalibManager.ImageSourceMode;
                 });
 
             this.ZipFilePathVM = new AtomRefItemControlViewModel(calibManager.Atom, calibManager.Setting, calibManager.ZipFilePath)

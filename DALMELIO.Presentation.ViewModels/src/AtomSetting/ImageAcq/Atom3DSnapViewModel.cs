@@ -67,8 +67,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             // Unsubscribing before subscribing keeps a repeated initialization from attaching the
             // status handler twice.
             var atom = Atom;
-            ((IRunAtom)atom).StatusChanged -= Atom_StatusChanged;
-            ((IRunAtom)atom).StatusChanged += Atom_StatusChanged;
+            atom.StatusChanged -= Atom_StatusChanged;
+            atom.StatusChanged += Atom_StatusChanged;
 
             _settings = atom.Setting as Atom3DSnapSetting;
             _deviceService = ServiceManager.Instance.GetService<IDeviceService>();
@@ -77,14 +77,14 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             // FindIndex returns -1 when the stored device ID is not among the listed 3D cameras,
             // so no device starts selected.
             Device = new ElementChoiceHeaderViewModel("Atom.Snap3D.Device", 
-                deviceList.FindIndex(p => { return p.Value == ((AtomHaveDeviceSetting)_settings).DeviceID; }),
+                deviceList.FindIndex(p => { return p.Value == _settings.DeviceID; }),
                 deviceList) { IsNeedTranslateItem = false };
 
             Format = new EnumSettableRadiosHeaderViewModel(
                "Atom.Snap3D.Format",
                typeof(Image3DFormatEnum),
                x => _settings.Format = (Image3DFormatEnum)x,
-               () => (Enum)_settings.Format);
+               () => _settings.Format);
 
             var fileFilter = GetFormatFilter(Atom3DSnap.SurpportExtensions);
             FilePath = new AtomRefItemControlViewModel(atom, _settings, _settings.FilePath)
@@ -134,7 +134,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         /// </summary>
         private void Atom_StatusChanged(object sender, EventArgs e)
         {
-            if (((IRunAtom)Atom).Status == AtomStatus.Finished || ((IRunAtom)Atom).Status == AtomStatus.Error)
+            if (Atom.Status == AtomStatus.Finished || Atom.Status == AtomStatus.Error)
             {
                 var imageSvc = ServiceManager.Instance.GetService<IImage3DService>();
                 var atom3DSnap = Atom as Atom3DSnap;
@@ -199,7 +199,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         {
             FilePath.RefItemChanged -= FilePath_RefItemChanged;
             Device.SelectItemChanged -= Device_SelectItemChanged;
-            ((IRunAtom)Atom).StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
             DisplayMode.SelectItemChanged -= DisplayMode_SelectItemChanged;
 
             Device.Clean();
@@ -219,11 +219,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
         /// </summary>
         private void Device_SelectItemChanged(object sender, EventArgs e)
         {
-            ((AtomHaveDeviceSetting)_settings).DeviceID = Device.SelectedItem?.GetValue() as string;
+            _settings.DeviceID = Device.SelectedItem?.GetValue() as string;
 
             bool isSoftSnap = _settings.SnapMode == Snap3DMode.Camera;
 
-            var cam = _deviceService.Devices.FirstOrDefault(x => x.Id == ((AtomHaveDeviceSetting)_settings).DeviceID) as IRVCCamera;
+            var cam = _deviceService.Devices.FirstOrDefault(x => x.Id == _settings.DeviceID) as IRVCCamera;
 
             // A camera of type IRVCCamera reports whether line count and pixel format apply to it;
             // any other device, or file mode, falls back to the snap mode alone.
@@ -252,7 +252,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             FilePath.IsVisible = !isSoftSnap;
             Timeout.IsVisible = isSoftSnap;
 
-            var cam = _deviceService.Devices.FirstOrDefault(x => x.Id == ((AtomHaveDeviceSetting)_settings).DeviceID) as IRVCCamera;
+            var cam = _deviceService.Devices.FirstOrDefault(x => x.Id == _settings.DeviceID) as IRVCCamera;
 
             if (cam != null && isSoftSnap)
             {

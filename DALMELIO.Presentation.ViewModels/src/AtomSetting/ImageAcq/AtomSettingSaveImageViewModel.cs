@@ -242,7 +242,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     inputSetting.SaveMode = (SaveMode)x;
                     RaisePropertyChanged(nameof(IsSaveAllMode));
                 },
-                () => { return (Enum)inputSetting.SaveMode; })
+                () => { return inputSetting.SaveMode; })
             {
                 // Editing is allowed only while the service is Idle. UpdateControlStatus
                 // re-applies the same rule when the status changes later.
@@ -256,7 +256,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     inputSetting.FileNameMode = (FileNameMode)x;
                     RaisePropertyChanged(nameof(IsManualFileNameMode));
                 },
-                () => { return (Enum)inputSetting.FileNameMode; })
+                () => { return inputSetting.FileNameMode; })
             {
                 IsEnabled = zalnovioService.Status == RunningStatus.Idle
             };
@@ -290,12 +290,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     inputSetting.StorageModeType = (StorageModeType)x;
                     RaisePropertyChanged(nameof(IsSync));
                 },
-                () => { return (Enum)inputSetting.StorageModeType; }){IsEnabled = zalnovioService.Status == RunningStatus.Idle,IsVisible = ResourceManager.AppSettings("FactoryDebug","IsSupportAsycStorage","0")=="1"};
+                () => { return inputSetting.StorageModeType; }){IsEnabled = zalnovioService.Status == RunningStatus.Idle,IsVisible = ResourceManager.AppSettings("FactoryDebug","IsSupportAsycStorage","0")=="1"};
             // Width and height are shown only for Customize. Changing the mode toggles them here,
             // and their initial visibility is set right after each is built.
             ModeVM = new EnumSettableChoiceHeaderViewModel("Atom.SaveImage.Mode", typeof(RecordToBitmapMode),
                 x => { inputSetting.Mode = (RecordToBitmapMode)x; WidthVM.IsVisible = HeightVM.IsVisible = inputSetting.Mode == RecordToBitmapMode.Customize;},
-                () => { return (Enum)inputSetting.Mode; });
+                () => { return inputSetting.Mode; });
             WidthVM = new IntTextBoxHeaderViewModel("Atom.SaveImage.Width",
                x => { inputSetting.Width = x; },
                () => { return inputSetting.Width; });
@@ -308,12 +308,12 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                 x => { inputSetting.Is3DStyleSettingEnabled = x; }, () => { return inputSetting.Is3DStyleSettingEnabled; });
             DisplyStyleModeVM = new EnumSettableRadiosHeaderViewModel("Atom.SaveImage.DisplyStyleMode", typeof(ThreeDDisplayStyleMode),
                 x => { inputSetting.DisplyStyleMode = (ThreeDDisplayStyleMode)x; },
-                () => { return (Enum)inputSetting.DisplyStyleMode; });
+                () => { return inputSetting.DisplyStyleMode; });
             // Changing the adaptation mode re-applies the enabled rules for the Max and Min
             // controls.
             AdaptionModeVM = new EnumSettableRadiosHeaderViewModel("Atom.SaveImage.AdaptionModeMode", typeof(ColorRangeSelfAdaptionMode),
                 x => { inputSetting.AdaptionMode = (ColorRangeSelfAdaptionMode)x; this.OnColorRangeSelfAdaptionModeChanged(); },
-                () => { return (Enum)inputSetting.AdaptionMode; });
+                () => { return inputSetting.AdaptionMode; });
             // Unlike the other reference items, these resolve against the input setting instead of
             // Atom.Setting.
             ColorRangeMaxValueVM = new AtomRefItemControlViewModel(Atom, inputSetting, inputSetting.ColorRangeMaxValue) { Description = "Atom.SaveImage.Max" };

@@ -561,7 +561,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                         // The unboxing cast only succeeds when the referenced data is a boxed int;
                         // the IsAssignableFrom check on the referenced type comes first to guard
                         // it.
-                        int size = (int)_inputSetting.GetReferencedData(_inputSetting.ExposureEnum);
+                        int size = _inputSetting.GetReferencedData(_inputSetting.ExposureEnum);
                         _inputSetting.ExposureEnum.CustomValue = size;
                     }
                 }

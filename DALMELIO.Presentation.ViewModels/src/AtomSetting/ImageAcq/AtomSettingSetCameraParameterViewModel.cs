@@ -735,7 +735,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
                     if (typeof(int).IsAssignableFrom(referenceType))
                     {
                         // 获取引用的数据
-                        int exposureEnum3DReferenceValue = (int)_setting.GetReferencedData(_setting.ExposureEnum3D);
+                        int exposureEnum3DReferenceValue = _setting.GetReferencedData(_setting.ExposureEnum3D);
                         _setting.ExposureEnum3D.CustomValue = exposureEnum3DReferenceValue;
 
                     }

@@ -246,7 +246,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Module
 
             // The setter and getter write to and read from MySetting.GroupMode directly, so the
             // radio selection is never stored anywhere else.
-            GroupModeViewModel = new EnumSettableRadiosHeaderViewModel("Atom.GroupModule.SettingWindow.GroupMode", typeof(GroupMode), v => MySetting.GroupMode = (GroupMode)v, () => (Enum)MySetting.GroupMode);
+            GroupModeViewModel = new EnumSettableRadiosHeaderViewModel("Atom.GroupModule.SettingWindow.GroupMode", typeof(GroupMode), v => MySetting.GroupMode = (GroupMode)v, () => MySetting.GroupMode);
 
             GroupModeViewModel.SelectItemChanged += GroupModeViewModel_SelectItemChanged;
 
@@ -941,7 +941,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Module
             GroupModeViewModel.SelectItemChanged -= GroupModeViewModel_SelectItemChanged;
             GroupModeViewModel?.Clean();
             GroupModeViewModel = null;
-            GroupModeViewModel = new EnumSettableRadiosHeaderViewModel("Atom.GroupModule.SettingWindow.GroupMode", typeof(GroupMode), v => MySetting.GroupMode = (GroupMode)v, () => (Enum)MySetting.GroupMode);
+            GroupModeViewModel = new EnumSettableRadiosHeaderViewModel("Atom.GroupModule.SettingWindow.GroupMode", typeof(GroupMode), v => MySetting.GroupMode = (GroupMode)v, () => MySetting.GroupMode);
             GroupModeViewModel.SelectItemChanged += GroupModeViewModel_SelectItemChanged;
             RaisePropertyChanged("GroupModeViewModel");
 

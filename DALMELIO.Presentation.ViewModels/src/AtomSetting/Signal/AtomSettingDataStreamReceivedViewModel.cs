@@ -56,7 +56,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
                 // step when no device resolves.
                 lstdevices.Add(new ElementStringVM()
                 {
-                    Value = ((int)-1).ToString(),
+                    Value = (-1).ToString(),
                     Description = "None"
                 });
 

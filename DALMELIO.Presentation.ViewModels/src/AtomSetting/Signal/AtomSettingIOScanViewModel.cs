@@ -49,7 +49,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Signal
 
                 lstDevices.Add(new ElementStringVM()
                 {
-                    Value = ((int)-1).ToString(),
+                    Value = (-1).ToString(),
                     Description = "None"
                 });
 

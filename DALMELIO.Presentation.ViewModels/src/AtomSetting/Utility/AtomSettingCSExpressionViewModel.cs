@@ -22,8 +22,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             VarItemAdvanced = item;
 
             // Both child view models are owned by this item and are released in OnClean.
-            VarNameVM = new AtomRefItemControlViewModel(atom, ((AtomBase)atom).Setting, item.VarName);
-            ValueVM = new AtomRefItemControlViewModel(atom, ((AtomBase)atom).Setting, (RefItem<object>)item.Value);
+            VarNameVM = new AtomRefItemControlViewModel(atom, atom.Setting, item.VarName);
+            ValueVM = new AtomRefItemControlViewModel(atom, atom.Setting, item.Value);
         }
 
         public VarItemAdvanced VarItemAdvanced { get; }

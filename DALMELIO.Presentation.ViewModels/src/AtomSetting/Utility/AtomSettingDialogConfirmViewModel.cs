@@ -86,7 +86,7 @@ public class AtomSettingDialogConfirmViewModel : AtomSettingViewModelBase
 		  };
 	private Enum GetButtonTypeAction()
 	{
-		return (Enum)this._setting.ButtonType;
+		return this._setting.ButtonType;
 	}
 
 	public Dictionary<string, string> IconsDict = new();

@@ -28,7 +28,7 @@ public class AtomSettingDialogOpenViewModel : AtomSettingViewModelBase
 
 		this.SelectModeVM = new EnumRadiosHeaderViewModel("Atom.DialogOpen.SelectMode",
 			 typeof(AtomDiglogOpenMode),
-			 (Enum)_setting.SelectMode
+			 _setting.SelectMode
 			 )
 		{
 			 Description=  "Atom.DialogOpen.SelectMode"

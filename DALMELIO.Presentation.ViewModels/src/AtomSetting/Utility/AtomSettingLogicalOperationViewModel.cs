@@ -286,7 +286,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                 int idx = GetOperationItemSeq(viewModel.Method);
                 // The copy gets the next free number for its method, so its name does not clash
                 // with an existing item of that method.
-                var obj2 = ((IOperationItem)viewModel.OperationItem).Clone(idx);
+                var obj2 = viewModel.OperationItem.Clone(idx);
                 this.AtomLogicalToolSetting.AddItem(obj2 as ILogicalOperationItem);
                 //字符的更新
                 this.UpdateAllRef();
@@ -306,7 +306,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             {
                 seq++;
                 name = $"@{method}{seq}";
-            } while (sameType.FindIndex(x => ((IOperationItem)x).Name == name) >= 0);
+            } while (sameType.FindIndex(x => x.Name == name) >= 0);
             return seq;
         }
 

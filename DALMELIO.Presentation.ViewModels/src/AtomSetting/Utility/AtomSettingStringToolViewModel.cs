@@ -77,7 +77,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             OutputItemsViewContainer.Filter += OnOutputItemsViewContainerFilter;
             OperationItems.SelectedItemChanged += OperationItems_SelectedItemChanged;
 
-            ((IRunAtom)Atom).StatusChanged += Atom_StatusChanged;
+            Atom.StatusChanged += Atom_StatusChanged;
 
             InitItems(StringToolAtomSetting.Items);
 
@@ -181,7 +181,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             // Any status other than Idle runs the preview, so the displayed results refresh
             // whenever the atom's run state changes; like the Preview command, this happens only
             // while the service is idle, so a real run's outputs are left alone.
-            if (((IRunAtom)Atom).Status != AtomStatus.Idle
+            if (Atom.Status != AtomStatus.Idle
                 && ServiceManager.Instance.GetService<IZalnovioService>().Status == RunningStatus.Idle)
             {
                 OnPreviewExecuted(null);
@@ -477,7 +477,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
             OutputItemsViewContainer.Filter -= OnOutputItemsViewContainerFilter;
             OperationItems.SelectedItemChanged -= OperationItems_SelectedItemChanged;
 
-            ((IRunAtom)Atom).StatusChanged -= Atom_StatusChanged;
+            Atom.StatusChanged -= Atom_StatusChanged;
             ServiceManager.Instance.GetService<IZalnovioService>().StatusChanged -= StringOperationCombineEditParametersViewModel_StatusChanged;
         }
     }

@@ -70,7 +70,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 // A branch end offers the steps of the branch it closes, taken from the branch
                 // chosen in its setting.
                 var branchNode = ((AtomBranchEndSetting)node.Setting).SelectedBranch.BranchNode;
-                availableAtoms.AddRange(((IFlowPageRetrival)page).GetBranchAtoms(branchNode, false, false));
+                availableAtoms.AddRange(page.GetBranchAtoms(branchNode, false, false));
             }
             else
             {
@@ -85,7 +85,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                         availableAtoms.Add(flowAtom);
                         // The selected flow's step comes first, then the distinct sources feeding
                         // into it, with branch nodes left out.
-                        availableAtoms.AddRange(((IFlowPageRetrival)page).GetPreConnectors(flowAtom, true).Where(x=>(!(x.SourceAtom is IAtomBranchNode))).Select(x => x.SourceAtom).Distinct());
+                        availableAtoms.AddRange(page.GetPreConnectors(flowAtom, true).Where(x=>(!(x.SourceAtom is IAtomBranchNode))).Select(x => x.SourceAtom).Distinct());
                     }
                 }
                 else
@@ -98,7 +98,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                     }
                     else
                     {
-                        availableAtoms.AddRange(((IFlowPageRetrival)page).GetFlowpageAvailableAtoms(_atom));
+                        availableAtoms.AddRange(page.GetFlowpageAvailableAtoms(_atom));
                     }
                 }
             }            

@@ -81,7 +81,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
             if (node != null)
             {
                 var branchNode = ((AtomBranchEndSetting)node.Setting).SelectedBranch.BranchNode;
-                availableAtoms.AddRange(((IFlowPageRetrival)page).GetBranchAtoms(branchNode, false, false));
+                availableAtoms.AddRange(page.GetBranchAtoms(branchNode, false, false));
             }
             else
             {
@@ -95,7 +95,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                         availableAtoms.Add(flowAtom);
                         // The selected flow's step comes first, then the distinct sources feeding
                         // into it, with branch nodes left out.
-                        availableAtoms.AddRange(((IFlowPageRetrival)page).GetPreConnectors(flowAtom, true).Where(x => (!(x.SourceAtom is IAtomBranchNode))).Select(x => x.SourceAtom).Distinct());
+                        availableAtoms.AddRange(page.GetPreConnectors(flowAtom, true).Where(x => (!(x.SourceAtom is IAtomBranchNode))).Select(x => x.SourceAtom).Distinct());
                     }
                 }
                 else
@@ -107,7 +107,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                     }
                     else
                     {
-                        availableAtoms.AddRange(((IFlowPageRetrival)page).GetFlowpageAvailableAtoms(_atom));
+                        availableAtoms.AddRange(page.GetFlowpageAvailableAtoms(_atom));
                     }
                 }
             }            

@@ -391,7 +391,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         /// </summary>
         public RefInputItem InsertOutputItem(int index, string name, Type type)
         {
-            var refInputItem = ((IReferencable)Atom.Setting).CreateRefInputItem(name, type);
+            var refInputItem = Atom.Setting.CreateRefInputItem(name, type);
             var refOutputItemViewModel = new RefGroupOutputlItemViewModel(_atom, refInputItem, this)
             {
                 ShowSelectType = _showSelectType,
@@ -423,7 +423,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
                 // The reference is removed from the setting only for items this list holds.
                 if (_outputItems.Contains(refInputItem))
                 {
-                    ((IReferencable)Atom.Setting).RemoveReference(refInputItem.Item);
+                    Atom.Setting.RemoveReference(refInputItem.Item);
                     _outputItems.Remove(refInputItem);
                 }
                 RefInputItemChanged?.Invoke(this, RefChangeMode.Removed, new ExtendedValueChangedEventArgs<object>(refInputItem, refInputItem, null));

@@ -60,7 +60,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
 
             }, () =>
             {
-                return (Enum)SearchType;
+                return SearchType;
             });
             // Unsubscribed in OnClean so the choice view model does not keep this tree alive.
             SearchTypeChoiceVM.SelectItemChanged += SearchTypeChoiceVM_SelectItemChanged; ;

@@ -557,7 +557,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
                 }
                 // The list update is queued at Loaded priority on the UI dispatcher, after the
                 // wizard has closed.
-                ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Loaded, (Action)UpdateIP);
+                ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Loaded, UpdateIP);
             });
         }
 
@@ -607,7 +607,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
 
         protected virtual void OnIPSelectItemChanged()
         {
-            var newScn = IPChoice.SelectedItem as string;
+            var newScn = IPChoice.SelectedItem;
             // Choosing a different address sets IsFirstConnect; it is never cleared here.
             if (_setting.NetSettings.IP != newScn && !_setting.IsFirstConnect)
             {

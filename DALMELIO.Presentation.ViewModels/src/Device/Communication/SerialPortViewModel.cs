@@ -189,7 +189,7 @@ public class SerialPortViewModel : GeneralCommunicationViewModelBase
         // The device is expected to be a SerialPortDevice. Any other type leaves _communication
         // null and the cast on the next line fails.
         _communication = deviceEntity as SerialPortDevice;
-        _setting = ((DeviceBase)_communication).Setting as SerialPortSetting;
+        _setting = _communication.Setting as SerialPortSetting;
         SerialSetting = new SerialSettingViewModel(_setting);
 
         Items.Add(DisplayName);

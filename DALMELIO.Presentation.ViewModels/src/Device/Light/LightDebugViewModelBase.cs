@@ -82,14 +82,14 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
                     LightDevice.SetChannel(channel, val);
                     // The UI row is updated on the main dispatcher and matched by channel index,
                     // since this runs on a worker thread.
-                    ServiceManager.MainDispatcher.Invoke((Action)(() => 
+                    ServiceManager.MainDispatcher.Invoke(() => 
                     {
                         var model = LightVm.Channels.Items.FirstOrDefault(x => x.ChannelIndex == channel.ChannelIndex);
                         if(model != null)
                         {
                             model.Value = val;
                         }
-                    }));
+                    });
                     Thread.Sleep(20);
                 }
             }
@@ -101,7 +101,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
                     bytes[i] = (byte)Random.Next(0, 256);
                 }
                 LightDevice.SetChannels(channels, bytes);
-                ServiceManager.MainDispatcher.Invoke((Action)(() =>
+                ServiceManager.MainDispatcher.Invoke(() =>
                 {
                     var items = LightVm.Channels.Items.ToArray();
                     // Values are applied by position, limited to the shorter of the UI list and
@@ -110,7 +110,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
                     {
                         items[i].Value = bytes[i];
                     }
-                }));
+                });
             }
         }
 

@@ -394,7 +394,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
         public virtual void UpdateControlState()
         {
             var isValid = PlcSetting.Model != PLCModelEnums.None;
-            var plcConnected = (PlcVm.Plc as IDevice).Status == DeviceStatus.Opened;
+            var plcConnected = PlcVm.Plc.Status == DeviceStatus.Opened;
             bool isScaning = PlcSetting.IsScanning;
             bool isRuning = PlcVm.IsRuntime;
             IsEnabled = isValid;

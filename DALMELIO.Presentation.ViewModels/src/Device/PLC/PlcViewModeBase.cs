@@ -109,7 +109,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
             Slot = new IntTextBoxHeaderViewModel("PLC.Slot", x => _setting.Slot = x, () => _setting.Slot);
             Slot.MinValue = 0;
             Slot.MaxValue = 255;
-            DataFormat = new EnumSettableChoiceHeaderViewModel("PLC.DataFormat", typeof(Services.Zalnovio.Device.PLCDataFormatEnum), x => _setting.DataFormat = (Services.Zalnovio.Device.PLCDataFormatEnum)x, () => (Enum)_setting.DataFormat);
+            DataFormat = new EnumSettableChoiceHeaderViewModel("PLC.DataFormat", typeof(Services.Zalnovio.Device.PLCDataFormatEnum), x => _setting.DataFormat = (Services.Zalnovio.Device.PLCDataFormatEnum)x, () => _setting.DataFormat);
 
             IsStringSeversal = new CheckBoxHeaderViewModel("PLC.IsStringSeversal", x => _setting.IsStringSeversal = x, () => _setting.IsStringSeversal);
 

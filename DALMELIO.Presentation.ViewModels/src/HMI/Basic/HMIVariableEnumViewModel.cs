@@ -156,7 +156,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                 var varId = _setting.GetReference(_setting.SourceVar);
                 if (!string.IsNullOrEmpty(varId) && _variableService.Contains(varId))
                 {
-                    var value = (string)_setting.GetReferencedData<string>(_setting.SourceVar);
+                    var value = _setting.GetReferencedData<string>(_setting.SourceVar);
                     // Assigning the property here writes the matched option back in runtime. A
                     // null value or one matching no option is reported as a fault in the message
                     // list.

@@ -83,7 +83,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting.MultiConverter
                 },
                 () =>
                 {
-                    return (Enum)converterItem.DecimalFormat;
+                    return converterItem.DecimalFormat;
                 }, null);
             _trueText = converterItem.TrueText;
             _falseText = converterItem.FalseText;

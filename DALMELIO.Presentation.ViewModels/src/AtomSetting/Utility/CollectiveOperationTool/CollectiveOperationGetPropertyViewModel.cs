@@ -21,7 +21,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 			// Subscribed so the property list follows the input reference; OnClean removes the
 			// handler.
 			InputVm.RefInputItemControlViewModel.RefItemChanged += RefInputItemControlViewModel_RefItemChanged;
-			var t = operationItem.OperationParameter as GetPropertyParameter;
+			var t = operationItem.OperationParameter;
 			GetProperty = new ChoiceParameterItemViewModel(this, t.GetProperty)
 			{
 				Description = "CollectionTool.GetProperty.Property"
@@ -29,7 +29,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 			Parameters.Add(GetProperty);
 			// Fills the choices once at construction from the stored input, because the change
 			// handler only fires on later edits.
-			UpdatePropertyItems((operationItem.OperationParameter as CollectiveOperationInputParameter).Input.RefItem);
+			UpdatePropertyItems(operationItem.OperationParameter.Input.RefItem);
 		}
 		/// <summary>
 		/// Detaches the handler before the base cleanup so the input control no longer holds this

@@ -15,7 +15,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		public CollectiveOperationGetValueViewModel(AtomSettingCollectionToolViewModel parent, CollectiveOperationGetValueItem operationItem)
 			: base(parent, operationItem)
 		{
-			var t = operationItem.OperationParameter as GetValueParameter;
+			var t = operationItem.OperationParameter;
 			RefGetValue = new RefParameterItemViewModel(this, t.RefValueIndex, RefParameterCompatibleTypes)
 			{
 				Description = "CollectionTool.GetValue.ValueIndex"

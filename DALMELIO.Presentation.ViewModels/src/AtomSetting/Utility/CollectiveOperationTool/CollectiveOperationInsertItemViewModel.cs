@@ -17,7 +17,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		public CollectiveOperationInsertItemViewModel(AtomSettingCollectionToolViewModel parent, CollectiveOperationInsertItem operationItem)
 			: base(parent, operationItem)
 		{
-			var t = operationItem.OperationParameter as InsertItemParameter;
+			var t = operationItem.OperationParameter;
 			// The item view model is built from RefEndValue, so this field holds the value to
 			// insert.
 			RefItem = new RefParameterItemViewModel(this, t.RefEndValue, new List<Type>() { typeof(object) }) { Description = "CollectionTool.Insert.ValueOrArray"};

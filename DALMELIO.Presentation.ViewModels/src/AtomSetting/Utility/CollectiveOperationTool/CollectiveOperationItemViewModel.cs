@@ -240,7 +240,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		public CollectiveOperationRemoveByIndexViewModel(AtomSettingCollectionToolViewModel parent, CollectiveOperationRemoveByIndexItem operationItem)
 			: base(parent, operationItem)
 		{
-			var t = operationItem.OperationParameter as RemoveByIndexParameter;
+			var t = operationItem.OperationParameter;
 			RefStartIndex = new RefParameterItemViewModel(this, t.RefStartIndex, RefParameterCompatibleTypes) { Description = "CollectionTool.RemoveByIndex.StartIndex" };
 			Parameters.Add(RefStartIndex);
 			RefEndIndex = new RefParameterItemViewModel(this, t.RefCount, RefParameterCompatibleTypes) { Description = "CollectionTool.RemoveByIndex.RemovedCount" };
@@ -265,7 +265,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		public CollectiveOperationRemoveByValueViewModel(AtomSettingCollectionToolViewModel parent, CollectiveOperationRemoveByValueItem operationItem)
 			: base(parent, operationItem)
 		{
-			var t = operationItem.OperationParameter as RemoveByValueParameter;
+			var t = operationItem.OperationParameter;
 			RefItem = new RefParameterItemViewModel(this, t.RefRemoveByValue, RefParameterCompatibleTypes) { Description = "CollectionTool.RemoveByValue.RemovedValue" };
 			Parameters.Add(RefItem);
 		}
@@ -300,7 +300,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.CollectiveOperati
 		public CollectiveOperationTakeCollectionViewModel(AtomSettingCollectionToolViewModel parent, CollectiveOperationTakeCollectionItem operationItem)
 			: base(parent, operationItem)
 		{
-			var t = operationItem.OperationParameter as TakeCollectionParameter;
+			var t = operationItem.OperationParameter;
 			RefStartIndex = new RefParameterItemViewModel(this, t.RefStartIndex, RefParameterCompatibleTypes) { Description = "CollectionTool.TakeCollection.StartIndex" };
 			Parameters.Add(RefStartIndex);
 			RefEndIndex = new RefParameterItemViewModel(this, t.RefEndIndex, RefParameterCompatibleTypes) { Description = "CollectionTool.TakeCollection.EndIndex" };

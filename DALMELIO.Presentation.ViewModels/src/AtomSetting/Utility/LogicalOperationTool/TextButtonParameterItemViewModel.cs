@@ -230,7 +230,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility.LogicalOperationT
                     var flowPageService = ServiceManager.Instance.GetService<IFlowPageService>();
                     if (string.IsNullOrEmpty(sourceName) == false && flowPageService != null)
                     {
-                        var flowPage = flowPageService.FlowPageSet.GetOwnerPage((IAtom)Parent.AtomLogicalOperation);
+                        var flowPage = flowPageService.FlowPageSet.GetOwnerPage(Parent.AtomLogicalOperation);
                         // The owner id is the first two "_" parts of the source id; with fewer
                         // parts it stays empty and its type decides the branch below.
                         var split = sourceId.Split('_');
