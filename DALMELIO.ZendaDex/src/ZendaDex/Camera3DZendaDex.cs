@@ -27,11 +27,11 @@ namespace DALMELIO.ZendaDex
 			ZendaDex3DSetting setting = Setting as ZendaDex3DSetting;
 			// Download and upload walk the same five parameters in the same order; add a new one
 			// to both lists so a read-modify-write cycle keeps it.
-			TryGetParamValueFromVisitor<string>(DeviceParameterEnum.Camera3DProfile, (x) => setting.Profile = (string)x, "DownloadParam Profile");
+			TryGetParamValueFromVisitor<string>(DeviceParameterEnum.Camera3DProfile, (x) => setting.Profile = x, "DownloadParam Profile");
 			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DBatchPoint, (x) => setting.BatchPoint = x, "DownloadParam BatchPoint");
 			TryGetParamValueFromVisitor<double>(DeviceParameterEnum.Camera3DExposure, (x) => setting.Exposure = x, "DownloadParam Exposure");
-			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DTriggerMode, (x) => setting.TriggerMode = (int)x, "DownloadParam TriggerMode");
-			TryGetParamValueFromVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.Camera3DImageType, (x) => setting.ImageType = (ZendaDexImageTypeEnum)x, "DownloadParam ImageType");
+			TryGetParamValueFromVisitor<int>(DeviceParameterEnum.Camera3DTriggerMode, (x) => setting.TriggerMode = x, "DownloadParam TriggerMode");
+			TryGetParamValueFromVisitor<ZendaDexImageTypeEnum>(DeviceParameterEnum.Camera3DImageType, (x) => setting.ImageType = x, "DownloadParam ImageType");
 		}
 
 		protected override void UploadParamValueToDevice()

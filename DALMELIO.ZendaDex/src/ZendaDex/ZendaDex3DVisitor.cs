@@ -48,7 +48,7 @@ namespace DALMELIO.ZendaDex
                     }
                     else
                     {
-                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
+                        result = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 case DeviceParameterEnum.Camera3DTriggerMode:
@@ -58,7 +58,7 @@ namespace DALMELIO.ZendaDex
                     }
                     else
                     {
-                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
+                        result = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 case DeviceParameterEnum.Camera3DIP:
@@ -82,7 +82,7 @@ namespace DALMELIO.ZendaDex
                     }
                     else
                     {
-                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
+                        result = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 case DeviceParameterEnum.Camera3DProfile:
@@ -92,7 +92,7 @@ namespace DALMELIO.ZendaDex
                     }
                     else
                     {
-                        result = (ParamResultEnum)ParamResultEnum.VISITOR_CONNECTED_ERROR;
+                        result = ParamResultEnum.VISITOR_CONNECTED_ERROR;
                     }
                     break;
                 default:
