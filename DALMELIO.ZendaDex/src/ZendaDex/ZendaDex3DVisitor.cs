@@ -34,7 +34,7 @@ namespace DALMELIO.ZendaDex
         protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName, object param, object paramValue)
         {
             var passOn = false;
-            var result = (ParamResultEnum)0;
+            var result = ParamResultEnum.Success;
 
             switch (paramName)
             {
@@ -119,7 +119,7 @@ namespace DALMELIO.ZendaDex
         {
             paramValue = null;
             var passOn = false;
-            var result = (ParamResultEnum)0;
+            var result = ParamResultEnum.Success;
 
             switch (paramName)
             {
