@@ -48,7 +48,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
             MySetting = atom.Setting as AtomSettingConstant;
             // The command starts enabled, and the status handler only updates it when the service
             // raises StatusChanged.
-            AddMultipleInputEXCommand = new ButtonCommand("AlgoCntr.AddMulitInput",AddMulitInputEX) { Icon = (IconEnum)2000001, IsShowText=false};
+            AddMultipleInputEXCommand = new ButtonCommand("AlgoCntr.AddMulitInput",AddMulitInputEX) { Icon = IconEnum.SFAdd, IsShowText=false};
             RefInputItemCollectionControlViewModel = new AtomRefInputItemCollectionControlViewModel(atom, MySetting.InputItems, null, DataSource.Manual | DataSource.Atom| DataSource.Variable | DataSource.Recipe| DataSource.GroupInput | DataSource.SystemVariable | DataSource.AlgoCntrFlowInput | DataSource.AlgoCntrFlowVariable)
             {
                 DefaultType = typeof(object),
