@@ -118,8 +118,7 @@ namespace DALMELIO.Algorithm
         /// </summary>
         public int GetVersion()
         {
-            int v = 1;
-            return v;
+            return 1;
         }
 
         public void Initialize()

@@ -208,8 +208,7 @@ namespace DALMELIO.Algorithm.Models.BRADADEX
             OutputItems.SetValueByName(Output_CodeList, results);
 
             // The base run is called only after all outputs are set.
-            var vpresult = base.DoRun();
-            return vpresult;
+            return base.DoRun();
         }
 
         public override IAtom Clone()

@@ -58,8 +58,7 @@ namespace DALMELIO.Algorithm.Models.DeepLearning
         {
             get
             {
-                var res = new List<OperatorRunResultItemInput>();
-                return res;
+                return new List<OperatorRunResultItemInput>();
             }
         }
 

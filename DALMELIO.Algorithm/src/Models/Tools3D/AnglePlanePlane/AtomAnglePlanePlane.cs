@@ -57,9 +57,8 @@ namespace DALMELIO.Algorithm.Models.Tools3D.AnglePlanePlane
         public override bool Validate()
         {
             // 先进行通用检查
-            var ret = base.Validate();
 
-            return ret;
+            return base.Validate();
         }
 
         protected override void CreateSetting()
