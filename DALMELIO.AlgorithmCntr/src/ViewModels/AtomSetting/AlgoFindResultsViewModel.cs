@@ -119,8 +119,7 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.AtomSetting
             IAlgoFlow owner = service.GetOwnerFlow(atom);
             if (owner != null)
             {
-                string text = service.GetFlowDisplayName(owner);
-                resultDescript += text; 
+                resultDescript += service.GetFlowDisplayName(owner); 
             }
             resultDescript = $"{resultDescript} : {atom.DisplayName}";
 
