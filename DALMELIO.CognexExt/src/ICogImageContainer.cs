@@ -435,9 +435,8 @@ namespace DALMELIO.CognexExt
 
             // The off-diagonal swap mirrors VPTransformToICogTransform2D, so converting there and
             // back gives the same matrix.
-            VPTransform vp = new VPTransform(M11, M21, M12, M22, OffsetX, OffsetY);
            
-            return vp;
+            return new VPTransform(M11, M21, M12, M22, OffsetX, OffsetY);
         }
 
         /// <summary>

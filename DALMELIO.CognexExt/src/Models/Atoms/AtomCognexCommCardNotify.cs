@@ -50,8 +50,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                 case "SystemStatus":
                     {
                         bool systemReady = setting.GetReferencedData<bool>(setting.SystemReady);
-                        bool flag = setting.GetReferencedData<bool>(setting.SystemBusy);
-                        device.NotifySystemStatus(systemReady, flag);                        
+                        device.NotifySystemStatus(systemReady, setting.GetReferencedData<bool>(setting.SystemBusy));                        
                         break;
                     }
                 case "AcquisitionReady":

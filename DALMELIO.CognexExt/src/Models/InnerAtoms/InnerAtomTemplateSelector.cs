@@ -19,8 +19,7 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                     // the lookup walks up from the container, so the key must be in scope there.
                     var templateKey = InnerAtomRegister.GetCreator(atomVm.Atom.Name).DataTemplateKey;
 
-                    var data = element.TryFindResource(templateKey) as DataTemplate;
-                    return data;
+                    return element.TryFindResource(templateKey) as DataTemplate;
                 }
             }
 

@@ -18,15 +18,13 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
                 // giving "3_" plus the translated "Foo".
                 if (sArray.Count() > 1 && int.TryParse(sArray[0], out int num))
                 {
-                    var result = sArray[0] + "_" + TranslateHelper.Translate(name.Replace(sArray[0] + "_", ""), true);
-                    return result;
+                    return sArray[0] + "_" + TranslateHelper.Translate(name.Replace(sArray[0] + "_", ""), true);
                 }
                 // Names without a numeric prefix are looked up under the "InnerAtoms." key prefix;
                 // an empty string is returned unchanged.
                 if (name is not null and not "")
                 {
-                    var result = TranslateHelper.Translate("InnerAtoms." + name, true);
-                    return result;
+                    return TranslateHelper.Translate("InnerAtoms." + name, true);
                 }
             }
             return value;

@@ -854,8 +854,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.RecordToBitmap
         Color ConvertColor(CogColorConstants c)
         {
             int re = (int)c;
-            var Color = System.Drawing.Color.FromArgb(BgrToArgb(re));
-            return Color;
+            return System.Drawing.Color.FromArgb(BgrToArgb(re));
         }
 
         /// <summary>

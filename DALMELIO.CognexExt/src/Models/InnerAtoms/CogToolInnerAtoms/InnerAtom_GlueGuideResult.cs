@@ -103,9 +103,8 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
 
             // Both references must be set, and the base rules must also pass; having no logic
             // manager counts as valid.
-            var ret = this.Setting.AngleOutputRefID != string.Empty && _setting.PointOutputRefID != string.Empty && base.GetSettingValidState();
 
-            return ret;
+            return this.Setting.AngleOutputRefID != string.Empty && _setting.PointOutputRefID != string.Empty && base.GetSettingValidState();
         }
 
         protected override void SetDefaultOutputItems()

@@ -95,8 +95,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Guide.CheckBordCalibration
                 }
                 else
                 {
-                    bool result=RunCheckbordCalibration();
-                    if (!result)
+                    if (!RunCheckbordCalibration())
                     {
                         return AtomStatus.Fail;
                     }  
