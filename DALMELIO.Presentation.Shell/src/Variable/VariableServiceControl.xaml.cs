@@ -185,8 +185,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.Variable
             // sit inside one whose DataContext is a VariableGroupViewModel.
             VariableGroupViewModel variableGroupviewModel =
                 FindVisualParent<System.Windows.Controls.DataGrid>(textBox).DataContext as VariableGroupViewModel;
-            var result = variableGroupviewModel.RenameVariable(variableItemviewModel.Variable, textBox.Text);
-            if (!result)
+            if (!variableGroupviewModel.RenameVariable(variableItemviewModel.Variable, textBox.Text))
             {
                 textBox.Text = variableItemviewModel.Variable.Name;
             }
