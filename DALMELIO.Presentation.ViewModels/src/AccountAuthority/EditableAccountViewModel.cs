@@ -155,8 +155,7 @@ namespace DALMELIO.Presentation.ViewModels.AccountAuthority
         {
             // Passes if the password is unchanged or no new password was typed, and no warning is
             // pending.
-            var result = ((Password == passwordCache) || (NewPassword == string.Empty)) && WarnningText == "";
-            return result;
+            return ((Password == passwordCache) || (NewPassword == string.Empty)) && WarnningText == "";
         }
 
         #endregion

@@ -210,8 +210,7 @@ namespace DALMELIO.Presentation.ViewModels.Common
             }
             // The check compares against every sibling, this item included. The unchanged-name
             // case has already returned above.
-            var result = Parent.OutputViewModels.Any(x => x.OutputItem.Name == newName);
-            if (result)
+            if (Parent.OutputViewModels.Any(x => x.OutputItem.Name == newName))
             {
                 CancelRename();
                 return false;

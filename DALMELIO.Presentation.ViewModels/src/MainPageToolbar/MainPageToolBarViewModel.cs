@@ -344,8 +344,7 @@ namespace DALMELIO.Presentation.ViewModels.MainPageToolbar
                 }
                 // If Open fails, SolutionClosed is raised because the earlier solution may already
                 // be gone, so listeners can show the no-solution state.
-                var res = _solutionManagerService.Open(filePath);
-                if (!res)
+                if (!_solutionManagerService.Open(filePath))
                 {
                     OnSolutionClosed();
                 }

@@ -450,8 +450,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
                     // caret at 3+4+1=8.
                     if (functionViewModel.Completion.Contains("("))
                     {
-                        int num2 = functionViewModel.Completion.IndexOf("(");
-                        this.CaretIndex = num + num2 + 1;
+                        this.CaretIndex = num + functionViewModel.Completion.IndexOf("(") + 1;
                         return;
                     }
                     this.CaretIndex = num + functionViewModel.Completion.Length;

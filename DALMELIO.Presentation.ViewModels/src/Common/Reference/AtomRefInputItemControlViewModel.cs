@@ -27,8 +27,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         public RefInputItemCollectionControlViewModel<AtomRefInputItemControlViewModel> Parent { get; }
         protected override RefItemControlViewModel CreateRefItemControlViewModel()
         {
-            var res = new AtomRefItemControlViewModel(_atom,_atom.Setting,this.RefInputItem.Item) { Description = this.Name };
-            return res;
+            return new AtomRefItemControlViewModel(_atom,_atom.Setting,this.RefInputItem.Item) { Description = this.Name };
         }
 
         /// <summary>

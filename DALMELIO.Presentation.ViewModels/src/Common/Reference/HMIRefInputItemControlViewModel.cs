@@ -18,8 +18,7 @@ namespace DALMELIO.Presentation.ViewModels.Common.Reference
         public HMIRefInputItemCollectionControlViewModel Parent { get; }
         protected override RefItemControlViewModel CreateRefItemControlViewModel()
         {
-            var res = new HMIRefItemControlViewModel(Setting, this.RefInputItem.Item) { Description = this.Name };
-            return res;
+            return new HMIRefItemControlViewModel(Setting, this.RefInputItem.Item) { Description = this.Name };
         }
 
         public override bool Rename(string newName)

@@ -97,8 +97,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
                     foreach (var item in objs)
                     {
                         // Writes a random value to each output, with 10 ms between writes.
-                        bool value = Random.Next(0, 1000000) % 2 == 1;
-                        IODevice.WriteIO(item, value);
+                        IODevice.WriteIO(item, Random.Next(0, 1000000) % 2 == 1);
                         Thread.Sleep(10);
                     }
                 }
