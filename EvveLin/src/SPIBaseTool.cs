@@ -242,12 +242,12 @@ namespace EvveLin
       this.mGBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.G);
       this.mBBitmap = this.mLastDataFixZMapSimple.GetAuxiliaryBitmap(Auxiliary2DType.B);
       this.ChannelCbx.Items.Clear();
-      this.ChannelCbx.Items.Add((object) SPIBaseTool.Display2DType.ColorDepth);
+      this.ChannelCbx.Items.Add(SPIBaseTool.Display2DType.ColorDepth);
       if (this.mWBitmap != null)
-        this.ChannelCbx.Items.Add((object) SPIBaseTool.Display2DType.W);
+        this.ChannelCbx.Items.Add(SPIBaseTool.Display2DType.W);
       if (this.mRGBBitmap != null)
         this.ChannelCbx.Items.AddRange(new object[] { SPIBaseTool.Display2DType.RGB, SPIBaseTool.Display2DType.R, SPIBaseTool.Display2DType.G, SPIBaseTool.Display2DType.B });
-      this.ChannelCbx.SelectedItem = selected != null && this.ChannelCbx.Items.Contains(selected) ? selected : (object) SPIBaseTool.Display2DType.ColorDepth;
+      this.ChannelCbx.SelectedItem = selected != null && this.ChannelCbx.Items.Contains(selected) ? selected : SPIBaseTool.Display2DType.ColorDepth;
     }
 
     /// <summary>
@@ -306,13 +306,13 @@ namespace EvveLin
       // Row-major index. For example, with an image width of 1000, pixel (3, 2) maps to 2 * 1000 +
       // 3 = 2003.
       int index = position.Y * (int) frameInfo.DataInfo.XPixResolution + position.X;
-      this.PixelPositionValueLbl.Text = string.Format("({0:G}, {1:G})", (object) position.X, (object) position.Y);
+      this.PixelPositionValueLbl.Text = string.Format("({0:G}, {1:G})", position.X, position.Y);
       float zIncrement = frameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
       float z0Pos = frameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
       // Z is stored scaled. The height is raw * ZIncrement + Z0Pos, so raw 100 with increment 0.01
       // and Z0Pos -5 gives -4.
       float zValue = this.mLastDataFixZMapSimple.Z[index] * zIncrement + z0Pos;
-      this.ZValueLbl.Text = string.Format("{0:G}", (object) zValue);
+      this.ZValueLbl.Text = string.Format("{0:G}", zValue);
     }
 
     /// <summary>
@@ -361,14 +361,14 @@ namespace EvveLin
           foreach (short markIndex in nearestMarkList1)
           {
             int markNumber = (int) markIndex;
-            indexText += string.Format("{0} ", (object) markNumber);
+            indexText += string.Format("{0} ", markNumber);
           }
           indexText += "| ";
           this.mContainIndex = nearestMarkList1.Count;
           // Only entries past the base count are listed after the "|". This relies on the second
           // list beginning with the same entries as the first.
           for (int index = nearestMarkList1.Count; index < nearestMarkList2.Count; ++index)
-            indexText += string.Format("{0} ", (object) nearestMarkList2[index]);
+            indexText += string.Format("{0} ", nearestMarkList2[index]);
           this.PartIndexLbl.Text = indexText;
           this.mCurPartionCorners.Clear();
           for (int index = 0; index < nearestMarkList2.Count; ++index)
@@ -513,7 +513,7 @@ namespace EvveLin
         foreach (Point mPoint in this.mPoints)
         {
           string text = itemIndex.ToString() + ". (" + mPoint.X.ToString() + ", " + mPoint.Y.ToString() + ")";
-          this.PointsListBox.Items.Add((object) text);
+          this.PointsListBox.Items.Add(text);
           ++itemIndex;
         }
       }
@@ -527,7 +527,7 @@ namespace EvveLin
           // Indexes the parallel lists by the mark's position. This needs them to be the same
           // length as mPoints.
           string text = itemIndex.ToString() + ". (" + mPoint.X.ToString() + ", " + mPoint.Y.ToString() + ")W: " + this.mRegionWidthList[itemIndex].ToString() + " H: " + this.mRegionHeightList[itemIndex].ToString() + " Lth: " + this.mLowThresholdList[itemIndex].ToString() + " Hth: " + this.mHighThresholdList[itemIndex].ToString();
-          this.PointsListBox.Items.Add((object) text);
+          this.PointsListBox.Items.Add(text);
           ++itemIndex;
         }
       }
@@ -612,7 +612,7 @@ namespace EvveLin
         textPosition.X = (float) markPoint.X;
         // Places the index label above the mark, 50 + 20 = 70 px higher.
         textPosition.Y = (float) markPoint.Y - fontSize - 20f;
-        graphics.DrawString(string.Format("{0:G}", (object) index), font, Brushes.Red, textPosition);
+        graphics.DrawString(string.Format("{0:G}", index), font, Brushes.Red, textPosition);
       }
       this.displayer2D.Bitmap = bitmap;
     }
@@ -686,11 +686,11 @@ namespace EvveLin
             // The .mpmr layout has the count, then one "x,y,w,h,low,high" line per region.
             streamWriter.WriteLine(count);
             for (int index = 0; index < count; ++index)
-              streamWriter.WriteLine(string.Concat((object) this.mPoints[index].X, (object) ",", (object) this.mPoints[index].Y, (object) ",", (object) this.mRegionWidthList[index], (object) ",", (object) this.mRegionHeightList[index], (object) ",", (object) this.mLowThresholdList[index], (object) ",", (object) this.mHighThresholdList[index]));
+              streamWriter.WriteLine(string.Concat(this.mPoints[index].X, ",", this.mPoints[index].Y, ",", this.mRegionWidthList[index], ",", this.mRegionHeightList[index], ",", this.mLowThresholdList[index], ",", this.mHighThresholdList[index]));
           }
           streamWriter.Close();
           fileStream.Close();
-          MessageBox.Show(string.Format("导出成功，共保存了{0}个点", (object) count));
+          MessageBox.Show(string.Format("导出成功，共保存了{0}个点", count));
         }
       }
       catch
@@ -929,7 +929,7 @@ namespace EvveLin
       catch
       {
       }
-      this.mcMPDatFileLst.DataSource = (object) this.mMPDatFileList;
+      this.mcMPDatFileLst.DataSource = this.mMPDatFileList;
     }
 
     private void UpdatePointDir()
@@ -959,7 +959,7 @@ namespace EvveLin
       catch
       {
       }
-      this.mcPointFileLst.DataSource = (object) this.mPointFileList;
+      this.mcPointFileLst.DataSource = this.mPointFileList;
     }
 
     unsafe private void mcMPDatFileLst_DoubleClick(object sender, EventArgs e)
@@ -1024,8 +1024,8 @@ namespace EvveLin
       if (selectedIndex > 0 && selectedIndex < this.mMPDatFileList.Count)
         this.mMPDatFileList.Reverse(selectedIndex - 1, 2);
       // Setting DataSource to null first makes the ListBox rebind to the reordered list.
-      this.mcMPDatFileLst.DataSource = (object) null;
-      this.mcMPDatFileLst.DataSource = (object) this.mMPDatFileList;
+      this.mcMPDatFileLst.DataSource = null;
+      this.mcMPDatFileLst.DataSource = this.mMPDatFileList;
       this.mcMPDatFileLst.SelectedIndex = selectedIndex - 1;
     }
 
@@ -1034,8 +1034,8 @@ namespace EvveLin
       int selectedIndex = this.mcMPDatFileLst.SelectedIndex;
       if (selectedIndex >= 0 && selectedIndex < this.mMPDatFileList.Count - 1)
         this.mMPDatFileList.Reverse(selectedIndex, 2);
-      this.mcMPDatFileLst.DataSource = (object) null;
-      this.mcMPDatFileLst.DataSource = (object) this.mMPDatFileList.ToList<string>();
+      this.mcMPDatFileLst.DataSource = null;
+      this.mcMPDatFileLst.DataSource = this.mMPDatFileList.ToList<string>();
       this.mcMPDatFileLst.SelectedIndex = selectedIndex + 1;
     }
 
@@ -1050,7 +1050,7 @@ namespace EvveLin
       if (selectedIndex > 0 && selectedIndex < this.mMPDatFileList.Count)
         this.mcMPDatFileLst.SelectedIndex = selectedIndex - 1;
       // At either end of the list the selection does not move, so the current file is reloaded.
-      this.mcMPDatFileLst_DoubleClick((object) null, (EventArgs) null);
+      this.mcMPDatFileLst_DoubleClick(null, null);
     }
 
     private void mcLoadNxtFileBtn_Click(object sender, EventArgs e)
@@ -1058,7 +1058,7 @@ namespace EvveLin
       int selectedIndex = this.mcMPDatFileLst.SelectedIndex;
       if (selectedIndex >= 0 && selectedIndex < this.mMPDatFileList.Count - 1)
         this.mcMPDatFileLst.SelectedIndex = selectedIndex + 1;
-      this.mcMPDatFileLst_DoubleClick((object) null, (EventArgs) null);
+      this.mcMPDatFileLst_DoubleClick(null, null);
     }
 
     private void mcChsPointDirBtn_Click(object sender, EventArgs e)
@@ -1075,8 +1075,8 @@ namespace EvveLin
       int selectedIndex = this.mcPointFileLst.SelectedIndex;
       if (selectedIndex > 0 && selectedIndex < this.mPointFileList.Count)
         this.mPointFileList.Reverse(selectedIndex - 1, 2);
-      this.mcPointFileLst.DataSource = (object) null;
-      this.mcPointFileLst.DataSource = (object) this.mPointFileList;
+      this.mcPointFileLst.DataSource = null;
+      this.mcPointFileLst.DataSource = this.mPointFileList;
       this.mcPointFileLst.SelectedIndex = selectedIndex - 1;
     }
 
@@ -1085,8 +1085,8 @@ namespace EvveLin
       int selectedIndex = this.mcPointFileLst.SelectedIndex;
       if (selectedIndex >= 0 && selectedIndex < this.mPointFileList.Count - 1)
         this.mPointFileList.Reverse(selectedIndex, 2);
-      this.mcPointFileLst.DataSource = (object) null;
-      this.mcPointFileLst.DataSource = (object) this.mPointFileList;
+      this.mcPointFileLst.DataSource = null;
+      this.mcPointFileLst.DataSource = this.mPointFileList;
       this.mcPointFileLst.SelectedIndex = selectedIndex + 1;
     }
 
