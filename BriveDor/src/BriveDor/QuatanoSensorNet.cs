@@ -1300,8 +1300,7 @@ namespace BriveDor
             }
             catch (Exception e)
             {
-                // The (object) cast keeps e.Message as a single format argument.
-                AddLog(string.Format("lvm_get_cam_info(0x{0:x16} {1}) error_code:{2} error_msg:{3}", camInfo.ToInt64(), num, ErrorCodeEnum.SDK_EXCEPTION, (object)e.Message));
+                AddLog(string.Format("lvm_get_cam_info(0x{0:x16} {1}) error_code:{2} error_msg:{3}", camInfo.ToInt64(), num, ErrorCodeEnum.SDK_EXCEPTION, e.Message));
                 // -5 is returned on an exception because this static method has no instance on
                 // which to store errorCode. The exception is reported only through the log.
                 return -5;
