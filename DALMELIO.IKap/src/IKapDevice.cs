@@ -469,8 +469,8 @@ namespace DALMELIO.IKap
 
             // The hardware trigger count range is fixed at 1-255 regardless of the camera.
             buffer.HardTriggerNum.IsSupported = true;
-            buffer.HardTriggerNum.MinValue = (double)1;
-            buffer.HardTriggerNum.MaxValue = (double)255;
+            buffer.HardTriggerNum.MinValue = 1;
+            buffer.HardTriggerNum.MaxValue = 255;
             if (_pBoard != new IntPtr(-1))
             {
                 int status = IKapBoard.IK_RTN_OK;
@@ -721,8 +721,8 @@ namespace DALMELIO.IKap
                     // Line-scan height is a frame length in lines, so its range is fixed here (75
                     // to 10000) instead of being read from the camera; only the step comes from
                     // the camera.
-                    buffer.CropHeight.MaxValue = (double)10000;
-                    buffer.CropHeight.MinValue = (double)75;
+                    buffer.CropHeight.MaxValue = 10000;
+                    buffer.CropHeight.MinValue = 75;
                     buffer.CropHeight.Increment = tmpValueInc;
 
                     IKapC.ItkDevGetDouble(info.g_hCamera, "DigitalGain", ref _gain);

@@ -88,7 +88,7 @@ namespace ELLEVEL
         /// <summary>
         /// Next free bit for any subclass that adds its own state flags.
         /// </summary>
-        protected new const long SfNextSf = (long)4096;
+        protected new const long SfNextSf = 4096;
         #endregion
 
         #region PowerCircleToolData

@@ -730,7 +730,7 @@ namespace ThridLibray
         /// </summary>
         private UInt32 CameraType2DeviceType(CameraType type)
         {
-            UInt32 deviceType = (uint)0;
+            UInt32 deviceType = 0u;
 
             if (CameraType.CAMERA_TYPE_USB == type)
             {
@@ -750,7 +750,7 @@ namespace ThridLibray
             }
             else if (CameraType.CAMERA_TYPE_UNDEFINED == type)
             {
-                deviceType = (uint)0;
+                deviceType = 0u;
             }
 
             return deviceType;

@@ -1721,8 +1721,8 @@ namespace LanlaZa.Algorithm
             // The midpoint of the diagonal A-C is invariant under rotation about the centre, so
             // this equals the unrotated centre.
             Point2 Centre = new Point2(
-                (PointArray[0].X + PointArray[2].X) / (double)2,
-                  (PointArray[0].Y + PointArray[2].Y) / (double)2);
+                (PointArray[0].X + PointArray[2].X) / 2,
+                  (PointArray[0].Y + PointArray[2].Y) / 2);
 
             return Centre;
         }

@@ -35,7 +35,7 @@ namespace BelreTra.Region.Params
         /// <summary>
         /// 保留字段
         /// </summary>
-        [MarshalAs(UnmanagedType.ByValArray, SizeConst = (int)6)]
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
         internal int[] reserved;
 
         /// <summary>
