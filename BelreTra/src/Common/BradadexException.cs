@@ -16,16 +16,16 @@ namespace BelreTra.Common
         public BradadexException(string sInfo)
             : base(sInfo)
         {
-            err = (int)-1;
+            err = -1;
         }
         public BradadexException(string sInfo, Exception inner)
             : base(sInfo, inner)
         {
-            err = (int)-1;
+            err = -1;
         }
         public BradadexException()
         {
-            err = (int)-1;
+            err = -1;
 
         }
         public BradadexException(int err, string sInfo, Exception inner)
