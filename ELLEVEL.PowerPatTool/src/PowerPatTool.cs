@@ -62,19 +62,16 @@ namespace ELLEVEL
 				if (valid)
 				{
 					CogImage8Grey inputImage = this._inputImage;
-					bool flag = inputImage == null || !inputImage.Equals(value);
-					if (flag)
+					if (inputImage == null || !inputImage.Equals(value))
 					{
 						this._inputImage = value;
-						bool flag2 = this._runRoi_rotRectangle == null;
-						if (flag2)
+						if (this._runRoi_rotRectangle == null)
 						{
 							this._runRoi_rotRectangle = new CogRectangleAffine();
 							this._runRoi_rotRectangle.FitToImage(this._inputImage, 0.25, 0.25);
 							this._runRoi_rotRectangle.SelectedSpaceName = this._inputImage.SelectedSpaceName;
 						}
-						bool flag3 = this._runRoi_circle == null;
-						if (flag3)
+						if (this._runRoi_circle == null)
 						{
 							this._runRoi_circle = new CogCircle();
 							this._runRoi_circle.FitToImage(this._inputImage, 0.25, 0.25);
@@ -97,8 +94,7 @@ namespace ELLEVEL
 			// shapes are kept as they are.
 			set
 			{
-				bool flag = value != null;
-				if (flag)
+				if (value != null)
 				{
 					this._trainImage = value;
 					this._trained = false;
@@ -189,8 +185,7 @@ namespace ELLEVEL
 			{
 				int modelParam_roiShape = this._modelParam_roiShape;
 				this._modelParam_roiShape = value;
-				bool flag = modelParam_roiShape != this._modelParam_roiShape;
-				if (flag)
+				if (modelParam_roiShape != this._modelParam_roiShape)
 				{
 					this._trained = false;
 					// 641 is SfModelRoiShapeChanged, SfModelParamChanged and bit 1.
@@ -223,8 +218,7 @@ namespace ELLEVEL
 			{
 				int edgeThreshold = this._edgeThreshold;
 				this._edgeThreshold = value;
-				bool flag = edgeThreshold != this._edgeThreshold;
-				if (flag)
+				if (edgeThreshold != this._edgeThreshold)
 				{
 					this._trained = false;
 					base.OnChanged(257L);
@@ -254,15 +248,13 @@ namespace ELLEVEL
 			}
 			set
 			{
-				bool flag = this._modelParam_roiShape == 0;
-				if (flag)
+				if (this._modelParam_roiShape == 0)
 				{
 					double centerX = this._modelRoi_include_rotRectangle.CenterX;
 					this._modelRoi_include_rotRectangle.CenterX = value;
 					// A double change smaller than float resolution is ignored, e.g. 100.0000001
 					// against 100.0.
-					bool flag2 = (float)centerX != (float)this._modelRoi_include_rotRectangle.CenterX;
-					if (flag2)
+					if ((float)centerX != (float)this._modelRoi_include_rotRectangle.CenterX)
 					{
 						this._trained = false;
 					}
@@ -271,16 +263,14 @@ namespace ELLEVEL
 				{
 					double centerX2 = this._modelRoi_include_circle.CenterX;
 					this._modelRoi_include_circle.CenterX = value;
-					bool flag3 = (float)centerX2 != (float)this._modelRoi_include_circle.CenterX;
-					if (flag3)
+					if ((float)centerX2 != (float)this._modelRoi_include_circle.CenterX)
 					{
 						this._trained = false;
 					}
 				}
 				// OnChanged fires whenever the tool is untrained, even if this edit changed
 				// nothing.
-				bool flag4 = !this._trained;
-				if (flag4)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -305,13 +295,11 @@ namespace ELLEVEL
 			}
 			set
 			{
-				bool flag = this.ModelParam_RoiShape == 0;
-				if (flag)
+				if (this.ModelParam_RoiShape == 0)
 				{
 					double centerY = this._modelRoi_include_rotRectangle.CenterY;
 					this._modelRoi_include_rotRectangle.CenterY = value;
-					bool flag2 = (float)centerY != (float)this._modelRoi_include_rotRectangle.CenterY;
-					if (flag2)
+					if ((float)centerY != (float)this._modelRoi_include_rotRectangle.CenterY)
 					{
 						this._trained = false;
 					}
@@ -320,14 +308,12 @@ namespace ELLEVEL
 				{
 					double centerY2 = this._modelRoi_include_circle.CenterY;
 					this._modelRoi_include_circle.CenterY = value;
-					bool flag3 = (float)centerY2 != (float)this._modelRoi_include_circle.CenterY;
-					if (flag3)
+					if ((float)centerY2 != (float)this._modelRoi_include_circle.CenterY)
 					{
 						this._trained = false;
 					}
 				}
-				bool flag4 = !this._trained;
-				if (flag4)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -344,13 +330,11 @@ namespace ELLEVEL
 			{
 				double sideXLength = this._modelRoi_include_rotRectangle.SideXLength;
 				this._modelRoi_include_rotRectangle.SideXLength = value;
-				bool flag = (float)sideXLength != (float)this._modelRoi_include_rotRectangle.SideXLength;
-				if (flag)
+				if ((float)sideXLength != (float)this._modelRoi_include_rotRectangle.SideXLength)
 				{
 					this._trained = false;
 				}
-				bool flag2 = !this._trained;
-				if (flag2)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -367,13 +351,11 @@ namespace ELLEVEL
 			{
 				double sideYLength = this._modelRoi_include_rotRectangle.SideYLength;
 				this._modelRoi_include_rotRectangle.SideYLength = value;
-				bool flag = (float)sideYLength != (float)this._modelRoi_include_rotRectangle.SideYLength;
-				if (flag)
+				if ((float)sideYLength != (float)this._modelRoi_include_rotRectangle.SideYLength)
 				{
 					this._trained = false;
 				}
-				bool flag2 = !this._trained;
-				if (flag2)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -390,13 +372,11 @@ namespace ELLEVEL
 			{
 				double rotation = this._modelRoi_include_rotRectangle.Rotation;
 				this._modelRoi_include_rotRectangle.Rotation = value;
-				bool flag = (float)rotation != (float)this._modelRoi_include_rotRectangle.Rotation;
-				if (flag)
+				if ((float)rotation != (float)this._modelRoi_include_rotRectangle.Rotation)
 				{
 					this._trained = false;
 				}
-				bool flag2 = !this._trained;
-				if (flag2)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -413,13 +393,11 @@ namespace ELLEVEL
 			{
 				double radius = this._modelRoi_include_circle.Radius;
 				this._modelRoi_include_circle.Radius = value;
-				bool flag = (float)radius != (float)this._modelRoi_include_circle.Radius;
-				if (flag)
+				if ((float)radius != (float)this._modelRoi_include_circle.Radius)
 				{
 					this._trained = false;
 				}
-				bool flag2 = !this._trained;
-				if (flag2)
+				if (!this._trained)
 				{
 					base.OnChanged(128L);
 				}
@@ -514,8 +492,7 @@ namespace ELLEVEL
 			}
 			set
 			{
-				bool flag = this._runParam_maxTime != value;
-				if (flag)
+				if (this._runParam_maxTime != value)
 				{
 					this._runParam_maxTime = value;
 				}
@@ -763,8 +740,7 @@ namespace ELLEVEL
 			set
 			{
 				PowerPat_Results result = this._result;
-				bool flag = result == null || !result.Equals(value);
-				if (flag)
+				if (result == null || !result.Equals(value))
 				{
 					this._result.Count = value.Count;
 					this._result.Items = value.Items;
@@ -783,8 +759,7 @@ namespace ELLEVEL
 			set
 			{
 				PowerPat_Process @operator = this._operator;
-				bool flag = @operator == null || !@operator.Equals(value);
-				if (flag)
+				if (@operator == null || !@operator.Equals(value))
 				{
 					this._operator = value;
 					base.OnChanged(32768L);
@@ -817,13 +792,11 @@ namespace ELLEVEL
 		/// </summary>
 		public PowerPatTool(PowerPatTool otherTool) : base(otherTool)
 		{
-			bool flag = otherTool._inputImage != null;
-			if (flag)
+			if (otherTool._inputImage != null)
 			{
 				this._inputImage = (CogImage8Grey)otherTool._inputImage.CopyBase(0);
 			}
-			bool flag2 = otherTool._trainImage != null;
-			if (flag2)
+			if (otherTool._trainImage != null)
 			{
 				this._trainImage = (CogImage8Grey)otherTool._trainImage.CopyBase(0);
 			}
@@ -833,23 +806,19 @@ namespace ELLEVEL
 			this._fineModel_autoEdgeThresholdLow = otherTool._fineModel_autoEdgeThresholdLow;
 			this._fineModel_autoEdgeThresholdHigh = otherTool._fineModel_autoEdgeThresholdHigh;
 			this._trained = otherTool._trained;
-			bool flag3 = otherTool._originPoint != null;
-			if (flag3)
+			if (otherTool._originPoint != null)
 			{
 				this._originPoint = (CogCoordinateAxes)otherTool._originPoint.Copy(CogCopyShapeConstants.All);
 			}
-			bool flag4 = otherTool._modelRoi_include_rotRectangle != null;
-			if (flag4)
+			if (otherTool._modelRoi_include_rotRectangle != null)
 			{
 				this._modelRoi_include_rotRectangle = (CogRectangleAffine)otherTool._modelRoi_include_rotRectangle.Copy(CogCopyShapeConstants.All);
 			}
-			bool flag5 = otherTool._modelRoi_include_circle != null;
-			if (flag5)
+			if (otherTool._modelRoi_include_circle != null)
 			{
 				this._modelRoi_include_circle = (CogCircle)otherTool._modelRoi_include_circle.Copy(CogCopyShapeConstants.All);
 			}
-			bool flag6 = otherTool._modelRoi_exclude_rotRectangle != null;
-			if (flag6)
+			if (otherTool._modelRoi_exclude_rotRectangle != null)
 			{
 				this._modelRoi_exclude_rotRectangle.Clear();
 				for (int i = 0; i < otherTool._modelRoi_exclude_rotRectangle.Count; i++)
@@ -858,8 +827,7 @@ namespace ELLEVEL
 					this._modelRoi_exclude_rotRectangle.Add(item);
 				}
 			}
-			bool flag7 = otherTool._modelRoi_exclude_circle != null;
-			if (flag7)
+			if (otherTool._modelRoi_exclude_circle != null)
 			{
 				this._modelRoi_exclude_circle.Clear();
 				for (int j = 0; j < otherTool._modelRoi_exclude_circle.Count; j++)
@@ -872,36 +840,30 @@ namespace ELLEVEL
 			// copied lists, followed by the run parameters and the origin, in that order, since
 			// each Config call needs the handle.
 			this.InitializeToolPtr();
-			bool flag8 = otherTool._coarseModel_probes != null;
-			if (flag8)
+			if (otherTool._coarseModel_probes != null)
 			{
 				this._coarseModel_probes = otherTool._coarseModel_probes;
 			}
 			this._coarseModel_granularity = otherTool._coarseModel_granularity;
 			this._coarseModel_centerPX = otherTool._coarseModel_centerPX;
 			this._coarseModel_centerPY = otherTool._coarseModel_centerPY;
-			bool flag9 = otherTool._coarseModel_displayPoints != null;
-			if (flag9)
+			if (otherTool._coarseModel_displayPoints != null)
 			{
 				this._coarseModel_displayPoints = otherTool._coarseModel_displayPoints;
 			}
-			bool flag10 = otherTool._fineModel_dipoles_low != null;
-			if (flag10)
+			if (otherTool._fineModel_dipoles_low != null)
 			{
 				this._fineModel_dipoles_low = otherTool._fineModel_dipoles_low;
 			}
-			bool flag11 = otherTool._fineModel_dipoles_high != null;
-			if (flag11)
+			if (otherTool._fineModel_dipoles_high != null)
 			{
 				this._fineModel_dipoles_high = otherTool._fineModel_dipoles_high;
 			}
-			bool flag12 = otherTool._fineModel_fieldArray_low != null;
-			if (flag12)
+			if (otherTool._fineModel_fieldArray_low != null)
 			{
 				this._fineModel_fieldArray_low = otherTool._fineModel_fieldArray_low;
 			}
-			bool flag13 = otherTool._fineModel_fieldArray_high != null;
-			if (flag13)
+			if (otherTool._fineModel_fieldArray_high != null)
 			{
 				this._fineModel_fieldArray_high = otherTool._fineModel_fieldArray_high;
 			}
@@ -909,13 +871,11 @@ namespace ELLEVEL
 			this._fineModel_fieldArray_cols_low = otherTool._fineModel_fieldArray_cols_low;
 			this._fineModel_fieldArray_rows_high = otherTool._fineModel_fieldArray_rows_high;
 			this._fineModel_fieldArray_cols_high = otherTool._fineModel_fieldArray_cols_high;
-			bool flag14 = otherTool._fineModel_dipoleIndices_low != null;
-			if (flag14)
+			if (otherTool._fineModel_dipoleIndices_low != null)
 			{
 				this._fineModel_dipoleIndices_low = otherTool._fineModel_dipoleIndices_low;
 			}
-			bool flag15 = otherTool._fineModel_dipoleIndices_high != null;
-			if (flag15)
+			if (otherTool._fineModel_dipoleIndices_high != null)
 			{
 				this._fineModel_dipoleIndices_high = otherTool._fineModel_dipoleIndices_high;
 			}
@@ -928,18 +888,15 @@ namespace ELLEVEL
 			this._fineModel_ratio = otherTool._fineModel_ratio;
 			this._fineModel_offsetXLow2High = otherTool._fineModel_offsetXLow2High;
 			this._fineModel_offsetYLow2High = otherTool._fineModel_offsetYLow2High;
-			bool flag16 = otherTool._fineModel_displayPoints != null;
-			if (flag16)
+			if (otherTool._fineModel_displayPoints != null)
 			{
 				this._fineModel_displayPoints = otherTool._fineModel_displayPoints;
 			}
-			bool flag17 = otherTool._fineModel_roi_rotRect != null;
-			if (flag17)
+			if (otherTool._fineModel_roi_rotRect != null)
 			{
 				this._fineModel_roi_rotRect = (CogRectangleAffine)otherTool._fineModel_roi_rotRect.Copy(CogCopyShapeConstants.All);
 			}
-			bool flag18 = otherTool._fineModel_roi_circle != null;
-			if (flag18)
+			if (otherTool._fineModel_roi_circle != null)
 			{
 				this._fineModel_roi_circle = (CogCircle)otherTool._fineModel_roi_circle.Copy(CogCopyShapeConstants.All);
 			}
@@ -956,20 +913,17 @@ namespace ELLEVEL
 			this._runParam_maxTime = otherTool._runParam_maxTime;
 			this._runParam_searchNumberMax = otherTool._runParam_searchNumberMax;
 			this._runParam_searchRegionType = otherTool._runParam_searchRegionType;
-			bool flag19 = otherTool._runRoi_rotRectangle != null;
-			if (flag19)
+			if (otherTool._runRoi_rotRectangle != null)
 			{
 				this._runRoi_rotRectangle = (CogRectangleAffine)otherTool._runRoi_rotRectangle.Copy(CogCopyShapeConstants.All);
 			}
-			bool flag20 = otherTool._runRoi_circle != null;
-			if (flag20)
+			if (otherTool._runRoi_circle != null)
 			{
 				this._runRoi_circle = (CogCircle)otherTool._runRoi_circle.Copy(CogCopyShapeConstants.All);
 			}
 			this.ConfigToolRunParam();
 			this.ConfigToolOrigin();
-			bool flag21 = otherTool._operator != null;
-			if (flag21)
+			if (otherTool._operator != null)
 			{
 				this._operator = (PowerPat_Process)otherTool._operator.Clone();
 			}
@@ -1002,16 +956,14 @@ namespace ELLEVEL
 		/// </summary>
 		~PowerPatTool()
 		{
-			bool flag = this._toolHandle != 0L;
-			if (flag)
+			if (this._toolHandle != 0L)
 			{
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
 				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
 				dalreNo_Structure_ToolPtr.ToolHandle = this._toolHandle;
 				WelmeFen.BasicFunctions.DalreNo_Function_ReleaseTool(ref dalreNo_Structure_ToolPtr);
 			}
-			bool flag2 = this._mat != null;
-			if (flag2)
+			if (this._mat != null)
 			{
 				this._mat.Release();
 			}
@@ -1023,16 +975,13 @@ namespace ELLEVEL
 		/// </summary>
 		protected override void InternalCreateCurrentRecord(ICogRecord newRecord, int mycurrentRecordEnable)
 		{
-			bool flag = ((PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ & PowerPat_CurrentRunRecordConstants.InputImage) > PowerPat_CurrentRunRecordConstants.None;
-			if (flag)
+			if (((PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ & PowerPat_CurrentRunRecordConstants.InputImage) > PowerPat_CurrentRunRecordConstants.None)
 			{
 				CogRecord cogRecord = new CogRecord("InputImage~area", typeof(CogImage8Grey), CogRecordUsageConstants.Result, false, this._inputImage, "Input Image");
 				newRecord.SubRecords.Add(cogRecord);
-				bool flag2 = this._inputImage != null;
-				if (flag2)
+				if (this._inputImage != null)
 				{
-					bool flag3 = this._runParam_searchRegionType == 1;
-					if (flag3)
+					if (this._runParam_searchRegionType == 1)
 					{
 						this._runRoi_rotRectangle.DraggingStopped -= new CogDraggingStoppedEventHandler(this.InteractiveSearchRegion_RotRectangle_DraggingStopped);
 						this._runRoi_rotRectangle.Changed -= new CogChangedEventHandler(this.InteractiveSearchRegion_RotRectangle_Changed);
@@ -1042,8 +991,7 @@ namespace ELLEVEL
 						this._runRoi_rotRectangle.DraggingStopped += new CogDraggingStoppedEventHandler(this.InteractiveSearchRegion_RotRectangle_DraggingStopped);
 						this._runRoi_rotRectangle.Changed += new CogChangedEventHandler(this.InteractiveSearchRegion_RotRectangle_Changed);
 					}
-					bool flag4 = this._runParam_searchRegionType == 2;
-					if (flag4)
+					if (this._runParam_searchRegionType == 2)
 					{
 						this._runRoi_circle.DraggingStopped -= new CogDraggingStoppedEventHandler(this.InteractiveSearchRegion_Circle_DraggingStopped);
 						this._runRoi_circle.Changed -= new CogChangedEventHandler(this.InteractiveSearchRegion_Circle_Changed);
@@ -1055,13 +1003,11 @@ namespace ELLEVEL
 					}
 				}
 			}
-			bool flag5 = ((PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ & PowerPat_CurrentRunRecordConstants.TrainImage) > PowerPat_CurrentRunRecordConstants.None;
-			if (flag5)
+			if (((PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ & PowerPat_CurrentRunRecordConstants.TrainImage) > PowerPat_CurrentRunRecordConstants.None)
 			{
 				this._trainImageRecord = new CogRecord("TrainImage~Area", typeof(CogImage8Grey), CogRecordUsageConstants.Result, false, this._trainImage, "Train Image");
 				newRecord.SubRecords.Add(this._trainImageRecord);
-				bool flag6 = this._trainImage != null;
-				if (flag6)
+				if (this._trainImage != null)
 				{
 					this._originPoint.DraggingStopped -= new CogDraggingStoppedEventHandler(this.Origin_DraggingStopped);
 					this._originPoint.Changed -= new CogChangedEventHandler(this.Origin_Changed);
@@ -1070,8 +1016,7 @@ namespace ELLEVEL
 					this._trainImageRecord.SubRecords.Add(new CogRecord("PointOrigin~origin", typeof(CogCoordinateAxes), CogRecordUsageConstants.Input, false, this._originPoint, "Origin Point"));
 					this._originPoint.DraggingStopped += new CogDraggingStoppedEventHandler(this.Origin_DraggingStopped);
 					this._originPoint.Changed += new CogChangedEventHandler(this.Origin_Changed);
-					bool flag7 = this._modelParam_roiShape == 0;
-					if (flag7)
+					if (this._modelParam_roiShape == 0)
 					{
 						this._modelRoi_include_rotRectangle.DraggingStopped -= new CogDraggingStoppedEventHandler(this.InteractiveModelRegion_RotRectangle_DraggingStopped);
 						this._modelRoi_include_rotRectangle.Changed -= new CogChangedEventHandler(this.InteractiveModelRegion_RotRectangle_Changed);
@@ -1120,8 +1065,7 @@ namespace ELLEVEL
 					bool trained = this._trained;
 					if (trained)
 					{
-						bool flag8 = this._display_train_coarseContour && this._coarseModel_displayPoints != null;
-						if (flag8)
+						if (this._display_train_coarseContour && this._coarseModel_displayPoints != null)
 						{
 							CogGraphicCollection cogGraphicCollection = new CogGraphicCollection();
 							// Points are stored as x,y pairs; an odd trailing value is ignored.
@@ -1138,8 +1082,7 @@ namespace ELLEVEL
 							}
 							this._trainImageRecord.SubRecords.Add(new CogRecord("CoarseEdgeModelContour~CoarseEdgeModel", cogGraphicCollection.GetType(), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, cogGraphicCollection, ""));
 						}
-						bool flag9 = this._display_train_fineContour && this._fineModel_displayPoints != null;
-						if (flag9)
+						if (this._display_train_fineContour && this._fineModel_displayPoints != null)
 						{
 							CogGraphicCollection cogGraphicCollection2 = new CogGraphicCollection();
 							for (int l = 0; l < this._fineModel_displayPoints.Count / 2; l++)
@@ -1166,16 +1109,13 @@ namespace ELLEVEL
 		/// </summary>
 		protected override void InternalCreateLastRunRecord(ICogRecord newRecord, int lastRunRecordEnable, int lastRunRecordDiagEnable)
 		{
-			bool flag = ((PowerPat_LastRunRecordConstants)base.LastRunRecordEnable_ & PowerPat_LastRunRecordConstants.OutputImages) > PowerPat_LastRunRecordConstants.None;
-			if (flag)
+			if (((PowerPat_LastRunRecordConstants)base.LastRunRecordEnable_ & PowerPat_LastRunRecordConstants.OutputImages) > PowerPat_LastRunRecordConstants.None)
 			{
 				CogRecord cogRecord = new CogRecord("InputImage~Area", typeof(CogImage8Grey), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this._inputImage, "InputImage");
 				newRecord.SubRecords.Add(cogRecord);
-				bool flag2 = this._inputImage != null && (PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ > PowerPat_CurrentRunRecordConstants.None && this._trained;
-				if (flag2)
+				if (this._inputImage != null && (PowerPat_CurrentRunRecordConstants)base.CurrentRecordEnable_ > PowerPat_CurrentRunRecordConstants.None && this._trained)
 				{
-					bool flag3 = this.Result != null && this.Result != null;
-					if (flag3)
+					if (this.Result != null && this.Result != null)
 					{
 						for (int i = 0; i < this.Result.Count; i++)
 						{
@@ -1210,11 +1150,9 @@ namespace ELLEVEL
 							if (display_run_roi)
 							{
 								string str3 = "Result_Roi_" + i.ToString();
-								bool flag4 = this._modelParam_roiShape == 0;
-								if (flag4)
+								if (this._modelParam_roiShape == 0)
 								{
-									bool flag5 = this.Result[i].ROI_Rect != null;
-									if (flag5)
+									if (this.Result[i].ROI_Rect != null)
 									{
 										// The result shapes themselves are changed for display, so
 										// their colour and DOF persist on the result items.
@@ -1225,8 +1163,7 @@ namespace ELLEVEL
 								}
 								else
 								{
-									bool flag6 = this.Result[i].ROI_Circle != null;
-									if (flag6)
+									if (this.Result[i].ROI_Circle != null)
 									{
 										this.Result[i].ROI_Circle.GraphicDOFEnable = CogEllipseDOFConstants.None;
 										this.Result[i].ROI_Circle.Color = CogColorConstants.Green;
@@ -1234,8 +1171,7 @@ namespace ELLEVEL
 									}
 								}
 							}
-							bool flag7 = this._display_run_contour && this.Result[i].DisplayContourPoints != null;
-							if (flag7)
+							if (this._display_run_contour && this.Result[i].DisplayContourPoints != null)
 							{
 								int count = this.Result[i].DisplayContourPoints.Count;
 								CogGraphicCollection cogGraphicCollection = new CogGraphicCollection();
@@ -1275,8 +1211,7 @@ namespace ELLEVEL
 				// 16386 is SfResult plus bit 2.
 				base.OnChanged(16386L);
 				message = this._result.Message;
-				bool flag2 = message == "";
-				if (flag2)
+				if (message == "")
 				{
 					result = CogToolResultConstants.Accept;
 				}
@@ -1293,8 +1228,7 @@ namespace ELLEVEL
 		/// </summary>
 		private void CheckFunction(int i)
 		{
-			bool flag = i != 0;
-			if (flag)
+			if (i != 0)
 			{
 				throw new Exception(Convert.ToString(i));
 			}
@@ -1322,19 +1256,16 @@ namespace ELLEVEL
 		/// </summary>
 		private WelmeFen.DalreNo_Structure_RegionTypeAndParam ConfigTrainRoiFromCogGeometry()
 		{
-			bool flag = this._trainImage == null;
-			if (flag)
+			if (this._trainImage == null)
 			{
 				throw new PowerPatToolException();
 			}
 			WelmeFen.DalreNo_Structure_RegionTypeAndParam result = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
 			result.IsAdded = 1;
 			CogTransform2DLinear cogTransform2DLinear = this._trainImage.GetTransform("#", this._trainImage.SelectedSpaceName) as CogTransform2DLinear;
-			bool flag2 = this._modelParam_roiShape == 0;
-			if (flag2)
+			if (this._modelParam_roiShape == 0)
 			{
-				bool flag3 = this._modelRoi_include_rotRectangle == null;
-				if (flag3)
+				if (this._modelRoi_include_rotRectangle == null)
 				{
 					throw new PowerPatToolException();
 				}
@@ -1350,8 +1281,7 @@ namespace ELLEVEL
 			}
 			else
 			{
-				bool flag4 = this._modelRoi_include_circle == null;
-				if (flag4)
+				if (this._modelRoi_include_circle == null)
 				{
 					throw new PowerPatToolException();
 				}
@@ -1376,8 +1306,7 @@ namespace ELLEVEL
 		{
 			List<WelmeFen.DalreNo_Structure_RegionTypeAndParam> list = new List<WelmeFen.DalreNo_Structure_RegionTypeAndParam>();
 			CogTransform2DLinear cogTransform2DLinear = this._trainImage.GetTransform("#", this._trainImage.SelectedSpaceName) as CogTransform2DLinear;
-			bool flag = this._modelRoi_exclude_rotRectangle != null;
-			if (flag)
+			if (this._modelRoi_exclude_rotRectangle != null)
 			{
 				for (int i = 0; i < this._modelRoi_exclude_rotRectangle.Count; i++)
 				{
@@ -1393,8 +1322,7 @@ namespace ELLEVEL
 					list.Add(item);
 				}
 			}
-			bool flag2 = this._modelRoi_exclude_circle != null;
-			if (flag2)
+			if (this._modelRoi_exclude_circle != null)
 			{
 				for (int j = 0; j < this._modelRoi_exclude_circle.Count; j++)
 				{
@@ -1420,8 +1348,7 @@ namespace ELLEVEL
 		/// </summary>
 		private void ConfigToolModel()
 		{
-			bool flag = this._coarseModel_probes != null && this._coarseModel_probes.Count > 0 && this._fineModel_dipoles_low != null && this._fineModel_dipoles_low.Count > 0 && this._fineModel_dipoles_high != null && this._fineModel_dipoles_high.Count > 0;
-			if (flag)
+			if (this._coarseModel_probes != null && this._coarseModel_probes.Count > 0 && this._fineModel_dipoles_low != null && this._fineModel_dipoles_low.Count > 0 && this._fineModel_dipoles_high != null && this._fineModel_dipoles_high.Count > 0)
 			{
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
 				dalreNo_Structure_ToolPtr.Type = WelmeFen.DalreNo_Enum_ToolType.EdgePatternTool;
@@ -1506,8 +1433,7 @@ namespace ELLEVEL
 		/// </summary>
 		public unsafe void ConfigToolRunParam()
 		{
-			bool flag = this._toolHandle == 0L;
-			if (!flag)
+			if (this._toolHandle != 0L)
 			{
 				BasicFunctions.LogFunctions logFunctions = new BasicFunctions.LogFunctions(this.LogFunction);
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
@@ -1542,8 +1468,7 @@ namespace ELLEVEL
 		/// </summary>
 		public unsafe void ConfigToolOrigin()
 		{
-			bool flag = this._toolHandle == 0L || this._trainImage == null;
-			if (!flag)
+			if (!(this._toolHandle == 0L || this._trainImage == null))
 			{
 				BasicFunctions.LogFunctions logFunctions = new BasicFunctions.LogFunctions(this.LogFunction);
 				WelmeFen.DalreNo_Structure_ToolPtr dalreNo_Structure_ToolPtr = default(WelmeFen.DalreNo_Structure_ToolPtr);
@@ -1614,8 +1539,7 @@ namespace ELLEVEL
 		private void InteractiveSearchRegion_RotRectangle_DraggingStopped(object sender, CogDraggingEventArgs e)
 		{
 			CogRectangleAffine cogRectangleAffine = sender as CogRectangleAffine;
-			bool flag = cogRectangleAffine != null;
-			if (flag)
+			if (cogRectangleAffine != null)
 			{
 				cogRectangleAffine.DraggingStopped -= new CogDraggingStoppedEventHandler(this.InteractiveSearchRegion_RotRectangle_DraggingStopped);
 				cogRectangleAffine.Changed += new CogChangedEventHandler(this.InteractiveSearchRegion_RotRectangle_Changed);
@@ -1625,8 +1549,7 @@ namespace ELLEVEL
 		private void InteractiveSearchRegion_RotRectangle_Changed(object sender, CogChangedEventArgs e)
 		{
 			CogRectangleAffine cogRectangleAffine = sender as CogRectangleAffine;
-			bool flag = cogRectangleAffine != null;
-			if (flag)
+			if (cogRectangleAffine != null)
 			{
 				try
 				{
@@ -1643,8 +1566,7 @@ namespace ELLEVEL
 		private void InteractiveSearchRegion_Circle_DraggingStopped(object sender, CogDraggingEventArgs e)
 		{
 			CogCircle cogCircle = sender as CogCircle;
-			bool flag = cogCircle != null;
-			if (flag)
+			if (cogCircle != null)
 			{
 				cogCircle.DraggingStopped -= new CogDraggingStoppedEventHandler(this.InteractiveSearchRegion_Circle_DraggingStopped);
 				cogCircle.Changed += new CogChangedEventHandler(this.InteractiveSearchRegion_Circle_Changed);
@@ -1654,8 +1576,7 @@ namespace ELLEVEL
 		private void InteractiveSearchRegion_Circle_Changed(object sender, CogChangedEventArgs e)
 		{
 			CogCircle cogCircle = sender as CogCircle;
-			bool flag = cogCircle != null;
-			if (flag)
+			if (cogCircle != null)
 			{
 				try
 				{
@@ -1671,8 +1592,7 @@ namespace ELLEVEL
 
 		private void Origin_DraggingStopped(object sender, CogDraggingEventArgs e)
 		{
-			bool flag = this._originPoint != null;
-			if (flag)
+			if (this._originPoint != null)
 			{
 				this._originPoint.DraggingStopped -= new CogDraggingStoppedEventHandler(this.Origin_DraggingStopped);
 				this._originPoint.Changed += new CogChangedEventHandler(this.Origin_Changed);
@@ -1685,8 +1605,7 @@ namespace ELLEVEL
 		/// </summary>
 		private void Origin_Changed(object sender, CogChangedEventArgs e)
 		{
-			bool flag = this._originPoint != null;
-			if (flag)
+			if (this._originPoint != null)
 			{
 				try
 				{
@@ -1761,18 +1680,15 @@ namespace ELLEVEL
 		/// </summary>
 		public void ConvertSearchRoiSpaceName(string text)
 		{
-			bool flag = this._runParam_searchRegionType == 0;
-			if (!flag)
+			if (this._runParam_searchRegionType != 0)
 			{
-				bool flag2 = this._runParam_searchRegionType == 1;
-				if (flag2)
+				if (this._runParam_searchRegionType == 1)
 				{
 					this._runRoi_rotRectangle.SelectedSpaceName = text;
 				}
 				else
 				{
-					bool flag3 = this._runParam_searchRegionType == 2;
-					if (flag3)
+					if (this._runParam_searchRegionType == 2)
 					{
 						this._runRoi_circle.SelectedSpaceName = text;
 					}
@@ -1787,11 +1703,9 @@ namespace ELLEVEL
 		/// </summary>
 		public void SetCenterOrigin()
 		{
-			bool flag = this._modelParam_roiShape == 0;
-			if (flag)
+			if (this._modelParam_roiShape == 0)
 			{
-				bool flag2 = this._modelRoi_include_rotRectangle != null;
-				if (flag2)
+				if (this._modelRoi_include_rotRectangle != null)
 				{
 					this._originPoint.OriginX = this._modelRoi_include_rotRectangle.CenterX;
 					this._originPoint.OriginY = this._modelRoi_include_rotRectangle.CenterY;
@@ -1800,8 +1714,7 @@ namespace ELLEVEL
 			}
 			else
 			{
-				bool flag3 = this._modelRoi_include_circle != null;
-				if (flag3)
+				if (this._modelRoi_include_circle != null)
 				{
 					this._originPoint.OriginX = this._modelRoi_include_circle.CenterX;
 					this._originPoint.OriginY = this._modelRoi_include_circle.CenterY;
@@ -1818,18 +1731,15 @@ namespace ELLEVEL
 		/// </summary>
 		public void FitSearchRegionInImage()
 		{
-			bool flag = this._inputImage == null || this._runParam_searchRegionType == 0;
-			if (!flag)
+			if (!(this._inputImage == null || this._runParam_searchRegionType == 0))
 			{
-				bool flag2 = this._runParam_searchRegionType == 1;
-				if (flag2)
+				if (this._runParam_searchRegionType == 1)
 				{
 					this._runRoi_rotRectangle.FitToImage(this._inputImage, 0.25, 0.25);
 				}
 				else
 				{
-					bool flag3 = this._runParam_searchRegionType == 2;
-					if (flag3)
+					if (this._runParam_searchRegionType == 2)
 					{
 						this._runRoi_circle.FitToImage(this._inputImage, 0.25, 0.25);
 					}
@@ -1963,8 +1873,7 @@ namespace ELLEVEL
 				}
 				// The fine model region reports its own shape; only the matching rectangle or
 				// circle field is replaced, and the other keeps any earlier value.
-				bool flag = fineModelRoiRegion.Type == WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
-				if (flag)
+				if (fineModelRoiRegion.Type == WelmeFen.DalreNo_Enum_RegionType.RotRectangle)
 				{
 					this._fineModel_roi_rotRect = new CogRectangleAffine();
 					this._fineModel_roi_rotRect.SelectedSpaceName = "*";
