@@ -29,7 +29,7 @@ namespace ELLEVEL
 			set
 			{
 				base.LastRunRecordEnable_ = (int)value;
-				base.OnChanged(131072L);
+				base.OnChanged(SfLastRunRecordEnable);
 			}
 		}
 
@@ -42,7 +42,7 @@ namespace ELLEVEL
 			set
 			{
 				base.CurrentRecordEnable_ = (int)value;
-				base.OnChanged(65536L);
+				base.OnChanged(SfCurrentRunRecordEnable);
 			}
 		}
 
@@ -115,7 +115,7 @@ namespace ELLEVEL
 			set
 			{
 				this._originPoint.OriginX = value;
-				base.OnChanged(1024L);
+				base.OnChanged(SfOriginChanged);
 			}
 		}
 
@@ -128,7 +128,7 @@ namespace ELLEVEL
 			set
 			{
 				this._originPoint.OriginY = value;
-				base.OnChanged(1024L);
+				base.OnChanged(SfOriginChanged);
 			}
 		}
 
@@ -141,7 +141,7 @@ namespace ELLEVEL
 			set
 			{
 				this._originPoint.Rotation = value;
-				base.OnChanged(1024L);
+				base.OnChanged(SfOriginChanged);
 			}
 		}
 
@@ -154,7 +154,7 @@ namespace ELLEVEL
 			set
 			{
 				this._trained = value;
-				base.OnChanged(256L);
+				base.OnChanged(SfModelTrained);
 			}
 		}
 
@@ -272,7 +272,7 @@ namespace ELLEVEL
 				// nothing.
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -315,7 +315,7 @@ namespace ELLEVEL
 				}
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -336,7 +336,7 @@ namespace ELLEVEL
 				}
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -357,7 +357,7 @@ namespace ELLEVEL
 				}
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -378,7 +378,7 @@ namespace ELLEVEL
 				}
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -399,7 +399,7 @@ namespace ELLEVEL
 				}
 				if (!this._trained)
 				{
-					base.OnChanged(128L);
+					base.OnChanged(SfModelParamChanged);
 				}
 			}
 		}
@@ -745,7 +745,7 @@ namespace ELLEVEL
 					this._result.Count = value.Count;
 					this._result.Items = value.Items;
 					this._result.Message = value.Message;
-					base.OnChanged(16384L);
+					base.OnChanged(SfResult);
 				}
 			}
 		}
@@ -762,7 +762,7 @@ namespace ELLEVEL
 				if (@operator == null || !@operator.Equals(value))
 				{
 					this._operator = value;
-					base.OnChanged(32768L);
+					base.OnChanged(SfOperator);
 				}
 			}
 		}
@@ -1419,7 +1419,7 @@ namespace ELLEVEL
 			this._runParam_searchNumberMax = 1;
 			this._runParam_scoreMin = 0.85;
 			this._ramParam_overlapRatio = 0.8;
-			base.OnChanged(8192L);
+			base.OnChanged(SfRunParamChanged);
 		}
 
 		private void LogFunction(long s)
@@ -1901,7 +1901,7 @@ namespace ELLEVEL
 			}
 			// Raised on both the success and the failure path so listeners always see the train
 			// attempt end.
-			base.OnChanged(256L);
+			base.OnChanged(SfModelTrained);
 		}
 
 		public const long SfInputImage = 32L;
