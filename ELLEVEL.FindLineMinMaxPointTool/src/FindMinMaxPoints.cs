@@ -57,7 +57,7 @@ namespace ELLEVEL
           _SortX = value;
           // Raises the SfSortX flag so listeners see which property changed; it fires only on a
           // real change.
-          OnChanged(2);
+          OnChanged(SfSortX);
         }
       }
     }

@@ -167,8 +167,7 @@ namespace ELLEVEL
 			set
 			{
 				base.LastRunRecordEnable_ = (int)value;
-				// Raises SfLastRunRecordEnable (2^36).
-				OnChanged(68719476736L);
+				OnChanged(SfLastRunRecordEnable);
 			}
 		}
 
@@ -181,8 +180,7 @@ namespace ELLEVEL
 			set
 			{
 				base.CurrentRecordEnable_ = (int)value;
-				// Raises SfCurrentRunRecordEnable (2^35).
-				OnChanged(34359738368L);
+				OnChanged(SfCurrentRunRecordEnable);
 			}
 		}
 
@@ -885,7 +883,7 @@ namespace ELLEVEL
 				if (_result == null || !_result.Equals(value))
 				{
 					_result = value;
-					OnChanged(137438953472L);
+					OnChanged(SfResult);
 				}
 			}
 		}
@@ -902,7 +900,7 @@ namespace ELLEVEL
 				if (_operator == null || !_operator.Equals(value))
 				{
 					_operator = value;
-					OnChanged(274877906944L);
+					OnChanged(SfOperator);
 				}
 			}
 		}

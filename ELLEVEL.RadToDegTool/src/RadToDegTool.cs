@@ -50,7 +50,7 @@ public class RadToDegTool : CogToolBase
 		set
 		{
 			LastRunRecordEnable_ = (int)value;
-			OnChanged(512L);
+			OnChanged(SfLastRunRecordEnable);
 		}
 	}
 
@@ -63,7 +63,7 @@ public class RadToDegTool : CogToolBase
 		set
 		{
 			CurrentRecordEnable_ = (int)value;
-			OnChanged(256L);
+			OnChanged(SfCurrentRunRecordEnable);
 		}
 	}
 
@@ -92,7 +92,7 @@ public class RadToDegTool : CogToolBase
 			if (_Result == null || !_Result.Equals(value))
 			{
 				_Result = value;
-				OnChanged(64L);
+				OnChanged(SfResult);
 			}
 		}
 	}
@@ -108,7 +108,7 @@ public class RadToDegTool : CogToolBase
 			if (_operator == null || !_operator.Equals(value))
 			{
 				_operator = value;
-				OnChanged(128L);
+				OnChanged(SfOperator);
 			}
 		}
 	}
