@@ -346,9 +346,8 @@ namespace ThridLibray
 			// to the cache thread.
 			this.m_UsingCacheThread = true;
 			this.m_grabbSource.attachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
-			bool flag = this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy);
 			bool result;
-			if (flag)
+			if (this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy))
 			{
 				// Stop detaches onGrabbing only when this flag is set, so cache mode sets it too,
 				// to match its attachGrabbing above.
@@ -420,9 +419,8 @@ namespace ThridLibray
 		/// </summary>
 		private bool GrabbedByUser(long maxImaged, Melnonex.LConv.GrabStrategy strategy)
 		{
-			bool flag = this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy);
 			bool result;
-			if (flag)
+			if (this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy))
 			{
 				this.m_UsingLoopThreadHandle = false;
 				this.m_UsingCacheThread = false;
@@ -723,8 +721,7 @@ namespace ThridLibray
 					{
 						this.m_grabbSource.detachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
 					}
-					bool flag = this.m_grabbSource.stopGrabbing();
-					if (flag)
+					if (this.m_grabbSource.stopGrabbing())
 					{
 						// GrabStoped is raised while lockAttach is still held, so a handler that
 						// calls Start on another thread will wait until this returns.

@@ -54,8 +54,7 @@ namespace ElroBex
         /// </summary>
         public void FlashDevPara(string sn)
         {
-            bool flag = Dev_List_T.TryGetValue(sn, out CameraModel.lvm_dev_t dev_T);
-            if (!flag)
+            if (!Dev_List_T.TryGetValue(sn, out CameraModel.lvm_dev_t dev_T))
             {
                 return;
             }

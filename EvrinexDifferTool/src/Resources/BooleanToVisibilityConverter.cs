@@ -18,9 +18,7 @@ namespace EvrinexDifferTool.Resources
         {
             // The unboxing cast throws on null or any non-bool value, so the binding source must
             // be a bool.
-            bool flag = (bool)value;
-
-            if (flag)
+            if ((bool)value)
             {
                 return Visibility.Visible;
             }

@@ -84,8 +84,7 @@ namespace LanlaZa.UI
             {
                 // The named property must be a public bool on the entity's runtime type; a missing
                 // name or another type throws here.
-                bool flag = (bool) this.Entity.GetType().GetProperty(this.IndicatorPropertyName).GetValue(this.Entity, null);
-                if (flag)
+                if ((bool) this.Entity.GetType().GetProperty(this.IndicatorPropertyName).GetValue(this.Entity, null))
                 {
                     this.PassLbl.BackColor = MeasureViewCenter.ColorMediumGreen;
                     this.PassLbl.Text = this.PassText;
