@@ -17,7 +17,7 @@ namespace EvveLin
     /// Mark positions as entered, without the mark offset. The offset is added when marks are drawn
     /// or handed to Process and subtracted when a click is stored.
     /// </summary>
-    private IContainer components = (IContainer) null;
+    private IContainer components = null;
     private List<Point> mPoints = new List<Point>();
     /// <summary>
     /// In MendByRegion mode these four lists run parallel to mPoints: entry i of each belongs to
@@ -53,21 +53,21 @@ namespace EvveLin
     /// </summary>
     private int mCurPartIndex = 0;
     private ToolTip toolTip = new ToolTip();
-    private Bitmap mColorDepthBitmap = (Bitmap) null;
-    private Bitmap mRGBBitmap = (Bitmap) null;
-    private Bitmap mRBitmap = (Bitmap) null;
-    private Bitmap mGBitmap = (Bitmap) null;
-    private Bitmap mBBitmap = (Bitmap) null;
-    private Bitmap mWBitmap = (Bitmap) null;
-    private Bitmap mGrayBitmap = (Bitmap) null;
-    private Bitmap mColorDepthBitmapWithPartions = (Bitmap) null;
-    private Bitmap mRGBBitmapWithPartions = (Bitmap) null;
-    private Bitmap mRBitmapWithPartions = (Bitmap) null;
-    private Bitmap mGBitmapWithPartions = (Bitmap) null;
-    private Bitmap mBBitmapWithPartions = (Bitmap) null;
-    private Bitmap mWBitmapWithPartions = (Bitmap) null;
-    private Bitmap mGrayBitmapWithPartions = (Bitmap) null;
-    private Bitmap mPartionsBitmap = (Bitmap) null;
+    private Bitmap mColorDepthBitmap = null;
+    private Bitmap mRGBBitmap = null;
+    private Bitmap mRBitmap = null;
+    private Bitmap mGBitmap = null;
+    private Bitmap mBBitmap = null;
+    private Bitmap mWBitmap = null;
+    private Bitmap mGrayBitmap = null;
+    private Bitmap mColorDepthBitmapWithPartions = null;
+    private Bitmap mRGBBitmapWithPartions = null;
+    private Bitmap mRBitmapWithPartions = null;
+    private Bitmap mGBitmapWithPartions = null;
+    private Bitmap mBBitmapWithPartions = null;
+    private Bitmap mWBitmapWithPartions = null;
+    private Bitmap mGrayBitmapWithPartions = null;
+    private Bitmap mPartionsBitmap = null;
     private float ColorMin = -10f;
     private float ColorMax = 10f;
     private Point mFirstPoint = new Point(0, 0);
@@ -173,19 +173,19 @@ namespace EvveLin
         if (value.FrameInfo.DataInfo.DataFormat != DataFormatType.FixZMapSimple)
           return;
         this.mDataFrame = value;
-        this.mImageWidth = (int) this.mDataFrame.FrameInfo.DataInfo.XPixResolution;
-        this.mImageHeight = (int) this.mDataFrame.FrameInfo.DataInfo.YPixResolution;
+        this.mImageWidth = this.mDataFrame.FrameInfo.DataInfo.XPixResolution;
+        this.mImageHeight = this.mDataFrame.FrameInfo.DataInfo.YPixResolution;
         // Every later lookup reads this fixed-Z copy rather than mDataFrame: pixel info,
         // post-processing and the 3D view.
         this.mLastDataFixZMapSimple = this.mDataFrame.ToUnmanagedFixZMapSimple();
         // The partition overlays were drawn on the old image, so they are dropped and rebuilt for
         // the new one.
-        this.mRGBBitmapWithPartions = (Bitmap) null;
-        this.mRBitmapWithPartions = (Bitmap) null;
-        this.mGBitmapWithPartions = (Bitmap) null;
-        this.mBBitmapWithPartions = (Bitmap) null;
-        this.mWBitmapWithPartions = (Bitmap) null;
-        this.mGrayBitmapWithPartions = (Bitmap) null;
+        this.mRGBBitmapWithPartions = null;
+        this.mRBitmapWithPartions = null;
+        this.mGBitmapWithPartions = null;
+        this.mBBitmapWithPartions = null;
+        this.mWBitmapWithPartions = null;
+        this.mGrayBitmapWithPartions = null;
         this.UpdateChannelCbxAndBitmap();
         this.UpdateDisplay(this.mDataFrame);
       }
@@ -195,7 +195,7 @@ namespace EvveLin
     {
       this.InitializeComponent();
       this.displayer2D = new MPDisplayer2D();
-      this.displayer2D.Parent = (Control) this.panel1;
+      this.displayer2D.Parent = this.panel1;
       this.displayer2D.Dock = DockStyle.Fill;
       this.displayer2D.MouseDoubleClick += new MouseEventHandler(this.Displayer2DDoubleClick);
       this.displayer2D.MouseMove += new MouseEventHandler(this.displayer2D_MouseMove);
@@ -219,7 +219,7 @@ namespace EvveLin
     {
       if (this.InvokeRequired)
       {
-        this.BeginInvoke((Delegate) (Action) (() => this.UpdateChannelCbxAndBitmapHandle()));
+        this.BeginInvoke((Action) (() => this.UpdateChannelCbxAndBitmapHandle()));
       }
       else
       {
@@ -279,9 +279,9 @@ namespace EvveLin
     private Bitmap DrawGrid(Bitmap source)
     {
       if (source == null)
-        return (Bitmap) null;
-      Bitmap bitmap = new Bitmap((Image) source);
-      using (Graphics graphics = Graphics.FromImage((Image) bitmap))
+        return null;
+      Bitmap bitmap = new Bitmap(source);
+      using (Graphics graphics = Graphics.FromImage(bitmap))
       {
         using (Pen pen = new Pen(Color.Yellow, 3f))
         {
@@ -305,7 +305,7 @@ namespace EvveLin
         return;
       // Row-major index. For example, with an image width of 1000, pixel (3, 2) maps to 2 * 1000 +
       // 3 = 2003.
-      int index = position.Y * (int) frameInfo.DataInfo.XPixResolution + position.X;
+      int index = position.Y * frameInfo.DataInfo.XPixResolution + position.X;
       this.PixelPositionValueLbl.Text = string.Format("({0:G}, {1:G})", position.X, position.Y);
       float zIncrement = frameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
       float z0Pos = frameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
@@ -335,16 +335,16 @@ namespace EvveLin
       for (int index = 0; index < this.mPoints.Count; ++index)
       {
         // The offset is applied here because mPoints are stored without it.
-        src_marksX[index] = (ushort) (this.mPoints[index].X + (int) this.mMarkOffsetX);
-        src_marksY[index] = (ushort) (this.mPoints[index].Y + (int) this.mMarkOffsetY);
+        src_marksX[index] = (ushort) (this.mPoints[index].X + this.mMarkOffsetX);
+        src_marksY[index] = (ushort) (this.mPoints[index].Y + this.mMarkOffsetY);
       }
       short[][] markCoordinates = Process.calculateMarkCoordinates(this.mImageWidth, this.mImageHeight, src_marksX, src_marksY, this.mPoints.Count, int.Parse(this.mcRegionWidthTb.Text), int.Parse(this.mcRegionHeightTb.Text), this.gridSize);
       // Grid columns round up so that a partial cell at the right edge still counts. A width of
       // 1000 with gridSize 240 gives 5 columns.
-      int gridColumns = (int) Math.Ceiling((double) ((float) this.mImageWidth * 1f / (float) this.gridSize));
-      double gridRows = Math.Ceiling((double) ((float) this.mImageHeight * 1f / (float) this.gridSize));
-      int gridX = (int) Math.Floor((double) ((float) x * 1f / (float) this.gridSize));
-      int gridY = (int) Math.Floor((double) ((float) y * 1f / (float) this.gridSize));
+      int gridColumns = (int) Math.Ceiling((double) (this.mImageWidth * 1f / this.gridSize));
+      double gridRows = Math.Ceiling((double) (this.mImageHeight * 1f / this.gridSize));
+      int gridX = (int) Math.Floor((double) (x * 1f / this.gridSize));
+      int gridY = (int) Math.Floor((double) (y * 1f / this.gridSize));
       // Cell number in row-major order. Pixel (500, 300) with gridSize 240 lies in cell (2, 1), so
       // its index is 2 + 5 * 1 = 7.
       int partIndex = gridX + gridColumns * gridY;
@@ -360,7 +360,7 @@ namespace EvveLin
           string indexText = "";
           foreach (short markIndex in nearestMarkList1)
           {
-            int markNumber = (int) markIndex;
+            int markNumber = markIndex;
             indexText += string.Format("{0} ", markNumber);
           }
           indexText += "| ";
@@ -372,7 +372,7 @@ namespace EvveLin
           this.PartIndexLbl.Text = indexText;
           this.mCurPartionCorners.Clear();
           for (int index = 0; index < nearestMarkList2.Count; ++index)
-            this.mCurPartionCorners.Add((int) nearestMarkList2[index]);
+            this.mCurPartionCorners.Add(nearestMarkList2[index]);
         }
         else
           this.PartIndexLbl.Text = "区域距离mark点较远，平面参数由附近平面计算！";
@@ -441,7 +441,7 @@ namespace EvveLin
             curPixelCord = this.displayer2D.CurPixelCord;
             // The offset is removed before storing so that the drawn square lands where the user
             // clicked.
-            Point point = new Point(curPixelCord.X - (int) this.mMarkOffsetX, curPixelCord.Y - (int) this.mMarkOffsetY);
+            Point point = new Point(curPixelCord.X - this.mMarkOffsetX, curPixelCord.Y - this.mMarkOffsetY);
             this.mPoints.Add(point);
             this.PointsChanged();
             this.UpdatePointsListBoxDisplay();
@@ -464,8 +464,8 @@ namespace EvveLin
             this.mSecondPoint = this.displayer2D.CurPixelCord;
             this.mCurRect = this.GetRectFromTwoPoints(this.mFirstPoint, this.mSecondPoint);
             curPixelCord = new Point(this.mCurRect.X, this.mCurRect.Y);
-            curPixelCord.X -= (int) this.mMarkOffsetX;
-            curPixelCord.Y -= (int) this.mMarkOffsetY;
+            curPixelCord.X -= this.mMarkOffsetX;
+            curPixelCord.Y -= this.mMarkOffsetY;
             this.mPoints.Add(curPixelCord);
             this.mRegionWidthList.Add(this.mCurRect.Width);
             this.mRegionHeightList.Add(this.mCurRect.Height);
@@ -573,7 +573,7 @@ namespace EvveLin
       else
         bitmap = (Bitmap) this.mGrayBitmap.Clone();
       // A clone is drawn on so the cached channel bitmaps stay free of marks.
-      Graphics graphics = Graphics.FromImage((Image) bitmap);
+      Graphics graphics = Graphics.FromImage(bitmap);
       Pen redPen = new Pen(Color.Red, 3f);
       Pen bluePen = new Pen(Color.Blue, 3f);
       float fontSize = 50f;
@@ -582,8 +582,8 @@ namespace EvveLin
       for (int index = 0; index < this.mPoints.Count; ++index)
       {
         Point markPoint = this.mPoints[index];
-        markPoint.X += (int) this.mMarkOffsetX;
-        markPoint.Y += (int) this.mMarkOffsetY;
+        markPoint.X += this.mMarkOffsetX;
+        markPoint.Y += this.mMarkOffsetY;
         if (this.mSetRegionMode == SPIBaseTool.SetRegionModeEnum.PlaneCorrect)
         {
           if (this.mPartionsResultReady && this.mCurPartionCorners.Contains(index))
@@ -609,9 +609,9 @@ namespace EvveLin
         }
         else if (this.mSetRegionMode == SPIBaseTool.SetRegionModeEnum.MendByRegion)
           graphics.DrawRectangle(redPen, (float) markPoint.X, (float) markPoint.Y, (float) this.mRegionWidthList[index], (float) this.mRegionHeightList[index]);
-        textPosition.X = (float) markPoint.X;
+        textPosition.X = markPoint.X;
         // Places the index label above the mark, 50 + 20 = 70 px higher.
-        textPosition.Y = (float) markPoint.Y - fontSize - 20f;
+        textPosition.Y = markPoint.Y - fontSize - 20f;
         graphics.DrawString(string.Format("{0:G}", index), font, Brushes.Red, textPosition);
       }
       this.displayer2D.Bitmap = bitmap;
@@ -621,7 +621,7 @@ namespace EvveLin
     {
       if (this.InvokeRequired)
       {
-        this.BeginInvoke((Delegate) (Action) (() => this.UpdateRectBitmapDisplayHandle()));
+        this.BeginInvoke((Action) (() => this.UpdateRectBitmapDisplayHandle()));
       }
       else
       {
@@ -671,7 +671,7 @@ namespace EvveLin
           if (saveFileDialog.ShowDialog() != DialogResult.OK)
             return;
           FileStream fileStream = new FileStream(saveFileDialog.FileName, FileMode.Create, FileAccess.Write);
-          StreamWriter streamWriter = new StreamWriter((Stream) fileStream);
+          StreamWriter streamWriter = new StreamWriter(fileStream);
           if (this.mSetRegionMode == SPIBaseTool.SetRegionModeEnum.PlaneCorrect)
           {
             // The .mpbp layout has a first line "width,height", then the count, then one "x,y"
@@ -707,8 +707,8 @@ namespace EvveLin
     {
       if (this.mSetRegionMode == SPIBaseTool.SetRegionModeEnum.PlaneCorrect)
       {
-        ushort[] srcMarkX = (ushort[]) null;
-        ushort[] srcMarkY = (ushort[]) null;
+        ushort[] srcMarkX = null;
+        ushort[] srcMarkY = null;
         int regionWidth = 0;
         int regionHeight = 0;
         int pointCount = 0;
@@ -716,7 +716,7 @@ namespace EvveLin
         {
           using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
           {
-            using (StreamReader streamReader = new StreamReader((Stream) fileStream))
+            using (StreamReader streamReader = new StreamReader(fileStream))
             {
               // The newer format puts two comma-separated values on a line. The old .txt format
               // puts every value on its own line, x and y alternating.
@@ -759,7 +759,7 @@ namespace EvveLin
             this.mcRegionHeightTb.Text = regionHeight.ToString();
             this.mPoints.Clear();
             for (int index = 0; index < srcMarkX.Length; ++index)
-              this.mPoints.Add(new Point((int) srcMarkX[index], (int) srcMarkY[index]));
+              this.mPoints.Add(new Point(srcMarkX[index], srcMarkY[index]));
             this.PointsChanged();
             if (this.PostProcessEnableCkb.Checked)
             {
@@ -791,18 +791,18 @@ namespace EvveLin
       }
       if (this.mSetRegionMode != SPIBaseTool.SetRegionModeEnum.MendByRegion)
         return false;
-      ushort[] regionMarkX = (ushort[]) null;
-      ushort[] regionMarkY = (ushort[]) null;
-      ushort[] srcWidthList = (ushort[]) null;
-      ushort[] srcHeightList = (ushort[]) null;
-      float[] lowThresholds = (float[]) null;
-      float[] highThresholds = (float[]) null;
+      ushort[] regionMarkX = null;
+      ushort[] regionMarkY = null;
+      ushort[] srcWidthList = null;
+      ushort[] srcHeightList = null;
+      float[] lowThresholds = null;
+      float[] highThresholds = null;
       int regionCount = 0;
       try
       {
         using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
         {
-          using (StreamReader streamReader = new StreamReader((Stream) fileStream))
+          using (StreamReader streamReader = new StreamReader(fileStream))
           {
             // The lists are cleared before parsing. If a line fails partway, the regions already
             // read stay in place.
@@ -827,9 +827,9 @@ namespace EvveLin
               srcHeightList[index] = ushort.Parse(regionParts[3]);
               lowThresholds[index] = float.Parse(regionParts[4]);
               highThresholds[index] = float.Parse(regionParts[5]);
-              this.mPoints.Add(new Point((int) regionMarkX[index], (int) regionMarkY[index]));
-              this.mRegionWidthList.Add((int) srcWidthList[index]);
-              this.mRegionHeightList.Add((int) srcHeightList[index]);
+              this.mPoints.Add(new Point(regionMarkX[index], regionMarkY[index]));
+              this.mRegionWidthList.Add(srcWidthList[index]);
+              this.mRegionHeightList.Add(srcHeightList[index]);
               this.mLowThresholdList.Add(lowThresholds[index]);
               this.mHighThresholdList.Add(highThresholds[index]);
             }
@@ -924,7 +924,7 @@ namespace EvveLin
       try
       {
         string[] files = Directory.GetFiles(this.mcMPDatFileDirTb.Text, "*.mpdat");
-        this.mMPDatFileList.AddRange((IEnumerable<string>) files);
+        this.mMPDatFileList.AddRange(files);
       }
       catch
       {
@@ -942,18 +942,18 @@ namespace EvveLin
           if (!this.LoadOldParamEnableCkb.Checked)
           {
             string[] files = Directory.GetFiles(this.mcPointFileDirTb.Text, "*.mpbp");
-            this.mPointFileList.AddRange((IEnumerable<string>) files);
+            this.mPointFileList.AddRange(files);
           }
           else
           {
             string[] files = Directory.GetFiles(this.mcPointFileDirTb.Text, "*.txt");
-            this.mPointFileList.AddRange((IEnumerable<string>) files);
+            this.mPointFileList.AddRange(files);
           }
         }
         else if (this.mSetRegionMode == SPIBaseTool.SetRegionModeEnum.MendByRegion)
         {
           string[] files = Directory.GetFiles(this.mcPointFileDirTb.Text, "*.mpmr");
-          this.mPointFileList.AddRange((IEnumerable<string>) files);
+          this.mPointFileList.AddRange(files);
         }
       }
       catch
@@ -1003,7 +1003,7 @@ namespace EvveLin
       if (this.displayer3D == null)
       {
         this.displayer3D = new MPDisplayer3D();
-        this.displayer3D.Parent = (Control) this.panel2;
+        this.displayer3D.Parent = this.panel2;
         this.displayer3D.Dock = DockStyle.Fill;
       }
       this.displayer3D.Display(this.mLastDataFixZMapSimple);
@@ -1119,7 +1119,7 @@ namespace EvveLin
       {
         float sectorValue = hue / 60f;
         int sector = (int) sectorValue;
-        float fraction = sectorValue - (float) sector;
+        float fraction = sectorValue - sector;
         float p = v * (1f - s);
         float q = v * (1f - s * fraction);
         float t = v * (1f - s * (1f - fraction));
@@ -1226,13 +1226,13 @@ namespace EvveLin
     {
       if (visible)
       {
-        this.tableLayoutPanel1.SetRowSpan((Control) this.panel1, 1);
+        this.tableLayoutPanel1.SetRowSpan(this.panel1, 1);
         this.panel2.Visible = true;
       }
       else
       {
         this.panel2.Visible = false;
-        this.tableLayoutPanel1.SetRowSpan((Control) this.panel1, 2);
+        this.tableLayoutPanel1.SetRowSpan(this.panel1, 2);
       }
     }
 
@@ -1293,7 +1293,7 @@ namespace EvveLin
       if (this.PointsListBox.SelectedIndices.Count > 0)
       {
         this.toolTip.Active = true;
-        this.toolTip.SetToolTip((Control) this.PointsListBox, this.PointsListBox.Items[this.PointsListBox.SelectedIndex].ToString());
+        this.toolTip.SetToolTip(this.PointsListBox, this.PointsListBox.Items[this.PointsListBox.SelectedIndex].ToString());
       }
       else
         this.toolTip.Active = false;
@@ -1476,31 +1476,31 @@ namespace EvveLin
       this.panel1.Name = "panel1";
       this.panel1.Size = new Size(496, 449);
       this.panel1.TabIndex = 41;
-      this.SetRectROIGb.Controls.Add((Control) this.panel3);
-      this.SetRectROIGb.Controls.Add((Control) this.MendByRegionSetting);
-      this.SetRectROIGb.Controls.Add((Control) this.MendByRegionRtb);
-      this.SetRectROIGb.Controls.Add((Control) this.PlaneCorrectRbt);
-      this.SetRectROIGb.Controls.Add((Control) this.SetRegionModeLbl);
-      this.SetRectROIGb.Controls.Add((Control) this.CurPixelInfoGb);
-      this.SetRectROIGb.Controls.Add((Control) this.CalPartionsGb);
-      this.SetRectROIGb.Controls.Add((Control) this.mcDisplaySettingGb);
-      this.SetRectROIGb.Controls.Add((Control) this.InstructionsTextLbl);
-      this.SetRectROIGb.Controls.Add((Control) this.DeleteBtn);
-      this.SetRectROIGb.Controls.Add((Control) this.ResetBtn);
-      this.SetRectROIGb.Controls.Add((Control) this.mcRegionHeightTb);
-      this.SetRectROIGb.Controls.Add((Control) this.ExportBtn);
-      this.SetRectROIGb.Controls.Add((Control) this.label4);
-      this.SetRectROIGb.Controls.Add((Control) this.mcRegionWidthTb);
-      this.SetRectROIGb.Controls.Add((Control) this.label3);
+      this.SetRectROIGb.Controls.Add(this.panel3);
+      this.SetRectROIGb.Controls.Add(this.MendByRegionSetting);
+      this.SetRectROIGb.Controls.Add(this.MendByRegionRtb);
+      this.SetRectROIGb.Controls.Add(this.PlaneCorrectRbt);
+      this.SetRectROIGb.Controls.Add(this.SetRegionModeLbl);
+      this.SetRectROIGb.Controls.Add(this.CurPixelInfoGb);
+      this.SetRectROIGb.Controls.Add(this.CalPartionsGb);
+      this.SetRectROIGb.Controls.Add(this.mcDisplaySettingGb);
+      this.SetRectROIGb.Controls.Add(this.InstructionsTextLbl);
+      this.SetRectROIGb.Controls.Add(this.DeleteBtn);
+      this.SetRectROIGb.Controls.Add(this.ResetBtn);
+      this.SetRectROIGb.Controls.Add(this.mcRegionHeightTb);
+      this.SetRectROIGb.Controls.Add(this.ExportBtn);
+      this.SetRectROIGb.Controls.Add(this.label4);
+      this.SetRectROIGb.Controls.Add(this.mcRegionWidthTb);
+      this.SetRectROIGb.Controls.Add(this.label3);
       this.SetRectROIGb.Location = new Point(3, 3);
       this.SetRectROIGb.Name = "SetRectROIGb";
-      this.tableLayoutPanel1.SetRowSpan((Control) this.SetRectROIGb, 2);
+      this.tableLayoutPanel1.SetRowSpan(this.SetRectROIGb, 2);
       this.SetRectROIGb.Size = new Size(316, 899);
       this.SetRectROIGb.TabIndex = 51;
       this.SetRectROIGb.TabStop = false;
       this.SetRectROIGb.Text = "Set Rect ROI";
       this.panel3.AutoScroll = true;
-      this.panel3.Controls.Add((Control) this.PointsListBox);
+      this.panel3.Controls.Add(this.PointsListBox);
       this.panel3.Location = new Point(6, 288);
       this.panel3.Name = "panel3";
       this.panel3.Size = new Size(304, 159);
@@ -1513,8 +1513,8 @@ namespace EvveLin
       this.PointsListBox.Size = new Size(304, 159);
       this.PointsListBox.TabIndex = 51;
       this.PointsListBox.SelectedIndexChanged += new EventHandler(this.PointsListBox_SelectedIndexChanged);
-      this.MendByRegionSetting.Controls.Add((Control) this.HighThresholdFsi);
-      this.MendByRegionSetting.Controls.Add((Control) this.LowThresholdFsi);
+      this.MendByRegionSetting.Controls.Add(this.HighThresholdFsi);
+      this.MendByRegionSetting.Controls.Add(this.LowThresholdFsi);
       this.MendByRegionSetting.Location = new Point(0, 150);
       this.MendByRegionSetting.Name = "MendByRegionSetting";
       this.MendByRegionSetting.Size = new Size(316, 103);
@@ -1524,7 +1524,7 @@ namespace EvveLin
       this.HighThresholdFsi.AutoSize = true;
       this.HighThresholdFsi.BackColor = Color.White;
       this.HighThresholdFsi.Digits = 3;
-      this.HighThresholdFsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.HighThresholdFsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.HighThresholdFsi.IsReadOnly = false;
       this.HighThresholdFsi.LabelLocation = 40;
       this.HighThresholdFsi.LabelText = "Z上限";
@@ -1542,7 +1542,7 @@ namespace EvveLin
       this.LowThresholdFsi.AutoSize = true;
       this.LowThresholdFsi.BackColor = Color.White;
       this.LowThresholdFsi.Digits = 3;
-      this.LowThresholdFsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.LowThresholdFsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.LowThresholdFsi.IsReadOnly = false;
       this.LowThresholdFsi.LabelLocation = 40;
       this.LowThresholdFsi.LabelText = "Z下限";
@@ -1582,12 +1582,12 @@ namespace EvveLin
       this.SetRegionModeLbl.Size = new Size(83, 12);
       this.SetRegionModeLbl.TabIndex = 58;
       this.SetRegionModeLbl.Text = "区域设置模式:";
-      this.CurPixelInfoGb.Controls.Add((Control) this.label5);
-      this.CurPixelInfoGb.Controls.Add((Control) this.PartIndexLbl);
-      this.CurPixelInfoGb.Controls.Add((Control) this.ZValueLbl);
-      this.CurPixelInfoGb.Controls.Add((Control) this.ZLbl);
-      this.CurPixelInfoGb.Controls.Add((Control) this.PixelPositionValueLbl);
-      this.CurPixelInfoGb.Controls.Add((Control) this.PixelPositionLbl);
+      this.CurPixelInfoGb.Controls.Add(this.label5);
+      this.CurPixelInfoGb.Controls.Add(this.PartIndexLbl);
+      this.CurPixelInfoGb.Controls.Add(this.ZValueLbl);
+      this.CurPixelInfoGb.Controls.Add(this.ZLbl);
+      this.CurPixelInfoGb.Controls.Add(this.PixelPositionValueLbl);
+      this.CurPixelInfoGb.Controls.Add(this.PixelPositionLbl);
       this.CurPixelInfoGb.Location = new Point(1, 787);
       this.CurPixelInfoGb.Name = "CurPixelInfoGb";
       this.CurPixelInfoGb.Size = new Size(315, 106);
@@ -1632,14 +1632,14 @@ namespace EvveLin
       this.PixelPositionLbl.Size = new Size(65, 19);
       this.PixelPositionLbl.TabIndex = 0;
       this.PixelPositionLbl.Text = "像素位置:";
-      this.CalPartionsGb.Controls.Add((Control) this.MinDistanceTb);
-      this.CalPartionsGb.Controls.Add((Control) this.label6);
-      this.CalPartionsGb.Controls.Add((Control) this.MarkOffsetYIsi);
-      this.CalPartionsGb.Controls.Add((Control) this.MarkOffsetXIsi);
-      this.CalPartionsGb.Controls.Add((Control) this.MinPlaneMarkDistanceRatioTb);
-      this.CalPartionsGb.Controls.Add((Control) this.GridSizeTb);
-      this.CalPartionsGb.Controls.Add((Control) this.MinDistanceLbl);
-      this.CalPartionsGb.Controls.Add((Control) this.GridSizeLbl);
+      this.CalPartionsGb.Controls.Add(this.MinDistanceTb);
+      this.CalPartionsGb.Controls.Add(this.label6);
+      this.CalPartionsGb.Controls.Add(this.MarkOffsetYIsi);
+      this.CalPartionsGb.Controls.Add(this.MarkOffsetXIsi);
+      this.CalPartionsGb.Controls.Add(this.MinPlaneMarkDistanceRatioTb);
+      this.CalPartionsGb.Controls.Add(this.GridSizeTb);
+      this.CalPartionsGb.Controls.Add(this.MinDistanceLbl);
+      this.CalPartionsGb.Controls.Add(this.GridSizeLbl);
       this.CalPartionsGb.Location = new Point(0, 488);
       this.CalPartionsGb.Name = "CalPartionsGb";
       this.CalPartionsGb.Size = new Size(315, 181);
@@ -1661,7 +1661,7 @@ namespace EvveLin
       this.label6.TextAlign = ContentAlignment.MiddleLeft;
       this.MarkOffsetYIsi.AutoSize = true;
       this.MarkOffsetYIsi.BackColor = Color.White;
-      this.MarkOffsetYIsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.MarkOffsetYIsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.MarkOffsetYIsi.IsReadOnly = false;
       this.MarkOffsetYIsi.LabelLocation = 40;
       this.MarkOffsetYIsi.LabelText = "OffsetY";
@@ -1677,7 +1677,7 @@ namespace EvveLin
       this.MarkOffsetYIsi.ValueChanged += new EventHandler(this.MarkOffsetYIsi_ValueChanged);
       this.MarkOffsetXIsi.AutoSize = true;
       this.MarkOffsetXIsi.BackColor = Color.White;
-      this.MarkOffsetXIsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.MarkOffsetXIsi.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.MarkOffsetXIsi.IsReadOnly = false;
       this.MarkOffsetXIsi.LabelLocation = 40;
       this.MarkOffsetXIsi.LabelText = "OffsetX";
@@ -1717,17 +1717,17 @@ namespace EvveLin
       this.GridSizeLbl.TabIndex = 55;
       this.GridSizeLbl.Text = "网格大小";
       this.GridSizeLbl.TextAlign = ContentAlignment.MiddleLeft;
-      this.mcDisplaySettingGb.Controls.Add((Control) this.ColorDepthRangeMaxFVTbx);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.ColorDepthRangeMinFVTbx);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.label1);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.MaxLbl);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.label2);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.MinLbl);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.ColorDepthRangeLbl);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.ChannelChooseLbl);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.ChannelCbx);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.mMix2DAndResultCb);
-      this.mcDisplaySettingGb.Controls.Add((Control) this.mcDisplayGridCb);
+      this.mcDisplaySettingGb.Controls.Add(this.ColorDepthRangeMaxFVTbx);
+      this.mcDisplaySettingGb.Controls.Add(this.ColorDepthRangeMinFVTbx);
+      this.mcDisplaySettingGb.Controls.Add(this.label1);
+      this.mcDisplaySettingGb.Controls.Add(this.MaxLbl);
+      this.mcDisplaySettingGb.Controls.Add(this.label2);
+      this.mcDisplaySettingGb.Controls.Add(this.MinLbl);
+      this.mcDisplaySettingGb.Controls.Add(this.ColorDepthRangeLbl);
+      this.mcDisplaySettingGb.Controls.Add(this.ChannelChooseLbl);
+      this.mcDisplaySettingGb.Controls.Add(this.ChannelCbx);
+      this.mcDisplaySettingGb.Controls.Add(this.mMix2DAndResultCb);
+      this.mcDisplaySettingGb.Controls.Add(this.mcDisplayGridCb);
       this.mcDisplaySettingGb.Location = new Point(0, 674);
       this.mcDisplaySettingGb.Margin = new Padding(2);
       this.mcDisplaySettingGb.Name = "mcDisplaySettingGb";
@@ -1737,7 +1737,7 @@ namespace EvveLin
       this.mcDisplaySettingGb.TabStop = false;
       this.mcDisplaySettingGb.Text = "显示设置";
       this.ColorDepthRangeMaxFVTbx.AutoSize = true;
-      this.ColorDepthRangeMaxFVTbx.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.ColorDepthRangeMaxFVTbx.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.ColorDepthRangeMaxFVTbx.IsReadOnly = false;
       this.ColorDepthRangeMaxFVTbx.Location = new Point(215, 61);
       this.ColorDepthRangeMaxFVTbx.Margin = new Padding(2, 3, 2, 3);
@@ -1753,7 +1753,7 @@ namespace EvveLin
       this.ColorDepthRangeMaxFVTbx.Value = 10f;
       this.ColorDepthRangeMaxFVTbx.ValueChanged += new EventHandler(this.ColorDepthRangeMaxFVTbx_ValueChanged);
       this.ColorDepthRangeMinFVTbx.AutoSize = true;
-      this.ColorDepthRangeMinFVTbx.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.ColorDepthRangeMinFVTbx.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.ColorDepthRangeMinFVTbx.IsReadOnly = false;
       this.ColorDepthRangeMinFVTbx.Location = new Point(45, 61);
       this.ColorDepthRangeMinFVTbx.Margin = new Padding(2, 3, 2, 3);
@@ -1769,35 +1769,35 @@ namespace EvveLin
       this.ColorDepthRangeMinFVTbx.Value = -10f;
       this.ColorDepthRangeMinFVTbx.ValueChanged += new EventHandler(this.ColorDepthRangeMinFVTbx_ValueChanged);
       this.label1.AutoSize = true;
-      this.label1.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.label1.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.label1.Location = new Point(272, 63);
       this.label1.Name = "label1";
       this.label1.Size = new Size(30, 17);
       this.label1.TabIndex = 37;
       this.label1.Text = "mm";
       this.MaxLbl.AutoSize = true;
-      this.MaxLbl.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.MaxLbl.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.MaxLbl.Location = new Point(180, 63);
       this.MaxLbl.Name = "MaxLbl";
       this.MaxLbl.Size = new Size(33, 17);
       this.MaxLbl.TabIndex = 36;
       this.MaxLbl.Text = "Max";
       this.label2.AutoSize = true;
-      this.label2.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.label2.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.label2.Location = new Point(105, 64);
       this.label2.Name = "label2";
       this.label2.Size = new Size(30, 17);
       this.label2.TabIndex = 35;
       this.label2.Text = "mm";
       this.MinLbl.AutoSize = true;
-      this.MinLbl.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.MinLbl.Font = new Font("微软雅黑", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.MinLbl.Location = new Point(13, 64);
       this.MinLbl.Name = "MinLbl";
       this.MinLbl.Size = new Size(30, 17);
       this.MinLbl.TabIndex = 34;
       this.MinLbl.Text = "Min";
       this.ColorDepthRangeLbl.AutoSize = true;
-      this.ColorDepthRangeLbl.Font = new Font("微软雅黑", 9f, FontStyle.Bold, GraphicsUnit.Point, (byte) 134);
+      this.ColorDepthRangeLbl.Font = new Font("微软雅黑", 9f, FontStyle.Bold, GraphicsUnit.Point, 134);
       this.ColorDepthRangeLbl.Location = new Point(13, 41);
       this.ColorDepthRangeLbl.Name = "ColorDepthRangeLbl";
       this.ColorDepthRangeLbl.Size = new Size(80, 17);
@@ -1838,7 +1838,7 @@ namespace EvveLin
       this.mcDisplayGridCb.Text = "显示网格线";
       this.mcDisplayGridCb.UseVisualStyleBackColor = true;
       this.mcDisplayGridCb.CheckedChanged += new EventHandler(this.mcDisplayGridCb_CheckedChanged);
-      this.InstructionsTextLbl.Font = new Font("宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, (byte) 134);
+      this.InstructionsTextLbl.Font = new Font("宋体", 9f, FontStyle.Regular, GraphicsUnit.Point, 134);
       this.InstructionsTextLbl.Location = new Point(6, 17);
       this.InstructionsTextLbl.Name = "InstructionsTextLbl";
       this.InstructionsTextLbl.Size = new Size(309, 108);
@@ -1856,10 +1856,10 @@ namespace EvveLin
       this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 322f));
       this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
       this.tableLayoutPanel1.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, 225f));
-      this.tableLayoutPanel1.Controls.Add((Control) this.panel2, 0, 1);
-      this.tableLayoutPanel1.Controls.Add((Control) this.SetRectROIGb, 0, 0);
-      this.tableLayoutPanel1.Controls.Add((Control) this.mcLoadGb, 2, 0);
-      this.tableLayoutPanel1.Controls.Add((Control) this.panel1, 1, 0);
+      this.tableLayoutPanel1.Controls.Add(this.panel2, 0, 1);
+      this.tableLayoutPanel1.Controls.Add(this.SetRectROIGb, 0, 0);
+      this.tableLayoutPanel1.Controls.Add(this.mcLoadGb, 2, 0);
+      this.tableLayoutPanel1.Controls.Add(this.panel1, 1, 0);
       this.tableLayoutPanel1.Dock = DockStyle.Fill;
       this.tableLayoutPanel1.Location = new Point(0, 0);
       this.tableLayoutPanel1.Margin = new Padding(2);
@@ -1876,23 +1876,23 @@ namespace EvveLin
       this.panel2.Name = "panel2";
       this.panel2.Size = new Size(496, 449);
       this.panel2.TabIndex = 53;
-      this.mcLoadGb.Controls.Add((Control) this.PostProcessGb);
-      this.mcLoadGb.Controls.Add((Control) this.mcPointFileGb);
-      this.mcLoadGb.Controls.Add((Control) this.mcMPDatFileGb);
+      this.mcLoadGb.Controls.Add(this.PostProcessGb);
+      this.mcLoadGb.Controls.Add(this.mcPointFileGb);
+      this.mcLoadGb.Controls.Add(this.mcMPDatFileGb);
       this.mcLoadGb.Location = new Point(824, 2);
       this.mcLoadGb.Margin = new Padding(2);
       this.mcLoadGb.Name = "mcLoadGb";
       this.mcLoadGb.Padding = new Padding(2);
-      this.tableLayoutPanel1.SetRowSpan((Control) this.mcLoadGb, 2);
+      this.tableLayoutPanel1.SetRowSpan(this.mcLoadGb, 2);
       this.mcLoadGb.Size = new Size(220, 901);
       this.mcLoadGb.TabIndex = 52;
       this.mcLoadGb.TabStop = false;
       this.mcLoadGb.Text = "导入（双击图像文件列表导入）";
-      this.PostProcessGb.Controls.Add((Control) this.ValidPointNumTb);
-      this.PostProcessGb.Controls.Add((Control) this.ValidPointNumLbl);
-      this.PostProcessGb.Controls.Add((Control) this.ExportFilePathTb);
-      this.PostProcessGb.Controls.Add((Control) this.ExportFileBtn);
-      this.PostProcessGb.Controls.Add((Control) this.PostProcessEnableCkb);
+      this.PostProcessGb.Controls.Add(this.ValidPointNumTb);
+      this.PostProcessGb.Controls.Add(this.ValidPointNumLbl);
+      this.PostProcessGb.Controls.Add(this.ExportFilePathTb);
+      this.PostProcessGb.Controls.Add(this.ExportFileBtn);
+      this.PostProcessGb.Controls.Add(this.PostProcessEnableCkb);
       this.PostProcessGb.Location = new Point(4, 600);
       this.PostProcessGb.Name = "PostProcessGb";
       this.PostProcessGb.Size = new Size(212, 139);
@@ -1925,7 +1925,7 @@ namespace EvveLin
       this.ExportFileBtn.UseVisualStyleBackColor = true;
       this.ExportFileBtn.Click += new EventHandler(this.ExportFileBtn_Click);
       this.PostProcessEnableCkb.AutoSize = true;
-      this.PostProcessEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, (byte) 134);
+      this.PostProcessEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, 134);
       this.PostProcessEnableCkb.Location = new Point(8, 28);
       this.PostProcessEnableCkb.Margin = new Padding(2);
       this.PostProcessEnableCkb.Name = "PostProcessEnableCkb";
@@ -1933,14 +1933,14 @@ namespace EvveLin
       this.PostProcessEnableCkb.TabIndex = 54;
       this.PostProcessEnableCkb.Text = "同时进行后处理";
       this.PostProcessEnableCkb.UseVisualStyleBackColor = true;
-      this.mcPointFileGb.Controls.Add((Control) this.LoadOldParamEnableCkb);
-      this.mcPointFileGb.Controls.Add((Control) this.LoadPointsFileBtn);
-      this.mcPointFileGb.Controls.Add((Control) this.mcUpdatePointDirBtn);
-      this.mcPointFileGb.Controls.Add((Control) this.mcMoveDownPointBtn);
-      this.mcPointFileGb.Controls.Add((Control) this.mcMoveUpPointBtn);
-      this.mcPointFileGb.Controls.Add((Control) this.mcPointFileLst);
-      this.mcPointFileGb.Controls.Add((Control) this.mcPointFileDirTb);
-      this.mcPointFileGb.Controls.Add((Control) this.mcChsPointDirBtn);
+      this.mcPointFileGb.Controls.Add(this.LoadOldParamEnableCkb);
+      this.mcPointFileGb.Controls.Add(this.LoadPointsFileBtn);
+      this.mcPointFileGb.Controls.Add(this.mcUpdatePointDirBtn);
+      this.mcPointFileGb.Controls.Add(this.mcMoveDownPointBtn);
+      this.mcPointFileGb.Controls.Add(this.mcMoveUpPointBtn);
+      this.mcPointFileGb.Controls.Add(this.mcPointFileLst);
+      this.mcPointFileGb.Controls.Add(this.mcPointFileDirTb);
+      this.mcPointFileGb.Controls.Add(this.mcChsPointDirBtn);
       this.mcPointFileGb.Location = new Point(4, 336);
       this.mcPointFileGb.Margin = new Padding(2);
       this.mcPointFileGb.Name = "mcPointFileGb";
@@ -1950,7 +1950,7 @@ namespace EvveLin
       this.mcPointFileGb.TabStop = false;
       this.mcPointFileGb.Text = "点坐标文件列表";
       this.LoadOldParamEnableCkb.AutoSize = true;
-      this.LoadOldParamEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, (byte) 134);
+      this.LoadOldParamEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, 134);
       this.LoadOldParamEnableCkb.Location = new Point(8, 231);
       this.LoadOldParamEnableCkb.Margin = new Padding(2);
       this.LoadOldParamEnableCkb.Name = "LoadOldParamEnableCkb";
@@ -2011,17 +2011,17 @@ namespace EvveLin
       this.mcChsPointDirBtn.Text = "选择目录";
       this.mcChsPointDirBtn.UseVisualStyleBackColor = true;
       this.mcChsPointDirBtn.Click += new EventHandler(this.mcChsPointDirBtn_Click);
-      this.mcMPDatFileGb.Controls.Add((Control) this.Show3DEnableCkb);
-      this.mcMPDatFileGb.Controls.Add((Control) this.AutoClearCkb);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcLoadNxtFileBtn);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcLoadPreFileBtn);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcUpdateMPdatDirBtn);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcMoveDownMPdatBtn);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcMoveUpMPdatBtn);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcAutoLoadPointsCb);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcMPDatFileLst);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcMPDatFileDirTb);
-      this.mcMPDatFileGb.Controls.Add((Control) this.mcChsMPDatDirBtn);
+      this.mcMPDatFileGb.Controls.Add(this.Show3DEnableCkb);
+      this.mcMPDatFileGb.Controls.Add(this.AutoClearCkb);
+      this.mcMPDatFileGb.Controls.Add(this.mcLoadNxtFileBtn);
+      this.mcMPDatFileGb.Controls.Add(this.mcLoadPreFileBtn);
+      this.mcMPDatFileGb.Controls.Add(this.mcUpdateMPdatDirBtn);
+      this.mcMPDatFileGb.Controls.Add(this.mcMoveDownMPdatBtn);
+      this.mcMPDatFileGb.Controls.Add(this.mcMoveUpMPdatBtn);
+      this.mcMPDatFileGb.Controls.Add(this.mcAutoLoadPointsCb);
+      this.mcMPDatFileGb.Controls.Add(this.mcMPDatFileLst);
+      this.mcMPDatFileGb.Controls.Add(this.mcMPDatFileDirTb);
+      this.mcMPDatFileGb.Controls.Add(this.mcChsMPDatDirBtn);
       this.mcMPDatFileGb.Location = new Point(4, 22);
       this.mcMPDatFileGb.Margin = new Padding(2);
       this.mcMPDatFileGb.Name = "mcMPDatFileGb";
@@ -2031,7 +2031,7 @@ namespace EvveLin
       this.mcMPDatFileGb.TabStop = false;
       this.mcMPDatFileGb.Text = "图像文件列表";
       this.Show3DEnableCkb.AutoSize = true;
-      this.Show3DEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, (byte) 134);
+      this.Show3DEnableCkb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, 134);
       this.Show3DEnableCkb.Location = new Point(8, 283);
       this.Show3DEnableCkb.Margin = new Padding(2);
       this.Show3DEnableCkb.Name = "Show3DEnableCkb";
@@ -2089,7 +2089,7 @@ namespace EvveLin
       this.mcMoveUpMPdatBtn.UseVisualStyleBackColor = true;
       this.mcMoveUpMPdatBtn.Click += new EventHandler(this.mcMoveUpMPdatBtn_Click);
       this.mcAutoLoadPointsCb.AutoSize = true;
-      this.mcAutoLoadPointsCb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, (byte) 134);
+      this.mcAutoLoadPointsCb.Font = new Font("宋体", 9f, FontStyle.Bold, GraphicsUnit.Point, 134);
       this.mcAutoLoadPointsCb.Location = new Point(8, 252);
       this.mcAutoLoadPointsCb.Margin = new Padding(2);
       this.mcAutoLoadPointsCb.Name = "mcAutoLoadPointsCb";
@@ -2122,7 +2122,7 @@ namespace EvveLin
       this.mcChsMPDatDirBtn.Click += new EventHandler(this.mcChsMPDatDirBtn_Click);
       this.AutoScaleDimensions = new SizeF(6f, 12f);
       this.AutoScaleMode = AutoScaleMode.Font;
-      this.Controls.Add((Control) this.tableLayoutPanel1);
+      this.Controls.Add(this.tableLayoutPanel1);
       this.Name = nameof (SPIBaseTool);
       this.Size = new Size(1047, 906);
       this.Load += new EventHandler(this.SPIBaseTool_Load);
