@@ -107,7 +107,7 @@ namespace DALMELIO.Phoskey
 
 			if (_deviceMap.ContainsKey(_info.IP))
 			{
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700018", "IP=" + _info.IP + " Connect Failed due to IP is already used.");
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700018", "IP=" + _info.IP + " Connect Failed due to IP is already used.");
 				return;
 			}
 
@@ -131,7 +131,7 @@ namespace DALMELIO.Phoskey
 			if (ret != 0)
 			{
 				//打开相机连接失败
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700018", string.Format("IP={0}, ID= {1}， GLX8_EthernetOpen Failed.Ret={2}", _info.IP, _deviceId, ret));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700018", string.Format("IP={0}, ID= {1}， GLX8_EthernetOpen Failed.Ret={2}", _info.IP, _deviceId, ret));
 				return;
 			}
 
@@ -148,7 +148,7 @@ namespace DALMELIO.Phoskey
 			ret = phoskey_ss.GLX8_2_SetBatchOneTimeDataHandler(this._deviceId, batchOneTimeCallBack);
 			if (ret != 0)
 			{
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700018", string.Format("IP={0} , ID= {1}，注册回调失败.Ret={2}", _info.IP, _deviceId, ret));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700018", string.Format("IP={0} , ID= {1}，注册回调失败.Ret={2}", _info.IP, _deviceId, ret));
 				return;
 			}
 
@@ -198,7 +198,7 @@ namespace DALMELIO.Phoskey
 
 			if (height <= 0)
 			{
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，Height is less or equal to 0, Height ={2}", _info.IP, this._deviceId, height));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，Height is less or equal to 0, Height ={2}", _info.IP, this._deviceId, height));
 				return new OperationResult<IZMapData>(string.Format("Height is less or equal to 0, Height ={0}", height));
 			}
 
@@ -224,7 +224,7 @@ namespace DALMELIO.Phoskey
 
 			if (ret != 0)
 			{
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，软触发失败.Ret={2}", _info.IP, _deviceId, ret));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，软触发失败.Ret={2}", _info.IP, _deviceId, ret));
 				return new OperationResult<IZMapData>(string.Format("SoftWare Trigger Failed.Ret={0}", ret));
 			}
 
@@ -232,7 +232,7 @@ namespace DALMELIO.Phoskey
 			if (!_snapImageWaitEvent.WaitOne(timeout) || _batchFailed)
 			{
 				ret = phoskey_ss.GLX8_2_StopMeasure(_deviceId);//设备关闭
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，批处理超时.Ret={2}", _info.IP, _deviceId, ret));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700017", string.Format("IP={0} , ID= {1}，批处理超时.Ret={2}", _info.IP, _deviceId, ret));
 				isSuccess = false;
 			}
 			else
@@ -277,7 +277,7 @@ namespace DALMELIO.Phoskey
 			{
 				_batchFailed = true;
 				this._snapImageWaitEvent.Set();
-				RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，回调异常失败.Ret={2}", _info.IP, _deviceId, returnInfo));
+				RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，回调异常失败.Ret={2}", _info.IP, _deviceId, returnInfo));
 				return;
 			}
 
@@ -315,7 +315,7 @@ namespace DALMELIO.Phoskey
 				{
 					_batchFailed = true;
 					_snapImageWaitEvent.Set();
-					RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，高度数据获取失败.{2}", _info.IP, _deviceId, num));
+					RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，高度数据获取失败.{2}", _info.IP, _deviceId, num));
 					return;
 				}
 
@@ -342,7 +342,7 @@ namespace DALMELIO.Phoskey
 					{
 						_batchFailed = true;
 						_snapImageWaitEvent.Set();
-						RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，亮度数据获取失败.{2}", _info.IP, _deviceId, num));
+						RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，亮度数据获取失败.{2}", _info.IP, _deviceId, num));
 						return;
 					}
 				}
@@ -561,12 +561,12 @@ namespace DALMELIO.Phoskey
 				int ret = phoskey_ss.GLX8_SetSetting(_deviceId, (byte)1, tag, pinnedBuffer.Pointer, 4, ref uL);
 				if (ret != 0)
 				{
-					RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x0070003E", "Set " + paramName + " falied！");
+					RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x0070003E", "Set " + paramName + " falied！");
 					return;
 				}
 
 
-				RunningLog.WriteInfo((VPModule)0, "Camera3D", "Phoskey", "Set " + paramName + " success");
+				RunningLog.WriteInfo(VPModule.Device, "Camera3D", "Phoskey", "Set " + paramName + " success");
 			}
 		}
 
@@ -585,7 +585,7 @@ namespace DALMELIO.Phoskey
 				int ret = phoskey_ss.GLX8_GetSetting(_deviceId, (byte)1, tag, pinnedBuffer.Pointer, 4, ref uL);
 				if (ret != 0)
 				{
-					RunningLog.WriteError((VPModule)0, "Camera3D", "Phoskey", "0x00700042", "Get " + paramName + " falied！");
+					RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700042", "Get " + paramName + " falied！");
 					return parameter;
 				}
 				//查询数组中每一个数据位
@@ -595,7 +595,7 @@ namespace DALMELIO.Phoskey
 					parameter = parameter + readData[i] * (int)Math.Pow(256, i);
 				}
 
-				RunningLog.WriteInfo((VPModule)0, "Camera3D", "Phoskey", "Get " + paramName + " success");
+				RunningLog.WriteInfo(VPModule.Device, "Camera3D", "Phoskey", "Get " + paramName + " success");
 			}
 
 			return parameter;

@@ -26,7 +26,7 @@ namespace DALMELIO.Phoskey
 					}
 					catch
 					{
-                        RunningLog.WriteError((DALMELIO.Core.Enums.VPModule)0, "Camera3D", "Phoskey", "0x0070003F", "LoadDriver Failed");
+                        RunningLog.WriteError(DALMELIO.Core.Enums.VPModule.Device, "Camera3D", "Phoskey", "0x0070003F", "LoadDriver Failed");
 					}
 				}
 				return Phoskey3DHelper._hasDriver.GetValueOrDefault();
