@@ -356,19 +356,19 @@ namespace DALMELIO.Dalsa
                     // The stored mode is filed under the stored selector. OnOpen replays each
                     // selector with its own mode, so setting the selector before the mode keeps
                     // them paired.
-                    DalsaEnum.DalsaEnumTriggerSelector selectorTypeInit = (DalsaEnum.DalsaEnumTriggerSelector)_dalsaTriggerSelectorForInit;
+                    DalsaEnum.DalsaEnumTriggerSelector selectorTypeInit = _dalsaTriggerSelectorForInit;
                     switch (selectorTypeInit)
                     {
                         case DalsaEnum.DalsaEnumTriggerSelector.LineStart:
-                            _dalsaLineStartTriggerModeForInit = (DalsaEnum.DalsaEnumTriggerMode)_dalsaTriggerModeForInit;
+                            _dalsaLineStartTriggerModeForInit = _dalsaTriggerModeForInit;
                             break;
 
                         case DalsaEnum.DalsaEnumTriggerSelector.FrameStart:
-                            _dalsaFrameStartTriggerModeForInit = (DalsaEnum.DalsaEnumTriggerMode)_dalsaTriggerModeForInit;
+                            _dalsaFrameStartTriggerModeForInit = _dalsaTriggerModeForInit;
                             break;
 
                         case DalsaEnum.DalsaEnumTriggerSelector.FrameBurstStart:
-                            _dalsaFrameBurstStartTriggerModeForInit = (DalsaEnum.DalsaEnumTriggerMode)_dalsaTriggerModeForInit;
+                            _dalsaFrameBurstStartTriggerModeForInit = _dalsaTriggerModeForInit;
                             break;
                     }
 

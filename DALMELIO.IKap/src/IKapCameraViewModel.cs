@@ -34,7 +34,7 @@ namespace DALMELIO.IKap
         private List<Enum> _frameStartList = new List<Enum>();
         public IKapCameraViewModel(ICamera deviceEntity) : base(deviceEntity)
         {
-            _setting = ((IDevice)deviceEntity).Setting as IKapSetting;
+            _setting = deviceEntity.Setting as IKapSetting;
             IKapTriggerSelector = new EnumSettableChoiceHeaderViewModel("Camera.TriggerSelector", typeof(IKapEnumTriggerSelector), OnSetIKapTriggerSelector, OnGetIKapTriggerSelector, null);
             IKapTriggerMode = new EnumSettableChoiceHeaderViewModel("Camera.TriggerMode", typeof(IKapEnumTriggerMode), OnSetIKapTriggerMode, OnGetIKapTriggerMode, null);
             IKapTriggerSource = new EnumSettableChoiceHeaderViewModel("Camera.TriggerSource", typeof(IKapEnumTriggerSource), OnSetIKapTriggerSource, OnGetIKapTriggerSource, null);

@@ -16,7 +16,7 @@ namespace DALMELIO.LVM
 
         public Camera3DLVMViewModel(ICamera3D deviceEntity) : base(deviceEntity)
         {
-            this._setting = ((IDevice)deviceEntity).Setting as LVM3DSetting;
+            this._setting = deviceEntity.Setting as LVM3DSetting;
 
             this.Exposure = new DoubleTextBoxHeaderViewModel(
                 "Camera3D.LVM.Exposure",
@@ -26,13 +26,13 @@ namespace DALMELIO.LVM
             this.LvmTriggerSource = new EnumChoiceHeaderViewModel("Camera3D.LVM.TriggerSource", typeof(LVM3DTriggerSource));
             this.LvmControlMode = new EnumChoiceHeaderViewModel("Camera3D.LVM.ControlMode", typeof(LVM3DControlMode));
 
-            this.Items.Add((HeaderControlViewModel)this.IPRefresh);
-            this.Items.Add((HeaderControlViewModel)this.BatchPoint);
-            this.Items.Add((HeaderControlViewModel)this.Exposure);
-            this.Items.Add((HeaderControlViewModel)this.LvmTriggerSource);
-            this.Items.Add((HeaderControlViewModel)this.LvmControlMode);
-            this.Items.Add((HeaderControlViewModel)this.SamplingCycle);
-            this.Items.Add((HeaderControlViewModel)this.ReConnectGroup);
+            this.Items.Add(this.IPRefresh);
+            this.Items.Add(this.BatchPoint);
+            this.Items.Add(this.Exposure);
+            this.Items.Add(this.LvmTriggerSource);
+            this.Items.Add(this.LvmControlMode);
+            this.Items.Add(this.SamplingCycle);
+            this.Items.Add(this.ReConnectGroup);
         }
 
         /// <summary>

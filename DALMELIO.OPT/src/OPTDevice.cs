@@ -1021,7 +1021,7 @@ namespace DALMELIO.OPT
 
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            return new ImageDataImpl(bmp, (int)bmp.Width, (int)bmp.Height, ImageType.Bitmap);
+            return new ImageDataImpl(bmp, bmp.Width, bmp.Height, ImageType.Bitmap);
         }
         /// <summary>
         /// Turns one payload into a Bitmap, converting mono formats to Mono8 and everything else to

@@ -403,13 +403,13 @@ namespace DALMELIO.ObvoToSExt
                         RunningLog.WriteDebug(VPModule.RUNNING, "ObvoToSCamera3D", $"SN={_info.SN} Data Convert TimeUsed={(CpuClock.Current - time) * 1000} ms");
                     }
                     ZMapData zMapData = new ZMapData();
-                    ((ZMapDataBase)zMapData).DataWidth = (int)dataInfo.XPixResolution;
-                    ((ZMapDataBase)zMapData).DataHeight = (int)dataInfo.YPixResolution;
-                    ((ZMapDataBase)zMapData).Data = zData;
-                    ((ZMapDataBase)zMapData).Intensity = greyData;
-                    ((ZMapDataBase)zMapData).XResolution = pointScaleSetting.XIncrement;//压缩设置后等于 X分辨率x压缩倍率，以提供正确的X值。
-                    ((ZMapDataBase)zMapData).YResolution = pointScaleSetting.YIncrement;
-                    ((ZMapDataBase)zMapData).ZResolution = pointScaleSetting.ZIncrement;
+                    zMapData.DataWidth = dataInfo.XPixResolution;
+                    zMapData.DataHeight = dataInfo.YPixResolution;
+                    zMapData.Data = zData;
+                    zMapData.Intensity = greyData;
+                    zMapData.XResolution = pointScaleSetting.XIncrement;//压缩设置后等于 X分辨率x压缩倍率，以提供正确的X值。
+                    zMapData.YResolution = pointScaleSetting.YIncrement;
+                    zMapData.ZResolution = pointScaleSetting.ZIncrement;
                     pData = zMapData;
                 }
                 else
@@ -431,7 +431,7 @@ namespace DALMELIO.ObvoToSExt
             }
             // IsSuccess is true only when a map was built. errMsg is empty in that case.
             var result = new OperationResult<IZMapData>(errMsg) { Result = pData };
-            ((OperationResult)result).IsSuccess = pData != null;
+            result.IsSuccess = pData != null;
             return result;
         }
 

@@ -18,8 +18,8 @@ namespace DALMELIO.TalvoDorCamera
         /// </summary>
         public TalvoDorCameraViewModel(ICamera deviceEntity) : base(deviceEntity)
         {
-            ((NumbericInputTextBoxHeaderViewModel<double>)this.Gain).NumberOfDigits = 3;
-            ((NumbericInputTextBoxHeaderViewModel<double>)this.Gamma).NumberOfDigits = 3;
+            this.Gain.NumberOfDigits = 3;
+            this.Gamma.NumberOfDigits = 3;
         }
     }
 }

@@ -59,7 +59,7 @@ namespace ThridLibray
                         info.SerialNumber = camera.getSerialNumber();  
                         // DeviceType keeps the raw SDK camera type. DeviceTypeEx holds the
                         // single-bit mask produced by CameraType2DeviceType.
-                        info.DeviceType = (int)camera.getType(); 
+                        info.DeviceType = camera.getType(); 
                         CameraType type = (CameraType)camera.getType();    
                         info.DeviceTypeEx = CameraType2DeviceType(type); 
                         info.ManufactureInfo = camera.getManufactureInfo();
@@ -140,7 +140,7 @@ namespace ThridLibray
                         info.Model = camera.getModel();     
                         info.Version = camera.getVersion();     
                         info.SerialNumber = camera.getSerialNumber();  
-                        info.DeviceType = (int)camera.getType(); 
+                        info.DeviceType = camera.getType(); 
                         info.DeviceTypeEx = CameraType2DeviceType((CameraType)camera.getType());    
                         info.ManufactureInfo = camera.getManufactureInfo();
                         info.Index = m_DeviceList.IndexOf(camera);
@@ -193,7 +193,7 @@ namespace ThridLibray
                         deviceArray[i].Model = camera.getModel();  
                         deviceArray[i].Version = camera.getVersion(); 
                         deviceArray[i].SerialNumber = camera.getSerialNumber();     
-                        deviceArray[i].DeviceType = (int)camera.getType();  
+                        deviceArray[i].DeviceType = camera.getType();  
                         tmptype = (CameraType)camera.getType();    
                         deviceArray[i].DeviceTypeEx = CameraType2DeviceType(tmptype); 
                         deviceArray[i].ManufactureInfo = camera.getManufactureInfo();
@@ -264,7 +264,7 @@ namespace ThridLibray
                         deviceArray[i].Model = camera.getModel();   	         
                         deviceArray[i].Version = camera.getVersion(); 	         
                         deviceArray[i].SerialNumber = camera.getSerialNumber();	 
-                        deviceArray[i].DeviceType = (int)camera.getType();	 
+                        deviceArray[i].DeviceType = camera.getType();	 
                         deviceArray[i].DeviceTypeEx = CameraType2DeviceType((CameraType)camera.getType()); 
                         deviceArray[i].ManufactureInfo = camera.getManufactureInfo();
                         deviceArray[i].Index = i;

@@ -233,8 +233,8 @@ namespace ThridLibray
             {
                 bmp = BmpFactory.ToBitmap(RawData,
                                             RawSize,
-                                            (int)Width,
-                                            (int)Height,
+                                            Width,
+                                            Height,
                                             ImagePaddingX,
                                             ImagePaddingY,
                                             PixelFmt,

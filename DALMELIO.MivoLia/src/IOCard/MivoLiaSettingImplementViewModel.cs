@@ -40,7 +40,7 @@ namespace DALMELIO.MivoLia.IOCard
         /// </summary>
         private void SetIsUseProfile(bool value)
         {
-            ((DeviceViewModelBase)Owner).UpdateControlState();//为了IsAllowRefresh值变换时的刷新
+            Owner.UpdateControlState();//为了IsAllowRefresh值变换时的刷新
         }
 
         /// <inheritdoc />

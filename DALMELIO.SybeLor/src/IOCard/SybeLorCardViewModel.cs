@@ -61,30 +61,30 @@ namespace DALMELIO.SybeLor.IOCard
                 SybeLor1Setting renvator1Setting = _setting.SybeLor1Setting;
                 foreach (var item in SybeLor1SettingViewModel.Items)
                 {
-                    ((ViewModel)item).IsVisible = true;
-                    ((ViewModel)item).IsEnabled = isEnable;
+                    item.IsVisible = true;
+                    item.IsEnabled = isEnable;
                 }
-                ((ViewModel)SybeLor1SettingViewModel.DeviceDescription).IsVisible = renvator1Setting.ModuleIndex == ModuleIndexEnum.Asterisk;
-                ((ViewModel)SybeLor1SettingViewModel.Profile).IsEnabled = isEnable && renvator1Setting.IsUseProfile;
+                SybeLor1SettingViewModel.DeviceDescription.IsVisible = renvator1Setting.ModuleIndex == ModuleIndexEnum.Asterisk;
+                SybeLor1SettingViewModel.Profile.IsEnabled = isEnable && renvator1Setting.IsUseProfile;
 
                 foreach (var item in SybeLor2SettingViewModel.Items)
                 {
-                    ((ViewModel)item).IsVisible = false;
-                    ((ViewModel)item).IsEnabled = isEnable;
+                    item.IsVisible = false;
+                    item.IsEnabled = isEnable;
                 }
             }
             else if (Protocol == IOCardProtocolEnum.SybeLor2)
             {
                 foreach (var item in SybeLor1SettingViewModel.Items)
                 {
-                    ((ViewModel)item).IsVisible = false;
-                    ((ViewModel)item).IsEnabled = isEnable;
+                    item.IsVisible = false;
+                    item.IsEnabled = isEnable;
                 }
 
                 foreach (var item in SybeLor2SettingViewModel.Items)
                 {
-                    ((ViewModel)item).IsVisible = true;
-                    ((ViewModel)item).IsEnabled = isEnable;
+                    item.IsVisible = true;
+                    item.IsEnabled = isEnable;
                 }
 
             }
