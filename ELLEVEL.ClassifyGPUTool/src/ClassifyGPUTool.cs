@@ -247,14 +247,14 @@ namespace ELLEVEL
             // The region graphic is nested under the input image record, so it is added only when
             // the input image record is also enabled and an image exists.
             if ((CurrentRunRecordEnable & ClassifyCurrentRunRecordConstants.InputImage) >
-                (ClassifyCurrentRunRecordConstants)0)
+                ClassifyCurrentRunRecordConstants.None)
             {
                 InputImageRecord = new Cognex.VisionPro.Implementation.CogRecord("@@@w104.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@T1.39_164,0", typeof(Cognex.VisionPro.ICogImage),
                     CogRecordUsageConstants.Result, false, _InputImage,
                     "W_@@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_166,0 _ @@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_168,0 _ @@@w106.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@3.39_169,0");
                 newRecord.SubRecords.Add(InputImageRecord);
                 if ((CurrentRunRecordEnable & ClassifyCurrentRunRecordConstants.Region) >
-                    (ClassifyCurrentRunRecordConstants)0)
+                    ClassifyCurrentRunRecordConstants.None)
                 {
                     if (_InputImage != null)
                     {
@@ -270,7 +270,7 @@ namespace ELLEVEL
             int lastRunRecordDiagEnable)
         {
             Cognex.VisionPro.Implementation.CogRecord ResultRecord, Sub1Record, GraphicRecord;
-            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.OutputImages) > (ClassifyLastRunRecordConstants)0)
+            if ((LastRunRecordEnable & ClassifyLastRunRecordConstants.OutputImages) > ClassifyLastRunRecordConstants.None)
             {
                 ResultRecord = new Cognex.VisionPro.Implementation.CogRecord("@@@w112.-x1.-y1,p.SS1.3^bx,10.4.0y,014.20c$-2z10.0@@@T1.39_176,0", typeof(Cognex.VisionPro.ICogImage),
                     CogRecordUsageConstants.Result | CogRecordUsageConstants.Diagnostics, false,
