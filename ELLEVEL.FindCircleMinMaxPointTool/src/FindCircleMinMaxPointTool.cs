@@ -31,25 +31,25 @@ namespace ELLEVEL
         private bool _displayMinPoint;
         private bool _displayMaxPoint;
 
-        private const long SfCurrentRecordDirty = (long)0x1;
-        private const long SfLastRunRecordDirty = (long)0x2;
+        private const long SfCurrentRecordDirty = 0x1;
+        private const long SfLastRunRecordDirty = 0x2;
 
         /// <summary>
         /// These change flags must stay distinct powers of two, because setters combine them with
         /// bitwise OR.
         /// </summary>
-        public const long SfInputImage = (long)0x20;    // 2^5
-        public const long SfCircleResult = (long)0x40;  // 2^6
-        public const long SfDisplayUsedPoint = (long)0x80;  // 2^7
-        public const long SfDisplayMinPoint = (long)0x100;  // 2^8
-        public const long SfDisplayMaxPoint = (long)0x200;  // 2^9
+        public const long SfInputImage = 0x20;    // 2^5
+        public const long SfCircleResult = 0x40;  // 2^6
+        public const long SfDisplayUsedPoint = 0x80;  // 2^7
+        public const long SfDisplayMinPoint = 0x100;  // 2^8
+        public const long SfDisplayMaxPoint = 0x200;  // 2^9
 
-        public const long SfResult = (long)0x400;   // 2^10
-        public const long SfOperator = (long)0x800; // 2^11
+        public const long SfResult = 0x400;   // 2^10
+        public const long SfOperator = 0x800; // 2^11
 
-        public const long SfCurrentRunRecordEnable = (long)0x1000;
-        public const long SfLastRunRecordEnable = (long)0x2000;
-        protected const long SfNextSf = (long)0x4000;   // Next should be 0x4000
+        public const long SfCurrentRunRecordEnable = 0x1000;
+        public const long SfLastRunRecordEnable = 0x2000;
+        protected const long SfNextSf = 0x4000;   // Next should be 0x4000
 
         private FindCircleMinMaxPointToolResults _Result = new FindCircleMinMaxPointToolResults();
         private FindCircleMinMaxPoints _operator = new FindCircleMinMaxPoints();

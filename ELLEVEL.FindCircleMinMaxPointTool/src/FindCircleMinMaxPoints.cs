@@ -15,9 +15,9 @@ namespace ELLEVEL
         private int FeatureCode = 581;
         private LicenseService LicenseManager = LicenseService.Instance;
 
-        public const long SfSortX = (long)0x2;
+        public const long SfSortX = 0x2;
 
-        protected const long SfNextSf = (long)0x4;   // Next should be 0x4
+        protected const long SfNextSf = 0x4;   // Next should be 0x4
 
         private bool _SortX;
 

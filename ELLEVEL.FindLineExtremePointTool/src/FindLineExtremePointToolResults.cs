@@ -137,7 +137,7 @@ namespace ELLEVEL
         {
             set
             {
-                this._msg = (string)value;
+                this._msg = value;
             }
             get
             {

@@ -110,7 +110,7 @@ namespace ELLEVEL
                     {
                                                
                         stitcher[j] = new CogImageStitch();
-                        stitcher[j].AllocateBlendingBuffer((int)(stitchedWidth), (int)(stitchedHeight), transform);
+                        stitcher[j].AllocateBlendingBuffer(stitchedWidth, stitchedHeight, transform);
 
                         if (channels == 1)
                         {
@@ -152,12 +152,12 @@ namespace ELLEVEL
                         // Fill Result
                         if (channels == 1)
                         {
-                            results.OutputImage = new CogImage8Grey((int)(stitchedWidth), (int)(stitchedHeight));
+                            results.OutputImage = new CogImage8Grey(stitchedWidth, stitchedHeight);
                             stitcher[j].FillDestinationImageFromBuffer(results.OutputImage as CogImage8Grey);
                         }
                         else
                         {
-                            resultImage[j] = new CogImage8Grey((int)(stitchedWidth), (int)(stitchedHeight));
+                            resultImage[j] = new CogImage8Grey(stitchedWidth, stitchedHeight);
                             stitcher[j].FillDestinationImageFromBuffer(resultImage[j]);
                         }
                         

@@ -280,13 +280,13 @@ namespace ELLEVEL
         private void checkBox_displayOutputRoi_CheckedChanged(object sender, EventArgs e)
         {
             if (Subject != null)
-                Subject.DisplayUsedPixels = (bool)checkBox_displayOutputRoi.Checked;
+                Subject.DisplayUsedPixels = checkBox_displayOutputRoi.Checked;
         }
 
         private void comboBox_calculateMethod_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (Subject != null)
-                Subject.CalculateMethod = (int)comboBox_calculateMethod.SelectedIndex;
+                Subject.CalculateMethod = comboBox_calculateMethod.SelectedIndex;
         }
 
         private void button_roi_fixImage_Click(object sender, EventArgs e)

@@ -204,7 +204,7 @@ namespace ELLEVEL
                     // the loop touches Pointsgraphics[4]..[6].
                     for (int i = st + index; i < ed + index + 1; i++)
                     {
-                        CogPointMarker PointsgraphicsItem = (CogPointMarker)((CogPointMarker)Subject.Operator.Pointsgraphics[i - 1]);
+                        CogPointMarker PointsgraphicsItem = (CogPointMarker)Subject.Operator.Pointsgraphics[i - 1];
                         switch (str)
                         {
                             // The mapped direction moves X for up/down and Y for left/right. This
