@@ -52,7 +52,7 @@ namespace ELLEVEL
             {
                 this.SetupSettingsTab();
             }
-            if ((e.StateFlags & 0x100L) != 0L)
+            if ((e.StateFlags & AnglePlanePlaneTool.SfResult) != 0L)
             {
                 this.SetupResultTab();
             }

@@ -108,7 +108,7 @@ namespace ELLEVEL
 			}
 			// Only bit 0x400 refreshes the result boxes, so other changes leave the last numbers
 			// shown.
-			if ((e.StateFlags & 0x400) != 0L)
+			if ((e.StateFlags & FindCircleMinMaxPointTool.SfResult) != 0L)
 			{
 				SetupResultTab();
 			}

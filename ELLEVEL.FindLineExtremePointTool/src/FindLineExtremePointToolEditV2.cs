@@ -60,7 +60,7 @@ namespace ELLEVEL
             }
             // The result text boxes are rebuilt only when bit 4096 of the state flags is set.
             // Other changes leave the last shown values in place.
-            if ((e.StateFlags & 4096L) != 0)
+            if ((e.StateFlags & FindLineExtremePointTool.SfResult) != 0)
             {
                 SetupResultTab();
             }

@@ -39,7 +39,7 @@ namespace ELLEVEL
 
             // Only this one state bit refreshes the result tab; any nonzero flag refreshes the
             // settings tab.
-            if ((e.StateFlags & 137438953472L) != 0)
+            if ((e.StateFlags & ImagesStitchTool.SfResult) != 0)
             {
                 SetupResultTab();
             }

@@ -954,7 +954,7 @@ namespace ELLEVEL
 
             // Bit 128 is taken to mean the training parameters changed, so every train field is
             // reloaded from the subject. Any unapplied text in those boxes is overwritten.
-            if ((e.StateFlags & 128L) != 0)
+            if ((e.StateFlags & PowerCircleTool.SfNeedTrain) != 0)
 			{
 				this.UpdateTrainParams();
 				this.textBox_message.Text = "已修改参数";
@@ -962,7 +962,7 @@ namespace ELLEVEL
 
 			// Bit 512 is taken to mean the result circle changed. Only the three result boxes are
 			// refreshed, and they keep their old text when there is no circle.
-			if ((e.StateFlags & 512L) != 0)
+			if ((e.StateFlags & PowerCircleTool.SfResults) != 0)
 			{
 				this.UpdateResultCircle();
             }

@@ -68,7 +68,7 @@ public class RadToDegToolEditV2 : CogToolEditControlBaseV2
 		{
 			SetupSettingsTab();
 		}
-		if ((e.StateFlags & 0x40) != 0L)
+		if ((e.StateFlags & RadToDegTool.SfResult) != 0L)
 		{
 			SetupResultTab();
 		}

@@ -202,7 +202,7 @@ namespace ELLEVEL
 			// Only a change that carries the 4096 bit rebuilds the result tab, while any nonzero
 			// flag rebuilds the settings tab. A flag word with both bits set runs both setups,
 			// settings first.
-			if ((e.StateFlags & 4096L) != 0)
+			if ((e.StateFlags & TwoSegmentOffsetTool.SfResult) != 0)
 			{
 				SetupResultTab();
 			}

@@ -54,13 +54,13 @@ namespace ELLEVEL
 
             // Any change carrying either of these two flag bits rebuilds the region controls; bit
             // 256 alone only refreshes the result boxes.
-            if ((e.StateFlags & 128L) != 0 || 
-                (e.StateFlags & 32L) != 0)
+            if ((e.StateFlags & VolumeCalculatorTool.SfRoi) != 0 || 
+                (e.StateFlags & VolumeCalculatorTool.SfInputImage) != 0)
             {
                 SetupRegions();
             }
 
-            if ((e.StateFlags & 256L) != 0)
+            if ((e.StateFlags & VolumeCalculatorTool.SfResult) != 0)
             {
                 SetupResults();
             }

@@ -110,7 +110,7 @@ namespace ELLEVEL
 
             // Flag 64 is the only state bit that refreshes the result tab. Any non-zero flag
             // refreshes settings.
-            if ((e.StateFlags & 64) != 0)
+            if ((e.StateFlags & CompensationOffsetTool.SfResult) != 0)
             {
                 SetupResultTab();
             }
