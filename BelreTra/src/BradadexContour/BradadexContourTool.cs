@@ -150,7 +150,7 @@ namespace BelreTra.BradadexContour
         {
             IntPtr rowPtr = new IntPtr();
             IntPtr colPtr = new IntPtr();
-            int num = 0;
+            int pointCount = 0;
             rows = new float[0];
             cols = new float[0];
             Params.BradadexContourStruct stBradadexContours =
@@ -159,19 +159,19 @@ namespace BelreTra.BradadexContour
                 ref stBradadexContours,
                 ref rowPtr,
                 ref colPtr,
-                ref num);
+                ref pointCount);
             // On success the output arrays are rebuilt from the returned count. On failure they
             // stay empty, and the native buffers are not released.
             if (iRet == 0)
             {
-                rows = new float[num];
-                cols = new float[num];
-                // With num == 0 nothing is copied, but both pointers are still handed to
+                rows = new float[pointCount];
+                cols = new float[pointCount];
+                // With pointCount == 0 nothing is copied, but both pointers are still handed to
                 // bradadexClearContourXldTuple below.
-                if (num != 0)
+                if (pointCount != 0)
                 {
-                    rows = MarshalTool.MarshalPtrToStructArray<float>(rowPtr, num).ToArray();
-                    cols = MarshalTool.MarshalPtrToStructArray<float>(colPtr, num).ToArray();
+                    rows = MarshalTool.MarshalPtrToStructArray<float>(rowPtr, pointCount).ToArray();
+                    cols = MarshalTool.MarshalPtrToStructArray<float>(colPtr, pointCount).ToArray();
                 }
                 // The native side allocated these coordinate buffers, so they must be released
                 // through the library after copying. Each iRet assignment overwrites the previous
@@ -235,7 +235,7 @@ namespace BelreTra.BradadexContour
             IntPtr rowIntPtr = new IntPtr();
             IntPtr colIntPtr = new IntPtr();
             IntPtr pointIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             area = new float[0];
             row = new float[0];
             column = new float[0];
@@ -246,23 +246,23 @@ namespace BelreTra.BradadexContour
                 ref rowIntPtr,
                 ref colIntPtr,
                 ref pointIntPtr,
-                ref num);
-            // All four output arrays share the single count num, one entry per contour.
+                ref contourCount);
+            // All four output arrays share the single count contourCount, one entry per contour.
             if (iRet == 0)
             {
-                area = new float[num];
-                row = new float[num];
-                column = new float[num];
-                pointOrder = new int[num];
-                if (num != 0)
+                area = new float[contourCount];
+                row = new float[contourCount];
+                column = new float[contourCount];
+                pointOrder = new int[contourCount];
+                if (contourCount != 0)
                 {
-                    area = MarshalTool.MarshalPtrToStructArray<float>(areaIntPtr, num).ToArray();
-                    row = MarshalTool.MarshalPtrToStructArray<float>(rowIntPtr, num).ToArray();
-                    column = MarshalTool.MarshalPtrToStructArray<float>(colIntPtr, num).ToArray();
-                    pointOrder = MarshalTool.MarshalPtrToStructArray<int>(pointIntPtr, num).ToArray();
+                    area = MarshalTool.MarshalPtrToStructArray<float>(areaIntPtr, contourCount).ToArray();
+                    row = MarshalTool.MarshalPtrToStructArray<float>(rowIntPtr, contourCount).ToArray();
+                    column = MarshalTool.MarshalPtrToStructArray<float>(colIntPtr, contourCount).ToArray();
+                    pointOrder = MarshalTool.MarshalPtrToStructArray<int>(pointIntPtr, contourCount).ToArray();
 
                 }
-                // The buffers are released even when num is 0. The method returns the status of
+                // The buffers are released even when contourCount is 0. The method returns the status of
                 // the last release, not of the query.
                 iRet = BelreTra.BradadexContour.BradadexContourApi.bradadexClearContourXldTuple(areaIntPtr);
                 iRet = BelreTra.BradadexContour.BradadexContourApi.bradadexClearContourXldTuple(rowIntPtr);
@@ -289,7 +289,7 @@ namespace BelreTra.BradadexContour
             IntPtr heightIntPtr = new IntPtr();
             IntPtr widthIntPtr = new IntPtr();
             IntPtr ratioName = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             height = new float[0];
             width = new float[0];
             ratio = new float[0];
@@ -298,17 +298,17 @@ namespace BelreTra.BradadexContour
                 ref heightIntPtr,
                 ref widthIntPtr,
                 ref ratioName,
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                height = new float[num];
-                width = new float[num];
-                ratio = new float[num];
-                if (num != 0)
+                height = new float[contourCount];
+                width = new float[contourCount];
+                ratio = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    height = MarshalTool.MarshalPtrToStructArray<float>(heightIntPtr, num).ToArray();
-                    width = MarshalTool.MarshalPtrToStructArray<float>(widthIntPtr, num).ToArray();
-                    ratio = MarshalTool.MarshalPtrToStructArray<float>(ratioName, num).ToArray();
+                    height = MarshalTool.MarshalPtrToStructArray<float>(heightIntPtr, contourCount).ToArray();
+                    width = MarshalTool.MarshalPtrToStructArray<float>(widthIntPtr, contourCount).ToArray();
+                    ratio = MarshalTool.MarshalPtrToStructArray<float>(ratioName, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(heightIntPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(widthIntPtr);
@@ -334,7 +334,7 @@ namespace BelreTra.BradadexContour
             IntPtr rowINptr = new IntPtr();
             IntPtr columnINptr = new IntPtr();
             IntPtr radiusINptr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             row = new float[0];
             column = new float[0];
             radius = new float[0];
@@ -344,17 +344,17 @@ namespace BelreTra.BradadexContour
                 ref rowINptr,
                 ref columnINptr,
                 ref radiusINptr,
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                row = new float[num];
-                column = new float[num];
-                radius = new float[num];
-                if (num != 0)
+                row = new float[contourCount];
+                column = new float[contourCount];
+                radius = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    row = MarshalTool.MarshalPtrToStructArray<float>(rowINptr, num).ToArray();
-                    column = MarshalTool.MarshalPtrToStructArray<float>(columnINptr, num).ToArray();
-                    radius = MarshalTool.MarshalPtrToStructArray<float>(radiusINptr, num).ToArray();
+                    row = MarshalTool.MarshalPtrToStructArray<float>(rowINptr, contourCount).ToArray();
+                    column = MarshalTool.MarshalPtrToStructArray<float>(columnINptr, contourCount).ToArray();
+                    radius = MarshalTool.MarshalPtrToStructArray<float>(radiusINptr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(rowINptr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(columnINptr);
@@ -374,20 +374,20 @@ namespace BelreTra.BradadexContour
             ref float[] circularity)
         {
             IntPtr circularityIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             circularity = new float[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexCircularityContourXld(
                 ref stContour, 
                 ref circularityIntPtr, 
-                ref num);
-            // Here the buffer is copied and released only when num > 0. With a zero count the
+                ref contourCount);
+            // Here the buffer is copied and released only when contourCount > 0. With a zero count the
             // returned pointer is never passed to bradadexClearContourXldTuple, unlike methods that
             // release whenever iRet is 0.
-            if (iRet == 0 && num > 0)
+            if (iRet == 0 && contourCount > 0)
             {
-                circularity = new float[num];
-                circularity = MarshalTool.MarshalPtrToStructArray<float>(circularityIntPtr, num).ToArray();
+                circularity = new float[contourCount];
+                circularity = MarshalTool.MarshalPtrToStructArray<float>(circularityIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(circularityIntPtr);
 
             }
@@ -406,17 +406,17 @@ namespace BelreTra.BradadexContour
             ref float[] rectangularity)
         {
             IntPtr rectangularityIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             rectangularity = new float[0];
             int iRet = BradadexContourApi.bradadexRectangularityContourXld(
                 ref stContour, 
                 ref rectangularityIntPtr, 
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                rectangularity = new float[num];
-                rectangularity = MarshalTool.MarshalPtrToStructArray<float>(rectangularityIntPtr, num).ToArray();
+                rectangularity = new float[contourCount];
+                rectangularity = MarshalTool.MarshalPtrToStructArray<float>(rectangularityIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(rectangularityIntPtr);
 
             }
@@ -434,20 +434,20 @@ namespace BelreTra.BradadexContour
             ref float[] compactness)
         {
             IntPtr compactnessIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             compactness = new float[0];
             int iRet = BradadexContourApi.bradadexCompactnessContourXld(
                 ref stContour, 
                 ref compactnessIntPtr, 
-                ref num);
-            // This method releases the buffer whenever the call succeeds, including when num is 0.
+                ref contourCount);
+            // This method releases the buffer whenever the call succeeds, including when contourCount is 0.
             if (iRet == 0)
             {
-                compactness = new float[num];
-                if (num != 0)
+                compactness = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    compactness = MarshalTool.MarshalPtrToStructArray<float>(compactnessIntPtr, num).ToArray();
+                    compactness = MarshalTool.MarshalPtrToStructArray<float>(compactnessIntPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(compactnessIntPtr);
 
@@ -467,17 +467,17 @@ namespace BelreTra.BradadexContour
             ref float[] convexity)
         {
             IntPtr convexityIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             convexity = new float[0];
             int iRet = BradadexContourApi.bradadexConvexityContourXld(
                 ref stContour, 
                 ref convexityIntPtr, 
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                convexity = new float[num];
-                convexity = MarshalTool.MarshalPtrToStructArray<float>(convexityIntPtr, num).ToArray();
+                convexity = new float[contourCount];
+                convexity = MarshalTool.MarshalPtrToStructArray<float>(convexityIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(convexityIntPtr);
 
             }
@@ -501,7 +501,7 @@ namespace BelreTra.BradadexContour
             IntPtr m11INPtr = new IntPtr();
             IntPtr m20INPtr = new IntPtr();
             IntPtr m02INPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             m11 = new float[0];
             m20 = new float[0];
@@ -511,17 +511,17 @@ namespace BelreTra.BradadexContour
                 ref m11INPtr,
                 ref m20INPtr,
                 ref m02INPtr,
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                m11 = new float[num];
-                m20 = new float[num];
-                m02 = new float[num];
-                if (num != 0)
+                m11 = new float[contourCount];
+                m20 = new float[contourCount];
+                m02 = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    m11 = MarshalTool.MarshalPtrToStructArray<float>(m11INPtr, num).ToArray();
-                    m20 = MarshalTool.MarshalPtrToStructArray<float>(m20INPtr, num).ToArray();
-                    m02 = MarshalTool.MarshalPtrToStructArray<float>(m02INPtr, num).ToArray();
+                    m11 = MarshalTool.MarshalPtrToStructArray<float>(m11INPtr, contourCount).ToArray();
+                    m20 = MarshalTool.MarshalPtrToStructArray<float>(m20INPtr, contourCount).ToArray();
+                    m02 = MarshalTool.MarshalPtrToStructArray<float>(m02INPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(m11INPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(m20INPtr);
@@ -547,7 +547,7 @@ namespace BelreTra.BradadexContour
             IntPtr m11INPtr = new IntPtr();
             IntPtr m20INPtr = new IntPtr();
             IntPtr m02INPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             m11 = new float[0];
             m20 = new float[0];
             m02 = new float[0];
@@ -557,15 +557,15 @@ namespace BelreTra.BradadexContour
                 ref m11INPtr,
                 ref m20INPtr,
                 ref m02INPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                m11 = new float[num];
-                m20 = new float[num];
-                m02 = new float[num];
-                m11 = MarshalTool.MarshalPtrToStructArray<float>(m11INPtr, num).ToArray();
-                m20 = MarshalTool.MarshalPtrToStructArray<float>(m20INPtr, num).ToArray();
-                m02 = MarshalTool.MarshalPtrToStructArray<float>(m02INPtr, num).ToArray();
+                m11 = new float[contourCount];
+                m20 = new float[contourCount];
+                m02 = new float[contourCount];
+                m11 = MarshalTool.MarshalPtrToStructArray<float>(m11INPtr, contourCount).ToArray();
+                m20 = MarshalTool.MarshalPtrToStructArray<float>(m20INPtr, contourCount).ToArray();
+                m02 = MarshalTool.MarshalPtrToStructArray<float>(m02INPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(m11INPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(m20INPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(m02INPtr);
@@ -590,7 +590,7 @@ namespace BelreTra.BradadexContour
             IntPtr stRa = new IntPtr();
             IntPtr stRb = new IntPtr();
             IntPtr stPhi = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             ra = new float[0];
             rb = new float[0];
@@ -600,15 +600,15 @@ namespace BelreTra.BradadexContour
                 ref stRa,
                 ref stRb,
                 ref stPhi,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                ra = new float[num];
-                rb = new float[num];
-                phi = new float[num];
-                ra = MarshalTool.MarshalPtrToStructArray<float>(stRa, num).ToArray();
-                rb = MarshalTool.MarshalPtrToStructArray<float>(stRb, num).ToArray();
-                phi = MarshalTool.MarshalPtrToStructArray<float>(stPhi, num).ToArray();
+                ra = new float[contourCount];
+                rb = new float[contourCount];
+                phi = new float[contourCount];
+                ra = MarshalTool.MarshalPtrToStructArray<float>(stRa, contourCount).ToArray();
+                rb = MarshalTool.MarshalPtrToStructArray<float>(stRb, contourCount).ToArray();
+                phi = MarshalTool.MarshalPtrToStructArray<float>(stPhi, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(stRa);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(stRb);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(stPhi);
@@ -633,7 +633,7 @@ namespace BelreTra.BradadexContour
             IntPtr raIntPtr = new IntPtr();
             IntPtr rbIntPtr = new IntPtr();
             IntPtr phiIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             ra = new float[0];
             rb = new float[0];
             phi = new float[0];
@@ -643,15 +643,15 @@ namespace BelreTra.BradadexContour
                 ref raIntPtr,
                 ref rbIntPtr,
                 ref phiIntPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                ra = new float[num];
-                rb = new float[num];
-                phi = new float[num];
-                ra = MarshalTool.MarshalPtrToStructArray<float>(raIntPtr, num).ToArray();
-                rb = MarshalTool.MarshalPtrToStructArray<float>(rbIntPtr, num).ToArray();
-                phi = MarshalTool.MarshalPtrToStructArray<float>(phiIntPtr, num).ToArray();
+                ra = new float[contourCount];
+                rb = new float[contourCount];
+                phi = new float[contourCount];
+                ra = MarshalTool.MarshalPtrToStructArray<float>(raIntPtr, contourCount).ToArray();
+                rb = MarshalTool.MarshalPtrToStructArray<float>(rbIntPtr, contourCount).ToArray();
+                phi = MarshalTool.MarshalPtrToStructArray<float>(phiIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(raIntPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(rbIntPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(phiIntPtr);
@@ -676,7 +676,7 @@ namespace BelreTra.BradadexContour
             IntPtr anisometryIntPtr = new IntPtr();
             IntPtr bulkinessIntPtr = new IntPtr();
             IntPtr structureFactorIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             anisometry = new float[0];
             bulkiness = new float[0];
@@ -686,15 +686,15 @@ namespace BelreTra.BradadexContour
                 ref anisometryIntPtr,
                 ref bulkinessIntPtr,
                 ref structureFactorIntPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                anisometry = new float[num];
-                bulkiness = new float[num];
-                structureFactor = new float[num];
-                anisometry = MarshalTool.MarshalPtrToStructArray<float>(anisometryIntPtr, num).ToArray();
-                bulkiness = MarshalTool.MarshalPtrToStructArray<float>(bulkinessIntPtr, num).ToArray();
-                structureFactor = MarshalTool.MarshalPtrToStructArray<float>(structureFactorIntPtr, num).ToArray();
+                anisometry = new float[contourCount];
+                bulkiness = new float[contourCount];
+                structureFactor = new float[contourCount];
+                anisometry = MarshalTool.MarshalPtrToStructArray<float>(anisometryIntPtr, contourCount).ToArray();
+                bulkiness = MarshalTool.MarshalPtrToStructArray<float>(bulkinessIntPtr, contourCount).ToArray();
+                structureFactor = MarshalTool.MarshalPtrToStructArray<float>(structureFactorIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(anisometryIntPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(bulkinessIntPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(structureFactorIntPtr);
@@ -713,17 +713,17 @@ namespace BelreTra.BradadexContour
             ref float[] anisometry)
         {
             IntPtr anisometryIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             anisometry = new float[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexEccentricityPointsContourXld(
                 ref stContour,
                 ref anisometryIntPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                anisometry = new float[num];
-                anisometry = MarshalTool.MarshalPtrToStructArray<float>(anisometryIntPtr, num).ToArray();
+                anisometry = new float[contourCount];
+                anisometry = MarshalTool.MarshalPtrToStructArray<float>(anisometryIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(anisometryIntPtr);
             }
             return (ErrorInfoEnum)iRet;
@@ -740,19 +740,19 @@ namespace BelreTra.BradadexContour
             ref int[] length)
         {
             IntPtr contourIntPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             length = new int[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexContourPointNumContourXld(
                 ref stContour,
                 ref contourIntPtr,
-                ref num);
-            // There is no num != 0 guard here, so MarshalPtrToStructArray is called even with a
+                ref contourCount);
+            // There is no contourCount != 0 guard here, so MarshalPtrToStructArray is called even with a
             // zero count.
             if (iRet == 0)
             {
-                length = new int[num];
-                length = MarshalTool.MarshalPtrToStructArray<int>(contourIntPtr, num).ToArray();
+                length = new int[contourCount];
+                length = MarshalTool.MarshalPtrToStructArray<int>(contourIntPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(contourIntPtr);
             }
             return (ErrorInfoEnum)iRet;
@@ -769,16 +769,16 @@ namespace BelreTra.BradadexContour
             ref float[] phi)
         {
             IntPtr phiNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             phi = new float[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexOrientationContourXld(ref stContour,
                 ref phiNPtr,
-               ref num);
-            if (iRet == 0 && num > 0)
+               ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                phi = new float[num];
-                phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, num).ToArray();
+                phi = new float[contourCount];
+                phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(phiNPtr);
             }
             return (ErrorInfoEnum)iRet;
@@ -795,17 +795,17 @@ namespace BelreTra.BradadexContour
             ref float[] phi)
         {
             IntPtr phiNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             phi = new float[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexOrientationPointsContourXld(
                 ref stContour,
                 ref phiNPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                phi = new float[num];
-                phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, num).ToArray();
+                phi = new float[contourCount];
+                phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(phiNPtr);
             }
             return (ErrorInfoEnum)iRet;
@@ -834,7 +834,7 @@ namespace BelreTra.BradadexContour
             IntPtr row2NPtr = new IntPtr();
             IntPtr column2NPtr = new IntPtr();
             IntPtr diameterNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             row1 = new float[0];
             column1 = new float[0];
             row2 = new float[0];
@@ -848,23 +848,23 @@ namespace BelreTra.BradadexContour
                 ref row2NPtr, 
                 ref column2NPtr,
                 ref diameterNPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                row1 = new float[num];
-                column1 = new float[num];
-                row2 = new float[num];
-                column2 = new float[num];
-                diameter = new float[num];
+                row1 = new float[contourCount];
+                column1 = new float[contourCount];
+                row2 = new float[contourCount];
+                column2 = new float[contourCount];
+                diameter = new float[contourCount];
                 // This inner check is always true, because the outer condition already requires
-                // num > 0.
-                if (num != 0)
+                // contourCount > 0.
+                if (contourCount != 0)
                 {
-                    row1 = MarshalTool.MarshalPtrToStructArray<float>(row1NPtr, num).ToArray();
-                    column1 = MarshalTool.MarshalPtrToStructArray<float>(column1NPtr, num).ToArray();
-                    row2 = MarshalTool.MarshalPtrToStructArray<float>(row2NPtr, num).ToArray();
-                    column2 = MarshalTool.MarshalPtrToStructArray<float>(column2NPtr, num).ToArray();
-                    diameter = MarshalTool.MarshalPtrToStructArray<float>(diameterNPtr, num).ToArray();
+                    row1 = MarshalTool.MarshalPtrToStructArray<float>(row1NPtr, contourCount).ToArray();
+                    column1 = MarshalTool.MarshalPtrToStructArray<float>(column1NPtr, contourCount).ToArray();
+                    row2 = MarshalTool.MarshalPtrToStructArray<float>(row2NPtr, contourCount).ToArray();
+                    column2 = MarshalTool.MarshalPtrToStructArray<float>(column2NPtr, contourCount).ToArray();
+                    diameter = MarshalTool.MarshalPtrToStructArray<float>(diameterNPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(row1NPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(column1NPtr);
@@ -980,7 +980,7 @@ namespace BelreTra.BradadexContour
             IntPtr areaNPtr = new IntPtr();
             IntPtr rowNPtr = new IntPtr();
             IntPtr columnNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             area = new int[0];
             row = new float[0];
             column = new float[0];
@@ -990,19 +990,19 @@ namespace BelreTra.BradadexContour
                 ref areaNPtr,
                 ref rowNPtr,
                 ref columnNPtr,
-                ref num);
-            if (iRet == 0 && num > 0)
+                ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                 area = new int[num];
-                 row = new float[num];
-                 column = new float[num];
+                 area = new int[contourCount];
+                 row = new float[contourCount];
+                 column = new float[contourCount];
                 // This inner check is always true, because the outer condition already requires
-                // num > 0.
-                if (num != 0)
+                // contourCount > 0.
+                if (contourCount != 0)
                 {
-                    area = MarshalTool.MarshalPtrToStructArray<int>(areaNPtr, num).ToArray();
-                    row = MarshalTool.MarshalPtrToStructArray<float>(rowNPtr, num).ToArray();
-                    column = MarshalTool.MarshalPtrToStructArray<float>(columnNPtr, num).ToArray();
+                    area = MarshalTool.MarshalPtrToStructArray<int>(areaNPtr, contourCount).ToArray();
+                    row = MarshalTool.MarshalPtrToStructArray<float>(rowNPtr, contourCount).ToArray();
+                    column = MarshalTool.MarshalPtrToStructArray<float>(columnNPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(areaNPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(rowNPtr);
@@ -1022,19 +1022,19 @@ namespace BelreTra.BradadexContour
              ref int[] isCloseds)
         {
             IntPtr isClosedsNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             isCloseds = new int[0];
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             int iRet = BradadexContourApi.bradadexTestClosedContourXld(
                 ref stContour, 
                 ref isClosedsNPtr, 
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                isCloseds = new int[num];
-                if (num != 0)
+                isCloseds = new int[contourCount];
+                if (contourCount != 0)
                 {
-                    isCloseds = MarshalTool.MarshalPtrToStructArray<int>(isClosedsNPtr, num).ToArray();
+                    isCloseds = MarshalTool.MarshalPtrToStructArray<int>(isClosedsNPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(isClosedsNPtr);
             }
@@ -1054,20 +1054,20 @@ namespace BelreTra.BradadexContour
             ref int[] doesIntersect)
         {
             IntPtr doesIntersectNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
             doesIntersect = new int[0];
             int iRet = BradadexContourApi.bradadexTestSelfIntersectionContourXld(
                 ref stContour, 
                 closeXLD,
                 ref doesIntersectNPtr, 
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                doesIntersect = new int[num];
-                if (num != 0)
+                doesIntersect = new int[contourCount];
+                if (contourCount != 0)
                 {
-                    doesIntersect = MarshalTool.MarshalPtrToStructArray<int>(doesIntersectNPtr, num).ToArray();
+                    doesIntersect = MarshalTool.MarshalPtrToStructArray<int>(doesIntersectNPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(doesIntersectNPtr);
             }
@@ -1205,16 +1205,16 @@ namespace BelreTra.BradadexContour
             ref float[] length)
         {
             IntPtr distanceNPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContourSrc = contourSrc.GetBradadexContourStruct();
-            // num is still 0 at this point, so length starts as an empty array.
-            length = new float[num];
+            // contourCount is still 0 at this point, so length starts as an empty array.
+            length = new float[contourCount];
 
-            int iRet = BradadexContourApi.bradadexLengthContourXld(ref stContourSrc, ref distanceNPtr, ref num);
-            if (iRet == 0 && num > 0)
+            int iRet = BradadexContourApi.bradadexLengthContourXld(ref stContourSrc, ref distanceNPtr, ref contourCount);
+            if (iRet == 0 && contourCount > 0)
             {
-                length = new float[num];
-                length = MarshalTool.MarshalPtrToStructArray<float>(distanceNPtr, num).ToArray();
+                length = new float[contourCount];
+                length = MarshalTool.MarshalPtrToStructArray<float>(distanceNPtr, contourCount).ToArray();
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(distanceNPtr);
             }
             return (ErrorInfoEnum)iRet;
@@ -1239,7 +1239,7 @@ namespace BelreTra.BradadexContour
             IntPtr row2NPtr = new IntPtr() ;
             IntPtr column1NPtr = new IntPtr() ;
             IntPtr column2NPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
            
             Params.BradadexContourStruct stContourSrc = contourSrc.GetBradadexContourStruct();
             row1 = new float[0];
@@ -1252,22 +1252,22 @@ namespace BelreTra.BradadexContour
                 ref column1NPtr, 
                 ref row2NPtr, 
                 ref column2NPtr, 
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                row1 = new float[num];
-                row2 = new float[num];
-                column1 = new float[num];
-                column2 = new float[num];
-                if (num != 0)
+                row1 = new float[contourCount];
+                row2 = new float[contourCount];
+                column1 = new float[contourCount];
+                column2 = new float[contourCount];
+                if (contourCount != 0)
                 {
                     // The buffers are read in the same pointer-to-array order they were filled in;
                     // row1/column1 and row2/column2 are paired by name, not by position in the
                     // native argument list.
-                    row1 = MarshalTool.MarshalPtrToStructArray<float>(row1NPtr, num).ToArray();
-                    row2 = MarshalTool.MarshalPtrToStructArray<float>(row2NPtr, num).ToArray();
-                    column1 = MarshalTool.MarshalPtrToStructArray<float>(column1NPtr, num).ToArray();
-                    column2 = MarshalTool.MarshalPtrToStructArray<float>(column2NPtr, num).ToArray();
+                    row1 = MarshalTool.MarshalPtrToStructArray<float>(row1NPtr, contourCount).ToArray();
+                    row2 = MarshalTool.MarshalPtrToStructArray<float>(row2NPtr, contourCount).ToArray();
+                    column1 = MarshalTool.MarshalPtrToStructArray<float>(column1NPtr, contourCount).ToArray();
+                    column2 = MarshalTool.MarshalPtrToStructArray<float>(column2NPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(row1NPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(row2NPtr);
@@ -1300,7 +1300,7 @@ namespace BelreTra.BradadexContour
             IntPtr phiNPtr = new IntPtr();
             IntPtr length1NPtr = new IntPtr();
             IntPtr length2NPtr = new IntPtr();
-            int num = 0;
+            int contourCount = 0;
             Params.BradadexContourStruct stContourSrc = contourSrc.GetBradadexContourStruct();
             row = new float[0];
             column = new float[0];
@@ -1314,21 +1314,21 @@ namespace BelreTra.BradadexContour
                 ref phiNPtr,
                 ref length1NPtr,
                 ref length2NPtr,
-                ref num);
+                ref contourCount);
             if (iRet == 0)
             {
-                row = new float[num];
-                column = new float[num];
-                phi = new float[num];
-                length1 = new float[num];
-                length2 = new float[num];
-                if (num != 0)
+                row = new float[contourCount];
+                column = new float[contourCount];
+                phi = new float[contourCount];
+                length1 = new float[contourCount];
+                length2 = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    row = MarshalTool.MarshalPtrToStructArray<float>(rowNPtr, num).ToArray();
-                    column = MarshalTool.MarshalPtrToStructArray<float>(columnNPtr, num).ToArray();
-                    phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, num).ToArray();
-                    length1 = MarshalTool.MarshalPtrToStructArray<float>(length1NPtr, num).ToArray();
-                    length2 = MarshalTool.MarshalPtrToStructArray<float>(length2NPtr, num).ToArray();
+                    row = MarshalTool.MarshalPtrToStructArray<float>(rowNPtr, contourCount).ToArray();
+                    column = MarshalTool.MarshalPtrToStructArray<float>(columnNPtr, contourCount).ToArray();
+                    phi = MarshalTool.MarshalPtrToStructArray<float>(phiNPtr, contourCount).ToArray();
+                    length1 = MarshalTool.MarshalPtrToStructArray<float>(length1NPtr, contourCount).ToArray();
+                    length2 = MarshalTool.MarshalPtrToStructArray<float>(length2NPtr, contourCount).ToArray();
                 }
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(rowNPtr);
                 iRet = BradadexContourApi.bradadexClearContourXldTuple(columnNPtr);
@@ -1356,17 +1356,17 @@ namespace BelreTra.BradadexContour
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
             Params.BradadexContourStruct stContour = contour.GetBradadexContourStruct();
-            int num = row.Length;
+            int pointCount = row.Length;
 
             // col is copied with row's count. A col shorter than row would make the copy read past
             // its end, and extra col entries are ignored, so both arrays should have equal length.
-            IntPtr rowPtr = MarshalTool.MarshalStructArrayToPtr(row, num);
-            IntPtr colPtr = MarshalTool.MarshalStructArrayToPtr(col, num);
+            IntPtr rowPtr = MarshalTool.MarshalStructArrayToPtr(row, pointCount);
+            IntPtr colPtr = MarshalTool.MarshalStructArrayToPtr(col, pointCount);
             int iRet = BradadexContourApi.bradadexGenContourPolygonXld(
                 ref stContour,
                 rowPtr,
                 colPtr,
-                num);
+                pointCount);
             // The contour is updated before the input buffers are freed, and the buffers are
             // released whatever iRet is.
             contour.Update(stContour);
@@ -1419,7 +1419,7 @@ namespace BelreTra.BradadexContour
             IntPtr ncINptr = new IntPtr();
             IntPtr distINptr = new IntPtr();
 
-            int num = 0;
+            int contourCount = 0;
             rowBegin = new float[0] ;
             colBegin = new float[0];
             rowEnd = new float[0];
@@ -1442,26 +1442,26 @@ namespace BelreTra.BradadexContour
                 ref nrINptr,
                 ref ncINptr,
                 ref distINptr,
-                ref num);
-            // Every fitted-line output array has one entry per contour, all sharing the count num.
+                ref contourCount);
+            // Every fitted-line output array has one entry per contour, all sharing the count contourCount.
             if (iRet == 0)
             {
-                rowBegin = new float[num];
-                colBegin = new float[num];
-                rowEnd = new float[num];
-                colEnd = new float[num];
-                nr = new float[num];
-                nc = new float[num];
-                dist = new float[num];
-                if (num != 0)
+                rowBegin = new float[contourCount];
+                colBegin = new float[contourCount];
+                rowEnd = new float[contourCount];
+                colEnd = new float[contourCount];
+                nr = new float[contourCount];
+                nc = new float[contourCount];
+                dist = new float[contourCount];
+                if (contourCount != 0)
                 {
-                    rowBegin = MarshalTool.MarshalPtrToStructArray<float>(rowBeginINptr, num).ToArray();
-                    colBegin = MarshalTool.MarshalPtrToStructArray<float>(colBeginINptr, num).ToArray();
-                    rowEnd = MarshalTool.MarshalPtrToStructArray<float>(rowEndINptr, num).ToArray();
-                    colEnd = MarshalTool.MarshalPtrToStructArray<float>(colEndINptr, num).ToArray();
-                    nr = MarshalTool.MarshalPtrToStructArray<float>(nrINptr, num).ToArray();
-                    nc = MarshalTool.MarshalPtrToStructArray<float>(ncINptr, num).ToArray();
-                    dist = MarshalTool.MarshalPtrToStructArray<float>(distINptr, num).ToArray();
+                    rowBegin = MarshalTool.MarshalPtrToStructArray<float>(rowBeginINptr, contourCount).ToArray();
+                    colBegin = MarshalTool.MarshalPtrToStructArray<float>(colBeginINptr, contourCount).ToArray();
+                    rowEnd = MarshalTool.MarshalPtrToStructArray<float>(rowEndINptr, contourCount).ToArray();
+                    colEnd = MarshalTool.MarshalPtrToStructArray<float>(colEndINptr, contourCount).ToArray();
+                    nr = MarshalTool.MarshalPtrToStructArray<float>(nrINptr, contourCount).ToArray();
+                    nc = MarshalTool.MarshalPtrToStructArray<float>(ncINptr, contourCount).ToArray();
+                    dist = MarshalTool.MarshalPtrToStructArray<float>(distINptr, contourCount).ToArray();
 
 
                 }

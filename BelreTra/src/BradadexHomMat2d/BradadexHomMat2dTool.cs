@@ -379,17 +379,17 @@ namespace BelreTra.BradadexHomMat2d
             {
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
-            int  num= 0;
+            int  pointCount= 0;
             if (pt1.Length < pt2.Length)
             {
-                num= pt1.Length;
+                pointCount= pt1.Length;
             }
             else
             {
-                num = pt2.Length;
+                pointCount = pt2.Length;
             }
             BradadexHomMatStruct homMatStruct = homMat.getHomMatStruct();
-            int res = BradadexHomMat2dApi.bradadexVectorToProjHomMat2d(ref pt1[0], ref pt2[0], num, ref homMatStruct);
+            int res = BradadexHomMat2dApi.bradadexVectorToProjHomMat2d(ref pt1[0], ref pt2[0], pointCount, ref homMatStruct);
             homMat.update(homMatStruct);
             ErrorInfoEnum ret = (ErrorInfoEnum)res;
             return ret;
@@ -402,17 +402,17 @@ namespace BelreTra.BradadexHomMat2d
             {
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
-            int  num= 0;
+            int  pointCount= 0;
             if (pt1.Length < pt2.Length)
             {
-                num= pt1.Length;
+                pointCount= pt1.Length;
             }
             else
             {
-                num = pt2.Length;
+                pointCount = pt2.Length;
             }
             BradadexHomMatStruct homMatStruct = homMat.getHomMatStruct();
-            int res = BradadexHomMat2dApi.bradadexVectorToRigid(ref pt1[0], ref pt2[0], num, ref homMatStruct);
+            int res = BradadexHomMat2dApi.bradadexVectorToRigid(ref pt1[0], ref pt2[0], pointCount, ref homMatStruct);
             homMat.update(homMatStruct);
             ErrorInfoEnum ret = (ErrorInfoEnum)res;
             return ret;
@@ -425,17 +425,17 @@ namespace BelreTra.BradadexHomMat2d
             {
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_CONTROL_VALUE;
             }
-            int  num= 0;
+            int  pointCount= 0;
             if (pt1.Length < pt2.Length)
             {
-                num= pt1.Length;
+                pointCount= pt1.Length;
             }
             else
             {
-                num = pt2.Length;
+                pointCount = pt2.Length;
             }
             BradadexHomMatStruct homMatStruct = homMat.getHomMatStruct();
-            int res = BradadexHomMat2dApi.bradadexVectorToSimilarity(ref pt1[0], ref pt2[0], num, ref homMatStruct);
+            int res = BradadexHomMat2dApi.bradadexVectorToSimilarity(ref pt1[0], ref pt2[0], pointCount, ref homMatStruct);
             homMat.update(homMatStruct);
 
             ErrorInfoEnum ret = (ErrorInfoEnum)res;

@@ -211,9 +211,9 @@ namespace BelreTra.BradadexNccMatching
                 }
             }
             BradadexMaskRoi maskRoi2 = new BradadexMaskRoi();
-            bool flag = false;
+            bool maskRoiCreated = false;
             // Training with no rectangles turns the image domain region into a native mask ROI;
-            // flag marks it to be released through the region library after processing.
+            // maskRoiCreated marks it to be released through the region library after processing.
             if(param2.mode == BradadexNccProcessMode.BRADADEX_TRAINING_NCC)
             {
                 if (maskRoi.maskRoi.num == 0)
@@ -221,7 +221,7 @@ namespace BelreTra.BradadexNccMatching
                     RegionApi.bradadexCreateEmptyMaskRoi(ref maskRoi2);
                     RegionApi.bradadexRegionToMaskRoi(ref bradadexRegionSrc, paramEx.imgSrc.height, paramEx.imgSrc.width, ref maskRoi2);
                     maskRoi = maskRoi2;
-                    flag = true;
+                    maskRoiCreated = true;
                 }
             }
             if(param2.mode == BradadexNccProcessMode.BRADADEX_MATCHING_NCC)
@@ -262,7 +262,7 @@ namespace BelreTra.BradadexNccMatching
                 readNccPatternStr = "./train.model";
                 BradadexNccMatchingApi.bradadexWriteNccPatternParam(handle, readNccPatternStr);
             }
-            if (flag)
+            if (maskRoiCreated)
             {
                 RegionApi.bradadexReleaseMaskRoi(ref maskRoi);
                 maskRoi.mask = IntPtr.Zero;

@@ -477,7 +477,7 @@ namespace BelreTra.Common
 
                     //单行信息长度包括可能存在的X位补足数据
                     int wh = imageLenth / height;
-                    int num = isGrayBmp ? width : width * 3;//实际数据长度
+                    int rowDataLength = isGrayBmp ? width : width * 3;//实际数据长度
                     for (int i = 1; i <= height; i++)
                     {
                         if (isGrayBmp)

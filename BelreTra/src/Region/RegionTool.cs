@@ -325,12 +325,12 @@ namespace BelreTra.Region
             ref int[] column2)
         {
             // The native call allocates these four buffers and returns their addresses through the
-            // ref IntPtr arguments. num receives the element count, which is one entry per region.
+            // ref IntPtr arguments. regionCount receives the element count, which is one entry per region.
             IntPtr ptrRow1 = IntPtr.Zero;
             IntPtr ptrColumn1 = IntPtr.Zero;
             IntPtr ptrRow2 = IntPtr.Zero;
             IntPtr ptrColumn2 = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             // The outputs are set to empty arrays before the call. A failed call, or one that
             // returns zero regions, therefore leaves non-null empty arrays rather than stale or
@@ -341,22 +341,22 @@ namespace BelreTra.Region
             column2 = new int[0];
 
             int errorCode = RegionApi.bradadexSmallestRectangle1(ref regSrcStruct, ref ptrRow1, ref ptrColumn1, ref ptrRow2,
-                ref ptrColumn2, ref num);
+                ref ptrColumn2, ref regionCount);
             // Results are copied only when the call succeeded and returned at least one element.
             // Otherwise the native pointers are left untouched.
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                row1 = new int[num];
-                column1 = new int[num];
-                row2 = new int[num];
-                column2 = new int[num];
-                if (num != 0)
+                row1 = new int[regionCount];
+                column1 = new int[regionCount];
+                row2 = new int[regionCount];
+                column2 = new int[regionCount];
+                if (regionCount != 0)
                 {
                     //从非托管代码拷贝输出结果
-                    row1 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow1, num).ToArray();
-                    column1 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn1, num).ToArray();
-                    row2 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow2, num).ToArray();
-                    column2 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn2, num).ToArray();
+                    row1 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow1, regionCount).ToArray();
+                    column1 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn1, regionCount).ToArray();
+                    row2 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow2, regionCount).ToArray();
+                    column2 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn2, regionCount).ToArray();
                     // Each native buffer is released through the library's own
                     // bradadexClearRegionTuple, not through Marshal.FreeHGlobal, because the native
                     // side allocated it.
@@ -385,23 +385,23 @@ namespace BelreTra.Region
             IntPtr ptrArea = IntPtr.Zero;
             IntPtr ptrRow = IntPtr.Zero;
             IntPtr ptrColumn = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             area = new int[0];
             row = new double[0];
             column = new double[0];
-            int errorCode = RegionApi.bradadexAreaCenter(ref regSrcStruct, ref ptrArea, ref ptrRow, ref ptrColumn, ref num);
+            int errorCode = RegionApi.bradadexAreaCenter(ref regSrcStruct, ref ptrArea, ref ptrRow, ref ptrColumn, ref regionCount);
             // KeepAlive is called here and again after the copy. The later call is the one that
             // keeps regSrc reachable for the whole method.
             GC.KeepAlive(regSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                area = new int[num];
-                row = new double[num];
-                column = new double[num];
-                area = MarshalTool.MarshalPtrToStructArray<int>(ptrArea, num).ToArray();
-                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, num).ToArray();
-                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, num).ToArray();
+                area = new int[regionCount];
+                row = new double[regionCount];
+                column = new double[regionCount];
+                area = MarshalTool.MarshalPtrToStructArray<int>(ptrArea, regionCount).ToArray();
+                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, regionCount).ToArray();
+                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrArea);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRow);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn);
@@ -432,23 +432,23 @@ namespace BelreTra.Region
             IntPtr ptrArea = IntPtr.Zero;
             IntPtr ptrRow = IntPtr.Zero;
             IntPtr ptrColumn = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = imgSrc.GetImageStruct();
             area = new uint[0];
             row = new double[0];
             column = new double[0];
             // area is read as uint here, while bradadexAreaCenter reads it as int.
-            int errorCode = RegionApi.bradadexAreaCenterGray(ref regSrcStruct, ref imgStcSrc, ref ptrArea, ref ptrRow, ref ptrColumn, ref num);
+            int errorCode = RegionApi.bradadexAreaCenterGray(ref regSrcStruct, ref imgStcSrc, ref ptrArea, ref ptrRow, ref ptrColumn, ref regionCount);
             imgSrc.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                area = new uint[num];
-                row = new double[num];
-                column = new double[num];
-                area = MarshalTool.MarshalPtrToStructArray<uint>(ptrArea, num).ToArray();
-                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, num).ToArray();
-                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, num).ToArray();
+                area = new uint[regionCount];
+                row = new double[regionCount];
+                column = new double[regionCount];
+                area = MarshalTool.MarshalPtrToStructArray<uint>(ptrArea, regionCount).ToArray();
+                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, regionCount).ToArray();
+                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrArea);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRow);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn);
@@ -468,16 +468,16 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexCircularity(BradadexRegions regSrc, ref float[] circular)
         {
             IntPtr ptrCircular = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             circular = new float[0];
-            // One circularity value comes back per region. num is the count, for example 3 for a
+            // One circularity value comes back per region. regionCount is the count, for example 3 for a
             // source holding three regions.
-            int errorCode = RegionApi.bradadexCircularity(ref regSrcStruct, ref ptrCircular, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexCircularity(ref regSrcStruct, ref ptrCircular, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                circular = new float[num];
-                circular = MarshalTool.MarshalPtrToStructArray<float>(ptrCircular, num).ToArray();
+                circular = new float[regionCount];
+                circular = MarshalTool.MarshalPtrToStructArray<float>(ptrCircular, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrCircular);
             }
             GC.KeepAlive(regSrc);
@@ -657,19 +657,19 @@ namespace BelreTra.Region
         {
             IntPtr ptrRows = IntPtr.Zero;
             IntPtr ptrColumns = IntPtr.Zero;
-            int num = 0;
+            int pointCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             rows = new short[0];
             columns = new short[0];
-            // Contour coordinates come back as 16-bit shorts. Marshal.Copy reads num shorts from
+            // Contour coordinates come back as 16-bit shorts. Marshal.Copy reads pointCount shorts from
             // each native buffer.
-            int errorCode = RegionApi.bradadexGetRegionContour(ref regSrcStruct, ref ptrRows, ref ptrColumns, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexGetRegionContour(ref regSrcStruct, ref ptrRows, ref ptrColumns, ref pointCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && pointCount > 0)
             {
-                rows = new short[num];
-                columns = new short[num];
-                Marshal.Copy(ptrRows, rows, 0, num);
-                Marshal.Copy(ptrColumns, columns, 0, num);
+                rows = new short[pointCount];
+                columns = new short[pointCount];
+                Marshal.Copy(ptrRows, rows, 0, pointCount);
+                Marshal.Copy(ptrColumns, columns, 0, pointCount);
                 RegionApi.bradadexClearRegionTuple(ptrRows);
                 RegionApi.bradadexClearRegionTuple(ptrColumns);
             }
@@ -706,25 +706,25 @@ namespace BelreTra.Region
             IntPtr ptrRows = IntPtr.Zero;
             IntPtr ptrColumnBegin = IntPtr.Zero;
             IntPtr ptrColumnEnd = IntPtr.Zero;
-            int num = 0;
+            int runCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             row = new short[0];
             columnBegin = new short[0];
             columnEnd = new short[0];
             // This method does not call GC.KeepAlive or reset isDipose on regSrc, unlike the other
             // readers.
-            int errorCode = RegionApi.bradadexGetRegionRuns(ref regSrcStruct, ref ptrRows, ref ptrColumnBegin, ref ptrColumnEnd, ref num);
+            int errorCode = RegionApi.bradadexGetRegionRuns(ref regSrcStruct, ref ptrRows, ref ptrColumnBegin, ref ptrColumnEnd, ref runCount);
             //获取参数值
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && runCount > 0)
             {
-                row = new short[num];
-                columnBegin = new short[num];
-                columnEnd = new short[num];
+                row = new short[runCount];
+                columnBegin = new short[runCount];
+                columnEnd = new short[runCount];
                 // row, columnBegin and columnEnd are parallel arrays. Entry i describes one run on
                 // row row[i], from columnBegin[i] to columnEnd[i].
-                Marshal.Copy(ptrRows, row, 0, num);
-                Marshal.Copy(ptrColumnBegin, columnBegin, 0, num);
-                Marshal.Copy(ptrColumnEnd, columnEnd, 0, num);
+                Marshal.Copy(ptrRows, row, 0, runCount);
+                Marshal.Copy(ptrColumnBegin, columnBegin, 0, runCount);
+                Marshal.Copy(ptrColumnEnd, columnEnd, 0, runCount);
                 //释放内存
                 RegionApi.bradadexClearRegionTuple(ptrRows);
                 RegionApi.bradadexClearRegionTuple(ptrColumnBegin);
@@ -763,9 +763,9 @@ namespace BelreTra.Region
             Marshal.Copy(columnEnd, 0, ptrColumnEnd, columnEnd.Length);
             // The run count is taken from columnBegin.Length. The other arrays are read with that
             // count.
-            int num = columnBegin.Length;
+            int runCount = columnBegin.Length;
             BradadexRegionStruct regDstStruct = regDst.GetRegionStruct();
-            int errorCode = RegionApi.bradadexGenRegionRuns(ref regDstStruct, ptrRows, ptrColumnBegin, ptrColumnEnd, num);
+            int errorCode = RegionApi.bradadexGenRegionRuns(ref regDstStruct, ptrRows, ptrColumnBegin, ptrColumnEnd, runCount);
             regDst.Update(regDstStruct);
             Marshal.FreeHGlobal(ptrRows);
             Marshal.FreeHGlobal(ptrColumnBegin);
@@ -787,7 +787,7 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexSmallestRectangle2(BradadexRegions regSrc, ref double[] row, ref double[] column,
             ref double[] phi, ref double[] length1, ref double[] length2)
         {
-            int num = 0;
+            int regionCount = 0;
             IntPtr ptrRow = IntPtr.Zero;
             IntPtr ptrColumn = IntPtr.Zero;
             IntPtr ptrPhi = IntPtr.Zero;
@@ -799,22 +799,22 @@ namespace BelreTra.Region
             phi = new double[0];
             length1 = new double[0];
             length2 = new double[0];
-            // Five parallel output arrays come back, one entry per region, all with the same num.
+            // Five parallel output arrays come back, one entry per region, all with the same regionCount.
             int errorCode = RegionApi.bradadexSmallestRectangle2(ref regSrcStruct, ref ptrRow, ref ptrColumn, ref ptrPhi,
-                ref ptrLength1, ref ptrLength2, ref num);
+                ref ptrLength1, ref ptrLength2, ref regionCount);
             //获取参数值
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                row = new double[num];
-                column = new double[num];
-                phi = new double[num];
-                length1 = new double[num];
-                length2 = new double[num];
-                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, num).ToArray();
-                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, num).ToArray();
-                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, num).ToArray();
-                length1 = MarshalTool.MarshalPtrToStructArray<double>(ptrLength1, num).ToArray();
-                length2 = MarshalTool.MarshalPtrToStructArray<double>(ptrLength2, num).ToArray();
+                row = new double[regionCount];
+                column = new double[regionCount];
+                phi = new double[regionCount];
+                length1 = new double[regionCount];
+                length2 = new double[regionCount];
+                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, regionCount).ToArray();
+                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, regionCount).ToArray();
+                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, regionCount).ToArray();
+                length1 = MarshalTool.MarshalPtrToStructArray<double>(ptrLength1, regionCount).ToArray();
+                length2 = MarshalTool.MarshalPtrToStructArray<double>(ptrLength2, regionCount).ToArray();
                 //释放内存
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRow);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn);
@@ -851,7 +851,7 @@ namespace BelreTra.Region
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_NULL_POINTER;
             }
             //区域个数默认为象素的个数
-            int num = row.Length;
+            int rectangleCount = row.Length;
             IntPtr ptrRow = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(double)) * row.Length);
             Marshal.Copy(row, 0, ptrRow, row.Length);
             IntPtr ptrColumn = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(double)) * column.Length);
@@ -866,7 +866,7 @@ namespace BelreTra.Region
             // The native call reads the five unmanaged blocks, which are freed only after it
             // returns.
             int errorCode = RegionApi.bradadexGenRectangle2(ref regDstStruct, ptrRow, ptrColumn, ptrPhi, ptrLength1, ptrLength2,
-                num);
+                rectangleCount);
             regDst.Update(regDstStruct);
             Marshal.FreeHGlobal(ptrRow);
             Marshal.FreeHGlobal(ptrColumn);
@@ -1104,18 +1104,18 @@ namespace BelreTra.Region
             IntPtr ptrRows = IntPtr.Zero;
             IntPtr ptrColumns = IntPtr.Zero;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
-            int num = 0;
+            int pointCount = 0;
             rows = new int[0];
             columns = new int[0];
             // tolerance is forwarded unchanged to control how closely the polygon follows the
             // region.
-            int errorCode = RegionApi.bradadexGetRegionPolygon(ref regSrcStruct, tolerance, ref ptrRows, ref ptrColumns, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexGetRegionPolygon(ref regSrcStruct, tolerance, ref ptrRows, ref ptrColumns, ref pointCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && pointCount > 0)
             {
-                rows = new int[num];
-                columns = new int[num];
-                Marshal.Copy(ptrRows, rows, 0, num);
-                Marshal.Copy(ptrColumns, columns, 0, num);
+                rows = new int[pointCount];
+                columns = new int[pointCount];
+                Marshal.Copy(ptrRows, rows, 0, pointCount);
+                Marshal.Copy(ptrColumns, columns, 0, pointCount);
                 RegionApi.bradadexClearRegionTuple(ptrRows);
                 RegionApi.bradadexClearRegionTuple(ptrColumns);
             }
@@ -1196,16 +1196,16 @@ namespace BelreTra.Region
             IntPtr ptrRows = IntPtr.Zero;
             IntPtr ptrColumns = IntPtr.Zero;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
-            int num = 0;
+            int pointCount = 0;
             rows = new short[0];
             columns = new short[0];
-            int errorCode = RegionApi.bradadexGetRegionPoints(ref regSrcStruct, ref ptrRows, ref ptrColumns, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexGetRegionPoints(ref regSrcStruct, ref ptrRows, ref ptrColumns, ref pointCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && pointCount > 0)
             {
-                rows = new short[num];
-                columns = new short[num];
-                Marshal.Copy(ptrRows, rows, 0, num);
-                Marshal.Copy(ptrColumns, columns, 0, num);
+                rows = new short[pointCount];
+                columns = new short[pointCount];
+                Marshal.Copy(ptrRows, rows, 0, pointCount);
+                Marshal.Copy(ptrColumns, columns, 0, pointCount);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRows);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumns);
             }
@@ -1226,9 +1226,9 @@ namespace BelreTra.Region
         {
             // No null or empty check is made here. rows[0] and columns[0] are passed by reference,
             // and the count comes from rows.Length.
-            int num = rows.Length;
+            int pointCount = rows.Length;
             BradadexRegionStruct regDstStruct = regDst.GetRegionStruct();
-            int errorCode = RegionApi.bradadexGenRegionPoints(ref regDstStruct, ref rows[0], ref columns[0], num);
+            int errorCode = RegionApi.bradadexGenRegionPoints(ref regDstStruct, ref rows[0], ref columns[0], pointCount);
             regDst.Update(regDstStruct);
             return (ErrorInfoEnum)errorCode;
         }
@@ -1310,28 +1310,28 @@ namespace BelreTra.Region
             IntPtr ptrColumn1 = IntPtr.Zero;
             IntPtr ptrRow2 = IntPtr.Zero;
             IntPtr ptrColumn2 = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             row1 = new int[0];
             column1 = new int[0];
             row2 = new int[0];
             column2 = new int[0];
             int errorCode = RegionApi.bradadexInnerRectangle1(ref regSrcStruct, ref ptrRow1, ref ptrColumn1, ref ptrRow2,
-                ref ptrColumn2, ref num);
+                ref ptrColumn2, ref regionCount);
             //获取参数值
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                row1 = new int[num];
-                column1 = new int[num];
-                row2 = new int[num];
-                column2 = new int[num];
-                // This inner check repeats the outer num > 0 test and never changes the flow.
-                if (num != 0)
+                row1 = new int[regionCount];
+                column1 = new int[regionCount];
+                row2 = new int[regionCount];
+                column2 = new int[regionCount];
+                // This inner check repeats the outer regionCount > 0 test and never changes the flow.
+                if (regionCount != 0)
                 {
-                    row1 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow1, num).ToArray();
-                    column1 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn1, num).ToArray();
-                    row2 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow2, num).ToArray();
-                    column2 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn2, num).ToArray();
+                    row1 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow1, regionCount).ToArray();
+                    column1 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn1, regionCount).ToArray();
+                    row2 = MarshalTool.MarshalPtrToStructArray<int>(ptrRow2, regionCount).ToArray();
+                    column2 = MarshalTool.MarshalPtrToStructArray<int>(ptrColumn2, regionCount).ToArray();
                     //释放内存
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrRow1);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn1);
@@ -1354,17 +1354,17 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexContlength(BradadexRegions regSrc,ref float[] contLength)
         {
             IntPtr ptrContLength = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             contLength = new float[0];
             // One perimeter value comes back per region.
-            int errorCode = RegionApi.bradadexContlength(ref regSrcStruct,ref ptrContLength,ref num);
-            if(errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num >0)
+            int errorCode = RegionApi.bradadexContlength(ref regSrcStruct,ref ptrContLength,ref regionCount);
+            if(errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount >0)
             {
-                contLength = new float[num];
-                if(num != 0)
+                contLength = new float[regionCount];
+                if(regionCount != 0)
                 {
-                    contLength = MarshalTool.MarshalPtrToStructArray<float>(ptrContLength,num).ToArray();
+                    contLength = MarshalTool.MarshalPtrToStructArray<float>(ptrContLength,regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrContLength);
                 }
             }
@@ -1383,16 +1383,16 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexCompactness(BradadexRegions regSrc, ref float[] compact)
         {
             IntPtr ptrCompact = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             compact = new float[0];
-            int errorCode = RegionApi.bradadexCompactness(ref regSrcStruct, ref ptrCompact, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexCompactness(ref regSrcStruct, ref ptrCompact, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                compact = new float[num];
-                if (num != 0)
+                compact = new float[regionCount];
+                if (regionCount != 0)
                 {
-                    compact = MarshalTool.MarshalPtrToStructArray<float>(ptrCompact, num).ToArray();
+                    compact = MarshalTool.MarshalPtrToStructArray<float>(ptrCompact, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrCompact);
                 }
             }
@@ -1411,16 +1411,16 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexConvexity(BradadexRegions regSrc, ref float[] convexityy)
         {
             IntPtr ptrConvexity = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             convexityy = new float[0];
-            int errorCode = RegionApi.bradadexConvexity(ref regSrcStruct, ref ptrConvexity, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexConvexity(ref regSrcStruct, ref ptrConvexity, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                convexityy = new float[num];
-                if (num != 0)
+                convexityy = new float[regionCount];
+                if (regionCount != 0)
                 {
-                    convexityy = MarshalTool.MarshalPtrToStructArray<float>(ptrConvexity, num).ToArray();
+                    convexityy = MarshalTool.MarshalPtrToStructArray<float>(ptrConvexity, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrConvexity);
                 }
             }
@@ -1448,7 +1448,7 @@ namespace BelreTra.Region
             IntPtr ptrM02 = IntPtr.Zero;
             IntPtr ptrIa = IntPtr.Zero;
             IntPtr ptrIb = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             m11 = new double[0];
             m20 = new double[0];
@@ -1456,23 +1456,23 @@ namespace BelreTra.Region
             ia = new double[0];
             ib = new double[0];
             // m11, m20 and m02 are second-order moments. ia and ib come back as separate parallel
-            // arrays of the same length num.
+            // arrays of the same length regionCount.
             int errorCode = RegionApi.bradadexMomentsRegion2nd(ref regSrcStruct, ref ptrM11, ref ptrM20, ref ptrM02, ref ptrIa,
-                ref ptrIb, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+                ref ptrIb, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                m11 = new double[num];
-                m20 = new double[num];
-                m02 = new double[num];
-                ia = new double[num];
-                ib = new double[num];
-                if (num != 0)
+                m11 = new double[regionCount];
+                m20 = new double[regionCount];
+                m02 = new double[regionCount];
+                ia = new double[regionCount];
+                ib = new double[regionCount];
+                if (regionCount != 0)
                 {
-                    m11 = MarshalTool.MarshalPtrToStructArray<double>(ptrM11, num).ToArray();
-                    m20 = MarshalTool.MarshalPtrToStructArray<double>(ptrM20, num).ToArray();
-                    m02 = MarshalTool.MarshalPtrToStructArray<double>(ptrM02, num).ToArray();
-                    ia = MarshalTool.MarshalPtrToStructArray<double>(ptrIa, num).ToArray();
-                    ib = MarshalTool.MarshalPtrToStructArray<double>(ptrIb, num).ToArray();
+                    m11 = MarshalTool.MarshalPtrToStructArray<double>(ptrM11, regionCount).ToArray();
+                    m20 = MarshalTool.MarshalPtrToStructArray<double>(ptrM20, regionCount).ToArray();
+                    m02 = MarshalTool.MarshalPtrToStructArray<double>(ptrM02, regionCount).ToArray();
+                    ia = MarshalTool.MarshalPtrToStructArray<double>(ptrIa, regionCount).ToArray();
+                    ib = MarshalTool.MarshalPtrToStructArray<double>(ptrIb, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM11);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM20);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM02);
@@ -1500,23 +1500,23 @@ namespace BelreTra.Region
             IntPtr ptrM11 = IntPtr.Zero;
             IntPtr ptrM20 = IntPtr.Zero;
             IntPtr ptrM02 = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             m11 = new double[0];
             m20 = new double[0];
             m02 = new double[0];
             int errorCode =
-                RegionApi.bradadexMomentsRegion2ndInvar(ref regSrcStruct, ref ptrM11, ref ptrM20, ref ptrM02, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+                RegionApi.bradadexMomentsRegion2ndInvar(ref regSrcStruct, ref ptrM11, ref ptrM20, ref ptrM02, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                m11 = new double[num];
-                m20 = new double[num];
-                m02 = new double[num];
-                if (num != 0)
+                m11 = new double[regionCount];
+                m20 = new double[regionCount];
+                m02 = new double[regionCount];
+                if (regionCount != 0)
                 {
-                    m11 = MarshalTool.MarshalPtrToStructArray<double>(ptrM11, num).ToArray();
-                    m20 = MarshalTool.MarshalPtrToStructArray<double>(ptrM20, num).ToArray();
-                    m02 = MarshalTool.MarshalPtrToStructArray<double>(ptrM02, num).ToArray();
+                    m11 = MarshalTool.MarshalPtrToStructArray<double>(ptrM11, regionCount).ToArray();
+                    m20 = MarshalTool.MarshalPtrToStructArray<double>(ptrM20, regionCount).ToArray();
+                    m02 = MarshalTool.MarshalPtrToStructArray<double>(ptrM02, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM11);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM20);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM02);
@@ -1539,19 +1539,19 @@ namespace BelreTra.Region
         {
             IntPtr ptrPhi1 = IntPtr.Zero;
             IntPtr ptrPhi2 = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             phi1 = new double[0];
             phi2 = new double[0];
-            int errorCode = RegionApi.bradadexMomentsRegion2ndRelInvar(ref regSrcStruct, ref ptrPhi1, ref ptrPhi2, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexMomentsRegion2ndRelInvar(ref regSrcStruct, ref ptrPhi1, ref ptrPhi2, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                phi1 = new double[num];
-                phi2 = new double[num];
-                if (num != 0)
+                phi1 = new double[regionCount];
+                phi2 = new double[regionCount];
+                if (regionCount != 0)
                 {
-                    phi1 = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi1, num).ToArray();
-                    phi2 = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi2, num).ToArray();
+                    phi1 = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi1, regionCount).ToArray();
+                    phi2 = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi2, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrPhi1);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrPhi2);
                 }
@@ -1574,7 +1574,7 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexMomentsRegion3rd(BradadexRegions regSrc, ref double[] m21, ref double[] m12,
             ref double[] m03, ref double[] m30)
         {
-            int num = 0;
+            int regionCount = 0;
             IntPtr ptrM12 = IntPtr.Zero;
             IntPtr ptrM21 = IntPtr.Zero;
             IntPtr ptrM03 = IntPtr.Zero;
@@ -1585,19 +1585,19 @@ namespace BelreTra.Region
             m03 = new double[0];
             m30 = new double[0];
             int errorCode =
-                RegionApi.bradadexMomentsRegion3rd(ref regSrcStruct, ref ptrM21, ref ptrM12, ref ptrM03, ref ptrM30, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+                RegionApi.bradadexMomentsRegion3rd(ref regSrcStruct, ref ptrM21, ref ptrM12, ref ptrM03, ref ptrM30, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                m21 = new double[num];
-                m12 = new double[num];
-                m03 = new double[num];
-                m30 = new double[num];
-                if (num != 0)
+                m21 = new double[regionCount];
+                m12 = new double[regionCount];
+                m03 = new double[regionCount];
+                m30 = new double[regionCount];
+                if (regionCount != 0)
                 {
-                    m21 = MarshalTool.MarshalPtrToStructArray<double>(ptrM21, num).ToArray();
-                    m12 = MarshalTool.MarshalPtrToStructArray<double>(ptrM12, num).ToArray();
-                    m03 = MarshalTool.MarshalPtrToStructArray<double>(ptrM03, num).ToArray();
-                    m30 = MarshalTool.MarshalPtrToStructArray<double>(ptrM30, num).ToArray();
+                    m21 = MarshalTool.MarshalPtrToStructArray<double>(ptrM21, regionCount).ToArray();
+                    m12 = MarshalTool.MarshalPtrToStructArray<double>(ptrM12, regionCount).ToArray();
+                    m03 = MarshalTool.MarshalPtrToStructArray<double>(ptrM03, regionCount).ToArray();
+                    m30 = MarshalTool.MarshalPtrToStructArray<double>(ptrM30, regionCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM21);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM12);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrM03);
@@ -1757,13 +1757,13 @@ namespace BelreTra.Region
         {
             IntPtr ptrRectanularityy = IntPtr.Zero;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
-            int num = 0;
+            int regionCount = 0;
             rectangularityy = new float[0];
-            int errorCode = RegionApi.bradadexRectangularity(ref regSrcStruct, ref ptrRectanularityy, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexRectangularity(ref regSrcStruct, ref ptrRectanularityy, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                rectangularityy = new float[num];
-                rectangularityy = MarshalTool.MarshalPtrToStructArray<float>(ptrRectanularityy, num).ToArray();
+                rectangularityy = new float[regionCount];
+                rectangularityy = MarshalTool.MarshalPtrToStructArray<float>(ptrRectanularityy, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRectanularityy);
             }
             GC.KeepAlive(regSrc);
@@ -1887,16 +1887,16 @@ namespace BelreTra.Region
             IntPtr ptrRow = IntPtr.Zero;
             IntPtr ptrColumn = IntPtr.Zero;
             IntPtr ptrRadius = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             row = new double[0];
             column = new double[0];
             radius = new double[0];
-            int errorCode = RegionApi.bradadexSmallestCircle(ref regSrcStruct, ref ptrRow, ref ptrColumn, ref ptrRadius, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexSmallestCircle(ref regSrcStruct, ref ptrRow, ref ptrColumn, ref ptrRadius, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, num).ToArray();
-                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, num).ToArray();
-                radius = MarshalTool.MarshalPtrToStructArray<double>(ptrRadius, num).ToArray();
+                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, regionCount).ToArray();
+                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, regionCount).ToArray();
+                radius = MarshalTool.MarshalPtrToStructArray<double>(ptrRadius, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRow);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRadius);
@@ -1922,16 +1922,16 @@ namespace BelreTra.Region
             IntPtr ptrRow = IntPtr.Zero;
             IntPtr ptrColumn = IntPtr.Zero;
             IntPtr ptrRadius = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             row = new double[0];
             column = new double[0];
             radius = new double[0];
-            int errorCode = RegionApi.bradadexInnerCircle(ref regSrcStruct, ref ptrRow, ref ptrColumn, ref ptrRadius, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexInnerCircle(ref regSrcStruct, ref ptrRow, ref ptrColumn, ref ptrRadius, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, num).ToArray();
-                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, num).ToArray();
-                radius = MarshalTool.MarshalPtrToStructArray<double>(ptrRadius, num).ToArray();
+                row = MarshalTool.MarshalPtrToStructArray<double>(ptrRow, regionCount).ToArray();
+                column = MarshalTool.MarshalPtrToStructArray<double>(ptrColumn, regionCount).ToArray();
+                radius = MarshalTool.MarshalPtrToStructArray<double>(ptrRadius, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRow);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrColumn);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRadius);
@@ -1953,19 +1953,19 @@ namespace BelreTra.Region
         {
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             IntPtr ptrFeature = IntPtr.Zero;
-            int num = 0;
+            int valueCount = 0;
             // The single feature is wrapped in a one-element int array and marshalled into
             // unmanaged memory. That memory is released with Marshal.FreeHGlobal after the call.
             IntPtr ptrShapeStru = MarshalTool.MarshalStructArrayToPtr(new int[] {(int)features},1);
             value = new double[0];
-            int errorCode = RegionApi.bradadexRegionFeatures(ref regSrcStruct, ptrShapeStru, 1, ref ptrFeature, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexRegionFeatures(ref regSrcStruct, ptrShapeStru, 1, ref ptrFeature, ref valueCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && valueCount > 0)
             {
-                if (num != 0)
+                if (valueCount != 0)
                 {
-                    // num can exceed 1, with one value per region for the single requested
+                    // valueCount can exceed 1, with one value per region for the single requested
                     // feature.
-                    value = MarshalTool.MarshalPtrToStructArray<double>(ptrFeature, num).ToArray();
+                    value = MarshalTool.MarshalPtrToStructArray<double>(ptrFeature, valueCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrFeature);
                 }
             }
@@ -1993,7 +1993,7 @@ namespace BelreTra.Region
             }
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             IntPtr ptrFeature = IntPtr.Zero;
-            int num = 0;
+            int valueCount = 0;
             int[] st = new int[features.Length];
             for (int i = 0; i < features.Length; i++)
             {
@@ -2003,14 +2003,14 @@ namespace BelreTra.Region
             // take 12 bytes.
             IntPtr ptrShapeStru = MarshalTool.MarshalStructArrayToPtr(st,features.Length);
             value = new double[0];
-            // The native side returns num values for features.Length features over all regions.
+            // The native side returns valueCount values for features.Length features over all regions.
             // The layout of value is decided by the native call.
-            int errorCode = RegionApi.bradadexRegionFeatures(ref regSrcStruct, ptrShapeStru, features.Length, ref ptrFeature, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexRegionFeatures(ref regSrcStruct, ptrShapeStru, features.Length, ref ptrFeature, ref valueCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && valueCount > 0)
             {
-                if (num != 0)
+                if (valueCount != 0)
                 {
-                    value = MarshalTool.MarshalPtrToStructArray<double>(ptrFeature, num).ToArray();
+                    value = MarshalTool.MarshalPtrToStructArray<double>(ptrFeature, valueCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrFeature);
                 }
             }
@@ -2504,20 +2504,20 @@ namespace BelreTra.Region
             IntPtr ptrRa = IntPtr.Zero; 
             IntPtr ptrRb = IntPtr.Zero;
             IntPtr ptrPhi = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             ra = new double[0];
             rb = new double[0];
             phi = new double[0];
-            int errorCode = RegionApi.bradadexEllipticAxis(ref regSrcStruct, ref ptrRa, ref ptrRb, ref ptrPhi, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexEllipticAxis(ref regSrcStruct, ref ptrRa, ref ptrRb, ref ptrPhi, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                ra = new double[num];
-                rb = new double[num];
-                phi = new double[num];
-                ra = MarshalTool.MarshalPtrToStructArray<double>(ptrRa, num).ToArray();
-                rb = MarshalTool.MarshalPtrToStructArray<double>(ptrRb, num).ToArray();
-                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, num).ToArray();
+                ra = new double[regionCount];
+                rb = new double[regionCount];
+                phi = new double[regionCount];
+                ra = MarshalTool.MarshalPtrToStructArray<double>(ptrRa, regionCount).ToArray();
+                rb = MarshalTool.MarshalPtrToStructArray<double>(ptrRb, regionCount).ToArray();
+                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRa);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrRb);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrPhi);
@@ -2543,19 +2543,19 @@ namespace BelreTra.Region
             IntPtr ptrBulkiness = IntPtr.Zero;
             IntPtr ptrStructureFactor = IntPtr.Zero;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
-            int num = 0;
+            int regionCount = 0;
             anisometry = new double[0];
             bulkiness = new double[0];
             structureFactor = new double[0];
-            int errorCode = RegionApi.bradadexEccentricity(ref regSrcStruct, ref ptrAnisometry, ref ptrBulkiness, ref ptrStructureFactor, ref num);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexEccentricity(ref regSrcStruct, ref ptrAnisometry, ref ptrBulkiness, ref ptrStructureFactor, ref regionCount);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                anisometry = new double[num];
-                bulkiness = new double[num];
-                structureFactor = new double[num];
-                anisometry = MarshalTool.MarshalPtrToStructArray<double>(ptrAnisometry, num).ToArray();
-                bulkiness = MarshalTool.MarshalPtrToStructArray<double>(ptrBulkiness, num).ToArray();
-                structureFactor = MarshalTool.MarshalPtrToStructArray<double>(ptrStructureFactor, num).ToArray();
+                anisometry = new double[regionCount];
+                bulkiness = new double[regionCount];
+                structureFactor = new double[regionCount];
+                anisometry = MarshalTool.MarshalPtrToStructArray<double>(ptrAnisometry, regionCount).ToArray();
+                bulkiness = MarshalTool.MarshalPtrToStructArray<double>(ptrBulkiness, regionCount).ToArray();
+                structureFactor = MarshalTool.MarshalPtrToStructArray<double>(ptrStructureFactor, regionCount).ToArray();
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrAnisometry);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrBulkiness);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrStructureFactor);
@@ -2840,15 +2840,15 @@ namespace BelreTra.Region
         {
             IntPtr ptrIndex = IntPtr.Zero;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
-            int num = 0;
+            int indexCount = 0;
             index = new int[0];
-            int errorCode = RegionApi.bradadexGetRegionIndex(ref regSrcStruct, row, column, ref ptrIndex, ref num);
-            // This method tests num != 0 rather than num > 0. A negative count would reach
+            int errorCode = RegionApi.bradadexGetRegionIndex(ref regSrcStruct, row, column, ref ptrIndex, ref indexCount);
+            // This method tests indexCount != 0 rather than indexCount > 0. A negative count would reach
             // Marshal.Copy and throw.
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num != 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && indexCount != 0)
             {
-                index = new int[num];
-                Marshal.Copy(ptrIndex, index, 0, num);
+                index = new int[indexCount];
+                Marshal.Copy(ptrIndex, index, 0, indexCount);
                 errorCode = RegionApi.bradadexClearRegionTuple(ptrIndex);
             }
             GC.KeepAlive(regSrc);
@@ -2927,21 +2927,21 @@ namespace BelreTra.Region
         {
             IntPtr ptrMean = IntPtr.Zero;
             IntPtr ptrDeviation = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             mean = new double[0];
             deviation = new double[0];
-            int errorCode = RegionApi.bradadexRegionIntensity(ref regSrcStruct, ref imgStcSrc, ref ptrMean, ref ptrDeviation, ref num);
+            int errorCode = RegionApi.bradadexRegionIntensity(ref regSrcStruct, ref imgStcSrc, ref ptrMean, ref ptrDeviation, ref regionCount);
             // The image wrapper is updated before the result check, so it reflects the native
             // struct even when the call fails.
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                mean = new double[num];
-                mean = MarshalTool.MarshalPtrToStructArray<double>(ptrMean, num).ToArray();
-                deviation = new double[num];
-                deviation = MarshalTool.MarshalPtrToStructArray<double>(ptrDeviation, num).ToArray();
+                mean = new double[regionCount];
+                mean = MarshalTool.MarshalPtrToStructArray<double>(ptrMean, regionCount).ToArray();
+                deviation = new double[regionCount];
+                deviation = MarshalTool.MarshalPtrToStructArray<double>(ptrDeviation, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrMean);
                 RegionApi.bradadexClearRegionTuple(ptrDeviation);
             }
@@ -2966,23 +2966,23 @@ namespace BelreTra.Region
             IntPtr ptrRa = IntPtr.Zero;
             IntPtr ptrRb = IntPtr.Zero;
             IntPtr ptrPhi = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             ra = new double[0];
             rb = new double[0];
             phi = new double[0];
             int errorCode = RegionApi.bradadexEllipticAxisGray(ref regSrcStruct, ref imgStcSrc,
-                ref ptrRa, ref ptrRb, ref ptrPhi, ref num);
+                ref ptrRa, ref ptrRb, ref ptrPhi, ref regionCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                ra = new double[num];
-                ra = MarshalTool.MarshalPtrToStructArray<double>(ptrRa, num).ToArray();
-                rb = new double[num];
-                rb = MarshalTool.MarshalPtrToStructArray<double>(ptrRb, num).ToArray();
-                phi = new double[num];
-                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, num).ToArray();
+                ra = new double[regionCount];
+                ra = MarshalTool.MarshalPtrToStructArray<double>(ptrRa, regionCount).ToArray();
+                rb = new double[regionCount];
+                rb = MarshalTool.MarshalPtrToStructArray<double>(ptrRb, regionCount).ToArray();
+                phi = new double[regionCount];
+                phi = MarshalTool.MarshalPtrToStructArray<double>(ptrPhi, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrRa);
                 RegionApi.bradadexClearRegionTuple(ptrRb);
                 RegionApi.bradadexClearRegionTuple(ptrPhi);
@@ -3006,19 +3006,19 @@ namespace BelreTra.Region
         {
             IntPtr ptrAbsoluteHisto = IntPtr.Zero;
             IntPtr ptrRelativeHisto = IntPtr.Zero;
-            int num = 0;
+            int valueCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             absoluteHisto = new int[0];
             relativeHisto = new double[0];
-            int errorCode = RegionApi.bradadexRegionGrayHisto(ref regSrcStruct, ref imgStcSrc, ref ptrAbsoluteHisto, ref ptrRelativeHisto, ref num);
+            int errorCode = RegionApi.bradadexRegionGrayHisto(ref regSrcStruct, ref imgStcSrc, ref ptrAbsoluteHisto, ref ptrRelativeHisto, ref valueCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && valueCount > 0)
             {
-                absoluteHisto = new int[num];
-                Marshal.Copy(ptrAbsoluteHisto, absoluteHisto, 0, num);
-                relativeHisto = new double[num];
-                relativeHisto = MarshalTool.MarshalPtrToStructArray<double>(ptrRelativeHisto, num).ToArray();
+                absoluteHisto = new int[valueCount];
+                Marshal.Copy(ptrAbsoluteHisto, absoluteHisto, 0, valueCount);
+                relativeHisto = new double[valueCount];
+                relativeHisto = MarshalTool.MarshalPtrToStructArray<double>(ptrRelativeHisto, valueCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrAbsoluteHisto);
                 RegionApi.bradadexClearRegionTuple(ptrRelativeHisto);
             }
@@ -3045,7 +3045,7 @@ namespace BelreTra.Region
             IntPtr ptrMin = IntPtr.Zero;
             IntPtr ptrMax = IntPtr.Zero;
             IntPtr ptrRange = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             minv = new double[0];
@@ -3054,16 +3054,16 @@ namespace BelreTra.Region
             // percent is forwarded to the native call, which uses it when computing minv, maxv and
             // range.
             int errorCode = RegionApi.bradadexMinMaxGray(ref regSrcStruct, ref imgStcSrc, percent,
-                ref ptrMin, ref ptrMax, ref ptrRange, ref num);
+                ref ptrMin, ref ptrMax, ref ptrRange, ref regionCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                minv = new double[num];
-                minv = MarshalTool.MarshalPtrToStructArray<double>(ptrMin, num).ToArray();
-                maxv = new double[num];
-                maxv = MarshalTool.MarshalPtrToStructArray<double>(ptrMax, num).ToArray();
-                range = new double[num];
-                range = MarshalTool.MarshalPtrToStructArray<double>(ptrRange, num).ToArray();
+                minv = new double[regionCount];
+                minv = MarshalTool.MarshalPtrToStructArray<double>(ptrMin, regionCount).ToArray();
+                maxv = new double[regionCount];
+                maxv = MarshalTool.MarshalPtrToStructArray<double>(ptrMax, regionCount).ToArray();
+                range = new double[regionCount];
+                range = MarshalTool.MarshalPtrToStructArray<double>(ptrRange, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrMin);
                 RegionApi.bradadexClearRegionTuple(ptrMax);
                 RegionApi.bradadexClearRegionTuple(ptrRange);
@@ -3086,19 +3086,19 @@ namespace BelreTra.Region
         {
             IntPtr ptrEny = IntPtr.Zero;
             IntPtr ptrAni = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             entropy = new double[0];
             anisotropy = new double[0];
-            int errorCode = RegionApi.bradadexEntropyGray(ref regSrcStruct, ref imgStcSrc, ref ptrEny, ref ptrAni, ref num);
+            int errorCode = RegionApi.bradadexEntropyGray(ref regSrcStruct, ref imgStcSrc, ref ptrEny, ref ptrAni, ref regionCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                entropy = new double[num];
-                entropy = MarshalTool.MarshalPtrToStructArray<double>(ptrEny, num).ToArray();
-                anisotropy = new double[num];
-                anisotropy = MarshalTool.MarshalPtrToStructArray<double>(ptrAni, num).ToArray();
+                entropy = new double[regionCount];
+                entropy = MarshalTool.MarshalPtrToStructArray<double>(ptrEny, regionCount).ToArray();
+                anisotropy = new double[regionCount];
+                anisotropy = MarshalTool.MarshalPtrToStructArray<double>(ptrAni, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrEny);
                 RegionApi.bradadexClearRegionTuple(ptrAni);
             }
@@ -3127,7 +3127,7 @@ namespace BelreTra.Region
             IntPtr ptrAlpha = IntPtr.Zero;
             IntPtr ptrBeta = IntPtr.Zero;
             IntPtr ptrMean = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             mRow = new double[0];
@@ -3136,20 +3136,20 @@ namespace BelreTra.Region
             beta = new double[0];
             mean = new double[0];
             int errorCode = RegionApi.bradadexMomentsGrayPlane(ref regSrcStruct, ref imgStcSrc, ref ptrMrow, ref ptrMcol,
-                ref ptrAlpha, ref ptrBeta, ref ptrMean, ref num);
+                ref ptrAlpha, ref ptrBeta, ref ptrMean, ref regionCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                mRow = new double[num];
-                mRow = MarshalTool.MarshalPtrToStructArray<double>(ptrMrow, num).ToArray();
-                mCol = new double[num];
-                mCol = MarshalTool.MarshalPtrToStructArray<double>(ptrMcol, num).ToArray();
-                alpha = new double[num];
-                alpha = MarshalTool.MarshalPtrToStructArray<double>(ptrAlpha, num).ToArray();
-                beta = new double[num];
-                beta = MarshalTool.MarshalPtrToStructArray<double>(ptrBeta, num).ToArray();
-                mean = new double[num];
-                mean = MarshalTool.MarshalPtrToStructArray<double>(ptrMean, num).ToArray();
+                mRow = new double[regionCount];
+                mRow = MarshalTool.MarshalPtrToStructArray<double>(ptrMrow, regionCount).ToArray();
+                mCol = new double[regionCount];
+                mCol = MarshalTool.MarshalPtrToStructArray<double>(ptrMcol, regionCount).ToArray();
+                alpha = new double[regionCount];
+                alpha = MarshalTool.MarshalPtrToStructArray<double>(ptrAlpha, regionCount).ToArray();
+                beta = new double[regionCount];
+                beta = MarshalTool.MarshalPtrToStructArray<double>(ptrBeta, regionCount).ToArray();
+                mean = new double[regionCount];
+                mean = MarshalTool.MarshalPtrToStructArray<double>(ptrMean, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrMrow);
                 RegionApi.bradadexClearRegionTuple(ptrMcol);
                 RegionApi.bradadexClearRegionTuple(ptrAlpha);
@@ -3172,16 +3172,16 @@ namespace BelreTra.Region
         public ErrorInfoEnum bradadexPlaneDeviation(BradadexRegions regSrc, BradadexImage image, ref double[] deviation)
         {
             IntPtr ptrDeviation = IntPtr.Zero;
-            int num = 0;
+            int regionCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             deviation = new double[0];
-            int errorCode = RegionApi.bradadexPlaneDeviation(ref regSrcStruct, ref imgStcSrc, ref ptrDeviation, ref num);
+            int errorCode = RegionApi.bradadexPlaneDeviation(ref regSrcStruct, ref imgStcSrc, ref ptrDeviation, ref regionCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && regionCount > 0)
             {
-                deviation = new double[num];
-                deviation = MarshalTool.MarshalPtrToStructArray<double>(ptrDeviation, num).ToArray();
+                deviation = new double[regionCount];
+                deviation = MarshalTool.MarshalPtrToStructArray<double>(ptrDeviation, regionCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrDeviation);
             }
             GC.KeepAlive(regSrc);
@@ -3202,7 +3202,7 @@ namespace BelreTra.Region
             ref double[] value)
         {
             IntPtr ptrValue = IntPtr.Zero;
-            int num = 0;
+            int valueCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             // The single feature is marshalled as a one-element int block and freed after the
@@ -3211,11 +3211,11 @@ namespace BelreTra.Region
             value = new double[0];
             IntPtr ptrFeatures = MarshalTool.MarshalStructArrayToPtr(featuresTemp, featuresTemp.Length);
             int errorCode = RegionApi.bradadexGrayFeatures(ref regSrcStruct, ref imgStcSrc,
-                ptrFeatures, 1, ref ptrValue, ref num);
+                ptrFeatures, 1, ref ptrValue, ref valueCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && valueCount > 0)
             {
-                value = MarshalTool.MarshalPtrToStructArray<double>(ptrValue, num).ToArray();
+                value = MarshalTool.MarshalPtrToStructArray<double>(ptrValue, valueCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrValue);
             }
             Marshal.FreeHGlobal(ptrFeatures);
@@ -3242,7 +3242,7 @@ namespace BelreTra.Region
                 return ErrorInfoEnum.BRADADEX_ERR_INPUT_NULL_POINTER;
             }
             IntPtr ptrValue = IntPtr.Zero;
-            int num = 0;
+            int valueCount = 0;
             BradadexRegionStruct regSrcStruct = regSrc.GetRegionStruct();
             BradadexImageStruct imgStcSrc = image.GetImageStruct();
             int[] featuresTemp = new int[features.Length];
@@ -3253,12 +3253,12 @@ namespace BelreTra.Region
             IntPtr ptrFeatures = MarshalTool.MarshalStructArrayToPtr(featuresTemp, featuresTemp.Length);
             value = new double[0];
             int errorCode = RegionApi.bradadexGrayFeatures(ref regSrcStruct, ref imgStcSrc,
-                ptrFeatures, features.Length, ref ptrValue, ref num);
+                ptrFeatures, features.Length, ref ptrValue, ref valueCount);
             image.Update(imgStcSrc);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && valueCount > 0)
             {
-                value = new double[num];
-                value = MarshalTool.MarshalPtrToStructArray<double>(ptrValue, num).ToArray();
+                value = new double[valueCount];
+                value = MarshalTool.MarshalPtrToStructArray<double>(ptrValue, valueCount).ToArray();
                 RegionApi.bradadexClearRegionTuple(ptrValue);
             }
             // The feature block is freed after the result is copied. Its position relative to
@@ -3360,18 +3360,18 @@ namespace BelreTra.Region
             IntPtr ptrDistanceMax = IntPtr.Zero;
             // The point count comes from column.Length, and the output arrays have that many
             // entries.
-            int num = column.Length;
+            int pointCount = column.Length;
             // Unlike the other readers, this method leaves the outputs null, not empty, when the
             // call fails.
             distanceMin = null;
             distanceMax = null;
-            int errorCode = RegionApi.bradadexDistancePr(ref regSrcStruct, ref row[0], ref column[0], num, ref ptrDistanceMin, ref  ptrDistanceMax);
-            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && num > 0)
+            int errorCode = RegionApi.bradadexDistancePr(ref regSrcStruct, ref row[0], ref column[0], pointCount, ref ptrDistanceMin, ref  ptrDistanceMax);
+            if (errorCode == (int)ErrorInfoEnum.BRADADEX_SYS_OK && pointCount > 0)
             {
-                if (num != 0)
+                if (pointCount != 0)
                 {
-                    distanceMin = MarshalTool.MarshalPtrToStructArray<double>(ptrDistanceMin, num).ToArray();
-                    distanceMax = MarshalTool.MarshalPtrToStructArray<double>(ptrDistanceMax, num).ToArray();
+                    distanceMin = MarshalTool.MarshalPtrToStructArray<double>(ptrDistanceMin, pointCount).ToArray();
+                    distanceMax = MarshalTool.MarshalPtrToStructArray<double>(ptrDistanceMax, pointCount).ToArray();
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrDistanceMin);
                     errorCode = RegionApi.bradadexClearRegionTuple(ptrDistanceMax);
                 }

@@ -753,12 +753,12 @@ namespace BelreTra.SmartPredict
                 // Layout expected by all four parsers: a "label number" count, plus a "labels"
                 // object whose keys run "label0" up to "label{n-1}". With a count of 0 the result
                 // is an empty array.
-                int num = int.Parse((jObj["label number"]).ToString());
-                if (num != 0)
+                int labelCount = int.Parse((jObj["label number"]).ToString());
+                if (labelCount != 0)
                 {
-                    string[] strTemp = new string[num];
-                    jsonSegment = new BradadexJsonSegment[num];
-                    for (int i = 0; i < num; i++)
+                    string[] strTemp = new string[labelCount];
+                    jsonSegment = new BradadexJsonSegment[labelCount];
+                    for (int i = 0; i < labelCount; i++)
                     {
                         strTemp[i] = (jObj["labels"]["label" + i.ToString()]).ToString();
                         jsonSegment[i] = JsonConvert.DeserializeObject<BradadexJsonSegment>(strTemp[i]);
@@ -778,12 +778,12 @@ namespace BelreTra.SmartPredict
             if (!jsonString.Equals(""))
             {
                 JObject jObj = JObject.Parse(jsonString);
-                int num = int.Parse((jObj["label number"]).ToString());
-                if (num != 0)
+                int labelCount = int.Parse((jObj["label number"]).ToString());
+                if (labelCount != 0)
                 {
-                    string[] strTemp = new string[num];
-                    jsonDetect = new BradadexJsonDetect[num];
-                    for (int i = 0; i < num; i++)
+                    string[] strTemp = new string[labelCount];
+                    jsonDetect = new BradadexJsonDetect[labelCount];
+                    for (int i = 0; i < labelCount; i++)
                     {
                         strTemp[i] = (jObj["labels"]["label" + i.ToString()]).ToString();
                         jsonDetect[i] = JsonConvert.DeserializeObject<BradadexJsonDetect>(strTemp[i]);
@@ -803,12 +803,12 @@ namespace BelreTra.SmartPredict
             if (!jsonString.Equals(""))
             {
                 JObject jObj = JObject.Parse(jsonString);
-                int num = int.Parse((jObj["label number"]).ToString());
-                if (num != 0)
+                int labelCount = int.Parse((jObj["label number"]).ToString());
+                if (labelCount != 0)
                 {
-                    string[] strTemp = new string[num];
-                    jsonClassify = new BradadexJsonClassify[num];
-                    for (int i = 0; i < num; i++)
+                    string[] strTemp = new string[labelCount];
+                    jsonClassify = new BradadexJsonClassify[labelCount];
+                    for (int i = 0; i < labelCount; i++)
                     {
                         strTemp[i] = (jObj["labels"]["label" + i.ToString()]).ToString();
                         jsonClassify[i] = JsonConvert.DeserializeObject<BradadexJsonClassify>(strTemp[i]);
@@ -828,12 +828,12 @@ namespace BelreTra.SmartPredict
             if (!jsonString.Equals(""))
             {
                 JObject jObj = JObject.Parse(jsonString);
-                int num = int.Parse((jObj["label number"]).ToString());
-                if (num != 0)
+                int labelCount = int.Parse((jObj["label number"]).ToString());
+                if (labelCount != 0)
                 {
-                    string[] strTemp = new string[num];
-                    jsonOCR = new BradadexJsonOCR[num];
-                    for (int i = 0; i < num; i++)
+                    string[] strTemp = new string[labelCount];
+                    jsonOCR = new BradadexJsonOCR[labelCount];
+                    for (int i = 0; i < labelCount; i++)
                     {
                         strTemp[i] = (jObj["labels"]["label" + i.ToString()]).ToString();
                         jsonOCR[i] = JsonConvert.DeserializeObject<BradadexJsonOCR>(strTemp[i]);
@@ -929,17 +929,17 @@ namespace BelreTra.SmartPredict
             IntPtr ptr = IntPtr.Zero;
             // The return value does double duty: it is the label count when non-negative, and it
             // is also what gets returned as the error code.
-            int num = SmartPredictApi.bradadexSmartPredictGetLabelName(smartPredictHandle, out ptr);//读取标签个数
-            IntPtr[] addr0 = MarshalTool.MarshalPtrToStructArray<IntPtr>(ptr, num).ToArray();  //读取地址
-            if (num >= 0)
+            int labelCount = SmartPredictApi.bradadexSmartPredictGetLabelName(smartPredictHandle, out ptr);//读取标签个数
+            IntPtr[] addr0 = MarshalTool.MarshalPtrToStructArray<IntPtr>(ptr, labelCount).ToArray();  //读取地址
+            if (labelCount >= 0)
             {
-                labelName = new string[num];
-                for (int i = 0; i < num; i++)
+                labelName = new string[labelCount];
+                for (int i = 0; i < labelCount; i++)
                 {
                     labelName[i] = Marshal.PtrToStringAnsi(addr0[i]);//根据地址读取
                 }
             }
-            return (ErrorInfoEnum)num;
+            return (ErrorInfoEnum)labelCount;
         }
 
         /// <summary>
