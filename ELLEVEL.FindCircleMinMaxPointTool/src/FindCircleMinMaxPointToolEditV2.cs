@@ -117,16 +117,16 @@ namespace ELLEVEL
 		protected override void SubjectInUseChanged()
 		{
 			base.SubjectInUseChanged();
-			bool flag = false;
+			bool enabled = false;
 			// Display options are editable only when a subject is attached and it is not in use;
 			// otherwise all three checkboxes are disabled.
 			if (Subject != null && !base.SubjectInUse)
 			{
-				flag = true;
+				enabled = true;
 			}
-			((Control)DisplayInputUsedPoint_CB).Enabled = flag;
-			((Control)DisplayMinValue_cCB).Enabled = flag;
-			((Control)DisplayMaxValue_cCB).Enabled = flag;
+			((Control)DisplayInputUsedPoint_CB).Enabled = enabled;
+			((Control)DisplayMinValue_cCB).Enabled = enabled;
+			((Control)DisplayMaxValue_cCB).Enabled = enabled;
 		}
 
 		private void SetupSettingsTab()
