@@ -1557,14 +1557,14 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 65) > 0 && _calibTools[10] != null && _calibTools[10].Calibration.CalibrationImage != null)
             {
-                string text6 = typeof(CogCalibCheckerboardTool).Name + " 11";
+                string recordName = typeof(CogCalibCheckerboardTool).Name + " 11";
                 CogRecord CalibToolImageRecord11 = new CogRecord(
-                    text6,
+                    recordName,
                     typeof(ICogImage),
                     CogRecordUsageConstants.Input,
                     false,
                     _calibTools[10].Calibration.CalibrationImage,
-                    text6
+                    recordName
                 );
                 newRecord.SubRecords.Add(CalibToolImageRecord11);
             }
@@ -1617,8 +1617,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 69) > 0)
             {
-                int num = 14;
-                if (_calibTools[num] != null && _calibTools[num].Calibration.CalibrationImage != null)
+                int toolIndex = 14;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string description4 = nameof(CogCalibCheckerboardTool) + " 14";
                     CogRecord CalibToolImageRecord14 = new CogRecord(
@@ -1626,7 +1626,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         description4
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord14);
@@ -1636,8 +1636,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 70) > 0)
             {
-                int num2 = 15;
-                if (_calibTools[num2] != null && _calibTools[num2].Calibration.CalibrationImage != null)
+                int toolIndex = 15;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string displayName2 = nameof(CogCalibCheckerboardTool) + "(15)";
                     CogRecord CalibToolImageRecord15 = new CogRecord(
@@ -1645,7 +1645,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num2].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         displayName2
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord15);
@@ -1655,8 +1655,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 71) > 0)
             {
-                int num3 = 16;
-                if (_calibTools[num3] != null && _calibTools[num3].Calibration.CalibrationImage != null)
+                int toolIndex = 16;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string name7 = nameof(CogCalibCheckerboardTool) + "(16)";
                     CogRecord CalibToolImageRecord16 = new CogRecord(
@@ -1664,7 +1664,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num3].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         name7
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord16);
@@ -1674,8 +1674,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 72) > 0)
             {
-                int num4 = 17;
-                if (_calibTools[num4] != null && _calibTools[num4].Calibration.CalibrationImage != null)
+                int toolIndex = 17;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string name8 = nameof(CogCalibCheckerboardTool) + "(17)";
                     CogRecord CalibToolImageRecord17 = new CogRecord(
@@ -1683,7 +1683,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num4].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         name8
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord17);
@@ -1693,8 +1693,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 73) > 0)
             {
-                int num5 = 18;
-                if (_calibTools[num5] != null && _calibTools[num5].Calibration.CalibrationImage != null)
+                int toolIndex = 18;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string description5 = nameof(CogCalibCheckerboardTool) + "(18)";
                     CogRecord CalibToolImageRecord18 = new CogRecord(
@@ -1702,7 +1702,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num5].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         description5
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord18);
@@ -1712,8 +1712,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 80) > 0)
             {
-                int num6 = 19;
-                if (_calibTools[num6] != null && _calibTools[num6].Calibration.CalibrationImage != null)
+                int toolIndex = 19;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string displayName3 = nameof(CogCalibCheckerboardTool) + "(19)";
                     CogRecord CalibToolImageRecord19 = new CogRecord(
@@ -1721,7 +1721,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num6].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         displayName3
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord19);
@@ -1731,8 +1731,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 81) > 0)
             {
-                int num7 = 20;
-                if (_calibTools[num7] != null && _calibTools[num7].Calibration.CalibrationImage != null)
+                int toolIndex = 20;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string name9 = nameof(CogCalibCheckerboardTool) + "(20)";
                     CogRecord CalibToolImageRecord20 = new CogRecord(
@@ -1740,7 +1740,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num7].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         name9
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord20);
@@ -1750,8 +1750,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 82) > 0)
             {
-                int num8 = 21;
-                if (_calibTools[num8] != null && _calibTools[num8].Calibration.CalibrationImage != null)
+                int toolIndex = 21;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string cogTypeCheck = nameof(CogCalibCheckerboardTool) + "(21)";
                     CogRecord CalibToolImageRecord21 = new CogRecord(
@@ -1759,7 +1759,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num8].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         cogTypeCheck
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord21);
@@ -1769,8 +1769,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 83) > 0)
             {
-                int num9 = 22;
-                if (_calibTools[num9] != null && _calibTools[num9].Calibration.CalibrationImage != null)
+                int toolIndex = 22;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string description6 = nameof(CogCalibCheckerboardTool) + "(22)";
                     CogRecord CalibToolImageRecord22 = new CogRecord(
@@ -1778,7 +1778,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num9].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         description6
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord22);
@@ -1788,8 +1788,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 84) > 0)
             {
-                int num10 = 23;
-                if (_calibTools[num10] != null && _calibTools[num10].Calibration.CalibrationImage != null)
+                int toolIndex = 23;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string cogCheckDescription = nameof(CogCalibCheckerboardTool) + "(23)";
                     CogRecord CalibToolImageRecord23 = new CogRecord(
@@ -1797,7 +1797,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num10].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         cogCheckDescription
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord23);
@@ -1807,8 +1807,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 85) > 0)
             {
-                int num11 = 24;
-                if (_calibTools[num11] != null && _calibTools[num11].Calibration.CalibrationImage != null)
+                int toolIndex = 24;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string displayName4 = nameof(CogCalibCheckerboardTool) + "(24)";
                     CogRecord CalibToolImageRecord24 = new CogRecord(
@@ -1816,7 +1816,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num11].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         displayName4
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord24);
@@ -1826,8 +1826,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 86) > 0)
             {
-                int num12 = 25;
-                if (_calibTools[num12] != null && _calibTools[num12].Calibration.CalibrationImage != null)
+                int toolIndex = 25;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string description7 = nameof(CogCalibCheckerboardTool) + "(25)";
                     CogRecord CalibToolImageRecord25 = new CogRecord(
@@ -1835,7 +1835,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num12].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         description7
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord25);
@@ -1845,8 +1845,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 87) > 0)
             {
-                int num13 = 26;
-                if (_calibTools[num13] != null && _calibTools[num13].Calibration.CalibrationImage != null)
+                int toolIndex = 26;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string name10 = nameof(CogCalibCheckerboardTool) + "(26)";
                     CogRecord CalibToolImageRecord26 = new CogRecord(
@@ -1854,7 +1854,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num13].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         name10
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord26);
@@ -1864,8 +1864,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 88) > 0)
             {
-                int num14 = 27;
-                if (_calibTools[num14] != null && _calibTools[num14].Calibration.CalibrationImage != null)
+                int toolIndex = 27;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string displayName5 = nameof(CogCalibCheckerboardTool) + "(27)";
                     CogRecord CalibToolImageRecord27 = new CogRecord(
@@ -1873,7 +1873,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num14].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         displayName5
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord27);
@@ -1883,8 +1883,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 89) > 0)
             {
-                int num15 = 28;
-                if (_calibTools[num15] != null && _calibTools[num15].Calibration.CalibrationImage != null)
+                int toolIndex = 28;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string name11 = nameof(CogCalibCheckerboardTool) + "(28)";
                     CogRecord CalibToolImageRecord28 = new CogRecord(
@@ -1892,7 +1892,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num15].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         name11
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord28);
@@ -1902,8 +1902,8 @@ namespace ELLEVEL
             // 创建校准工具记录
             if (((int)CurrentRunRecordEnable & 96) > 0)
             {
-                int num16 = 29;
-                if (_calibTools[num16] != null && _calibTools[num16].Calibration.CalibrationImage != null)
+                int toolIndex = 29;
+                if (_calibTools[toolIndex] != null && _calibTools[toolIndex].Calibration.CalibrationImage != null)
                 {
                     string description8 = nameof(CogCalibCheckerboardTool) + "(29)";
                     CogRecord CalibToolImageRecord29 = new CogRecord(
@@ -1911,7 +1911,7 @@ namespace ELLEVEL
                         typeof(ICogImage),
                         CogRecordUsageConstants.Input,
                         false,
-                        _calibTools[num16].Calibration.CalibrationImage,
+                        _calibTools[toolIndex].Calibration.CalibrationImage,
                         description8
                     );
                     newRecord.SubRecords.Add(CalibToolImageRecord29);
@@ -2072,68 +2072,68 @@ namespace ELLEVEL
 			
 			// Per-camera calibrated-to-pixel transform, with the calibration image's width and
 			// height.
-			CogTransform2DLinear[] array = new CogTransform2DLinear[_imageCount];
-			int[] array2 = new int[_imageCount];
-			int[] array3 = new int[_imageCount];
+			CogTransform2DLinear[] transforms = new CogTransform2DLinear[_imageCount];
+			int[] widths = new int[_imageCount];
+			int[] heights = new int[_imageCount];
 			for (int i = 0; i < _imageCount; i++)
 			{
 				// Each tool must already hold a calibration image, which SnapCalibImages provides.
 				// If Calibrate throws, _isCalibed keeps its previous value and the geometry may be
 				// partly updated.
 				_calibTools[i].Calibration.Calibrate();
-				array[i] = (CogTransform2DLinear)_calibTools[i].Calibration.GetComputedUncalibratedFromCalibratedTransform();
-				array2[i] = _calibTools[i].Calibration.CalibrationImage.Width;
-				array3[i] = _calibTools[i].Calibration.CalibrationImage.Height;
+				transforms[i] = (CogTransform2DLinear)_calibTools[i].Calibration.GetComputedUncalibratedFromCalibratedTransform();
+				widths[i] = _calibTools[i].Calibration.CalibrationImage.Width;
+				heights[i] = _calibTools[i].Calibration.CalibrationImage.Height;
 			}
 
             // The box starts as image 0's own extent, from (0,0) to (width, height). This keeps
             // image 0 inside the mosaic and keeps the minimums at 0 or below.
             _minX = 0;
-            double num = (double)array2[0] * 1.0;
+            double maxX = (double)widths[0] * 1.0;
 			_minY = 0;
-            double num2 = (double)array3[0] * 1.0;
+            double maxY = (double)heights[0] * 1.0;
 			for (int j = 1; j < _imageCount; j++)
 			{
-                // Inverse of j maps pixel j to calibrated space, and array[0] maps that to pixel
+                // Inverse of j maps pixel j to calibrated space, and transforms[0] maps that to pixel
                 // 0. The product places image j's pixels in image 0's coordinates.
-                CogTransform2DLinear transform = array[0] * array[j].Invert();
+                CogTransform2DLinear transform = transforms[0] * transforms[j].Invert();
 
                 // All four corners are mapped because a rotated image's extreme point can be any
                 // corner. The far corners use width and height rather than width - 1.
                 double x1 = 0, y1 = 0; // 左上
                 transform.MapPoint(0, 0, out x1, out y1);
                 double x2 = 0, y2 = 0; // 右上
-                transform.MapPoint(array2[j], 0, out x2, out y2);
+                transform.MapPoint(widths[j], 0, out x2, out y2);
                 double x3 = 0, y3 = 0; // 左下
-                transform.MapPoint(0, array3[j], out x3, out y3);
+                transform.MapPoint(0, heights[j], out x3, out y3);
                 double x4 = 0, y4 = 0; // 右下
-                transform.MapPoint(array2[j], array3[j], out x4, out y4);
+                transform.MapPoint(widths[j], heights[j], out x4, out y4);
 
                 if (x1 < _minX) _minX = x1;
-                if (x1 > num) num = x1;
+                if (x1 > maxX) maxX = x1;
                 if (y1 < _minY) _minY = y1;
-                if (y1 > num2) num2 = y1;
+                if (y1 > maxY) maxY = y1;
 
                 if (x2 < _minX) _minX = x2;
-                if (x2 > num) num = x2;
+                if (x2 > maxX) maxX = x2;
                 if (y2 < _minY) _minY = y2;
-                if (y2 > num2) num2 = y2;
+                if (y2 > maxY) maxY = y2;
 
                 if (x3 < _minX) _minX = x3;
-                if (x3 > num) num = x3;
+                if (x3 > maxX) maxX = x3;
                 if (y3 < _minY) _minY = y3;
-                if (y3 > num2) num2 = y3;
+                if (y3 > maxY) maxY = y3;
 
                 if (x4 < _minX) _minX = x4;
-                if (x4 > num) num = x4;
+                if (x4 > maxX) maxX = x4;
                 if (y4 < _minY) _minY = y4;
-                if (y4 > num2) num2 = y4;
+                if (y4 > maxY) maxY = y4;
             }
             // Adds 1 for the inclusive pixel span and 0.5 to round, since the int cast truncates.
             // For example, with _minX = -100.2 and max X = 2547.3 the width is (int)(2647.5 + 1.5)
             // = 2649.
-            _stitchedWidth = (int)(num - _minX + 1.5);
-			_stitchedHeight = (int)(num2 - _minY + 1.5);
+            _stitchedWidth = (int)(maxX - _minX + 1.5);
+			_stitchedHeight = (int)(maxY - _minY + 1.5);
 
 			// Set only after the whole box is computed, so an exception above never marks the tool
 			// as calibrated.
