@@ -18,7 +18,7 @@ namespace ELLEVEL.PlatformSDK
         /// </summary>
         public static T CreateObjectImplementedInterface(string assemblyFile)
         {
-            T obj2 = default(T);
+            T result = default(T);
             try
             {
                 foreach (Type type in Assembly.LoadFrom(assemblyFile).ExportedTypes)
@@ -34,7 +34,7 @@ namespace ELLEVEL.PlatformSDK
             catch
             {
             }
-            return obj2;
+            return result;
         } 
     }
 
@@ -181,22 +181,22 @@ namespace ELLEVEL.PlatformSDK
 
             // Each name must match a link created above; probing resolves them relative to the
             // application base directory.
-            string val = "ELLEVELDependencies;VisionProDependencies;LMI;VTT;CsDlls;ObvoToS;";
-            AppDomain.CurrentDomain.SetData("PRIVATE_BINPATH", val);
-            AppDomain.CurrentDomain.SetData("BINPATH_PROBE_ONLY", val);
+            string probePaths = "ELLEVELDependencies;VisionProDependencies;LMI;VTT;CsDlls;ObvoToS;";
+            AppDomain.CurrentDomain.SetData("PRIVATE_BINPATH", probePaths);
+            AppDomain.CurrentDomain.SetData("BINPATH_PROBE_ONLY", probePaths);
             // Stores the probe folders on the domain, then pushes PRIVATE_BINPATH into the fusion
             // context through non-public members, so the loader probes the linked folders at
             // runtime. If either member is absent, only SetData runs and the probe path stays
             // unchanged.
-            MethodInfo methodInfo1 = typeof(AppDomainSetup).GetMethod("UpdateContextProperty", BindingFlags.Static | BindingFlags.NonPublic);
-            MethodInfo methodInfo2 = typeof(AppDomain).GetMethod("GetFusionContext", BindingFlags.NonPublic | BindingFlags.Instance);
-            if (methodInfo1 != null && methodInfo2 != null)
+            MethodInfo updateContextProperty = typeof(AppDomainSetup).GetMethod("UpdateContextProperty", BindingFlags.Static | BindingFlags.NonPublic);
+            MethodInfo getFusionContext = typeof(AppDomain).GetMethod("GetFusionContext", BindingFlags.NonPublic | BindingFlags.Instance);
+            if (updateContextProperty != null && getFusionContext != null)
             {
-                methodInfo1.Invoke(null, new object[3]
+                updateContextProperty.Invoke(null, new object[3]
                 {
-                    methodInfo2.Invoke(AppDomain.CurrentDomain, null),
+                    getFusionContext.Invoke(AppDomain.CurrentDomain, null),
                     "PRIVATE_BINPATH",
-                    val
+                    probePaths
                 });
             }
         }
