@@ -216,18 +216,18 @@ namespace ELLEVEL
                 return;
             }
 
-            int flag = 0;
+            int recordEnable = 0;
             if (LastRunRecordEnable_InputImageCheckBox.Checked == true)
             {
-                flag = flag | ((int)PowerCircleTool.PowerCircle_LastRunRecordConstants.LastRunRecord_InputImage);
+                recordEnable = recordEnable | ((int)PowerCircleTool.PowerCircle_LastRunRecordConstants.LastRunRecord_InputImage);
             }
             if (LastRunRecordEnable_ResultCheckBox.Checked == true)
             {
-                flag = flag | ((int)PowerCircleTool.PowerCircle_LastRunRecordConstants.LastRunRecord_BestCircle);
+                recordEnable = recordEnable | ((int)PowerCircleTool.PowerCircle_LastRunRecordConstants.LastRunRecord_BestCircle);
             }
             // Writes the backing field directly, so no change event fires and the display is not
             // refreshed by this edit.
-            Subject.LastRunRecordEnable_ = flag;
+            Subject.LastRunRecordEnable_ = recordEnable;
         }
 
         private void CurrentRunRecordEnable_CheckedChanged(object sender, EventArgs e)
@@ -237,17 +237,17 @@ namespace ELLEVEL
                 return;
             }
 
-            int flag = 0;
+            int recordEnable = 0;
             if (CurrentRunRecordEnable_InputImageCheckBox.Checked == true)
             {
-                flag = flag | ((int)PowerCircleTool.PowerCircle_CurrentRunRecordConstants.CurrentRunRecord_InputImage);
+                recordEnable = recordEnable | ((int)PowerCircleTool.PowerCircle_CurrentRunRecordConstants.CurrentRunRecord_InputImage);
             }
             if (CurrentRunRecordEnable_AllCheckBox.Checked == true)
             {
-                flag = flag | ((int)PowerCircleTool.PowerCircle_CurrentRunRecordConstants.CurrentRunRecord_All);
+                recordEnable = recordEnable | ((int)PowerCircleTool.PowerCircle_CurrentRunRecordConstants.CurrentRunRecord_All);
             }
             // Written directly as well, without OnChanged.
-            Subject.CurrentRecordEnable_ = flag;
+            Subject.CurrentRecordEnable_ = recordEnable;
         }
 
 

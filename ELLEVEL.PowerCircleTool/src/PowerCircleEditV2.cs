@@ -791,7 +791,7 @@ namespace ELLEVEL
 				}
 				else
 				{
-					bool flag = false;
+					bool found = false;
 					// Searching starts at index 3 because indices 0 to 2 are the fixed names
 					// already checked above.
 					for (int i = 3; i < this.comboBox_spaceName.Items.Count; i++)
@@ -799,13 +799,13 @@ namespace ELLEVEL
 						if (this.comboBox_spaceName.Items[i].ToString () == this.Subject.RoiArc.SelectedSpaceName)
 						{
 							this.comboBox_spaceName.SelectedIndex = i;
-							flag = true;
+							found = true;
 							break;
 						}
 					}
 					// When the stored space name is no longer in the tree, both the view and the
 					// subject fall back to "#", so they cannot disagree.
-					if (!flag)
+					if (!found)
 					{
 						this.comboBox_spaceName.SelectedIndex = 0;
 						this.Subject.SetRoiSpace ("#");
@@ -1099,21 +1099,21 @@ namespace ELLEVEL
 			{
 				this.textBox_searchLength.Text = "15";
 			}
-			double num = 1.0;
+			double searchLength = 1.0;
 			try
 			{
-				num = double.Parse(this.textBox_searchLength.Text);
+				searchLength = double.Parse(this.textBox_searchLength.Text);
 			}
 			catch
 			{
-				num = 1.0;
+				searchLength = 1.0;
 			}
 
             // The parsed value is written back to the box, so the text always shows the number
             // that was applied. For example, "07.50" becomes "7.5".
-            this.textBox_searchLength.Text = Convert.ToString(num);
+            this.textBox_searchLength.Text = Convert.ToString(searchLength);
 			// The double is narrowed to float before it reaches the tool.
-			this.Subject.CaliperSearchLength = (float)num;
+			this.Subject.CaliperSearchLength = (float)searchLength;
 		}
 
 		private void textBox_searchLength_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1150,18 +1150,18 @@ namespace ELLEVEL
 			{
 				this.textBox_projectionLength.Text = "20";
 			}
-			double num = 1.0;
+			double projectionLength = 1.0;
 			try
 			{
-				num = double.Parse(this.textBox_projectionLength.Text);
+				projectionLength = double.Parse(this.textBox_projectionLength.Text);
 			}
 			catch
 			{
-				num = 1.0;
+				projectionLength = 1.0;
 			}
 
-            this.textBox_projectionLength.Text = Convert.ToString(num);
-			this.Subject.CaliperProjectionLength = (float)num;
+            this.textBox_projectionLength.Text = Convert.ToString(projectionLength);
+			this.Subject.CaliperProjectionLength = (float)projectionLength;
 		}
 
 		private void textBox_projectionLength_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1184,18 +1184,18 @@ namespace ELLEVEL
 			{
 				this.textBox_caliperNumber.Text = "10";
 			}
-			int num = 4;
+			int caliperNumber = 4;
 			try
 			{
-				num = int.Parse(this.textBox_caliperNumber.Text);
+				caliperNumber = int.Parse(this.textBox_caliperNumber.Text);
 			}
 			catch
 			{
-				num = 4;
+				caliperNumber = 4;
 			}
 
-            this.textBox_caliperNumber.Text = Convert.ToString(num);
-            this.Subject.CaliperNumber = num;
+            this.textBox_caliperNumber.Text = Convert.ToString(caliperNumber);
+            this.Subject.CaliperNumber = caliperNumber;
 		}
 
 		/// <summary>
@@ -1242,18 +1242,18 @@ namespace ELLEVEL
 			{
 				this.textBox_smoothSize.Text = "3";
 			}
-			int num = 3;
+			int smoothSize = 3;
 			try
 			{
-				num = int.Parse(this.textBox_smoothSize.Text);
+				smoothSize = int.Parse(this.textBox_smoothSize.Text);
 			}
 			catch
 			{
-				num = 3;
+				smoothSize = 3;
 			}
 			// Only values from 1 to 21 are accepted. Out-of-range input brings back the subject's
 			// current value and leaves the subject unchanged.
-			if (num < 1 || num > 21)
+			if (smoothSize < 1 || smoothSize > 21)
 			{
 				this.textBox_smoothSize.Text = Convert.ToString(this.Subject.CaliperSmoothSize);
 				MessageBox.Show("输入范围为1-21");
@@ -1261,8 +1261,8 @@ namespace ELLEVEL
 			else
 			{
                 
-				this.textBox_smoothSize.Text = Convert.ToString(num);
-				this.Subject.CaliperSmoothSize = num;
+				this.textBox_smoothSize.Text = Convert.ToString(smoothSize);
+				this.Subject.CaliperSmoothSize = smoothSize;
             }
 		}
 
@@ -1360,18 +1360,18 @@ namespace ELLEVEL
 			{
 				this.textBox_circleCenterX.Text = "0";
 			}
-			double num = 0;
+			double centerX = 0;
 			try
 			{
-				num = double.Parse(this.textBox_circleCenterX.Text);
+				centerX = double.Parse(this.textBox_circleCenterX.Text);
 			}
 			catch
 			{
-				num = 0;
+				centerX = 0;
 			}
 
-			this.textBox_circleCenterX.Text = Convert.ToString(num);
-			this.Subject.RoiArcCenterX = num;
+			this.textBox_circleCenterX.Text = Convert.ToString(centerX);
+			this.Subject.RoiArcCenterX = centerX;
 		}
 
 		private void textBox_circleCenterX_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1392,18 +1392,18 @@ namespace ELLEVEL
 			{
 				this.textBox_circleCenterY.Text = "0";
 			}
-			double num = 0;
+			double centerY = 0;
 			try
 			{
-				num = double.Parse(this.textBox_circleCenterY.Text);
+				centerY = double.Parse(this.textBox_circleCenterY.Text);
 			}
 			catch
 			{
-				num = 0;
+				centerY = 0;
 			}
 
-			this.textBox_circleCenterY.Text = Convert.ToString(num);
-			this.Subject.RoiArcCenterY = num;
+			this.textBox_circleCenterY.Text = Convert.ToString(centerY);
+			this.Subject.RoiArcCenterY = centerY;
 		}
 
 		private void textBox_circleCenterY_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1424,18 +1424,18 @@ namespace ELLEVEL
 			{
 				this.textBox_circleRadius.Text = "20";
 			}
-			double num = 1;
+			double radius = 1;
 			try
 			{
-				num = double.Parse(this.textBox_circleRadius.Text);
+				radius = double.Parse(this.textBox_circleRadius.Text);
 			}
 			catch
 			{
-				num = 1;
+				radius = 1;
 			}
 
-			this.textBox_circleRadius.Text = Convert.ToString(num);
-			this.Subject.RoiArcRadius = num;
+			this.textBox_circleRadius.Text = Convert.ToString(radius);
+			this.Subject.RoiArcRadius = radius;
 		}
 
 		private void textBox_circleRadius_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1488,23 +1488,23 @@ namespace ELLEVEL
 			{
 				this.textBox_circleStartAngle.Text = "0";
 			}
-			double num = 0;
+			double startAngle = 0;
 			try
 			{
-				num = double.Parse(this.textBox_circleStartAngle.Text);
+				startAngle = double.Parse(this.textBox_circleStartAngle.Text);
 			}
 			catch
 			{
-				num = 0;
+				startAngle = 0;
 			}
 			// The text is written back before the conversion, so the box stays in the display
 			// unit.
-			this.textBox_circleStartAngle.Text = Convert.ToString(num);
+			this.textBox_circleStartAngle.Text = Convert.ToString(startAngle);
 			if (this.button_startAngle.Text == "°")
 			{
-				num = (double)(num * (Math.PI / 180));
+				startAngle = (double)(startAngle * (Math.PI / 180));
 			}
-			this.Subject.RoiArcStartAngle = (double)num;
+			this.Subject.RoiArcStartAngle = (double)startAngle;
 		}
 
 		private void textBox_circleStartAngle_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1534,23 +1534,23 @@ namespace ELLEVEL
                 }
 				
 			}
-			double num = 1;
+			double angleRange = 1;
 			try
 			{
-				num = double.Parse(this.textBox_circleAngleRange.Text);
+				angleRange = double.Parse(this.textBox_circleAngleRange.Text);
 			}
 			catch
 			{
-				num = 1;
+				angleRange = 1;
             }
 
-			this.textBox_circleAngleRange.Text = Convert.ToString(num);
+			this.textBox_circleAngleRange.Text = Convert.ToString(angleRange);
             if (this.button_circleAngleRange.Text == "°")
             {
-                num = (double)(num * (Math.PI / 180));
+                angleRange = (double)(angleRange * (Math.PI / 180));
 				
             }
-            this.Subject.RoiArcAngleRange = (double)num;
+            this.Subject.RoiArcAngleRange = (double)angleRange;
         }
 
 		private void textBox_circleAngleRange_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
@@ -1572,16 +1572,16 @@ namespace ELLEVEL
                 this.button_startAngle.Text = "°";
                 // This double.Parse is not guarded. An empty or unparseable box throws here,
                 // unlike in the Leave handlers.
-                double num = double.Parse(this.textBox_circleStartAngle.Text);
-                num *= 180 / Math.PI;
-                this.textBox_circleStartAngle.Text = Convert.ToString(num);
+                double startAngle = double.Parse(this.textBox_circleStartAngle.Text);
+                startAngle *= 180 / Math.PI;
+                this.textBox_circleStartAngle.Text = Convert.ToString(startAngle);
             }
             else
             {
                 this.button_startAngle.Text = "弧度";
-                double num = double.Parse(this.textBox_circleStartAngle.Text);
-                num *= Math.PI / 180;
-                this.textBox_circleStartAngle.Text = Convert.ToString(num);
+                double startAngle = double.Parse(this.textBox_circleStartAngle.Text);
+                startAngle *= Math.PI / 180;
+                this.textBox_circleStartAngle.Text = Convert.ToString(startAngle);
             }
         }
         /// <summary>
@@ -1592,16 +1592,16 @@ namespace ELLEVEL
             if (this.button_circleAngleRange.Text == "弧度")
             {
                 this.button_circleAngleRange.Text = "°";
-                double num = double.Parse(this.textBox_circleAngleRange.Text);
-                num *= 180 / Math.PI;
-                this.textBox_circleAngleRange.Text = Convert.ToString(num);
+                double angleRange = double.Parse(this.textBox_circleAngleRange.Text);
+                angleRange *= 180 / Math.PI;
+                this.textBox_circleAngleRange.Text = Convert.ToString(angleRange);
             }
             else
             {
                 this.button_circleAngleRange.Text = "弧度";
-                double num = double.Parse(this.textBox_circleAngleRange.Text);
-                num *= Math.PI / 180;
-                this.textBox_circleAngleRange.Text = Convert.ToString(num);
+                double angleRange = double.Parse(this.textBox_circleAngleRange.Text);
+                angleRange *= Math.PI / 180;
+                this.textBox_circleAngleRange.Text = Convert.ToString(angleRange);
             }
         }
 
@@ -1683,24 +1683,24 @@ namespace ELLEVEL
 		private void comboBox_spaceName_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			int selectedIndex = this.comboBox_spaceName.SelectedIndex;
-			string text = "";
+			string spaceName = "";
 			if (selectedIndex == 0)
 			{
-				text = "#";
+				spaceName = "#";
 			}
 			else if (selectedIndex == 1)
 			{
-				text = "图像坐标系";
+				spaceName = "图像坐标系";
 			}
 			else if (selectedIndex == 2)
 			{
-				text = "输入坐标系";
+				spaceName = "输入坐标系";
 			}
 			else
 			{
-				text = (string)this.comboBox_spaceName.SelectedItem;
+				spaceName = (string)this.comboBox_spaceName.SelectedItem;
 			}
-			this.Subject.SetRoiSpace(text);
+			this.Subject.SetRoiSpace(spaceName);
 			// Any change of space clears TrainFlag.
 			this.Subject.TrainFlag = false;
 		}
