@@ -234,9 +234,9 @@ namespace ELLEVEL
 		{
 			get
 			{
-				bool flag = this._modelParam_roiShape == 0;
+				bool isRotRectangle = this._modelParam_roiShape == 0;
 				double result;
-				if (flag)
+				if (isRotRectangle)
 				{
 					result = this._modelRoi_include_rotRectangle.CenterX;
 				}
@@ -281,9 +281,9 @@ namespace ELLEVEL
 		{
 			get
 			{
-				bool flag = this.ModelParam_RoiShape == 0;
+				bool isRotRectangle = this.ModelParam_RoiShape == 0;
 				double result;
-				if (flag)
+				if (isRotRectangle)
 				{
 					result = this._modelRoi_include_rotRectangle.CenterY;
 				}
@@ -823,8 +823,8 @@ namespace ELLEVEL
 				this._modelRoi_exclude_rotRectangle.Clear();
 				for (int i = 0; i < otherTool._modelRoi_exclude_rotRectangle.Count; i++)
 				{
-					CogRectangleAffine item = (CogRectangleAffine)otherTool._modelRoi_exclude_rotRectangle[i].Copy(CogCopyShapeConstants.All);
-					this._modelRoi_exclude_rotRectangle.Add(item);
+					CogRectangleAffine rectangle = (CogRectangleAffine)otherTool._modelRoi_exclude_rotRectangle[i].Copy(CogCopyShapeConstants.All);
+					this._modelRoi_exclude_rotRectangle.Add(rectangle);
 				}
 			}
 			if (otherTool._modelRoi_exclude_circle != null)
@@ -832,8 +832,8 @@ namespace ELLEVEL
 				this._modelRoi_exclude_circle.Clear();
 				for (int j = 0; j < otherTool._modelRoi_exclude_circle.Count; j++)
 				{
-					CogCircle item2 = (CogCircle)otherTool._modelRoi_exclude_circle[j].Copy(CogCopyShapeConstants.All);
-					this._modelRoi_exclude_circle.Add(item2);
+					CogCircle circle = (CogCircle)otherTool._modelRoi_exclude_circle[j].Copy(CogCopyShapeConstants.All);
+					this._modelRoi_exclude_circle.Add(circle);
 				}
 			}
 			// The copy gets its own native tool. The model is then reloaded into it from the
@@ -1045,8 +1045,8 @@ namespace ELLEVEL
 						this._modelRoi_exclude_rotRectangle[i].Color = CogColorConstants.Orange;
 						this._modelRoi_exclude_rotRectangle[i].DragColor = CogColorConstants.Orange;
 						this._modelRoi_exclude_rotRectangle[i].LineStyle = CogGraphicLineStyleConstants.DashDot;
-						string str = "TrainRegion_Roi_Rotation_**Exclude**" + Convert.ToString(i);
-						this._trainImageRecord.SubRecords.Add(new CogRecord(str, typeof(CogRectangleAffine), CogRecordUsageConstants.Input, false, this._modelRoi_exclude_rotRectangle[i], str));
+						string recordName = "TrainRegion_Roi_Rotation_**Exclude**" + Convert.ToString(i);
+						this._trainImageRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogRectangleAffine), CogRecordUsageConstants.Input, false, this._modelRoi_exclude_rotRectangle[i], recordName));
 						this._modelRoi_exclude_rotRectangle[i].DraggingStopped += new CogDraggingStoppedEventHandler(this.InteractiveModelRegion_RotRectangle_DraggingStopped);
 					}
 					for (int j = 0; j < this._modelRoi_exclude_circle.Count; j++)
@@ -1058,8 +1058,8 @@ namespace ELLEVEL
 						this._modelRoi_exclude_circle[j].Color = CogColorConstants.Orange;
 						this._modelRoi_exclude_circle[j].DragColor = CogColorConstants.Orange;
 						this._modelRoi_exclude_circle[j].LineStyle = CogGraphicLineStyleConstants.DashDot;
-						string str2 = "TrainRegion_Roi_Circle_**Exclude**" + Convert.ToString(j);
-						this._trainImageRecord.SubRecords.Add(new CogRecord(str2, typeof(CogCircle), CogRecordUsageConstants.Input, false, this._modelRoi_exclude_circle[j], str2));
+						string recordName = "TrainRegion_Roi_Circle_**Exclude**" + Convert.ToString(j);
+						this._trainImageRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogCircle), CogRecordUsageConstants.Input, false, this._modelRoi_exclude_circle[j], recordName));
 						this._modelRoi_exclude_circle[j].DraggingStopped += new CogDraggingStoppedEventHandler(this.InteractiveModelRegion_Circle_DraggingStopped);
 					}
 					bool trained = this._trained;
@@ -1129,8 +1129,8 @@ namespace ELLEVEL
 								cogCoordinateAxes.Color = CogColorConstants.Green;
 								cogCoordinateAxes.SelectedSpaceName = this.InputImage.SelectedSpaceName;
 								cogCoordinateAxes.GraphicDOFEnable = CogCoordinateAxesDOFConstants.None;
-								string str = "Result_Coordinate_" + i.ToString();
-								cogRecord.SubRecords.Add(new CogRecord(str, typeof(CogCoordinateAxes), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, cogCoordinateAxes, str));
+								string recordName = "Result_Coordinate_" + i.ToString();
+								cogRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogCoordinateAxes), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, cogCoordinateAxes, recordName));
 							}
 							bool display_run_origin = this._display_run_origin;
 							if (display_run_origin)
@@ -1143,13 +1143,13 @@ namespace ELLEVEL
 								cogPointMarker.SelectedSpaceName = this.InputImage.SelectedSpaceName;
 								cogPointMarker.GraphicDOFEnable = CogPointMarkerDOFConstants.None;
 								cogPointMarker.Interactive = false;
-								string str2 = "Result_Translation_" + i.ToString();
-								cogRecord.SubRecords.Add(new CogRecord(str2, typeof(CogPointMarker), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, cogPointMarker, str2));
+								string recordName = "Result_Translation_" + i.ToString();
+								cogRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogPointMarker), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, cogPointMarker, recordName));
 							}
 							bool display_run_roi = this._display_run_roi;
 							if (display_run_roi)
 							{
-								string str3 = "Result_Roi_" + i.ToString();
+								string recordName = "Result_Roi_" + i.ToString();
 								if (this._modelParam_roiShape == 0)
 								{
 									if (this.Result[i].ROI_Rect != null)
@@ -1158,7 +1158,7 @@ namespace ELLEVEL
 										// their colour and DOF persist on the result items.
 										this.Result[i].ROI_Rect.GraphicDOFEnable = CogRectangleAffineDOFConstants.None;
 										this.Result[i].ROI_Rect.Color = CogColorConstants.Green;
-										cogRecord.SubRecords.Add(new CogRecord(str3, typeof(CogRectangleAffine), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this.Result[i].ROI_Rect, str3));
+										cogRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogRectangleAffine), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this.Result[i].ROI_Rect, recordName));
 									}
 								}
 								else
@@ -1167,7 +1167,7 @@ namespace ELLEVEL
 									{
 										this.Result[i].ROI_Circle.GraphicDOFEnable = CogEllipseDOFConstants.None;
 										this.Result[i].ROI_Circle.Color = CogColorConstants.Green;
-										cogRecord.SubRecords.Add(new CogRecord(str3, typeof(CogCircle), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this.Result[i].ROI_Circle, str3));
+										cogRecord.SubRecords.Add(new CogRecord(recordName, typeof(CogCircle), CogRecordUsageConstants.Input | CogRecordUsageConstants.Result, false, this.Result[i].ROI_Circle, recordName));
 									}
 								}
 							}
@@ -1195,9 +1195,9 @@ namespace ELLEVEL
 		/// </summary>
 		protected override CogToolResultConstants InternalRun(ref string message)
 		{
-			bool flag = this._inputImage == null || !this._toolPtrValid || !this._trained;
+			bool notReady = this._inputImage == null || !this._toolPtrValid || !this._trained;
 			CogToolResultConstants result;
-			if (flag)
+			if (notReady)
 			{
 				result = CogToolResultConstants.Error;
 			}
@@ -1311,15 +1311,15 @@ namespace ELLEVEL
 				for (int i = 0; i < this._modelRoi_exclude_rotRectangle.Count; i++)
 				{
 					CogRectangleAffine cogRectangleAffine = this._modelRoi_exclude_rotRectangle[i].MapLinear(cogTransform2DLinear, 0);
-					WelmeFen.DalreNo_Structure_RegionTypeAndParam item = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
-					item.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
-					item.IsAdded = 0;
-					item.RotRectangleParam.CenterX = (float)cogRectangleAffine.CenterX;
-					item.RotRectangleParam.CenterY = (float)cogRectangleAffine.CenterY;
-					item.RotRectangleParam.Width = (float)cogRectangleAffine.SideXLength;
-					item.RotRectangleParam.Height = (float)cogRectangleAffine.SideYLength;
-					item.RotRectangleParam.Angle = (float)(cogRectangleAffine.Rotation * 180.0 / 3.141592653589793);
-					list.Add(item);
+					WelmeFen.DalreNo_Structure_RegionTypeAndParam rectangleRegion = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
+					rectangleRegion.Type = WelmeFen.DalreNo_Enum_RegionType.RotRectangle;
+					rectangleRegion.IsAdded = 0;
+					rectangleRegion.RotRectangleParam.CenterX = (float)cogRectangleAffine.CenterX;
+					rectangleRegion.RotRectangleParam.CenterY = (float)cogRectangleAffine.CenterY;
+					rectangleRegion.RotRectangleParam.Width = (float)cogRectangleAffine.SideXLength;
+					rectangleRegion.RotRectangleParam.Height = (float)cogRectangleAffine.SideYLength;
+					rectangleRegion.RotRectangleParam.Angle = (float)(cogRectangleAffine.Rotation * 180.0 / 3.141592653589793);
+					list.Add(rectangleRegion);
 				}
 			}
 			if (this._modelRoi_exclude_circle != null)
@@ -1327,15 +1327,15 @@ namespace ELLEVEL
 				for (int j = 0; j < this._modelRoi_exclude_circle.Count; j++)
 				{
 					CogEllipse cogEllipse = this._modelRoi_exclude_circle[j].MapLinear(cogTransform2DLinear, 0);
-					WelmeFen.DalreNo_Structure_RegionTypeAndParam item2 = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
-					item2.Type = WelmeFen.DalreNo_Enum_RegionType.Circle;
-					item2.IsAdded = 0;
-					item2.CircleParam.CenterX = (float)cogEllipse.CenterX;
-					item2.CircleParam.CenterY = (float)cogEllipse.CenterY;
-					item2.CircleParam.Radius = (float)(cogEllipse.RadiusX + cogEllipse.RadiusY) / 2f;
-					item2.CircleParam.StartAngle = 0f;
-					item2.CircleParam.AngleRange = 360f;
-					list.Add(item2);
+					WelmeFen.DalreNo_Structure_RegionTypeAndParam circleRegion = default(WelmeFen.DalreNo_Structure_RegionTypeAndParam);
+					circleRegion.Type = WelmeFen.DalreNo_Enum_RegionType.Circle;
+					circleRegion.IsAdded = 0;
+					circleRegion.CircleParam.CenterX = (float)cogEllipse.CenterX;
+					circleRegion.CircleParam.CenterY = (float)cogEllipse.CenterY;
+					circleRegion.CircleParam.Radius = (float)(cogEllipse.RadiusX + cogEllipse.RadiusY) / 2f;
+					circleRegion.CircleParam.StartAngle = 0f;
+					circleRegion.CircleParam.AngleRange = 360f;
+					list.Add(circleRegion);
 				}
 			}
 			return list;
@@ -1366,26 +1366,26 @@ namespace ELLEVEL
 				// The native call receives raw addresses of these arrays, so they must stay
 				// reachable and unmoved until SetModel returns. The locals keep them alive for the
 				// length of the call.
-				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe[] array = this._coarseModel_probes.ToArray();
+				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe[] probes = this._coarseModel_probes.ToArray();
 				// Also dereferences the display point, field array and dipole index lists; a model
 				// state where the probes and dipoles are set but any of these is null throws here.
-				int[] array2 = this._coarseModel_displayPoints.ToArray();
-				int[] array3 = this._fineModel_fieldArray_low.ToArray();
-				int[] array4 = this._fineModel_fieldArray_high.ToArray();
-				int[] array5 = this._fineModel_dipoleIndices_low.ToArray();
-				int[] array6 = this._fineModel_dipoleIndices_high.ToArray();
-				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] array7 = this._fineModel_dipoles_low.ToArray();
-				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] array8 = this._fineModel_dipoles_high.ToArray();
-				int[] array9 = this._fineModel_displayPoints.ToArray();
-				modelPtr_probes = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe>(array, 0);
-				modelPtr_displayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array2, 0);
-				modelPtr_fieldArray_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array3, 0);
-				modelPtr_fieldArray_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array4, 0);
-				modelPtr_dipoleIndices_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array5, 0);
-				modelPtr_dipoleIndices_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array6, 0);
-				modelPtr_dipoles_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(array7, 0);
-				modelPtr_dipoles_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(array8, 0);
-				modelPtr_fineModelDisplayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(array9, 0);
+				int[] displayPoints = this._coarseModel_displayPoints.ToArray();
+				int[] fieldArrayLow = this._fineModel_fieldArray_low.ToArray();
+				int[] fieldArrayHigh = this._fineModel_fieldArray_high.ToArray();
+				int[] dipoleIndicesLow = this._fineModel_dipoleIndices_low.ToArray();
+				int[] dipoleIndicesHigh = this._fineModel_dipoleIndices_high.ToArray();
+				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] dipolesLow = this._fineModel_dipoles_low.ToArray();
+				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] dipolesHigh = this._fineModel_dipoles_high.ToArray();
+				int[] fineModelDisplayPoints = this._fineModel_displayPoints.ToArray();
+				modelPtr_probes = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe>(probes, 0);
+				modelPtr_displayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(displayPoints, 0);
+				modelPtr_fieldArray_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fieldArrayLow, 0);
+				modelPtr_fieldArray_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fieldArrayHigh, 0);
+				modelPtr_dipoleIndices_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(dipoleIndicesLow, 0);
+				modelPtr_dipoleIndices_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(dipoleIndicesHigh, 0);
+				modelPtr_dipoles_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(dipolesLow, 0);
+				modelPtr_dipoles_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(dipolesHigh, 0);
+				modelPtr_fineModelDisplayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fineModelDisplayPoints, 0);
 				bool autoEdgeThreshold = this._autoEdgeThreshold;
 				if (autoEdgeThreshold)
 				{
@@ -1477,15 +1477,15 @@ namespace ELLEVEL
 				CogTransform2DLinear cogTransform2DLinear = this._trainImage.GetTransform("*", this._originPoint.SelectedSpaceName) as CogTransform2DLinear;
 				double output_x = 0.0;
 				double output_y = 0.0;
-				double num = 0.0;
-				double num2 = 0.0;
+				double axisPointX = 0.0;
+				double axisPointY = 0.0;
 				// A second point one unit along the origin's x axis; mapping both points and
 				// taking atan2 of the difference gives the axis angle after the space transform,
 				// which a plain Rotation would not carry through a scale or skew.
 				double x = Math.Cos(this._originPoint.Rotation) + this._originPoint.OriginX;
 				double y = Math.Sin(this._originPoint.Rotation) + this._originPoint.OriginY;
 				cogTransform2DLinear.MapPoint(this._originPoint.OriginX, this._originPoint.OriginY, out output_x, out output_y);
-				cogTransform2DLinear.MapPoint(x, y, out num, out num2);
+				cogTransform2DLinear.MapPoint(x, y, out axisPointX, out axisPointY);
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Parameter dalreNo_Structure_EdgePatternNewTool_Parameter = default(WelmeFen.DalreNo_Structure_EdgePatternNewTool_Parameter);
 				dalreNo_Structure_EdgePatternNewTool_Parameter.ParamChanged = 0;
 				dalreNo_Structure_EdgePatternNewTool_Parameter.Origin = default(WelmeFen.DalreNo_Structure_Radial);
@@ -1493,7 +1493,7 @@ namespace ELLEVEL
 				dalreNo_Structure_EdgePatternNewTool_Parameter.Origin.StartPoint.X = (float)output_x - 0.5f;
 				dalreNo_Structure_EdgePatternNewTool_Parameter.Origin.StartPoint.Y = (float)output_y - 0.5f;
 				// Result is in degrees in (-180, 180], e.g. a mapped direction of (0, 1) gives 90.
-				dalreNo_Structure_EdgePatternNewTool_Parameter.Origin.Angle = (float)(Math.Atan2(num2 - output_y, num - output_x) * 180.0 / 3.141592653589793);
+				dalreNo_Structure_EdgePatternNewTool_Parameter.Origin.Angle = (float)(Math.Atan2(axisPointY - output_y, axisPointX - output_x) * 180.0 / 3.141592653589793);
 				dalreNo_Structure_EdgePatternNewTool_Parameter.OriginChanged = 1;
 				long inParamPtr = 0L;
 				inParamPtr = (long)(&dalreNo_Structure_EdgePatternNewTool_Parameter);
@@ -1766,19 +1766,19 @@ namespace ELLEVEL
 				WelmeFen.DalreNo_Structure_Image inputImage = this.ConvertCogImg2ELLEVELImg(this._trainImage);
 				this.CheckFunction(BasicFunctions.DalreNo_Function_SetInputImage(this._toolHandle, inputImage, logFunctions));
 				WelmeFen.EdgePatternNewFunctions.DalreNo_Function_EdgePatternNew_ResetTrainRegionParams(dalreNo_Structure_ToolPtr);
-				WelmeFen.DalreNo_Structure_RegionTypeAndParam item = this.ConfigTrainRoiFromCogGeometry();
-				List<WelmeFen.DalreNo_Structure_RegionTypeAndParam> list = this.ConfigTrainExcludeRoisFromCogGeometry();
-				List<WelmeFen.DalreNo_Structure_RegionTypeAndParam> list2 = new List<WelmeFen.DalreNo_Structure_RegionTypeAndParam>();
-				list2.Add(item);
-				for (int i = 0; i < list.Count; i++)
+				WelmeFen.DalreNo_Structure_RegionTypeAndParam includeRegion = this.ConfigTrainRoiFromCogGeometry();
+				List<WelmeFen.DalreNo_Structure_RegionTypeAndParam> excludeRegions = this.ConfigTrainExcludeRoisFromCogGeometry();
+				List<WelmeFen.DalreNo_Structure_RegionTypeAndParam> regionList = new List<WelmeFen.DalreNo_Structure_RegionTypeAndParam>();
+				regionList.Add(includeRegion);
+				for (int i = 0; i < excludeRegions.Count; i++)
 				{
-					list2.Add(list[i]);
+					regionList.Add(excludeRegions[i]);
 				}
-				WelmeFen.DalreNo_Structure_RegionTypeAndParam[] regions = list2.ToArray();
+				WelmeFen.DalreNo_Structure_RegionTypeAndParam[] regions = regionList.ToArray();
 				// The include region goes first and exclude regions follow;
 				// ConfigTrainRoiFromCogGeometry marks it with IsAdded 1 and the exclude regions
 				// carry IsAdded 0.
-				this.CheckFunction(BasicFunctions.DalreNo_Function_AddRegionParams4Prepare(dalreNo_Structure_ToolPtr, 0, regions, list2.Count, logFunctions));
+				this.CheckFunction(BasicFunctions.DalreNo_Function_AddRegionParams4Prepare(dalreNo_Structure_ToolPtr, 0, regions, regionList.Count, logFunctions));
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_TrainParameter trainParameter = default(WelmeFen.DalreNo_Structure_EdgePatternNewTool_TrainParameter);
 				bool autoEdgeThreshold = this._autoEdgeThreshold;
 				if (autoEdgeThreshold)
