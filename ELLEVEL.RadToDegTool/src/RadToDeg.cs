@@ -52,21 +52,21 @@ public class RadToDeg : CogSerializableChangedEventBase, ICloneable
 		}
 		try
 		{
-			double num = CogMisc.RadToDeg(angle);
+			double degrees = CogMisc.RadToDeg(angle);
 			// Folds values beyond ±135° by 180° so the output stays within [-135, 135]. Example:
 			// 2.5 rad is about 143.2°, giving -36.8°; -2.5 rad gives 36.8°. Exactly ±135 is left
 			// unchanged.
-			if (num > 135.0)
+			if (degrees > 135.0)
 			{
-				radToDegToolResults.Degree = num - 180.0;
+				radToDegToolResults.Degree = degrees - 180.0;
 			}
-			else if (num < -135.0)
+			else if (degrees < -135.0)
 			{
-				radToDegToolResults.Degree = 180.0 + num;
+				radToDegToolResults.Degree = 180.0 + degrees;
 			}
 			else
 			{
-				radToDegToolResults.Degree = num;
+				radToDegToolResults.Degree = degrees;
 			}
 			radToDegToolResults.Message = "";
 			return radToDegToolResults;
