@@ -85,8 +85,8 @@ namespace ELLEVEL
                 for (int j = 0; j < blocksCount; j++)
                 {
                     SegmentBlock segmentDetail = new SegmentBlock();
-                    var ptr1 = (IntPtr)Marshal.PtrToStructure(ptrResult, typeof(IntPtr));
-                    var classLabel = Marshal.PtrToStringAnsi(ptr1);
+                    var classLabelPtr = (IntPtr)Marshal.PtrToStructure(ptrResult, typeof(IntPtr));
+                    var classLabel = Marshal.PtrToStringAnsi(classLabelPtr);
                     segmentDetail.ClassLabel = classLabel;
                     ptrResult += 8;
                     var centroidPoint = (SegmentCentroidPoint)Marshal.PtrToStructure(ptrResult, typeof(SegmentCentroidPoint));
