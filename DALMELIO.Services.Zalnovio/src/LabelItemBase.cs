@@ -147,17 +147,17 @@ namespace DALMELIO.Services.Zalnovio
 
         public string GetElementStr(RefInputItem x)
         {
-            var obj = this._atom.Setting.GetReferencedData(x);
+            var value = this._atom.Setting.GetReferencedData(x);
 
-            if (obj == null)
+            if (value == null)
                 return string.Empty;
 
             var format = this.SpecialFormats.FirstOrDefault(y => y.RefItemID == x.Id);
 
             if (format != null)
-                return format.Format(obj);
+                return format.Format(value);
 
-            return obj.ToString();
+            return value.ToString();
         }
 
         public XElement Serialize()

@@ -1148,8 +1148,8 @@ namespace DALMELIO.Services.Zalnovio {
                         item.Delete();
                     }
 
-                    foreach (var item1 in dic.GetDirectories()) {
-                        item1.Delete(true);
+                    foreach (var subDirectory in dic.GetDirectories()) {
+                        subDirectory.Delete(true);
                     }
 
                 }
@@ -1342,9 +1342,9 @@ namespace DALMELIO.Services.Zalnovio {
                         Guid.NewGuid().ToString());
                     string pass = MD5Encrypt16("<zip-password>");
                     ZipHelper.DecompressFolder(ZalnovioFilePath, WorkFolder, pass);
-                    var array = VPDirectory.GetFiles(WorkFolder, "*", SearchOption.TopDirectoryOnly);
+                    var files = VPDirectory.GetFiles(WorkFolder, "*", SearchOption.TopDirectoryOnly);
                     _workZalnovioFilePath = Path.Combine(WorkFolder, FileName);
-                    foreach (var item in array) {
+                    foreach (var item in files) {
                         if (item.EndsWith(".vpsx")) {
                             _workZalnovioFilePath = item;
                             break;

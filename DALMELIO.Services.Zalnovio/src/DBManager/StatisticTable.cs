@@ -89,43 +89,43 @@ namespace DALMELIO.Services.Zalnovio.DBManager
             stringBuilder.Append(" VALUES (");
             foreach (string item in dbRowData.Keys)
             {
-                object obj = null;
-                if (dbRowData.TryGetValue(item, out obj))
+                object value = null;
+                if (dbRowData.TryGetValue(item, out value))
                 {
-                    if (obj != null)
+                    if (value != null)
                     {
-                        if (obj.GetType() == typeof(DateTime))
+                        if (value.GetType() == typeof(DateTime))
                         {
-                            obj = DateTimeToTimeStamp((DateTime)obj);
+                            value = DateTimeToTimeStamp((DateTime)value);
                         }
-                        else if (obj.GetType() == typeof(bool))
+                        else if (value.GetType() == typeof(bool))
                         {
-                            obj = ((bool)obj ? 1 : 0);
+                            value = ((bool)value ? 1 : 0);
                         }
-                        else if (obj.GetType() == typeof(string))
+                        else if (value.GetType() == typeof(string))
                         {
-                            obj = (string.IsNullOrEmpty(obj.ToString()) ? "''" : obj);
+                            value = (string.IsNullOrEmpty(value.ToString()) ? "''" : value);
                         }
                     }
                     else
                     {
-                        obj = "NULL";
+                        value = "NULL";
                     }
                 }
                 else
                 {
-                    obj = "NULL";
+                    value = "NULL";
                 }
 
-                stringBuilder.Append(string.Format("{0},", obj));
+                stringBuilder.Append(string.Format("{0},", value));
             }
 
-            string text = stringBuilder.ToString();
-            if (text.EndsWith(","))
+            string sql = stringBuilder.ToString();
+            if (sql.EndsWith(","))
             {
-                text = text.Substring(0, text.Length - 1);
+                sql = sql.Substring(0, sql.Length - 1);
             }
-            return text + ");";
+            return sql + ");";
         }
 
         private void SetPropertyValue(StatisticRowData rowData, StatisticType statisticType, List<RowData> rows, ref Dictionary<string, object> dbRowData)

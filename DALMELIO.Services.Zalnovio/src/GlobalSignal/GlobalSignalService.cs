@@ -356,9 +356,9 @@ namespace DALMELIO.Services.Zalnovio.GlobalSignal
             {
                 if (_atomToBeDisposed.ContainsKey(key))
                 {
-                    var val = _atomToBeDisposed[key];
+                    var disposables = _atomToBeDisposed[key];
                     _atomToBeDisposed.Remove(key);
-                    return val;
+                    return disposables;
                 }
             }
             // Returns null when nothing has been registered, and Trigger skips the disposal step

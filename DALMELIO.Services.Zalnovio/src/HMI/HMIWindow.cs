@@ -299,8 +299,8 @@ namespace DALMELIO.Services.Zalnovio.HMI
                         // Places the 120x60 Designer button at the top-right corner, clamped to
                         // Left 0 when the window is narrower than the button. For example, Width
                         // 1920 gives Left 1800.
-                        double num = Width - hMIDisplayCell.Width.Value;
-                        hMIDisplayCell.Left.Value = ((num < 0.0) ? 0.0 : num);
+                        double left = Width - hMIDisplayCell.Width.Value;
+                        hMIDisplayCell.Left.Value = ((left < 0.0) ? 0.0 : left);
                         hMIDisplayCell.Top.Value = 0.0;
                         HMIButtonInputSetting hMIButtonInputSetting = hMITool.InputSetting as HMIButtonInputSetting;
                         hMIButtonInputSetting.Content = TranslateHelper.Translate("Designer", true, false);
@@ -359,37 +359,37 @@ namespace DALMELIO.Services.Zalnovio.HMI
             {
                 List<IHMITool> tools = new List<IHMITool>();
                 IEnumerable<IDisplayCell> source = infos.Keys.Select((KeyValuePair<IDisplayCell, XElement> p) => p.Key);
-                double num = source.Min((IDisplayCell a) => a.Left.Value);
-                double num2 = source.Min((IDisplayCell a) => a.Top.Value);
-                double num3 = source.Max((IDisplayCell a) => a.Left.Value + a.Width.Value) - num;
-                double num4 = source.Max((IDisplayCell a) => a.Top.Value + a.Height.Value) - num2;
+                double groupLeft = source.Min((IDisplayCell a) => a.Left.Value);
+                double groupTop = source.Min((IDisplayCell a) => a.Top.Value);
+                double groupWidth = source.Max((IDisplayCell a) => a.Left.Value + a.Width.Value) - groupLeft;
+                double groupHeight = source.Max((IDisplayCell a) => a.Top.Value + a.Height.Value) - groupTop;
                 // Tiles the copied group rows x columns times. Each tile is the group's bounding
-                // box (num3 wide, num4 high) plus the gap. For example, a 100-wide group with
+                // box (groupWidth wide, groupHeight high) plus the gap. For example, a 100-wide group with
                 // horizontalGap 10 puts column 2 at startPoint.X + 220.
                 for (int i = 0; i < rows; i++)
                 {
                     for (int j = 0; j < columns; j++)
                     {
-                        double num5 = startPoint.X + (num3 + (double)horizontalGap) * j;
-                        double num6 = startPoint.Y + (num4 + (double)verticalGap) * i;
-                        // num7 and num8 are how far the tile would stick out past the window's
+                        double tileX = startPoint.X + (groupWidth + (double)horizontalGap) * j;
+                        double tileY = startPoint.Y + (groupHeight + (double)verticalGap) * i;
+                        // overflowX and overflowY are how far the tile would stick out past the window's
                         // right or bottom edge. A tile that would overflow is shifted back to sit
                         // flush with that edge, so later tiles may overlap earlier ones. Tiles are
                         // never shifted left or up past zero.
-                        double num7 = num5 + num3 - Width;
-                        double num8 = num6 + num4 - Height;
-                        if (num7 > 0.0)
+                        double overflowX = tileX + groupWidth - Width;
+                        double overflowY = tileY + groupHeight - Height;
+                        if (overflowX > 0.0)
                         {
-                            num5 -= num7;
+                            tileX -= overflowX;
                         }
-                        if (num8 > 0.0)
+                        if (overflowY > 0.0)
                         {
-                            num6 -= num8;
+                            tileY -= overflowY;
                         }
-                        // The offset subtracts the group's top-left (num, num2), because
+                        // The offset subtracts the group's top-left (groupLeft, groupTop), because
                         // CreatePasteTools adds each cell's own Left and Top back. That places the
-                        // group's top-left corner at (num5, num6).
-                        tools.AddRange(CreatePasteTools(infos, new DPoint(num5 - num, num6 - num2)));
+                        // group's top-left corner at (tileX, tileY).
+                        tools.AddRange(CreatePasteTools(infos, new DPoint(tileX - groupLeft, tileY - groupTop)));
                     }
                 }
                 // Only this method adds on the main dispatcher. Collection-changed listeners may
@@ -556,50 +556,50 @@ namespace DALMELIO.Services.Zalnovio.HMI
             Height = XmlHelper.GetAttributeValue(ele, SegHeight, 0.0);
             Title = XmlHelper.GetAttributeValue<string>(ele, SegTitle, null);
             IconPath = XmlHelper.GetAttributeValue<string>(ele, SegIcon, null);
-            string attributeValue = XmlHelper.GetAttributeValue<string>(ele, SegAutoStart, null);
-            if (!string.IsNullOrEmpty(attributeValue))
+            string autoStart = XmlHelper.GetAttributeValue<string>(ele, SegAutoStart, null);
+            if (!string.IsNullOrEmpty(autoStart))
             {
-                AutoStart = bool.Parse(attributeValue);
+                AutoStart = bool.Parse(autoStart);
             }
-            string attributeValue2 = XmlHelper.GetAttributeValue<string>(ele, SegIsModal, null);
-            if (!string.IsNullOrEmpty(attributeValue2))
+            string isModal = XmlHelper.GetAttributeValue<string>(ele, SegIsModal, null);
+            if (!string.IsNullOrEmpty(isModal))
             {
-                IsModal = bool.Parse(attributeValue2);
+                IsModal = bool.Parse(isModal);
             }
-            string attributeValue3 = XmlHelper.GetAttributeValue<string>(ele, SegIsMainWindow, null);
-            if (!string.IsNullOrEmpty(attributeValue3))
+            string isMainWindow = XmlHelper.GetAttributeValue<string>(ele, SegIsMainWindow, null);
+            if (!string.IsNullOrEmpty(isMainWindow))
             {
-                IsMainWindow = bool.Parse(attributeValue3);
+                IsMainWindow = bool.Parse(isMainWindow);
             }
-            string attributeValue4 = XmlHelper.GetAttributeValue<string>(ele, "MinWidth", null);
-            if (!string.IsNullOrEmpty(attributeValue4))
+            string minWidth = XmlHelper.GetAttributeValue<string>(ele, "MinWidth", null);
+            if (!string.IsNullOrEmpty(minWidth))
             {
-                _minWidth = double.Parse(attributeValue4);
+                _minWidth = double.Parse(minWidth);
             }
-            string attributeValue5 = XmlHelper.GetAttributeValue<string>(ele, "MinHeight", null);
-            if (!string.IsNullOrEmpty(attributeValue5))
+            string minHeight = XmlHelper.GetAttributeValue<string>(ele, "MinHeight", null);
+            if (!string.IsNullOrEmpty(minHeight))
             {
-                _minHeight = double.Parse(attributeValue5);
+                _minHeight = double.Parse(minHeight);
             }
-            string attributeValue6 = XmlHelper.GetAttributeValue<string>(ele, "MaxWidth", null);
-            if (!string.IsNullOrEmpty(attributeValue6))
+            string maxWidth = XmlHelper.GetAttributeValue<string>(ele, "MaxWidth", null);
+            if (!string.IsNullOrEmpty(maxWidth))
             {
-                _maxWidth = double.Parse(attributeValue6);
+                _maxWidth = double.Parse(maxWidth);
             }
-            string attributeValue7 = XmlHelper.GetAttributeValue<string>(ele, "MaxHeight", null);
-            if (!string.IsNullOrEmpty(attributeValue7))
+            string maxHeight = XmlHelper.GetAttributeValue<string>(ele, "MaxHeight", null);
+            if (!string.IsNullOrEmpty(maxHeight))
             {
-                _maxHeight = double.Parse(attributeValue7);
+                _maxHeight = double.Parse(maxHeight);
             }
-            string attributeValue8 = XmlHelper.GetAttributeValue<string>(ele, "UserValid", null);
-            if (!string.IsNullOrEmpty(attributeValue8))
+            string userValid = XmlHelper.GetAttributeValue<string>(ele, "UserValid", null);
+            if (!string.IsNullOrEmpty(userValid))
             {
-                _userValid = bool.Parse(attributeValue8);
+                _userValid = bool.Parse(userValid);
             }
-            string attributeValue9 = XmlHelper.GetAttributeValue<string>(ele, "Background", null);
-            if (!string.IsNullOrEmpty(attributeValue9))
+            string background = XmlHelper.GetAttributeValue<string>(ele, "Background", null);
+            if (!string.IsNullOrEmpty(background))
             {
-                _background = attributeValue9;
+                _background = background;
             }
             _fullScreenValid = XmlHelper.GetAttributeValue(ele, "FullScreenValid", defaultValue: true);
             _licenseValid = XmlHelper.GetAttributeValue(ele, "LicenseValid", defaultValue: true);

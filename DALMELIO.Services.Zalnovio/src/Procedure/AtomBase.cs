@@ -665,8 +665,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure
             {
                 if (!_referencedDataService.Contains(info.SourceId))
                 {
-                    var text = string.IsNullOrEmpty(info.Info) ? "<Null>" : TranslateHelper.Translate(info.Info, true, false);
-                    AppendBuildMessage(ErrorCodeRefSource, TranslateHelper.GetTranslation("ErrorList.Build.AtomRefError", DisplayName, text), InfoType.Error);
+                    var sourceInfo = string.IsNullOrEmpty(info.Info) ? "<Null>" : TranslateHelper.Translate(info.Info, true, false);
+                    AppendBuildMessage(ErrorCodeRefSource, TranslateHelper.GetTranslation("ErrorList.Build.AtomRefError", DisplayName, sourceInfo), InfoType.Error);
                     valid = false;
                 }
             }

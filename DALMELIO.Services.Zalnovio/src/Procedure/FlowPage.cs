@@ -224,12 +224,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure
 
                 if (currentAtom is IAtomBranchStart branchStart)
                 {
-                    foreach (var node2 in branchStart.Nodes)
+                    foreach (var branchNode in branchStart.Nodes)
                     {
-                        if (!visitedAtoms.Contains(node2))
+                        if (!visitedAtoms.Contains(branchNode))
                         {
-                            visitedAtoms.Add(node2);
-                            queue.Enqueue(node2);
+                            visitedAtoms.Add(branchNode);
+                            queue.Enqueue(branchNode);
                         }
                     }
                 }

@@ -822,11 +822,11 @@ namespace DALMELIO.Services.Zalnovio.Recipe
             {
                 // Every instance receives the new item, and cloneable values are copied so that
                 // the instances do not share one mutable object.
-                var obj = instance.Add(item.Id, item.Name, false, item.Type, null, false);
+                var addedItem = instance.Add(item.Id, item.Name, false, item.Type, null, false);
                 if (item.Value is ICloneable cloneable)
                 {
                     // 更新数据.
-                    obj.SetValue(cloneable.Clone(), false);
+                    addedItem.SetValue(cloneable.Clone(), false);
                 }
             }
 

@@ -326,12 +326,12 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
             {
                 // Keeps the message for the IOCard_ErrorMsg parameter.
                 _lastErrorMsg = ex.Message;
-                string text = $"IOCard Connet Failed, Model={_model} Protocol={_protocol}. ex:{ex.ToString()}";
+                string message = $"IOCard Connet Failed, Model={_model} Protocol={_protocol}. ex:{ex.ToString()}";
                 RunningLog.WriteError(VPModule.IOCardPlugin,
                                       "IOcard",
                                       "IOCardVisitor",
                                       "0x00700029",
-                                      text);
+                                      message);
                 _connectionState = ConnectionStateEnum.ConnectionFailed;
             }
         }

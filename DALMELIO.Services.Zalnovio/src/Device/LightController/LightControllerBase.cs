@@ -269,10 +269,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             if (name == null && desc == null)
                 return false;
 
-            bool result1 = name != null && (name.IndexOf(condition, StringComparison.OrdinalIgnoreCase) >= 0);
-            bool result2 = desc != null && (desc.IndexOf(condition, StringComparison.OrdinalIgnoreCase) >= 0);
+            bool nameMatches = name != null && (name.IndexOf(condition, StringComparison.OrdinalIgnoreCase) >= 0);
+            bool descMatches = desc != null && (desc.IndexOf(condition, StringComparison.OrdinalIgnoreCase) >= 0);
 
-            return result1 || result2;
+            return nameMatches || descMatches;
         }
 
         protected void RaiseLightChannelIntensityChanged(LampChannelInfo[] channels, int[] values)

@@ -821,8 +821,8 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D.SSZN
             set
             {
                 // The value is clamped to the range 10 to 67000 before it is written.
-                int val = (int)Math.Max(10, Math.Min(67000, value));
-                TrySetIntValue(ref _sampleCycle, SR7IF_SETTING_ITEM.SAMPLED_CYCLE, val);
+                int clampedCycle = (int)Math.Max(10, Math.Min(67000, value));
+                TrySetIntValue(ref _sampleCycle, SR7IF_SETTING_ITEM.SAMPLED_CYCLE, clampedCycle);
                 if (InstanceLogBase.IsDebugEnable)
                 {
                     RunningLog.WriteDebug(VPModule.CAMERA_3D, "SsznCamera3D", $"Set SamplingCycle={_sampleCycle}");

@@ -43,18 +43,18 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
         /// </summary>
         public override ILightRunResult MultiSetLight(LightChannelIndexEnum[] channels, byte[] values)
         {
-            var num = 4;
+            var channelCount = 4;
             var builder = new System.Text.StringBuilder();
-            var text = IDC_4SPLN_CHANNEL;
+            var command = IDC_4SPLN_CHANNEL;
             if (_model == LightModelEnum.LH_DPS24120_4)
             {
-                text = IDC_8SPLN_CHANNEL;
-                num = 8;
+                command = IDC_8SPLN_CHANNEL;
+                channelCount = 8;
             }
-            builder.Append(text);
+            builder.Append(command);
 
             // Missing channels are sent as "000"; values must be at least as long as channels.
-            for (var i = 1; i <= num; i++)
+            for (var i = 1; i <= channelCount; i++)
             {
                 var index = channels.FindIndex((LightChannelIndexEnum x) => (int)x == i);
                 if (index < 0)
@@ -67,8 +67,8 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
                     builder.Append(",");
                 }
             }
-            text = builder.ToString();
-            return this.ExecCommand(text);
+            command = builder.ToString();
+            return this.ExecCommand(command);
         }
     }
 }

@@ -78,14 +78,14 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
             }
 
             var receive = res.Result as string;
-            var array2 = receive.Split(',');
+            var replyFields = receive.Split(',');
             // The brightness is the fifth comma field of the reply; fewer fields, or an empty
             // fifth field, is a failure.
-            if (array2.Length > 4)
+            if (replyFields.Length > 4)
             {
-                if (array2[4] != ""){
+                if (replyFields[4] != ""){
                     // Convert.ToByte throws on non-numeric text or values above 255.
-                    lightValue = Convert.ToByte(array2[4]);
+                    lightValue = Convert.ToByte(replyFields[4]);
                     return new LightRunResult(true) {Result = lightValue};
                 }
 
@@ -112,21 +112,21 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
         /// </summary>
         public override ILightRunResult MultiSetLight(LightChannelIndexEnum[] channels, byte[] values)
         {
-            var num = 4;
+            var channelCount = 4;
             var builder = new System.Text.StringBuilder();
-            var text = LMD_4SPLN_ID_LIGHT_LIGHT_LIGHT_LIGHT;
+            var command = LMD_4SPLN_ID_LIGHT_LIGHT_LIGHT_LIGHT;
             if (this._model == LightModelEnum.LH_LMD_8_V2)
             {
-                text = LMD_8SPLN_ID_LIGHT_LIGHT_LIGHT_LIGHT;
-                num = 8;
+                command = LMD_8SPLN_ID_LIGHT_LIGHT_LIGHT_LIGHT;
+                channelCount = 8;
             }
-            builder.Append(text);
+            builder.Append(command);
             builder.Append(this._deviceId);
             builder.Append(",");
 
             // Channels 1..num are written in order; a channel not in the list is sent as "000", so
             // it is set to zero rather than left unchanged.
-            for (var i = 1; i <= num; i++)
+            for (var i = 1; i <= channelCount; i++)
             {
                 // Only the first occurrence of a duplicated channel is used; values must be at
                 // least as long as channels.
@@ -141,8 +141,8 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
                     builder.Append(",");
                 }
             }
-            text = builder.ToString();
-            return this.ExecCommand(text);
+            command = builder.ToString();
+            return this.ExecCommand(command);
         }
         /// <summary>
         /// The error-code table is consulted only when the field match fails; an unmatched reply
@@ -150,8 +150,8 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
         /// </summary>
         protected override (bool, string) CheckReceiveData(string sendCmd, string receiveData)
         {
-            var base2 = base.CheckReceiveData(sendCmd, receiveData);
-            if (!base2.Item1)
+            var baseResult = base.CheckReceiveData(sendCmd, receiveData);
+            if (!baseResult.Item1)
             {
                 var errmsg = string.Empty;
                 if (!CheckErrorCode(receiveData, ref errmsg))
@@ -159,7 +159,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
                     return (false, errmsg);
                 }
             }
-            return base2;
+            return baseResult;
         }
 
         /// <summary>

@@ -54,10 +54,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
             this.Write(strCmd);
             
             //receive
-            var array = this.SPReceived(true);
-            if (array.Item1 == SpResult.Success)
+            var receiveResult = this.SPReceived(true);
+            if (receiveResult.Item1 == SpResult.Success)
             {
-                var data = array.Item2;
+                var data = receiveResult.Item2;
                 // Drops the trailing two bytes (the CR LF checked in CheckReceiveDataComplete)
                 // before decoding.
                 var str = System.Text.Encoding.ASCII.GetString(data, 0, data.Length - 2);
@@ -66,10 +66,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
                 // frame is read before giving up.
                 if (!receive.Item1)
                 {
-                    array = this.SPReceived(true);
-                    if (array.Item1 == SpResult.Success)
+                    receiveResult = this.SPReceived(true);
+                    if (receiveResult.Item1 == SpResult.Success)
                     {
-                        data = array.Item2;
+                        data = receiveResult.Item2;
                         str = System.Text.Encoding.ASCII.GetString(data, 0, data.Length - 2);
 
                         receive = this.CheckReceiveData(cmd, str);
@@ -80,7 +80,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
             }
 
             return new LightRunResult(false, string.Format("Exec Cmd '{0}'Failed,ReceiveData='{1}'.Ex:{2}", cmd, 
-                System.Text.Encoding.ASCII.GetString(array.Item2), array.Item1));
+                System.Text.Encoding.ASCII.GetString(receiveResult.Item2), receiveResult.Item1));
         }
 
         /// <summary>
@@ -107,9 +107,9 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
         /// </summary>
         protected virtual (bool, string) CheckReceiveData(string sendCmd, string receiveData)
         {
-            var array1 = sendCmd.Split(',');
-            var array2 = receiveData.Split(',');
-            return (Check(array1, array2, 2), string.Empty);
+            var sendFields = sendCmd.Split(',');
+            var receiveFields = receiveData.Split(',');
+            return (Check(sendFields, receiveFields, 2), string.Empty);
         }
 
         protected override bool CheckReceiveDataComplete(System.IO.MemoryStream ms)

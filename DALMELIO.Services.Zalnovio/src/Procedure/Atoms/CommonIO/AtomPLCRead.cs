@@ -160,8 +160,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                 {
                     // Multi-element addresses are expected to return an Array. Value takes the
                     // first element.
-                    var array = (Array)readData;
-                    OutputItems.SetValueByName(SegOutputValue, array.GetValue(0));
+                    var readArray = (Array)readData;
+                    OutputItems.SetValueByName(SegOutputValue, readArray.GetValue(0));
                     OutputItems.SetValueByName(SegOutputValueArray, readData);
                 }
                 OutputItems.SetValueByName(SegOutputData, readValue);

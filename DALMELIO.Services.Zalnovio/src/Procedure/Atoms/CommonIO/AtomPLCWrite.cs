@@ -162,8 +162,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO
                             // Convert.ChangeType throws on overflow or a bad format, for example
                             // 300 converted to byte. Nothing here catches it, so the exception
                             // leaves OnDoRun.
-                            var val = Convert.ChangeType(inputArrayValue.GetValue(i), plcTypeElement);
-                            plcArrayValue.SetValue(val, i);
+                            var elementValue = Convert.ChangeType(inputArrayValue.GetValue(i), plcTypeElement);
+                            plcArrayValue.SetValue(elementValue, i);
                         }
                         inputData = plcArrayValue;
                     }

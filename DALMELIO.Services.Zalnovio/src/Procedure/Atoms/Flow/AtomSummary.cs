@@ -280,9 +280,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                             allFinished = true;
 
                             // 重新计算状态
-                            foreach (var atom1 in _sourceAtoms)
+                            foreach (var sourceAtom in _sourceAtoms)
                             {
-                                _atomStatuses[atom1] = AtomStatus.Unknown;
+                                _atomStatuses[sourceAtom] = AtomStatus.Unknown;
                             }
                         }
                     }
@@ -329,14 +329,14 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
         /// </summary>
         public override bool Validate()
         {
-            var flag = base.Validate();
+            var valid = base.Validate();
             foreach (var item in _sourceAtoms)
             {
                 if (!item.IsEnabled)
                 {
                     var message = string.Format(TranslateHelper.Translate("ErrorList.Build.Flow.ConnectAtomDisabled"), DisplayName, item.DisplayName);
                     AppendBuildMessage("0x00450097", message, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
             }
 
@@ -347,11 +347,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Flow
                 {
                     var message = string.Format(TranslateHelper.Translate("ErrorList.Build.AtomError"), DisplayName, data.Name);
                     AppendBuildMessage("0x00450098", message, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
             }
 
-            return flag;
+            return valid;
         }
 
         public void UpdateTriggerDataRegister()

@@ -172,7 +172,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
         /// </summary>
         public override bool Validate()
         {
-            bool flag = true;
+            bool valid = true;
 
             var zalnovio = ServiceManager.Instance.GetService<IZalnovioService>();
             var devManger = ServiceManager.Instance.GetService<IDeviceService>();
@@ -181,7 +181,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             {
                 string info = Translate("MpaNotConfig");
                 AppendBuildMessage("0x00430252", info, InfoType.Error);
-                flag = false;
+                valid = false;
             }
             else
             {
@@ -189,19 +189,19 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 {
                     string info = Translate("CameraNotConfig");
                     AppendBuildMessage("0x00430253", info, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
                 else if(string.IsNullOrWhiteSpace(_setting.SelectedMpa.CameraSettings.Id))
                 {
                     string info = Translate("CameraNotConfig");
                     AppendBuildMessage("0x00430253", info, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
                 else if (!(devManger[_setting.SelectedMpa.CameraSettings.Id] is ICamera))
                 {
                     string info = Translate("CameraNotFound") + ":" + _setting.SelectedMpa.CameraSettings.Id;
                     AppendBuildMessage("0x00430254", info, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
 
 
@@ -209,7 +209,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 {
                     string info = Translate("LightNotSet");
                     AppendBuildMessage("0x00430255", info, InfoType.Error);
-                    flag = false;
+                    valid = false;
                 }
 
                 // Only controllers with at least one enabled channel must exist as light
@@ -224,7 +224,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                         {
                             string info = Translate("LightNotFound") + ": " + _setting.SelectedMpa.LightSettings[i].Id;
                             AppendBuildMessage("0x00430256", info, InfoType.Error);
-                            flag = false;
+                            valid = false;
                         }
                     }
                     
@@ -233,7 +233,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
             }
 
 
-            return flag;
+            return valid;
           
         }
 

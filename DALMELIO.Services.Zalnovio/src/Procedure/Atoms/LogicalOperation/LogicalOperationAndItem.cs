@@ -69,15 +69,15 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.LogicalOperation
                     var convtlItem = item as ConvertableParameterItem;
                     if (convtlItem != null && !convtlItem.RefItem.IsReferenceMode)
                     {
-                        var val = convtlItem.Value;
-                        if (val == null)
+                        var value = convtlItem.Value;
+                        if (value == null)
                         {
                             AtomSetting.Atom.AppendBuildMessage("0x00430723",
                                     string.Format("{0} {1} : index {2} : {3}", AtomSetting.Atom.DisplayName, this.Name, item.Sequence, TranslateHelper.Translate("Atom.LogicalTool.And.Warning")),
                                     DALMELIO.Models.Base.Specific.InfoType.Warning
                                     );
                         }
-                        else if (val.ToString() == String.Empty && !convtlItem.RefItem.IsReferenceMode)
+                        else if (value.ToString() == String.Empty && !convtlItem.RefItem.IsReferenceMode)
                         {
                             AtomSetting.Atom.AppendBuildMessage("0x00430724",
                                     string.Format("{0} {1} : index {2} : {3}", AtomSetting.Atom.DisplayName, this.Name, item.Sequence, TranslateHelper.Translate("Atom.LogicalTool.And.Warning")),

@@ -187,8 +187,8 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Module
             foreach (var item in RefItemsInputs)
             {
 
-                var obj = GetReferencedData(item);
-                var inputItm = new OutputItem(GetDataItemID(item, atom), item.Name, false, item.Type, obj, false);
+                var inputValue = GetReferencedData(item);
+                var inputItm = new OutputItem(GetDataItemID(item, atom), item.Name, false, item.Type, inputValue, false);
                 InputDataItems.Add(inputItm);
             }
 

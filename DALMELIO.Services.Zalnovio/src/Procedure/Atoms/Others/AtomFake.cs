@@ -92,10 +92,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Others
 
         public override bool Validate()
         {
-            bool val = base.Validate();
+            bool valid = base.Validate();
             this.Status = AtomStatus.Error;
             AppendBuildMessage("0x004301B1", mySetting.ErrorMessage, InfoType.Error);
-            return val;
+            return valid;
         }
 
 

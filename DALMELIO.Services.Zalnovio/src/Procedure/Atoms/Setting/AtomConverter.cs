@@ -93,9 +93,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
         {
             var setting = Setting as AtomConverterSetting;
 
-            var obj = setting.GetReferencedData(setting.Source);
+            var sourceData = setting.GetReferencedData(setting.Source);
 
-            if (obj == null)
+            if (sourceData == null)
             {
                 CommonResultItems.SetValueByName(SegErrorMessage, TranslateHelper.GetTranslation("Atom.Converter.Source.IsNull"));
                 CommonResultItems.SetValueByName(SegErrorCode, (int)E_AtomRunningErrorCode.ImageIsNull);
@@ -106,7 +106,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Setting
             {
                 // The source value is first coerced to the declared source type, and a mismatch
                 // throws into the catch below.
-                var srcValue = Convert.ChangeType(obj, setting.SourceType);
+                var srcValue = Convert.ChangeType(sourceData, setting.SourceType);
 
                 if (setting.TargetType == typeof(Array))        // 用于数组操作
                 {

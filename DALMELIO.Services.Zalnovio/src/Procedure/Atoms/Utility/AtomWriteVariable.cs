@@ -128,10 +128,10 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Utility
                     }
 
                     //获取变量值
-                    object val = Setting.GetReferencedData(item.Source);
+                    object value = Setting.GetReferencedData(item.Source);
 
                     //设置变量值
-                    this._variableService.SetValue(varId, val);
+                    this._variableService.SetValue(varId, value);
                 }
             }
 

@@ -198,7 +198,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			PinParameterRow pinParameterRow = Rows.FirstOrDefault((PinParameterRow x) => x.Name == row.Name);
 			if (pinParameterRow != null)
 			{
-				int num = Rows.IndexOf(pinParameterRow);
+				int index = Rows.IndexOf(pinParameterRow);
 				if (CurrentPin != null && CurrentPin.Row.Name == pinParameterRow.Name)
 				{
 					CurrentPin = null;
@@ -207,9 +207,9 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				// After removal the selection moves to the row that took the removed row's place.
 				// If the removed row was last, it moves to the new last row, and to null when no
 				// rows are left.
-				if (Rows.Count > num)
+				if (Rows.Count > index)
 				{
-					CurrentRow = Rows[num];
+					CurrentRow = Rows[index];
 				}
 				else if (Rows.Count > 0)
 				{
@@ -260,7 +260,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				pinParameterRow2.Name = NewRowName();
 				pinParameterRow2.FirstPinIndex = NewFirstPinIndex();
 				pinParameterRow2.UpdatePinNames();
-				double num = 0.0;
+				double imageWidth = 0.0;
 				IImage image = null;
 				if (NeedCalibration)
 				{
@@ -272,13 +272,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				}
 				if (image is IVPImage iVPImage)
 				{
-					num = iVPImage.Width;
+					imageWidth = iVPImage.Width;
 					// Height is read but not used. Only the width sets the offset.
 					_ = iVPImage.Height;
 				}
 				else if (image is IICogImage iICogImage)
 				{
-					num = iICogImage.Width;
+					imageWidth = iICogImage.Width;
 					_ = iICogImage.Height;
 				}
 				VPTransform transform = Atom.DLSetPinService.GetTransform(image, Atom.DLSetPinService.PixelSpaceName, PMAlignSpaceName);
@@ -287,13 +287,13 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				// the mapped origin. For width 1000 the pixel offset is (20, 20), and that length
 				// is added to both CenterX and CenterY. When no image is found the width stays 0
 				// and the copy lands on the original.
-				transform.Transform(num * 0.02, num * 0.02, out var trnsfrmX, out var trnsfrmY);
+				transform.Transform(imageWidth * 0.02, imageWidth * 0.02, out var trnsfrmX, out var trnsfrmY);
 				transform.Transform(0.0, 0.0, out var trnsfrmX2, out var trnsfrmY2);
-				double num2 = Math.Sqrt((trnsfrmX - trnsfrmX2) * (trnsfrmX - trnsfrmX2) + (trnsfrmY - trnsfrmY2) * (trnsfrmY - trnsfrmY2));
+				double offsetDistance = Math.Sqrt((trnsfrmX - trnsfrmX2) * (trnsfrmX - trnsfrmX2) + (trnsfrmY - trnsfrmY2) * (trnsfrmY - trnsfrmY2));
 				foreach (PinParameter pin in pinParameterRow2.Pins)
 				{
-					pin.ROI.CenterX += num2;
-					pin.ROI.CenterY += num2;
+					pin.ROI.CenterX += offsetDistance;
+					pin.ROI.CenterY += offsetDistance;
 				}
 				Rows.Add(pinParameterRow2);
 				this.PinRowChanged?.Invoke(pinParameterRow2, PinRowChangeMode.Added);
@@ -309,11 +309,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			PinParameterRow pinParameterRow = Rows.FirstOrDefault((PinParameterRow x) => x.Name == row.Name);
 			if (pinParameterRow != null)
 			{
-				int num = Rows.IndexOf(pinParameterRow);
-				if (num > 0)
+				int index = Rows.IndexOf(pinParameterRow);
+				if (index > 0)
 				{
-					Rows.RemoveAt(num);
-					Rows.Insert(num - 1, pinParameterRow);
+					Rows.RemoveAt(index);
+					Rows.Insert(index - 1, pinParameterRow);
 					this.PinRowChanged?.Invoke(pinParameterRow, PinRowChangeMode.MoveUp);
 				}
 			}
@@ -328,11 +328,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			PinParameterRow pinParameterRow = Rows.FirstOrDefault((PinParameterRow x) => x.Name == row.Name);
 			if (pinParameterRow != null)
 			{
-				int num = Rows.IndexOf(pinParameterRow);
-				if (num < Rows.Count - 1)
+				int index = Rows.IndexOf(pinParameterRow);
+				if (index < Rows.Count - 1)
 				{
-					Rows.RemoveAt(num);
-					Rows.Insert(num + 1, pinParameterRow);
+					Rows.RemoveAt(index);
+					Rows.Insert(index + 1, pinParameterRow);
 					this.PinRowChanged?.Invoke(pinParameterRow, PinRowChangeMode.MoveDown);
 				}
 			}
@@ -474,7 +474,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 			try
 			{
 				IVPImage iVPImage = null;
-				string text = "Pixel";
+				string targetSpaceName = "Pixel";
 				IImage image = null;
 				if (NeedCalibration)
 				{
@@ -486,43 +486,43 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.Connector.SetPin
 				}
 				if (image is IVPImage)
 				{
-					text = "Pixel";
+					targetSpaceName = "Pixel";
 					iVPImage = (IVPImage)image;
 				}
 				else if (image is IICogImage iICogImage)
 				{
-					text = "#";
+					targetSpaceName = "#";
 					iVPImage = iICogImage.ToVPImage();
 				}
 				if (iVPImage != null)
 				{
 					// Cog images use "#" as their pixel space name and DALMELIO images use
 					// "Pixel", so the target space follows the image type.
-					VPTransform transform = Atom.DLSetPinService.GetTransform(image, currentSpaceName, text);
+					VPTransform transform = Atom.DLSetPinService.GetTransform(image, currentSpaceName, targetSpaceName);
 					int width = iVPImage.Width;
 					int height = iVPImage.Height;
 					// Cell size for the row. With N pins there are N boxes of size s and N-1 gaps
 					// of s/2, so the row spans 1.5*N*s - 0.5*s = s*(3N-1)/2. Setting this to 80%
 					// of the width gives s = 1.6*width/(3N-1). For width 1000 and 4 pins, s =
 					// 1600/11 ≈ 145.5.
-					double num = width * 1.6 / (3 * row.Count - 1);
+					double cellSize = width * 1.6 / (3 * row.Count - 1);
 					double initX = width * 0.1;
 					// Centres the row vertically. The row starts at 10% of the width, so with the
 					// 80% span it ends at 90%.
-					double initY = (height - num) * 0.5;
+					double initY = (height - cellSize) * 0.5;
 					for (int i = 0; i < row.Pins.Count; i++)
 					{
 						// Box i starts at initX + i*1.5*s, a box plus half a gap per step, and its
 						// centre is half a box further on.
-						double num2 = initX + i * num * 1.5 + num * 0.5;
-						double num3 = initY + num * 0.5;
-						transform.Transform(num2, num3, out var trnsfrmX, out var trnsfrmY);
+						double centerX = initX + i * cellSize * 1.5 + cellSize * 0.5;
+						double centerY = initY + cellSize * 0.5;
+						transform.Transform(centerX, centerY, out var trnsfrmX, out var trnsfrmY);
 						row.Pins[i].ROI.CenterX = trnsfrmX;
 						row.Pins[i].ROI.CenterY = trnsfrmY;
 						// Widths are scaled by the transform's scale so the box keeps its pixel
 						// size in the target space.
-						row.Pins[i].ROI.Width = num * transform.ScaleX;
-						row.Pins[i].ROI.Height = num * transform.ScaleY;
+						row.Pins[i].ROI.Width = cellSize * transform.ScaleX;
+						row.Pins[i].ROI.Height = cellSize * transform.ScaleY;
 						row.Pins[i].ROI.Rotation = 0.0;
 						row.Pins[i].ROI.Skew = 0.0;
 					}
