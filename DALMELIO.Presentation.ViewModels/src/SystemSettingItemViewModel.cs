@@ -91,9 +91,9 @@ namespace DALMELIO.Presentation.ViewModels
             {
                 if (Changed)
                 {
-                    string val = this.SettingValue.ToString();
+                    string settingValue = this.SettingValue.ToString();
                     ParameterBase param = system.Parameters.GetItem<ParameterBase>(this.SettingItemName);
-                    if (!string.IsNullOrEmpty(val))
+                    if (!string.IsNullOrEmpty(settingValue))
                     {
                         #region 具体配置项
                         if (param is StringParameter)
@@ -110,7 +110,7 @@ namespace DALMELIO.Presentation.ViewModels
                             // Goes through text so both the double stored by the setter and typed
                             // strings convert; text that does not parse leaves the parameter as it
                             // was.
-                            if (float.TryParse(val, out paramVal))
+                            if (float.TryParse(settingValue, out paramVal))
                             {
                                 ((FloatParameter)param).Value = paramVal;
                             }

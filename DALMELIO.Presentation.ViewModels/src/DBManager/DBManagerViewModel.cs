@@ -475,12 +475,12 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
                         for (var col = 0; col < iColCount; col++)
                         {
                             var colName = getDatatable.Columns[col].ToString();
-                            var val = newRow[col];
+                            var cellValue = newRow[col];
                             // A null value is stored as null, while a database NULL becomes the
                             // text "NULL" so that it appears in the grid and the CSV.
-                            if (val != null)
+                            if (cellValue != null)
                             {
-                                if (!Convert.IsDBNull(val))
+                                if (!Convert.IsDBNull(cellValue))
                                 {
                                     var info = managerTable.ColumnInfos.FirstOrDefault(m => m.Name == colName);
                                     // A column counts as a time column if its info says DateTime
@@ -490,16 +490,16 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
                                     {
                                         // The cast unboxes, so the stored value must be a long.
                                         // The value is rendered with milliseconds.
-                                        val = managerTable.TimeStampToDateTime((long)val)
+                                        cellValue = managerTable.TimeStampToDateTime((long)cellValue)
                                             .ToString("yyyy-MM-dd HH:mm:ss fff");
                                     }
                                 }
                                 else
                                 {
-                                    val = "NULL";
+                                    cellValue = "NULL";
                                 }
                             }
-                            dataRow.SetPropertyValue($"{ColNamePrefix}{col}", val);
+                            dataRow.SetPropertyValue($"{ColNamePrefix}{col}", cellValue);
                         }
                         newDataTable.Add(dataRow);
                     }
@@ -726,10 +726,10 @@ namespace DALMELIO.Presentation.ViewModels.DBManager
                                 {
                                     // The break leaves only the source loop of the current root,
                                     // so the other root is still searched for the same id.
-                                    var item2 = node2.Children.FirstOrDefault(n => n.TableId.Equals(item.Id));
-                                    if (item2 != null)
+                                    var tableLeaf = node2.Children.FirstOrDefault(n => n.TableId.Equals(item.Id));
+                                    if (tableLeaf != null)
                                     {
-                                        node2.Children.Remove(item2);
+                                        node2.Children.Remove(tableLeaf);
                                         tableNodes.Add(node2);
                                         break;
                                     }

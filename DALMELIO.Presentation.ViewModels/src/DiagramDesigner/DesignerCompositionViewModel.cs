@@ -220,15 +220,15 @@ namespace DALMELIO.Presentation.ViewModels.DiagramDesigner
                 // Rounds to the nearest multiple of the unit. With a unit of 10, a value of 27
                 // becomes 30 because its remainder 7 is greater than 5. A value of 25 becomes 20,
                 // because an exact half rounds down.
-                int num = (int)Math.Floor(size / attachUnit);
+                int unitCount = (int)Math.Floor(size / attachUnit);
 
                 if ((size % attachUnit) > (attachUnit / 2))
                 {
-                    width = (num + 1) * attachUnit;
+                    width = (unitCount + 1) * attachUnit;
                 }
                 else
                 {
-                    width = num * attachUnit;
+                    width = unitCount * attachUnit;
                 }
             }
             // Negative results clamp to 0 before the upper bound is applied.

@@ -221,12 +221,12 @@ namespace DALMELIO.Presentation.ViewModels.MPA
                         {
                             // Group view models are built from the templates while they are still
                             // empty, before the file is deserialized.
-                            var list1 = new List<MPAItemGroupViewModel>();
+                            var groups = new List<MPAItemGroupViewModel>();
                             foreach (var item in _setting.DataTemplates)
                             {
-                                list1.Add(new MPAItemGroupViewModel(item, false));
+                                groups.Add(new MPAItemGroupViewModel(item, false));
                             }
-                            GroupTemplates = new ObservableCollection<MPAItemGroupViewModel>(list1);
+                            GroupTemplates = new ObservableCollection<MPAItemGroupViewModel>(groups);
                             var xml = XElement.Load(fileName);
                             _setting.Deserialize(xml);
                         }

@@ -233,25 +233,25 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
                         }
                     }
                 }
-                Dictionary<int, string> dictionary2 = new Dictionary<int, string>();
+                Dictionary<int, string> replacements = new Dictionary<int, string>();
                 //用于校正索引
-                int num = newName.Length - oldName.Length;
-                int num2 = 0;
+                int lengthDelta = newName.Length - oldName.Length;
+                int replacedCount = 0;
                 // This relies on the dictionary listing matches in ascending index order. Matches
                 // of the old name are found last, so they are also added last.
                 foreach (var item in dictionary.Where(d => d.Value == oldName))
                 {
-                    dictionary2.Add(item.Key + num2 * num, newName);
-                    num2++;
+                    replacements.Add(item.Key + replacedCount * lengthDelta, newName);
+                    replacedCount++;
                 }
-                string text = this.Expression;
-                foreach (var item in dictionary2)
+                string expression = this.Expression;
+                foreach (var item in replacements)
                 {
                     // Each replacement works on the shifted text, which is why the positions were
                     // corrected above.
-                    text = text.Remove(item.Key, oldName.Length).Insert(item.Key, item.Value);
+                    expression = expression.Remove(item.Key, oldName.Length).Insert(item.Key, item.Value);
                 }
-                this.Expression = text;
+                this.Expression = expression;
             }
         }
 
@@ -334,9 +334,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
             }
             if (e.RemovedItems != null)
             {
-                foreach (RefParameter item2 in e.RemovedItems)
+                foreach (RefParameter removedItem in e.RemovedItems)
                 {
-                    RefParameterViewModel refParameterViewModel = this.RefParameters.FirstOrDefault((RefParameterViewModel p) => p.Name.Equals(item2.Name));
+                    RefParameterViewModel refParameterViewModel = this.RefParameters.FirstOrDefault((RefParameterViewModel p) => p.Name.Equals(removedItem.Name));
                     if (refParameterViewModel != null)
                     {
                         refParameterViewModel.Clean();
@@ -406,9 +406,9 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
             RefParameterViewModel refParameterViewModel = obj as RefParameterViewModel;
             if (refParameterViewModel != null)
             {
-                int num = (this.CaretIndex >= 0) ? this.CaretIndex : this.Expression.Length;
-                this.Expression = this.Expression.Insert(num, refParameterViewModel.Name);
-                this.CaretIndex = num + refParameterViewModel.Name.Length;
+                int caretIndex = (this.CaretIndex >= 0) ? this.CaretIndex : this.Expression.Length;
+                this.Expression = this.Expression.Insert(caretIndex, refParameterViewModel.Name);
+                this.CaretIndex = caretIndex + refParameterViewModel.Name.Length;
             }
         }
 
@@ -421,18 +421,18 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
             FunctionViewModel functionViewModel = obj as FunctionViewModel;
             if (functionViewModel != null)
             {
-                int num = (this.CaretIndex >= 0) ? this.CaretIndex : this.Expression.Length;
+                int caretIndex = (this.CaretIndex >= 0) ? this.CaretIndex : this.Expression.Length;
                 if (functionViewModel.MathFunction == MathFunction.Delete)
                 {
                     // Delete at caret 0 or on an empty expression falls through and changes
                     // nothing.
-                    if (!string.IsNullOrEmpty(this.Expression) && num > 0)
+                    if (!string.IsNullOrEmpty(this.Expression) && caretIndex > 0)
                     {
-                        if (num > 0)
+                        if (caretIndex > 0)
                         {
-                            this.Expression = this.Expression.Remove(num - 1, 1);
+                            this.Expression = this.Expression.Remove(caretIndex - 1, 1);
                         }
-                        this.CaretIndex = Math.Max(0, num - 1);
+                        this.CaretIndex = Math.Max(0, caretIndex - 1);
                         return;
                     }
                 }
@@ -444,16 +444,16 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
                         this.CaretIndex = 0;
                         return;
                     }
-                    this.Expression = this.Expression.Insert(num, functionViewModel.Completion);
+                    this.Expression = this.Expression.Insert(caretIndex, functionViewModel.Completion);
                     // For completions that contain "(", the caret goes just after the first "(" so
                     // the user types the arguments next. Example: "Sqrt()" inserted at 3 puts the
                     // caret at 3+4+1=8.
                     if (functionViewModel.Completion.Contains("("))
                     {
-                        this.CaretIndex = num + functionViewModel.Completion.IndexOf("(") + 1;
+                        this.CaretIndex = caretIndex + functionViewModel.Completion.IndexOf("(") + 1;
                         return;
                     }
-                    this.CaretIndex = num + functionViewModel.Completion.Length;
+                    this.CaretIndex = caretIndex + functionViewModel.Completion.Length;
                 }
             }
         }

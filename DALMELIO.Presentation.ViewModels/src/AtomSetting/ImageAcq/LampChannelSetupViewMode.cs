@@ -62,10 +62,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq
             {
                 // A missing reference reads as 0. A value outside 0–255 or one that is not numeric
                 // makes byte.Parse throw, for example "300" or "12.5".
-                var obj = _setting.GetReferencedData(lampChannelSetup.Value);
-                if (obj != null)
+                var referencedData = _setting.GetReferencedData(lampChannelSetup.Value);
+                if (referencedData != null)
                 {
-                    return byte.Parse(obj.ToString());
+                    return byte.Parse(referencedData.ToString());
                 }
                 return 0;
             }

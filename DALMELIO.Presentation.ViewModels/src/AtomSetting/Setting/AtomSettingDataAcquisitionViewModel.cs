@@ -349,10 +349,10 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
         /// <returns></returns>
         private bool CheckName(string newName)
         {
-            bool flag = true;
+            bool valid = true;
             if (string.IsNullOrWhiteSpace(newName))
             {
-                flag = false;
+                valid = false;
                 //"当前名称为空！"
                 ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Tips", "Atom.DataAcquisition.NameEmpty", Core.Enums.MessageBoxButtonEnum.Ok);                
             }
@@ -360,11 +360,11 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Setting
             // unchanged name would also count as a duplicate.
             if (_setting.Setting.Acquisitions.Count(c => c.Name.Equals(newName)) > 0)
             {
-                flag = false;
+                valid = false;
                 //"当前名称已存在！"
                 ServiceManager.Instance.GetService<IMessageBoxService>().ShowMessageBox("Tips", "Atom.DataAcquisition.NameExisted", Core.Enums.MessageBoxButtonEnum.Ok);               
             }
-            return flag;
+            return valid;
         }
     }
 

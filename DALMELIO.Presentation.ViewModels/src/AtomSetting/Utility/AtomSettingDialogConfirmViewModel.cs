@@ -63,13 +63,13 @@ public class AtomSettingDialogConfirmViewModel : AtomSettingViewModelBase
 
 	private void SetAction(Enum @enum)
 	{
-		if (@enum is MessageBoxButtonEnum val1)
+		if (@enum is MessageBoxButtonEnum buttonType)
 		{
-			this._setting.ButtonType = val1;
+			this._setting.ButtonType = buttonType;
 		}
-		else if (@enum is AtomDiglogConfirmIcon val)
+		else if (@enum is AtomDiglogConfirmIcon icon)
 		{
-			this._setting.Icon = val;
+			this._setting.Icon = icon;
 		}
 	}
 

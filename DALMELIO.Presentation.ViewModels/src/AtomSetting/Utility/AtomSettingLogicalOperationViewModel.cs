@@ -286,8 +286,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Utility
                 int idx = GetOperationItemSeq(viewModel.Method);
                 // The copy gets the next free number for its method, so its name does not clash
                 // with an existing item of that method.
-                var obj2 = viewModel.OperationItem.Clone(idx);
-                this.AtomLogicalToolSetting.AddItem(obj2 as ILogicalOperationItem);
+                var copiedItem = viewModel.OperationItem.Clone(idx);
+                this.AtomLogicalToolSetting.AddItem(copiedItem as ILogicalOperationItem);
                 //字符的更新
                 this.UpdateAllRef();
                 //更新所有的序列号

@@ -115,10 +115,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
             if (IsLoadingParam) return;
             // The index itself is written as the sampling cycle value, so the item order must
             // match the camera's own list order; -1 means nothing is selected and is skipped.
-            int num = SampleCycle.SelectedIndex;
-            if (num >= 0)
+            int selectedIndex = SampleCycle.SelectedIndex;
+            if (selectedIndex >= 0)
             {
-                this.SetParamValue(DeviceParameterEnum.Camera3DSamplingCycle, num, x =>
+                this.SetParamValue(DeviceParameterEnum.Camera3DSamplingCycle, selectedIndex, x =>
                 {
                     _setting.SamplingCycle = this.GetParamValue<double>(DeviceParameterEnum.Camera3DSamplingCycle);
                     // Changing the sampling cycle can change other camera values, so the whole set
@@ -134,10 +134,10 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
         private void Exposure_SelectItemChanged(object sender, EventArgs e)
         {
             if (IsLoadingParam) return;
-            int num = Exposure.SelectedIndex;
-            if (num >= 0)
+            int selectedIndex = Exposure.SelectedIndex;
+            if (selectedIndex >= 0)
             {
-                this.SetParamValue(DeviceParameterEnum.Camera3DExposure, num, x =>
+                this.SetParamValue(DeviceParameterEnum.Camera3DExposure, selectedIndex, x =>
                 {
                     _setting.Exposure = this.GetParamValue<double>(DeviceParameterEnum.Camera3DExposure);
                 });

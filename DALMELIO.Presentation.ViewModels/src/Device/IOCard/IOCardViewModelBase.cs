@@ -187,8 +187,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.IOCard
                 isInput = b;
             string filter = "Csv files (*.csv)|*.csv";
             string deskTop = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
-            string flag = isInput ? "Input" : "Output";
-            string fileName = $"{Device.DisplayName}_{flag}_{DateTime.Now:yyyy-MM-dd}";
+            string direction = isInput ? "Input" : "Output";
+            string fileName = $"{Device.DisplayName}_{direction}_{DateTime.Now:yyyy-MM-dd}";
             string path = Path.Combine(deskTop, fileName);
             if (DialogUtilities.SaveFile(ref path, filter))
             {

@@ -78,8 +78,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
                 {
                     // Random.Next's upper bound is exclusive, so values cover the full byte range
                     // 0..255.
-                    byte val = (byte)Random.Next(0, 256);
-                    LightDevice.SetChannel(channel, val);
+                    byte brightness = (byte)Random.Next(0, 256);
+                    LightDevice.SetChannel(channel, brightness);
                     // The UI row is updated on the main dispatcher and matched by channel index,
                     // since this runs on a worker thread.
                     ServiceManager.MainDispatcher.Invoke(() => 
@@ -87,7 +87,7 @@ namespace DALMELIO.Presentation.ViewModels.Device.Light
                         var model = LightVm.Channels.Items.FirstOrDefault(x => x.ChannelIndex == channel.ChannelIndex);
                         if(model != null)
                         {
-                            model.Value = val;
+                            model.Value = brightness;
                         }
                     });
                     Thread.Sleep(20);

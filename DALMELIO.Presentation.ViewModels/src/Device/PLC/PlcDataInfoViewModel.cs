@@ -232,8 +232,8 @@ namespace DALMELIO.Presentation.ViewModels.Device.PLC
 
         private void DataTypeChoice_SelectItemChanged(object sender, System.EventArgs e)
         {
-            var val = (PLCDataTypeEnum)DataTypeChoice.SelectedItem.Value;
-            SetDataType(val);
+            var dataType = (PLCDataTypeEnum)DataTypeChoice.SelectedItem.Value;
+            SetDataType(dataType);
         }
 
         protected virtual System.Collections.Generic.IList<PlcDataAreaInfo> GetSupportAreas()

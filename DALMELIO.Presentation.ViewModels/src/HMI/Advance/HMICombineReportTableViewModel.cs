@@ -209,10 +209,10 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Advance
 
                 // Slot 4 holds the values; the longest array sets how many numbered rows follow,
                 // and shorter arrays leave blank cells.
-                var array = dataArr[i][4] as double[];
-                if (array != null && array.Length > maxRowCount)
+                var values = dataArr[i][4] as double[];
+                if (values != null && values.Length > maxRowCount)
                 {
-                    maxRowCount = array.Length;
+                    maxRowCount = values.Length;
                 }
             }
             // Rows 1 to 3 copy slots 1 to 3 of every array under the upper, middle and lower
@@ -235,17 +235,17 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Advance
 
                 for (int columnIndex = 0; columnIndex < dataArr.Count; columnIndex++)
                 {
-                    var array = dataArr[columnIndex][4] as double[];
-                    if (array != null && rowIndex < array.Length)
+                    var values = dataArr[columnIndex][4] as double[];
+                    if (values != null && rowIndex < values.Length)
                     {
                         // Slot 6 chooses the format: "double" rounds to DecimalDigit places, so 2
                         // turns 3.14159 into "3.14"; "string" uses the default ToString; any other
                         // type leaves the cell empty.
                         var type = dataArr[columnIndex][6].ToString();
                         if (type.ToLower() == "double")
-                        { row[columnIndex + 1] = array[rowIndex].ToString(string.Format("F{0}", DecimalDigit)); }
+                        { row[columnIndex + 1] = values[rowIndex].ToString(string.Format("F{0}", DecimalDigit)); }
                         else if (type.ToLower() == "string")
-                        { row[columnIndex + 1] = array[rowIndex].ToString(); }
+                        { row[columnIndex + 1] = values[rowIndex].ToString(); }
                     }
                     else
                     { row[columnIndex + 1] = string.Empty; }
