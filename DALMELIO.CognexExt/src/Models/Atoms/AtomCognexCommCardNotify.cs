@@ -69,7 +69,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                 case "InspectionComplete":
                     {
                         string resultDataType = setting.ResultDataType;
-                        int num = setting.GetReferencedData<int>(setting.CameraIndex);
+                        int cameraIndex = setting.GetReferencedData<int>(setting.CameraIndex);
                         int acqId = setting.GetReferencedData<int>(setting.AcqId);
                         bool inspectionPassed = setting.GetReferencedData<bool>(setting.InspectionPassed);
                         int resultDataAddress = setting.GetReferencedData<int>(setting.ResultDataAddress);
@@ -84,7 +84,7 @@ namespace DALMELIO.CognexExt.Models.Atoms
                             SetErrorInfo("0x00400032", errorInfo);                            
                             return AtomStatus.Error;
                         }
-                        device.NotifyInspectionComplete(num,acqId, inspectionPassed ,resultData,
+                        device.NotifyInspectionComplete(cameraIndex,acqId, inspectionPassed ,resultData,
                             resultDataType, resultDataAddress, resultDataSize, resultCode);                       
                         break;
                     }
@@ -121,11 +121,11 @@ namespace DALMELIO.CognexExt.Models.Atoms
                     {
                         int cameraIndex = setting.GetReferencedData<int>(setting.CameraIndex);
                         string userDataType = setting.UserDataType;
-                        int num = setting.GetReferencedData<int>(setting.UserDataAddress);
+                        int userDataAddress = setting.GetReferencedData<int>(setting.UserDataAddress);
                         int userDataSize = setting.GetReferencedData<int>(setting.UserDataSize);
                         // Blocks for up to the timeout; a timeout or read error is reported as
                         // error 0x00400037.
-                        var result4 = device.WaitReadUserData(cameraIndex, userDataType, num, userDataSize, timeout);
+                        var result4 = device.WaitReadUserData(cameraIndex, userDataType, userDataAddress, userDataSize, timeout);
                         if (result4.IsSuccess == false)
                         {
                             SetErrorInfo("0x00400037", result4.Message);
@@ -148,12 +148,12 @@ namespace DALMELIO.CognexExt.Models.Atoms
         /// </summary>
         public override bool Validate()
         {
-            bool flag = base.Validate();
+            bool valid = base.Validate();
             if (!ValidateDevice())
             {
-                flag = false;
+                valid = false;
             }
-            return flag;
+            return valid;
         }
     }
 }

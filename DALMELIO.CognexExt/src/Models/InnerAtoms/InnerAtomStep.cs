@@ -173,14 +173,14 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
         public bool MoveDownInnerAtom(IAtom itemToMove)
         {
             List<IAtom> tmpInnerAtomsList = (List<IAtom>)InnerAtomsList;
-            int num = tmpInnerAtomsList.IndexOf(itemToMove);
+            int index = tmpInnerAtomsList.IndexOf(itemToMove);
             // An atom not in the list gives -1, so the first element is overwritten with it; the
             // event is raised even when nothing moves.
-            if (itemToMove != null && num < tmpInnerAtomsList.Count - 1)
+            if (itemToMove != null && index < tmpInnerAtomsList.Count - 1)
             {
-                IAtom item = tmpInnerAtomsList[num + 1];
-                tmpInnerAtomsList[num] = item;
-                tmpInnerAtomsList[num + 1] = itemToMove;
+                IAtom item = tmpInnerAtomsList[index + 1];
+                tmpInnerAtomsList[index] = item;
+                tmpInnerAtomsList[index + 1] = itemToMove;
             }
 
             StepInnerAtomChanged?.Invoke(itemToMove, Base.StepInnerAtomChangeMode.MoveDown);
@@ -190,14 +190,14 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms
         public bool MoveUpInnerAtom(IAtom itemToMove)
         {
             List<IAtom> tmpInnerAtomsList = (List<IAtom>)InnerAtomsList;
-            int num = tmpInnerAtomsList.IndexOf(itemToMove);
+            int index = tmpInnerAtomsList.IndexOf(itemToMove);
             // Nothing moves for the first atom or one not in the list, but the MoveUp event is
             // still raised.
-            if (itemToMove != null && num > 0)
+            if (itemToMove != null && index > 0)
             {
-                IAtom item = tmpInnerAtomsList[num - 1];
-                tmpInnerAtomsList[num] = item;
-                tmpInnerAtomsList[num - 1] = itemToMove;
+                IAtom item = tmpInnerAtomsList[index - 1];
+                tmpInnerAtomsList[index] = item;
+                tmpInnerAtomsList[index - 1] = itemToMove;
             }
 
             StepInnerAtomChanged?.Invoke(itemToMove, Base.StepInnerAtomChangeMode.MoveUp);

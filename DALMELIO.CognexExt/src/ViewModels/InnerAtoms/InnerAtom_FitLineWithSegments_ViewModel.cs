@@ -186,13 +186,13 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             SourceSegmentDatas.AddRange(SourceDatas);
             // Sorting once by name keeps both lists in the same order. For example, items "P3",
             // "P1", "P2" with P2 saved become chosen [P2] and source [P1, P3].
-            var list = SourceSegmentDatas.OrderBy(x => x.Name).ToList();
-            var list1 = list.Where(a => _settings.SegmentPoints.Any(b => b == a.ID)).ToList();
+            var sortedSegments = SourceSegmentDatas.OrderBy(x => x.Name).ToList();
+            var chosenSegments = sortedSegments.Where(a => _settings.SegmentPoints.Any(b => b == a.ID)).ToList();
             ChoosingSegmentDatas.Clear();
-            ChoosingSegmentDatas.AddRange(list1);
-            var list2 = list.Where(a => !ChoosingSegmentDatas.Any(b => b.ID == a.ID)).ToList();
+            ChoosingSegmentDatas.AddRange(chosenSegments);
+            var remainingSegments = sortedSegments.Where(a => !ChoosingSegmentDatas.Any(b => b.ID == a.ID)).ToList();
             SourceSegmentDatas.Clear();
-            SourceSegmentDatas.AddRange(list2);
+            SourceSegmentDatas.AddRange(remainingSegments);
             // Both the non-interactive and the interactive graphics are cleared before the image
             // is set again, so nothing from the previous state remains.
             _atom.TriggerToRemoveGraphic(_atom, false);

@@ -334,10 +334,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             var segments = new List<InnerRefAtomData>();
             // Lines and segments are gathered separately and then sorted together by name, so the
             // picker shows a single combined list.
-            var list1 = ManagerBlongTo.UpdateAvaliableDataItems(StepBlongTo.GetGlobalIndex(this), typeof(CogLine));
-            var list2 = ManagerBlongTo.UpdateAvaliableDataItems(StepBlongTo.GetGlobalIndex(this), typeof(CogLineSegment));
-            segments.AddRange(list1);
-            segments.AddRange(list2);
+            var lines = ManagerBlongTo.UpdateAvaliableDataItems(StepBlongTo.GetGlobalIndex(this), typeof(CogLine));
+            var lineSegments = ManagerBlongTo.UpdateAvaliableDataItems(StepBlongTo.GetGlobalIndex(this), typeof(CogLineSegment));
+            segments.AddRange(lines);
+            segments.AddRange(lineSegments);
             return segments.OrderBy(x => x.Name).ToList();
         }
         public CogFitLineTool CogTool { get; } = new CogFitLineTool();

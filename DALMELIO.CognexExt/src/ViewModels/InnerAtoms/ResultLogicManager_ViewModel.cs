@@ -121,16 +121,16 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         {
             if (CurrentVM != null)
             {
-                int num = ItemVMs.IndexOf(CurrentVM);
+                int index = ItemVMs.IndexOf(CurrentVM);
                 // The first item cannot move up; an item not in the list gives -1 and is also
                 // skipped.
-                if (num > 0)
+                if (index > 0)
                 {
                     // The model is reordered before the list, keeping both in the same order.
                     Manager.Foreward(CurrentVM.Item);
-                    var item = ItemVMs[num];
-                    ItemVMs.RemoveAt(num);
-                    ItemVMs.Insert(num - 1, item);
+                    var item = ItemVMs[index];
+                    ItemVMs.RemoveAt(index);
+                    ItemVMs.Insert(index - 1, item);
                     RaisePropertyChanged(nameof(ItemIds));
                 }
             }
@@ -139,14 +139,14 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
         {
             if (CurrentVM != null)
             {
-                int num = ItemVMs.IndexOf(CurrentVM);
+                int index = ItemVMs.IndexOf(CurrentVM);
                 // The last item cannot move down; an empty list has no current item to reach this.
-                if (num >= 0 && num < ItemVMs.Count - 1)
+                if (index >= 0 && index < ItemVMs.Count - 1)
                 {
                     Manager.Backward(CurrentVM.Item);
-                    var item = ItemVMs[num];
-                    ItemVMs.RemoveAt(num);
-                    ItemVMs.Insert(num + 1, item);
+                    var item = ItemVMs[index];
+                    ItemVMs.RemoveAt(index);
+                    ItemVMs.Insert(index + 1, item);
                     RaisePropertyChanged(nameof(ItemIds));
                 }
             }

@@ -313,16 +313,16 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector
                     result.Data.Pins.Add(innerPin.Clone() as IPinData);
                 }
 
-                foreach (var item2 in pinsData.Records)
+                foreach (var sourceRecord in pinsData.Records)
                 {
-                    var newItem2 = new RecordAndPinNames
+                    var recordCopy = new RecordAndPinNames
                     {
-                        Record = item2.Record,
-                        RecordName = item2.RecordName,
-                        PinNames = item2.PinNames.ToList()
+                        Record = sourceRecord.Record,
+                        RecordName = sourceRecord.RecordName,
+                        PinNames = sourceRecord.PinNames.ToList()
                     };
 
-                    result.Records.Add(newItem2);
+                    result.Records.Add(recordCopy);
                 }
             }
             return result;

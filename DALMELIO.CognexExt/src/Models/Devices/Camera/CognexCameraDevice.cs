@@ -341,7 +341,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 }
                 else
                 {
-                    if (_features.TryGetValue("TriggerDelayAbs", out var item1) && item1.IsWritable)
+                    if (_features.TryGetValue("TriggerDelayAbs", out var delayAbsFeature) && delayAbsFeature.IsWritable)
                     {
                         TrySetFloatValue(ref _triggerDelay, "TriggerDelayAbs", value);
                     }
@@ -856,7 +856,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             else
             {
-                if (_features.TryGetValue("TriggerDelayAbs", out var item1) && item1.IsWritable)
+                if (_features.TryGetValue("TriggerDelayAbs", out var delayAbsFeature) && delayAbsFeature.IsWritable)
                     LoadFloatFeature(device, "TriggerDelayAbs", features.HardTriggerDelay, ref _triggerDelay);
                 else
                     features.HardTriggerDelay.IsSupported = false;
@@ -994,9 +994,9 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 try
                 {
                     value = device.FrameGrabber.OwnedGigEAccess.GetFeature(name);
-                    foreach (string item1 in device.FrameGrabber.OwnedGigEAccess.GetValidEnumValues(name))
+                    foreach (string enumValue in device.FrameGrabber.OwnedGigEAccess.GetValidEnumValues(name))
                     {
-                        feature.Values.Add(item1);
+                        feature.Values.Add(enumValue);
                     }
                 }
                 catch (Exception ex)

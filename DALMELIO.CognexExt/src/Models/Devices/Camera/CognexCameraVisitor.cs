@@ -114,7 +114,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
         /// </summary>
         protected override DALMELIO.Models.Base.Specific.Device.ParamResultEnum OnSetParamValue(DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum paramName, object param, object paramValue)
         {
-            bool flag = false;
+            bool forwardToBase = false;
             DALMELIO.Models.Base.Specific.Device.ParamResultEnum result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.OK;
             if (paramName == DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.TriggerMode)
             {
@@ -153,9 +153,9 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             }
             else
             {
-                flag = true;
+                forwardToBase = true;
             }
-            if (flag)
+            if (forwardToBase)
             {
                 result = base.OnSetParamValue(paramName, param, paramValue);
             }

@@ -1135,39 +1135,39 @@ namespace DALMELIO.CognexExt.Models.Devices.Communication
                 }
                 // An item needs exactly one ':'. "INT:5" is valid, while "INT:5:6" or "5" are
                 // reported as format errors and contribute no bytes.
-                string[] strArray1 = item.Split(':');
-                if (strArray1!.Length == 2)
+                string[] typeAndValue = item.Split(':');
+                if (typeAndValue!.Length == 2)
                 {
-                    string type = strArray1![0];
-                    string val = strArray1[1];
+                    string type = typeAndValue![0];
+                    string valueText = typeAndValue[1];
                     byte[]? data = null;
                     // The type name is matched case-insensitively, so "int:5" and "INT:5" are the
                     // same. SBYTE takes -128..127 and sends its two's-complement byte.
                     switch (type.ToUpper())
                     {
                         case "INT":
-                            data = TransInt32ToBytes(Convert.ToInt32(val));
+                            data = TransInt32ToBytes(Convert.ToInt32(valueText));
                             break;
                         case "UINT":
-                            data = TransUInt32ToBytes(Convert.ToUInt32(val));
+                            data = TransUInt32ToBytes(Convert.ToUInt32(valueText));
                             break;
                         case "FLOAT":
-                            data = TransFloatToBytes(Convert.ToSingle(val));
+                            data = TransFloatToBytes(Convert.ToSingle(valueText));
                             break;
                         case "SHORT":
-                            data = TransInt16ToBytes(Convert.ToInt16(val));
+                            data = TransInt16ToBytes(Convert.ToInt16(valueText));
                             break;
                         case "USHORT":
-                            data = TransUInt16ToBytes(Convert.ToUInt16(val));
+                            data = TransUInt16ToBytes(Convert.ToUInt16(valueText));
                             break;
                         case "BYTE":
-                            data = new[] { Convert.ToByte(val) };
+                            data = new[] { Convert.ToByte(valueText) };
                             break;
                         case "SBYTE":
-                            data = new[] { unchecked((byte)Convert.ToSByte(val)) };
+                            data = new[] { unchecked((byte)Convert.ToSByte(valueText)) };
                             break;
                         default:
-                            errorMsg += "Not Support Convert Type:" + type + ",Value:" + val + ";";
+                            errorMsg += "Not Support Convert Type:" + type + ",Value:" + valueText + ";";
                             break;
                     }
                     if (data != null)

@@ -127,15 +127,15 @@ namespace DALMELIO.CognexExt.Models.InnerAtoms.CogToolInnerAtoms
             {
                 if (value != null)
                 {
-                    var obj = value as CogLine;
+                    var cogLine = value as CogLine;
                     // "." puts the line in the image's root coordinate space, so it is drawn in
                     // pixels rather than in a fixture space.
-                    obj.SelectedSpaceName = ".";
-                    obj.Interactive = true;
-                    obj.Adornment = CogLineAdornmentConstants.TailStartEnds;
+                    cogLine.SelectedSpaceName = ".";
+                    cogLine.Interactive = true;
+                    cogLine.Adornment = CogLineAdornmentConstants.TailStartEnds;
                     // The line can be selected but not dragged, because it is a computed result.
-                    obj.GraphicDOFEnable = CogLineDOFConstants.None;
-                    tempGraphics.Add(obj);
+                    cogLine.GraphicDOFEnable = CogLineDOFConstants.None;
+                    tempGraphics.Add(cogLine);
                 }
                 GraphicInfo info = new GraphicInfo();
                 info.InnerAtomID = Id;

@@ -80,7 +80,7 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
             {
                 RunningLog.WriteInfo(VPModule.Vision, _atom.Name, _atom.DisplayName, string.Format("CalibrationExecutor(Cog) Calibrate start. NeedCalibration = {0}", _setting.NeedCalibration));
             }
-            bool flag = true;
+            bool success = true;
             // Clear this before any branch runs, so that a result from an earlier run is never
             // returned after a failure.
             CalibratedImage = null;
@@ -91,20 +91,20 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
             {
                 // The image is cloned so that the calibration tool and CalibratedImage never share
                 // the caller's image instance.
-                ICogImage cogImage2 = CogImageHelper.CloneImage(cogImage, true);
+                ICogImage clonedImage = CogImageHelper.CloneImage(cogImage, true);
                 if (_setting.NeedCalibration)
                 {
-                    _calibrationTool.Setting.InputImage = cogImage2;
+                    _calibrationTool.Setting.InputImage = clonedImage;
                     if (_calibrationTool.Run(false, false))
                     {
-                        flag = true;
+                        success = true;
                         // Reads the "OutputImage" output by name. If the tool produced no
                         // ICogImage there, the container wraps null.
                         CalibratedImage = new ICogImageContainer(_calibrationTool.OutputItems.GetItemByName("OutputImage").Value as ICogImage);
                     }
                     else
                     {
-                        flag = false;
+                        success = false;
                         errMessage = TranslateHelper.Translate("Atom.DLSetPin.CalibrationExecutor.CalibError", true, false);
                     }
                 }
@@ -112,25 +112,25 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
                 {
                     // When calibration is off, the unchanged clone is passed through as the
                     // calibrated image.
-                    flag = true;
-                    CalibratedImage = new ICogImageContainer(cogImage2);
+                    success = true;
+                    CalibratedImage = new ICogImageContainer(clonedImage);
                 }
             }
             else if (image == null)
             {
-                flag = false;
+                success = false;
                 errMessage = TranslateHelper.Translate("Atom.DLSetPin.CalibrationExecutor.InputImageIsNull", true, false);
             }
             else
             {
-                flag = false;
+                success = false;
                 errMessage = TranslateHelper.Translate("Atom.DLSetPin.CalibrationExecutor.InputImageTypeError", true, false);
             }
             if (InstanceLogBase.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.Vision, _atom.Name, _atom.DisplayName, string.Format("CalibrationExecutor(Cog) Calibrate end. TotalMillisends = {0} ms", (DateTime.Now - now).TotalMilliseconds));
             }
-            return flag;
+            return success;
         }
 
         /// <summary>
