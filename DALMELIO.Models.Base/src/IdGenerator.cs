@@ -137,38 +137,38 @@ namespace DALMELIO.Models.Base
             // IDs with no underscore, or with more than one, are ignored silently.
             if (ids.Length == 2)
             {
-                int num = 0;
-                if (int.TryParse(ids[1], out num))
+                int idNumber = 0;
+                if (int.TryParse(ids[1], out idNumber))
                 {
                     switch (type)
                     {
                         case IdType.Atom:
-                            if (num > _idAtom)
-                                _idAtom = num;
+                            if (idNumber > _idAtom)
+                                _idAtom = idNumber;
                             break;
                         case IdType.HMI:
-                            if (num > _idHmi)
-                                _idHmi = num;
+                            if (idNumber > _idHmi)
+                                _idHmi = idNumber;
                             break;
                         case IdType.Variable:
-                            if (num > _idVariable)
-                                _idVariable = num;
+                            if (idNumber > _idVariable)
+                                _idVariable = idNumber;
                             break;
                         case IdType.Recipe:
-                            if (num > _idRecipe)
-                                _idRecipe = num;
+                            if (idNumber > _idRecipe)
+                                _idRecipe = idNumber;
                             break;
                         case IdType.Device:
-                            if (num > _idDevice)
-                                _idDevice = num;
+                            if (idNumber > _idDevice)
+                                _idDevice = idNumber;
                             break;
                         case IdType.HMIWindow:
-                            if (num > _idHMIWindow)
-                                _idHMIWindow = num;
+                            if (idNumber > _idHMIWindow)
+                                _idHMIWindow = idNumber;
                             break;
                         case IdType.Log:
-                            if (num > _idLog)
-                                _idLog = num;
+                            if (idNumber > _idLog)
+                                _idLog = idNumber;
                             break;
                         default:
                             break;

@@ -15,21 +15,21 @@ namespace DALMELIO.Models.Base.DataFormatConversion
 
         public TypeConverterService()
         {
-            var text = typeof(string);
+            var stringType = typeof(string);
             Register(new BooleanToStringConverter());
-            Register(typeof(bool), text, (s, d) => new BooleanToStringFormatContext());
-            Register(typeof(bool[]), text, (s, d) => new ArrayToStringConverter(typeof(bool)));
-            Register(typeof(bool[]), text, (s, d) => new BooleanArrayToStringFormatContext());
+            Register(typeof(bool), stringType, (s, d) => new BooleanToStringFormatContext());
+            Register(typeof(bool[]), stringType, (s, d) => new ArrayToStringConverter(typeof(bool)));
+            Register(typeof(bool[]), stringType, (s, d) => new BooleanArrayToStringFormatContext());
             Register(new CharToStringConverter());
-            Register(typeof(char), text, (s, d) => new CharToStringFormatContext());
-            Register(typeof(char[]), text, (s, d) => new ArrayToStringConverter(typeof(char)));
-            Register(typeof(char[]), text, (s, d) => new CharArrayToStringFormatContext());
+            Register(typeof(char), stringType, (s, d) => new CharToStringFormatContext());
+            Register(typeof(char[]), stringType, (s, d) => new ArrayToStringConverter(typeof(char)));
+            Register(typeof(char[]), stringType, (s, d) => new CharArrayToStringFormatContext());
             foreach (var number in NumberToStringConverter.SupportedTypes)
             {
-                Register(number, text, (s, d) => new NumberToStringConverter(s));
-                Register(number, text, (s, d) => new NumberToStringFormatContext());
-                Register(number.MakeArrayType(), text, (s, d) => new ArrayToStringConverter(s.GetElementType()));
-                Register(number.MakeArrayType(), text, (s, d) => new NumberArrayToStringFormatContext());
+                Register(number, stringType, (s, d) => new NumberToStringConverter(s));
+                Register(number, stringType, (s, d) => new NumberToStringFormatContext());
+                Register(number.MakeArrayType(), stringType, (s, d) => new ArrayToStringConverter(s.GetElementType()));
+                Register(number.MakeArrayType(), stringType, (s, d) => new NumberArrayToStringFormatContext());
             }
         }
 

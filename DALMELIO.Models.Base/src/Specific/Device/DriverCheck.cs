@@ -70,14 +70,14 @@ namespace DALMELIO.Models.Base.Specific.Device
                                 var soft = software.OpenSubKey(subkey);
                                 if (soft != null)
                                 {
-                                    object obj = soft.GetValue("DisplayName", string.Empty);
+                                    object displayName = soft.GetValue("DisplayName", string.Empty);
                                     object installPath = soft.GetValue("InstallLocation");
-                                    if (obj != null && !string.IsNullOrEmpty(obj.ToString()))
+                                    if (displayName != null && !string.IsNullOrEmpty(displayName.ToString()))
                                     {
-                                        list.Add(obj.ToString());
+                                        list.Add(displayName.ToString());
                                         if (installPath != null && !string.IsNullOrEmpty(installPath.ToString())
-                                                                && !_programPath.ContainsKey(obj.ToString()))
-                                            _programPath.Add(obj.ToString(), installPath.ToString());
+                                                                && !_programPath.ContainsKey(displayName.ToString()))
+                                            _programPath.Add(displayName.ToString(), installPath.ToString());
                                     }
                                 }
                                 }
