@@ -33,14 +33,14 @@ namespace DALMELIO.Core.Geometry
             double newX, newY;
             transform.Transform(X, Y, out newX, out newY);
 
-            var obj = Clone() as VPArrow;
-            obj.X = newX;
-            obj.Y = newY;
+            var transformed = Clone() as VPArrow;
+            transformed.X = newX;
+            transformed.Y = newY;
             // The rotation is mapped through a direction vector, so the arrow turns with the frame
             // and keeps no length.
-            obj.Rotation = transform.Transform(new VPVector(this.Rotation)).Rotation;
+            transformed.Rotation = transform.Transform(new VPVector(this.Rotation)).Rotation;
 
-            return obj;
+            return transformed;
         }
 
         public override VPGeometry TransformAffine(VPTransform transform)

@@ -79,14 +79,14 @@ namespace DALMELIO.Core.Geometry
             double toX, toY;
             transform.Transform(centerX, centerY, out toX, out toY);
 
-            var obj = this.Clone() as VPCircle;
-            obj.CenterX = toX;
-            obj.CenterY = toY;
+            var transformed = this.Clone() as VPCircle;
+            transformed.CenterX = toX;
+            transformed.CenterY = toY;
             // The radius is scaled along the X axis only; under a non-uniform scale the result is
             // not the true shape, and TransformAffine returns an ellipse for that case.
-            obj.Radius = transform.Transform(new VPVector(this.Radius, 0)).GetLength();
+            transformed.Radius = transform.Transform(new VPVector(this.Radius, 0)).GetLength();
 
-            return obj;
+            return transformed;
         }
 
         public override VPGeometry TransformAffine(VPTransform transform)

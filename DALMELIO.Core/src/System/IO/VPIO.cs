@@ -280,8 +280,8 @@ namespace System.IO
 
 		internal static bool EndsWith(this string str, char value)
 		{
-			int num = str.Length;
-			return num != 0 && str[num - 1] == value;
+			int length = str.Length;
+			return length != 0 && str[length - 1] == value;
 		}
 		/// <summary>
 		/// GET A DIR SIZE.
