@@ -81,22 +81,22 @@ namespace DALMELIO.Infrastructure.Utilities
             // maximum when finding max, and the reverse for min.
             int compareForKeep = maxValues ? -1 : 1;
             List<TSource> list = new List<TSource>();
-            List<TSource> list2 = source.ToList<TSource>();
-            if (list2.Count != 0)
+            List<TSource> items = source.ToList<TSource>();
+            if (items.Count != 0)
             {
                 // The first pass compares this item with itself, which adds it as the initial
                 // candidate.
-                TSource obj = list2[0];
-                foreach (TSource current in list2)
+                TSource kept = items[0];
+                foreach (TSource current in items)
                 {
-                    int num = System.Math.Sign(comparison(obj, current));
-                    if (num == 0)
+                    int sign = System.Math.Sign(comparison(kept, current));
+                    if (sign == 0)
                     {
                         list.Add(current);
                     }
-                    else if (num == compareForKeep)
+                    else if (sign == compareForKeep)
                     {
-                        obj = current;
+                        kept = current;
                         list.Clear();
                         list.Add(current);
                     }
