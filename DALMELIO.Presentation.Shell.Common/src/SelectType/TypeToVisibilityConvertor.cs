@@ -25,15 +25,15 @@ namespace DALMELIO.Presentation.Shell.Common.SelectType
             // value.
             if (DependencyProperty.UnsetValue.Equals(value)) { return Binding.DoNothing; }
             TypeInfo info = value as TypeInfo;
-            string flag = parameter as string;
+            string typeKind = parameter as string;
             if (info != null && info.Type != null)
             {
 
-                if (info.Type.IsGenericType && flag == "Generic")
+                if (info.Type.IsGenericType && typeKind == "Generic")
                 {
                     return Visibility.Visible;
                 }
-                if (info.Type.IsArray && flag == "Array")
+                if (info.Type.IsArray && typeKind == "Array")
                 {
                     return Visibility.Visible;
                 }
