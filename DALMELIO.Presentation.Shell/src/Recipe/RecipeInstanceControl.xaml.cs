@@ -24,16 +24,16 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
         /// </summary>
         private void arrayValueTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            var text = sender as TextBox;
-            UpdateDataFromTextBox(text);
+            var textBox = sender as TextBox;
+            UpdateDataFromTextBox(textBox);
         }
 
         private void arrayValueTextBox_KeyDown(object sender, KeyEventArgs e)
         {
             if (e.Key == Key.Enter)
             {
-                var text = sender as TextBox;
-                UpdateDataFromTextBox(text);
+                var textBox = sender as TextBox;
+                UpdateDataFromTextBox(textBox);
             }
         }
 
@@ -41,15 +41,15 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
         {
             if (e.Key == Key.Enter)
             {
-                var text = sender as TextBox;
-                UpdateDataFromTextBox(text);
+                var textBox = sender as TextBox;
+                UpdateDataFromTextBox(textBox);
             }
         }
 
         private void numericValueTextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            var text = sender as TextBox;
-            UpdateDataFromTextBox(text);
+            var textBox = sender as TextBox;
+            UpdateDataFromTextBox(textBox);
         }
 
         /// <summary>
@@ -149,16 +149,16 @@ namespace DALMELIO.Presentation.Shell.UserControls.Recipe
             {
                 if (this.DataContext is RecipeInstanceViewModel)
                 {
-                    var text = sender as TextBox;
-                    UpdateIndex(text);
+                    var textBox = sender as TextBox;
+                    UpdateIndex(textBox);
                 }
             }
         }
 
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
-            var text = sender as TextBox;
-            UpdateIndex(text);
+            var textBox = sender as TextBox;
+            UpdateIndex(textBox);
         }
 
         /// <summary>

@@ -30,14 +30,14 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
             public override DataTemplate SelectTemplate(object item, DependencyObject container)
             {
                 //Trả về template thích hợp
-                var obj = container as FrameworkElement;
-                if (obj != null)
+                var frameworkElement = container as FrameworkElement;
+                if (frameworkElement != null)
                 {
                     if(item is CollectiveOperationItemViewModel)
                     {
                         // The key is resolved from the container's position in the tree, so the
                         // template must be defined in a resource dictionary in scope there.
-                        return obj.TryFindResource("CollectionTool.Operation.HaveInput.DataTemplate") as DataTemplate;   
+                        return frameworkElement.TryFindResource("CollectionTool.Operation.HaveInput.DataTemplate") as DataTemplate;   
                     }                    
                 }
 

@@ -30,8 +30,8 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
             public override DataTemplate SelectTemplate(object item, DependencyObject container)
             {
                 //Trả về template thích hợp
-                var obj = container as FrameworkElement;
-                if (obj != null)
+                var frameworkElement = container as FrameworkElement;
+                if (frameworkElement != null)
                 {
                     ParameterItemViewModelBase parameter = item as ParameterItemViewModelBase;
                     // Items that are not ParameterItemViewModelBase, or that match neither
@@ -40,13 +40,13 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
                     {
                         if(parameter is ChoiceParameterItemViewModel) 
                         {
-                            return obj.TryFindResource("CollectionTool.Operation.ChoiceParameter.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("CollectionTool.Operation.ChoiceParameter.DataTemplate") as DataTemplate;
                         }
                         else if(parameter is RefParameterItemViewModel)
                         {
                             // A missing resource key returns null rather than throwing, so the
                             // cell shows nothing.
-                            return obj.TryFindResource("CollectionTool.Operation.RefParameter.DataTemplate") as DataTemplate;   
+                            return frameworkElement.TryFindResource("CollectionTool.Operation.RefParameter.DataTemplate") as DataTemplate;   
                         }
                     }
                 }

@@ -29,15 +29,15 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
             public override DataTemplate SelectTemplate(object item, DependencyObject container)
             {
                 //Trả về template thích hợp
-                var obj = container as FrameworkElement;
-                if (obj != null)
+                var frameworkElement = container as FrameworkElement;
+                if (frameworkElement != null)
                 {
                     if(item is CollectiveOperationItemViewModel)
                     {
                         // TryFindResource searches up from the container, so the key must be
                         // reachable from where the item is shown; a missing key yields null and no
                         // template.
-                        return obj.TryFindResource("CollectionTool.Parameters.DataTemplate") as DataTemplate;   
+                        return frameworkElement.TryFindResource("CollectionTool.Parameters.DataTemplate") as DataTemplate;   
                     }
                 }            
                 return base.SelectTemplate(item, container);

@@ -27,29 +27,29 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
             public override DataTemplate SelectTemplate(object item, DependencyObject container)
             {
                 //Trả về template thích hợp
-                var obj = container as FrameworkElement;
-                if (obj != null)
+                var frameworkElement = container as FrameworkElement;
+                if (frameworkElement != null)
                 {
                     ParameterItemViewModelBase parameter = item as ParameterItemViewModelBase;
                     if (parameter != null)
                     {
                         if (parameter is OpenCalculatorRefParameterItemViewModel)
                         {
-                            return obj.TryFindResource("LogicalTool.DataGrid.RefNumericCompareParameter.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.DataGrid.RefNumericCompareParameter.DataTemplate") as DataTemplate;
                         }
                         else if(parameter is ConvertableRefParameterItemFilterViewModel)
                         {
-                            return obj.TryFindResource("LogicalTool.Operation.ConvertableRefParameter.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.Operation.ConvertableRefParameter.DataTemplate") as DataTemplate;
                         }
                         else if(parameter is RefParameterItemViewModel)
                         {
-                            return obj.TryFindResource("LogicalTool.DataGrid.RefParameter.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.DataGrid.RefParameter.DataTemplate") as DataTemplate;
                         }
                         else if(parameter is CompareParameterItemViewModel)
                         {
                             // Compare parameters that match none of the Ref types above get the
                             // compare-symbol template.
-                            return obj.TryFindResource("LogicalTool.DataGrid.CompareSymbol.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.DataGrid.CompareSymbol.DataTemplate") as DataTemplate;
                         }
                     }
                 }

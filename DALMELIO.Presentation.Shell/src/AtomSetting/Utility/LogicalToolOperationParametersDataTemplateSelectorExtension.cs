@@ -28,21 +28,21 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Utility
             public override DataTemplate SelectTemplate(object item, DependencyObject container)
             {
                 //Trả về template thích hợp
-                var obj = container as FrameworkElement;
-                if (obj != null)
+                var frameworkElement = container as FrameworkElement;
+                if (frameworkElement != null)
                 {
                     LogicalOperationItemViewModel parameter = item as LogicalOperationItemViewModel;
                     if (parameter != null)
                     {
                         if (parameter is LogicalOperationAndViewModel || parameter is LogicalOperationOrViewModel)
                         {
-                            return obj.TryFindResource("LogicalTool.DataGrid.ParametersEdit.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.DataGrid.ParametersEdit.DataTemplate") as DataTemplate;
                         }
                         else
                         {
                             // Any LogicalOperationItemViewModel that is neither And nor Or lands
                             // here, so new operation types show read-only parameters by default.
-                            return obj.TryFindResource("LogicalTool.DataGrid.Parameters.DataTemplate") as DataTemplate;
+                            return frameworkElement.TryFindResource("LogicalTool.DataGrid.Parameters.DataTemplate") as DataTemplate;
                         }
                     }
                 }

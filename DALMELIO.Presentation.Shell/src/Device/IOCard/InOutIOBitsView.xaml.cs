@@ -70,23 +70,23 @@ namespace DALMELIO.Presentation.Shell.UserControls.Device.IOCard
         private void OnBitNumChanged()
         {
             // Example: BitBum 20 gives 2 groups, 0-7 and 8-15; bits 16-19 have no group.
-            int num = BitBum / 8;
+            int groupCount = BitBum / 8;
             int oldValue = _iOGroups.Count;
-            if (num == oldValue)
+            if (groupCount == oldValue)
             {
                 return;
             }
-            if (num < oldValue)
+            if (groupCount < oldValue)
             {
                 // Trims groups from the end so existing groups keep their ranges.
-                while (_iOGroups.Count - num > 0)
+                while (_iOGroups.Count - groupCount > 0)
                 {
                     _iOGroups.RemoveAt(_iOGroups.Count - 1);
                 }
             }
             else
             {
-                int count = num - oldValue;
+                int count = groupCount - oldValue;
                 for (int i = 0; i < count; i++)
                 {
                     // New groups continue after the existing ones: with 2 groups present the next

@@ -19,15 +19,15 @@ namespace DALMELIO.Presentation.Shell.UserControls.AtomSetting.Connector.DLSetPi
     {
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
-            var obj = item as DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.DLCalibrationExecutorViewModelBase;
-            if (obj != null)
+            var executorViewModel = item as DALMELIO.Presentation.ViewModels.AtomSetting.Connector.SetPin.DLCalibrationExecutorViewModelBase;
+            if (executorViewModel != null)
             {
                 var frameworkElement = container as FrameworkElement;
                 if (frameworkElement != null)
                 {
                     // Atom and its Setting are used without null checks, so the executor must
                     // carry an atom whose Setting is an AtomDLSetPinSetting.
-                    var atom = obj.Atom;
+                    var atom = executorViewModel.Atom;
 
                     if ((atom.Setting as AtomDLSetPinSetting).ServiceMode == DLSetPinServiceMode.DALMELIO)
                     {
