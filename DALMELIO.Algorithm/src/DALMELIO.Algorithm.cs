@@ -303,7 +303,7 @@ namespace DALMELIO.Algorithm
             // The rotate pairs are numbered from 1 in step order and come after all the translate
             // pairs.
             var rotateSteps = calibSteps.Where(x => x.IsNPointRotateStep);
-            int num = 1;
+            int rotateNumber = 1;
             foreach (var rotateStep in rotateSteps)
             {
                 double.TryParse(rotateStep.ReceivedCommand.X, out double robotX);
@@ -311,7 +311,7 @@ namespace DALMELIO.Algorithm
                 double.TryParse(rotateStep.ReceivedCommand.R, out double robotR);
                 sourceCollection.Add(new HandEye.NPointPair()
                 {
-                    StepName = $"{TranslateHelper.Translate("Atom.Calibration.Rotate")}{num++}",
+                    StepName = $"{TranslateHelper.Translate("Atom.Calibration.Rotate")}{rotateNumber++}",
                     ImageX = rotateStep.X,
                     ImageY = rotateStep.Y,
                     RobotX = robotX,

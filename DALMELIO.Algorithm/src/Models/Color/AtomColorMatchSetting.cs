@@ -239,12 +239,12 @@ namespace DALMELIO.Algorithm.Models.Color
         {
             // Picks the lowest free Color_n starting from 1. With Color_1 and Color_3 taken, this
             // returns Color_2.
-            int num = 1;
+            int colorNumber = 1;
             string newName = string.Empty;
             do
             {
-                newName = $"Color_{num}";
-                num++;
+                newName = $"Color_{colorNumber}";
+                colorNumber++;
             } while (this.Parameters.Any(p => p.RegionParameter.Name == newName));
             return newName;
         }
