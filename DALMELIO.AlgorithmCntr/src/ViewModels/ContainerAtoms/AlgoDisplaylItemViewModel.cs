@@ -699,27 +699,27 @@ namespace DALMELIO.AlgorithmCntr.ViewModels.ContainerAtoms
         /// </summary>
         private string DataItemToString(IDataItem dataItem)
         {
-            var val = dataItem.Value;
+            var value = dataItem.Value;
 
-            if (val is IVPImage mat)
+            if (value is IVPImage mat)
             {
                 return string.Format(format: "{0} {1}×{2}", arg0: mat.GetType().Name, mat.Width, mat.Height);
             }
-            if (val is Array arr)
+            if (value is Array arr)
             {
                 // Array type names already end in "[]", so a double array of 5 shows as
                 // "Double[][5]".
                 return string.Format(format: "{0}[{1}]", arg0: arr.GetType().Name, arr.Length);
             }
-            if (val is ICollection col)
+            if (value is ICollection col)
             {
                 return string.Format(format: "{0}[{1}]", arg0: col.GetType().Name, col.Count);
             }
-            if (val is double dou)
+            if (value is double dou)
             {
                 return dou.ToString("0.000");
             }
-            return val != null ? val.ToString() : "NULL";
+            return value != null ? value.ToString() : "NULL";
         }
         public List<AlgoDispItemInputOutputLineToolTipListItem> GetInputOutputTooltip()
         {

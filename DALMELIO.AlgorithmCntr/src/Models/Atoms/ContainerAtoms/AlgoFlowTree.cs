@@ -392,17 +392,17 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
             {
                 return true;
             }
-            bool flag = true;
+            bool valid = true;
             IList<IAtom> preAtoms = GetPreAtoms(atom);
-            flag &= _checkRefsource(atom, preAtoms);
+            valid &= _checkRefsource(atom, preAtoms);
             if (atom is ContainerAtomBase containerAtomBase)
             {
                 foreach (var item in containerAtomBase.Childs)
                 {
-                    flag &= _refsourceValidate(item);
+                    valid &= _refsourceValidate(item);
                 }
             }
-            return flag;
+            return valid;
         }
         public bool Validate()
         {

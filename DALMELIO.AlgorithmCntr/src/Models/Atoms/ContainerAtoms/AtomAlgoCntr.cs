@@ -342,14 +342,14 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 				{
 					string str = "Image Pool Status : ";
 					List<int> poolDataSizeList = ImagePtrPool.GetPoolDataSizeList();
-					int num = 0;
+					int imageCacheCount = 0;
 					foreach (int item in poolDataSizeList)
 					{
 						int ptrCountsByDataSize = ImagePtrPool.GetPtrCountsByDataSize(item);
-						num += ptrCountsByDataSize;
+						imageCacheCount += ptrCountsByDataSize;
 						str = str + "{" + item + ":" + ptrCountsByDataSize + "} , ";
 					}
-					str = str + "Image Cache Count : " + num + " ; ";
+					str = str + "Image Cache Count : " + imageCacheCount + " ; ";
 					str = str + "Current App Memory Used : " + NativeCPU.GetCurrentMemoryUsage();
 					RunningLog.WriteDebug(VPModule.Procedure, base.Owner, str);
 				}

@@ -56,10 +56,10 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 			base.DoDeserialize(ele);
 			// The LoopNumber and LoopContinueFlag elements, each with a RefItem child, are
 			// required; if either is absent, Element returns null and the next call throws.
-			XElement item = ele.Element("LoopNumber").Element("RefItem");
-			LoopNumber.Deserialize(item);
-			XElement item2 = ele.Element("LoopContinueFlag").Element("RefItem");
-			LoopContinueFlag.Deserialize(item2);
+			XElement loopNumberElement = ele.Element("LoopNumber").Element("RefItem");
+			LoopNumber.Deserialize(loopNumberElement);
+			XElement continueFlagElement = ele.Element("LoopContinueFlag").Element("RefItem");
+			LoopContinueFlag.Deserialize(continueFlagElement);
 			// Files without the LoopNumberEnable attribute read it as true, matching the property
 			// default.
 			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", true);
@@ -85,10 +85,10 @@ namespace DALMELIO.AlgorithmCntr.Models.Atoms.ContainerAtoms
 		protected override void DoImport(XElement ele)
 		{
 			AtomContainerObjectExtern.ExternImportAtoms(base.CntrAtomBase, ele, ChildAtoms);
-			XElement item = ele.Element("LoopNumber").Element("RefItem");
-			LoopNumber.Deserialize(item);
-			XElement item2 = ele.Element("LoopContinueFlag").Element("RefItem");
-			LoopContinueFlag.Deserialize(item2);
+			XElement loopNumberElement = ele.Element("LoopNumber").Element("RefItem");
+			LoopNumber.Deserialize(loopNumberElement);
+			XElement continueFlagElement = ele.Element("LoopContinueFlag").Element("RefItem");
+			LoopContinueFlag.Deserialize(continueFlagElement);
 			LoopNumberEnable = XmlHelper.GetAttributeValue(ele, "LoopNumberEnable", true);
 		}
 
