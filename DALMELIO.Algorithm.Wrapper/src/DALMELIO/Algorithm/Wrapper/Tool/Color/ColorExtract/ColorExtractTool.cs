@@ -270,7 +270,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
             try
             {
                 DalreNo_Structure_ColorExtractTool_RegionParam[] regionParams = new DalreNo_Structure_ColorExtractTool_RegionParam[regions.Count];
-                System.Runtime.InteropServices.GCHandle[] array = new System.Runtime.InteropServices.GCHandle[regions.Count];
+                System.Runtime.InteropServices.GCHandle[] nameHandles = new System.Runtime.InteropServices.GCHandle[regions.Count];
                 try
                 {
                     for (int i = 0; i < regions.Count; i++)
@@ -278,8 +278,8 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                         var nameArray = Encoding.ASCII.GetBytes(regions[i].Name);
                         // Each name is pinned with a GCHandle because the pointers must stay valid
                         // after the loop, up to the native call.
-                        array[i] = System.Runtime.InteropServices.GCHandle.Alloc(nameArray, System.Runtime.InteropServices.GCHandleType.Pinned);
-                        DalreNo_Structure_String nameStu = new DalreNo_Structure_String() { Data = (byte*)((System.IntPtr)(void*)array[i].AddrOfPinnedObject()), Size = nameArray.Length };
+                        nameHandles[i] = System.Runtime.InteropServices.GCHandle.Alloc(nameArray, System.Runtime.InteropServices.GCHandleType.Pinned);
+                        DalreNo_Structure_String nameStu = new DalreNo_Structure_String() { Data = (byte*)((System.IntPtr)(void*)nameHandles[i].AddrOfPinnedObject()), Size = nameArray.Length };
 
                         regionParams[i] = new DalreNo_Structure_ColorExtractTool_RegionParam()
                         {
@@ -311,7 +311,7 @@ namespace DALMELIO.Algorithm.Wrapper.Tool.Color.ColorExtract
                 {
                     // Handles that were never allocated, because an exception came before them,
                     // are skipped by IsAllocated.
-                    foreach (var arr in array)
+                    foreach (var arr in nameHandles)
                     {
                         if (arr.IsAllocated)
                         {
