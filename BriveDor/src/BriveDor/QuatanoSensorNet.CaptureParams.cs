@@ -13,7 +13,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetRoiParam(string roiPath)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -26,7 +26,7 @@ namespace BriveDor
 			{
 				try
 				{
-					num = lvm_set_roi_param(DevHandle, roiPath);
+					result = lvm_set_roi_param(DevHandle, roiPath);
 					// The SDK writes its last error into the device structure behind DevHandle, so
 					// the structure is copied out again after the call to pick up that code.
 					lvm_dev_t lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
@@ -38,8 +38,8 @@ namespace BriveDor
 					errorCode = ErrorCodeEnum.SDK_EXCEPTION;
 					errorMsg = ex.ToString();
 				}
-				AddLog(string.Format("{0} lvm_set_roi_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), roiPath, num, errorCode, errorMsg));
-				return num;
+				AddLog(string.Format("{0} lvm_set_roi_param(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), roiPath, result, errorCode, errorMsg));
+				return result;
 			}
 			// Only precondition failures reach this point, so errorCode is either
 			// DEV_NOT_LINK_ERROR or INPUT_PARAMETER_ERROR and always has a lookup description.
@@ -59,7 +59,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetRoiParamDirect(int roiEnable, nint roiTable, uint[] indexVal, int staticRoiIndex)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -72,7 +72,7 @@ namespace BriveDor
 			{
 				try
 				{
-					num = lvm_set_roi_param_direct(DevHandle, roiEnable, roiTable, indexVal, staticRoiIndex);
+					result = lvm_set_roi_param_direct(DevHandle, roiEnable, roiTable, indexVal, staticRoiIndex);
 					lvm_dev_t lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -82,8 +82,8 @@ namespace BriveDor
 					errorCode = ErrorCodeEnum.SDK_EXCEPTION;
 					errorMsg = ex.ToString();
 				}
-				AddLog(string.Format("{0} lvm_set_roi_param_direct(0x{1:x16} {2} {6} {7} {8}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), roiEnable, num, errorCode, errorMsg, roiTable, indexVal, staticRoiIndex));
-				return num;
+				AddLog(string.Format("{0} lvm_set_roi_param_direct(0x{1:x16} {2} {6} {7} {8}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), roiEnable, result, errorCode, errorMsg, roiTable, indexVal, staticRoiIndex));
+				return result;
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
 			{
@@ -99,7 +99,7 @@ namespace BriveDor
 		/// </summary>
 		public int LoadPluginConfig(string filePath)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -112,7 +112,7 @@ namespace BriveDor
 			{
 				try
 				{
-					num = lvm_load_plugin_config(DevHandle, filePath);
+					result = lvm_load_plugin_config(DevHandle, filePath);
 					lvm_dev_t lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -122,8 +122,8 @@ namespace BriveDor
 					errorCode = ErrorCodeEnum.SDK_EXCEPTION;
 					errorMsg = ex.ToString();
 				}
-				AddLog(string.Format("{0} lvm_load_plugin_config(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), filePath, num, errorCode, errorMsg));
-				return num;
+				AddLog(string.Format("{0} lvm_load_plugin_config(0x{1:x16} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, DevHandle.ToInt64(), filePath, result, errorCode, errorMsg));
+				return result;
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
 			{
@@ -180,7 +180,7 @@ namespace BriveDor
 		/// </summary>
 		public bool LoadPcd(string file, ref nint points)
 		{
-			bool flag = false;
+			bool loaded = false;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -193,7 +193,7 @@ namespace BriveDor
 			{
 				try
 				{
-					flag = lvm_load_pcd(file, points);
+					loaded = lvm_load_pcd(file, points);
 					lvm_dev_t lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -203,8 +203,8 @@ namespace BriveDor
 					errorCode = ErrorCodeEnum.SDK_EXCEPTION;
 					errorMsg = ex.ToString();
 				}
-				AddLog(string.Format("{0} lvm_load_pcd({1} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, file, points, flag, errorCode, errorMsg));
-				return flag;
+				AddLog(string.Format("{0} lvm_load_pcd({1} {2}) return_value:{3} error_code:{4} error_msg:{5}", SN, file, points, loaded, errorCode, errorMsg));
+				return loaded;
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
 			{
@@ -267,11 +267,11 @@ namespace BriveDor
 				GCHandle gCHandle = GCHandle.Alloc(destination, GCHandleType.Pinned);
 				try
 				{
-					nint destination2 = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
+					nint destinationAddress = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
 					// Byte count is element size times element count; destination must have at
 					// least startIndex + length elements or the copy writes past the array.
-					long num = Marshal.SizeOf(typeof(T)) * length;
-					CopyMemory(destination2, source, (nuint)num);
+					long byteCount = Marshal.SizeOf(typeof(T)) * length;
+					CopyMemory(destinationAddress, source, (nuint)byteCount);
 				}
 				finally
 				{
@@ -291,9 +291,9 @@ namespace BriveDor
 				GCHandle gCHandle = GCHandle.Alloc(destination, GCHandleType.Pinned);
 				try
 				{
-					nint destination2 = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
-					int num = Marshal.SizeOf(typeof(T)) * length;
-					CopyMemory(destination2, source, (nuint)num);
+					nint destinationAddress = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
+					int byteCount = Marshal.SizeOf(typeof(T)) * length;
+					CopyMemory(destinationAddress, source, (nuint)byteCount);
 				}
 				finally
 				{
@@ -313,9 +313,9 @@ namespace BriveDor
 				GCHandle gCHandle = GCHandle.Alloc(destination, GCHandleType.Pinned);
 				try
 				{
-					nint destination2 = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
-					long num = Marshal.SizeOf(typeof(T)) * length;
-					CopyMemory(destination2, source, (nuint)num);
+					nint destinationAddress = Marshal.UnsafeAddrOfPinnedArrayElement(destination, startIndex);
+					long byteCount = Marshal.SizeOf(typeof(T)) * length;
+					CopyMemory(destinationAddress, source, (nuint)byteCount);
 				}
 				finally
 				{
@@ -329,7 +329,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetCaptureControlMode(int mode)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -358,7 +358,7 @@ namespace BriveDor
 					Marshal.StructureToPtr(lvm_capture_param_t, lvm_dev_t.capture_param, fDeleteOld: true);
 					// Writing the structure alone changes only memory; lvm_set_param is what
 					// applies the capture block to the device.
-					num = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
+					result = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
 					lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -374,7 +374,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), ParamTypeEnum.LVM_CAPTURE_PARAM.ToString(), errorCode, errorMsg));
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -391,7 +391,7 @@ namespace BriveDor
 		/// </summary>
 		public int GetCaptureControlMode(ref CtrlTypeEnum mode)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -418,7 +418,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog($"{SN} lvm_get_param(0x{DevHandle.ToInt64():x16}) ctrl_type:{mode}");
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -435,7 +435,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetCtrlMode(uint mode)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -457,7 +457,7 @@ namespace BriveDor
 					lvm_capture_param_t lvm_capture_param_t = (lvm_capture_param_t)Marshal.PtrToStructure(lvm_dev_t.capture_param, typeof(lvm_capture_param_t));
 					lvm_capture_param_t.ctrl_mode = mode;
 					Marshal.StructureToPtr(lvm_capture_param_t, lvm_dev_t.capture_param, fDeleteOld: true);
-					num = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
+					result = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
 					lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -471,7 +471,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), ParamTypeEnum.LVM_CAPTURE_PARAM.ToString(), errorCode, errorMsg));
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -487,7 +487,7 @@ namespace BriveDor
 		/// </summary>
 		public int GetCtrlMode(ref uint mode)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -514,7 +514,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog($"{SN} lvm_get_param(0x{DevHandle.ToInt64():x16}) ctrl_mode:{mode}");
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -531,7 +531,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetCaptureLineNumber(uint lineNumber)
 		{
-			int num = 0;
+			int result = 0;
 			if (DevHandle == IntPtr.Zero)
 			{
 				errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
@@ -545,7 +545,7 @@ namespace BriveDor
 					lvm_capture_param_t lvm_capture_param_t = (lvm_capture_param_t)Marshal.PtrToStructure(lvm_dev_t.capture_param, typeof(lvm_capture_param_t));
 					lvm_capture_param_t.trigger_number_per_ctrl = lineNumber;
 					Marshal.StructureToPtr(lvm_capture_param_t, lvm_dev_t.capture_param, fDeleteOld: true);
-					num = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
+					result = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CAPTURE_PARAM);
 					lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -559,7 +559,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), ParamTypeEnum.LVM_CAPTURE_PARAM.ToString(), errorCode, errorMsg));
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -576,7 +576,7 @@ namespace BriveDor
 		/// </summary>
 		public int GetCaptureLineNumber(ref uint lineNumber)
 		{
-			int num = 0;
+			int result = 0;
 			if (DevHandle == IntPtr.Zero)
 			{
 				errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
@@ -599,7 +599,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog($"{SN} lvm_get_param(0x{DevHandle.ToInt64():x16}) trigger_number_per_ctrl:{lineNumber}");
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -616,7 +616,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetCaptureLineRange(int topLine, int bottomLine)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -638,12 +638,12 @@ namespace BriveDor
 				// The window must span at least 30 rows, or 3 on LVM_DEV_1800. Example: top 100
 				// with bottom 129 spans 29 and is rejected, while bottom 130 spans 30 and is
 				// accepted.
-				int num2 = 30;
+				int minLineSpan = 30;
 				if (commonType == DevTypeEnum.LVM_DEV_1800)
 				{
-					num2 = 3;
+					minLineSpan = 3;
 				}
-				if (num2 > bottomLine - topLine)
+				if (minLineSpan > bottomLine - topLine)
 				{
 					errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
 				}
@@ -659,7 +659,7 @@ namespace BriveDor
 						lvm_config_param_t.top_edge = topLine;
 						lvm_config_param_t.bottom_edge = bottomLine;
 						Marshal.StructureToPtr(lvm_config_param_t, lvm_dev_t.config_param, fDeleteOld: true);
-						num = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CONFIG_PARAM);
+						result = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CONFIG_PARAM);
 						lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 						errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 						errorMsg = FindErrorDescribe(errorCode);
@@ -673,7 +673,7 @@ namespace BriveDor
 					if (!failed)
 					{
 						AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), ParamTypeEnum.LVM_CAPTURE_PARAM.ToString(), errorCode, errorMsg));
-						return num;
+						return result;
 					}
 				}
 			}
@@ -690,7 +690,7 @@ namespace BriveDor
 		/// </summary>
 		public int GetCaptureLineRange(ref int topLine, ref int bottomLine)
 		{
-			int num = 0;
+			int result = 0;
 			if (!isConnected)
 			{
 				errorCode = ErrorCodeEnum.DEV_NOT_LINK_ERROR;
@@ -718,7 +718,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog($"{SN} lvm_get_param(0x{DevHandle.ToInt64():x16}) top_edge:{topLine} bottom_edge:{bottomLine}");
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -735,7 +735,7 @@ namespace BriveDor
 		/// </summary>
 		public int SetLaserGain(float gain)
 		{
-			int num = 0;
+			int result = 0;
 			if (DevHandle == IntPtr.Zero)
 			{
 				errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
@@ -749,7 +749,7 @@ namespace BriveDor
 					lvm_config_param_t lvm_config_param_t = (lvm_config_param_t)Marshal.PtrToStructure(lvm_dev_t.config_param, typeof(lvm_config_param_t));
 					lvm_config_param_t.gain_k = gain;
 					Marshal.StructureToPtr(lvm_config_param_t, lvm_dev_t.config_param, fDeleteOld: true);
-					num = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CONFIG_PARAM);
+					result = lvm_set_param(DevHandle, ParamTypeEnum.LVM_CONFIG_PARAM);
 					lvm_dev_t = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
 					errorCode = (ErrorCodeEnum)lvm_dev_t.error_code;
 					errorMsg = FindErrorDescribe(errorCode);
@@ -763,7 +763,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog(string.Format("{0} lvm_set_param(0x{1:x16} {2}) error_code:{3} error_msg:{4}", SN, DevHandle.ToInt64(), ParamTypeEnum.LVM_CAPTURE_PARAM.ToString(), errorCode, errorMsg));
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
@@ -779,7 +779,7 @@ namespace BriveDor
 		/// </summary>
 		public int GetLaserGain(ref float gain)
 		{
-			int num = 0;
+			int result = 0;
 			if (DevHandle == IntPtr.Zero)
 			{
 				errorCode = ErrorCodeEnum.INPUT_PARAMETER_ERROR;
@@ -802,7 +802,7 @@ namespace BriveDor
 				if (!failed)
 				{
 					AddLog($"{SN} lvm_get_param(0x{DevHandle.ToInt64():x16}) gain:{gain}");
-					return num;
+					return result;
 				}
 			}
 			if (errorCode != ErrorCodeEnum.SDK_EXCEPTION)
