@@ -671,12 +671,12 @@ namespace ThridLibray
         /// </summary>
         public virtual bool GetChunkIdByIndex(uint nIndex, ref uint nChunkID)
         {
-            bool flag = this.m_oChunDataList.ContainsKey(nIndex);
-            if (flag)
+            bool found = this.m_oChunDataList.ContainsKey(nIndex);
+            if (found)
             {
                 nChunkID = this.m_oChunDataList[nIndex].ChunkID;
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
@@ -685,13 +685,13 @@ namespace ThridLibray
         /// </summary>
         public virtual bool GetChunkDataByIndex(uint nIndex, ref uint nChunkID, ref List<string> oChunkList)
         {
-            bool flag = this.m_oChunDataList.ContainsKey(nIndex);
-            if (flag)
+            bool found = this.m_oChunDataList.ContainsKey(nIndex);
+            if (found)
             {
                 nChunkID = this.m_oChunDataList[nIndex].ChunkID;
                 oChunkList = this.m_oChunDataList[nIndex].ParamNames;
             }
-            return flag;
+            return found;
         }
 
         /// <summary>
@@ -705,12 +705,12 @@ namespace ThridLibray
             // Keys are visited in ascending order, so the entry with the lowest index wins.
             List<uint> keys = new List<uint>(this.m_oChunDataList.Keys);
             keys.Sort();
-            foreach (uint num in keys)
+            foreach (uint key in keys)
             {
-                bool flag = this.m_oChunDataList[num].ChunkID == nChunkID;
-                if (flag)
+                bool matches = this.m_oChunDataList[key].ChunkID == nChunkID;
+                if (matches)
                 {
-                    oChunkList = this.m_oChunDataList[num].ParamNames;
+                    oChunkList = this.m_oChunDataList[key].ParamNames;
                     result = true;
                     break;
                 }
@@ -725,8 +725,8 @@ namespace ThridLibray
         /// </summary>
         public bool SetChunkData(uint nIndex, uint nChunkID, List<string> paramNames)
         {
-            bool flag = this.m_oChunDataList.ContainsKey(nIndex);
-            if (flag)
+            bool exists = this.m_oChunDataList.ContainsKey(nIndex);
+            if (exists)
             {
                 this.m_oChunDataList[nIndex].ChunkID = nChunkID;
                 // The list is stored by reference, so a caller that later changes paramNames also

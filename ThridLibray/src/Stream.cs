@@ -374,21 +374,21 @@ namespace ThridLibray
 		/// </summary>
 		private bool GrabbedByLoopThread(long maxImaged, Melnonex.LConv.GrabStrategy strategy)
 		{
-			object obj = null;
+			object lockObject = null;
 			bool lockTaken = false;
 			bool result;
 			try
 			{
-				System.Threading.Monitor.Enter(obj = Stream.lockAttach, ref lockTaken);
+				System.Threading.Monitor.Enter(lockObject = Stream.lockAttach, ref lockTaken);
 				if (!this.m_grabbStart)
 				{
 					this.m_grabbSource.attachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
-					bool flag = this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy);
-					if (!flag)
+					bool started = this.m_grabbSource.startGrabbing(System.Convert.ToUInt32(maxImaged), strategy);
+					if (!started)
 					{
 						this.m_grabbSource.detachGrabbing(new Melnonex.LConv.GrabbingDelegate(this.onGrabbing));
 					}
-					if (flag)
+					if (started)
 					{
 						this.m_UsingLoopThreadHandle = true;
 						this.m_UsingCacheThread = false;
@@ -408,7 +408,7 @@ namespace ThridLibray
 			{
 				if (lockTaken)
 				{
-					System.Threading.Monitor.Exit(obj);
+					System.Threading.Monitor.Exit(lockObject);
 				}
 			}
 		}
@@ -558,8 +558,8 @@ namespace ThridLibray
 			// Destination size is the height rounded up to a multiple of 4, times the bytes per
 			// row (size / height). Example: height 1023, size 1023*1280 gives 1024*1280 bytes, so
 			// a 90 or 270 degree turn has room when the row count is not a multiple of 4.
-			int num = (srcRaw_Height + 3) / 4 * 4 * (srcImageSize / srcRaw_Height);
-			byte[] array = new byte[num];
+			int dstImageSize = (srcRaw_Height + 3) / 4 * 4 * (srcImageSize / srcRaw_Height);
+			byte[] dstFrame = new byte[dstImageSize];
 			if (m_RotationAngle == ImageRotateEnum.rotation90Degrees)
 			{
 				dstRaw_Height = srcRaw_Width;
@@ -568,7 +568,7 @@ namespace ThridLibray
 				{
 					for (int j = 0; j < srcRaw_Width; j++)
 					{
-						array[j * srcRaw_Height + srcRaw_Height - 1 - i] = srcFrame[i * srcRaw_Width + j];
+						dstFrame[j * srcRaw_Height + srcRaw_Height - 1 - i] = srcFrame[i * srcRaw_Width + j];
 					}
 				}
 			}
@@ -582,7 +582,7 @@ namespace ThridLibray
 					{
 						// For 180 degrees, index (H-k)*W-l-1 mirrors both axes. Example: H=2, W=3,
 						// source (0,0) goes to index 5, the last byte.
-						array[(srcRaw_Height - k) * srcRaw_Width - l - 1] = srcFrame[k * srcRaw_Width + l];
+						dstFrame[(srcRaw_Height - k) * srcRaw_Width - l - 1] = srcFrame[k * srcRaw_Width + l];
 					}
 				}
 			}
@@ -596,7 +596,7 @@ namespace ThridLibray
 					{
 						// For 270 degrees, source (m,n) goes to row W-1-n, column m. Example: H=2,
 						// W=3, source (0,0) goes to index 4.
-						array[(srcRaw_Width - 1 - n) * srcRaw_Height + m] = srcFrame[m * srcRaw_Width + n];
+						dstFrame[(srcRaw_Width - 1 - n) * srcRaw_Height + m] = srcFrame[m * srcRaw_Width + n];
 					}
 				}
 			}
@@ -605,7 +605,7 @@ namespace ThridLibray
 				dstRaw_Height = 0;
 				dstRaw_Width = 0;
 			}
-			return array;
+			return dstFrame;
 		}
 
 		/// <summary>
@@ -656,20 +656,20 @@ namespace ThridLibray
 			}
 			else
 			{
-				int num = (int)cLC_Frame.getImageSize();
-				byte[] array = new byte[num];
+				int imageSize = (int)cLC_Frame.getImageSize();
+				byte[] imageBytes = new byte[imageSize];
 				System.IntPtr image = cLC_Frame.getImage();
 				// The pixels are copied into managed memory so the returned data stays valid after
 				// the frame is disposed below.
-				System.Runtime.InteropServices.Marshal.Copy(image, array, 0, num);
+				System.Runtime.InteropServices.Marshal.Copy(image, imageBytes, 0, imageSize);
 				ChunkData chunkData = new ChunkData();
 				uint chunkCount = cLC_Frame.getChunkCount();
-				for (uint num2 = 0u; num2 < chunkCount; num2 += 1u)
+				for (uint chunkIndex = 0u; chunkIndex < chunkCount; chunkIndex += 1u)
 				{
-					List<string> list = new List<string>();
-					uint num3;
-					cLC_Frame.getChunkDataByIndex(num2, &num3, ref list);
-					chunkData.SetChunkData(num2, num3, list);
+					List<string> paramNames = new List<string>();
+					uint chunkId;
+					cLC_Frame.getChunkDataByIndex(chunkIndex, &chunkId, ref paramNames);
+					chunkData.SetChunkData(chunkIndex, chunkId, paramNames);
 				}
 				GvspPixelFormatType imagePixelFormat = (GvspPixelFormatType)cLC_Frame.getImagePixelFormat();
 				// Rotation here follows the same rule as the callback path: only Mono8, and only
@@ -685,8 +685,8 @@ namespace ThridLibray
 						int srcImageSize = System.Convert.ToInt32(cLC_Frame.getImageSize());
 						// If the rotation throws, the catch below swallows it and data stays null,
 						// yet the method still returns true.
-						byte[] array2 = this.imageRotate(this.m_RotationAngle, srcRaw_Height, srcRaw_Width, srcImageSize, array, out dstRaw_Height, out dstRaw_Width);
-						data = new GrabbedRawData(array2, dstRaw_Width, dstRaw_Height, imagePixelFormat, System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
+						byte[] rotatedBytes = this.imageRotate(this.m_RotationAngle, srcRaw_Height, srcRaw_Width, srcImageSize, imageBytes, out dstRaw_Height, out dstRaw_Width);
+						data = new GrabbedRawData(rotatedBytes, dstRaw_Width, dstRaw_Height, imagePixelFormat, System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
 					}
 					catch
 					{
@@ -694,7 +694,7 @@ namespace ThridLibray
 				}
 				else
 				{
-					data = new GrabbedRawData(array, System.Convert.ToInt32(cLC_Frame.getImageWidth()), System.Convert.ToInt32(cLC_Frame.getImageHeight()), (GvspPixelFormatType)cLC_Frame.getImagePixelFormat(), System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
+					data = new GrabbedRawData(imageBytes, System.Convert.ToInt32(cLC_Frame.getImageWidth()), System.Convert.ToInt32(cLC_Frame.getImageHeight()), (GvspPixelFormatType)cLC_Frame.getImagePixelFormat(), System.Convert.ToInt64(cLC_Frame.getBlockId()), System.Convert.ToInt64(cLC_Frame.getImageTimeStamp()), cLC_Frame.getImagePaddingX(), cLC_Frame.getImagePaddingY(), cLC_Frame.getImageRecvFrameTime(), chunkData);
 				}
 				// All pixels and chunk data have been copied into managed arrays above, so the
 				// frame can be disposed before returning.
@@ -709,12 +709,12 @@ namespace ThridLibray
 		/// </summary>
 		public virtual bool Stop()
 		{
-			object obj = null;
+			object lockObject = null;
 			bool lockTaken = false;
 			bool result;
 			try
 			{
-				System.Threading.Monitor.Enter(obj = Stream.lockAttach, ref lockTaken);
+				System.Threading.Monitor.Enter(lockObject = Stream.lockAttach, ref lockTaken);
 				if (this.m_grabbStart)
 				{
 					if (this.m_UsingLoopThreadHandle)
@@ -743,7 +743,7 @@ namespace ThridLibray
 			{
 				if (lockTaken)
 				{
-					System.Threading.Monitor.Exit(obj);
+					System.Threading.Monitor.Exit(lockObject);
 				}
 			}
 		}
@@ -857,12 +857,12 @@ namespace ThridLibray
 				{
 					ChunkData chunkData = new ChunkData();
 					uint chunkCount = frame.getChunkCount();
-					for (uint num = 0u; num < chunkCount; num += 1u)
+					for (uint chunkIndex = 0u; chunkIndex < chunkCount; chunkIndex += 1u)
 					{
-						List<string> list = new List<string>();
-						uint num2;
-						frame.getChunkDataByIndex(num, &num2, ref list);
-						chunkData.SetChunkData(num, num2, list);
+						List<string> paramNames = new List<string>();
+						uint chunkId;
+						frame.getChunkDataByIndex(chunkIndex, &chunkId, ref paramNames);
+						chunkData.SetChunkData(chunkIndex, chunkId, paramNames);
 					}
 					IntPtr intPtr = IntPtr.Zero;
 					GvspPixelFormatType imagePixelFormat = (GvspPixelFormatType)frame.getImagePixelFormat();
@@ -1018,7 +1018,7 @@ namespace ThridLibray
 		/// </summary>
 		public virtual IStreamStatisticsInfo getStatisticsInfo()
 		{
-			bool flag = false;
+			bool succeeded = false;
 			if (Catcher.bThrowExcption && !this.IsOpen)
 			{
 				throw new MyException(ErrString.DeviceNotOpen);
@@ -1031,8 +1031,8 @@ namespace ThridLibray
 					// Marshal.SizeOf of the struct sets the unmanaged buffer size, so the field
 					// order and types must match the native layout exactly.
 					intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(this.m_oGigeInfo));
-					flag = this.m_grabbSource.getStatisticsInfo(intPtr);
-					if (flag)
+					succeeded = this.m_grabbSource.getStatisticsInfo(intPtr);
+					if (succeeded)
 					{
 						this.m_oGigeInfo = (ST_GIGEStreamStatisticsInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(ST_GIGEStreamStatisticsInfo));
 						this.m_oStreamStatsInfo.ImageReceived = this.m_oGigeInfo.imageReceived;
@@ -1045,8 +1045,8 @@ namespace ThridLibray
 				else if (this.m_nCameraType == 1)
 				{
 					intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(this.m_oU3VInfo));
-					flag = this.m_grabbSource.getStatisticsInfo(intPtr);
-					if (flag)
+					succeeded = this.m_grabbSource.getStatisticsInfo(intPtr);
+					if (succeeded)
 					{
 						this.m_oU3VInfo = (ST_U3VStreamStatisticsInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(ST_U3VStreamStatisticsInfo));
 						this.m_oStreamStatsInfo.ImageReceived = this.m_oU3VInfo.imageReceived;
@@ -1059,8 +1059,8 @@ namespace ThridLibray
 				else if (this.m_nCameraType == 3)
 				{
 					intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(this.m_oPCIEInfo));
-					flag = this.m_grabbSource.getStatisticsInfo(intPtr);
-					if (flag)
+					succeeded = this.m_grabbSource.getStatisticsInfo(intPtr);
+					if (succeeded)
 					{
 						this.m_oPCIEInfo = (ST_PCIEStreamStatisticsInfo)System.Runtime.InteropServices.Marshal.PtrToStructure(intPtr, typeof(ST_PCIEStreamStatisticsInfo));
 						this.m_oStreamStatsInfo.ImageReceived = this.m_oPCIEInfo.imageReceived;
