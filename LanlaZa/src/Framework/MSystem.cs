@@ -791,17 +791,17 @@ namespace LanlaZa.Framework
                     // A Conditional setting is written only while the named bool property on the
                     // same model is true.
                     PropertyInfo ccprop = type.GetProperty(settingAttr.SaveConditionalProperty);
-                    bool val = (bool)ccprop.GetValue(model, null);
-                    if(!val)
+                    bool conditionMet = (bool)ccprop.GetValue(model, null);
+                    if(!conditionMet)
                     {
                         continue;
                     }
                 }
 
                 XmlNode propNode = null;
-                object val2 = prop.GetValue(model, null);
+                object propValue = prop.GetValue(model, null);
                 System.Type propType = prop.PropertyType;
-                if (val2 == null)
+                if (propValue == null)
                 {
                     continue;
                 }
@@ -813,31 +813,31 @@ namespace LanlaZa.Framework
                     {
                         continue;
                     }
-                    propNode = GenSinglePropertyNode(doc, prop.Name, val2);
+                    propNode = GenSinglePropertyNode(doc, prop.Name, propValue);
                     if (propNode == null)
                     {
                         continue;
                     }
                 }
-                else if(val2 is ModelBase)
+                else if(propValue is ModelBase)
                 {
                     if (!prop.CanWrite)
                     {
                         continue;
                     }
-                    propNode = GenSinglePropertyNode(doc, prop.Name, val2);
+                    propNode = GenSinglePropertyNode(doc, prop.Name, propValue);
                     if (propNode == null)
                     {
                         continue;
                     }
-                    if (!savedModels.Contains(val2 as ModelBase))
+                    if (!savedModels.Contains(propValue as ModelBase))
                     {
-                        associatedModels.Add(val2 as ModelBase);
+                        associatedModels.Add(propValue as ModelBase);
                     }
                 }
-                else if (val2 is System.Collections.IList)
+                else if (propValue is System.Collections.IList)
                 {
-                    System.Collections.IList list = val2 as System.Collections.IList;
+                    System.Collections.IList list = propValue as System.Collections.IList;
                     // An empty list writes no node, and LoadModel then leaves that list as it is
                     // when loading.
                     if (list.Count == 0)
@@ -1027,14 +1027,14 @@ namespace LanlaZa.Framework
         private object ReadSinglePropertyNode(XmlNode propNode, System.Type propertyType, Dictionary<int, XmlNode> modelNodes, Dictionary<int, ModelBase> createdModels, List<ModelBase> pendingLoadModels)
         {
             // create
-            object obj = null;
+            object value = null;
             if (propertyType.IsValueType || propertyType.IsEquivalentTo(typeof(string)))
             {
                 try
                 {
                     // A value that will not parse is swallowed and yields null, so the property
                     // keeps its current value.
-                    obj = Tools.ParseStringByType(propNode.Attributes[ValueAttrName].Value, propertyType);
+                    value = Tools.ParseStringByType(propNode.Attributes[ValueAttrName].Value, propertyType);
                 }
                 catch
                 {
@@ -1045,7 +1045,7 @@ namespace LanlaZa.Framework
                 int key = int.Parse(propNode.Attributes[ForeignKeyAttrName].Value);
                 if (createdModels.ContainsKey(key))
                 {
-                    obj = createdModels[key];
+                    value = createdModels[key];
                 }
                 else if (modelNodes.ContainsKey(key))
                 {
@@ -1059,16 +1059,16 @@ namespace LanlaZa.Framework
                     // resolve to this same instance.
                     createdModels.Add(key, nmodel);
                     pendingLoadModels.Add(nmodel);
-                    obj = nmodel;
+                    value = nmodel;
                 }
-                // A key matching neither a created model nor a node leaves obj null, and this line
+                // A key matching neither a created model nor a node leaves value null, and this line
                 // then throws, which the caller's try reports as a load error.
-                if (!obj.GetType().IsEquivalentTo(propertyType) && !obj.GetType().IsSubclassOf(propertyType))
+                if (!value.GetType().IsEquivalentTo(propertyType) && !value.GetType().IsSubclassOf(propertyType))
                 {
-                    obj = null;
+                    value = null;
                 }
             }
-            return obj;
+            return value;
         }
     }
 }

@@ -357,11 +357,11 @@ namespace LanlaZa.Framework
             var matchedProperties = LanlaZa.Framework.ModelBase.GetOderedSettingProperties(this);
             foreach (var p in matchedProperties)
             {
-                object obj = p.GetValue(this, null);
+                object propertyValue = p.GetValue(this, null);
                 SettingAttribute setting = (SettingAttribute)Attribute.GetCustomAttribute(p, typeof(SettingAttribute));
 
-                if (obj is ModelBase && setting.AutoDispose)
-                    (obj as ModelBase).Dispose();
+                if (propertyValue is ModelBase && setting.AutoDispose)
+                    (propertyValue as ModelBase).Dispose();
             }
             disposed = true;
         }

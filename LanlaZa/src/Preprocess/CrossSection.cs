@@ -153,7 +153,7 @@ namespace LanlaZa.Preprocess
 
             // Number of samples including both ends, e.g. a length of 10.4 gives 11 samples at
             // 0..10.
-            int num = (int)(length / resolution) + 1;
+            int sampleCount = (int)(length / resolution) + 1;
 
             // Sized to the whole grid as an upper bound; only the first validDataCount entries are
             // used.
@@ -161,7 +161,7 @@ namespace LanlaZa.Preprocess
             int validDataCount = 0;
             
             // Generating cross section data
-            for (int idx = 0; idx < num; ++idx)
+            for (int idx = 0; idx < sampleCount; ++idx)
             {
                 double step = idx * resolution / length;
                 double x = dX * step + xOffset;
@@ -274,17 +274,17 @@ namespace LanlaZa.Preprocess
                     interpolationNum = 3;
                 }
 
-                for (int num = 0; num < interpolationNum; ++num)
+                for (int pass = 0; pass < interpolationNum; ++pass)
                 {
                     int leftIndex, rightIndex, upIndex, bottomIndex;
-                    if (num == 0)
+                    if (pass == 0)
                     {
                         leftIndex = faddedX;
                         rightIndex = ceiledX;
                         upIndex = ceiledY;
                         bottomIndex = faddedY;
                     }
-                    else if (num == 1)
+                    else if (pass == 1)
                     {
                         // Pass 1 moves one column toward the nearer side, e.g. x=4.3 rounds to 4
                         // and uses columns 3 and 4.

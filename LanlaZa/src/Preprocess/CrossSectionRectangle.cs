@@ -133,13 +133,13 @@ namespace LanlaZa.Preprocess
             float resolution = 1f;  // One pixel per data
 
             // One sample per pixel including both ends, e.g. a width of 20 gives 21 samples.
-            int num = (int)(length / resolution) + 1;
+            int sampleCount = (int)(length / resolution) + 1;
 
             DataPointFloat3DStruct[] data = new DataPointFloat3DStruct[Input3D.XResolution * Input3D.YResolution];
             int validDataCount = 0;
 
             // Generating cross section data
-            for (int idx = 0; idx < num; ++idx)
+            for (int idx = 0; idx < sampleCount; ++idx)
             {
                 double step = idx * resolution / length;
                 double x = dX * step + xOffset;

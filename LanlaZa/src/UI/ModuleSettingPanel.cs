@@ -653,13 +653,13 @@ namespace LanlaZa.UI
         {
             var btn = sender as Button;
             var tag = btn.Tag as object[];
-            var obj = tag[0];
+            var target = tag[0];
             var pi = tag[1] as PropertyInfo;
 
-            var methodValue = (int)pi.GetValue(obj, null);
+            var methodValue = (int)pi.GetValue(target, null);
             // The property must be an int, since the value is unboxed as one. Each click raises it
             // by one.
-            pi.SetValue(obj, ++methodValue, null);
+            pi.SetValue(target, ++methodValue, null);
         }
 
         //0:Open 1:Save 2:Load 3:SetAsDefault

@@ -70,10 +70,10 @@ namespace LanlaZa.UI
             if (mCurCircleRegionPaintObj == null || !mCurCircleRegionPaintObj.Valid)
                 return false;
             VRectangleComponentType retType = VRectangleComponentType.Rectangle;
-            bool flag = InRange(graphicsPosition, out  retType);
-            if (flag)
+            bool inRange = InRange(graphicsPosition, out  retType);
+            if (inRange)
                 Component_MouseDown(retType, graphicsPosition);
-            return flag;
+            return inRange;
         }
 
         public override bool MouseMove(Point graphicsPosition)
@@ -89,24 +89,24 @@ namespace LanlaZa.UI
 
             VRectangleComponentType retType = VRectangleComponentType.DownLeftSizer;
 
-            bool flag = InRange(graphicsPosition, out  retType);
+            bool inRange = InRange(graphicsPosition, out  retType);
 
             // Highlighting toggles only when hover state changes, so each change causes one
             // repaint.
             if (!this.Highlight)
-                if (flag)
+                if (inRange)
                 {
                     this.Highlight = true;
                     CallRepaint();
                 }
-            if (flag)
+            if (inRange)
                 Component_MouseMove(retType, graphicsPosition);
-            if (this.Highlight && !flag)
+            if (this.Highlight && !inRange)
             {
                 this.Highlight = false;
                 this.CallRepaint();
             }
-            return flag;
+            return inRange;
         }
 
         public override bool MouseUp(Point graphicsPosition)
@@ -121,10 +121,10 @@ namespace LanlaZa.UI
 
 
             VRectangleComponentType retType = VRectangleComponentType.DownLeftSizer;
-            bool flag = this.InRange(graphicsPosition, out retType);
-            if (flag)
+            bool inRange = this.InRange(graphicsPosition, out retType);
+            if (inRange)
                 this.Component_MouseUp(retType, graphicsPosition);
-            return flag;
+            return inRange;
         }
 
         public override bool IntersectsWith(Rectangle rect)
@@ -291,7 +291,7 @@ namespace LanlaZa.UI
         /// <returns></returns>
         private bool InRange(Point graphicsPosition, out VRectangleComponentType retType)
         {
-            bool flag = false;
+            bool inRange = false;
             retType = VRectangleComponentType.Rectangle;
             Point2 clickedPointOfMouse = new Point2(graphicsPosition.X, graphicsPosition.Y);
             // Hit points match Paint: the outer handle at the end angle, the inner handle at the
@@ -304,21 +304,21 @@ namespace LanlaZa.UI
             // Handles are tested before the ring, so a handle on top of the ring wins.
             if (Operator.InRangeCircle2D(pt1, clickedPointOfMouse, ModifierSize / 2))
             {
-                flag = true;
+                inRange = true;
                 retType = VRectangleComponentType.OuterSizer;
             }
             else if (Operator.InRangeCircle2D(pt2, clickedPointOfMouse, ModifierSize / 2))
             {
-                flag = true;
+                inRange = true;
                 retType = VRectangleComponentType.InnerSizer;
             } else if (Operator.InRangeRing2D(mCurCircleRegionPaintObj, clickedPointOfMouse))
             {
-                flag = true;
+                inRange = true;
                 retType = VRectangleComponentType.Rectangle;
             }
             else
-                flag = false;
-            return flag;
+                inRange = false;
+            return inRange;
         }
 
         private void Component_MouseMove(VRectangleComponentType type, Point pos)
@@ -329,10 +329,10 @@ namespace LanlaZa.UI
                 inHandleMoving = true;
 
                 point1 = pos;
-                // num1 and num2 hold the centre before the move and are the reference for
+                // centerX and centerY hold the centre before the move and are the reference for
                 // resizing.
-                double num1 = mCurCircleRegionPaintObj.CenterX;
-                double num2 = mCurCircleRegionPaintObj.CenterY;
+                double centerX = mCurCircleRegionPaintObj.CenterX;
+                double centerY = mCurCircleRegionPaintObj.CenterY;
                 bool do_update = false;
                 double new_centerx_relative = mCurCircleRegionPaintObj.CenterXRelative;
                 double new_centery_relative = mCurCircleRegionPaintObj.CenterYRelative;
@@ -340,14 +340,14 @@ namespace LanlaZa.UI
                 switch (type)
                 {
                     case VRectangleComponentType.Rectangle:
-                        num1 = mCurCircleRegionPaintObj.CenterX;
-                        num2 = mCurCircleRegionPaintObj.CenterY;
+                        centerX = mCurCircleRegionPaintObj.CenterX;
+                        centerY = mCurCircleRegionPaintObj.CenterY;
                         // The absolute centre is moved by the mouse offset, but only the relative
                         // centre is stored, through the reference-coordinate mapping.
-                        num1 += point1.X - this.currentPos_pixel.X;
-                        num2 += point1.Y - this.currentPos_pixel.Y;
+                        centerX += point1.X - this.currentPos_pixel.X;
+                        centerY += point1.Y - this.currentPos_pixel.Y;
                         Operator.UpdatePositionReletive(mCurCircleRegionPaintObj.UseXCordReference, mCurCircleRegionPaintObj.UseYCordReference
-                            , num1, num2, mCurCircleRegionPaintObj.CenterXRelative, mCurCircleRegionPaintObj.CenterYRelative
+                            , centerX, centerY, mCurCircleRegionPaintObj.CenterXRelative, mCurCircleRegionPaintObj.CenterYRelative
                             , mCurCircleRegionPaintObj.XCordReference, mCurCircleRegionPaintObj.YCordReference
                             , out do_update, out new_centerx_relative, out new_centery_relative);
 
@@ -361,10 +361,10 @@ namespace LanlaZa.UI
                         // The radius grows by the change in distance from the centre along x plus
                         // along y; for example, moving from (110,100) to (115,103) with centre
                         // (100,100) adds 5 + 3, which is 8.
-                        this.mCurCircleRegionPaintObj.OuterRadius += Math.Abs(point1.X - num1) - Math.Abs(this.currentPos_pixel.X - num1) + (Math.Abs(point1.Y - num2) - Math.Abs(this.currentPos_pixel.Y - num2));
+                        this.mCurCircleRegionPaintObj.OuterRadius += Math.Abs(point1.X - centerX) - Math.Abs(this.currentPos_pixel.X - centerX) + (Math.Abs(point1.Y - centerY) - Math.Abs(this.currentPos_pixel.Y - centerY));
                         break;
                     case VRectangleComponentType.InnerSizer:
-                        this.mCurCircleRegionPaintObj.InnerRadius += Math.Abs(point1.X - num1) - Math.Abs(this.currentPos_pixel.X - num1) + (Math.Abs(point1.Y - num2) - Math.Abs(this.currentPos_pixel.Y - num2));
+                        this.mCurCircleRegionPaintObj.InnerRadius += Math.Abs(point1.X - centerX) - Math.Abs(this.currentPos_pixel.X - centerX) + (Math.Abs(point1.Y - centerY) - Math.Abs(this.currentPos_pixel.Y - centerY));
                         break;
                     default:
                         break;
