@@ -19,7 +19,7 @@ namespace BraveTro
         //浮点化
         public ManagedDataFrameFloat3DStruct ToManagedFloat3D()
         {
-            ManagedDataFrameFloat3DStruct obj = new ManagedDataFrameFloat3DStruct();
+            ManagedDataFrameFloat3DStruct managedFrame = new ManagedDataFrameFloat3DStruct();
 
             if (this.Data == null)
             {
@@ -27,37 +27,37 @@ namespace BraveTro
             }
 
             //以下代码非常重要！切勿修改
-            obj.FrameInfo = this.FrameInfo;
+            managedFrame.FrameInfo = this.FrameInfo;
             // Point count comes from the header resolution, not from Data.Length, so the header
             // must agree with the array or the loop will index past its end.
             UInt32 pointsCount = (UInt32)this.FrameInfo.DataInfo.XPixResolution * (UInt32)this.FrameInfo.DataInfo.YPixResolution;
-            obj.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
+            managedFrame.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
             // Auxiliary images are deep-copied so the float frame never shares arrays with the
             // source frame; a null source stays null.
             if (this.AuxiliaryWhite != null)
             {
-                obj.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
-                this.AuxiliaryWhite.CopyTo(obj.AuxiliaryWhite, 0);
+                managedFrame.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
+                this.AuxiliaryWhite.CopyTo(managedFrame.AuxiliaryWhite, 0);
             }
             else
             {
-                obj.AuxiliaryWhite = null;
+                managedFrame.AuxiliaryWhite = null;
             }
             if (this.AuxiliaryRGB != null)
             {
-                obj.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
-                this.AuxiliaryRGB.CopyTo(obj.AuxiliaryRGB, 0);
+                managedFrame.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
+                this.AuxiliaryRGB.CopyTo(managedFrame.AuxiliaryRGB, 0);
             }
             else
             {
-                obj.AuxiliaryRGB = null;
+                managedFrame.AuxiliaryRGB = null;
             }
 
             //头部信息必须修改数据格式为BaseDataFormatType
-            obj.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
+            managedFrame.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
 
             DataPointFix3DStruct[] srcPtr = this.Data;
-            DataPointFloat3DStruct[] desPtr = obj.Data;
+            DataPointFloat3DStruct[] desPtr = managedFrame.Data;
 
             float X0Pos, XIncrement, Y0Pos, YIncrement, Z0Pos, ZIncrement;
             X0Pos = this.FrameInfo.PostProcessSettings.PointScaleSetting.X0Pos;
@@ -79,7 +79,7 @@ namespace BraveTro
                 desPtr[Idx].Z = Z0Pos + srcPtr[Idx].Z * ZIncrement;
             });
 
-            return obj;
+            return managedFrame;
         }
 
         //非托管
@@ -187,11 +187,11 @@ namespace BraveTro
         unsafe public bool SaveDataFrame(string FileName, Single ColorDepthMin = 0, Single ColorDepthMax = 0)
         {
             //转成非托管数据:
-            var obj = this.ToUnmanagedFix3D();
+            var unmanagedFrame = this.ToUnmanagedFix3D();
             //调用非托管的保存方法:
-            Boolean isOK = Utils.InternalSaveDataFrame(obj.FrameInfo, (byte*)obj.Data, FileName, ColorDepthMin, ColorDepthMax);
+            Boolean isOK = Utils.InternalSaveDataFrame(unmanagedFrame.FrameInfo, (byte*)unmanagedFrame.Data, FileName, ColorDepthMin, ColorDepthMax);
             //释放内存:
-            obj.FreeHGlobalMemory();
+            unmanagedFrame.FreeHGlobalMemory();
 
             return isOK;
         }
@@ -212,7 +212,7 @@ namespace BraveTro
         //浮点化
         public ManagedDataFrameFloat3DStruct ToManagedFloat3D()
         {
-            ManagedDataFrameFloat3DStruct obj = new ManagedDataFrameFloat3DStruct();
+            ManagedDataFrameFloat3DStruct managedFrame = new ManagedDataFrameFloat3DStruct();
 
             if (this.Data == null)
             {
@@ -220,35 +220,35 @@ namespace BraveTro
             }
 
             //以下代码非常重要！切勿修改
-            obj.FrameInfo = this.FrameInfo;
+            managedFrame.FrameInfo = this.FrameInfo;
             int xResolution = this.FrameInfo.DataInfo.XPixResolution;
             int yResolution = this.FrameInfo.DataInfo.YPixResolution;
             int pointsCount = xResolution * yResolution;
-            obj.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
+            managedFrame.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
             if (this.AuxiliaryWhite != null)
             {
-                obj.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
-                this.AuxiliaryWhite.CopyTo(obj.AuxiliaryWhite, 0);
+                managedFrame.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
+                this.AuxiliaryWhite.CopyTo(managedFrame.AuxiliaryWhite, 0);
             }
             else
             {
-                obj.AuxiliaryWhite = null;
+                managedFrame.AuxiliaryWhite = null;
             }
             if (this.AuxiliaryRGB != null)
             {
-                obj.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
-                this.AuxiliaryRGB.CopyTo(obj.AuxiliaryRGB, 0);
+                managedFrame.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
+                this.AuxiliaryRGB.CopyTo(managedFrame.AuxiliaryRGB, 0);
             }
             else
             {
-                obj.AuxiliaryRGB = null;
+                managedFrame.AuxiliaryRGB = null;
             }
 
             //头部信息必须修改数据格式为BaseDataFormatType
-            obj.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
+            managedFrame.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
 
             DataPointFixZMapStruct[] srcPtr = this.Data;
-            DataPointFloat3DStruct[] desPtr = obj.Data;
+            DataPointFloat3DStruct[] desPtr = managedFrame.Data;
 
 
             // Binning shrinks the sensor grid, so the pixel pitch must be taken from the binned
@@ -290,7 +290,7 @@ namespace BraveTro
                 }
             });
 
-            return obj;
+            return managedFrame;
         }
 
         //非托管
@@ -380,11 +380,11 @@ namespace BraveTro
         unsafe public bool SaveDataFrame(string FileName, Single ColorDepthMin = 0, Single ColorDepthMax = 0)
         {
             //转成非托管数据:
-            var obj = this.ToUnmanagedFixZMap();
+            var unmanagedFrame = this.ToUnmanagedFixZMap();
             //调用非托管的保存方法:
-            Boolean isOK = Utils.InternalSaveDataFrame(obj.FrameInfo, (byte*)obj.Data, FileName, ColorDepthMin, ColorDepthMax);
+            Boolean isOK = Utils.InternalSaveDataFrame(unmanagedFrame.FrameInfo, (byte*)unmanagedFrame.Data, FileName, ColorDepthMin, ColorDepthMax);
             //释放内存:
-            obj.FreeHGlobalMemory();
+            unmanagedFrame.FreeHGlobalMemory();
 
             return isOK;
         }
@@ -423,7 +423,7 @@ namespace BraveTro
         //浮点化
         public ManagedDataFrameFloat3DStruct ToManagedFloat3D()
         {
-            ManagedDataFrameFloat3DStruct obj = new ManagedDataFrameFloat3DStruct();
+            ManagedDataFrameFloat3DStruct managedFrame = new ManagedDataFrameFloat3DStruct();
 
             if (this.Data == null)
             {
@@ -431,38 +431,38 @@ namespace BraveTro
             }
 
             //以下代码非常重要！切勿修改
-            obj.FrameInfo = this.FrameInfo;
+            managedFrame.FrameInfo = this.FrameInfo;
             int xResolution = this.FrameInfo.DataInfo.XPixResolution;
             int yResolution = this.FrameInfo.DataInfo.YPixResolution;
             int pointsCount = xResolution * yResolution;
-            obj.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
+            managedFrame.Data = new DataPointFloat3DStruct[pointsCount];     //分配内存
             if (this.AuxiliaryWhite != null)
             {
-                obj.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
-                this.AuxiliaryWhite.CopyTo(obj.AuxiliaryWhite, 0);
+                managedFrame.AuxiliaryWhite = new byte[this.AuxiliaryWhite.Length];
+                this.AuxiliaryWhite.CopyTo(managedFrame.AuxiliaryWhite, 0);
             }
             else
             {
-                obj.AuxiliaryWhite = null;
+                managedFrame.AuxiliaryWhite = null;
             }
             if (this.AuxiliaryRGB != null)
             {
-                obj.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
-                this.AuxiliaryRGB.CopyTo(obj.AuxiliaryRGB, 0);
+                managedFrame.AuxiliaryRGB = new byte[this.AuxiliaryRGB.Length];
+                this.AuxiliaryRGB.CopyTo(managedFrame.AuxiliaryRGB, 0);
             }
             else
             {
-                obj.AuxiliaryRGB = null;
+                managedFrame.AuxiliaryRGB = null;
             }
 
             //头部信息必须修改数据格式为BaseDataFormatType
-            obj.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
+            managedFrame.FrameInfo.DataInfo.DataFormat = DataFormatType.FloatPointCloud;
 
             UInt16[] srcPtr = this.Z;
             // Gray is read from the white auxiliary image with the same row-major index as Z, so
             // it must hold at least one byte per point.
             byte[] grayPtr = this.AuxiliaryWhite;
-            DataPointFloat3DStruct[] desPtr = obj.Data;
+            DataPointFloat3DStruct[] desPtr = managedFrame.Data;
 
             uint sensorWidth = this.FrameInfo.BasicSetings.BinningState == 1 ? this.FrameInfo.DeviceInfo.SensorBinningWidth : this.FrameInfo.DeviceInfo.SensorWidth;
             uint sensorHeight = this.FrameInfo.BasicSetings.BinningState == 1 ? this.FrameInfo.DeviceInfo.SensorBinningHeight : this.FrameInfo.DeviceInfo.SensorHeight;
@@ -503,7 +503,7 @@ namespace BraveTro
                 }
             });
 
-            return obj;
+            return managedFrame;
         }
 
         //非托管
@@ -589,11 +589,11 @@ namespace BraveTro
         unsafe public bool SaveDataFrame(string FileName, Single ColorDepthMin = 0, Single ColorDepthMax = 0)
         {
             //转成非托管数据:
-            var obj = this.ToUnmanagedFixZMapSimple();
+            var unmanagedFrame = this.ToUnmanagedFixZMapSimple();
             //调用非托管的保存方法:
-            Boolean isOK = Utils.InternalSaveDataFrame(obj.FrameInfo, obj.Data, FileName, ColorDepthMin, ColorDepthMax);
+            Boolean isOK = Utils.InternalSaveDataFrame(unmanagedFrame.FrameInfo, unmanagedFrame.Data, FileName, ColorDepthMin, ColorDepthMax);
             //释放内存:
-            obj.FreeHGlobalMemory();
+            unmanagedFrame.FreeHGlobalMemory();
 
             return isOK;
         }

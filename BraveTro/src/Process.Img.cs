@@ -67,9 +67,9 @@ namespace BraveTro
                 // A point counts as valid when, in the simple Z map, its value is neither 0 nor
                 // ushort.MaxValue, or otherwise when the low three mask bits are all clear; valid
                 // points are left as they are and only invalid ones are mended.
-                bool flag = (isFixZMapSimple && fixedPointPtr[offset] != 0 && fixedPointPtr[offset] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[offset2] & 0x7) == 0x0);
+                bool isValid = (isFixZMapSimple && fixedPointPtr[offset] != 0 && fixedPointPtr[offset] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[offset2] & 0x7) == 0x0);
 
-                if (flag) continue;
+                if (isValid) continue;
 
                 // 找水平、垂直方向上的最近邻
 
@@ -97,9 +97,9 @@ namespace BraveTro
 
                         if ((mapX + i) < 0 || (mapX + i) >= xPixResolution) continue;
 
-                        flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                        isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                        if (!flag) continue;
+                        if (!isValid) continue;
 
                         // Keeps the nearest valid offset in Left and moves the former nearest into
                         // Right. If Right starts at int.MaxValue, Math.Abs would overflow only for
@@ -137,9 +137,9 @@ namespace BraveTro
 
                             if ((mapX + dis) < 0 || (mapX + dis) >= xPixResolution) continue;
 
-                            flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                            isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                            if (!flag) continue;
+                            if (!isValid) continue;
 
                             dilate_horiClosestNeiborDisMorePtr[arrPreBasePos + horiClosestNeiborDis_MoreCnt] = dis;
 
@@ -160,9 +160,9 @@ namespace BraveTro
 
                         if ((mapY + i) < 0 || (mapY + i) >= yPixResolution) continue;
 
-                        flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                        isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                        if (!flag) continue;
+                        if (!isValid) continue;
 
                         if (System.Math.Abs(i) < System.Math.Abs(vertiClosestNeiborDis_Up))
                         {
@@ -192,9 +192,9 @@ namespace BraveTro
 
                             if ((mapY + dis) < 0 || (mapY + dis) >= yPixResolution) continue;
 
-                            flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                            isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                            if (!flag) continue;
+                            if (!isValid) continue;
 
                             dilate_vertiClosestNeiborDisMorePtr[arrPreBasePos + vertiClosestNeiborDis_MoreCnt] = dis;
 
@@ -217,9 +217,9 @@ namespace BraveTro
 
                     if ((mapX + i) < 0 || (mapX + i) >= xPixResolution) continue;
 
-                    flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                    isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                    if (!flag) continue;
+                    if (!isValid) continue;
 
                     if (System.Math.Abs(i) < System.Math.Abs(oriHoriClosetNeibor1))
                     {
@@ -238,7 +238,7 @@ namespace BraveTro
 
                         if ((mapX + i) < 0 || (mapX + i) >= xPixResolution) continue;
 
-                        flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                        isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
                         // d0 and d1 compare candidate i with the current Neibor2 by their product
                         // with Neibor1. A negative product means the opposite side of the pixel.
@@ -248,7 +248,7 @@ namespace BraveTro
                         int d0 = oriHoriClosetNeibor1 * i;
                         int d1 = oriHoriClosetNeibor1 * oriHoriClosetNeibor2;
 
-                        if (!flag || (oriHoriClosetNeibor2 != int.MaxValue && ((d0 < 0 && d1 < 0) ? d0 <= d1 : d0 >= d1)))
+                        if (!isValid || (oriHoriClosetNeibor2 != int.MaxValue && ((d0 < 0 && d1 < 0) ? d0 <= d1 : d0 >= d1)))
                             continue;
 
                         oriHoriClosetNeibor2 = i;
@@ -262,9 +262,9 @@ namespace BraveTro
 
                     if ((mapY + i) < 0 || (mapY + i) >= yPixResolution) continue;
 
-                    flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                    isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
-                    if (!flag) continue;
+                    if (!isValid) continue;
 
                     if (System.Math.Abs(i) < System.Math.Abs(oriVertiClosestNeibor1))
                     {
@@ -283,12 +283,12 @@ namespace BraveTro
 
                         if ((mapY + i) < 0 || (mapY + i) >= yPixResolution) continue;
 
-                        flag = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
+                        isValid = (isFixZMapSimple && fixedPointPtr[ptr] != 0 && fixedPointPtr[ptr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[ptr1] & 0x7) == 0x0);
 
                         int d0 = oriVertiClosestNeibor1 * i;
                         int d1 = oriVertiClosestNeibor1 * oriVertiClosestNeibor2;
 
-                        if (!flag || (oriVertiClosestNeibor2 != int.MaxValue && ((d0 < 0 && d1 < 0) ? d0 <= d1 : d0 >= d1)))
+                        if (!isValid || (oriVertiClosestNeibor2 != int.MaxValue && ((d0 < 0 && d1 < 0) ? d0 <= d1 : d0 >= d1)))
                             continue;
 
                         oriVertiClosestNeibor2 = i;
@@ -707,7 +707,7 @@ namespace BraveTro
                 float lastZ = isFloatPoint ? zFloatPointPtr[offset] : zFixedPointPtr[offset] * zInc + z0Pos;
                 int maskPtr_offset = mapX * maskStride + mapY * maskStride * xPixResolution + maskOffset;
 
-                bool flag = (isFixZMapSimple && zFixedPointPtr[offset] != 0 && zFixedPointPtr[offset] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[maskPtr_offset] & 0x7) == 0x0);
+                bool isValid = (isFixZMapSimple && zFixedPointPtr[offset] != 0 && zFixedPointPtr[offset] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[maskPtr_offset] & 0x7) == 0x0);
 
                 // A mend point is one whose whole mask byte is 0, not only its low three bits. The
                 // simple Z map has no mask, so none of its points counts as mended.
@@ -715,7 +715,7 @@ namespace BraveTro
 
                 // Skips invalid points, and also skips non-mended points when only mended points
                 // are to be filtered.
-                if (!flag || !(!filtrateMendPointOnly || isMendPoint)) continue;
+                if (!isValid || !(!filtrateMendPointOnly || isMendPoint)) continue;
 
                 float minThresh = lastZ - neiborThreshold;
                 float maxThresh = lastZ + neiborThreshold;
@@ -737,9 +737,9 @@ namespace BraveTro
                         float currentZ = isFloatPoint ? zFloatPointPtr[basePointPtr] : zFixedPointPtr[basePointPtr] * zInc + z0Pos;
                         int maskPtr_offset_new = i * maskStride + j * maskStride * xPixResolution + maskOffset;
 
-                        bool flag1 = (isFixZMapSimple && zFixedPointPtr[basePointPtr] != 0 && zFixedPointPtr[basePointPtr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[maskPtr_offset_new] & 0x7) == 0x0);
+                        bool isNeighborValid = (isFixZMapSimple && zFixedPointPtr[basePointPtr] != 0 && zFixedPointPtr[basePointPtr] != ushort.MaxValue) || (!isFixZMapSimple && (maskPtr[maskPtr_offset_new] & 0x7) == 0x0);
 
-                        if (!flag1 || currentZ > maxThresh || currentZ < minThresh) continue;
+                        if (!isNeighborValid || currentZ > maxThresh || currentZ < minThresh) continue;
 
                         neiborCnt++;
 
