@@ -518,9 +518,9 @@ namespace EvveLin
 			this.InitComboBox();
 			// Chinese and English text differ in width, so these two labels move horizontally per
 			// language while their Y position is kept.
-			bool flag = this.m_Language == "zh-cn";
-			this.RptLbl.Location = new Point(flag ? 235 : 260, this.RptLbl.Location.Y);
-			this.ForAutoPHDRLbl.Location = new Point(flag ? 30 : 39, this.ForAutoPHDRLbl.Location.Y);
+			bool isChinese = this.m_Language == "zh-cn";
+			this.RptLbl.Location = new Point(isChinese ? 235 : 260, this.RptLbl.Location.Y);
+			this.ForAutoPHDRLbl.Location = new Point(isChinese ? 30 : 39, this.ForAutoPHDRLbl.Location.Y);
 		}
 
 		private string Translate(string key)
@@ -557,26 +557,26 @@ namespace EvveLin
 		private void BuildLanguage()
 		{
             this.m_LanguageDictionary = new Dictionary<string, Dictionary<string, string>>();
-            string[] array = new string[] { "zh-cn" };
-			string[][] array2 = new string[][]
+            string[] languages = new string[] { "zh-cn" };
+			string[][] languageTables = new string[][]
 			{
                 this.zh_cnLan
 			};
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < languages.Length; i++)
 			{
-				string key = array[i];
-				string[] array3 = array2[i];
+				string key = languages[i];
+				string[] table = languageTables[i];
 				Dictionary<string, string> dictionary = new Dictionary<string, string>();
 				// Pairs are read two at a time. An odd trailing entry has no value and is skipped,
 				// so a 5-entry table yields pairs (0,1) and (2,3). When a key repeats, the first
 				// value wins.
-				for (int j = 0; j < array3.Length - 1; j += 2)
+				for (int j = 0; j < table.Length - 1; j += 2)
 				{
-					string key2 = array3[j];
-					string value = array3[j + 1];
-					if (!dictionary.ContainsKey(key2))
+					string textKey = table[j];
+					string value = table[j + 1];
+					if (!dictionary.ContainsKey(textKey))
 					{
-						dictionary.Add(key2, value);
+						dictionary.Add(textKey, value);
 					}
 				}
 				this.m_LanguageDictionary.Add(key, dictionary);
