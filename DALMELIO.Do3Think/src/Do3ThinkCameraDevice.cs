@@ -146,10 +146,10 @@ namespace DALMELIO.Do3Think
         /// </summary>
         private int? FindCharAfterOneBracket(string input, string label)
         {
-            int num = input.IndexOf(label);
-            if (num != -1 && num + 2 < input.Length)
+            int labelIndex = input.IndexOf(label);
+            if (labelIndex != -1 && labelIndex + 2 < input.Length)
             {
-                char c = input[num + 2];
+                char c = input[labelIndex + 2];
                 if (char.IsDigit(c))
                 {
                     return int.Parse(c.ToString());
@@ -353,7 +353,7 @@ namespace DALMELIO.Do3Think
                     // method returns without throwing, and the task may still finish later and
                     // write m_handle and _status.
                     CancellationTokenSource cts = new CancellationTokenSource(TimeSpan.FromSeconds(10.0));
-                    bool flag = false;
+                    bool timedOut = false;
                     Task task = Task.Run(delegate
                     {
                         _status = DVPCamera.dvpOpenByUserId(CameraInfo.SN, dvpOpenMode.OPEN_NORMAL, ref m_handle);
@@ -364,7 +364,7 @@ namespace DALMELIO.Do3Think
                     }
                     catch (OperationCanceledException)
                     {
-                        flag = true;
+                        timedOut = true;
                         RunningLog.WriteError(VPModule.Null, "Do3Think", "", "CameraInit timeout for " + CameraInfo.SN);
                     }
                     finally
@@ -372,7 +372,7 @@ namespace DALMELIO.Do3Think
                         cts.Dispose();
                     }
 
-                    if (flag)
+                    if (timedOut)
                     {
                         return;
                     }
@@ -599,11 +599,11 @@ namespace DALMELIO.Do3Think
         {
             // The value is clamped only at the top against Features.Exposure.MaxValue; values
             // below the minimum are passed on to the SDK unchanged.
-            float num = Convert.ToSingle((value > Features.Exposure.MaxValue) ? Features.Exposure.MaxValue : value);
-            _status = ((!_isNewArchitectFirmware) ? DVPCamera.dvpSetExposure(m_handle, num) : DVPCamera.dvpSetFloatValue(m_handle, "ExposureTime", num));
+            float exposure = Convert.ToSingle((value > Features.Exposure.MaxValue) ? Features.Exposure.MaxValue : value);
+            _status = ((!_isNewArchitectFirmware) ? DVPCamera.dvpSetExposure(m_handle, exposure) : DVPCamera.dvpSetFloatValue(m_handle, "ExposureTime", exposure));
             if (_status == dvpStatus.DVP_STATUS_OK)
             {
-                _exposure = num;
+                _exposure = exposure;
             }
 
             if (InstanceLogBase.IsDebugEnable)
@@ -660,11 +660,11 @@ namespace DALMELIO.Do3Think
 
         public void SetGain(double value)
         {
-            float num = Convert.ToSingle((value > Features.Gain.MaxValue) ? Features.Gain.MaxValue : value);
-            _status = ((!_isNewArchitectFirmware) ? DVPCamera.dvpSetAnalogGain(m_handle, num) : DVPCamera.dvpSetFloatValue(m_handle, "Gain", num));
+            float gain = Convert.ToSingle((value > Features.Gain.MaxValue) ? Features.Gain.MaxValue : value);
+            _status = ((!_isNewArchitectFirmware) ? DVPCamera.dvpSetAnalogGain(m_handle, gain) : DVPCamera.dvpSetFloatValue(m_handle, "Gain", gain));
             if (_status == dvpStatus.DVP_STATUS_OK)
             {
-                _Gain = num;
+                _Gain = gain;
             }
 
             if (InstanceLogBase.IsDebugEnable)
@@ -728,14 +728,14 @@ namespace DALMELIO.Do3Think
             {
                 // Gamma is rounded to two decimals and clamped to the Features range before it is
                 // sent. Example: with a range of 0.1 to 3.99, a value of 5.123 is sent as 3.99.
-                double num = Math.Round(value, 2);
-                num = ((num > Features.Gamma.MaxValue) ? Features.Gamma.MaxValue : num);
-                num = ((num < Features.Gamma.MinValue) ? Features.Gamma.MinValue : num);
-                float num2 = Convert.ToSingle(num);
-                _status = DVPCamera.dvpSetFloatValue(m_handle, "Gamma", num2);
+                double roundedGamma = Math.Round(value, 2);
+                roundedGamma = ((roundedGamma > Features.Gamma.MaxValue) ? Features.Gamma.MaxValue : roundedGamma);
+                roundedGamma = ((roundedGamma < Features.Gamma.MinValue) ? Features.Gamma.MinValue : roundedGamma);
+                float gamma = Convert.ToSingle(roundedGamma);
+                _status = DVPCamera.dvpSetFloatValue(m_handle, "Gamma", gamma);
                 if (_status == dvpStatus.DVP_STATUS_OK)
                 {
-                    _Gamma = Math.Round(Convert.ToDouble(num2), 2);
+                    _Gamma = Math.Round(Convert.ToDouble(gamma), 2);
                 }
             }
             else
@@ -767,9 +767,9 @@ namespace DALMELIO.Do3Think
             uint pnValue = 0u;
             _status = DVPCamera.dvpGetTargetFormatSelDescr(m_handle, ref _selectDescr);
             _formatIndex.Clear();
-            for (uint num = 0u; num < _selectDescr.uCount; num++)
+            for (uint selectionIndex = 0u; selectionIndex < _selectDescr.uCount; selectionIndex++)
             {
-                _status = DVPCamera.dvpGetTargetFormatSelDetail(m_handle, num, ref _formatSelection);
+                _status = DVPCamera.dvpGetTargetFormatSelDetail(m_handle, selectionIndex, ref _formatSelection);
                 if (_formatSelection.format == dvpStreamFormat.FORMAT_Y8)
                 {
                     if (!features.PixelFormat.Values.Contains("Mono8"))
@@ -777,7 +777,7 @@ namespace DALMELIO.Do3Think
                         features.PixelFormat.Values.Add("Mono8");
                     }
 
-                    _formatIndex.Add(num);
+                    _formatIndex.Add(selectionIndex);
                 }
                 else if (_formatSelection.format == dvpStreamFormat.FORMAT_RGB24)
                 {
@@ -786,24 +786,24 @@ namespace DALMELIO.Do3Think
                         features.PixelFormat.Values.Add("RGB24");
                     }
 
-                    _formatIndex.Add(num);
+                    _formatIndex.Add(selectionIndex);
                 }
             }
 
             _status = DVPCamera.dvpGetTargetFormatSel(m_handle, ref pnValue);
-            int num2 = 0;
+            int currentIndex = 0;
             for (int i = 0; i < _formatIndex.Count; i++)
             {
                 if (_formatIndex[i] == pnValue)
                 {
-                    num2 = i;
+                    currentIndex = i;
                     break;
                 }
             }
 
             // When the current SDK selection is not in _formatIndex, the first offered format is
             // reported. If the Values list is empty, this indexing throws.
-            _pixelFormat = features.PixelFormat.Values[num2];
+            _pixelFormat = features.PixelFormat.Values[currentIndex];
             features.PixelFormat.IsSupported = true;
             if (InstanceLogBase.IsDebugEnable)
             {
@@ -1017,14 +1017,14 @@ namespace DALMELIO.Do3Think
                 // The result of dvpGetFrame is stored but not checked before the frame fields and
                 // buffer are used below.
                 _status = DVPCamera.dvpGetFrame(handle, ref refFrame, ref pBuffer, 4000u);
-                int num = refFrame.iWidth;
+                int srcStride = refFrame.iWidth;
                 // A 90 or 270 degree turn swaps the output size, so the bitmap is requested as
                 // height by width. Example: a 2448x2048 frame becomes a 2048x2448 bitmap.
-                bool flag = _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate90Degree || _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate270Degree;
-                int num2 = 0;
+                bool swapWidthHeight = _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate90Degree || _transform == DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.Rotate270Degree;
+                int channels = 0;
                 if (refFrame.format == dvpImageFormat.FORMAT_MONO)
                 {
-                    if (flag)
+                    if (swapWidthHeight)
                     {
                         bitmap = GetBitmap(refFrame.iHeight, refFrame.iWidth, PixelFormat.Format8bppIndexed);
                     }
@@ -1045,11 +1045,11 @@ namespace DALMELIO.Do3Think
                     // Bitmap.Palette returns a copy, so the edited palette only takes effect once
                     // it is assigned back.
                     bitmap.Palette = palette;
-                    num2 = 1;
+                    channels = 1;
                 }
                 else
                 {
-                    if (flag)
+                    if (swapWidthHeight)
                     {
                         bitmap = GetBitmap(refFrame.iHeight, refFrame.iWidth, PixelFormat.Format24bppRgb);
                     }
@@ -1059,46 +1059,46 @@ namespace DALMELIO.Do3Think
                     }
 
                     // For RGB24 a source row holds three bytes per pixel, so a 1000 pixel wide
-                    // frame has 3000 bytes per row. For Y8, num stays at the pixel width because
+                    // frame has 3000 bytes per row. For Y8, srcStride stays at the pixel width because
                     // each pixel is one byte.
-                    num = refFrame.iWidth * 3;
-                    num2 = 3;
+                    srcStride = refFrame.iWidth * 3;
+                    channels = 3;
                 }
 
                 BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height), ImageLockMode.ReadWrite, bitmap.PixelFormat);
                 IntPtr scan = bitmapData.Scan0;
-                int num3 = (int)refFrame.uBytes;
+                int frameBytes = (int)refFrame.uBytes;
                 if (_transform != DALMELIO.Models.Base.Specific.Device.CameraTransformEnum.None)
                 {
                     // The enum cast assumes CameraTransformEnum values sit one above their
                     // DalreNo_Enum_RotationType match, with None at the bottom; reordering either
                     // enum silently changes the rotation applied.
                     DalreNo_Enum_RotationType type = (DalreNo_Enum_RotationType)(_transform - 1);
-                    double current2 = CpuClock.Current;
+                    double transformStart = CpuClock.Current;
                     byte* pDataSourcePtr = (byte*)pBuffer.ToPointer();
                     byte* pDataDestPtr = (byte*)scan.ToPointer();
-                    DALRENOHelper.ImageRotationFunction(pDataSourcePtr, refFrame.iWidth, refFrame.iHeight, num, num2, type, bitmapData.Stride, pDataDestPtr);
+                    DALRENOHelper.ImageRotationFunction(pDataSourcePtr, refFrame.iWidth, refFrame.iHeight, srcStride, channels, type, bitmapData.Stride, pDataDestPtr);
                     if (InstanceLogBase.IsDebugEnable)
                     {
-                        RunningLog.WriteInfo(VPModule.Null, "Balser", $"Sn={CameraInfo.SN} DoTransform TimeUsed={(CpuClock.Current - current2) * 1000.0} ms.");
+                        RunningLog.WriteInfo(VPModule.Null, "Balser", $"Sn={CameraInfo.SN} DoTransform TimeUsed={(CpuClock.Current - transformStart) * 1000.0} ms.");
                     }
                 }
-                else if (bitmapData.Stride == num)
+                else if (bitmapData.Stride == srcStride)
                 {
                     // The byte count comes from the frame header's uBytes, not from stride times
                     // height, so it must match the bitmap size. That only holds when the stride
                     // equals the row length, which the test above checks.
-                    CopyMemory(scan, pBuffer, (uint)num3);
+                    CopyMemory(scan, pBuffer, (uint)frameBytes);
                 }
                 else
                 {
                     // Each row copies the smaller of the source row length and the stride, so the
                     // padding bytes are never read from the source or written past the destination
                     // row.
-                    int num4 = Math.Min(num, bitmapData.Stride);
+                    int rowCopyBytes = Math.Min(srcStride, bitmapData.Stride);
                     for (int j = 0; j < bitmap.Height; j++)
                     {
-                        Buffer.MemoryCopy((void*)(pBuffer + j * num), (void*)(bitmapData.Scan0 + j * bitmapData.Stride), num4, num4);
+                        Buffer.MemoryCopy((void*)(pBuffer + j * srcStride), (void*)(bitmapData.Scan0 + j * bitmapData.Stride), rowCopyBytes, rowCopyBytes);
                     }
                 }
 
@@ -1409,20 +1409,20 @@ namespace DALMELIO.Do3Think
                 {
                     if (_formatIndex.Count > 0)
                     {
-                        int num = Features.PixelFormat.Values.IndexOf(value);
-                        if (num != -1)
+                        int valueIndex = Features.PixelFormat.Values.IndexOf(value);
+                        if (valueIndex != -1)
                         {
-                            _status = DVPCamera.dvpSetTargetFormatSel(m_handle, _formatIndex[num]);
+                            _status = DVPCamera.dvpSetTargetFormatSel(m_handle, _formatIndex[valueIndex]);
                         }
 
                         // The selection is read back from the camera, so _pixelFormat reflects
                         // what the device accepted and not what was requested.
                         uint pnValue = 0u;
                         DVPCamera.dvpGetTargetFormatSel(m_handle, ref pnValue);
-                        int num2 = _formatIndex.IndexOf(pnValue);
-                        if (num2 != -1 && num2 < Features.PixelFormat.Values.Count)
+                        int selectedIndex = _formatIndex.IndexOf(pnValue);
+                        if (selectedIndex != -1 && selectedIndex < Features.PixelFormat.Values.Count)
                         {
-                            _pixelFormat = Features.PixelFormat.Values[num2];
+                            _pixelFormat = Features.PixelFormat.Values[selectedIndex];
                         }
                     }
                 }
