@@ -146,11 +146,11 @@ namespace DALMELIO.DorderixRobot
         // Returns:
         private static string ConvertIP(uint ip)
         {
-            uint num = (ip & 0xFF000000u) >> 24;
-            uint num2 = (ip & 0xFF0000) >> 16;
-            uint num3 = (ip & 0xFF00) >> 8;
-            uint num4 = ip & 0xFFu;
-            return string.Format("{0}.{1}.{2}.{3}", num, num2, num3, num4);
+            uint firstOctet = (ip & 0xFF000000u) >> 24;
+            uint secondOctet = (ip & 0xFF0000) >> 16;
+            uint thirdOctet = (ip & 0xFF00) >> 8;
+            uint fourthOctet = ip & 0xFFu;
+            return string.Format("{0}.{1}.{2}.{3}", firstOctet, secondOctet, thirdOctet, fourthOctet);
         }
 
         //

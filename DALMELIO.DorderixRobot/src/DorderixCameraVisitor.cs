@@ -123,7 +123,7 @@ namespace DALMELIO.DorderixRobot
         {
             // The flag marks parameters this visitor does not handle, which are passed on to the
             // base.
-            bool flag = false;
+            bool unhandled = false;
             ParamResultEnum result = ParamResultEnum.VP_PARAM_OK;
             paramValue = null;
             if (paramName == DeviceParameterEnum.TriggerSource)
@@ -135,10 +135,10 @@ namespace DALMELIO.DorderixRobot
             }
             else
             {
-                flag = true;
+                unhandled = true;
             }
 
-            if (!flag)
+            if (!unhandled)
             {
                 return result;
             }
@@ -161,7 +161,7 @@ namespace DALMELIO.DorderixRobot
         protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName, object param, object paramValue)
         {
             ParamResultEnum paramResultEnum = ParamResultEnum.VP_PARAM_OK;
-            bool flag = false;
+            bool unhandled = false;
             try
             {
                 if (paramName == DeviceParameterEnum.TriggerSource)
@@ -188,7 +188,7 @@ namespace DALMELIO.DorderixRobot
                 }
                 else
                 {
-                    flag = true;
+                    unhandled = true;
                 }
             }
             catch (Exception ex)
@@ -199,7 +199,7 @@ namespace DALMELIO.DorderixRobot
                 _lastErrorMessage = ex.Message;
             }
 
-            if (!flag)
+            if (!unhandled)
             {
                 return paramResultEnum;
             }

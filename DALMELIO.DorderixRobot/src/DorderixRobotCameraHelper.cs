@@ -73,21 +73,21 @@ namespace DALMELIO.DorderixRobot
                 {
                     // 5 is the bitwise OR of the layer flags 1 and 4. DorderixCameraInfo reads these
                     // same values back as GigE (1) and USB (4).
-                    uint num = 5u;
+                    uint layerMask = 5u;
                     if (_dorderixRobotSupportCameraLink)
                     {
                         // Adds flag 8, which DorderixCameraInfo maps to CameraLink. With it the mask
                         // becomes 13.
-                        num |= 8u;
+                        layerMask |= 8u;
                     }
 
                     // A nonzero return is only logged as a warning. Whatever the list holds is
                     // still returned.
-                    int num2 = CSystem.EnumDevices(num, ref stDevList);
-                    if (num2 != 0)
+                    int errorCode = CSystem.EnumDevices(layerMask, ref stDevList);
+                    if (errorCode != 0)
                     {
                         // GetErrorMessage gives a readable text plus the hex code.
-                        RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera", "EnumDevices Failed. Ret=" + GetErrorMessage(num2));
+                        RunningLog.WriteWarning(VPModule.VP, "DorderixRobotCamera", "EnumDevices Failed. Ret=" + GetErrorMessage(errorCode));
                     }
 
                     if (InstanceLogBase.IsDebugEnable)
@@ -204,99 +204,99 @@ namespace DALMELIO.DorderixRobot
                 return string.Empty;
             }
 
-            string text = string.Empty;
+            string message = string.Empty;
             switch (nErrorCode)
             {
                 case int.MinValue:
-                    text = " Error or invalid handle ";
+                    message = " Error or invalid handle ";
                     break;
                 case -2147483647:
-                    text = " Not supported function ";
+                    message = " Not supported function ";
                     break;
                 case -2147483646:
-                    text = " Cache is full ";
+                    message = " Cache is full ";
                     break;
                 case -2147483645:
-                    text = " Function calling order error ";
+                    message = " Function calling order error ";
                     break;
                 case -2147483644:
-                    text = " Incorrect parameter ";
+                    message = " Incorrect parameter ";
                     break;
                 case -2147483642:
-                    text = " Applying resource failed ";
+                    message = " Applying resource failed ";
                     break;
                 case -2147483641:
-                    text = " No data ";
+                    message = " No data ";
                     break;
                 case -2147483640:
-                    text = " Precondition error, or running environment changed ";
+                    message = " Precondition error, or running environment changed ";
                     break;
                 case -2147483639:
-                    text = " Version mismatches ";
+                    message = " Version mismatches ";
                     break;
                 case -2147483638:
-                    text = " Insufficient memory ";
+                    message = " Insufficient memory ";
                     break;
                 case -2147483393:
-                    text = " Unknown error ";
+                    message = " Unknown error ";
                     break;
                 case -2147483392:
-                    text = " General error ";
+                    message = " General error ";
                     break;
                 case -2147483386:
-                    text = " Node accessing condition error ";
+                    message = " Node accessing condition error ";
                     break;
                 case -2147483133:
-                    text = " No permission ";
+                    message = " No permission ";
                     break;
                 case -2147483132:
-                    text = " Device is busy, or network disconnected ";
+                    message = " Device is busy, or network disconnected ";
                     break;
                 case -2147483130:
-                    text = " Network error ";
+                    message = " Network error ";
                     break;
                 case 16385:
                     // Codes in the 0x4000 range carry Chinese text, while the other cases are
                     // English.
-                    text = "异常的图像，该帧被丢弃";
+                    message = "异常的图像，该帧被丢弃";
                     break;
                 case 16386:
-                    text = "缓存列表溢出，清除最旧的一帧";
+                    message = "缓存列表溢出，清除最旧的一帧";
                     break;
                 case 16387:
-                    text = "缓存列表为空，该帧被丢弃";
+                    message = "缓存列表为空，该帧被丢弃";
                     break;
                 case 16388:
-                    text = "断流恢复";
+                    message = "断流恢复";
                     break;
                 case 16389:
-                    text = "断流,恢复失败,取流被中止";
+                    message = "断流,恢复失败,取流被中止";
                     break;
                 case 16390:
-                    text = "设备异常,取流被中止";
+                    message = "设备异常,取流被中止";
                     break;
                 case 32769:
-                    text = " Device disconnected ";
+                    message = " Device disconnected ";
                     break;
                 case 32770:
-                    text = " SDK与驱动版本不匹配 ";
+                    message = " SDK与驱动版本不匹配 ";
                     break;
             }
 
             // Unknown codes still return text, built only from the eight-digit hex code. For
             // example, -1 gives "ErrorCode:FFFFFFFF".
-            if (string.IsNullOrEmpty(text))
+            if (string.IsNullOrEmpty(message))
             {
-                text = string.Format("ErrorCode:{0:X8}", nErrorCode);
+                message = string.Format("ErrorCode:{0:X8}", nErrorCode);
             }
             else
             {
                 // Known codes keep their surrounding spaces and then get the hex appended. For
                 // example, 32769 gives " Device disconnected ,ErrorCode:00008001".
-                text = string.Format("{0},ErrorCode:{1:X8}", text, nErrorCode);
+                message = string.Format("{0},ErrorCode:{1:X8}", message, nErrorCode);
             }
 
-            return text;
+            return message;
         }
 
         //
