@@ -90,8 +90,8 @@ namespace DALMELIO.WonsorSL
             bool upload = false;//是否上传GridData
             // Passing false makes the native side load the saved GridInfo from its XML
             // configuration rather than fetching new grid parameters.
-            uint flag = WSWrapper.SL_INIT_CreateCam(ref infos, ref InitDevNum, upload);
-            if (flag == WSERROR.WSSUCCESS)
+            uint status = WSWrapper.SL_INIT_CreateCam(ref infos, ref InitDevNum, upload);
+            if (status == WSERROR.WSSUCCESS)
             {
                 // Guards the array index. A device that disappeared or re-enumerated at a lower
                 // index would otherwise throw here.
@@ -103,8 +103,8 @@ namespace DALMELIO.WonsorSL
                     // sits at this index.
                     if (serial == _info.IP)
                     {
-                        flag = WSWrapper.SL_SET_OpenByIndex(_deviceHandler, _deviceHandler);
-                        if (flag != WSERROR.WSSUCCESS)
+                        status = WSWrapper.SL_SET_OpenByIndex(_deviceHandler, _deviceHandler);
+                        if (status != WSERROR.WSSUCCESS)
                         {
                             RunningLog.WriteError(VPModule.COMMON, "WonsorSL3D", "0x00700018", $"Camera {_info.IP} SL_SET_OpenByIndex connect  failed {serial}.");
                             return;
@@ -126,8 +126,8 @@ namespace DALMELIO.WonsorSL
             {
                 // If enumeration failed, the device is still opened by index without any identity
                 // check.
-                flag = WSWrapper.SL_SET_OpenByIndex(_deviceHandler, _deviceHandler);
-                if (flag != WSERROR.WSSUCCESS)
+                status = WSWrapper.SL_SET_OpenByIndex(_deviceHandler, _deviceHandler);
+                if (status != WSERROR.WSSUCCESS)
                 {
                     RunningLog.WriteError(VPModule.COMMON, "WonsorSL3D", "0x00700018", $"Camera {_info.IP} SL_SET_OpenByIndex connect  failed.");
                     return;
@@ -148,8 +148,8 @@ namespace DALMELIO.WonsorSL
 
             // Grid output is required, because every capture reads its resolution and images from
             // SL_GET_GridData.
-            flag = WSWrapper.SL_SET_NeedGridData(_deviceHandler, true);
-            if (flag != WSERROR.WSSUCCESS)
+            status = WSWrapper.SL_SET_NeedGridData(_deviceHandler, true);
+            if (status != WSERROR.WSSUCCESS)
             {
                 RunningLog.WriteInfo(VPModule.COMMON, "WonsorSL3D", $"Camera {_info.IP} SET_NeedGridData failed.");
                 IsConnected = false;
@@ -233,22 +233,22 @@ namespace DALMELIO.WonsorSL
         {
             try
             {
-                var flag = WSWrapper.SL_ERA_StartCapture(_deviceHandler);
-                if (flag != WSERROR.WSSUCCESS)
+                var status = WSWrapper.SL_ERA_StartCapture(_deviceHandler);
+                if (status != WSERROR.WSSUCCESS)
                 {
                     RunningLog.WriteError(VPModule.COMMON, "WonsorSL", "0x00700017", "RunCaptureThreadMethod StartCapture failed.");
                     return false;
                 }
 
-                flag = WSWrapper.SL_GET_MetaData(_deviceHandler, ref _metadata);
-                if (flag != WSERROR.WSSUCCESS)
+                status = WSWrapper.SL_GET_MetaData(_deviceHandler, ref _metadata);
+                if (status != WSERROR.WSSUCCESS)
                 {
                     RunningLog.WriteError(VPModule.COMMON, "WonsorSL", "0x00700017", "RunCaptureThreadMethod GET_MetaData failed.");
                     return false;
                 }
 
-                flag = WSWrapper.SL_GET_GridData(_deviceHandler, ref _griddata);
-                if (flag != WSERROR.WSSUCCESS)
+                status = WSWrapper.SL_GET_GridData(_deviceHandler, ref _griddata);
+                if (status != WSERROR.WSSUCCESS)
                 {
                     RunningLog.WriteError(VPModule.COMMON, "WonsorSL", "0x00700017", "RunCaptureThreadMethod GET_GridData failed.");
                     return false;

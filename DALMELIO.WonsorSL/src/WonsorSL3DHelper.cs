@@ -59,14 +59,14 @@ namespace DALMELIO.WonsorSL
         /// </summary>
         public static IList<IVPCamera3DInfo> GetCameras()
         {
-            var num = 0;
+            var deviceCount = 0;
             var cameras = new List<IVPCamera3DInfo>();
             try
             {
                 // The final false argument is passed to the native call as it stands.
-                WSWrapper.SL_INIT_CreateCam(ref infos, ref num, false);
+                WSWrapper.SL_INIT_CreateCam(ref infos, ref deviceCount, false);
 
-                for (var i = 0; i < num; i++)
+                for (var i = 0; i < deviceCount; i++)
                 {
                     // Each device keeps a copy of its info struct, but the string pointers inside
                     // still point at native memory.
