@@ -57,7 +57,7 @@ namespace DALMELIO.TalvoDor
         {
             var result = ParamResultEnum.SUCCESS;
             paramValue = default;
-            var flag = false;
+            var unhandled = false;
             switch (paramName)
             {
                 case D.AutoWhiteBanlance:
@@ -112,12 +112,12 @@ namespace DALMELIO.TalvoDor
                     break;
                 // Parameters not handled here go to the base visitor.
                 default:
-                    flag = true;
+                    unhandled = true;
                     result = ParamResultEnum.PARAMNAME_NOT_EXIST;
                     break;
             }
 
-            if (flag)
+            if (unhandled)
             {
                 return base.OnGetParamValue(paramName, param, out paramValue);
             }
@@ -128,7 +128,7 @@ namespace DALMELIO.TalvoDor
         protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName, object param, object paramValue)
         {
             var result = ParamResultEnum.SUCCESS;
-            var flag = false;
+            var unhandled = false;
             try
             {
                 switch (paramName)
@@ -208,7 +208,7 @@ namespace DALMELIO.TalvoDor
                         }
                         break;
                     default:
-                        flag = true;
+                        unhandled = true;
                         result = ParamResultEnum.PARAMNAME_NOT_EXIST;
                         break;
                 }
@@ -220,7 +220,7 @@ namespace DALMELIO.TalvoDor
                 // check the last error message.
                 _lastErrorMessage = ex.Message;
             }
-            if (flag)
+            if (unhandled)
             {
                 return base.OnSetParamValue(paramName, param, paramValue);
             }
