@@ -77,18 +77,18 @@ namespace DALMELIO.TalvoDorCamera
                 var sources = lineSource?.GetAllValues();
                 if (sources == null)
                     sources = new List<string>();
-                foreach (var item2 in sources)
+                foreach (var source in sources)
                 {
                     // A line can strobe if any of its sources starts with ExposureActive. A
                     // user-output source is recorded only on lines that can output.
-                    if (item2.StartsWith(CameraFeatureNames.LineSource.ExposureActive))
+                    if (source.StartsWith(CameraFeatureNames.LineSource.ExposureActive))
                     {
                         info.CanStroboscopic = true;
                     }
-                    else if (item2.StartsWith(CameraFeatureNames.LineSource.UserOutput) && info.CanOutput)
+                    else if (source.StartsWith(CameraFeatureNames.LineSource.UserOutput) && info.CanOutput)
                     {
                         info.CanWrite = true;
-                        info.UserOutput = item2;
+                        info.UserOutput = source;
                     }
                 }
                 // Strobe counts as on only when the line is an output and currently sourced from
