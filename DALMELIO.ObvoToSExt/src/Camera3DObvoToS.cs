@@ -49,8 +49,8 @@ namespace DALMELIO.ObvoToSExt
                 // A temporary SDK instance used only to list devices.
                 var model = new BraveTro.ObvoToS(default(LogMediaType), 1, false);
                 model.UpdateDeviceList();
-                var num = model.GetDeviceCount();
-                for (int i = 0; i < num; i++)
+                var deviceCount = model.GetDeviceCount();
+                for (int i = 0; i < deviceCount; i++)
                 {
                     var info = model.GetDeviceInfo(i);
                     list.Add(new SizectorSInfo(info));

@@ -445,7 +445,7 @@ namespace DALMELIO.ObvoToSExt
             ushort width = data.FrameInfo.DataInfo.XPixResolution;
             int height = data.FrameInfo.DataInfo.YPixResolution;
             // width is ushort but is promoted to int, so 2048 * 2048 = 4194304 does not wrap.
-            int num = width * height;
+            int pointCount = width * height;
             heightData = new ushort[0];
             greyData = new ushort[0];
             DataFormatType dataFormat = data.FrameInfo.DataInfo.DataFormat;
@@ -453,96 +453,96 @@ namespace DALMELIO.ObvoToSExt
                 || dataFormat == DataFormatType.FixZMap || dataFormat == DataFormatType.FixZMapSimple)
             {
                 //New PointCloud Data
-                ushort[] heightData2 = new ushort[num];
-                ushort[] greyData2 = new ushort[num];
+                ushort[] heights = new ushort[pointCount];
+                ushort[] greys = new ushort[pointCount];
                 switch (dataFormat)
                 {
                     case DataFormatType.FloatPointCloud:
                         {
                             DataPointFloat3DStruct* srcData = (DataPointFloat3DStruct*)(void*)data.Data;
-                            float z0Pos2 = data.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
+                            float z0Pos = data.FrameInfo.PostProcessSettings.PointScaleSetting.Z0Pos;
                             float zIncrement = data.FrameInfo.PostProcessSettings.PointScaleSetting.ZIncrement;
                             // Top of the 16-bit range. For example, Z0Pos 0 and ZIncrement 0.01
                             // give zMax 655.35.
-                            float zMax = z0Pos2 + zIncrement * 65535f;
-                            Parallel.For(0, num, delegate (int idx)
+                            float zMax = z0Pos + zIncrement * 65535f;
+                            Parallel.For(0, pointCount, delegate (int idx)
                             {
-                                DataPointFloat3DStruct dataPointFloat3DStruct2 = srcData[idx];
-                                greyData2[idx] = (ushort)(dataPointFloat3DStruct2.IsValid ? dataPointFloat3DStruct2.Gray : 0);
-                                if (dataPointFloat3DStruct2.IsValid)
+                                DataPointFloat3DStruct point = srcData[idx];
+                                greys[idx] = (ushort)(point.IsValid ? point.Gray : 0);
+                                if (point.IsValid)
                                 {
                                     // Values below Z0Pos clamp to 0 and values above zMax clamp to
                                     // 65535, so the ushort cast never wraps.
-                                    if (dataPointFloat3DStruct2.Z < z0Pos2)
+                                    if (point.Z < z0Pos)
                                     {
-                                        heightData2[idx] = 0;
+                                        heights[idx] = 0;
                                     }
-                                    else if (dataPointFloat3DStruct2.Z > zMax)
+                                    else if (point.Z > zMax)
                                     {
-                                        heightData2[idx] = ushort.MaxValue;
+                                        heights[idx] = ushort.MaxValue;
                                     }
                                     else
                                     {
                                         // The cast truncates. With Z0Pos 0 and ZIncrement 0.01, Z
                                         // = 12.347 gives 1234.
-                                        heightData2[idx] = (ushort)((dataPointFloat3DStruct2.Z - z0Pos2) / zIncrement);
+                                        heights[idx] = (ushort)((point.Z - z0Pos) / zIncrement);
                                     }
                                 }
                                 else
                                 {
-                                    heightData2[idx] = 0;
+                                    heights[idx] = 0;
                                 }
                             });
-                            heightData = heightData2;
-                            greyData = greyData2;
+                            heightData = heights;
+                            greyData = greys;
                             break;
                         }
                     case DataFormatType.FixPointCloud:
                         {
                             DataPointFix3DStruct* srcData = (DataPointFix3DStruct*)(void*)data.Data;
-                            Parallel.For(0, num, delegate (int idx)
+                            Parallel.For(0, pointCount, delegate (int idx)
                             {
                                 DataPointFix3DStruct dataPointFix3DStruct = srcData[idx];
                                 // Fixed and ZMap formats already carry Z as ushort steps, so valid
                                 // points are copied unscaled.
-                                heightData2[idx] = ((!dataPointFix3DStruct.IsValid) ? ((ushort)0) : dataPointFix3DStruct.Z);
-                                greyData2[idx] = (ushort)(dataPointFix3DStruct.IsValid ? dataPointFix3DStruct.Gray : 0);
+                                heights[idx] = ((!dataPointFix3DStruct.IsValid) ? ((ushort)0) : dataPointFix3DStruct.Z);
+                                greys[idx] = (ushort)(dataPointFix3DStruct.IsValid ? dataPointFix3DStruct.Gray : 0);
                             });
-                            heightData = heightData2;
-                            greyData = greyData2;
+                            heightData = heights;
+                            greyData = greys;
                             break;
                         }
                     case DataFormatType.FixZMap:
                         {
                             DataPointFixZMapStruct* srcData = (DataPointFixZMapStruct*)(void*)data.Data;
-                            Parallel.For(0, num, delegate (int idx)
+                            Parallel.For(0, pointCount, delegate (int idx)
                             {
                                 DataPointFixZMapStruct dataPointFixZMapStruct = srcData[idx];
-                                heightData2[idx] = ((!dataPointFixZMapStruct.IsValid) ? ((ushort)0) : dataPointFixZMapStruct.Z);
-                                greyData2[idx] = (ushort)(dataPointFixZMapStruct.IsValid ? dataPointFixZMapStruct.Gray : 0);
+                                heights[idx] = ((!dataPointFixZMapStruct.IsValid) ? ((ushort)0) : dataPointFixZMapStruct.Z);
+                                greys[idx] = (ushort)(dataPointFixZMapStruct.IsValid ? dataPointFixZMapStruct.Gray : 0);
                             });
-                            heightData = heightData2;
-                            greyData = greyData2;
+                            heightData = heights;
+                            greyData = greys;
                             break;
                         }
                     case DataFormatType.FixZMapSimple:
                         {
                             ushort* srcData = (ushort*)(void*)data.Data;
-                            fixed (ushort* heightData5 = heightData2)
+                            fixed (ushort* heightsPtr = heights)
                             {
-                                // Copies num * 2 bytes, two per ushort sample. This format carries
+                                // Copies pointCount * 2 bytes, two per ushort sample. This format carries
                                 // no grey values, so greyData stays an empty array.
-                                NativeMemory.Copy((IntPtr)heightData5, (IntPtr)srcData, num * 2);
+                                NativeMemory.Copy((IntPtr)heightsPtr, (IntPtr)srcData, pointCount * 2);
                             }
-                            Parallel.For(0, num, delegate (int idx)
+                            Parallel.For(0, pointCount, delegate (int idx)
                             {
                                 // Entries that IsValid reports false for are replaced with 0.
-                                if (!ManagedDataFrameFixZMapSimpleStruct.IsValid(heightData2[idx]))
+                                if (!ManagedDataFrameFixZMapSimpleStruct.IsValid(heights[idx]))
                                 {
-                                    heightData2[idx] = 0;
+                                    heights[idx] = 0;
                                 }
                             });
-                            heightData = heightData2;
+                            heightData = heights;
                             break;
                         }
                 }
