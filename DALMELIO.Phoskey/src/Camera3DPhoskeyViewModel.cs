@@ -36,10 +36,10 @@ namespace DALMELIO.Phoskey
         public override void UpdateControlState()
         {
             // The enum choices can be edited only while the device status is Disconnected.
-            bool flag = this.Device.Status == DeviceStatus.Closed;
-            this.ExposureEnum.IsEnabled = flag;
-            TriggerMode.IsEnabled = flag;
-            ImageType.IsEnabled = flag;
+            bool isClosed = this.Device.Status == DeviceStatus.Closed;
+            this.ExposureEnum.IsEnabled = isClosed;
+            TriggerMode.IsEnabled = isClosed;
+            ImageType.IsEnabled = isClosed;
             base.UpdateControlState();
         }
         protected override void OnDeviceStatusChanged()

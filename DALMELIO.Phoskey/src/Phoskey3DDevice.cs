@@ -296,16 +296,16 @@ namespace DALMELIO.Phoskey
 			IntPtr[] intensityRet = new IntPtr[headNum];
 			// One slot is allocated per head. With two heads
 			// each head overwrites the same buffers, and the last head wins.
-			for (int num = 0; num < returnInfo.HeadNumber; num++)
+			for (int headIndex = 0; headIndex < returnInfo.HeadNumber; headIndex++)
 			{
-				ret[num] = phoskey_ss.GLX8_2_GetBatchProfilePoint(DataObj, num);
-				if (ret[num] != IntPtr.Zero)
+				ret[headIndex] = phoskey_ss.GLX8_2_GetBatchProfilePoint(DataObj, headIndex);
+				if (ret[headIndex] != IntPtr.Zero)
 				{
 					int[] dataPointSet = new int[m_Height * m_Width];
 					//SDK需要输出成ushort[] 类型
 
 					//复制数据
-					System.Runtime.InteropServices.Marshal.Copy(ret[num], dataPointSet, 0, m_Height * returnInfo.xPoints);
+					System.Runtime.InteropServices.Marshal.Copy(ret[headIndex], dataPointSet, 0, m_Height * returnInfo.xPoints);
 
 					//数据转换 int[] => ushort[]
 					dataDepthMap = new ushort[m_Height * m_Width];
@@ -315,22 +315,22 @@ namespace DALMELIO.Phoskey
 				{
 					_batchFailed = true;
 					_snapImageWaitEvent.Set();
-					RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，高度数据获取失败.{2}", _info.IP, _deviceId, num));
+					RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，高度数据获取失败.{2}", _info.IP, _deviceId, headIndex));
 					return;
 				}
 
 				//获取亮度数据
 				if (this._imageType == PhoskeyImageTypeEnum.Height_Intensity)
 				{
-					intensityRet[num] = phoskey_ss.GLX8_2_GetBatchIntensityPoint(DataObj, num);
-					if (intensityRet[num] != IntPtr.Zero)
+					intensityRet[headIndex] = phoskey_ss.GLX8_2_GetBatchIntensityPoint(DataObj, headIndex);
+					if (intensityRet[headIndex] != IntPtr.Zero)
 					{
 						//SDK需要输出成ushort[] 类型
 						byte[] intensityPointSet = new byte[m_Height * m_Width];
 						dataIntensity = new ushort[m_Height * m_Width];
 
 						//复制数据
-						System.Runtime.InteropServices.Marshal.Copy(intensityRet[num], intensityPointSet, 0, m_Height * returnInfo.xPoints);
+						System.Runtime.InteropServices.Marshal.Copy(intensityRet[headIndex], intensityPointSet, 0, m_Height * returnInfo.xPoints);
 						// Each intensity byte is widened to ushort so the intensity map uses the
 						// same element type as the height map.
 						for (int j = 0; j < intensityPointSet.Length; j++)
@@ -342,7 +342,7 @@ namespace DALMELIO.Phoskey
 					{
 						_batchFailed = true;
 						_snapImageWaitEvent.Set();
-						RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，亮度数据获取失败.{2}", _info.IP, _deviceId, num));
+						RunningLog.WriteError(VPModule.Device, "Camera3D", "Phoskey", "0x00700034", string.Format("IP={0} , ID= {1}，亮度数据获取失败.{2}", _info.IP, _deviceId, headIndex));
 						return;
 					}
 				}
