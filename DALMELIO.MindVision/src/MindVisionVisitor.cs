@@ -200,14 +200,14 @@ namespace DALMELIO.MindVision
                 camera.Format = _currentPixelFormat = settings.Format;                
                 camera.TriggerDelay = _triggerDelay = settings.HardTriggerDelay;               
                 camera.LineDebouncerTime = _lineDebouncerTime = settings.LineDebouncerTime;             
-                bool flag = camera.TriggerMode == MVTriggerModeEnum.FrameStart;
+                bool isFrameStartMode = camera.TriggerMode == MVTriggerModeEnum.FrameStart;
                 var features = CameraFeatures;
                 // Hard-trigger flags are derived from the mode just written: FrameStart plus
                 // feature support, and for AcquisitionStart or LineStart the matching selector as
                 // well.
-                _isFrameStart = features.HardTrigger.IsSupported && flag;
-                _isAcquisitionStart = features.AcquisitionStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.AcquisitionStart && flag;
-                _isLineStart = features.LineStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.LineStart && flag;
+                _isFrameStart = features.HardTrigger.IsSupported && isFrameStartMode;
+                _isAcquisitionStart = features.AcquisitionStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.AcquisitionStart && isFrameStartMode;
+                _isLineStart = features.LineStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.LineStart && isFrameStartMode;
             }
         }
 
@@ -218,11 +218,11 @@ namespace DALMELIO.MindVision
         {
             if (_device is MindVisionDevice camera)
             {               
-                bool flag = camera.TriggerMode == MVTriggerModeEnum.FrameStart;
+                bool isFrameStartMode = camera.TriggerMode == MVTriggerModeEnum.FrameStart;
                 var features = CameraFeatures;
-                _isFrameStart = features.HardTrigger.IsSupported && flag;
-                _isAcquisitionStart = features.AcquisitionStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.AcquisitionStart && flag;
-                _isLineStart = features.LineStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.LineStart && flag;
+                _isFrameStart = features.HardTrigger.IsSupported && isFrameStartMode;
+                _isAcquisitionStart = features.AcquisitionStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.AcquisitionStart && isFrameStartMode;
+                _isLineStart = features.LineStart.IsSupported && _device.TriggerSelector == CameraTiggerSelectorEnum.LineStart && isFrameStartMode;
             }
         }
 
