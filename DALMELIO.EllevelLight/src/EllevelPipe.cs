@@ -54,13 +54,13 @@ namespace DALMELIO.EllevelLight
                 var result = CheckReceivedResult(b => true);
                 if (_useDigitalChannel)
                 {
-                    string text1 = "CleanReadFifo";
+                    string reply = "CleanReadFifo";
                     // Digital-channel models are read until an empty reply comes back, so leftover
                     // query replies are not taken for the next command's answer.
-                    while (string.Empty != text1)
+                    while (string.Empty != reply)
                     {
                         var r = SPReceived(true);
-                        text1 = Encoding.ASCII.GetString(r.Item2) ?? string.Empty;
+                        reply = Encoding.ASCII.GetString(r.Item2) ?? string.Empty;
                     }
                 }
                 return result;
