@@ -670,23 +670,23 @@ namespace DALMELIO.Wonsor3DLaser
         /// </summary>
         private static IpInfo[] AnalysisIpInfos(string ips)
         {
-            string[] strArray1 = ips.Split(new string[1] { "###" }, StringSplitOptions.RemoveEmptyEntries);
-            IpInfo[] ipInfoArray = new IpInfo[strArray1.Length];
-            for (int index = 0; index < strArray1.Length; ++index)
+            string[] entries = ips.Split(new string[1] { "###" }, StringSplitOptions.RemoveEmptyEntries);
+            IpInfo[] ipInfoArray = new IpInfo[entries.Length];
+            for (int index = 0; index < entries.Length; ++index)
             {
-                string str1 = strArray1[index];
-                string str2 = str1.Trim();
-                if (str2.Length > 0)
+                string entry = entries[index];
+                string trimmedEntry = entry.Trim();
+                if (trimmedEntry.Length > 0)
                 {
-                    string str3 = str2.Split(new string[1] { "@@@" }, StringSplitOptions.RemoveEmptyEntries)[0];
-                    char[] chArray = new char[1] { ';' };
-                    string[] strArray2 = str3.Split(chArray, StringSplitOptions.RemoveEmptyEntries);
-                    if (strArray2.Length == 2)
+                    string addressPart = trimmedEntry.Split(new string[1] { "@@@" }, StringSplitOptions.RemoveEmptyEntries)[0];
+                    char[] pairSeparator = new char[1] { ';' };
+                    string[] ipPair = addressPart.Split(pairSeparator, StringSplitOptions.RemoveEmptyEntries);
+                    if (ipPair.Length == 2)
                     {
-                        ipInfoArray[index].localIp = strArray2[1];
+                        ipInfoArray[index].localIp = ipPair[1];
                         char[] separator = new char[1] { '(' };
-                        string[] strArray3 = strArray2[0].Split(separator, StringSplitOptions.RemoveEmptyEntries);
-                        ipInfoArray[index].cameraIp = strArray3[0];
+                        string[] cameraIpParts = ipPair[0].Split(separator, StringSplitOptions.RemoveEmptyEntries);
+                        ipInfoArray[index].cameraIp = cameraIpParts[0];
                     }
                 }
             }
