@@ -124,7 +124,7 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController.LinkHou
             builder.Append(this._deviceId);
             builder.Append(",");
 
-            // Channels 1..num are written in order; a channel not in the list is sent as "000", so
+            // Channels 1..channelCount are written in order; a channel not in the list is sent as "000", so
             // it is set to zero rather than left unchanged.
             for (var i = 1; i <= channelCount; i++)
             {
