@@ -300,9 +300,7 @@ namespace DALMELIO.Services.Specific
 
         /// <summary>
         /// With UseShellExecute false, the "runas" verb does not cause an elevation prompt, so the
-        /// process runs with the caller's rights. Any non-empty args get "/c " put in front, which
-        /// only makes sense when the executable is a command interpreter. Empty or null args send
-        /// no arguments at all.
+        /// process runs with the caller's rights. Empty or null args send no arguments at all.
         /// </summary>
         private void InnerExeFilePath(string exeFilePath, string args)
         {
@@ -314,7 +312,7 @@ namespace DALMELIO.Services.Specific
             p.FileName = exeFilePath;
             if (!string.IsNullOrEmpty(args))
             {
-                p.Arguments = "/c " + args;
+                p.Arguments = args;
             }
             Process.Start(p);
         }

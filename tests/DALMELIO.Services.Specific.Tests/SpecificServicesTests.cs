@@ -179,5 +179,24 @@ namespace DALMELIO.Services.Specific.Tests
             Assert.Equal(Path.Combine(_top, "bin", "../ServiceTool", "net.exe"), tool.ExeFilePath);
             Assert.Equal("-a", tool.Arguments);
         }
+
+        [Fact]
+        public void ServiceToolRunsItsProgramWithOnlyItsArguments()
+        {
+            Write("ServiceTool/ToolConfig.xml", "<Tools><ThirdTool Name='Echo' Exe='echo.sh' Arguments='-a'/></Tools>");
+            var program = Write("ServiceTool/echo.sh", "#!/bin/sh\necho \"$@\" > \"$(dirname \"$0\")/args.txt\"\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + program).WaitForExit();
+            var service = new ServiceToolServiceImpl();
+
+            service.Execute(service.ThirdToolsProvider.GetTools().Single());
+
+            var args = Path.Combine(_top, "ServiceTool", "args.txt");
+            for (int i = 0; i < 100 && !File.Exists(args); i++)
+            {
+                Thread.Sleep(50);
+            }
+            Thread.Sleep(50);
+            Assert.Equal("-a", File.ReadAllText(args).Trim());
+        }
     }
 }
