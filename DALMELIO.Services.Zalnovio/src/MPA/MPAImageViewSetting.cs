@@ -4,6 +4,7 @@ using System.Drawing;
 using DALMELIO.Core.Geometry;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Linq;
 using DALMELIO.Core;
@@ -467,10 +468,27 @@ namespace DALMELIO.Services.Zalnovio.MPA
             using (MemoryStream stream = new MemoryStream(Convert.FromBase64String(element.Value)))
             {
                 BinaryFormatter formatter = new BinaryFormatter();
+                formatter.Binder = new BitmapOnlyBinder();
                 bitmap = formatter.Deserialize(stream);
                 stream.Close();
             }
             return imgService.BitmapToVPImage(imgService.CreateBitmap(bitmap));
+        }
+
+        /// <summary>
+        /// Lets only a Bitmap be built from a stored image element; types are matched by full name.
+        /// </summary>
+        private sealed class BitmapOnlyBinder : SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                if (typeName == typeof(Bitmap).FullName)
+                {
+                    return typeof(Bitmap);
+                }
+
+                throw new SerializationException("Unexpected type in image data: " + typeName);
+            }
         }
         private int CreateVPLabelNo(ROIGroupType groupType)
         {
