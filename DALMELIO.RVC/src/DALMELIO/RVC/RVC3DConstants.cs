@@ -62,14 +62,14 @@ namespace DALMELIO.RVC
     public enum RVC3DIsUseLaser
     {
         /// <summary>
-        /// 是
-        /// </summary>
-        [TranslaterDescription("是")]
-        False,
-        /// <summary>
         /// 否
         /// </summary>
         [TranslaterDescription("否")]
+        False,
+        /// <summary>
+        /// 是
+        /// </summary>
+        [TranslaterDescription("是")]
         True,
     }
     #endregion
