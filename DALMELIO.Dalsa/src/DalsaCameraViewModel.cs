@@ -380,9 +380,7 @@ namespace DALMELIO.Dalsa
         /// <param name="enumValue"></param>
         private void OnSetDalsaLineSelector(Enum enumValue)
         {
-            // Casts to the encoder-activation enum by way of object before sending the
-            // line-selector value; the read-back below uses the line-selector enum type.
-            SetParamValue(DeviceParameterEnum.LineSelector, (DalsaEnumEncoderSourceActivation)(object)enumValue, x =>
+            SetParamValue(DeviceParameterEnum.LineSelector, (DalsaEnumLineSelector)enumValue, x =>
             {
                 _setting.DalsaLineSelector = GetParamValue<DalsaEnumLineSelector>(DeviceParameterEnum.LineSelector);
                 UpdateControlState();//刷新各个控件的状态
