@@ -178,9 +178,10 @@ namespace DALMELIO.CognexExt.ViewModels.InnerAtoms
             // sorted by name on its own, so all CogLines come first.
             var lineDataForCogLineSegement = new ObservableCollection<InnerRefAtomData>(this.Atom.ManagerBlongTo.UpdateAvaliableDataItems(this.Atom.StepBlongTo.GetGlobalIndex(this.Atom), typeof(CogLineSegment)).OrderBy(x => x.Name));
 
-            // This replaces the collection instance without a property-changed notification, so a
-            // binding to the old list keeps showing it.
+            // New collections replace both lists, so the view is told of both.
             LineDatas = new ObservableCollection<InnerRefAtomData>(lineDataForCogLine.Concat(lineDataForCogLineSegement));
+            RaisePropertyChanged(nameof(PointDatas));
+            RaisePropertyChanged(nameof(LineDatas));
 
             // Reassigning through the setters reruns the graphic and validity updates whenever the
             // looked-up item differs from the cached one.
