@@ -184,6 +184,24 @@ namespace LanlaZa.Tests
         }
 
         [Fact]
+        public void CrossSectionFollowsItsLineAfterTheSameLineIsSetAgain()
+        {
+            var section = Add<CrossSection>(new CrossSectionFactory());
+            var line = LineData.CreateInstance(true);
+            line.StartPoint.XPixel = 5; line.StartPoint.YPixel = 10;
+            line.EndPoint.XPixel = 15; line.EndPoint.YPixel = 10;
+            section.UseLineFeature = true;
+            section.InputLine = line;
+            Run(Frame(30, 30, (i, j) => 0.05f * i));
+
+            section.InputLine = line;
+            line.EndPoint.XPixel = 25;
+            line.SetTimestamp();
+
+            Assert.Equal(21, section.Output3D.Data.Length);
+        }
+
+        [Fact]
         public void ReportRecordsResultsThatShareAName()
         {
             string dir = Path.Combine(Path.GetTempPath(), "LanlaZaReport" + Guid.NewGuid().ToString("N"));

@@ -73,8 +73,10 @@ namespace LanlaZa.Preprocess
             }
             set
             {
-                // The old monitor is removed before Set, so when the value is unchanged nothing is
-                // watched again; the new value is monitored only when Set reports a change.
+                // Skipping when unchanged keeps the monitor; otherwise the old one is removed
+                // before Set and the new value is monitored when Set reports a change.
+                if (mInputLine == value)
+                    return;
                 RemoveSourceUpdateMonitor(mInputLine);
                 if (Set(ref mInputLine, value, ()=>InputLine))
                 {
@@ -91,6 +93,8 @@ namespace LanlaZa.Preprocess
             get { return mCrossSectionRegion; }
             set
             {
+                if (mCrossSectionRegion == value)
+                    return;
                 RemoveSourceUpdateMonitor(mCrossSectionRegion);
                 if ( Set(ref mCrossSectionRegion, value, ()=>CrossSectionRegion))
                 {
