@@ -135,11 +135,12 @@ namespace DALMELIO.EllevelLight
                 }
 
                 // The reply length is the per-channel echo length times the channel count, e.g. 3
-                // channels in reply mode expect 6 bytes, and ELLEVEL8 expects 3 times that.
+                // channels in reply mode expect 6 bytes, and ELLEVEL8 expects 3 bytes per channel
+                // whatever the reply mode.
                 int receiveLen = (_spMode ? 2 : 1) * channels.Length;
                 if (_model == LightModelEnum.Ellevel_8)
                 {
-                    receiveLen = receiveLen * 3;
+                    receiveLen = 3 * channels.Length;
                 }
                 _receiveDataLen = receiveLen;
 
