@@ -74,7 +74,7 @@ namespace BelreTra.BradadexNccMatching
         /// <param name="version"></param>ncc模块版本号
         /// <returns>函数是否返回成功</returns>
         [DllImport(dllName)]
-        public static extern int bradadexNccGetVersion(IntPtr handle, ref string version);
+        public static extern int bradadexNccGetVersion(IntPtr handle, ref IntPtr version);
 
         /// <summary>
         /// 释放NCC通道
@@ -197,8 +197,11 @@ namespace BelreTra.BradadexNccMatching
         /// </summary>
         public ErrorInfoEnum bradadexNccGetVersion(ref string version)
         {
-            // The version string is marshalled by ref through the default string marshalling.
-            int RetCode = BradadexNccMatchingApi.bradadexNccGetVersion(handle, ref version);
+            // The library writes a pointer to its own version string; the text is copied and the
+            // string is left to the library.
+            IntPtr ptr = IntPtr.Zero;
+            int RetCode = BradadexNccMatchingApi.bradadexNccGetVersion(handle, ref ptr);
+            version = Marshal.PtrToStringAnsi(ptr);
             ErrorInfoEnum strErr = (ErrorInfoEnum)RetCode;
             return strErr;
         }

@@ -295,7 +295,9 @@ namespace BelreTra.BradadexNccMatching
 
         public ErrorInfoEnum bradadexNccGetVersion(ref string version)
         {
-            int ret = BradadexNccMatchingApi.bradadexNccGetVersion(handle, ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int ret = BradadexNccMatchingApi.bradadexNccGetVersion(handle, ref ptr);
+            version = Marshal.PtrToStringAnsi(ptr);
             ErrorInfoEnum error = (ErrorInfoEnum)ret;
             return error;
         }
