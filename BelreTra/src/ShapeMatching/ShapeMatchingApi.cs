@@ -35,7 +35,7 @@ namespace BelreTra.ShapeMatching
         /// asked for before any instance exists.
         /// </summary>
         [DllImport(dllName, EntryPoint = "bradadexAlignGetVersion")]
-        public static extern int bradadexAlignGetVersion(ref string version);
+        public static extern int bradadexAlignGetVersion(ref IntPtr version);
         
         [DllImport(dllName, EntryPoint = "bradadexAlignRelease")]
         public static extern int bradadexAlignRelease(ref IntPtr handle);

@@ -64,7 +64,10 @@ namespace BelreTra.ShapeMatching
             ErrorInfoEnum errorInfoEnum = ErrorInfoEnum.BRADADEX_SYS_OK;
             // Goes straight to the library without the handle, so it works before or after
             // release.
-            int res = ShapeMatchingApi.bradadexAlignGetVersion(ref version);
+            // The library writes a pointer to its own version string, which is copied here.
+            IntPtr ptr = IntPtr.Zero;
+            int res = ShapeMatchingApi.bradadexAlignGetVersion(ref ptr);
+            version = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
             errorInfoEnum = CheckResult(errorInfoEnum, res);
             return errorInfoEnum;
         }

@@ -380,7 +380,9 @@ namespace BelreTra.ShapeMatching
         public Common.ErrorInfoEnum bradadexAlignGetVersion(ref string version)
         {
             Common.ErrorInfoEnum result = Common.ErrorInfoEnum.BRADADEX_SYS_OK;
-            int a= ShapeMatchingApi.bradadexAlignGetVersion(ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int a= ShapeMatchingApi.bradadexAlignGetVersion(ref ptr);
+            version = Marshal.PtrToStringAnsi(ptr);
             result = CheckResult(result, a);
             return result;
         }

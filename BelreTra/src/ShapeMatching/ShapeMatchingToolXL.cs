@@ -378,7 +378,9 @@ namespace BelreTra.ShapeMatching
         public ErrorInfoEnum bradadexAlignGetVersion(ref string version)
         {
             ErrorInfoEnum result = ErrorInfoEnum.BRADADEX_SYS_OK;
-            int value = ShapeMatchingApi.bradadexAlignGetVersion(ref version);
+            IntPtr ptr = IntPtr.Zero;
+            int value = ShapeMatchingApi.bradadexAlignGetVersion(ref ptr);
+            version = System.Runtime.InteropServices.Marshal.PtrToStringAnsi(ptr);
             result = this.CheckResult(result, value);
             return result;
         }
