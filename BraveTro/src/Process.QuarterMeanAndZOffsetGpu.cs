@@ -14,9 +14,8 @@ namespace BraveTro
         /// </summary>
         private static void Opening_GpuHost(byte[] maskPtr, byte[] maskClonePtr, int maskWidth, int maskHeight, byte[] kernelPtr, int kernelWidth, int kernelHeight)
         {
-            // A kernel that is one pixel wide or one pixel tall leaves the mask unchanged, so both
-            // passes are skipped.
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            // A kernel of a single pixel leaves the mask unchanged, so both passes are skipped.
+            if (kernelHeight <= 1 && kernelWidth <= 1)
             {
                 return;
             }

@@ -105,12 +105,12 @@ namespace BraveTro
         /// <summary>
         /// Pixels that are already 255 are skipped and their destination cell is not written. The
         /// caller must preload maskDstPtr with the source mask, which Closing_Cpu and Opening_Cpu
-        /// do by copying first. A kernel of width or height 1 or less leaves the destination
+        /// do by copying first. A kernel of width and height 1 or less leaves the destination
         /// untouched.
         /// </summary>
         public static unsafe void Dilate_Cpu(byte* maskPtr, byte* maskDstPtr, int maskWidth, int maskHeight, byte* kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            if (kernelHeight <= 1 && kernelWidth <= 1)
                 return;
             int kernelCenterX = (kernelWidth - 1) / 2, kernelCenterY = (kernelHeight - 1) / 2;
             //dilate for valid value
@@ -151,7 +151,7 @@ namespace BraveTro
         /// </summary>
         public static unsafe void Erosion_Cpu(byte* maskPtr, byte* maskDstPtr, int maskWidth, int maskHeight, byte* kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            if (kernelHeight <= 1 && kernelWidth <= 1)
                 return;
             int kernelCenterX = (kernelWidth - 1) / 2, kernelCenterY = (kernelHeight - 1) / 2;
             //erosion for valid value
@@ -191,7 +191,7 @@ namespace BraveTro
         /// </summary>
         public static unsafe void Closing_Cpu(byte* maskPtr, byte* maskDstPtr, int maskWidth, int maskHeight, byte* kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelWidth <= 1 || kernelHeight <= 1)
+            if (kernelWidth <= 1 && kernelHeight <= 1)
                 return;
             int imageSize = maskWidth * maskHeight;
             byte* maskCopyPtr = (byte*)Marshal.AllocHGlobal(imageSize);
@@ -209,7 +209,7 @@ namespace BraveTro
         /// </summary>
         public static unsafe void Opening_Cpu(byte* maskPtr, byte* maskDstPtr, int maskWidth, int maskHeight, byte* kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelWidth <= 1 || kernelHeight <= 1)
+            if (kernelWidth <= 1 && kernelHeight <= 1)
                 return;
             int imageSize = maskWidth * maskHeight;
             byte* maskCopyPtr = (byte*)Marshal.AllocHGlobal(imageSize);

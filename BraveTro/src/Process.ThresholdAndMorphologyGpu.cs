@@ -139,9 +139,9 @@ namespace BraveTro
         private static void Dilate_Gpu(Cudafy.GThread thread, byte[] maskPtr, byte[] maskDstPtr, int maskWidth, int maskHeight,
             byte[] kernelPtr, int kernelWidth, int kernelHeight)
         {
-            // Kernels one pixel wide or one pixel tall are treated as no-ops, so the destination
-            // keeps whatever the caller copied into it.
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            // A single-pixel kernel is treated as a no-op, so the destination keeps whatever the
+            // caller copied into it.
+            if (kernelHeight <= 1 && kernelWidth <= 1)
                 return;
 
             int tid = thread.threadIdx.x + thread.blockIdx.x * thread.blockDim.x;
@@ -200,7 +200,7 @@ namespace BraveTro
         private static void Erosion_Gpu(Cudafy.GThread thread, byte[] maskPtr, byte[] maskDstPtr, int maskWidth, int maskHeight,
             byte[] kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            if (kernelHeight <= 1 && kernelWidth <= 1)
                 return;
 
             int tid = thread.threadIdx.x + thread.blockIdx.x * thread.blockDim.x;
@@ -266,7 +266,7 @@ namespace BraveTro
         private static void Closing_GpuHost(byte[] maskPtr, byte[] maskClonePtr, int maskWidth, int maskHeight,
             byte[] kernelPtr, int kernelWidth, int kernelHeight)
         {
-            if (kernelHeight <= 1 || kernelWidth <= 1)
+            if (kernelHeight <= 1 && kernelWidth <= 1)
                 return;
 
             int maskSize = (int)(maskWidth * maskHeight);

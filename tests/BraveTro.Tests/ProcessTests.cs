@@ -69,6 +69,18 @@ namespace BraveTro.Tests
         }
 
         [Fact]
+        public void OpeningWithALineKernelOnePixelWideRemovesASpeck()
+        {
+            var mask = new byte[W * H];
+            mask[8 + 8 * W] = 255;
+            var dst = (byte[])mask.Clone();
+            var kernel = new byte[] { 255, 255, 255 };
+            fixed (byte* m = mask, d = dst, k = kernel)
+                Process.Opening_Cpu(m, d, W, H, k, 1, 3);
+            Assert.All(dst, v => Assert.Equal(0, v));
+        }
+
+        [Fact]
         public void TransformOnTheCpuMovesEachPixelWhereTheMatrixSays()
         {
             // x = -y_ + 15, y = x_: a quarter turn plus a shift that maps the image onto itself.
