@@ -76,6 +76,8 @@ namespace DALMELIO.CognexExt.Tests
                         .Callback<string, string, string>((module, action, detail) => OperationLog.Add(detail));
             var logger = new Mock<ILoggerService>();
             logger.Setup(l => l.OperationLog).Returns(operationLog.Object);
+            // The running log takes errors only.
+            logger.Setup(l => l.LogConfig).Returns(Mock.Of<ILogConfig>(c => c.Level == DALMELIO.Core.Enums.LogLevel.Error));
             Register(logger.Object);
 
             Register<IAtomFactoryManager>(Atoms);

@@ -289,10 +289,10 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                     {
                         TriggerSource = CameraTriggerSourceEnum.Line0;
                     }
-                    _device.Flush();
+                    _device?.Flush();
                     AcquisitionMode = CameraAcquisitionModeEnum.Continuous;
                     RegisterImageCallback();
-                    if (_device.OwnedTriggerParams is not null)
+                    if (_device?.OwnedTriggerParams is not null)
                     {
                         _device.OwnedTriggerParams.TriggerEnabled = false;
                         StopGrabber(_device);
@@ -302,14 +302,14 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                 }
                 else
                 {
-                    if (_device.OwnedTriggerParams is not null)
+                    if (_device?.OwnedTriggerParams is not null)
                     {
                         _device.OwnedTriggerParams.TriggerEnabled = false;
                         StopGrabber(_device);
                         _device.OwnedTriggerParams.TriggerModel = CogAcqTriggerModelConstants.Manual;
                         _device.OwnedTriggerParams.TriggerEnabled = true;
                     }
-                    _device.Flush();
+                    _device?.Flush();
                     AcquisitionMode = CameraAcquisitionModeEnum.Off;
                     UnregisterImageCallback();
                 }

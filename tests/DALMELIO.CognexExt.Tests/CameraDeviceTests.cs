@@ -1,0 +1,26 @@
+using Cognex.VisionPro;
+using DALMELIO.CognexExt.Models.Devices.Camera;
+using DALMELIO.Models.Base.Specific.Device;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.CognexExt.Tests
+{
+    /// <summary>
+    /// A camera of the vision library, as the engine drives it, with no camera connected.
+    /// </summary>
+    public class CameraDeviceTests
+    {
+        [Fact]
+        public void GrabImage_WhileNotConnected_GivesAFailedImage()
+        {
+            _ = Engine.Instance;
+            var device = new CognexCameraDevice(new CameraFeatures(), new CognexCameraInfo(new Mock<ICogFrameGrabber>().Object));
+
+            var image = device.GrabImage(50);
+
+            Assert.False(image.IsSuccess);
+            Assert.Equal("GrabImage Failed Since CogAcqFifo is null", image.ErrorMsg);
+        }
+    }
+}
