@@ -164,8 +164,8 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
         }
 
         /// <summary>
-        /// Always returns true. The CalibrationItem built here is not passed to the tool, so only
-        /// ReloadCalibTool affects state.
+        /// Makes the named file the tool's only selected calibration file and reloads the tool.
+        /// Returns false when the file could not be loaded.
         /// </summary>
         public bool LoadCalibrationFile(string calibrationFileName)
         {
@@ -177,12 +177,15 @@ namespace DALMELIO.CognexExt.Models.Atoms.Connector.DLSetPin
             CalibrationItem calibrationItem = new CalibrationItem();
             calibrationItem.CalibFileName = calibrationFileName;
             calibrationItem.IsSelected = true;
+            _calibrationTool.Setting.CalibFileList.RemoveAll(x => x.CalibFileName == calibrationFileName);
+            _calibrationTool.Setting.CalibFileList.ForEach(x => x.IsSelected = false);
+            _calibrationTool.Setting.CalibFileList.Add(calibrationItem);
             _calibrationTool.ReloadCalibTool();
             if (InstanceLogBase.IsInfoEnable)
             {
                 RunningLog.WriteInfo(VPModule.Vision, _atom.Name, _atom.DisplayName, string.Format("CalibrationExecutor(Cog) Load calibration file end. TotalMillisends = {0} ms", (DateTime.Now - now).TotalMilliseconds));
             }
-            return true;
+            return _calibrationTool.CalibTool != null || _calibrationTool.CalibToolBlock != null;
         }
 
         public XElement Serialize()
