@@ -68,5 +68,13 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.Equal("Sin()", board.Single(x => x.MathFunction == MathFunction.Sin).Completion);
             Assert.Equal("Round(,)", popup.Single(x => x.MathFunction == MathFunction.Round).Completion);
         }
+
+        [Fact]
+        public void Calculator_ParameterRowWithoutASource_Cleans()
+        {
+            var row = new RefParameterViewModel(null, null);
+
+            row.Clean();
+        }
     }
 }

@@ -142,8 +142,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.Calculator
             if (Source != null)
             {
                 Source.RefItemChanged -= Source_OnRefItemChanged;
+                Source.Clean();
             }
-            Source.Clean();
             base.OnClean();
         }
 
