@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using DALMELIO.Core.Geometry;
 using DALMELIO.Presentation.ViewModels.Geometry;
 using Xunit;
@@ -33,6 +34,26 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             vm.EndAngle = 120;
 
             Assert.Equal(120, vm.AngleSpan);
+        }
+
+        [Fact]
+        public void Arc_WithOpenGL_TakesAnEndAngleEdit()
+        {
+            var useOpenGL = typeof(VPCircularArcViewModel).GetField("UseOpenGL", BindingFlags.NonPublic | BindingFlags.Static);
+            var vm = new VPCircularArcViewModel(new VPCircularArc(0, 0, 10, 90, 90));
+            var was = useOpenGL.GetValue(null);
+            useOpenGL.SetValue(null, true);
+            try
+            {
+                vm.EndAngle = 0;
+
+                // OpenGL keeps the sign of a span, so the arc now runs back from 90 to 0.
+                Assert.Equal(-90, vm.AngleSpan);
+            }
+            finally
+            {
+                useOpenGL.SetValue(null, was);
+            }
         }
     }
 }

@@ -129,6 +129,8 @@ namespace DALMELIO.Presentation.ViewModels.Geometry
                     else
                         AngleSpan = delta;	//如果在0～360,则直接设置;
                 }
+                else
+                    AngleSpan = delta;
 
                 // The cache holds the resulting end, not the requested value, so the next equal
                 // request can return early.
