@@ -49,5 +49,25 @@ namespace DALMELIO.Presentation.ViewModels.Tests
                 ServiceManager.SetServiceManager(services);
             }
         }
+
+        [Fact]
+        public void NeedleTask_IsNumberedAfterEveryCaptureOfTheVisionTaskPage()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var config = new GlueConfigViewModel
+            {
+                GuideCaptureInfos = new[] { new CaptureInfo { CameraIndex = 1, CaptureTimes = 2 } },
+                DetectionCaptureInfos = new[] { new CaptureInfo { CameraIndex = 2, CaptureTimes = 1 } },
+            };
+            var visionPage = new CalibrationAndVisionTaskViewModel(config);
+            var needlePage = new CalibrationAndNeedleTaskViewModel(config);
+
+            visionPage.Initialize();
+            needlePage.Initialize();
+
+            // Camera 1 captured twice and camera 2 once take vision tasks 1 to 3; the needle takes 4.
+            Assert.Equal(3, visionPage.VisionDescriptions.Count);
+            Assert.Equal(TranslateHelper.Translate("GlueWizard.VisionTask") + 4, needlePage.NeedleDescriptions[0].VisionDescription);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Infrastructure.ViewModels;
@@ -23,7 +24,7 @@ namespace DALMELIO.Presentation.ViewModels.GlueWizard
             for (int i = 0; i < index; i++)
             {
                 //针对另外两个工位识别 结果是 捕获5 定位7 校准8
-                int captureIndex = this.GlueConfig.DetectionCaptureInfos.Count + this.GlueConfig.GuideCaptureInfos.Count + 1 + i;
+                int captureIndex = this.GlueConfig.DetectionCaptureInfos.Sum(p => p.CaptureTimes) + this.GlueConfig.GuideCaptureInfos.Sum(p => p.CaptureTimes) + 1 + i;
                 // Needle cameras are numbered after the configured cameras, e.g. 6 cameras make
                 // the first needle camera 7.
                 int visionIndex = this.GlueConfig.DeviceDescriptionConfig.CameraCount + 1 + i;
