@@ -265,8 +265,8 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                 foreach (var channel in _setting.ChannelSet.ToList())
                 {
                     LightInfo lightInfo = CreateNewLightItem();
-                    lightInfo.SelectedItem = lightInfo.Items.FirstOrDefault(p => p.Name == channel);
                     _lightItems.Add(lightInfo);
+                    lightInfo.SelectedItem = lightInfo.Items.FirstOrDefault(p => p.Name == channel);
                 }
             }
         }
@@ -697,7 +697,7 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
             // list.
             if (lightInfo.SelectedItem != null && lightInfo.Items.Contains(lightInfo.SelectedItem))
             {
-                int index = lightInfo.IndexOf(lightInfo.SelectedItem);
+                int index = LightItems.IndexOf(lightInfo);
                 _setting.ChannelSet[index] = lightInfo.SelectedItem.Name;
             }
         }
