@@ -4,6 +4,10 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DALMELIO.Core;
 using DALMELIO.Core.Collections;
+using DALMELIO.Core.Enums;
+using DALMELIO.Infrastructure.Interfaces;
+using DALMELIO.Infrastructure.MessageService;
+using DALMELIO.Infrastructure.Utilities;
 using DALMELIO.Models.Base.Specific;
 using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Models.Base.Specific.Procedure;
@@ -11,6 +15,7 @@ using DALMELIO.Presentation.ViewModels.DiagramDesigner;
 using DALMELIO.Presentation.ViewModels.HMI;
 using DALMELIO.Presentation.ViewModels.HMI.Advance;
 using DALMELIO.Presentation.ViewModels.HMI.Basic;
+using DALMELIO.Services.Zalnovio.HMI;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Advance;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Basic;
 using DALMELIO.Services.Zalnovio.HMI.Tools.Tables.CommonReport;
@@ -21,8 +26,8 @@ using Xunit;
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Operator window report table, device status, atom editor and module editor toolbox, and
-    /// the flow diagram's node shapes.
+    /// Operator window report table, device status, atom editor and module editor toolbox, the
+    /// designer's window list, and the flow diagram's node shapes.
     /// </summary>
     public class HmiTests
     {
@@ -148,6 +153,43 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             Assert.Equal(36, AtomGeometryUtil.GetAtomCellHeight(AtomType.Normal));
             Assert.Equal(5, AtomGeometryUtil.GetAtomCellCornerRadius(AtomType.Normal)[0]);
             Assert.True(double.IsNaN(AtomGeometryUtil.GetAtomCellWidth(AtomType.None)));
+        }
+
+        [Fact]
+        public void Designer_RemovingTheCurrentWindowMakesTheMainWindowCurrent()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            TranslateHelper.Initialize("English", new[] { "English" });
+            try
+            {
+                var cache = new Dictionary<string, object>();
+                var hmiService = new Mock<IHMIService>();
+                hmiService.SetupGet(s => s.HMIWindowSet).Returns(new HMIWindowSet());
+                hmiService.SetupGet(s => s.HMIWindowVMCache).Returns(cache);
+                hmiService.Setup(s => s.AddHMIWindowVMCache(It.IsAny<string>(), It.IsAny<object>())).Callback<string, object>((id, vm) => cache[id] = vm);
+                hmiService.Setup(s => s.RemoveHMIWindowVMCache(It.IsAny<string>())).Callback<string>(id => cache.Remove(id));
+                ServiceManager.Instance.RegisterService(typeof(IHMIService), hmiService.Object);
+                ServiceManager.Instance.RegisterService(typeof(IRealTimeInteropService), new Mock<IRealTimeInteropService>().Object);
+                var messageBox = new Mock<IMessageBoxService>();
+                messageBox.Setup(m => m.ShowMessageBox(It.IsAny<string>(), It.IsAny<string>(), It.IsAny<MessageBoxButtonEnum>(), It.IsAny<bool>(), It.IsAny<IRootWindow>()))
+                    .Returns(MessageBoxResultExtend.Yes);
+                ServiceManager.Instance.RegisterService(typeof(IMessageBoxService), messageBox.Object);
+                var toolBar = new HMIToolBarViewModel();
+                var designer = new HMIDesignerViewModel(toolBar);
+                designer.AddNewWindowCommand.Execute(null);
+
+                designer.RemoveWindowCommand.Execute(designer.HMIWindowViewModel);
+
+                // The removed window is cleaned; the main window takes over, in the toolbar too.
+                Assert.Single(designer.WindowCollection);
+                Assert.True(designer.HMIWindowViewModel.IsMainWindow);
+                Assert.True(toolBar.WindowViewModel.IsMainWindow);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
         }
     }
 }

@@ -262,8 +262,11 @@ namespace DALMELIO.Presentation.ViewModels.HMI
                 if (obj is HMIWindowViewModel windowViewModel && !windowViewModel.IsMainWindow
                     && WindowCollection.Contains(windowViewModel))
                 {
-                    // The view model leaves the UI list before its model leaves the window set and
-                    // its cache entry; Clean runs last, after nothing refers to it.
+                    // A current window hands over to the main window first. The view model then
+                    // leaves the UI list before its model leaves the window set and its cache
+                    // entry; Clean runs last, after nothing refers to it.
+                    if (windowViewModel == HMIWindowViewModel)
+                        HMIWindowViewModel = WindowCollection[0];
                     WindowCollection.Remove(windowViewModel);
                     _hmiService.HMIWindowSet.Remove(windowViewModel.HMIWindow);
                     _hmiService.RemoveHMIWindowVMCache(windowViewModel.ID);
