@@ -1,14 +1,25 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DALMELIO.Core;
+using DALMELIO.Core.Collections;
+using DALMELIO.Infrastructure.Utilities;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Recipe;
 using DALMELIO.Models.Base.Specific.SolutionManager;
+using DALMELIO.Presentation.ViewModels.MPA;
 using DALMELIO.Presentation.ViewModels.StartPage;
+using DALMELIO.Services.Zalnovio.MPA;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Start page history and the solution folder copy used by save-as and smart merge.
+    /// Start page history, the solution folder copy used by save-as and smart merge, and the MPA
+    /// items.
     /// </summary>
     public class MiscTests
     {
@@ -62,6 +73,35 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             finally
             {
                 Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
+        public void MPAItem_UpdateTimeIsTheItemsTimeAndLeavesItsNameAlone()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            TranslateHelper.Initialize("English", new[] { "English" });
+            try
+            {
+                var deviceService = new Mock<IDeviceService>();
+                deviceService.SetupGet(s => s.Devices).Returns(new NotificationList<IDevice>());
+                ServiceManager.Instance.RegisterService(typeof(IDeviceService), deviceService.Object);
+                var recipeService = new Mock<IRecipeService>();
+                recipeService.SetupGet(s => s.Templates).Returns(new List<IRecipeTemplate>());
+                ServiceManager.Instance.RegisterService(typeof(IRecipeService), recipeService.Object);
+                var data = new MPAData { DisplayName = "Line1", UpdateTime = "2024-05-06 07:08:09" };
+                var item = new MPADataViewModel(null, data, true);
+
+                Assert.Equal("2024-05-06 07:08:09", item.UpdateTime);
+                item.UpdateTime = "2024-05-07 08:00:00";
+
+                Assert.Equal("2024-05-07 08:00:00", data.UpdateTime);
+                Assert.Equal("Line1", item.DisplayName);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
             }
         }
     }

@@ -59,16 +59,15 @@ namespace DALMELIO.Presentation.ViewModels.MPA
             }
         }
         /// <summary>
-        /// Reads and writes DisplayName, the same field as the DisplayName property, so setting it
-        /// renames the item.
+        /// Reads and writes the item's UpdateTime; its name is left as it is.
         /// </summary>
         public string UpdateTime
         {
-            get => _mpaData.DisplayName; set
+            get => _mpaData.UpdateTime; set
             {
-                if (_mpaData.DisplayName != value)
+                if (_mpaData.UpdateTime != value)
                 {
-                    _mpaData.DisplayName = value;
+                    _mpaData.UpdateTime = value;
                     RaisePropertyChanged("UpdateTime");
                 }
             }
