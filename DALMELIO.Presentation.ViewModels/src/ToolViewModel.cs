@@ -102,9 +102,6 @@ namespace DALMELIO.Presentation.ViewModels
         {
             this.Info = info;
             this.Name = info.Name;
-            // The name is cleared right after it is assigned from info, so Name starts out null.
-            // ToString reads Info.Name instead.
-            this._name = null;
             // Visibility comes from the tool's enabled flag.
             this.IsVisible = info.IsEnabled;
             this.Key = info.Key;

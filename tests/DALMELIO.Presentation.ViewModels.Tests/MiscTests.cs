@@ -18,8 +18,8 @@ using Xunit;
 namespace DALMELIO.Presentation.ViewModels.Tests
 {
     /// <summary>
-    /// Start page history, the solution folder copy used by save-as and smart merge, and the MPA
-    /// items.
+    /// Start page history, the solution folder copy used by save-as and smart merge, the toolbox
+    /// entries and the MPA items.
     /// </summary>
     public class MiscTests
     {
@@ -74,6 +74,14 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             {
                 Directory.Delete(root, true);
             }
+        }
+
+        [Fact]
+        public void ToolboxEntry_ShowsTheToolsName()
+        {
+            var tool = new ToolViewModel(new ToolInfo { Name = "Delay", GroupName = "Logic", Icon = "None" });
+
+            Assert.Equal("Delay", tool.Name);
         }
 
         [Fact]
