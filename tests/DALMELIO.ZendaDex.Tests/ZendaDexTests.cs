@@ -41,6 +41,14 @@ namespace DALMELIO.ZendaDex.Tests
         }
 
         [Fact]
+        public void ReadZMap_BeforeAnyConnect_ReturnsNoImageInsteadOfThrowing()
+        {
+            // The default timeout is the one that refreshes the batch count from the sensor.
+            var result = new ZendaDex3DDevice(null).ReadZMap(100);
+            Assert.Null(result.Result);
+        }
+
+        [Fact]
         public void ImageData_JoinsPackagesUntilRequestedRowsArrive()
         {
             var image = new SensorImageData(3);

@@ -400,8 +400,8 @@ namespace DALMELIO.ZendaDex
 
             _lastHealthTime = DateTime.Now; // 重置检查心跳时间，函数开始时配置，精简线程
             // Reading BatchPoint here is done only for its side effect: it queries the sensor and
-            // clamps the stored count to 10..10000.
-            if (timeout == 20000)
+            // clamps the stored count to 10..10000. Without a connection there is no sensor to ask.
+            if (timeout == 20000 && IsConnected)
             {
                 _ = BatchPoint;
             }
