@@ -583,11 +583,11 @@ namespace DALMELIO.DorderixRobot
                 LoadParamFromCamera(this._device);
                 // If the camera was already in trigger mode, the property's side effects
                 // (callback, continuous mode, grabbing) must still be set up. The property setter
-                // does nothing when the value is unchanged, so this call alone does not start
-                // them.
+                // does nothing when the value is unchanged, so the cached mode is cleared first.
                 if (this._triggerMode == CameraTriggerModeEnum.On)
                 {
-                    this.TriggerMode = _triggerMode;
+                    _triggerMode = CameraTriggerModeEnum.Off;
+                    this.TriggerMode = CameraTriggerModeEnum.On;
                 }
             }
             catch (Exception ex)
