@@ -969,20 +969,25 @@ namespace EvveLin
       string str = this.mcMPDatFileLst.SelectedItem.ToString();
       if (str == null || str == "")
         return;
-      // The previous frame's buffer is freed before the next load. The new frame's data pointer is
-      // kept so it can be freed in turn.
-      if (this.mLoadDataPtr != IntPtr.Zero)
-      {
-        Marshal.FreeHGlobal(this.mLoadDataPtr);
-        this.mLoadDataPtr = IntPtr.Zero;
-      }
       UnmanagedDataFrameUndefinedStruct dataFrame;
       float zMin;
       float zMax;
       if (UnmanagedDataFrameUndefinedStruct.LoadDataFrame(out dataFrame, str, out zMin, out zMax))
       {
-        this.mLoadDataPtr = (IntPtr) dataFrame.Data;
         this.DataFrame = dataFrame;
+        // The shown frame points into the previous frame's buffer, so that buffer is freed only
+        // once the setter has taken the new frame, whose data pointer is kept so it can be freed
+        // in turn. A frame the setter rejects is freed at once, and the shown frame stays.
+        if (this.mDataFrame.Data != dataFrame.Data)
+        {
+          Marshal.FreeHGlobal((IntPtr) dataFrame.Data);
+        }
+        else
+        {
+          if (this.mLoadDataPtr != IntPtr.Zero)
+            Marshal.FreeHGlobal(this.mLoadDataPtr);
+          this.mLoadDataPtr = (IntPtr) dataFrame.Data;
+        }
       }
       else
       {
