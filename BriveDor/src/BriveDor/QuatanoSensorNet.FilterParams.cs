@@ -147,13 +147,18 @@ namespace BriveDor
                 {
                     Marshal.FreeHGlobal(p);
                 }
-                // The out values are assigned even when ret is nonzero. In that case errorCode and
-                // errorMsg are not updated on this path, so they keep the values of an earlier
-                // call.
-                isEnable = hdr_param.hdr_enable;
-                level = hdr_param.hdr_level;
-                k = hdr_param.k_value;
-                time = hdr_param.hdr_exposure_time;
+                // As in SetHdrParam, a nonzero ret takes its reason from the device struct. The out
+                // values are assigned only when the native call succeeded.
+                lvm_dev_t dev = (lvm_dev_t)Marshal.PtrToStructure(DevHandle, typeof(lvm_dev_t));
+                errorCode = ret != 0 ? (ErrorCodeEnum)dev.error_code : ErrorCodeEnum.CORRECT;
+                errorMsg = FindErrorDescribe(errorCode);
+                if (ret == 0)
+                {
+                    isEnable = hdr_param.hdr_enable;
+                    level = hdr_param.hdr_level;
+                    k = hdr_param.k_value;
+                    time = hdr_param.hdr_exposure_time;
+                }
             }
             catch (Exception e)
             {
@@ -161,7 +166,7 @@ namespace BriveDor
                 errorMsg = e.ToString();
                 goto end;
             }
-            // The success log has no error fields, because errorCode is not set on this path.
+            // The log on this path has no error fields.
             AddLog(String.Format("{0} lvm_get_param_void_value(0x{1:x16}) string:{2}", SN, DevHandle.ToInt64(), "hdr_parameters"));
             return ret;
         end:
