@@ -650,7 +650,7 @@ namespace ElroBex
          ** @param fValue 参数值
          */
         [DllImport(DLL_NAME, EntryPoint = "lvm_get_param_string_value", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int lvm_get_param_string_value(IntPtr dev, string strKey, string fValue);
+        public static extern int lvm_get_param_string_value(IntPtr dev, string strKey, ref string fValue);
 
         /**
          * 设置结构型键值
