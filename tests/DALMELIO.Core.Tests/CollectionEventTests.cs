@@ -102,8 +102,27 @@ namespace DALMELIO.Core.Tests
             }
             var merged = Assert.Single(events);
             Assert.Equal(ValueChangedAction.Added, merged.ModifiedItems["b"].Action);
-            Assert.Equal(ValueChangedAction.Replaced, merged.ModifiedItems["c"].Action);
-            Assert.Null(merged.ModifiedItems["c"].NewValue);
+            Assert.False(merged.ModifiedItems.ContainsKey("c"));
+        }
+
+        [Fact]
+        public void DictionaryKeyAddedRemovedAndAddedAgainWhileLockedIsOneAdd()
+        {
+            var events = new List<DictionaryChangedArgs<string, Item>>();
+            var dict = new NotifyDictionary<Item>((s, e) => events.Add(e));
+            var d = new Item("d");
+
+            using (dict.LockOnDictionaryChanged())
+            {
+                dict.Add(new Item("d"));
+                dict.Remove("d");
+                dict.Add(d);
+            }
+
+            var added = Assert.Single(Assert.Single(events).ModifiedItems);
+            Assert.Equal(ValueChangedAction.Added, added.Action);
+            Assert.Null(added.OldValue);
+            Assert.Same(d, added.NewValue);
         }
     }
 }

@@ -109,12 +109,17 @@ namespace DALMELIO.Core.Collections
 
         public void OnUpdate(TKey key, ValueChangedAction action, TValue oldValue, TValue newValue)
         {
-            // One entry per key: a second change on the same key is merged into the first.
+            // One entry per key: a second change on the same key is merged into the first, and a
+            // key added and removed again leaves no entry.
             var item = _modifiedItems.TryGetItem(key);
             if (item == null)
             {
                 item = new ValueChangedEventArgs<TKey, TValue>(key, action, oldValue, newValue);
                 _modifiedItems.Add(item);
+            }
+            else if (item.Action == ValueChangedAction.Added && action == ValueChangedAction.Removed)
+            {
+                _modifiedItems.Remove(key);
             }
             else
             {
