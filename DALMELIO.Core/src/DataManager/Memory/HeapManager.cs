@@ -166,13 +166,12 @@ namespace DALMELIO.Core.DataManager.Memory
                         changedHeaps[heap] = h;
                     }
 
+                    HeapAPI.HeapUnlock(heap);
                 }
                 else
                 {
                     Logger.WriteLineError("Failed to lock heap {0:X}", heap.ToInt64());
                 }
-                // This unlock also runs when the lock failed.
-                HeapAPI.HeapUnlock(heap);
 
 
 
