@@ -285,7 +285,7 @@ namespace DALMELIO.Windows.Infrastructure
                 // Splits on commas outside angle brackets, which keeps nested generic arguments
                 // together.
                 var typeArgsList = Regex.Split(typeArgsStr, "(?![^<]*>)[,]").ToList();
-                type = CreateType(dic[typeXIndex]);
+                type = dic.TryGetValue(typeXIndex, out var typeInfo) ? CreateType(typeInfo) : null;
                 if (type == null)
                 {
                     return null;
@@ -300,7 +300,7 @@ namespace DALMELIO.Windows.Infrastructure
             }
             else
             {
-                type = CreateType(dic[str]);
+                type = dic.TryGetValue(str, out var info) ? CreateType(info) : null;
             }
 
             for (int i = 0; type != null && i < depth; i++)

@@ -36,6 +36,17 @@ namespace DALMELIO.Windows.Infrastructure.Tests
             Assert.Equal(MessageType.Error, messenger.Last);
         }
 
+        [Fact]
+        public void AnUnresolvableNameWithoutAssemblyIsReportedAndGivesNull()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var messenger = new Messenger();
+            ServiceManager.Instance.RegisterService(typeof(IMessengerService), messenger);
+
+            Assert.Null(new TypeService().GetType("No.Such.Type"));
+            Assert.Equal(MessageType.Error, messenger.Last);
+        }
+
         private class Messenger : IMessengerService
         {
             public MessageType? Last;
