@@ -296,6 +296,10 @@ namespace DALMELIO.Windows.Infrastructure
                 {
                     typeArgs.Add(StringToType(t, dic));
                 }
+                if (typeArgs.Contains(null))
+                {
+                    return null;
+                }
                 type = type.MakeGenericType(typeArgs.ToArray());
             }
             else

@@ -47,6 +47,17 @@ namespace DALMELIO.Windows.Infrastructure.Tests
             Assert.Equal(MessageType.Error, messenger.Last);
         }
 
+        [Fact]
+        public void AGenericTypeWithAnUnresolvableArgumentIsReportedAndGivesNull()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var messenger = new Messenger();
+            ServiceManager.Instance.RegisterService(typeof(IMessengerService), messenger);
+
+            Assert.Null(new TypeService().GetType("{System.Collections.Generic.List`1$mscorlib}<{No.Such.Type$No.Such.Assembly}>"));
+            Assert.Equal(MessageType.Error, messenger.Last);
+        }
+
         private class Messenger : IMessengerService
         {
             public MessageType? Last;
