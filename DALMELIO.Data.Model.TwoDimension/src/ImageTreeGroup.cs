@@ -53,9 +53,9 @@ namespace DALMELIO.Data.Model.TwoDimension
         /// </summary>
         public ImageTreeGroup(ImageTreeGroup oldImage, IntPtr newPtr)
         {
+            OpenCVImage = oldImage.OpenCVImage;
             oldImage.MakeInvalid();
             NativePtr = newPtr;
-            OpenCVImage = oldImage.OpenCVImage;
         }
 
         public ImageTreeGroup(OpenCVImage cvImage, IntPtr newPtr)
