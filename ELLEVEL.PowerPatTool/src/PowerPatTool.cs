@@ -5,7 +5,6 @@ using OpenCvSharp;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 
 namespace ELLEVEL
@@ -1346,7 +1345,7 @@ namespace ELLEVEL
 		/// only when the probe list and both dipole lists are non-empty; otherwise the tool is
 		/// marked untrained.
 		/// </summary>
-		private void ConfigToolModel()
+		private unsafe void ConfigToolModel()
 		{
 			if (this._coarseModel_probes != null && this._coarseModel_probes.Count > 0 && this._fineModel_dipoles_low != null && this._fineModel_dipoles_low.Count > 0 && this._fineModel_dipoles_high != null && this._fineModel_dipoles_high.Count > 0)
 			{
@@ -1363,9 +1362,8 @@ namespace ELLEVEL
 				long modelPtr_dipoles_low = 0L;
 				long modelPtr_dipoles_high = 0L;
 				long modelPtr_fineModelDisplayPoints = 0L;
-				// The native call receives raw addresses of these arrays, so they must stay
-				// reachable and unmoved until SetModel returns. The locals keep them alive for the
-				// length of the call.
+				// The native call receives raw addresses of these arrays, so they are pinned until
+				// SetModel returns; a collection cannot move them meanwhile.
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe[] probes = this._coarseModel_probes.ToArray();
 				// Also dereferences the display point, field array and dipole index lists; a model
 				// state where the probes and dipoles are set but any of these is null throws here.
@@ -1377,27 +1375,32 @@ namespace ELLEVEL
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] dipolesLow = this._fineModel_dipoles_low.ToArray();
 				WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole[] dipolesHigh = this._fineModel_dipoles_high.ToArray();
 				int[] fineModelDisplayPoints = this._fineModel_displayPoints.ToArray();
-				modelPtr_probes = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe>(probes, 0);
-				modelPtr_displayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(displayPoints, 0);
-				modelPtr_fieldArray_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fieldArrayLow, 0);
-				modelPtr_fieldArray_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fieldArrayHigh, 0);
-				modelPtr_dipoleIndices_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(dipoleIndicesLow, 0);
-				modelPtr_dipoleIndices_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(dipoleIndicesHigh, 0);
-				modelPtr_dipoles_low = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(dipolesLow, 0);
-				modelPtr_dipoles_high = (long)Marshal.UnsafeAddrOfPinnedArrayElement<WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole>(dipolesHigh, 0);
-				modelPtr_fineModelDisplayPoints = (long)Marshal.UnsafeAddrOfPinnedArrayElement<int>(fineModelDisplayPoints, 0);
-				bool autoEdgeThreshold = this._autoEdgeThreshold;
-				if (autoEdgeThreshold)
+				fixed (WelmeFen.DalreNo_Structure_EdgePatternNewTool_Probe* pinnedProbes = probes)
+				fixed (WelmeFen.DalreNo_Structure_EdgePatternNewTool_Dipole* pinnedDipolesLow = dipolesLow, pinnedDipolesHigh = dipolesHigh)
+				fixed (int* pinnedDisplayPoints = displayPoints, pinnedFieldArrayLow = fieldArrayLow, pinnedFieldArrayHigh = fieldArrayHigh, pinnedDipoleIndicesLow = dipoleIndicesLow, pinnedDipoleIndicesHigh = dipoleIndicesHigh, pinnedFineModelDisplayPoints = fineModelDisplayPoints)
 				{
-					this._fineModel_autoEdgeThreshold = 1;
+					modelPtr_probes = (long)pinnedProbes;
+					modelPtr_displayPoints = (long)pinnedDisplayPoints;
+					modelPtr_fieldArray_low = (long)pinnedFieldArrayLow;
+					modelPtr_fieldArray_high = (long)pinnedFieldArrayHigh;
+					modelPtr_dipoleIndices_low = (long)pinnedDipoleIndicesLow;
+					modelPtr_dipoleIndices_high = (long)pinnedDipoleIndicesHigh;
+					modelPtr_dipoles_low = (long)pinnedDipolesLow;
+					modelPtr_dipoles_high = (long)pinnedDipolesHigh;
+					modelPtr_fineModelDisplayPoints = (long)pinnedFineModelDisplayPoints;
+					bool autoEdgeThreshold = this._autoEdgeThreshold;
+					if (autoEdgeThreshold)
+					{
+						this._fineModel_autoEdgeThreshold = 1;
+					}
+					else
+					{
+						this._fineModel_autoEdgeThreshold = 0;
+					}
+					// Display point counts are passed as pairs, half the list length, matching how
+					// Train filled them.
+					WelmeFen.EdgePatternNewFunctions.DalreNo_Function_EdgePatternNew_SetModel(dalreNo_Structure_ToolPtr, modelPtr_probes, this._coarseModel_probes.Count, this._coarseModel_granularity, this._coarseModel_centerPX, this._coarseModel_centerPY, modelPtr_displayPoints, this._coarseModel_displayPoints.Count / 2, modelPtr_fieldArray_low, this._fineModel_fieldArray_rows_low, this._fineModel_fieldArray_cols_low, modelPtr_fieldArray_high, this._fineModel_fieldArray_rows_high, this._fineModel_fieldArray_cols_high, modelPtr_dipoleIndices_low, this._fineModel_dipoleIndices_rows_low, this._fineModel_dipoleIndices_cols_low, modelPtr_dipoleIndices_high, this._fineModel_dipoleIndices_rows_high, this._fineModel_dipoleIndices_cols_high, modelPtr_dipoles_low, this._fineModel_dipoles_low.Count, modelPtr_dipoles_high, this._fineModel_dipoles_high.Count, this._fineModel_leftTopCornerX, this._fineModel_leftTopCornerY, this._fineModel_ratio, this._fineModel_offsetXLow2High, this._fineModel_offsetYLow2High, region, modelPtr_fineModelDisplayPoints, this._fineModel_displayPoints.Count / 2, this._fineModel_autoEdgeThreshold, this._edgeThreshold, this._fineModel_autoEdgeThresholdLow, this._fineModel_autoEdgeThresholdHigh);
 				}
-				else
-				{
-					this._fineModel_autoEdgeThreshold = 0;
-				}
-				// Display point counts are passed as pairs, half the list length, matching how
-				// Train filled them.
-				WelmeFen.EdgePatternNewFunctions.DalreNo_Function_EdgePatternNew_SetModel(dalreNo_Structure_ToolPtr, modelPtr_probes, this._coarseModel_probes.Count, this._coarseModel_granularity, this._coarseModel_centerPX, this._coarseModel_centerPY, modelPtr_displayPoints, this._coarseModel_displayPoints.Count / 2, modelPtr_fieldArray_low, this._fineModel_fieldArray_rows_low, this._fineModel_fieldArray_cols_low, modelPtr_fieldArray_high, this._fineModel_fieldArray_rows_high, this._fineModel_fieldArray_cols_high, modelPtr_dipoleIndices_low, this._fineModel_dipoleIndices_rows_low, this._fineModel_dipoleIndices_cols_low, modelPtr_dipoleIndices_high, this._fineModel_dipoleIndices_rows_high, this._fineModel_dipoleIndices_cols_high, modelPtr_dipoles_low, this._fineModel_dipoles_low.Count, modelPtr_dipoles_high, this._fineModel_dipoles_high.Count, this._fineModel_leftTopCornerX, this._fineModel_leftTopCornerY, this._fineModel_ratio, this._fineModel_offsetXLow2High, this._fineModel_offsetYLow2High, region, modelPtr_fineModelDisplayPoints, this._fineModel_displayPoints.Count / 2, this._fineModel_autoEdgeThreshold, this._edgeThreshold, this._fineModel_autoEdgeThresholdLow, this._fineModel_autoEdgeThresholdHigh);
 				// _trained is set without checking the SetModel result.
 				this._trained = true;
 				base.OnChanged(128L);
