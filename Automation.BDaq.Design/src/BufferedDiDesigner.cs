@@ -39,10 +39,10 @@ namespace Automation.BDaq.Design
                 // Trigger1 is written only when the device has at least two triggers.
                 if (diCtrl.Features.DiTriggerCount > 0)
                 {
-                    base.ExportDigitalScanTriggerSettingsToFile(fileWriter, 0, diCtrl.Trigger);
+                    base.ExportDigitalScanTriggerSettingsToFile(fileWriter, 0, diCtrl.ScanPort.PortCount, diCtrl.Trigger);
                     if (diCtrl.Features.DiTriggerCount > 1)
                     {
-                        base.ExportDigitalScanTriggerSettingsToFile(fileWriter, 1, diCtrl.Trigger1);
+                        base.ExportDigitalScanTriggerSettingsToFile(fileWriter, 1, diCtrl.ScanPort.PortCount, diCtrl.Trigger1);
                     }
                 }
             }

@@ -45,10 +45,10 @@ namespace Automation.BDaq.Design
             // only with at least one.
             if (doCtrl.Features.DoTriggerCount > 0)
             {
-                ExportDigitalScanTriggerSettingsToFile(fileWriter, 0, doCtrl.Trigger);
+                ExportDigitalScanTriggerSettingsToFile(fileWriter, 0, doCtrl.ScanPort.PortCount, doCtrl.Trigger);
                 if (doCtrl.Features.DoTriggerCount > 1)
                 {
-                    ExportDigitalScanTriggerSettingsToFile(fileWriter, 1, doCtrl.Trigger1);
+                    ExportDigitalScanTriggerSettingsToFile(fileWriter, 1, doCtrl.ScanPort.PortCount, doCtrl.Trigger1);
                 }
             }
         }

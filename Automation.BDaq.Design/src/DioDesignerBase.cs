@@ -38,7 +38,7 @@ namespace Automation.BDaq.Design
             fileWriter.WriteEndElement();
         }
 
-        protected void ExportDigitalScanTriggerSettingsToFile(XmlWriter fileWriter, int triggerIndex, Trigger trigger)
+        protected void ExportDigitalScanTriggerSettingsToFile(XmlWriter fileWriter, int triggerIndex, int scanChannelCount, Trigger trigger)
         {
             string triggerElementName = "Trigger";
             // Index 0 uses "Trigger" and index 1 uses "Trigger1". ImportDigitalScanTriggerSettings
@@ -52,7 +52,8 @@ namespace Automation.BDaq.Design
             fileWriter.WriteElementString("Action", BDaqApi.AdxEnumToString(trigger.Action));
             fileWriter.WriteElementString("Edge", BDaqApi.AdxEnumToString(trigger.Edge));
             fileWriter.WriteElementString("Level", trigger.Level.ToString());
-            fileWriter.WriteElementString("DelayCount", trigger.DelayCount.ToString());
+            // Multiplied by scanChannelCount, as ImportDigitalScanTriggerSettings divides by it.
+            fileWriter.WriteElementString("DelayCount", (trigger.DelayCount * scanChannelCount).ToString());
             fileWriter.WriteEndElement();
         }
 
