@@ -16,7 +16,7 @@ namespace Automation.BDaq.Design
     /// </summary>
     internal class FreqMeterDesigner : CounterDesignerBase
     {
-        protected FreqMeterDesigner()
+        public FreqMeterDesigner()
         {
         }
 
