@@ -10,7 +10,7 @@ namespace Automation.BDaq.Design
     internal class UdCounterDesigner : CounterDesignerBase
     {
         #region Public methods
-        protected UdCounterDesigner() { }
+        public UdCounterDesigner() { }
         #endregion
 
         #region Classes & Enums
