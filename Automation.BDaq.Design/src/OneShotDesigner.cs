@@ -16,10 +16,9 @@ namespace  Automation.BDaq.Design
     internal class OneShotDesigner :  CounterDesignerBase 
     {
         /// <summary>
-        /// This constructor is protected, unlike the public constructors of the other designers
-        /// here.
+        /// Public, like the other designers here, so the design host can create it.
         /// </summary>
-        protected OneShotDesigner() : base()
+        public OneShotDesigner() : base()
         {
         }
 
