@@ -522,8 +522,13 @@ namespace DALMELIO.DorderixRobotPCIe
                 LoadParamFromCamera(_deviceParam);
 
                 //close trigger
+                // The setter does nothing when the mode is unchanged, so the cached mode is set to
+                // On first; turning trigger off then registers the callback and starts acquisition.
                 if (_triggerMode == CameraTriggerModeEnum.Off)
-                    TriggerMode = _triggerMode;
+                {
+                    _triggerMode = CameraTriggerModeEnum.On;
+                    TriggerMode = CameraTriggerModeEnum.Off;
+                }
             }
             catch (Exception ex)
             {
