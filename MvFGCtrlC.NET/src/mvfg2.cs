@@ -570,11 +570,7 @@ namespace MvFGCtrlC.NET
         [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         public string chDisplayName;
 
-        /// <summary>
-        /// This serial field is 32 chars wide, while the matching field in MV_CXP_INTERFACE_INFO is
-        /// 64, so the two layouts are not interchangeable.
-        /// </summary>
-        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 64)]
         public string chSerialNumber;
 
         /// <summary>
