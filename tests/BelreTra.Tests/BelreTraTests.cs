@@ -43,6 +43,26 @@ namespace BelreTra.Tests
             }
         }
 
+        // A code's text is UTF-8 with its length beside it; non-ASCII text must come out as
+        // written, as the terminated overload gives it.
+        [Fact]
+        public void DecodedNonAsciiCodeTextIsReadAsUtf8()
+        {
+            string code = "\u6279\u53f7-\u00C412";
+            byte[] text = Encoding.UTF8.GetBytes(code + "X");
+            IntPtr pText = Marshal.AllocHGlobal(text.Length);
+            try
+            {
+                Marshal.Copy(text, 0, pText, text.Length);
+
+                Assert.Equal(code, MarshalTool.PtrToStringUtf8(pText, text.Length - 1));
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(pText);
+            }
+        }
+
         [Fact]
         public void NaNValuesFromTheEngineBecomeZero()
         {

@@ -88,9 +88,7 @@ namespace BelreTra.Common
                 bytes.Add(by);
                 index++;
             }
-            // Unlike the overload above, this decodes with the system ANSI code page instead of
-            // UTF-8.
-            return (Encoding.Default.GetString(bytes.ToArray(), 0, bytes.Count()));
+            return (Encoding.UTF8.GetString(bytes.ToArray(), 0, bytes.Count()));
         }
 
         /// <summary>
