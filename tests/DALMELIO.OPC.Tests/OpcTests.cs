@@ -149,6 +149,25 @@ namespace DALMELIO.OPC.Tests
         }
 
         /// <summary>
+        /// A direct (not cached) write on an opened device whose server does not take it returns
+        /// false, and the point's listeners are told the write failed.
+        /// </summary>
+        [Fact]
+        public void DirectWriteThatFails_ReportsFailureToListeners()
+        {
+            var device = new OpcDevice();
+            device.UpdateStatus(DeviceStatus.Opened);
+            var info = new OpcDataInfo { ID = "3", Name = "Speed", Address = "ns=4;s=Addr_2", DataType = PLCDataTypeEnum.Int16, Length = 1 };
+            var told = new List<PlcCallbackValueEventArgs>();
+            info.CallbackEvent += (s, e) => told.Add(e);
+
+            Assert.False(device.Write(info, (short)5));
+            var callback = Assert.Single(told);
+            Assert.Equal(PlcCallbackValueEventArgs.CallbackModeEnum.Write, callback.Mode);
+            Assert.False(callback.IsSuccess);
+        }
+
+        /// <summary>
         /// A monitored value pushed for a known address reaches the device's subscribers; one for
         /// an id the device does not hold is dropped.
         /// </summary>

@@ -124,8 +124,8 @@ namespace DALMELIO.OPC.Device
                 return true;
             }
             var ok = InternalMultipleWriteDirectly(infos.OfType<PLCInfo>().ToArray(), values);
-            // Callbacks report success even when the direct write returned false.
-            RaiseIPlcDataInfosCallback(infos, values, true, PlcCallbackValueEventArgs.CallbackModeEnum.Write);
+            // Callbacks report the direct write's own outcome.
+            RaiseIPlcDataInfosCallback(infos, values, ok, PlcCallbackValueEventArgs.CallbackModeEnum.Write);
             return ok;
         }
 
