@@ -1,6 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Algorithm.License;
 using Cognex.VisionPro;
 using Cognex.VisionPro3D;
 using PlaneEstimation;
@@ -52,6 +56,55 @@ namespace ELLEVEL.Tests
 
             Assert.Equal(CogToolResultConstants.Error, tool.RunStatus.Result);
             Assert.IsType<Cognex.VisionPro.Exceptions.CogOperatorNoInputImageException>(tool.RunStatus.Exception);
+        }
+
+        // As a job file does: a configured tool is saved and loaded again, and keeps its points,
+        // point space, look method, neighbourhood and fit settings; a loaded point that is moved
+        // still marks the tool changed.
+        [Fact]
+        public void SavedAndLoadedToolKeepsItsSettings()
+        {
+            var tool = new PlaneEstimatorTool
+            {
+                Points = Markers(10, 10, 40, 10, 10, 40),
+                PointSpaceName = "@",
+                Zlookmethod = ZLookMethod.SinglePixel,
+                Neighthoodx = 7,
+                Neighthoody = 9,
+            };
+            tool.Operator.Robustfittechnique = RobustFitTechnique.OptimizeRMS;
+            tool.Operator.Param = 0.5;
+
+            // The operator's licence service is not serializable, so it is written as a reference
+            // to the running service; everything else goes through the tool's own serialization.
+            var selector = new SurrogateSelector();
+            selector.AddSurrogate(typeof(LicenseService), new StreamingContext(StreamingContextStates.All), new RunningLicenseService());
+            var formatter = new BinaryFormatter { SurrogateSelector = selector };
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, tool);
+            stream.Position = 0;
+            var loaded = (PlaneEstimatorTool)formatter.Deserialize(stream);
+
+            Assert.Equal(new[] { 10.0, 40.0, 10.0 }, loaded.Points.ConvertAll(p => p.X));
+            Assert.Equal(new[] { 10.0, 10.0, 40.0 }, loaded.Points.ConvertAll(p => p.Y));
+            Assert.Equal("@", loaded.PointSpaceName);
+            Assert.Equal(ZLookMethod.SinglePixel, loaded.Zlookmethod);
+            Assert.Equal(7, loaded.Neighthoodx);
+            Assert.Equal(9, loaded.Neighthoody);
+            Assert.Equal(RobustFitTechnique.OptimizeRMS, loaded.Operator.Robustfittechnique);
+            Assert.Equal(0.5, loaded.Operator.Param);
+
+            // A loaded point that is moved tells the tool its points changed.
+            long flags = 0;
+            loaded.Changed += (s, e) => flags |= e.StateFlags;
+            loaded.Points[0].X = 20;
+            Assert.NotEqual(0, flags & PlaneEstimatorTool.SfPoints);
+        }
+
+        private class RunningLicenseService : ISerializationSurrogate
+        {
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) { }
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector) => LicenseService.Instance;
         }
 
         [Fact]

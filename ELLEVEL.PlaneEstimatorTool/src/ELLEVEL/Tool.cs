@@ -211,20 +211,16 @@ namespace ELLEVEL
         }
 
         /// <summary>
-        /// Only the base state is restored here; the tool's own fields get defaults (empty point
-        /// list, 3x3 neighbourhood), and the look method keeps its type default.
+        /// The base restores every saved field (points, point space, look method, neighbourhood,
+        /// operator, result); the loaded markers are then wired for change tracking as in the copy
+        /// constructor.
         /// </summary>
         private PlaneEstimatorTool(
             SerializationInfo info,
             StreamingContext context) : base(info, context)
         {
-            this._pointSpaceName = "@CropRectMapSpace";
-            this._Result = new PlaneEstimatorResults();
-            this._Points = new List<CogPointMarker>();
-            this._operator = new PlaneEstimatorProcess();
-            this._neighthoodx = 3;
-            this._neighthoody = 3;
-
+            foreach (CogPointMarker p in this._Points)
+                p.Changed += new CogChangedEventHandler(PointChange);
         }
 
         protected override System.Object Clone()
