@@ -7,6 +7,7 @@ using Cognex.VisionPro.Exceptions;
 
 namespace ELLEVEL
 {
+    [Serializable()]
     public class PowerLine_Process : Cognex.VisionPro.Implementation.CogSerializableChangedEventBase, ICloneable
     {
         protected const long SfNextSf = 2L;

@@ -1,3 +1,7 @@
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using Algorithm.License;
 using Cognex.VisionPro;
 using Cognex.VisionPro.Caliper;
 using WelmeFen;
@@ -29,6 +33,41 @@ namespace ELLEVEL.Tests
             Assert.Equal((CogToolResultConstants)(-1), tool.RunStatus.Result);
             Assert.Equal("-1", tool.RunStatus.Message);
             Assert.Null(tool.Results.Segment);
+        }
+
+        // As a job file does: a trained tool is saved and loaded again, and gets its own engine
+        // handle.
+        [Fact]
+        public void SavedAndLoadedToolKeepsItsSettings()
+        {
+            var tool = new PowerLineTool();
+            tool.CogTrainLineParam_StartX = 10;
+            tool.CogTrainLineParam_EndX = 50;
+            tool.CaliperNumber = 8;
+            tool.CaliperSearchLength = 24;
+            tool.ROISpaceName = "@\\Fixture";
+            tool.DisplayLineInResult = false;
+            tool.TrainFlag = true;
+
+            // The operator's licence service is not serializable, so it is written as a reference
+            // to the running service; everything else goes through the tool's own serialization.
+            var selector = new SurrogateSelector();
+            selector.AddSurrogate(typeof(LicenseService), new StreamingContext(StreamingContextStates.All), new RunningLicenseService());
+            var formatter = new BinaryFormatter { SurrogateSelector = selector };
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, tool);
+            stream.Position = 0;
+            var loaded = (PowerLineTool)formatter.Deserialize(stream);
+
+            Assert.True(loaded.TrainFlag);
+            Assert.NotEqual(0, loaded.PowerLineToolPtr);
+            Assert.NotEqual(tool.PowerLineToolPtr, loaded.PowerLineToolPtr);
+        }
+
+        private class RunningLicenseService : ISerializationSurrogate
+        {
+            public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) { }
+            public object SetObjectData(object obj, SerializationInfo info, StreamingContext context, ISurrogateSelector selector) => LicenseService.Instance;
         }
 
         [Fact]
