@@ -588,29 +588,9 @@ namespace ELLEVEL
         private PowerLineTool(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            _roi = new CogRectangleAffine();
-            _oldRoi = new CogRectangleAffine();
-            _cogFindLineTool = new CogFindLineTool();
-            _oldLineSegment = new CogLineSegment();
-            _caliperROI = new CogRectangleAffine();
-            _oldCaliperRoi = new CogRectangleAffine();
-            _caliperArrow = new CogLineSegment();
-            _cogModelSegment = new CogLineSegment();
-            _roiSpaceName = "@";
-            _result = new PowerLine_Result();
-            _operator = new PowerLine_Process();
-            _displayLineInResult = true;
-            _transformData = new List<double>();
-            _valueData = new List<float>();
-            _profileData = new List<float>();
-            _derivateData = new List<float>();
-            _distData = new List<float>();
-            _pointsInModelLineData = new List<float>();
-            _caliperFlagData = new List<int>();
-
             InitializeToolPtr();
-            // Here the model fields and lists hold their defaults, so ConfigModel sends an empty
-            // model to the new handle.
+            // The base has restored the model fields and lists, so ConfigModel loads the saved
+            // model into the new handle.
             ConfigModel();
         }
         protected override object Clone() { return new PowerLineTool(this); }

@@ -35,7 +35,8 @@ namespace ELLEVEL.Tests
             Assert.Null(tool.Results.Segment);
         }
 
-        // As a job file does: a trained tool is saved and loaded again, and gets its own engine
+        // As a job file does: a configured, trained tool is saved and loaded again, and keeps its
+        // expected line, calipers, search region, space and display settings, with its own engine
         // handle.
         [Fact]
         public void SavedAndLoadedToolKeepsItsSettings()
@@ -60,6 +61,12 @@ namespace ELLEVEL.Tests
             var loaded = (PowerLineTool)formatter.Deserialize(stream);
 
             Assert.True(loaded.TrainFlag);
+            Assert.Equal(10, loaded.CogTrainLineParam_StartX);
+            Assert.Equal(50, loaded.CogTrainLineParam_EndX);
+            Assert.Equal(8, loaded.CaliperNumber);
+            Assert.Equal(24, loaded.CaliperSearchLength);
+            Assert.Equal("@\\Fixture", loaded.ROISpaceName);
+            Assert.False(loaded.DisplayLineInResult);
             Assert.NotEqual(0, loaded.PowerLineToolPtr);
             Assert.NotEqual(tool.PowerLineToolPtr, loaded.PowerLineToolPtr);
         }
