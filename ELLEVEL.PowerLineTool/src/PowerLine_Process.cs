@@ -67,6 +67,9 @@ namespace ELLEVEL
                 result.Message = "请输入有效的直线卡尺工具！";
                 return result;
             }
+            // Filled by the engine with the address of its result block, which is then read
+            // directly as a native structure and released in the finally below.
+            long pResultList = 0;
             try
             {
 
@@ -91,9 +94,6 @@ namespace ELLEVEL
 
                 //执行直线拟合操作
                 CheckFunction(WelmeFen.BasicFunctions_advanced.DalreNo_Function_Compute_Advanced(easyLineTool, Log));
-                // Filled by the engine with the address of its result block, which is then read
-                // directly as a native structure.
-                long pResultList = 0;
                 CheckFunction(WelmeFen.BasicFunctions_advanced.DalreNo_Function_GetToolResults_Advanced(easyLineTool, ref pResultList, Log));
                 WelmeFen.DalreNo_Structure_EasyLine_Result* easyLineResultList = (WelmeFen.DalreNo_Structure_EasyLine_Result*)pResultList;
 
@@ -119,8 +119,8 @@ namespace ELLEVEL
                 // carry points.
                 result.LinePoints = cogPointMarker;
 
-                // A NaN start point means no segment was found. This return skips the release
-                // call, so the native results stay allocated.
+                // A NaN start point means no segment was found; the finally still releases the
+                // native results.
                 if (float.IsNaN(easyLineResultList->Line.StartPoint.X))
                 {
                     result.Message = "线段时无法检测到！";
@@ -139,8 +139,6 @@ namespace ELLEVEL
                 CogTransform2DLinear tran1 = inputImage.GetTransform(inputImage.SelectedSpaceName, inputImage.SelectedSpaceName) as CogTransform2DLinear;
                 result.Line = line.MapLinear(tran1, Cognex.VisionPro.CogCopyShapeConstants.GeometryOnly);
                 result.Segment = lineSegment.MapLinear(tran1, CogCopyShapeConstants.GeometryOnly);
-            // Release runs only on the success path; any exception thrown earlier skips it.
-            CheckFunction(WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseToolResults_Advanced(WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyLine, pResultList));
             }
             catch (CogException e)
             {
@@ -149,6 +147,17 @@ namespace ELLEVEL
             catch (Exception e1)
             {
                 result.Message = e1.Message;
+            }
+            finally
+            {
+                // Released on every path once the engine has handed the block over; a failed
+                // release still shows as the message of an otherwise good run.
+                if (pResultList != 0)
+                {
+                    int released = WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseToolResults_Advanced(WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyLine, pResultList);
+                    if (released != 0 && result.Message == "")
+                        result.Message = Convert.ToString(released);
+                }
             }
             return result;
         }
