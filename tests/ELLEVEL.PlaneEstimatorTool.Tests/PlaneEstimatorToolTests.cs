@@ -101,6 +101,18 @@ namespace ELLEVEL.Tests
             Assert.NotEqual(0, flags & PlaneEstimatorTool.SfPoints);
         }
 
+        // A copy of a tool whose points are given in another space reads them in that space too.
+        [Fact]
+        public void CopiedToolKeepsItsPointSpace()
+        {
+            var tool = new PlaneEstimatorTool { Points = Markers(10, 10, 40, 10, 10, 40), PointSpaceName = "@" };
+
+            var copy = (PlaneEstimatorTool)((ICloneable)tool).Clone();
+
+            Assert.Equal("@", copy.PointSpaceName);
+            Assert.Equal(new[] { 10.0, 40.0, 10.0 }, copy.Points.ConvertAll(p => p.X));
+        }
+
         private class RunningLicenseService : ISerializationSurrogate
         {
             public void GetObjectData(object obj, SerializationInfo info, StreamingContext context) { }

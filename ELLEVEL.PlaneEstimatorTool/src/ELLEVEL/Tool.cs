@@ -173,8 +173,8 @@ namespace ELLEVEL
             this._Points.Add(newPoint3);
         }
         /// <summary>
-        /// Copies the look method, the neighbourhood size, the image, the result, the operator and
-        /// the markers, but the point space name is reset rather than copied.
+        /// Copies the point space name, the look method, the neighbourhood size, the image, the
+        /// result, the operator and the markers.
         /// </summary>
         public PlaneEstimatorTool(PlaneEstimatorTool otherTool) : base(otherTool)
         {
@@ -186,6 +186,7 @@ namespace ELLEVEL
             this._neighthoodx = 3;
             this._neighthoody = 3;
 
+            this._pointSpaceName = otherTool._pointSpaceName;
             this._zlookmethod = otherTool._zlookmethod;
             this._neighthoodx = otherTool._neighthoodx;
             this._neighthoody = otherTool._neighthoody;
