@@ -328,7 +328,7 @@ namespace DALMELIO.MindVision
                             if (CameraFeatures.TriggerMode.IsSupported)
                             {
                                 // A paramValue that is not this enum throws; the catch below logs
-                                // it and the result stays NormalCompleted.
+                                // it and returns Exception.
                                 var newtm = (MVTriggerModeEnum)paramValue;
                                 if (_device is MindVisionDevice camera)
                                 {
@@ -380,10 +380,11 @@ namespace DALMELIO.MindVision
             }
             catch (Exception ex)
             {
-                // Failures are logged with the parameter and value and kept in _lastErrorMessage
-                // rather than rethrown.
+                // Failures are logged with the parameter and value, kept in _lastErrorMessage
+                // and reported as Exception rather than rethrown.
                 RunningLog.WriteError(VPModule.Camera, "Camera", base.Name, "0x0070000F", string.Format(" ParamName={0} Value='{1}' Error.Ex:{2}", paramName, DataHelper.FormatToString(paramValue, ","), ex));
                 _lastErrorMessage = ex.Message;
+                rst = ParamResultEnum.Exception;
             }
 
             if (isBase)

@@ -85,5 +85,25 @@ namespace DALMELIO.MindVision.Tests
             Assert.Equal(ParamResultEnum.CameraDontConnected,
                 visitor.SetParamValue(DeviceParameterEnum.TriggerMode, MVTriggerModeEnum.FrameStart));
         }
+
+        // A connected camera given a trigger mode of the wrong type: the mode is not applied, so
+        // the caller must not be told it was.
+        [Fact]
+        public void Visitor_TriggerModeOfTheWrongType_IsNotReportedAsApplied()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var visitor = new ConnectedVisitor();
+            visitor.CameraFeatures.TriggerMode.IsSupported = true;
+            Assert.NotEqual(ParamResultEnum.Success,
+                visitor.SetParamValue(DeviceParameterEnum.TriggerMode, "FrameStart"));
+        }
+
+        private class ConnectedVisitor : MindVisionVisitor
+        {
+            public ConnectedVisitor()
+                : base(new MindVisionCamera { ToolInfo = new ToolInfo { GroupName = "Camera", Name = "MindVision" } }) { }
+
+            public override bool IsConnected => true;
+        }
     }
 }
