@@ -22,5 +22,18 @@ namespace DALMELIO.CognexExt.Tests
             Assert.False(image.IsSuccess);
             Assert.Equal("GrabImage Failed Since CogAcqFifo is null", image.ErrorMsg);
         }
+
+        [Fact]
+        public void DisConnect_BeforeAnyOpen_LeavesTheCameraClosed()
+        {
+            _ = Engine.Instance;
+            var camera = new CognexCamera();
+            var visitor = new CognexCameraVisitor(camera);
+
+            visitor.DisConnect();
+
+            Assert.False(visitor.IsConnected);
+            Assert.Equal(DeviceStatus.Closed, camera.Status);
+        }
     }
 }

@@ -89,7 +89,7 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             base.DisConnect();
             // The status reflects the device's actual connection state after the disconnect, not
             // simply that a disconnect was requested.
-            bool isSuccess = this._device.IsConnected;
+            bool isSuccess = this.IsConnected;
             this.CameraBase.UpdateStatus(isSuccess ? DeviceStatus.Opened : DeviceStatus.Closed);
         }
 
