@@ -451,9 +451,11 @@ namespace DALMELIO.CognexExt.Models.Atoms
                     errorMessage = TranslateHelper.Translate("Atom.ToolBlock.ErrorPathEmpty");
                     return false;
                 }
-                // Example: "Cam1_Find.evrinex" gives the key "Cam1". Any other "Cam1_*.evrinex" file in
-                // the same folder is moved to backup.
-                var atomKey = name.Split('_')[0];
+                // The file is named after the whole display name, which other atoms of the same tool
+                // share up to the first '_', so the key is this atom's id: older files of this atom
+                // ("ATOM_12_*.evrinex", as LoadEvrinex finds them) are moved to backup, and no other
+                // atom's file is.
+                var atomKey = _atom.Id;
                 using (new Performance("SaveEvrinex: " + filePath))
                 {
                     errorMessage = string.Empty;
