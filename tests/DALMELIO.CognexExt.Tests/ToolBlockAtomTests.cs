@@ -143,5 +143,26 @@ namespace DALMELIO.CognexExt.Tests
             Assert.Equal(1.0, block.Inputs["X1"].Value);
             Assert.Null(block.Outputs["Distance"].Value);
         }
+
+        [Fact]
+        public void DeletingAnAtom_MovesItsOwnBlockAside_AndLeavesTheBlockOfAnAtomNamedAfterIt()
+        {
+            // Two atoms named "X" and "X_Find", each with its block in the tool-block folder.
+            string name = "Cam" + Guid.NewGuid().ToString("N");
+            var deleted = (AtomToolBlock)Factory.Value.Create(Engine.Tool("Cognex.ToolBlock"));
+            var kept = (AtomToolBlock)Factory.Value.Create(Engine.Tool("Cognex.ToolBlock"));
+            deleted.CustomizedName = name;
+            kept.CustomizedName = name + "_Find";
+            string deletedFile = ((AtomToolBlockSetting)deleted.Setting).GetEvrinexFilePath();
+            string keptFile = ((AtomToolBlockSetting)kept.Setting).GetEvrinexFilePath();
+            Directory.CreateDirectory(Path.GetDirectoryName(keptFile));
+            CogSerializer.SaveObjectToFile(MeasuringBlock(0, 0, 1, 1), deletedFile);
+            CogSerializer.SaveObjectToFile(MeasuringBlock(0, 0, 1, 1), keptFile);
+
+            deleted.OnDeleted();
+
+            Assert.False(File.Exists(deletedFile));
+            Assert.True(File.Exists(keptFile));
+        }
     }
 }

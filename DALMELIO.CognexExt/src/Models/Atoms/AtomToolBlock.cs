@@ -350,15 +350,15 @@ namespace DALMELIO.CognexExt.Models.Atoms
             if (!File.Exists(evrinexFileName))
                 evrinexFileName = _setting.GetOldEvrinexFilePath();
             string fileName = Path.GetFileNameWithoutExtension(evrinexFileName);
-            // Only the part before the first '_' is kept as a filter, so any "<prefix>_*.evrinex" in
-            // the folder matches. Only the first match is moved, and its name is kept so OnAdded
-            // can restore it.
-            string filterFileName = fileName.Split('_')[0];
+            // The whole name is the filter, so only this atom's own "<name>.evrinex" matches, not
+            // the file of another atom whose name shares the part before the first '_'. It is
+            // moved, and its name is kept so OnAdded can restore it.
+            string filterFileName = fileName;
             string folder = Path.GetDirectoryName(evrinexFileName);
             DirectoryInfo folderInfo = new DirectoryInfo(folder);
             if (folderInfo.Exists)
             {
-                string[] allEvrinexFileName = Directory.GetFiles(folder, filterFileName + "_*.evrinex");
+                string[] allEvrinexFileName = Directory.GetFiles(folder, filterFileName + ".evrinex");
                 if (allEvrinexFileName.Count() > 0)
                 {
                     // The file is moved to the temp-removed area rather than deleted, so a later
