@@ -35,5 +35,14 @@ namespace DALMELIO.CognexExt.Tests
             Assert.False(visitor.IsConnected);
             Assert.Equal(DeviceStatus.Closed, camera.Status);
         }
+
+        [Fact]
+        public void TriggerMode_WhileNotConnected_IsNotReportedAsApplied()
+        {
+            _ = Engine.Instance;
+            var visitor = new CognexCameraVisitor(new CognexCamera());
+
+            Assert.NotEqual(ParamResultEnum.Success, visitor.SetParamValue(DeviceParameterEnum.TriggerMode, true));
+        }
     }
 }

@@ -118,8 +118,8 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
             DALMELIO.Models.Base.Specific.Device.ParamResultEnum result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.OK;
             if (paramName == DALMELIO.Models.Base.Specific.Device.DeviceParameterEnum.TriggerMode)
             {
-                // When the device is disconnected or missing, TriggerMode does nothing and still
-                // returns OK.
+                // When the device is disconnected or missing, TriggerMode does nothing and
+                // returns FAIL_DEVICE_DISCONNECT.
                 if (this.IsConnected && this.device != null)
                 {
 
@@ -149,6 +149,10 @@ namespace DALMELIO.CognexExt.Models.Devices.Camera
                     {
                         this.device.TriggerSource = CameraTriggerSourceEnum.Line1;
                     }
+                }
+                else
+                {
+                    result = DALMELIO.Models.Base.Specific.Device.ParamResultEnum.FAIL_DEVICE_DISCONNECT;
                 }
             }
             else
