@@ -118,15 +118,15 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool
             var refItem = this.AtomSetting.CloneRefItem(Input.RefItem, true);
             clone.Input = new RefParameterItem<string>(this.AtomSetting, refItem);
 
-            var refEnd_refItem = this.AtomSetting.CloneRefItem(this.RefEndValue.RefItem, true);
-            clone.Parameters.Remove(clone.RefEndValue);
-            clone.RefEndValue = new RefParameterItem<string>(this.AtomSetting, refEnd_refItem);
-            clone.Parameters.Add(clone.RefEndValue);
-
             var refIndex_refItem = this.AtomSetting.CloneRefItem(this.RefIndex.RefItem, true);
             clone.Parameters.Remove(clone.RefIndex);
             clone.RefIndex = new RefParameterItem<int>(this.AtomSetting, refIndex_refItem);
             clone.Parameters.Add(clone.RefIndex);
+
+            var refEnd_refItem = this.AtomSetting.CloneRefItem(this.RefEndValue.RefItem, true);
+            clone.Parameters.Remove(clone.RefEndValue);
+            clone.RefEndValue = new RefParameterItem<string>(this.AtomSetting, refEnd_refItem);
+            clone.Parameters.Add(clone.RefEndValue);
             return clone;
         }
     }

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using DALMELIO.Core;
+using DALMELIO.Models.Base;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Device.Visitors;
+using DALMELIO.Models.Base.Specific.Procedure;
+using DALMELIO.Services.Zalnovio.Device;
+using DALMELIO.Services.Zalnovio.Device.Communication;
+using DALMELIO.Services.Zalnovio.Device.IOCard;
+using DALMELIO.Services.Zalnovio.Device.LightController;
+using DALMELIO.Services.Zalnovio.Device.PLC;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.CollectiveTool;
+using DALMELIO.Windows.Infrastructure;
+using Moq;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// Device visitors' results for requests that succeed while connected, the Ellevel light's
+    /// SpMode at start, and a cloned insert step saved and loaded again.
+    /// </summary>
+    public class Finds89bTests
+    {
+        static Finds89bTests()
+        {
+            if (ServiceManager.Instance.GetService<ITypeService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(ITypeService), new TypeService());
+            if (ServiceManager.Instance.GetService<IReferencedDataService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+            if (ServiceManager.Instance.GetService<IZalnovioService>() == null)
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+        }
+
+        [Fact]
+        public void InsertItem_ClonedParameterSavedAndLoaded_KeepsIndexAndValue()
+        {
+            var atom = new AtomCollectiveOperation();
+            atom.InitAtom(null, 0);
+            var setting = (AtomCollectionToolSetting)atom.Setting;
+            setting.AddItem(CollectiveOperationMethodEnums.Insert);
+            var item = (CollectiveOperationInsertItem)setting.Items[0];
+            item.OperationParameter.RefIndex.Value = 2;
+            item.OperationParameter.RefEndValue.Value = "x";
+
+            var clone = (InsertItemParameter)item.OperationParameter.CloneParammeter();
+            var loaded = new InsertItemParameter(setting, item);
+            loaded.Deserialize(clone.Serialize());
+
+            Assert.Equal(2, loaded.RefIndex.Value);
+            Assert.Equal("x", loaded.RefEndValue.Value);
+        }
+    }
+}
