@@ -35,6 +35,26 @@ namespace DALMELIO.Services.Zalnovio.Tests
                 ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
         }
 
+        private class ProbeIOCardVisitor : IOCardVisitorBase
+        {
+            protected override IIOCardConnector CreateConnetor()
+            {
+                var connector = new Mock<IIOCardConnector>();
+                connector.Setup(c => c.Connect()).Returns(true);
+                return connector.Object;
+            }
+        }
+
+        [Fact]
+        public void IOCard_ASuccessfulConnect_ReportsOk()
+        {
+            var visitor = new ProbeIOCardVisitor();
+
+            Assert.Equal(ParamResultEnum.ParamValueOK, visitor.SetParamValue(DeviceParameterEnum.IOCardStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.IOCardStart, out bool started);
+            Assert.True(started);
+        }
+
         [Fact]
         public void InsertItem_ClonedParameterSavedAndLoaded_KeepsIndexAndValue()
         {

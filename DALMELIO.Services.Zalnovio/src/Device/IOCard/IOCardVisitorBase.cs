@@ -256,9 +256,9 @@ namespace DALMELIO.Services.Zalnovio.Device.IOCard
                     }
             }
 
-            // Any non-output setting that ends OK while connected is turned into SystemError. This
-            // also covers a successful connect, which returns SystemError instead of OK.
-            bool isWOP = (paramName == DeviceParameterEnum.WriteData);
+            // Any setting other than an output write or a start/stop that ends OK while connected
+            // is turned into SystemError.
+            bool isWOP = (paramName == DeviceParameterEnum.WriteData) || (paramName == DeviceParameterEnum.IOCardStart);
             if ((r == ParamResultEnum.ParamValueOK) && IsConnected && !isWOP)
             {
                 r = ParamResultEnum.SystemError;
