@@ -35,6 +35,29 @@ namespace DALMELIO.Services.Zalnovio.Tests
                 ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
         }
 
+        [Fact]
+        public void TcpServer_ClearingTheCacheWhileConnected_ReportsSuccess()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var visitor = new Tcp().Visitor;
+            visitor.SetParamValue(DeviceParameterEnum.IsTcpClient, false);
+            visitor.SetParamValue(DeviceParameterEnum.TcpIp, "127.0.0.1");
+            visitor.SetParamValue(DeviceParameterEnum.TcpPort, port);
+            Assert.Equal(ParamResultEnum.Success, visitor.SetParamValue(DeviceParameterEnum.TcpStart, true));
+            try
+            {
+                Assert.Equal(ParamResultEnum.Success, visitor.SetParamValue(DeviceParameterEnum.ClearCache, 0));
+            }
+            finally
+            {
+                visitor.SetParamValue(DeviceParameterEnum.TcpStart, false);
+            }
+        }
+
         private class ProbeIOCardVisitor : IOCardVisitorBase
         {
             protected override IIOCardConnector CreateConnetor()

@@ -450,14 +450,15 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                     r = ParamResultEnum.ParamNot_Found;
                     break;
             }
-            // Only these four parameters can change while connected. Any other set that gets this
+            // Only these five parameters can change while connected. Any other set that gets this
             // far with r still None is reported as HighPriorityModuleIsEnable when connected. The
             // connection-settings cases skip their assignment while connected, so the caller gets
             // that code and the value stays unchanged.
             bool faultCountSet = paramName == DeviceParameterEnum.ReConnectInterval
                                             || paramName == DeviceParameterEnum.ReConnecTimes
                                             || paramName == DeviceParameterEnum.WriteData
-                                            || paramName == DeviceParameterEnum.TcpStart;
+                                            || paramName == DeviceParameterEnum.TcpStart
+                                            || paramName == DeviceParameterEnum.ClearCache;
             if (r == ParamResultEnum.None)
             {
                 if (IsConnected && !faultCountSet)
