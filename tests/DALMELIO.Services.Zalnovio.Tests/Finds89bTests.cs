@@ -78,6 +78,30 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.True(started);
         }
 
+        private class ProbePlcVisitor : PLCVisitorBase
+        {
+            public ProbePlcVisitor() : base(null)
+            {
+            }
+
+            protected override IPlcConnetor CreatePlcConnetor(PLCModelEnums model, PLCCommunicationProtocolEnum protocol)
+            {
+                var connector = new Mock<IPlcConnetor>();
+                connector.Setup(c => c.Connect()).Returns(true);
+                return connector.Object;
+            }
+        }
+
+        [Fact]
+        public void Plc_ASuccessfulConnect_ReportsSuccess()
+        {
+            var visitor = new ProbePlcVisitor();
+
+            Assert.Equal(ParamResultEnum.Success, visitor.SetParamValue(DeviceParameterEnum.PLCStart, true));
+            visitor.GetParamValue(DeviceParameterEnum.PLCStart, out bool started);
+            Assert.True(started);
+        }
+
         [Fact]
         public void InsertItem_ClonedParameterSavedAndLoaded_KeepsIndexAndValue()
         {

@@ -417,9 +417,7 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     }
                     break;
                 case DeviceParameterEnum.PLCStart:
-                    // true connects and false disconnects. A successful connect request still ends
-                    // as SetNotDisconnectParam, because the check after the switch sees
-                    // IsConnected.
+                    // true connects and false disconnects.
                     if ((bool)paramValue)
                     {
                         // The manual-stop flag is cleared before connecting so that a later link
@@ -580,11 +578,12 @@ namespace DALMELIO.Services.Zalnovio.Device.PLC
                     break;
             }
 
-            // PlcData_Params is the one setter that runs while connected. It is excluded so that a
-            // successful write is not reported as SetNotDisconnectParam.
-            var comsetFlag = paramName == DeviceParameterEnum.WriteData;
-            // Any setting that succeeds while connected, including a successful ConnectionState
-            // true, is reported as SetNotDisconnectParam instead of Success.
+            // PlcData_Params and the start/stop request are the setters that run while connected.
+            // They are excluded so that a successful write or connect is not reported as
+            // SetNotDisconnectParam.
+            var comsetFlag = paramName == DeviceParameterEnum.WriteData || paramName == DeviceParameterEnum.PLCStart;
+            // Any other setting that succeeds while connected is reported as SetNotDisconnectParam
+            // instead of Success.
             if (ret == ParamResultEnum.Success && this.IsConnected && !comsetFlag)
             {
                 ret = ParamResultEnum.SetNotDisconnectParam;
