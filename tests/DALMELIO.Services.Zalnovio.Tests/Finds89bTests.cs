@@ -102,6 +102,58 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.True(started);
         }
 
+        /// <summary>
+        /// Stands in for the controller: the start succeeds, and every value set is recorded.
+        /// </summary>
+        private class RecordingLightVisitor : DeviceVistorBase
+        {
+            public readonly Dictionary<DeviceParameterEnum, object> Sets = new Dictionary<DeviceParameterEnum, object>();
+
+            protected override ParamResultEnum OnGetParamRange(DeviceParameterEnum paramName, out ParameterRange parameterRange)
+            {
+                parameterRange = null;
+                return ParamResultEnum.NotSupport;
+            }
+
+            protected override ParamResultEnum OnGetParamValue(DeviceParameterEnum paramName, object param, out object paramValue)
+            {
+                paramValue = paramName == DeviceParameterEnum.LightStart ? (object)true : null;
+                return ParamResultEnum.Success;
+            }
+
+            protected override ParamResultEnum OnSetParamValue(DeviceParameterEnum paramName, object param, object paramValue)
+            {
+                Sets[paramName] = paramValue;
+                return ParamResultEnum.Success;
+            }
+        }
+
+        private class ProbeEllevelLight : EllevelLight
+        {
+            public RecordingLightVisitor Recorder => (RecordingLightVisitor)Visitor;
+
+            protected override IDeviceVisitor CreateVisitor()
+            {
+                return new RecordingLightVisitor();
+            }
+
+            public DeviceResultEnum RunInitialize() => OnInitialize();
+        }
+
+        [Fact]
+        public void EllevelLight_FirstInitialize_SendsTheSavedSpMode()
+        {
+            // The model catalogue normally comes from the installed LightConfig.xml.
+            if (!LightConfig.Instance.Models.ContainsKey(LightModelEnum.Ellevel))
+                LightConfig.Instance.Models[LightModelEnum.Ellevel] = new LightModelInfo { Model = LightModelEnum.Ellevel };
+            var light = new ProbeEllevelLight();
+            ((EllevelLightSetting)light.Setting).SpMode = true;
+
+            Assert.Equal(DeviceResultEnum.Success, light.RunInitialize());
+            Assert.True(light.Recorder.Sets.TryGetValue(DeviceParameterEnum.LightSpMode, out var sent));
+            Assert.Equal(true, sent);
+        }
+
         [Fact]
         public void InsertItem_ClonedParameterSavedAndLoaded_KeepsIndexAndValue()
         {

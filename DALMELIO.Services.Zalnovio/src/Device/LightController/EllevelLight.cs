@@ -37,9 +37,9 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
             if (DALMELIO.Core.Log.InstanceLogBase.IsDebugEnable)
                 RunningLog.WriteDebug(VPModule.ZALNOVIO, nameof(EllevelLight), "OnInitialize.");
 
-            // SpMode is sent only when the status is not None and the base initialization
+            // SpMode is sent only when the status is not Closed and the base initialization
             // succeeded. A failed initialization returns its result without sending SpMode.
-            if (this.Status != DeviceStatus.None)
+            if (this.Status != DeviceStatus.Closed)
             {
                 EllevelLightSetting setting = this.Setting as EllevelLightSetting;
 
