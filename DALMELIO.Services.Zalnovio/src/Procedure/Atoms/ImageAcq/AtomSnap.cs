@@ -413,8 +413,12 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                 _cdb = cogService.CreateCDB();
                 _cdb.OpenForRead(filePath);
             }
-            // The index is not clamped before the read, unlike folder mode. A next index set past
-            // the database count reaches ReadImage unchanged.
+            // A next index past this database's count, left from a larger database or another
+            // mode, restarts at the first record.
+            if (_nextIndex >= _cdb.Count)
+            {
+                _nextIndex = 0;
+            }
             var image = _cdb.ReadImage(_nextIndex);
             snapTime = (DateTime.Now.Ticks - start) / 10000.0;
             info = filePath;
