@@ -52,6 +52,58 @@ namespace DALMELIO.Services.Zalnovio.Tests
             public void Dispose() { _action(); }
         }
 
+        /// <summary>
+        /// The calibration library's parts: each interface a mocked part hands out is mocked in
+        /// turn, and what it saves is an empty element.
+        /// </summary>
+        private sealed class MockedParts : LookupOrFallbackDefaultValueProvider
+        {
+            public MockedParts()
+            {
+                Register(typeof(XElement), (type, mock) => new XElement("Data"));
+            }
+
+            protected override object GetFallbackDefaultValue(Type type, Mock mock)
+            {
+                if (!type.IsInterface)
+                    return type.IsValueType ? Activator.CreateInstance(type) : null;
+                var part = (Mock)Activator.CreateInstance(typeof(Mock<>).MakeGenericType(type));
+                part.DefaultValueProvider = this;
+                return part.Object;
+            }
+        }
+
+        [Fact]
+        public void CameraStand_StandMovedBySnap_KeepsItsPositionThroughSaveAndLoad()
+        {
+            var calib = new Mock<IVPAlgorithmService> { DefaultValueProvider = new MockedParts() };
+            calib.Setup(x => x.GetImageType()).Returns(typeof(IVPImage));
+            calib.Setup(x => x.GetRecordType()).Returns(typeof(IVPRecord));
+            using (Use(calib.Object))
+            {
+                var atom = new AtomHandEye(VisionLibMode.VpAlgorithmLib);
+                atom.InitAtom(null, 0);
+                var setting = (AtomHandEyeSetting)atom.Setting;
+                var stand = (MainCameraStand)setting.CalibManager.MainCameraStand;
+                stand.ManualStandX = 10;
+                stand.ManualStandY = 20;
+                stand.ManualStandR = 30;
+                // A snap from an archived image sets the stand to the position stored with it.
+                stand.StandX = 11;
+                stand.StandY = 21;
+                stand.StandR = 31;
+
+                var loaded = new MainCameraStand(stand.Serialize(), setting.CalibManager, setting);
+
+                Assert.Equal(11, loaded.StandX);
+                Assert.Equal(21, loaded.StandY);
+                Assert.Equal(31, loaded.StandR);
+                Assert.Equal(10, loaded.ManualStandX);
+                Assert.Equal(20, loaded.ManualStandY);
+                Assert.Equal(30, loaded.ManualStandR);
+            }
+        }
+
         private sealed class FakeDatabase : ICDB
         {
             private readonly Dictionary<string, int> _counts;

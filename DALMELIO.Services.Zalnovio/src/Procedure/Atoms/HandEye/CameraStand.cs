@@ -273,11 +273,11 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.HandEye
             StandX = XmlHelper.GetAttributeValue(xml, SegStandX, 0.0);
             StandY = XmlHelper.GetAttributeValue(xml, SegStandY, 0.0);
             StandR = XmlHelper.GetAttributeValue(xml, SegStandR, 0.0);
-            // When no manual value is stored, it defaults to the stand value just read. Setting it
-            // also writes StandX back, so the order of these lines matters.
-            ManualStandX = XmlHelper.GetAttributeValue(xml, SegManualStandX, StandX);
-            ManualStandY = XmlHelper.GetAttributeValue(xml, SegManualStandY, StandY);
-            ManualStandR = XmlHelper.GetAttributeValue(xml, SegManualStandR, StandR);
+            // When no manual value is stored, it defaults to the stand value just read. The fields
+            // are set directly, since the setters would overwrite the stand values just read.
+            _manualStandX = XmlHelper.GetAttributeValue(xml, SegManualStandX, StandX);
+            _manualStandY = XmlHelper.GetAttributeValue(xml, SegManualStandY, StandY);
+            _manualStandR = XmlHelper.GetAttributeValue(xml, SegManualStandR, StandR);
             CalibFileName = XmlHelper.GetAttributeValue<string>(xml, SegCalibFileName, null);
             // An empty or missing file name falls back to the stand Name, the same as the id-based
             // constructor.
