@@ -177,5 +177,28 @@ namespace DALMELIO.Services.Zalnovio.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void VariableImport_NameTakenInAnotherGroup_IsSkipped_AGroupsNameIsNot()
+        {
+            var vars = new VariableService();
+            var first = vars.Groups[0];
+            first.Add("VAR_89101", "Speed", false, typeof(int), null);
+            var second = vars.AddGroup("Second");
+            var exported = new XElement("VariableGroup", new XElement("Variables",
+                new VariableItem("VAR_89102", "Speed", typeof(int)).Serialize(),
+                new VariableItem("VAR_89103", first.Name, typeof(int)).Serialize()));
+
+            using (Use<IVariableService>(vars))
+            {
+                second.Import(exported, false, out var added, out var modified, out var skipped, out var failed);
+
+                Assert.Equal(new[] { "VAR_89103" }, added.Select(x => x.Id));
+                Assert.Equal(new[] { "VAR_89102" }, skipped.Select(x => x.Id));
+                Assert.Empty(modified);
+                Assert.Empty(failed);
+                Assert.Equal(new[] { first.Name }, second.Items.Select(x => x.Name));
+            }
+        }
     }
 }

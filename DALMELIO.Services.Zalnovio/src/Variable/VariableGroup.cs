@@ -136,7 +136,7 @@ namespace DALMELIO.Services.Zalnovio.Variable
                     // A variable whose id or name already exists in another group is skipped so
                     // ids and names stay unique across groups.
                     if (otherGroups.Any(x => x.ContainsById(variable.Id)) ||
-                        otherGroups.Any(x => x.Name == variable.Name))
+                        otherGroups.Any(x => x.ContainsByName(variable.Name)))
                     {
                         skipedVariables.Add(variable);
                         continue;
