@@ -179,6 +179,34 @@ namespace DALMELIO.Services.Zalnovio.Tests
         }
 
         [Fact]
+        public void RecipeItemRenamed_ReportsTheItemsOldName_OnceWhateverTheInstanceCount()
+        {
+            var recipes = new RecipeService();
+            using (Use<IRecipeService>(recipes))
+            foreach (var instanceCount in new[] { 0, 2 })
+            {
+                var template = recipes.AddRecipeTemplate("Product" + instanceCount);
+                var item = template.AddItem("Width", typeof(int));
+                for (int i = 0; i < instanceCount; i++)
+                    template.AddInstance("Instance" + i);
+                var renames = new List<DataItemEventArgs>();
+                template.DataItemChanged += (sender, e) =>
+                {
+                    if (sender == template && e.ChangeMode == DataItemChangeMode.Renamed)
+                        renames.Add(e);
+                };
+
+                Assert.True(template.RenameItem(item.Id, "Height"));
+
+                var rename = Assert.Single(renames);
+                Assert.Same(item, rename.Source);
+                Assert.Equal("Width", rename.OldValue);
+                Assert.Equal("Height", rename.NewValue);
+                Assert.All(template.Instances, x => Assert.Equal("Height", x.Items.Single().Name));
+            }
+        }
+
+        [Fact]
         public void VariableImport_NameTakenInAnotherGroup_IsSkipped_AGroupsNameIsNot()
         {
             var vars = new VariableService();

@@ -318,13 +318,13 @@ namespace DALMELIO.Services.Zalnovio.Recipe
             var result = this._items.FirstOrDefault(x => x.Id == id);
             if (result != null)
             {
+                string oldValue = result.Name;
                 result.Rename(newName);
                 foreach (var instance in this._instances)
                 {
-                    string oldValue = instance.Name;
                     instance.Rename(id, newName);
-                    this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Renamed, oldValue, newName));
                 }
+                this.DataItemChanged?.Invoke(this, new DataItemEventArgs(result, DataItemChangeMode.Renamed, oldValue, newName));
             }
             return true;
         }
