@@ -1,8 +1,17 @@
 using System.Linq;
 using DALMELIO.Core;
+using DALMELIO.Core.Collections;
+using DALMELIO.Infrastructure;
+using DALMELIO.Infrastructure.Commands;
 using DALMELIO.Infrastructure.MessageService;
+using DALMELIO.Models.Base.Specific;
+using DALMELIO.Models.Base.Specific.Device;
+using DALMELIO.Models.Base.Specific.Procedure;
 using DALMELIO.Presentation.ViewModels.AtomSetting.Calculator;
+using DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO;
 using DALMELIO.Presentation.ViewModels.AtomSetting.ImageAcq;
+using DALMELIO.Services.Zalnovio;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.CommonIO;
 using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
 using Moq;
 using Xunit;
@@ -75,6 +84,41 @@ namespace DALMELIO.Presentation.ViewModels.Tests
             var row = new RefParameterViewModel(null, null);
 
             row.Clean();
+        }
+
+        [Fact]
+        public void ReadData_FormatToggleOnInvalidHex_KeepsTheValueAndTheFormat()
+        {
+            var services = ServiceManager.Instance;
+            ServiceManager.SetServiceManager(new ServiceManager());
+            try
+            {
+                var deviceService = new Mock<IDeviceService>();
+                deviceService.SetupGet(s => s.Devices).Returns(new VPList<IDevice>());
+                ServiceManager.Instance.RegisterService(typeof(IDeviceService), deviceService.Object);
+                ServiceManager.Instance.RegisterService(typeof(IZalnovioService), new Mock<IZalnovioService>().Object);
+                ServiceManager.Instance.RegisterService(typeof(IDisplayManager), new Mock<IDisplayManager> { DefaultValue = DefaultValue.Mock }.Object);
+                ServiceManager.Instance.RegisterService(typeof(IFlowPageService), new Mock<IFlowPageService> { DefaultValue = DefaultValue.Mock }.Object);
+                ServiceManager.Instance.RegisterService(typeof(IVariableService), new Mock<IVariableService>().Object);
+                ServiceManager.Instance.RegisterService(typeof(IRecipeService), new Mock<IRecipeService>().Object);
+                ServiceManager.Instance.RegisterService(typeof(IReferencedDataService), new ReferencedDataService());
+                var setting = new AtomReadDataSetting { CodeHex = "HEX" };
+                setting.TargetValue.CustomValue = "zz";
+                var atom = new Mock<IAtom> { DefaultValue = DefaultValue.Mock };
+                atom.SetupGet(a => a.Setting).Returns(setting);
+                var toggle = new AtomSettingReadDataViewModel(atom.Object).Items.OfType<ButtonRefItemControlViewModel>().Single();
+
+                // "zz" is not hex, so it cannot be turned into text.
+                ((Command)toggle.ClickCommand).ExecuteAction(null);
+
+                Assert.Equal("HEX", setting.CodeHex);
+                Assert.Equal("HEX", toggle.Value);
+                Assert.Equal("zz", setting.TargetValue.CustomValue);
+            }
+            finally
+            {
+                ServiceManager.SetServiceManager(services);
+            }
         }
     }
 }

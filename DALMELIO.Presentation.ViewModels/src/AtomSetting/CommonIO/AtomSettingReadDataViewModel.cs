@@ -150,6 +150,7 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
                         TranslateHelper.Translate("Atom.ReadData.TragetValueIsNull"), MessageBoxButtonEnum.OK);
                     return;
                 }
+                var codeHex = _setting.CodeHex;
                 try
                 {
                     var button = sender as ButtonRefItemControlViewModel;
@@ -173,8 +174,8 @@ namespace DALMELIO.Presentation.ViewModels.AtomSetting.CommonIO
                 catch
                 {
                     // If conversion fails (for example, an invalid hex string), the literal is
-                    // blanked. CodeHex has already flipped, so the label shows the new format.
-                    _setting.TargetValue.CustomValue = "";
+                    // kept and CodeHex and the label go back to the format it is written in.
+                    _buttonRefTargetValueVM.Value = _setting.CodeHex = codeHex;
                 }
             }
             else
