@@ -362,13 +362,15 @@ namespace DALMELIO.Presentation.ViewModels.Device.Camera3D
                         if (!result.IsSuccess)
                         {
 
-                           // On failure the old bitmaps are released, but _zMapData keeps the
-                           // previous capture, so Save and Clear can still act on it.
+                           // On failure the old bitmaps are released and the display is
+                           // emptied, but _zMapData keeps the previous capture, so Save and Clear
+                           // can still act on it.
                            _heightBmp?.Dispose();
                             _intensityBmp?.Dispose();
 
                             _heightBmp = null;
                             _intensityBmp = null;
+                            UpdateImageDisplay();
 
                             _messageService.ShowMessageBox("Tips", "Camera3D.DataAcqFailed", MessageBoxButtonEnum.OK);
                         }
