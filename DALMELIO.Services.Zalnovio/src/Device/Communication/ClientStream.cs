@@ -173,9 +173,11 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                         var datalength = 0;
                         bool finded = false;
                         bool dataHeadfinded = false;
-                        // Each Read can return part of a frame or several frames. This loop puts
-                        // the payload of one frame together in mMemoryStream.
-                        while ((numberOfBytesRead = ns.Read(mTempBufferStream, 0, mTempBufferStream.Length)) > 0)
+                        // Each Read can return part of a frame, but never more than the frame: a
+                        // read stops at the end of the frame that it belongs to, so the next frame
+                        // stays in the socket for the next call. This loop puts the payload of one
+                        // frame together in mMemoryStream.
+                        while ((numberOfBytesRead = ns.Read(mTempBufferStream, 0, FrameReadLength(dataHeadfinded, datalength))) > 0)
                         {
                             bool findStartFlag = false;
                             int validDataLength = 0;
@@ -222,10 +224,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                            
                             if (!finded)
                             {
-                                // The whole frame is treated as inside this chunk when the payload
-                                // is shorter than the bytes read. Otherwise the payload carries on
-                                // into later reads.
-                                if (findStartFlag && datalength < numberOfBytesRead)
+                                // The whole frame is inside this chunk when the chunk holds the
+                                // 8 byte prefix, the payload and the end marker. Otherwise the
+                                // payload carries on into later reads.
+                                if (findStartFlag && datalength + 12 <= numberOfBytesRead)
                                 {
                                     pkgEndIndex = FindPackageEndFlag(mTempBufferStream, numberOfBytesRead);
                                     if (pkgEndIndex != -1)
@@ -328,6 +330,30 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// How many bytes the next read may take: all that the buffer holds, but no more than the
+        /// rest of the frame being read. Before a frame's first read, its header and length are
+        /// peeked at without taking them; data that does not start with a header is read as
+        /// before.
+        /// </summary>
+        private int FrameReadLength(bool dataHeadfinded, int datalength)
+        {
+            long rest;
+            if (dataHeadfinded)
+            {
+                rest = (long)datalength + 4 - mBufferStreamEndPtr;
+            }
+            else if (this.Handler.Client.Receive(mTempBufferStream, 0, 8, SocketFlags.Peek) == 8 && FindPackageHeadFlag(mTempBufferStream, 8) != -1)
+            {
+                rest = (long)FromByteToInt(mTempBufferStream[4], mTempBufferStream[5], mTempBufferStream[6], mTempBufferStream[7]) + 12;
+            }
+            else
+            {
+                rest = mTempBufferStream.Length;
+            }
+            return (int)Math.Max(1, Math.Min(rest, mTempBufferStream.Length));
         }
 
         private int FindPackageHeadFlag(byte[] array, int length)

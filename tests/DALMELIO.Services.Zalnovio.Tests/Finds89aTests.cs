@@ -1,0 +1,86 @@
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using DALMELIO.Services.Zalnovio.Device.Communication;
+using Xunit;
+
+namespace DALMELIO.Services.Zalnovio.Tests
+{
+    /// <summary>
+    /// The framed TCP stream, 3D map saving and the serial port parameters.
+    /// </summary>
+    public class Finds89aTests
+    {
+        /// <summary>
+        /// One frame as the stream sender writes it: four 0xA5, the length, the payload, four 0xE6.
+        /// </summary>
+        private static byte[] Frame(params byte[] payload)
+        {
+            return new byte[] { 165, 165, 165, 165 }.Concat(BitConverter.GetBytes(payload.Length))
+                .Concat(payload).Concat(new byte[] { 230, 230, 230, 230 }).ToArray();
+        }
+
+        /// <summary>
+        /// Runs a stream server on loopback, lets a plain socket write the given pieces with a
+        /// pause between them, and returns the first <paramref name="count"/> payloads received.
+        /// </summary>
+        private static byte[][] ReceiveOverStream(int count, params byte[][] pieces)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var server = new ServerStream { IP = "127.0.0.1", Port = port };
+            var received = new BlockingCollection<byte[]>();
+            server.DataReceivedDataStream += (sender, data) => received.Add(data);
+            server.Start();
+            try
+            {
+                using (var peer = new TcpClient())
+                {
+                    peer.NoDelay = true;
+                    peer.Connect(IPAddress.Loopback, port);
+                    var stream = peer.GetStream();
+                    foreach (var piece in pieces)
+                    {
+                        stream.Write(piece, 0, piece.Length);
+                        Thread.Sleep(200);
+                    }
+                    var payloads = new byte[count][];
+                    for (int i = 0; i < count; i++)
+                    {
+                        Assert.True(received.TryTake(out payloads[i], 5000), "payload " + i + " not received");
+                    }
+                    return payloads;
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        [Fact]
+        public void StreamServer_TwoFramesInOneWrite_DeliversBothPayloads()
+        {
+            var payloads = ReceiveOverStream(2, Frame(1, 2, 3).Concat(Frame(4, 5, 6, 7)).ToArray());
+            Assert.Equal(new byte[] { 1, 2, 3 }, payloads[0]);
+            Assert.Equal(new byte[] { 4, 5, 6, 7 }, payloads[1]);
+        }
+
+        [Fact]
+        public void StreamServer_AFrameWrittenWithThePartOfTheNext_DeliversBothPayloads()
+        {
+            var second = Frame(4, 5, 6, 7, 8, 9, 10, 11, 12, 13);
+            var payloads = ReceiveOverStream(2,
+                Frame(1, 2, 3).Concat(second.Take(10)).ToArray(),
+                second.Skip(10).ToArray());
+            Assert.Equal(new byte[] { 1, 2, 3 }, payloads[0]);
+            Assert.Equal(new byte[] { 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, payloads[1]);
+        }
+    }
+}
