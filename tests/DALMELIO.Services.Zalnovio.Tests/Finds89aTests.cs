@@ -82,5 +82,34 @@ namespace DALMELIO.Services.Zalnovio.Tests
             Assert.Equal(new byte[] { 1, 2, 3 }, payloads[0]);
             Assert.Equal(new byte[] { 4, 5, 6, 7, 8, 9, 10, 11, 12, 13 }, payloads[1]);
         }
+
+        [Fact]
+        public void StreamServer_APeerThatCloses_IsRemoved()
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var server = new ServerStream { IP = "127.0.0.1", Port = port };
+            var added = new ManualResetEventSlim();
+            var removed = new ManualResetEventSlim();
+            server.ClientAdded += client => added.Set();
+            server.ClientRemoved += client => removed.Set();
+            server.Start();
+            try
+            {
+                using (var peer = new TcpClient())
+                {
+                    peer.Connect(IPAddress.Loopback, port);
+                    Assert.True(added.Wait(5000));
+                }
+                Assert.True(removed.Wait(5000));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

@@ -290,13 +290,20 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                             }
                         }
 
+                        // A first read of 0 bytes means the remote side closed the connection, as
+                        // in the base ReadData; the reader loop then ends and reports it.
+                        if (readCount == 0)
+                        {
+                            throw new ClientDisconnectedException();
+                        }
+
                         if (LogBase.InstanceLogBase.IsDebugEnable)
                             RunningLog.WriteDebug(VPModule.DEVICE, "TcpStreamClient",
                                $"Read data done length={mMemoryStream.Length}.");
 
-                        // After an empty read, a receive timeout of 0 means waiting without limit
-                        // for the next data instead of spinning. After real data it goes back to 1
-                        // s.
+                        // When no payload was gathered, a receive timeout of 0 means waiting
+                        // without limit for the next data instead of spinning. After real data it
+                        // goes back to 1 s.
                         if (mBufferStreamEndPtr == 0)//如果0， RemoteCallback会立刻二次触发接收数据，但这个时候没有数据，消耗资源，因此二次接收数据的超时时间设置为无限等待下次数据来临时
                         {
                             this.Handler.ReceiveTimeout = 0;
@@ -311,7 +318,7 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception ex) when (!(ex is ClientDisconnectedException))
                     {
                         RunningLog.WriteError(VPModule.DEVICE, "Tcp",
                             "TcpStreamClient", "0x00700028",
