@@ -1,10 +1,15 @@
 using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using DALMELIO.Models.Base.Specific.Device;
 using DALMELIO.Services.Zalnovio.Device.Communication;
+using DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq;
+using Moq;
 using Xunit;
 
 namespace DALMELIO.Services.Zalnovio.Tests
@@ -109,6 +114,44 @@ namespace DALMELIO.Services.Zalnovio.Tests
             finally
             {
                 server.Stop();
+            }
+        }
+
+        /// <summary>
+        /// A fast save of a height map: once DoSave returns, the file is whole and can be read.
+        /// </summary>
+        [Fact]
+        public void ZmapFastSave_FileIsCompleteWhenDoSaveReturns()
+        {
+            const int width = 1000, height = 1000;
+            var data = new ushort[width * height];
+            for (int i = 0; i < data.Length; i++)
+            {
+                data[i] = (ushort)(i % 60000);
+            }
+            var image = new Mock<IImage3DData>();
+            image.Setup(i => i.Data).Returns(data);
+            image.Setup(i => i.Width).Returns(width);
+            image.Setup(i => i.Height).Returns(height);
+            image.Setup(i => i.XResolution).Returns(1f);
+            image.Setup(i => i.YResolution).Returns(1f);
+            image.Setup(i => i.ZResolution).Returns(1f);
+            var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".zmap");
+            try
+            {
+                new ZmapInfo { FilePath = path, Image3DData = image.Object }.DoSave(true);
+
+                string[] lines;
+                using (var reader = new StreamReader(new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite), Encoding.Unicode))
+                {
+                    lines = reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                }
+                Assert.Equal(height + 1, lines.Length);
+                Assert.Equal(string.Join(",", data.Skip((height - 1) * width).Take(width)), lines[height]);
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
     }

@@ -178,10 +178,10 @@ namespace DALMELIO.Services.Zalnovio.Device.Camera3D
             }
         }
         /// <summary>
-        /// This is the same layout as Save, written with async file IO. Because it is async void,
-        /// callers cannot await it or see errors, and every exception is logged inside.
+        /// This is the same layout as Save, written with async file IO. The task ends once the
+        /// file is written and closed; every exception is logged inside.
         /// </summary>
-        public override async void SaveSpeed(string filePath, ZMapDataSaveMode mode)
+        public override async System.Threading.Tasks.Task SaveSpeed(string filePath, ZMapDataSaveMode mode)
         {
             try
             {

@@ -231,7 +231,7 @@ public class ZMapDataBase : IZMapData
     /// </summary>
     /// <param name="filePath"></param>
     /// <param name="mode"></param>
-    public virtual async void SaveSpeed(string filePath, ZMapDataSaveMode mode)
+    public virtual async Task SaveSpeed(string filePath, ZMapDataSaveMode mode)
     {
         var w = DataWidth;
         var h = DataHeight;

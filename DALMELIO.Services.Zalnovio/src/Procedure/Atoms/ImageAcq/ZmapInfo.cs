@@ -78,7 +78,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     if (!isSpeed)
                         zmap.Save(FilePath, ZMapDataSaveMode.All);
                     else
-                        zmap.SaveSpeed(FilePath, ZMapDataSaveMode.All);
+                        Task.Run(() => zmap.SaveSpeed(FilePath, ZMapDataSaveMode.All)).GetAwaiter().GetResult();
                 }
                     break;
                 case ".dczmap": {
@@ -96,7 +96,7 @@ namespace DALMELIO.Services.Zalnovio.Procedure.Atoms.ImageAcq
                     if(!isSpeed)
                      zmap.Save(this.FilePath, ZMapDataSaveMode.All);
                     else
-                        zmap.SaveSpeed(this.FilePath, ZMapDataSaveMode.All);
+                        Task.Run(() => zmap.SaveSpeed(this.FilePath, ZMapDataSaveMode.All)).GetAwaiter().GetResult();
 
                 }
                     break;
