@@ -314,9 +314,12 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
                     resultEnum = ParamResultEnum.InvalidParam;
                     break;
             }
-            // Despite its name, isSuccess only marks a SendData call. Any other parameter that
-            // succeeds while the port is open is reported as CommunicationError.
-            isSuccess = paramName == DeviceParameterEnum.WriteData;
+            // isSuccess marks the sets that take effect while the port is open: a write, the
+            // connect switch and a cache clear. Any other parameter that succeeds while the port
+            // is open was ignored, so it is reported as CommunicationError.
+            isSuccess = paramName == DeviceParameterEnum.WriteData
+                || paramName == DeviceParameterEnum.SerialPortStart
+                || paramName == DeviceParameterEnum.ClearCache;
             if (resultEnum == ParamResultEnum.Success && IsConnected && !isSuccess)
             {
                 resultEnum = ParamResultEnum.CommunicationError;
