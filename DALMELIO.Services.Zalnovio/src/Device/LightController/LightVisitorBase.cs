@@ -307,9 +307,10 @@ namespace DALMELIO.Services.Zalnovio.Device.LightController
                 return base.OnSetParamValue(paramName, param, paramValue);
             }
             // After a successful setting change, a connected device reports WrongDeviceOperateMode
-            // for every parameter except commands and intensity writes, even though the value was
-            // applied.
-            skipError = paramName == DeviceParameterEnum.Cmd 
+            // for every parameter except the connect switch, commands and intensity writes, even
+            // though the value was applied.
+            skipError = paramName == DeviceParameterEnum.LightStart
+                || paramName == DeviceParameterEnum.Cmd 
                 || paramName == DeviceParameterEnum.LightChannelSetIntensity
                 || paramName == DeviceParameterEnum.LightChannelMultiSetIntensity;
             if (result == ParamResultEnum.Success && IsConnected && skipError == false)
