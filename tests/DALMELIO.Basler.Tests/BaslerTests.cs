@@ -59,5 +59,23 @@ namespace DALMELIO.Basler.Tests
             Assert.False(factory.DeviceDriverManager.IsDriverInstalled(tool.Key));
             Assert.False(factory.DeviceDriverManager.IsDriverInstalled("Camera.Flir"));
         }
+
+        // A setting the camera throws on (here a value of the wrong type) is not reported as applied.
+        [Fact]
+        public void Visitor_TriggerActivationOfTheWrongType_IsNotReportedAsApplied()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var visitor = new ConnectedVisitor(new BaslerCamera { ToolInfo = new ToolInfo { GroupName = "Camera", Name = "Basler" } });
+            visitor.CameraFeatures.HardTriggerActivation.IsSupported = true;
+            Assert.NotEqual(ParamResultEnum.Success,
+                visitor.SetParamValue(DeviceParameterEnum.HardTriggerActivation, "RisingEdge"));
+        }
+
+        private class ConnectedVisitor : BaslerCameraVisitor
+        {
+            public ConnectedVisitor(BaslerCamera camera) : base(camera) { }
+
+            public override bool IsConnected => true;
+        }
     }
 }

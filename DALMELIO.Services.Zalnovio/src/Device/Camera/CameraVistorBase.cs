@@ -778,6 +778,7 @@ public abstract class CameraVistorBase : DeviceVistorBase, ICameraVisitor, IDevi
 		{
 			RunningLog.WriteError(VPModule.HAL, "Camera", Name, "0x0070000F", $" ParamName={paramName} Value='{DataHelper.FormatToString(paramValue, ",")}' Error.Ex:{ex}");
 			_lastErrorMessage = ex.Message;
+			paramResultEnum = ParamResultEnum.Exception;
 		}
 		if (InstanceLogBase.IsDebugEnable)
 		{
