@@ -193,10 +193,11 @@ namespace DALMELIO.DorderixRobot
             }
             catch (Exception ex)
             {
-                // After an exception the OK result is still returned. The failure is only visible
-                // in the log and _lastErrorMessage.
+                // After an exception Exception is returned; the failure is logged and kept in
+                // _lastErrorMessage.
                 RunningLog.WriteError(VPModule.VP, base.Name, "0x0070000F", $"SetParamValue ParamName={paramName} Value='{DataHelper.FormatToString(paramValue, ",")}' Error.Ex:{ex}");
                 _lastErrorMessage = ex.Message;
+                paramResultEnum = ParamResultEnum.Exception;
             }
 
             if (!unhandled)

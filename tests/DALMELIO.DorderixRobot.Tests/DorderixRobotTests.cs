@@ -37,5 +37,24 @@ namespace DALMELIO.DorderixRobot.Tests
                 Assert.Equal("Cannot Find Camera. Sn:SN42", message);
             }
         }
+
+        // A trigger source the camera throws on (here a value of the wrong type) is not reported
+        // as applied.
+        [Fact]
+        public void Visitor_TriggerSourceOfTheWrongType_IsNotReportedAsApplied()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var visitor = new ConnectedVisitor(new DorderixCamera { ToolInfo = new ToolInfo { GroupName = "Camera", Name = "DorderixRobot" } });
+            visitor.CameraFeatures.HardTriggerSource.IsSupported = true;
+            Assert.NotEqual(ParamResultEnum.Success,
+                visitor.SetParamValue(DeviceParameterEnum.TriggerSource, "Line1"));
+        }
+
+        private class ConnectedVisitor : DorderixCameraVisitor
+        {
+            public ConnectedVisitor(DorderixCamera camera) : base(camera) { }
+
+            public override bool IsConnected => true;
+        }
     }
 }
