@@ -106,7 +106,7 @@ namespace DALMELIO.DorderixRobotPCIe
                                 if (this.CameraFeatures.HardTriggerSource.IsSupported)
                                 {
                                     // This is a direct cast, so a value of the wrong type throws.
-                                    // The catch block below logs it and returns VPNone.
+                                    // The catch block below logs it and returns Exception.
                                     DorderixCameraPCIeTriggerSourceEnum enumslue = (DorderixCameraPCIeTriggerSourceEnum)paramValue;
 
                                     //Kernal set
@@ -163,6 +163,7 @@ namespace DALMELIO.DorderixRobotPCIe
             {
                 RunningLog.WriteError(default(VPModule), this.Name, "0x0070000F", $"SetParamValue ParamName={paramName} Value='{DataHelper.FormatToString(paramValue, ",")}' Error.Ex:{ex}");
                 this._lastErrorMessage = ex.Message;
+                paramResult = ParamResultEnum.Exception;
             }
 
             if (bBaseCall)

@@ -30,5 +30,24 @@ namespace DALMELIO.DorderixRobotPCIe.Tests
             camera.Visitor.GetParamValue(DeviceParameterEnum.LastErrorMessgae, out object message);
             Assert.Equal("Cannot Find Camera. Sn:SN42", message);
         }
+
+        // A trigger source the camera throws on (here a value of the wrong type) is not reported
+        // as applied.
+        [Fact]
+        public void Visitor_TriggerSourceOfTheWrongType_IsNotReportedAsApplied()
+        {
+            TranslateHelper.Initialize("English", new[] { "English" });
+            var visitor = new ConnectedVisitor(new DorderixCameraPCIe { ToolInfo = new ToolInfo { GroupName = "Camera", Name = "DorderixRobotPCIe" } });
+            visitor.CameraFeatures.HardTriggerSource.IsSupported = true;
+            Assert.NotEqual(ParamResultEnum.Success,
+                visitor.SetParamValue(DeviceParameterEnum.TriggerSource, "Line1"));
+        }
+
+        private class ConnectedVisitor : DorderixCameraPCIeVisitor
+        {
+            public ConnectedVisitor(DorderixCameraPCIe camera) : base(camera) { }
+
+            public override bool IsConnected => true;
+        }
     }
 }
