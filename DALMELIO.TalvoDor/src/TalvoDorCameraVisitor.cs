@@ -216,9 +216,10 @@ namespace DALMELIO.TalvoDor
             }
             catch (Exception ex)
             {
-                // A device exception is recorded but the result stays SUCCESS, so callers must
-                // check the last error message.
+                // A device exception is recorded in the last error message and reported as
+                // Exception.
                 _lastErrorMessage = ex.Message;
+                result = ParamResultEnum.Exception;
             }
             if (unhandled)
             {
