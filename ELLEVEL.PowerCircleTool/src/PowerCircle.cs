@@ -132,6 +132,9 @@ namespace ELLEVEL
                 result.Message = "输入的圆弧为空";
             else
             {
+                // Filled by the engine with the address of its result block, which is released
+                // in the finally below.
+                long outPtr = 0;
                 try
                 { 
                     WelmeFen.BasicFunctions.LogFunctions logFunction = new
@@ -195,12 +198,11 @@ namespace ELLEVEL
                         DalreNo_Function_Compute_Advanced(easyCircleTool, logFunction));
 
                     // Get the results
-                    long outPtr = 0;
                     CheckFunction(WelmeFen.BasicFunctions_advanced.
                         DalreNo_Function_GetToolResults_Advanced(easyCircleTool, ref outPtr, logFunction));
 
                     // outPtr is the address of a native result block owned by the tool; it is read
-                    // in place and released by the release call at the end of this block.
+                    // in place and released in the finally below.
                     unsafe
                     {
                         WelmeFen.DalreNo_Structure_EasyCircle_Result result_easycircle =
@@ -267,12 +269,6 @@ namespace ELLEVEL
                         circle_ok.Radius = (ellipse.RadiusX + ellipse.RadiusY) * 0.5;
 
                         result.Circle = circle_ok;
-
-                        // Only reached when a circle was fitted; any exception thrown earlier in
-                        // this block also skips this release.
-                        CheckFunction(WelmeFen.BasicFunctions_advanced.
-                            DalreNo_Function_ReleaseToolResults_Advanced(
-                            WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyCircle, outPtr));
                     }
                 }
                 catch (CogException ex)
@@ -282,6 +278,18 @@ namespace ELLEVEL
                 catch (Exception ex)
                 {
                     result.Message = ex.Message;
+                }
+                finally
+                {
+                    // Released on every path once the engine has handed the block over; a failed
+                    // release still shows as the message of an otherwise good run.
+                    if (outPtr != 0)
+                    {
+                        int released = WelmeFen.BasicFunctions_advanced.DalreNo_Function_ReleaseToolResults_Advanced(
+                            WelmeFen.DalreNo_Enum_ToolType_Advanced.EasyCircle, outPtr);
+                        if (released != 0 && result.Message == "")
+                            result.Message = Convert.ToString(released);
+                    }
                 }
             }
 
