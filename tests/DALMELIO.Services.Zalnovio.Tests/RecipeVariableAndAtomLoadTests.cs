@@ -24,9 +24,9 @@ namespace DALMELIO.Services.Zalnovio.Tests
     /// Hand-eye stand positions kept through save and load, the image database read after a
     /// change of file, recipe item renames, and the import of variables into a group.
     /// </summary>
-    public class Finds89cTests
+    public class RecipeVariableAndAtomLoadTests
     {
-        static Finds89cTests()
+        static RecipeVariableAndAtomLoadTests()
         {
             TranslateHelper.Initialize("English", new[] { "English" });
             if (ServiceManager.Instance.GetService<ITypeService>() == null)

@@ -23,9 +23,9 @@ namespace DALMELIO.Services.Zalnovio.Tests
     /// Device visitors' results for requests that succeed while connected, the Ellevel light's
     /// SpMode at start, and a cloned insert step saved and loaded again.
     /// </summary>
-    public class Finds89bTests
+    public class DeviceSettingResultTests
     {
-        static Finds89bTests()
+        static DeviceSettingResultTests()
         {
             if (ServiceManager.Instance.GetService<ITypeService>() == null)
                 ServiceManager.Instance.RegisterService(typeof(ITypeService), new TypeService());

@@ -17,7 +17,7 @@ namespace DALMELIO.Services.Zalnovio.Tests
     /// <summary>
     /// The framed TCP stream, 3D map saving and the serial port parameters.
     /// </summary>
-    public class Finds89aTests
+    public class DeviceStreamTests
     {
         /// <summary>
         /// One frame as the stream sender writes it: four 0xA5, the length, the payload, four 0xE6.
