@@ -422,10 +422,10 @@ namespace DALMELIO.Presentation.ViewModels.Record
 
 					var regionNo = _geometryLabelItemVMMap[vm.Geometry.ID].RegionNoLabelVM.Text;
 
-					// Unlike the Image setter, only grayscale and sharpness tolerances are checked
-					// here, so a similarity label refreshed this way is always coloured green.
+					// The same tolerances as in the Image setter are checked here.
 					if ((_geometryGroupType[vm.Geometry.ID] == ROIGroupType.GrayScale && GrayscaleTolerance.ContainsKey(regionNo) && (value > GrayscaleTolerance[regionNo].Upper || value < GrayscaleTolerance[regionNo].Lower))
-						|| (_geometryGroupType[vm.Geometry.ID] == ROIGroupType.Sharpness && SharpnessTolerance.ContainsKey(regionNo) && (value > SharpnessTolerance[regionNo].Upper || value < SharpnessTolerance[regionNo].Lower)))
+						|| (_geometryGroupType[vm.Geometry.ID] == ROIGroupType.Sharpness && SharpnessTolerance.ContainsKey(regionNo) && (value > SharpnessTolerance[regionNo].Upper || value < SharpnessTolerance[regionNo].Lower))
+						|| (_geometryGroupType[vm.Geometry.ID] == ROIGroupType.Similarity && SimilarityTolerance.ContainsKey(regionNo) && (value > SimilarityTolerance[regionNo].Upper || value < SimilarityTolerance[regionNo].Lower)))
 					{
 						_geometryLabelItemVMMap[vm.Geometry.ID].LabelVM.Color = "#ffff0000";
 						ControlResult[_geometryGroupType[vm.Geometry.ID]] = false;
