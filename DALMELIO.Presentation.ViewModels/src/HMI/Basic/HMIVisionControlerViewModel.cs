@@ -438,6 +438,9 @@ namespace DALMELIO.Presentation.ViewModels.HMI.Basic
                 }
 
             }
+            // The frame has been copied into the shared container by now.
+            if (disposeImage)
+                bitmap?.Dispose();
         }
 
         /// <summary>
