@@ -8,8 +8,7 @@ using DALMELIO.Models.Base.Specific.Enums;
 namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
 {
     /// <summary>
-    /// Despite the name this does not invert: true gives Visible, and false or any non-bool value
-    /// gives Collapsed.
+    /// Inverts: true gives Collapsed and false gives Visible; any non-bool value gives Collapsed.
     /// </summary>
     public class BoolToVisiblityConvertInvert : IValueConverter
     {
@@ -17,7 +16,7 @@ namespace DALMELIO.Presentation.Shell.UserControls.DiagramDesigner
         {
             if (value is bool execution)
             {
-                if (!execution)
+                if (execution)
                 {
                     return Visibility.Collapsed;
                 }
