@@ -281,7 +281,10 @@ namespace DALMELIO.ZendaDex
                     "Connect sensor " + _info.IP + " failed Ex." +
                     ex.Message + ".");
                 // _isLostConnect is left unchanged here. The next call takes whichever path the
-                // flag selects.
+                // flag selects. IsConnected is still set only when this call added the IP to the
+                // connected list, so the IP is released again for later Connect calls.
+                if (IsConnected)
+                    _connectedCameraList.Remove(_info.IP);
                 IsConnected = false;
             }
 
