@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Xml.Schema;
 
 namespace SRAPI_Module
@@ -275,7 +276,7 @@ namespace SRAPI_Module
         public static extern int SR_API_ReadLutInfoFile(IntPtr cd, IntPtr filepath, IntPtr infoLut);
 
         [DllImport("SR_API-x64.dll", CallingConvention = CallingConvention.Cdecl)]
-        public static extern int SR_API_ReadLutInfoFile(IntPtr cd, string filepath, string infoLut);
+        public static extern int SR_API_ReadLutInfoFile(IntPtr cd, string filepath, StringBuilder infoLut);
 
         [DllImport("SR_API-x64.dll", CallingConvention = CallingConvention.Cdecl)]
         public static extern int SR_API_ReadCalibFileFromSensor(IntPtr cd, IntPtr user_data);
