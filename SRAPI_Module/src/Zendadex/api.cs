@@ -796,7 +796,7 @@ namespace Zendadex
         [StructLayout(LayoutKind.Sequential)]
         public struct MSRSensorPackage
         {
-            public Point3d[,] points;
+            public IntPtr points; // pinned Point3d buffer of sizeOfPointCloud points
             public int sizeOfPointCloud;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string partNumber;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)] public string modelName;
@@ -1426,7 +1426,7 @@ namespace Zendadex
 
         //SR_API_Msr.h
         [DllImport(DllPath, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi, EntryPoint = "SR_API_MSR_CreateRegistrationFile")]
-        public static extern int MSRCreateRegistrationFile(int numberOfSensors, MSRMode msrMode, ref MSRSensorPackage [,] package,
+        public static extern int MSRCreateRegistrationFile(int numberOfSensors, MSRMode msrMode, MSRSensorPackage[] package,
             string registrationArtifactFilePath, string msrFilePath, ref double sensorScores, ref double globalScore, ref int numberOfWarnings);
         [DllImport(DllPath, CallingConvention = CallingConvention.Cdecl, CharSet = CharSet.Ansi, EntryPoint = "SR_API_MSR_GetRegistrationWarnings")]
         public static extern int MSRGetRegistrationWarnings(ref string[,] warnings);
