@@ -125,7 +125,7 @@ namespace BelreTra.BradadexPatInspect
 
     /// <summary>
     /// Owns a single native variation-model handle, created in the constructor from the channel
-    /// parameters; any error from that creation is discarded here.
+    /// parameters; an error from that creation is thrown with its code.
     /// </summary>
     public class BradadexPatInspectTool:IDisposable
     {
@@ -136,7 +136,7 @@ namespace BelreTra.BradadexPatInspect
         public BradadexPatInspectTool(BradadexPatInspectChannelParam parm)
         {
             _parm = parm;
-            bradadexCreateVariationModel(parm);
+            BradadexAPI.ErrorMessage(bradadexCreateVariationModel(parm));
 
         }
         ~BradadexPatInspectTool()
