@@ -58,6 +58,7 @@ namespace BelreTra.BradadexNccMatching
             _Width = nccChannelParam.width;
             _Height = nccChannelParam.height;
             int ret = BradadexNccMatchingApi.bradadexNccCreate(ref handle, ref nccChannelParam);
+            BradadexAPI.ErrorMessage(ret);
             if (ret == 0)
             {
                 _IsDisposed = false;
