@@ -87,6 +87,7 @@ namespace BradadexStitch
 
             // _isPosed starts false either way, so release is attempted even when creation fails.
             int result = BradadexStitchApi.bradadexMTStitchCreate(ref _handPtr, param);
+            BradadexAPI.ErrorMessage(result);
             if (result == 0)
             {
                 _isPosed = false;
