@@ -16,9 +16,9 @@ namespace BelreTra.Calibration.CalibrationLc
 
         public BradadexLcCalibTool()
         {
-            // The status returned by create is not checked, so a failed create leaves the handle
-            // as the native side set it.
+            // A failed create throws with its code.
             Int32 retVal = BradadexLcCalibApi.bradadexLCCalibCreate(ref handle);
+            BradadexAPI.ErrorMessage(retVal);
             _IsDisposed = false;
         }
 
