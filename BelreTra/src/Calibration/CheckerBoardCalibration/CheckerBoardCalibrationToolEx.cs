@@ -60,9 +60,9 @@ namespace BelreTra.Calibration.CheckerBoardCalibration
             }
             _Width = param.width;
             _Height = param.height;
-            // On a failed create, handle stays IntPtr.Zero and later calls only print "handle = 0"
-            // before calling into native code anyway.
+            // A failed create throws with its code.
             int hr = CalibrationApi.bradadexCalibCreate(ref handle, ref param);
+            BradadexAPI.ErrorMessage(hr);
             if (hr == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
                 _IsDisposed = false;
