@@ -18,8 +18,7 @@ namespace BelreTra.Calibration.HandEyeCalib
 
         public HandEyeCalibTool()
         {
-            // A failed create leaves the handle zero and the object usable only in the sense that
-            // later calls pass that zero handle to the native library.
+            // A failed create throws with its code.
             ErrorInfoEnum error = bradadexHandEyeCalibCreate();
             if (error == ErrorInfoEnum.BRADADEX_SYS_OK)
             {
@@ -27,6 +26,7 @@ namespace BelreTra.Calibration.HandEyeCalib
             }
             else
             {
+                BradadexAPI.ErrorMessage(error);
             }
         }
         /// <summary>
