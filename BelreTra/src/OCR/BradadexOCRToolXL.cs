@@ -60,7 +60,7 @@ namespace BelreTra.OCR
             _roiWidth = param.imgWidth;
             _roiHeight = param.imgHeight;
             _roiChannel = param.imgChannel;
-            this.bradadexOCRCreate(ref param);
+            BelreTra.Common.BradadexAPI.ErrorMessage(this.bradadexOCRCreate(ref param));
         }
 
         internal BelreTra.Common.ErrorInfoEnum bradadexOCRCreate(ref BelreTra.OCR.Params.BradadexOCRChannelParam param)
