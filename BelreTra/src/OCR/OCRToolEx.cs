@@ -76,7 +76,7 @@ namespace BelreTra.OCR
             _Height = param.imgHeight;
             _Channel = param.imgChannel;
 
-            this.bradadexOCRCreate(ref param);
+            BradadexAPI.ErrorMessage(this.bradadexOCRCreate(ref param));
         }
         internal ErrorInfoEnum bradadexOCRCreate(ref BradadexOCRChannelParam param)
         {
