@@ -63,6 +63,7 @@ namespace BelreTra.ShapeMatching
             this._roiWidth = param.width;
             this._roiHeight = param.height;
             int value = ShapeMatchingApi.bradadexAlignCreate(ref handle, ref param);
+            BradadexAPI.ErrorMessage(value);
 
             if (value == (int)ErrorInfoEnum.BRADADEX_SYS_OK)
             {
