@@ -110,6 +110,7 @@ namespace BelreTra.SmartPredict
             }
             else
             {
+                BradadexAPI.ErrorMessage(ret);
                 return;
             }
         }
