@@ -510,10 +510,10 @@ namespace ImitateImage
                             }
                             else
                             {
-                                // Once a child with this Sequence holds a parameter, the others
-                                // with the same Sequence are left unchanged, so only one entry per
-                                // Sequence carries the joined path list.
-                                var withOldParam = item.Children.FirstOrDefault(q => q.Sequence == child.Sequence && !string.IsNullOrEmpty(q.Parameter));
+                                // Once another child with this Sequence holds a parameter, this
+                                // one is left unchanged, so only one entry per Sequence carries
+                                // the joined path list, and a later save updates that entry.
+                                var withOldParam = item.Children.FirstOrDefault(q => q != child && q.Sequence == child.Sequence && !string.IsNullOrEmpty(q.Parameter));
                                 if (withOldParam == null)
                                 {
                                     //序号进行排序
