@@ -199,9 +199,13 @@ namespace LanlaZa.Feature
                     double angle2 = Math.Atan2(
                         Line2.StartPoint.YPixel - Line2.EndPoint.YPixel,
                         Line2.StartPoint.XPixel - Line2.EndPoint.XPixel);
-                    // Exactly equal angles are treated as parallel: no intersection exists, so the
-                    // output is the midline between the two lines instead.
-                    if (angle1 != angle2)
+                    // The second line's angle read from start to end, i.e. its angle plus pi.
+                    double angle2Reversed = Math.Atan2(
+                        Line2.EndPoint.YPixel - Line2.StartPoint.YPixel,
+                        Line2.EndPoint.XPixel - Line2.StartPoint.XPixel);
+                    // Angles exactly equal modulo pi are treated as parallel: no intersection exists,
+                    // so the output is the midline between the two lines instead.
+                    if (angle1 != angle2 && angle1 != angle2Reversed)
                     {
                         // The bisector starts at the intersection in the XY plane and runs a fixed
                         // 120 pixels to show direction only.
@@ -225,10 +229,13 @@ namespace LanlaZa.Feature
                     }
                     else
                     {
-                        OutputLine.StartPoint.XPixel = (Line.StartPoint.XPixel + Line2.StartPoint.XPixel) / 2.0;
-                        OutputLine.StartPoint.YPixel = (Line.StartPoint.YPixel + Line2.StartPoint.YPixel) / 2.0;
-                        OutputLine.EndPoint.XPixel = (Line.EndPoint.XPixel + Line2.EndPoint.XPixel) / 2.0;
-                        OutputLine.EndPoint.YPixel = (Line.EndPoint.YPixel + Line2.EndPoint.YPixel) / 2.0;
+                        // A second line drawn the opposite way is paired end to start.
+                        PointData start2 = angle1 == angle2 ? Line2.StartPoint : Line2.EndPoint;
+                        PointData end2 = angle1 == angle2 ? Line2.EndPoint : Line2.StartPoint;
+                        OutputLine.StartPoint.XPixel = (Line.StartPoint.XPixel + start2.XPixel) / 2.0;
+                        OutputLine.StartPoint.YPixel = (Line.StartPoint.YPixel + start2.YPixel) / 2.0;
+                        OutputLine.EndPoint.XPixel = (Line.EndPoint.XPixel + end2.XPixel) / 2.0;
+                        OutputLine.EndPoint.YPixel = (Line.EndPoint.YPixel + end2.YPixel) / 2.0;
                     }
                     // Validity depends only on the input lines, not on whether the geometry is
                     // degenerate.
