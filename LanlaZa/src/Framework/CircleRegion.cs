@@ -346,10 +346,9 @@ namespace LanlaZa.Framework
                     out success, out resultX, out resultY);
                 if (success)   //只有更新值发生时才进行时间值的变更,并通知各个监听器
                 {
-                    // The change notification also names the absolute center, so bindings on both
-                    // refresh.
-                    Set(ref mCenterXRelative, resultX, () => mCenterX);
-                    Set(ref mCenterYRelative, resultY, () => mCenterY);
+                    // The change notification names the relative center, so bindings on it refresh.
+                    Set(ref mCenterXRelative, resultX, () => CenterXRelative);
+                    Set(ref mCenterYRelative, resultY, () => CenterYRelative);
                     if (setTimestamp)
                         SetTimestamp();
                 }
