@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using LanlaZa.Framework;
+using LanlaZa.Preprocess;
 using Xunit;
 
 namespace LanlaZa.Tests
@@ -21,6 +22,18 @@ namespace LanlaZa.Tests
 
             Assert.Equal(110, region.CenterXRelative);
             Assert.Contains("CenterXRelative", names);
+        }
+
+        [Fact]
+        public void CrossSectionRectangleRaisesItsOrientationWhenItChanges()
+        {
+            var section = new CrossSectionRectangle();
+            var names = new List<string>();
+            section.PropertyChanged += (s, e) => names.Add(e.PropertyName);
+
+            section.IsHorizontal = !section.IsHorizontal;
+
+            Assert.Contains("IsHorizontal", names);
         }
     }
 }

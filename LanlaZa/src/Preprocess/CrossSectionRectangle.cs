@@ -41,7 +41,7 @@ namespace LanlaZa.Preprocess
             set
             {
                 // When the value changes, the profile is recomputed at once.
-                if (Set(ref mIsHorizontal, value, () => mIsHorizontal))
+                if (Set(ref mIsHorizontal, value, () => IsHorizontal))
                 {
                     FigureOut();
                 }
