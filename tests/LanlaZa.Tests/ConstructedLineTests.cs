@@ -25,5 +25,15 @@ namespace LanlaZa.Tests
             Assert.Equal(100, f.OutputLine.EndPoint.XPixel);
             Assert.Equal(5, f.OutputLine.EndPoint.YPixel);
         }
+
+        [Fact]
+        public void BisectorOfAVSymmetricAboutTheXAxisRunsAlongIt()
+        {
+            var f = new ConstructedLineFeature { Line = Line(100, 100, 0, 0), Line2 = Line(100, -100, 0, 0) };
+
+            Assert.Equal(0, f.OutputLine.StartPoint.YPixel);
+            Assert.Equal(0, f.OutputLine.EndPoint.YPixel);
+            Assert.Equal(120, f.OutputLine.EndPoint.XPixel);
+        }
     }
 }

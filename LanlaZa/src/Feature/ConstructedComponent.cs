@@ -215,8 +215,8 @@ namespace LanlaZa.Feature
                         double angle = (angle1 + angle2) / 2.0;
                         double length = 120.0, ylength = 120.0;
                         // The slope branch uses tan(angle) over a fixed X offset of 120. The else
-                        // branch draws a vertical segment instead.
-                        if (angle % 0.5 != 0.0)
+                        // branch draws a vertical segment instead, where the tangent is infinite.
+                        if (Math.Abs(angle) != Math.PI / 2.0)
                         {
                             OutputLine.EndPoint.XPixel = OutputLine.StartPoint.XPixel + length;
                             OutputLine.EndPoint.YPixel = Math.Tan(angle) * length + OutputLine.StartPoint.YPixel;
