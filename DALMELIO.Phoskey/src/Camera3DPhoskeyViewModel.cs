@@ -66,17 +66,18 @@ namespace DALMELIO.Phoskey
                     TriggerMode.RaiseValue();
                 }
                 // Runs outside the loading lock, so this assignment can raise change events. The
-                // handler is attached only afterwards, so loading the device value does not write
-                // it back to the device.
+                // handler from an earlier load is detached first and attached only afterwards, so
+                // loading the device value does not write it back to the device.
+                ExposureEnum.SelectItemChanged -= Exposure_SelectItemChanged;
                 ExposureEnum.SelectedIndex = GetParamValue<int>(DeviceParameterEnum.Camera3DExposureEnum/*6033*/);
                 // Detaching before attaching keeps exactly one handler, even though this method
                 // runs on every status change.
-                ExposureEnum.SelectItemChanged -= Exposure_SelectItemChanged;
                 ExposureEnum.SelectItemChanged += Exposure_SelectItemChanged;
 
                 // A device trigger value of 2 maps to the second list entry, and any other value
                 // maps to the first. The change handler, though, writes the selected index back
                 // unchanged.
+                TriggerMode.SelectItemChanged -= TriggerMode_SelectItemChanged;
                 if (GetParamValue<int>(DeviceParameterEnum.Camera3DTriggerMode/*6006*/) == 2)
                 {
                     TriggerMode.SelectedIndex = 1;
@@ -86,7 +87,6 @@ namespace DALMELIO.Phoskey
                     TriggerMode.SelectedIndex = 0;
                 }
 
-                TriggerMode.SelectItemChanged -= TriggerMode_SelectItemChanged;
                 TriggerMode.SelectItemChanged += TriggerMode_SelectItemChanged;
             }
         }
