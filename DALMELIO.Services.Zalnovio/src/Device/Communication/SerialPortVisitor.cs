@@ -416,9 +416,15 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
         private void OnSerialPortDataReceived(object sender, SerialDataReceivedEventArgs e)
         {
             // The serial event arrives on a pool thread. The lock keeps the cache, _readData and
-            // _index consistent with writes and with reads of ReceiveData.
+            // _index consistent with writes and with reads of ReceiveData, and with a stop: an
+            // event that gets the lock after the port was closed or replaced finds no open port
+            // and returns.
             lock (_lock)
             {
+                if (_serialPort == null || !_serialPort.IsOpen)
+                {
+                    return;
+                }
                 string data;
                 byte[] readBuffer = new byte[_serialPort.BytesToRead];
                 _serialPort.Read(readBuffer, 0, readBuffer.Length);
@@ -511,17 +517,21 @@ namespace DALMELIO.Services.Zalnovio.Device.Communication
             }
             // Closing is set first, so IsConnected is already false while the port is closing.
             _connectionState = ConnectionStateEnum.Closing;
-            if (_serialPort != null)
+            // The port is closed and dropped under the receive handler's lock, so a receive that
+            // is under way finishes first. The handler is detached before Close, so no new
+            // DataReceived is raised for this port.
+            lock (_lock)
             {
-                // The handler is detached before Close, so a late DataReceived cannot run on a
-                // port that is being torn down.
-                _serialPort.DataReceived -= OnSerialPortDataReceived;
-                if (_serialPort.IsOpen)
+                if (_serialPort != null)
                 {
-                    _serialPort.Close();
+                    _serialPort.DataReceived -= OnSerialPortDataReceived;
+                    if (_serialPort.IsOpen)
+                    {
+                        _serialPort.Close();
+                    }
                 }
+                _serialPort = null;
             }
-            _serialPort = null;
             _connectionState = ConnectionStateEnum.Disconnected;
             if (InstanceLogBase.IsInfoEnable)
             {
