@@ -78,7 +78,7 @@ namespace DALMELIO.Services.Zalnovio
         }
         /// <summary>
         /// Commits staged changes: drops the removed files for good, then copies each top-level
-        /// folder under "Temp\Added" back to its path with the staging segment taken out.
+        /// folder and file under "Temp\Added" back to its path with the staging segment taken out.
         /// </summary>
         public static void Apply(string rootDirectory)
         {
@@ -95,8 +95,8 @@ namespace DALMELIO.Services.Zalnovio
             if(Directory.Exists(dir2))
             {
                 var di = new DirectoryInfo(dir2);
-                // Only top-level folders are walked; files lying directly in the staging folder
-                // are not copied back.
+                // Top-level folders are copied back whole; files lying directly in the staging
+                // folder are copied back to the root below.
                 var folders = di.GetDirectories("*", SearchOption.TopDirectoryOnly);
                 foreach(var folder in folders)
                 {
@@ -106,6 +106,15 @@ namespace DALMELIO.Services.Zalnovio
                         var target = TempFolderToFilePath(folder.FullName);
                         CopyDirectory(folder.FullName, target);
                         Directory.Delete(folder.FullName, true);
+                    }
+                    catch { }
+                }
+                foreach(var file in di.GetFiles())
+                {
+                    try
+                    {
+                        file.CopyTo(TempFolderToFilePath(file.FullName), true);
+                        file.Delete();
                     }
                     catch { }
                 }
