@@ -148,6 +148,15 @@ namespace DALMELIO.Services.Zalnovio
                     }
                     catch { }
                 }
+                foreach(var file in di.GetFiles())
+                {
+                    try
+                    {
+                        file.CopyTo(TempFolderToFilePath(file.FullName), true);
+                        file.Delete();
+                    }
+                    catch { }
+                }
             }
         }
         /// <summary>
