@@ -474,7 +474,7 @@ namespace DALMELIO.Services.Zalnovio.Recipe
                     if (this.ContainsModulePath())
                     {
                         var signalService = ServiceManager.Instance.GetService<IGlobalSignalService>();
-                        if (signalService != null && this.ActivatedInstance != null && signalService.PreSwitchRecipe(id))
+                        if (signalService != null && this.ActivatedInstance != null && signalService.PreSwitchRecipe(this.Id))
                         {
                             SwitchRecipeSignal signal = new SwitchRecipeSignal(this.Id, this.ActivatedInstance.Id, this.ActivatedInstance.Index);
                             signalService.RecipeInstanceChanged(signal);
