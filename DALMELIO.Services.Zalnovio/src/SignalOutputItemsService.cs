@@ -17,12 +17,12 @@ namespace DALMELIO.Services.Zalnovio
         }
 
         /// <summary>
-        /// defaultValue is not used: a missing id throws KeyNotFoundException and a stored value of
-        /// another type throws InvalidCastException.
+        /// A missing id returns defaultValue; a stored value of another type throws
+        /// InvalidCastException.
         /// </summary>
         public T GetData<T>(string id, T defaultValue)
         {
-            return (T)_outputItems[id];
+            return _outputItems.TryGetValue(id, out object value) ? (T)value : defaultValue;
         }
 
         public object GetData(string id)
