@@ -1357,36 +1357,46 @@ namespace DALMELIO.DorderixRobot
 
                 if (IsOK(dorderixRet))
                 {
-                    Bitmap destinationBitmap = _device.ImageToBitmap(ref frameOut);
-                    bool transformApplied = false;
-                    Bitmap transformedBitmap = null;
-
-                    if (this.Transform != CameraTransformEnum.None)
+                    try
                     {
-                        transformedBitmap = DoTransform(destinationBitmap);
-
-                        if (transformedBitmap != null)
+                        Bitmap destinationBitmap = _device.ImageToBitmap(ref frameOut);
+                        if (destinationBitmap == null)
                         {
-                            transformApplied = true;
+                            return new ImageDataImpl("ImageToBitmap Convert Failed");
                         }
-                    }
+                        bool transformApplied = false;
+                        Bitmap transformedBitmap = null;
 
-                    if (!transformApplied)
+                        if (this.Transform != CameraTransformEnum.None)
+                        {
+                            transformedBitmap = DoTransform(destinationBitmap);
+
+                            if (transformedBitmap != null)
+                            {
+                                transformApplied = true;
+                            }
+                        }
+
+                        if (!transformApplied)
+                        {
+                            if (this._useMemoryPool)
+                            {
+                                CopyBitmap(ref destinationBitmap, ref transformedBitmap);
+                            }
+                            else
+                            {
+                                transformedBitmap = destinationBitmap;
+                            }
+                        }
+
+                        return BitmapToImageData(transformedBitmap);
+                    }
+                    finally
                     {
-                        if (this._useMemoryPool)
-                        {
-                            CopyBitmap(ref destinationBitmap, ref transformedBitmap);
-                        }
-                        else
-                        {
-                            transformedBitmap = destinationBitmap;
-                        }
+                        // The SDK buffer is handed back only after the bitmap has been built and
+                        // copied or rotated from it, and also when that fails.
+                        _device.FreeImageBuffer(ref frameOut);
                     }
-
-                    // The SDK buffer is handed back only after the bitmap has been built and
-                    // copied or rotated from it.
-                    _device.FreeImageBuffer(ref frameOut);
-                    return BitmapToImageData(transformedBitmap);
                 }
                 else if (dorderixRet == unchecked((int)0x80000107)) // 取图超时
                 {
