@@ -1520,8 +1520,7 @@ namespace DALMELIO.TalvoDorCamera
         /// <returns></returns>
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            // Always tagged Gray, even when the bitmap is 24-bit RGB.
-            return new ImageDataImpl(bmp, bmp.Width, bmp.Height, ImageType.Gray);
+            return new ImageDataImpl(bmp, bmp.Width, bmp.Height, bmp.PixelFormat == PixelFormat.Format24bppRgb ? ImageType.Color : ImageType.Gray);
         }
 
         /// <summary>
