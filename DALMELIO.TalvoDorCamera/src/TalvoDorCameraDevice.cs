@@ -1594,14 +1594,14 @@ namespace DALMELIO.TalvoDorCamera
         private unsafe void CopyBitmap(ref Bitmap source, ref Bitmap destination)
         {
             var timeStart = CpuClock.Current;
-            DALMELIO.Core.PixelFormat pf = DALMELIO.Core.PixelFormat.Undefined;
+            DALMELIO.Core.PixelFormat pf = DALMELIO.Core.PixelFormat.Gray;
             if (source.PixelFormat == PixelFormat.Format24bppRgb)
             {
                 pf = DALMELIO.Core.PixelFormat.RGB;
             }
 
             // The destination is rented from the pool with the same size. An image that is not
-            // 24-bit RGB is requested as Undefined.
+            // 24-bit RGB is requested as 8-bit gray.
             destination = BitmapPool.Rent(
                 source.Width,
                 source.Height,

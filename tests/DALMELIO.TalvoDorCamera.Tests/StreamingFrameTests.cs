@@ -27,6 +27,17 @@ namespace DALMELIO.TalvoDorCamera.Tests
             Assert.Equal(PixelFormat.Format24bppRgb, ((Bitmap)image.Control).PixelFormat);
         }
 
+        // While streaming, a frame from a mono camera stays an 8-bit gray image.
+        [Fact]
+        public void MonoFrameWhileStreaming_StaysEightBitGray()
+        {
+            var image = StreamingDevice(new Bitmap(4, 2, PixelFormat.Format8bppIndexed)).GrabImage(100);
+
+            Assert.True(image.IsSuccess);
+            Assert.Equal(ImageType.Gray, image.Type);
+            Assert.Equal(PixelFormat.Format8bppIndexed, ((Bitmap)image.Control).PixelFormat);
+        }
+
         // A device that streams the given frame: each wait for a frame gives it at once.
         private static TalvoDorCameraDevice StreamingDevice(Bitmap frame)
         {
