@@ -1481,6 +1481,8 @@ namespace DALMELIO.TalvoDorCamera
             if (_device.WaitForFrameTriggerReady(out IGrabbedRawData ioData, timeout) && ioData != null)
             {
                 var bmp = ioData.ToBitmap(IsColor);
+                if (bmp == null)
+                    return new ImageDataImpl("SnapImageFailed");
                 bool transformDone = false;
                 Bitmap destination = null;
                 if (_transform != CameraTransformEnum.Normal)
