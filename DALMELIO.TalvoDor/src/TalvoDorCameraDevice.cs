@@ -987,8 +987,7 @@ namespace DALMELIO.TalvoDor
 
         private IImageData BitmapToImageData(Bitmap bmp)
         {
-            // Always tagged Gray, even for a 24-bit colour bitmap.
-            var imageData = new ImageDataImpl(bmp, bmp.Width, bmp.Height, ImageType.Gray);
+            var imageData = new ImageDataImpl(bmp, bmp.Width, bmp.Height, bmp.PixelFormat == PixelFormat.Format24bppRgb ? ImageType.Color : ImageType.Gray);
 
             return imageData;
         }
