@@ -950,6 +950,8 @@ namespace DALMELIO.TalvoDor
                         bitmap = frame.ToBitmap(IsColor);
                     }
                     #endregion
+                    if (bitmap == null)
+                        return new ImageDataImpl("SnapImageFailed");
 
                     bool isSameObject = false;
                     Bitmap bitmapCopy = null;

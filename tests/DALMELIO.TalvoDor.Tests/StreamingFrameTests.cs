@@ -27,6 +27,15 @@ namespace DALMELIO.TalvoDor.Tests
             Assert.Equal(PixelFormat.Format24bppRgb, ((Bitmap)image.Control).PixelFormat);
         }
 
+        // While streaming, a frame that cannot be turned into a bitmap gives a failed image.
+        [Fact]
+        public void FrameThatCannotBeConvertedWhileStreaming_GivesAFailedImage()
+        {
+            var image = StreamingDevice(null).GrabImage(100);
+
+            Assert.False(image.IsSuccess);
+        }
+
         // A device that streams the given frame: each wait for a frame gives it at once.
         private static TalvoDorCameraDevice StreamingDevice(Bitmap frame)
         {
