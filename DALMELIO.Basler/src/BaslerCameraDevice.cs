@@ -1551,7 +1551,7 @@ namespace DALMELIO.Basler
 		/// <returns></returns>
 		private DALMELIO.Models.Base.Specific.Device.IImageData BitmapToImageData(System.Drawing.Bitmap bmp)
 		{
-			return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl(bmp, bmp.Width, bmp.Height, DALMELIO.Models.Base.Specific.Device.ImageType.Grayscale, true);
+			return new DALMELIO.Models.Base.Specific.Device.ImageDataImpl(bmp, bmp.Width, bmp.Height, bmp.PixelFormat == System.Drawing.Imaging.PixelFormat.Format8bppIndexed ? DALMELIO.Models.Base.Specific.Device.ImageType.Grayscale : DALMELIO.Models.Base.Specific.Device.ImageType.Color, true);
 		}
 
 		/// <summary>
